@@ -57,7 +57,7 @@ internal class PdfDocumentWriter
 	/// </summary>
 	public void WriteDocument()
 	{
-		this.fonts.amjs(this.writer);
+		this.fonts.WriteLinks(this.writer);
 		this.documentInfo.Accept(this.writer);
 		this.imageObject.WriteObject(this.writer);
 		if (this.Outline() != null)

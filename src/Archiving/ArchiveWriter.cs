@@ -29,7 +29,7 @@ namespace Archiving
 			}
 			while (read > 0);
 			this.zipStream.Flush();
-			this.zipStream.rdr();
+			this.zipStream.CloseEntry();
 		}
 		public void Finish()
 		{

@@ -161,16 +161,16 @@ namespace AssemblyWriting
 			// after them, e.g. tyq 21 makes tyt[0] position 21.
 			if(doc !=null && doc.tpy !=null)
 			{
-				for(int i=0 ; i < doc.tpy.tyq; i++)
+				for(int i=0 ; i < doc.tpy.baseStyleCount; i++)
 				{
 					Formatting3.CellStyle xf=sh.Styles().GetStyle(i);
 					DoCellFormat(xf, i, dpla, xfs, allFonts, StyleXFHt);
 					dpla.WriteTo(stream);
 				}
-				for(int i = 0; i < doc.tpy.tyt.Count; i++)
+				for(int i = 0; i < doc.tpy.addedStyles.Count; i++)
 				{
-					Formatting3.CellStyle xf=(Formatting3.CellStyle)doc.tpy.tyt[i];
-					DoCellFormat(xf, i+doc.tpy.tyq, dpla, xfs, allFonts, StyleXFHt);
+					Formatting3.CellStyle xf=(Formatting3.CellStyle)doc.tpy.addedStyles[i];
+					DoCellFormat(xf, i+doc.tpy.baseStyleCount, dpla, xfs, allFonts, StyleXFHt);
 					dpla.WriteTo(stream);
 				}
 			}

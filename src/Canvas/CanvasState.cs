@@ -155,9 +155,9 @@ namespace Canvas
             switch (AlignmentFlags.Baseline & m_transform)
             {
                 case AlignmentFlags.Bottom:
-                    return -font.method_2();
+                    return -font.GetDescent();
                 case AlignmentFlags.Top:
-                    return font.method_1();
+                    return font.GetAscent();
                 default:
                     return 0;
             }
@@ -234,7 +234,7 @@ namespace Canvas
                 m_thePen.LineJoin = LineJoin.Round;
 
                 m_theBrush = new SolidBrush(m_backgroundColor);
-                m_theFont = FontDescriptor.ppp(FeatureFlags.atbh(283426), 12, FontStyle.Regular);
+                m_theFont = FontDescriptor.GetShared(FeatureFlags.atbh(283426), 12, FontStyle.Regular);
                 m_matrixDefRectSize = DefaultPage.smethod_1();
                 m_containerChanged = false;
             }

@@ -29,7 +29,7 @@ namespace CellNavigation
 			this.maxRow = 1048575;
 			this.maxColumn = 16383;
 			this.visitor = visitor;
-			this.reader = visitor.tyj;
+			this.reader = visitor.source;
 			this.rowEnumerator = worksheet.CellStore().GetEnumerator();
 			this.nextRow = this.rowEnumerator.MoveNext() ? (EventList)this.rowEnumerator.Current : null;
 			this.emptyRow = new ExportFilter(worksheet.CellStore(), visitor);
@@ -57,7 +57,7 @@ namespace CellNavigation
 			bool advanceCells = true;
 			if (!FeatureFlags.atbg(13412))
 			{
-				rowIndex = reader.gxm();
+				rowIndex = reader.NextRowIndex();
 				if (rowIndex < 0 || rowIndex > maxRow) return null;
 				// Row indexes must arrive in strictly increasing order because the row enumerator
 				// only moves forward.
@@ -136,7 +136,7 @@ namespace CellNavigation
 			referenceIndex = -1;
 			emptyCell.rowInfo = row;
 			emptyCell.SetRow((ushort)rowIndex);
-			reader.aete(row);
+			reader.OnRow(row);
 			return row;
 		}
 
@@ -148,7 +148,7 @@ namespace CellNavigation
 			bool advanceCells = true;
 			if (!FeatureFlags.atbg(13416))
 			{
-				columnIndex = reader.gxn();
+				columnIndex = reader.NextCellIndex();
 				if (columnIndex < 0 || columnIndex > maxColumn) return null;
 				// Columns follow the same strictly increasing rule within a row.
 				if (columnIndex <= lastColumn) throw new FormulaException(ErrorCode.OutOfOrder, FeatureFlags.atbh(263474));
@@ -208,12 +208,12 @@ namespace CellNavigation
 					}
 					else
 					{
-						referenceIndex = visitor.tyy(emptyCell.rowInfo.Channel());
+						referenceIndex = visitor.MapStyleIndex(emptyCell.rowInfo.Channel());
 					}
 				}
 				emptyCell.referenceIndex = referenceIndex;
 			}
-			reader.aetf(cell);
+			reader.OnCell(cell);
 			return cell;
 		}
 

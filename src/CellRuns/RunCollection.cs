@@ -379,7 +379,7 @@ namespace CellRuns
                 cell.SetStoredStyleIndex(format.StyleIndex());
                 return;
             }
-            cell.styleIndex = columns.qur(cell.GetColumn());
+            cell.styleIndex = columns.GetColumnStyleIndex(cell.GetColumn());
         }
 
         internal Evaluation2.Cell GetOrCreateEntry(int row, int column, bool findOnly, bool applyStyle, bool adjustCursor)
@@ -1190,7 +1190,7 @@ namespace CellRuns
                                 // Column formats are sorted with unique columns, so column qvm -
                                 // count can be at most count indices before i. The search is
                                 // limited to that window.
-                                index = columns.qvc(sourceColumn, (i - count < 0) ? 0 : (i - count), i - 1);
+                                index = columns.SearchColumn(sourceColumn, (i - count < 0) ? 0 : (i - count), i - 1);
                                 if (index == -1)
                                 {
                                     this.FillColumnStyles(range, null, sourceColumn);
@@ -1201,7 +1201,7 @@ namespace CellRuns
                             // when that column's format differs and qvm + count does not pass 255.
                             if (format.Index() + count <= 255)
                             {
-                                index = columns.qvc(format.Index() + count, i + 1, (i + count >= columns.Count) ? (columns.Count - 1) : (i + count));
+                                index = columns.SearchColumn(format.Index() + count, i + 1, (i + count >= columns.Count) ? (columns.Count - 1) : (i + count));
                                 buu.CellFormatBuilder next = null;
                                 if (index != -1)
                                 {
@@ -1399,7 +1399,7 @@ namespace CellRuns
                                         // missing, this column's cells in the range first get this
                                         // column's style.
                                         int sourceColumn = format.Index() - shift;
-                                        int found = columns.qvc(sourceColumn, 0, i);
+                                        int found = columns.SearchColumn(sourceColumn, 0, i);
                                         if (found != -1)
                                         {
                                             buu.CellFormatBuilder other = columns.GetAt(found);
@@ -1421,7 +1421,7 @@ namespace CellRuns
                                     int targetColumn = format.Index() + shift;
                                     if (targetColumn <= 16383)
                                     {
-                                        int targetIndex = columns.qvc(targetColumn, i, limit);
+                                        int targetIndex = columns.SearchColumn(targetColumn, i, limit);
                                         if (targetIndex == -1)
                                         {
                                             this.FillColumnStyles(range, null, targetColumn);

@@ -164,11 +164,11 @@ namespace Cells
         [SpecialName]
         public object Value()
         {
-            if (Config2.FeatureFlags.atbg(3772) || (this.Definition() != null && this.Definition().mrc != null && this.Definition().mrc.mrz != null && this.index < this.Definition().mrc.mrz.Count && this.Definition().mrc.mrz[this.index] != null))
-                return ((App.Data3.NamedValue)this.Definition().mrc.mrz[this.index]).Value;
+            if (Config2.FeatureFlags.atbg(3772) || (this.Definition() != null && this.Definition().fieldGrouping != null && this.Definition().fieldGrouping.mrz != null && this.index < this.Definition().fieldGrouping.mrz.Count && this.Definition().fieldGrouping.mrz[this.index] != null))
+                return ((App.Data3.NamedValue)this.Definition().fieldGrouping.mrz[this.index]).Value;
 
-            if (this.Definition() != null && this.Definition().mqv != null && this.index < this.Definition().mqv.Count && this.Definition().mqv[this.index] != null)
-                return ((App.Data3.NamedValue)this.Definition().mqv[this.index]).Value;
+            if (this.Definition() != null && this.Definition().sharedItems != null && this.index < this.Definition().sharedItems.Count && this.Definition().sharedItems[this.index] != null)
+                return ((App.Data3.NamedValue)this.Definition().sharedItems[this.index]).Value;
             return null;
         }
 
@@ -186,17 +186,17 @@ namespace Cells
                     if (this.cachedText == null)
                         return Config2.FeatureFlags.atbh(131186);
                 }
-                if (!this.Definition().method_20())
+                if (!this.Definition().IsRangeGrouped())
                 {
-                    if (this.Definition().mqv != null && this.Definition().mqv[this.Index()] != null && ((App.Data3.NamedValue)this.Definition().mqv[this.Index()]).Value != null)
-                        return ((App.Data3.NamedValue)this.Definition().mqv[this.Index()]).Value.ToString();
+                    if (this.Definition().sharedItems != null && this.Definition().sharedItems[this.Index()] != null && ((App.Data3.NamedValue)this.Definition().sharedItems[this.Index()]).Value != null)
+                        return ((App.Data3.NamedValue)this.Definition().sharedItems[this.Index()]).Value.ToString();
                     return null;
                 }
-                if (this.Definition().mrc == null)
+                if (this.Definition().fieldGrouping == null)
                     return null;
             }
-            if (this.Definition().mrc.mrz != null && this.Definition().mrc.mrz[this.Index()] != null)
-                return ((App.Data3.NamedValue)this.Definition().mrc.mrz[this.index]).Value.ToString();
+            if (this.Definition().fieldGrouping.mrz != null && this.Definition().fieldGrouping.mrz[this.Index()] != null)
+                return ((App.Data3.NamedValue)this.Definition().fieldGrouping.mrz[this.index]).Value.ToString();
             return null;
         }
 

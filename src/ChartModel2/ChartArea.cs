@@ -148,7 +148,7 @@ namespace ChartModel2
 			secondaryCategoryAxis.IsVisible = false;
 			secondaryValueAxis.IsVisible = false;
 			title = new gf.ChartTitle(this, this);
-			title.method_0().Font = new Font(this.font.FontFamily, this.font.Size * 1.2f, FontStyle.Bold);
+			title.GetFrameStyle().Font = new Font(this.font.FontFamily, this.font.Size * 1.2f, FontStyle.Bold);
 			legend = new of.ehh(this);
 			dataTable = new aky.ChartPanel(this);
 			chartStyle = new ChartStyle(this);

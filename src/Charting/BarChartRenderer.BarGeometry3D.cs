@@ -241,12 +241,12 @@ namespace Charting
           break;
       }
 
-      float center = area.GetPlotLayout().method_2();
+      float center = area.GetPlotLayout().GetRight();
 
       position += x;
       barWidth /= 2f;
 
-      bgq.Axis axis = area.method_11();
+      bgq.Axis axis = area.GetSeriesAxis();
 
       // GapDepth is a percentage of the depth, so depthY 20 and GapDepth 50 give 10.
       float gap = depthY * area.GapDepth / 100f;
@@ -397,7 +397,7 @@ namespace Charting
     static void BuildBarOutline(Graphics2.RenderContext gr, acj.DataPoint dp, l.ChartArea area, float left, float width, float depth, float offset, float lift, float outerRatio, float innerRatio)
     {
       PointF[] points = new PointF[8];
-      float center = area.GetPlotLayout().method_2();
+      float center = area.GetPlotLayout().GetRight();
       // In the first pass the corners go to 0 and 3, then to 1 and 2. The inner face fills 0 to 3
       // in order around the face, and the outer face fills 4 to 7 raised by lift.
       int step = 3;

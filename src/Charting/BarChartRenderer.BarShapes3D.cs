@@ -33,7 +33,7 @@ namespace Charting
                 SeriesCollection seriesCollection = area.GetSeriesCollection();
                 Axis valueAxis = area.GetPrimaryValueAxis();
                 Axis categoryAxis = area.GetPrimaryCategoryAxis();
-                Axis seriesAxis = area.method_11();
+                Axis seriesAxis = area.GetSeriesAxis();
                 float depthRatio = (float)area.DepthPercent / 100f;
                 float gapRatio = (float)area.GapDepth / 100f;
                 ArrayList labelEntries = new ArrayList();
@@ -389,7 +389,7 @@ namespace Charting
                         break;
                 }
             }
-            float center = area.GetPlotLayout().method_2();
+            float center = area.GetPlotLayout().GetRight();
             position += offset;
             // The same doubling as GetBarCorner. Centre 200 and position 150 give span 100, and
             // corner 0 comes back at x 150 when there is no skew.
@@ -455,7 +455,7 @@ namespace Charting
                         break;
                 }
             }
-            float center = area.GetPlotLayout().method_2();
+            float center = area.GetPlotLayout().GetRight();
             position += offset;
             if (position <= center)
             {
@@ -851,8 +851,8 @@ namespace Charting
                 PointF[] edges = new PointF[2];
                 // gap is a share of barDepth; barDepth 32 with GapDepth 150 gives 48.
                 float gap = barDepth * (float)area.GapDepth / 100f;
-                float center = area.GetPlotLayout().method_2();
-                Axis seriesAxis = area.method_11();
+                float center = area.GetPlotLayout().GetRight();
+                Axis seriesAxis = area.GetSeriesAxis();
                 float spacing = area.GetPlotLayout().GetDepth() / (float)seriesCount;
                 float half = (float)seriesCount / 2f;
                 if (seriesAxis.IsPlotOrderReversed)
@@ -946,8 +946,8 @@ namespace Charting
             {
                 float gap = barDepth * (float)area.GapDepth / 100f;
                 PointF[] corners = new PointF[8];
-                float center = area.GetPlotLayout().method_2();
-                Axis seriesAxis = area.method_11();
+                float center = area.GetPlotLayout().GetRight();
+                Axis seriesAxis = area.GetSeriesAxis();
                 float bottomPosition = position;
                 // The top is centred over the base. Width 40 and topRatio 0.5 put its left edge 10
                 // past position and make it 20 wide.
@@ -1098,12 +1098,12 @@ namespace Charting
         {
             if (FeatureFlags.atbg(8904))
             {
-                float center = area.GetPlotLayout().method_2();
+                float center = area.GetPlotLayout().GetRight();
                 Hashtable bottomOutline = new Hashtable();
                 Hashtable topOutline = new Hashtable();
                 float middle = position + width / 2f;
                 float gap = barDepth * (float)area.GapDepth / 100f;
-                Axis seriesAxis = area.method_11();
+                Axis seriesAxis = area.GetSeriesAxis();
                 float spacing = area.GetPlotLayout().GetDepth() / (float)seriesCount;
                 float half = (float)seriesCount / 2f;
                 if (seriesAxis.IsPlotOrderReversed)

@@ -38,7 +38,7 @@ namespace Charting
 			// each bar into its slot. Example: chartRowHeight 40 and GapWidth 150 give a 60 px gap
 			// and a 30 px lead.
 			float chartRowHeight = odpvChartArea.GetPlotLayout().GetBarWidth(false, totalBars, 1);
-			float pixelsPerUnit = odpvChartArea.GetPlotLayout().yti();
+			float pixelsPerUnit = odpvChartArea.GetPlotLayout().GetBarGap();
 
 			//draw bars
 			float gap = chartRowHeight * odpvChartArea.GapWidth / 100f;
@@ -246,7 +246,7 @@ namespace Charting
 				//compute bar width (pixels), skip gap width (pixels) at current zoom
 				float columnWidthPixels = odpvChartArea.GetPlotLayout().GetPlotWidth() / (float)(totalBars);
 				float chartRowHeight = odpvChartArea.GetPlotLayout().GetBarWidth(false, totalBars, 1);
-				float pixelsPerUnit = odpvChartArea.GetPlotLayout().yti();
+				float pixelsPerUnit = odpvChartArea.GetPlotLayout().GetBarGap();
 				float gap = chartRowHeight * odpvChartArea.GapWidth / 100f;
 
 
@@ -414,7 +414,7 @@ namespace Charting
 			//compute bar width (pixels), skip gap width (pixels) at current zoom
 			float columnWidthPixels = odpvChartArea.GetPlotLayout().GetPlotWidth() / (float)(totalBars);
 			float chartRowHeight = odpvChartArea.GetPlotLayout().GetBarWidth(false, totalBars, 1);
-			float pixelsPerUnit = odpvChartArea.GetPlotLayout().yti();
+			float pixelsPerUnit = odpvChartArea.GetPlotLayout().GetBarGap();
 			float gap = chartRowHeight * odpvChartArea.GapWidth / 100f;
 
 			//iterate through the labels
@@ -597,7 +597,7 @@ namespace Charting
 					int i1 = (serieNames.Count - 1) - j;
 
 					if ((odpvChartArea.Rotation >= 180) && (odpvChartArea.Rotation < 270)) i1 = (serieNames.Count - 1) - i1;
-					if (odpvChartArea.method_11().IsPlotOrderReversed) i1 = (serieNames.Count - 1) - i1;
+					if (odpvChartArea.GetSeriesAxis().IsPlotOrderReversed) i1 = (serieNames.Count - 1) - i1;
 
 					age.ChartSeries serie = (age.ChartSeries)serieNames[i1];
 					int j1 = serie.GetIndex();
@@ -660,7 +660,7 @@ namespace Charting
 						{
 							int k2 = j;
 							if ((odpvChartArea.Rotation >= 270) && (odpvChartArea.Rotation < 360)) k2 = (serieNames.Count - 1) - k2;
-							if (odpvChartArea.method_11().IsPlotOrderReversed) k2 = (serieNames.Count - 1) - k2;
+							if (odpvChartArea.GetSeriesAxis().IsPlotOrderReversed) k2 = (serieNames.Count - 1) - k2;
 
 							age.ChartSeries serie = (age.ChartSeries)serieNames[k2];
 							int j2 = serie.GetIndex();
@@ -712,7 +712,7 @@ namespace Charting
 			int totalSeries = series.Count;
 			bgq.Axis yAxis = odpvChartArea.GetPrimaryValueAxis();
 			bgq.Axis xAxis = odpvChartArea.GetPrimaryCategoryAxis();
-			bgq.Axis zAxis = odpvChartArea.method_11();
+			bgq.Axis zAxis = odpvChartArea.GetSeriesAxis();
 			float depthPercentage = (float)odpvChartArea.DepthPercent / 100;
 			float gapDepth = (float)odpvChartArea.GapDepth / 100;
 			float gapWidthPercentage = (float)odpvChartArea.GapWidth / 100;
@@ -903,7 +903,7 @@ namespace Charting
 				{
 					int serieIndex = (serieNames.Count - 1) - serieCount;
 					if ((odpvChartArea.Rotation >= 180) && (odpvChartArea.Rotation < 270)) serieIndex = (serieNames.Count - 1) - serieIndex;
-					if (odpvChartArea.method_11().IsPlotOrderReversed) serieIndex = (serieNames.Count - 1) - serieIndex;
+					if (odpvChartArea.GetSeriesAxis().IsPlotOrderReversed) serieIndex = (serieNames.Count - 1) - serieIndex;
 
 					age.ChartSeries serie = (age.ChartSeries)serieNames[serieIndex];
 					int serieId = serie.GetIndex();
@@ -980,7 +980,7 @@ namespace Charting
 					{
 						int k = j;
 						if ((odpvChartArea.Rotation >= 270) && (odpvChartArea.Rotation < 360)) k = (serieNames.Count - 1) - k;
-						if (odpvChartArea.method_11().IsPlotOrderReversed) k = (serieNames.Count - 1) - k;
+						if (odpvChartArea.GetSeriesAxis().IsPlotOrderReversed) k = (serieNames.Count - 1) - k;
 						age.ChartSeries serie = (age.ChartSeries)serieNames[k];
 						int serieId = serie.GetIndex();
 						buw.PointCollection points = serie.GetPoints();

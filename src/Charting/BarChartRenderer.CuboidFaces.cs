@@ -276,7 +276,7 @@ namespace Charting
             // built or drawn.
             if (Config2.FeatureFlags.atbg(8932))
             {
-                float blockD = gwx.GetPlotLayout().method_2();
+                float blockD = gwx.GetPlotLayout().GetRight();
 
                 ccGWX.GetEnvironment().Initialize();
                 Hashtable keyCoorHsTbAftrUpDownDegTurn = new Hashtable();

@@ -855,7 +855,7 @@ namespace Charting
                                 // When the line style changes, the run so far is drawn in the old
                                 // style. A new run then starts from its last point, so the two
                                 // pieces still meet.
-                                if (sSeries != null && !sSeries.GetBorder().ytx(cSeries.GetBorder()) && data.Count > 1)
+                                if (sSeries != null && !sSeries.GetBorder().Matches(cSeries.GetBorder()) && data.Count > 1)
                                 {
                                     PointF[] points = ToPointArray(data);
                                     DrawSmoothedCurve(context, points, sSeries);

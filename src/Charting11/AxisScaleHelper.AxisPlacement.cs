@@ -43,7 +43,7 @@ namespace Charting11
 				{
 					// A line counts as automatic when Formatting is Automatic, or when vmethod_0
 					// holds and Formatting is not Manual.
-					bool automaticLine = series.GetLineFormat().Formatting == cit.TextFormatting2.Automatic || (series.GetLineFormat().vmethod_0() && series.GetLineFormat().Formatting != cit.TextFormatting2.Manual);
+					bool automaticLine = series.GetLineFormat().Formatting == cit.TextFormatting2.Automatic || (series.GetLineFormat().IsAutoColor() && series.GetLineFormat().Formatting != cit.TextFormatting2.Manual);
 					if (automaticLine)
 					{
 						// The line-type lists differ between the two palette branches: this one
@@ -51,7 +51,7 @@ namespace Charting11
 						bool lineType = type == Stacking.ChartType.Line || type == Stacking.ChartType.LineStacked || type == Stacking.ChartType.LineStacked100 || type == Stacking.ChartType.ScatterLines || type == Stacking.ChartType.ScatterSmooth || type == Stacking.ChartType.Radar;
 						if (lineType)
 						{
-							series.GetLineFormat().ytw(lineColor);
+							series.GetLineFormat().SetAutomaticColor(lineColor);
 						}
 					}
 					if (hasMarkers)
@@ -61,7 +61,7 @@ namespace Charting11
 						{
 							// Here visible markers get a black outline and the line colour as
 							// fill. The style is then set to Circle even when it was None.
-							series.GetMarker().GetBorder().ytw(Color.Black);
+							series.GetMarker().GetBorder().SetAutomaticColor(Color.Black);
 							series.GetMarker().GetArea().SetAutomaticColor(markerColor);
 						}
 						series.GetMarker().MarkerStyle = nc.MarkerStyle.Circle;
@@ -69,13 +69,13 @@ namespace Charting11
 				}
 				else
 				{
-					bool automaticLine = series.GetLineFormat().Formatting == cit.TextFormatting2.Automatic || (series.GetLineFormat().vmethod_0() && series.GetLineFormat().Formatting != cit.TextFormatting2.Manual);
+					bool automaticLine = series.GetLineFormat().Formatting == cit.TextFormatting2.Automatic || (series.GetLineFormat().IsAutoColor() && series.GetLineFormat().Formatting != cit.TextFormatting2.Manual);
 					if (automaticLine)
 					{
 						bool lineType = type == Stacking.ChartType.Line || type == Stacking.ChartType.LineStacked100 || type == Stacking.ChartType.LineMarkersStacked100 || type == Stacking.ChartType.LineStacked || type == Stacking.ChartType.LineMarkersStacked || type == Stacking.ChartType.LineMarkers || type == Stacking.ChartType.Scatter || type == Stacking.ChartType.ScatterSmoothMarkers || type == Stacking.ChartType.ScatterLines || type == Stacking.ChartType.ScatterSmooth || type == Stacking.ChartType.Radar || type == Stacking.ChartType.RadarMarkers;
 						if (lineType)
 						{
-							series.GetLineFormat().ytw(lineColor);
+							series.GetLineFormat().SetAutomaticColor(lineColor);
 						}
 					}
 					if (hasMarkers)
@@ -83,7 +83,7 @@ namespace Charting11
 						bool automaticMarker = series.GetMarker().MarkerStyle == nc.MarkerStyle.Automatic;
 						if (automaticMarker)
 						{
-							series.GetMarker().GetBorder().ytw(markerColor);
+							series.GetMarker().GetBorder().SetAutomaticColor(markerColor);
 							// With an automatic style the fill follows the index modulo 9:
 							// remainders 3, 4, 6, 7 and 8 get no fill, and the rest are filled.
 							// Example: index 12 leaves remainder 3, so no fill. The fill is
@@ -112,7 +112,7 @@ namespace Charting11
 							bool markerVisible = series.GetMarker().MarkerStyle != nc.MarkerStyle.None;
 							if (markerVisible)
 							{
-								series.GetMarker().GetBorder().ytw(markerColor);
+								series.GetMarker().GetBorder().SetAutomaticColor(markerColor);
 								// With an explicit style, Plus, Square, Dash, DashDot and X
 								// markers are left unfilled; other visible styles are filled with
 								// the marker colour.
@@ -174,13 +174,13 @@ namespace Charting11
 							bool plainPointPalette = series.UsesStylePalette();
 							if (plainPointPalette)
 							{
-								bool automaticLine = point.GetBorder().Formatting == cit.TextFormatting2.Automatic || (point.GetBorder().vmethod_0() && point.GetBorder().Formatting != cit.TextFormatting2.Manual);
+								bool automaticLine = point.GetBorder().Formatting == cit.TextFormatting2.Automatic || (point.GetBorder().IsAutoColor() && point.GetBorder().Formatting != cit.TextFormatting2.Manual);
 								if (automaticLine)
 								{
 									bool lineType = type == Stacking.ChartType.Line || type == Stacking.ChartType.LineStacked || type == Stacking.ChartType.LineStacked100 || type == Stacking.ChartType.ScatterLines || type == Stacking.ChartType.ScatterSmooth || type == Stacking.ChartType.Radar;
 									if (lineType)
 									{
-										point.GetBorder().ytw(pointLine);
+										point.GetBorder().SetAutomaticColor(pointLine);
 									}
 								}
 								if (hasMarkers)
@@ -188,7 +188,7 @@ namespace Charting11
 									bool markerVisible = point.method_5().MarkerStyle != nc.MarkerStyle.None;
 									if (markerVisible)
 									{
-										point.method_5().GetBorder().ytw(Color.Black);
+										point.method_5().GetBorder().SetAutomaticColor(Color.Black);
 										point.method_5().GetArea().SetAutomaticColor(pointMarker);
 									}
 									point.method_5().MarkerStyle = nc.MarkerStyle.Circle;
@@ -196,13 +196,13 @@ namespace Charting11
 							}
 							else
 							{
-								bool automaticLine = point.GetBorder().Formatting == cit.TextFormatting2.Automatic || (point.GetBorder().vmethod_0() && point.GetBorder().Formatting != cit.TextFormatting2.Manual);
+								bool automaticLine = point.GetBorder().Formatting == cit.TextFormatting2.Automatic || (point.GetBorder().IsAutoColor() && point.GetBorder().Formatting != cit.TextFormatting2.Manual);
 								if (automaticLine)
 								{
 									bool lineType = type == Stacking.ChartType.Line || type == Stacking.ChartType.LineStacked100 || type == Stacking.ChartType.LineMarkersStacked100 || type == Stacking.ChartType.LineStacked || type == Stacking.ChartType.LineMarkersStacked || type == Stacking.ChartType.LineMarkers || type == Stacking.ChartType.Scatter || type == Stacking.ChartType.ScatterLinesMarkers || type == Stacking.ChartType.ScatterLines || type == Stacking.ChartType.ScatterSmoothMarkers || type == Stacking.ChartType.ScatterSmooth || type == Stacking.ChartType.Radar || type == Stacking.ChartType.RadarFilled || type == Stacking.ChartType.RadarMarkers;
 									if (lineType)
 									{
-										point.GetBorder().ytw(pointLine);
+										point.GetBorder().SetAutomaticColor(pointLine);
 									}
 								}
 								if (hasMarkers)
@@ -210,7 +210,7 @@ namespace Charting11
 									bool automaticMarker = point.method_5().MarkerStyle == nc.MarkerStyle.Automatic;
 									if (automaticMarker)
 									{
-										point.method_5().GetBorder().ytw(pointMarker);
+										point.method_5().GetBorder().SetAutomaticColor(pointMarker);
 										bool filledShape = pointIndex % 9 != 3 && pointIndex % 9 != 4 && pointIndex % 9 != 6 && pointIndex % 9 != 7;
 										if (filledShape)
 										{
@@ -234,7 +234,7 @@ namespace Charting11
 										bool markerVisible = point.method_5().MarkerStyle != nc.MarkerStyle.None;
 										if (markerVisible)
 										{
-											point.method_5().GetBorder().ytw(pointMarker);
+											point.method_5().GetBorder().SetAutomaticColor(pointMarker);
 											bool filledStyle = point.method_5().MarkerStyle != nc.MarkerStyle.Plus && point.method_5().MarkerStyle != nc.MarkerStyle.Square && point.method_5().MarkerStyle != nc.MarkerStyle.Dash && point.method_5().MarkerStyle != nc.MarkerStyle.DashDot;
 											if (filledStyle)
 											{
@@ -270,13 +270,13 @@ namespace Charting11
 							bool plainPointPalette = series.UsesStylePalette();
 							if (plainPointPalette)
 							{
-								bool automaticLine = point.GetBorder().Formatting == cit.TextFormatting2.Automatic || (point.GetBorder().vmethod_0() && point.GetBorder().Formatting != cit.TextFormatting2.Manual);
+								bool automaticLine = point.GetBorder().Formatting == cit.TextFormatting2.Automatic || (point.GetBorder().IsAutoColor() && point.GetBorder().Formatting != cit.TextFormatting2.Manual);
 								if (automaticLine)
 								{
 									bool lineType = type == Stacking.ChartType.Line || type == Stacking.ChartType.LineStacked || type == Stacking.ChartType.LineStacked100 || type == Stacking.ChartType.ScatterLines || type == Stacking.ChartType.ScatterSmooth || type == Stacking.ChartType.Radar;
 									if (lineType)
 									{
-										point.GetBorder().ytw(lineColor);
+										point.GetBorder().SetAutomaticColor(lineColor);
 									}
 								}
 								if (hasMarkers)
@@ -284,7 +284,7 @@ namespace Charting11
 									bool markerVisible = point.method_5().MarkerStyle != nc.MarkerStyle.None;
 									if (markerVisible)
 									{
-										point.method_5().GetBorder().ytw(Color.Black);
+										point.method_5().GetBorder().SetAutomaticColor(Color.Black);
 										point.method_5().GetArea().SetAutomaticColor(markerColor);
 									}
 									point.method_5().MarkerStyle = nc.MarkerStyle.Circle;
@@ -292,13 +292,13 @@ namespace Charting11
 							}
 							else
 							{
-								bool automaticLine = point.GetBorder().Formatting == cit.TextFormatting2.Automatic || (point.GetBorder().vmethod_0() && point.GetBorder().Formatting != cit.TextFormatting2.Manual);
+								bool automaticLine = point.GetBorder().Formatting == cit.TextFormatting2.Automatic || (point.GetBorder().IsAutoColor() && point.GetBorder().Formatting != cit.TextFormatting2.Manual);
 								if (automaticLine)
 								{
 									bool lineType = type == Stacking.ChartType.Line || type == Stacking.ChartType.LineStacked100 || type == Stacking.ChartType.LineMarkersStacked100 || type == Stacking.ChartType.LineStacked || type == Stacking.ChartType.LineMarkersStacked || type == Stacking.ChartType.LineMarkers || type == Stacking.ChartType.Scatter || type == Stacking.ChartType.ScatterLinesMarkers || type == Stacking.ChartType.ScatterLines || type == Stacking.ChartType.ScatterSmoothMarkers || type == Stacking.ChartType.ScatterSmooth || type == Stacking.ChartType.Radar || type == Stacking.ChartType.RadarFilled || type == Stacking.ChartType.RadarMarkers;
 									if (lineType)
 									{
-										point.GetBorder().ytw(lineColor);
+										point.GetBorder().SetAutomaticColor(lineColor);
 									}
 								}
 								if (hasMarkers)
@@ -306,7 +306,7 @@ namespace Charting11
 									bool automaticMarker = point.method_5().MarkerStyle == nc.MarkerStyle.Automatic;
 									if (automaticMarker)
 									{
-										point.method_5().GetBorder().ytw(markerColor);
+										point.method_5().GetBorder().SetAutomaticColor(markerColor);
 										bool filledShape = colorIndex % 9 != 3 && colorIndex % 9 != 4 && colorIndex % 9 != 6 && colorIndex % 9 != 7;
 										if (filledShape)
 										{
@@ -330,7 +330,7 @@ namespace Charting11
 										bool markerVisible = point.method_5().MarkerStyle != nc.MarkerStyle.None;
 										if (markerVisible)
 										{
-											point.method_5().GetBorder().ytw(markerColor);
+											point.method_5().GetBorder().SetAutomaticColor(markerColor);
 											bool filledStyle = point.method_5().MarkerStyle != nc.MarkerStyle.Plus && point.method_5().MarkerStyle != nc.MarkerStyle.Square && point.method_5().MarkerStyle != nc.MarkerStyle.Dash && point.method_5().MarkerStyle != nc.MarkerStyle.DashDot;
 											if (filledStyle)
 											{
@@ -369,7 +369,7 @@ namespace Charting11
 			AxisScaleHelper.UpdateLabelInterval(area.GetPrimaryValueAxis());
 			AxisScaleHelper.UpdateLabelInterval(area.GetSecondaryCategoryAxis());
 			AxisScaleHelper.UpdateLabelInterval(area.GetSecondaryValueAxis());
-			AxisScaleHelper.UpdateLabelInterval(area.method_11());
+			AxisScaleHelper.UpdateLabelInterval(area.GetSeriesAxis());
 		}
 
 		private static void UpdateLabelInterval(bgq.Axis axis)
@@ -455,7 +455,7 @@ namespace Charting11
 			}
 			if (vertical)
 			{
-				bool rotatable = axis.GetDisplayUnit().method_0();
+				bool rotatable = axis.GetDisplayUnit().IsAutoRotation();
 				if (rotatable)
 				{
 					axis.GetDisplayUnit().Rotation = 90;
@@ -1043,7 +1043,7 @@ namespace Charting11
 					}
 					else
 					{
-						Size tableSize = area.method_4().GetHeaderSize();
+						Size tableSize = area.GetDataTable().GetHeaderSize();
 						// With a data table only the label and title width beyond the table width
 						// is taken. Example: labels 40 plus title 20 against a table 45 wide moves
 						// X by 15.
@@ -1086,7 +1086,7 @@ namespace Charting11
 						}
 						else
 						{
-							Size tableSize = area.method_4().GetHeaderSize();
+							Size tableSize = area.GetDataTable().GetHeaderSize();
 							bool widerThanTable = labelSize.Width + gap > tableSize.Width;
 							if (widerThanTable)
 							{

@@ -160,14 +160,14 @@ namespace Charting11
 				{
 					if (radius <= rectangle.Height / 2)
 					{
-						area.method_18(radius);
+						area.SetPrimaryPieRadius(radius);
 					}
 					else
 					{
-						area.method_18(rectangle.Height / 2);
+						area.SetPrimaryPieRadius(rectangle.Height / 2);
 					}
-					area.method_20((int)((float)area.GetPrimaryPieRadius() * (float)secondPlotSize / 100f));
-					area.method_22((int)((float)area.GetPrimaryPieRadius() * (float)gapSize / 100f));
+					area.SetSecondaryPieRadius((int)((float)area.GetPrimaryPieRadius() * (float)secondPlotSize / 100f));
+					area.SetPieGap((int)((float)area.GetPrimaryPieRadius() * (float)gapSize / 100f));
 					int spareWidth = rectangle.Width - (2 * area.GetPrimaryPieRadius() + area.GetPieGap() + area.GetSecondaryPieRadius());
 					int spareHeight = rectangle.Height - 2 * area.GetPrimaryPieRadius();
 					// Inflating by minus half the spare room centres the combined layout. Integer
@@ -178,16 +178,16 @@ namespace Charting11
 				int secondRadius = secondPlotSize * radius / 100;
 				if (secondRadius <= rectangle.Height / 2)
 				{
-					area.method_20(secondRadius);
+					area.SetSecondaryPieRadius(secondRadius);
 				}
 				else
 				{
-					area.method_20(rectangle.Height / 2);
+					area.SetSecondaryPieRadius(rectangle.Height / 2);
 				}
 				// Only reached with secondPlotSize above 100, so the division is by a nonzero
 				// value. For example, a second radius of 150 at 150% gives a main radius of 100.
-				area.method_18(area.GetSecondaryPieRadius() * 100 / secondPlotSize);
-				area.method_22((int)((float)area.GetPrimaryPieRadius() * (float)gapSize / 100f));
+				area.SetPrimaryPieRadius(area.GetSecondaryPieRadius() * 100 / secondPlotSize);
+				area.SetPieGap((int)((float)area.GetPrimaryPieRadius() * (float)gapSize / 100f));
 				int spareWidth2 = rectangle.Width - (2 * area.GetPrimaryPieRadius() + area.GetPieGap() + area.GetSecondaryPieRadius());
 				int spareHeight2 = rectangle.Height - 2 * area.GetSecondaryPieRadius();
 				rectangle.Inflate(-spareWidth2 / 2, -spareHeight2 / 2);
@@ -210,14 +210,14 @@ namespace Charting11
 			{
 				if (pieRadius <= rectangle.Height / 2)
 				{
-					area.method_18(pieRadius);
+					area.SetPrimaryPieRadius(pieRadius);
 				}
 				else
 				{
-					area.method_18(rectangle.Height / 2);
+					area.SetPrimaryPieRadius(rectangle.Height / 2);
 				}
-				area.method_20((int)((float)area.GetPrimaryPieRadius() * (float)secondPlotSize / 100f));
-				area.method_22((int)((float)area.GetPrimaryPieRadius() * (float)gapSize / 100f));
+				area.SetSecondaryPieRadius((int)((float)area.GetPrimaryPieRadius() * (float)secondPlotSize / 100f));
+				area.SetPieGap((int)((float)area.GetPrimaryPieRadius() * (float)gapSize / 100f));
 				int spareWidth3 = rectangle.Width - (2 * area.GetPrimaryPieRadius() + area.GetPieGap() + 2 * area.GetSecondaryPieRadius());
 				int spareHeight3 = rectangle.Height - 2 * area.GetPrimaryPieRadius();
 				rectangle.Inflate(-spareWidth3 / 2, -spareHeight3 / 2);
@@ -226,14 +226,14 @@ namespace Charting11
 			int secondPieRadius = secondPlotSize * pieRadius / 100;
 			if (secondPieRadius <= rectangle.Height / 2)
 			{
-				area.method_20(secondPieRadius);
+				area.SetSecondaryPieRadius(secondPieRadius);
 			}
 			else
 			{
-				area.method_20(rectangle.Height / 2);
+				area.SetSecondaryPieRadius(rectangle.Height / 2);
 			}
-			area.method_18(area.GetSecondaryPieRadius() * 100 / secondPlotSize);
-			area.method_22((int)((float)area.GetPrimaryPieRadius() * (float)gapSize / 100f));
+			area.SetPrimaryPieRadius(area.GetSecondaryPieRadius() * 100 / secondPlotSize);
+			area.SetPieGap((int)((float)area.GetPrimaryPieRadius() * (float)gapSize / 100f));
 			int spareWidth4 = rectangle.Width - (2 * area.GetPrimaryPieRadius() + area.GetPieGap() + 2 * area.GetSecondaryPieRadius());
 			int spareHeight4 = rectangle.Height - 2 * area.GetSecondaryPieRadius();
 			rectangle.Inflate(-spareWidth4 / 2, -spareHeight4 / 2);
@@ -605,7 +605,7 @@ namespace Charting11
 		internal static void AddSeriesItems(l.ChartArea area)
 		{
 			System.Collections.IList seriesList = area.GetSeriesCollection().GetSortedSeries();
-			ank.SeriesCollection items = area.method_4().GetEntries();
+			ank.SeriesCollection items = area.GetDataTable().GetEntries();
 			for (int i = 0; i < seriesList.Count; i++)
 			{
 				age.ChartSeries series = (age.ChartSeries)seriesList[i];
@@ -625,7 +625,7 @@ namespace Charting11
 				return;
 			}
 			System.Collections.IList seriesList = area.GetSeriesCollection().GetSortedSeries();
-			bc.Legend legend = area.method_6();
+			bc.Legend legend = area.GetLegend();
 			ank.SeriesCollection existingItems = legend.method_2();
 			ank.SeriesCollection newItems = legend.method_1();
 			bool usePrimary = true;

@@ -335,7 +335,7 @@ namespace Charting11
 				Charting.BarChartRenderer.DrawDataLabels(graphics, chartArea, seriesItems);
 				App.Charting2.BarLayoutHelper.PlaceBarLabels(graphics, chartArea, plotRect, barItems);
 				PolarCharts.PolarRenderer.DrawSavedMarkers(graphics, chartArea, polarItems);
-				if(chartArea.method_12().HasText())TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.method_12());
+				if(chartArea.GetTitle().HasText())TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetTitle());
 
 				// Axis labels are drawn antialiased only when this flag is on; the hint is
 				// restored right after the value-axis labels.
@@ -437,30 +437,30 @@ namespace Charting11
 					// bottom edge.
 					if(IsTextCategoryAxis(chartArea.GetPrimaryCategoryAxis()) || IsDateTimeUnit(chartArea.Type))
 					{
-						chartArea.method_4().yrm.X = chartArea.GetPlotArea().DrawBounds.X;
-						chartArea.method_4().yrm.Width = chartArea.GetPlotArea().DrawBounds.Width;
+						chartArea.GetDataTable().yrm.X = chartArea.GetPlotArea().DrawBounds.X;
+						chartArea.GetDataTable().yrm.Width = chartArea.GetPlotArea().DrawBounds.Width;
 					}
 					else
 					{
-						chartArea.method_4().yrm.X = chartArea.GetPlotArea().DrawBounds.X;
-						chartArea.method_4().yrm.Y = chartArea.GetPlotArea().DrawBounds.Bottom;
-						chartArea.method_4().yrm.Width = chartArea.GetPlotArea().DrawBounds.Width;
+						chartArea.GetDataTable().yrm.X = chartArea.GetPlotArea().DrawBounds.X;
+						chartArea.GetDataTable().yrm.Y = chartArea.GetPlotArea().DrawBounds.Bottom;
+						chartArea.GetDataTable().yrm.Width = chartArea.GetPlotArea().DrawBounds.Width;
 					}
 
-					Charting.DataTables.DataTableRenderer.DrawDataTable(graphics, chartArea.method_4(), isPrimaryFixed);
+					Charting.DataTables.DataTableRenderer.DrawDataTable(graphics, chartArea.GetDataTable(), isPrimaryFixed);
 
 					if(chartArea.GetDocument().GetFill().IsTransparent())
 						chartArea.imethod_0().imethod_57(textHint);
 				}
 
 				//legend (ops--0025)
-				bool showUserAtPlotArea = chartArea.method_6().ysb;
+				bool showUserAtPlotArea = chartArea.GetLegend().ysb;
 
 				if(chartArea.IsLegendShown)
 				{
 					// The legend is antialiased only when both the chart font flag and the
 					// legend's own font flag are on.
-					if(chartArea.GetDocument().GetFill().IsTransparent() && chartArea.method_6().method_0().GetFill().IsTransparent())
+					if(chartArea.GetDocument().GetFill().IsTransparent() && chartArea.GetLegend().method_0().GetFill().IsTransparent())
 						chartArea.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 
 					if(secondarySeries.Count == 0)
@@ -482,17 +482,17 @@ namespace Charting11
 								}
 							}
 
-							cje.LegendLayout.DrawGridLegend(graphics, chartArea.method_6(), legendSeries);
+							cje.LegendLayout.DrawGridLegend(graphics, chartArea.GetLegend(), legendSeries);
 						}
 						else
-							cje.LegendLayout.DrawLegendItems(graphics, chartArea.method_6(), isPrimaryFixed, firstSeries);
+							cje.LegendLayout.DrawLegendItems(graphics, chartArea.GetLegend(), isPrimaryFixed, firstSeries);
 					}
 					else
 					{
-						cje.LegendLayout.DrawLegendItems(graphics, chartArea.method_6(), isPrimaryFixed, firstSeries);
+						cje.LegendLayout.DrawLegendItems(graphics, chartArea.GetLegend(), isPrimaryFixed, firstSeries);
 					}//spn-0016
 
-					if(chartArea.GetDocument().GetFill().IsTransparent() && chartArea.method_6().method_0().GetFill().IsTransparent())
+					if(chartArea.GetDocument().GetFill().IsTransparent() && chartArea.GetLegend().method_0().GetFill().IsTransparent())
 						chartArea.imethod_0().imethod_57(textHint);
 				}
 			}

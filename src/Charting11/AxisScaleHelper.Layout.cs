@@ -93,22 +93,22 @@ namespace Charting11
 				bool secondaryRotated = IsSpecialSeriesType(secondaryFirstSeries.GetChartType());
 				ApplyCrossingRules(area, primaryRotated, secondaryRotated);
 				bool perPointLegend = LegendLayout.RequiresPerPointLegend(area);
-				area.method_6().ysb = perPointLegend;
+				area.GetLegend().ysb = perPointLegend;
 				ApplySeriesColors(area);
 				// The working rectangle is inset by DefaultMajorDivisions on every side. A 400x300
 				// area with 5 gives (5, 5, 390, 290).
 				Rectangle rectangle = new Rectangle(DefaultMajorDivisions, DefaultMajorDivisions, area.Width - DefaultMajorDivisions * 2, area.Height - DefaultMajorDivisions * 2);
-				if (area.method_12().HasText())
+				if (area.GetTitle().HasText())
 				{
 					// The title may use up to 80% of the width and half of the height, so a 390 px
 					// wide rectangle allows 312 px.
 					SizeF titleLimit = new SizeF(rectangle.Width * 0.8f, rectangle.Height * 0.5f);
-					Size titleSize = CellTextRenderer.MeasureCellText(context, area.method_12(), titleLimit);
+					Size titleSize = CellTextRenderer.MeasureCellText(context, area.GetTitle(), titleLimit);
 					// The title is centred on the full area width, not on the inset rectangle. A
 					// 120 px title in a 400 px area gets X = 140.
-					area.method_12().GetFrameFill().yqb.X = (area.Width - titleSize.Width) / 2;
-					area.method_12().GetFrameFill().yqb.Y = DefaultMajorDivisions;
-					area.method_12().GetFrameFill().yqb.Size = titleSize;
+					area.GetTitle().GetFrameFill().yqb.X = (area.Width - titleSize.Width) / 2;
+					area.GetTitle().GetFrameFill().yqb.Y = DefaultMajorDivisions;
+					area.GetTitle().GetFrameFill().yqb.Size = titleSize;
 					rectangle.Y += titleSize.Height + DefaultMinorDivisions;
 					rectangle.Height -= titleSize.Height + DefaultMinorDivisions;
 				}
@@ -131,12 +131,12 @@ namespace Charting11
 								}
 							}
 						}
-						LegendLayout.PositionLegend(context, area.method_6(), legendSeries, ref rectangle);
+						LegendLayout.PositionLegend(context, area.GetLegend(), legendSeries, ref rectangle);
 					}
 					else
 					{
 						RebuildSeriesCollection(area);
-						LegendLayout.PositionLegendInRect(context, area.method_6(), ref rectangle);
+						LegendLayout.PositionLegendInRect(context, area.GetLegend(), ref rectangle);
 					}
 				}
 				if (area.GetPrimaryCategoryAxis().method_10().HasText())
@@ -241,7 +241,7 @@ namespace Charting11
 				// and reported outward.
 				if (!area.GetPlotArea().imethod_3())
 				{
-					area.method_28(area.GetPlotArea().GetManualBounds());
+					area.SetOuterPlot(area.GetPlotArea().GetManualBounds());
 					area.yll = area.GetPlotArea().GetManualBounds();
 					// A negative Y is clamped to 0 and the height shrinks by the same amount, so Y
 					// = -10 with Height = 200 becomes Y = 0 with Height = 190. X and Width are
@@ -304,7 +304,7 @@ namespace Charting11
 					int top = rectangle.Y - DefaultLabelPadding;
 					int newWidth = ChartMath.RoundToInt(rectangle.Width);
 					int newHeight = ChartMath.RoundToInt(rectangle.Height);
-					area.method_28(new Rectangle(left, top, newWidth, newHeight));
+					area.SetOuterPlot(new Rectangle(left, top, newWidth, newHeight));
 				}
 				// initialRect records the plot rectangle before tick labels and margins are taken
 				// from it. Each margin check below reserves only the part of a margin that is not
@@ -329,10 +329,10 @@ namespace Charting11
 						area.imethod_3().MinorTickMark = TickMarkType.None;
 						ticksRemoved = true;
 					}
-					Size dataTableSize = DataTableRenderer.MeasureDataTable(context, area.method_4(), rectangle);
-					area.method_4().SetHeaderSize(dataTableSize);
-					int dataTableHeight = DataTableRenderer.MeasureDataTableHeight(context, area.method_4(), rectangle);
-					area.method_4().SetBodyHeight(dataTableHeight);
+					Size dataTableSize = DataTableRenderer.MeasureDataTable(context, area.GetDataTable(), rectangle);
+					area.GetDataTable().SetHeaderSize(dataTableSize);
+					int dataTableHeight = DataTableRenderer.MeasureDataTableHeight(context, area.GetDataTable(), rectangle);
+					area.GetDataTable().SetBodyHeight(dataTableHeight);
 					// The data table takes its width from the left side and its height plus the
 					// extra height from the bottom. A 60x40 table with 20 extra gives X += 60,
 					// Width -= 60 and Height -= 60.
@@ -344,9 +344,9 @@ namespace Charting11
 					// bottom, and DefaultMinorDivisions more height is reserved.
 					if (hasCategoryLabels)
 					{
-						area.method_4().yrm.X = rectangle.X;
-						area.method_4().yrm.Y = rectangle.Bottom;
-						area.method_4().yrm.Width = rectangle.Width;
+						area.GetDataTable().yrm.X = rectangle.X;
+						area.GetDataTable().yrm.Y = rectangle.Bottom;
+						area.GetDataTable().yrm.Width = rectangle.Width;
 						rectangle.Height -= DefaultMinorDivisions;
 					}
 				}
@@ -723,13 +723,13 @@ namespace Charting11
 				}
 				// method_24 receives the rectangle before ArrangeAxisLabels can change it.
 				// method_8().yqb receives the rectangle after that call.
-				area.method_24(new RectangleF((float)rectangle.X, (float)rectangle.Y, (float)rectangle.Width, (float)rectangle.Height));
+				area.SetInnerPlot(new RectangleF((float)rectangle.X, (float)rectangle.Y, (float)rectangle.Width, (float)rectangle.Height));
 				if (!ChartMath.IsEmptyRectangle(rectangle))
 				{
 					ArrangeAxisLabels(context, area, firstSeries, secondaryFirstSeries, ref rectangle);
 				}
 				area.GetPlotArea().yqb = new Rectangle(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
-				LegendLayout.AlignLegendArea(area.method_6(), rectangle);
+				LegendLayout.AlignLegendArea(area.GetLegend(), rectangle);
 				if (area.GetPrimaryCategoryAxis().method_10().HasText())
 				{
 					CenterOnAxis(area.GetPrimaryCategoryAxis(), primaryRotated);

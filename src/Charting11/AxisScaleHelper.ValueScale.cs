@@ -725,7 +725,7 @@ namespace Charting11
 					format = FeatureFlags.atbh(239984);
 				}
 				string text = "";
-				value *= Math.Pow(10, (int)axis.GetDisplayUnit().vmethod_0());
+				value *= Math.Pow(10, (int)axis.GetDisplayUnit().GetUnit());
 				if (useSourceFormat)
 					text = DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), value, format, linked);
 				else

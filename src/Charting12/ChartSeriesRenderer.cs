@@ -1531,7 +1531,7 @@ namespace Charting12
                     {
                         seriesPosition = (sortedSeries.Count - 1) - seriesPosition;
                     }
-                    if (chartLayout.method_11().IsPlotOrderReversed)
+                    if (chartLayout.GetSeriesAxis().IsPlotOrderReversed)
                     {
                         seriesPosition = (sortedSeries.Count - 1) - seriesPosition;
                     }
@@ -1667,7 +1667,7 @@ namespace Charting12
                     {
                         seriesPosition = (sortedSeries.Count - 1) - seriesPosition;
                     }
-                    if (chartLayout.method_11().IsPlotOrderReversed)
+                    if (chartLayout.GetSeriesAxis().IsPlotOrderReversed)
                     {
                         seriesPosition = (sortedSeries.Count - 1) - seriesPosition;
                     }
@@ -1818,7 +1818,7 @@ namespace Charting12
                     {
                         seriesPosition = (sortedSeries.Count - 1) - seriesPosition;
                     }
-                    if (chartLayout.method_11().IsPlotOrderReversed)
+                    if (chartLayout.GetSeriesAxis().IsPlotOrderReversed)
                     {
                         seriesPosition = (sortedSeries.Count - 1) - seriesPosition;
                     }
@@ -1936,7 +1936,7 @@ namespace Charting12
                     {
                         seriesPosition = (sortedSeries.Count - 1) - seriesPosition;
                     }
-                    if (chartLayout.method_11().IsPlotOrderReversed)
+                    if (chartLayout.GetSeriesAxis().IsPlotOrderReversed)
                     {
                         seriesPosition = (sortedSeries.Count - 1) - seriesPosition;
                     }
@@ -2661,7 +2661,7 @@ namespace Charting12
         private static PointF[] GetDepthEdgePoints(l.ChartArea chartLayout, float x, float width, float y, Graphics2.RenderContext context)
         {
             PointF[] points = new PointF[2];
-            float center = chartLayout.GetPlotLayout().method_2();
+            float center = chartLayout.GetPlotLayout().GetRight();
             float offset;
             if (x <= center)
             {

@@ -673,7 +673,7 @@ namespace Charting16
 						double stackedValue = segmentValue;
 						int stackIndex = seriesPosition;
 						// Points for which aazc returns false are neither drawn nor labelled.
-						if(cok.MathHelper.aazc(ref segmentValue,out stackedValue,seriesOrder,stackIndex,pointIndex,valueAxis.MaxValue,valueAxis.MinValue))
+						if(cok.MathHelper.StackValue(ref segmentValue,out stackedValue,seriesOrder,stackIndex,pointIndex,valueAxis.MaxValue,valueAxis.MinValue))
 						{
 							// For sign cases 1 and 2 the first segment is measured from the
 							// baseline rather than from zero.
@@ -801,7 +801,7 @@ namespace Charting16
 					{
 						double segmentValue = dataPoint.YValue;
 						double stackedValue = segmentValue;
-						if(cok.MathHelper.aazc(ref segmentValue,out stackedValue,seriesOrder,stackIndex,pointIndex,valueAxis.MaxValue,valueAxis.MinValue))
+						if(cok.MathHelper.StackValue(ref segmentValue,out stackedValue,seriesOrder,stackIndex,pointIndex,valueAxis.MaxValue,valueAxis.MinValue))
 						{
 							if(signCase ==1 && seriesPosition==0)
 								segmentValue = segmentValue - baseline;
@@ -922,7 +922,7 @@ namespace Charting16
 						{
 							double segmentValue = dataPoint.YValue;
 							double stackedValue = segmentValue;
-							if(cok.MathHelper.aaze(ref segmentValue,out stackedValue,seriesOrder,stackIndex,pointIndex,valueAxis,categoryTotal))
+							if(cok.MathHelper.StackPercentValue(ref segmentValue,out stackedValue,seriesOrder,stackIndex,pointIndex,valueAxis,categoryTotal))
 							{
 								// Segment share in percent, scaled to the value range. Example: 25
 								// of a total of 200 is 12.5%; on an axis from 0 to 100 with aapa()

@@ -390,9 +390,9 @@ namespace Charting16
             }
             // The rectangle is stored in whole pixels before the label is drawn from the point's
             // stored bounds.
-            dataLabel.GetPoint().aamg = new Rectangle(cok.MathHelper.Round(x), cok.MathHelper.Round(y), cok.MathHelper.Ceiling(labelSize.Width), cok.MathHelper.Ceiling(labelSize.Height));
-            dataLabel.GetPoint().aana();
-            Charting.Labels3.DataLabelRenderer.DrawLabel(context, axis, seriesCollection, seriesIndex, pointIndex, dataLabel.GetPoint().aamf);
+            dataLabel.GetPoint().layoutBounds = new Rectangle(cok.MathHelper.Round(x), cok.MathHelper.Round(y), cok.MathHelper.Ceiling(labelSize.Width), cok.MathHelper.Ceiling(labelSize.Height));
+            dataLabel.GetPoint().ApplyLayoutBounds();
+            Charting.Labels3.DataLabelRenderer.DrawLabel(context, axis, seriesCollection, seriesIndex, pointIndex, dataLabel.GetPoint().drawBounds);
         }
 
         internal static void PositionDataLabels(Graphics2.RenderContext context, ChartModel2.ChartArea chartArea, ArrayList labelInfos)
@@ -404,7 +404,7 @@ namespace Charting16
                 int pointIndex = (int)info[1];
                 PointF anchor = (PointF)info[2];
                 Charting18.Axis axis = (Charting18.Axis)info[3];
-                int maxLabelWidth = (int)(chartArea.Width * cok.MathHelper.aayn);
+                int maxLabelWidth = (int)(chartArea.Width * cok.MathHelper.MaxLabelWidthRatio);
                 PositionDataLabel(context, axis, seriesIndex, pointIndex, anchor, maxLabelWidth);
             }
         }

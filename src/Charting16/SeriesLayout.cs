@@ -437,7 +437,7 @@ namespace Charting16
                 RectangleF rect = (RectangleF)point[2];
                 Axis axis = (Axis)point[3];
                 bool direction = (bool)point[4];
-                int maxLabelWidth = (int)(area.Width * MathHelper.aayn);
+                int maxLabelWidth = (int)(area.Width * MathHelper.MaxLabelWidthRatio);
 
                 DrawDataLabel(context, axis, seriesIndex, pointIndex, rect, direction, maxLabelWidth);
             }
@@ -509,9 +509,9 @@ namespace Charting16
                     if (yPos + DataLabelRenderer.LabelPadding + labelSize.Height > rect.Bottom) yPos -= yPos + DataLabelRenderer.LabelPadding + labelSize.Height - rect.Bottom;
                 }
                 else if (yPos < rect.Y) yPos += rect.Y - yPos;
-            label.GetPoint().aamg = new Rectangle(MathHelper.Round(xPos), MathHelper.Round(yPos), MathHelper.Ceiling(labelSize.Width), MathHelper.Ceiling(labelSize.Height));
-            label.GetPoint().aana();
-            DataLabelRenderer.DrawLabel(context, axis, seriesCollection, seriesIndex, pointIndex, label.GetPoint().aamf);
+            label.GetPoint().layoutBounds = new Rectangle(MathHelper.Round(xPos), MathHelper.Round(yPos), MathHelper.Ceiling(labelSize.Width), MathHelper.Ceiling(labelSize.Height));
+            label.GetPoint().ApplyLayoutBounds();
+            DataLabelRenderer.DrawLabel(context, axis, seriesCollection, seriesIndex, pointIndex, label.GetPoint().drawBounds);
         }
 
         internal static void DrawSeriesLine(RenderContext context, Series2 series, ArrayList areaPoints, Rectangle chartRect)
@@ -736,7 +736,7 @@ namespace Charting16
         {
             Pen pen = null;
             GraphicsPath path = new GraphicsPath();
-            PointF[] curvePoints = MathHelper.aazb(points);
+            PointF[] curvePoints = MathHelper.ToPointArray(points);
             if (curvePoints.Length > 1)
             {
                 path.AddCurve(curvePoints);
@@ -854,8 +854,8 @@ namespace Charting16
                     if (points[i].Y < minY) minY = points[i].Y;
                     if (points[i].Y > maxY) maxY = points[i].Y;
                 }
-            int compareWidthPoints = MathHelper.aaza(maxX - minX);
-            int compareHeightPoints = MathHelper.aaza(maxY - minY);
+            int compareWidthPoints = MathHelper.GetWholeDigits(maxX - minX);
+            int compareHeightPoints = MathHelper.GetWholeDigits(maxY - minY);
             int compareWidthHeight = (compareWidthPoints > compareHeightPoints) ? compareWidthPoints : compareHeightPoints;
             // Large spans cut the tension by powers of ten. For example, an aaza() result of 6
             // turns 0.3 into 0.003.

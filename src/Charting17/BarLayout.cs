@@ -390,16 +390,16 @@ namespace Charting17
 
             // The label bounds are stored in whole pixels. They and the outward flag are set on
             // the point before aana and the draw call run.
-            label.GetPoint().aamg =
+            label.GetPoint().layoutBounds =
                 new Rectangle(cok.MathHelper.Round(x), cok.MathHelper.Round(y), cok.MathHelper.Ceiling(size.Width),
                     cok.MathHelper.Ceiling(size.Height));
 
-            label.GetPoint().method_18(outward);
+            label.GetPoint().SetOutward(outward);
 
-            label.GetPoint().aana();
+            label.GetPoint().ApplyLayoutBounds();
 
             Charting.Labels3.DataLabelRenderer.DrawLabel(context, axis, allSeries, seriesIndex, pointIndex,
-                label.GetPoint().aamf);
+                label.GetPoint().drawBounds);
         }
 
         /// <summary>
@@ -1881,7 +1881,7 @@ namespace Charting17
                         double stackedEnd;
                         // aazc can change value and yields the stack end. When it returns false,
                         // the point gets no shape and no label.
-                        if (cok.MathHelper.aazc(ref value, out stackedEnd, ordered, orderIndex, pointIndex,
+                        if (cok.MathHelper.StackValue(ref value, out stackedEnd, ordered, orderIndex, pointIndex,
                             valueAxis.MaxValue, valueAxis.MinValue))
                         {
                             float length = (float) value / (float) (valueAxis.MaxValue - valueAxis.MinValue) *
@@ -2019,7 +2019,7 @@ namespace Charting17
                         double value = point.YValue;
                         double stackedEnd;
 
-                        if (cok.MathHelper.aazc(ref value, out stackedEnd, ordered, orderIndex, pointIndex,
+                        if (cok.MathHelper.StackValue(ref value, out stackedEnd, ordered, orderIndex, pointIndex,
                             valueAxis.MaxValue, valueAxis.MinValue))
                         {
                             float length = (float) value / (float) (valueAxis.MaxValue - valueAxis.MinValue) *
@@ -2153,7 +2153,7 @@ namespace Charting17
                             double value = point.YValue,
                                 stackedEnd = value;
 
-                            if (cok.MathHelper.aaze(ref value, out stackedEnd, ordered, orderIndex, pointIndex,
+                            if (cok.MathHelper.StackPercentValue(ref value, out stackedEnd, ordered, orderIndex, pointIndex,
                                 valueAxis, total))
                             {
                                 // Example: value 25 of total 50, axis 0 to 100 and aaow 400 give
@@ -2294,7 +2294,7 @@ namespace Charting17
                         double value = point.YValue,
                             stackedEnd = value;
 
-                        if (cok.MathHelper.aaze(ref value, out stackedEnd, ordered, orderIndex, pointIndex, valueAxis,
+                        if (cok.MathHelper.StackPercentValue(ref value, out stackedEnd, ordered, orderIndex, pointIndex, valueAxis,
                             total))
                         {
                             float length = (float) value * 100 / (float) total /

@@ -165,7 +165,7 @@ namespace Charting18
 			minorGridLines = new Canvas2.LineFormat(area, bjn.LineKind.None);
 			tickLabels = new bpo.LabelStyle(this, area.Font, area.FontColor);
 			title = new gf.ChartTitle(area, this);
-			title.method_0().Font = new Font(area.Font, FontStyle.Bold);
+			title.GetFrameStyle().Font = new Font(area.Font, FontStyle.Bold);
 			displayUnit = new aox.LabelLayout(area, this);
 			gridLines = new ArrayList();
 			switch (type)

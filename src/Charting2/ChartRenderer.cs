@@ -174,15 +174,15 @@ namespace Charting2
                 // RotatedGroup and is not clipped. Render emits RotatedGroup inside LineGroup.
                 if (Rotation != 0 && MIsDrawingContours)
                 {
-                    foreach (xe.BoundedShape path in gradient) graphicsPath.pqp(path);
-                    RotatedGroup.pqp(ApplyObliqueShear(graphicsPath, BoxLeft, BoxTop + BoxHeight));
+                    foreach (xe.BoundedShape path in gradient) graphicsPath.AddChild(path);
+                    RotatedGroup.AddChild(ApplyObliqueShear(graphicsPath, BoxLeft, BoxTop + BoxHeight));
                     return;
                 }
-                if (NoClip) graphicsPath.method_4(null); else graphicsPath.method_4(new Geometry5.RectRegion(rectangle));
-                graphicsPath.vmethod_2(new xe.BoundedShape(rectangle));
+                if (NoClip) graphicsPath.SetRegion(null); else graphicsPath.SetRegion(new Geometry5.RectRegion(rectangle));
+                graphicsPath.SetClip(new xe.BoundedShape(rectangle));
                 foreach (xe.BoundedShape fillPath in gradient)
-                    graphicsPath.pqp(fillPath);
-                ForegroundGroup.pqp(graphicsPath);
+                    graphicsPath.AddChild(fillPath);
+                ForegroundGroup.AddChild(graphicsPath);
             }
         }
 
@@ -221,7 +221,7 @@ namespace Charting2
         /// <param name="TranslateY">Y koordinata pomeraja.</param>
         internal zw.DrawingGroup ApplyObliqueShear(zw.DrawingGroup path, float TranslateX, float TranslateY)
         {
-            if (path.imethod_0() == null) path.vmethod_1(new Matrix());
+            if (path.imethod_0() == null) path.SetTransform(new Matrix());
             // The shear factor is the cotangent of -Rotation in radians: -1 for 45 degrees,
             // practically 0 for 90. Rotation 0 would give infinity, and every caller checks
             // Rotation != 0 first.
@@ -232,8 +232,8 @@ namespace Charting2
             // Translating by -num × TranslateY cancels the shear on the line y = TranslateY, so
             // points there keep their x. Callers pass the box bottom. Example: factor -1, bottom
             // at 100: a point at y = 80 moves right by 20.
-            graphicsPath.vmethod_1(new Matrix(1F, 0F, 0F, 1F, -num * TranslateY, 0F));
-            graphicsPath.pqp(path);
+            graphicsPath.SetTransform(new Matrix(1F, 0F, 0F, 1F, -num * TranslateY, 0F));
+            graphicsPath.AddChild(path);
             return graphicsPath;
         }
         /// <summary>
@@ -250,18 +250,18 @@ namespace Charting2
                 if (color.R == 255 && color.G == 255 && color.B == 255 || FillColor.IsEmpty) return;
                 // The filled area is the full box plus 0.15 on width and height. The clip below
                 // uses the rectangle passed in.
-                bridgeGraphicsPath = xe.BoundedShape.psy(new RectangleF(BoxLeft, BoxTop, BoxWidth + 0.15F, BoxHeight + 0.15F));
+                bridgeGraphicsPath = xe.BoundedShape.CreateRectangle(new RectangleF(BoxLeft, BoxTop, BoxWidth + 0.15F, BoxHeight + 0.15F));
                 color = Color.FromArgb(255, FillColor);
-                bridgeGraphicsPath.method_3(GetBrush(color));
+                bridgeGraphicsPath.SetBrush(GetBrush(color));
                 zw.DrawingGroup graphicsPath = new zw.DrawingGroup();
-                graphicsPath.pqp(bridgeGraphicsPath);
+                graphicsPath.AddChild(bridgeGraphicsPath);
                 if (Rotation != 0 && MIsDrawingContours)
                 {
-                    RotatedGroup.pqp(ApplyObliqueShear(graphicsPath, BoxLeft, BoxTop + BoxHeight));
+                    RotatedGroup.AddChild(ApplyObliqueShear(graphicsPath, BoxLeft, BoxTop + BoxHeight));
                     return;
                 }
-                if (NoClip) graphicsPath.method_4(null); else graphicsPath.method_4(new Geometry5.RectRegion(rectangle));
-                ForegroundGroup.pqp(graphicsPath);
+                if (NoClip) graphicsPath.SetRegion(null); else graphicsPath.SetRegion(new Geometry5.RectRegion(rectangle));
+                ForegroundGroup.AddChild(graphicsPath);
             }
         }
         /// <summary>
@@ -272,23 +272,23 @@ namespace Charting2
         {
             if (Config2.FeatureFlags.atbg(5532))
             {
-                xe.BoundedShape bridgeGraphicsPath = xe.BoundedShape.psy(rectangle);
+                xe.BoundedShape bridgeGraphicsPath = xe.BoundedShape.CreateRectangle(rectangle);
                 HatchStyle style = Rendering3.DrawingHelpers.GetHatchStyle(Series.GetStyle().FillPattern());
                 Color backColor = Color.FromArgb(255, Series.GetStyle().BackgroundColor());
                 Color color = Color.FromArgb(255, Series.GetStyle().ForegroundColor());
                 if (Series.GetStyle().ForegroundValue.IsAutomatic()) color = Color.White;
                 // Hatch brushes are built on every call; they do not come from the shared cache.
                 Brush brush = new HatchBrush(style, backColor, color);
-                bridgeGraphicsPath.method_3(brush);
+                bridgeGraphicsPath.SetBrush(brush);
                 zw.DrawingGroup graphicsPath = new zw.DrawingGroup();
-                graphicsPath.pqp(bridgeGraphicsPath);
+                graphicsPath.AddChild(bridgeGraphicsPath);
                 if (Rotation != 0 && MIsDrawingContours)
                 {
-                    RotatedGroup.pqp(ApplyObliqueShear(graphicsPath, BoxLeft, BoxTop + BoxHeight));
+                    RotatedGroup.AddChild(ApplyObliqueShear(graphicsPath, BoxLeft, BoxTop + BoxHeight));
                     return;
                 }
-                if (NoClip) graphicsPath.method_4(null); else graphicsPath.method_4(new Geometry5.RectRegion(rectangle));
-                ForegroundGroup.pqp(graphicsPath);
+                if (NoClip) graphicsPath.SetRegion(null); else graphicsPath.SetRegion(new Geometry5.RectRegion(rectangle));
+                ForegroundGroup.AddChild(graphicsPath);
             }
         }
         /// <summary>
@@ -345,18 +345,18 @@ namespace Charting2
             // Grid lines run after DrawDataCells has filled EdgeMap, which is what lets inner grid
             // lines yield to recorded cell borders.
             if (DataSource.SheetObjects().vnx()) DrawCellBorders(x, y);
-            LineGroup.pqp(RotatedGroup);
+            LineGroup.AddChild(RotatedGroup);
             // Stored edges are added after RotatedGroup. Hashtable order is unspecified, so
             // overlapping stored edges have no defined stacking order.
             foreach (object key in EdgeMap.Keys)
             {
                 ll.DrawItem item = (ll.DrawItem)EdgeMap[key];
-                if (item != null && !ReferenceEquals(item, MPlaceholder)) LineGroup.pqp(item);
+                if (item != null && !ReferenceEquals(item, MPlaceholder)) LineGroup.AddChild(item);
             }
             // Resetting the contour flag and clearing EdgeMap makes the next range start with no
             // edges from this one.
             MIsDrawingContours = false;
-            OutputGroup.pqp(LineGroup);
+            OutputGroup.AddChild(LineGroup);
             EdgeMap.Clear();
         }
 
@@ -364,12 +364,12 @@ namespace Charting2
         {
             // Stacking in OutputGroup follows the order in which EmitBackground, Render,
             // EmitForeground and FlushPendingShapes are called.
-            OutputGroup.pqp(ForegroundGroup);
+            OutputGroup.AddChild(ForegroundGroup);
         }
 
         internal void EmitBackground()
         {
-            OutputGroup.pqp(BackgroundGroup);
+            OutputGroup.AddChild(BackgroundGroup);
         }
         /// <summary>
         /// Crta ivice za sve celije u opsegu.
@@ -885,11 +885,11 @@ namespace Charting2
 
                         cornerEnd = Tiling.AutoTileResolver.ResolveCornerWeight(DataSource, row, column, row, column - 1, atl.BorderEdge.Bottom, row + Series.GetRowSpan(), column, atl.BorderEdge.Left) * (float)Scales[1];
 
-                        p0 = xe.BoundedShape.psz(new PointF(x - lineWidth2, y + secondaryStart), new PointF(x - lineWidth2, y + height - secondaryEnd));
+                        p0 = xe.BoundedShape.CreateLine(new PointF(x - lineWidth2, y + secondaryStart), new PointF(x - lineWidth2, y + height - secondaryEnd));
 
-                        p1 = xe.BoundedShape.psz(new PointF(x + lineWidth2, y + primaryStart), new PointF(x + lineWidth2, y + height - primaryEnd));
+                        p1 = xe.BoundedShape.CreateLine(new PointF(x + lineWidth2, y + primaryStart), new PointF(x + lineWidth2, y + height - primaryEnd));
 
-                        p2 = xe.BoundedShape.psz(new PointF(x, y + cornerStart), new PointF(x, y + height - cornerEnd));
+                        p2 = xe.BoundedShape.CreateLine(new PointF(x, y + cornerStart), new PointF(x, y + height - cornerEnd));
 
                         break;
                     case 1:
@@ -912,11 +912,11 @@ namespace Charting2
 
                         cornerEnd = Tiling.AutoTileResolver.ResolveCornerWeight(DataSource, row, column, row - 1, column, atl.BorderEdge.Right, row, column + Series.GetColumnSpan(), atl.BorderEdge.Top) * (float)Scales[0];
 
-                        p0 = xe.BoundedShape.psz(new PointF(x + primaryStart, y + lineWidth2), new PointF(x + width - primaryEnd, y + lineWidth2));
+                        p0 = xe.BoundedShape.CreateLine(new PointF(x + primaryStart, y + lineWidth2), new PointF(x + width - primaryEnd, y + lineWidth2));
 
-                        p1 = xe.BoundedShape.psz(new PointF(x + secondaryStart, y - lineWidth2), new PointF(x + width - secondaryEnd, y - lineWidth2));
+                        p1 = xe.BoundedShape.CreateLine(new PointF(x + secondaryStart, y - lineWidth2), new PointF(x + width - secondaryEnd, y - lineWidth2));
 
-                        p2 = xe.BoundedShape.psz(new PointF(x + cornerStart, y), new PointF(x + width - cornerEnd, y));
+                        p2 = xe.BoundedShape.CreateLine(new PointF(x + cornerStart, y), new PointF(x + width - cornerEnd, y));
 
                         break;
                     case 2:
@@ -946,11 +946,11 @@ namespace Charting2
 
                         cornerEnd = Tiling.AutoTileResolver.ResolveCornerWeight(DataSource, endRow, endColumn, endRow, endColumn + 1, atl.BorderEdge.Bottom, endRow + 1, endColumn, atl.BorderEdge.Right) * (float)Scales[1];
 
-                        p0 = xe.BoundedShape.psz(new PointF(x - lineWidth2 + width, y + secondaryStart), new PointF(x - lineWidth2 + width, y + height - secondaryEnd));
+                        p0 = xe.BoundedShape.CreateLine(new PointF(x - lineWidth2 + width, y + secondaryStart), new PointF(x - lineWidth2 + width, y + height - secondaryEnd));
 
-                        p1 = xe.BoundedShape.psz(new PointF(x + lineWidth2 + width, y + primaryStart), new PointF(x + lineWidth2 + width, y + height - primaryEnd));
+                        p1 = xe.BoundedShape.CreateLine(new PointF(x + lineWidth2 + width, y + primaryStart), new PointF(x + lineWidth2 + width, y + height - primaryEnd));
 
-                        p2 = xe.BoundedShape.psz(new PointF(x + width, y + cornerStart), new PointF(x + width, y + height - cornerEnd));
+                        p2 = xe.BoundedShape.CreateLine(new PointF(x + width, y + cornerStart), new PointF(x + width, y + height - cornerEnd));
 
                         break;
                     case 3:
@@ -976,29 +976,29 @@ namespace Charting2
 
                         cornerEnd = Tiling.AutoTileResolver.ResolveCornerWeight(DataSource, endRow, endColumn, endRow + 1, endColumn, atl.BorderEdge.Right, endRow, endColumn + Series.GetColumnSpan(), atl.BorderEdge.Bottom) * (float)Scales[0];
 
-                        p0 = xe.BoundedShape.psz(new PointF(x + primaryStart, y + height - lineWidth2), new PointF(x + width - primaryEnd, y + height - lineWidth2));
+                        p0 = xe.BoundedShape.CreateLine(new PointF(x + primaryStart, y + height - lineWidth2), new PointF(x + width - primaryEnd, y + height - lineWidth2));
 
-                        p1 = xe.BoundedShape.psz(new PointF(x + secondaryStart, y + height + lineWidth2), new PointF(x + width - secondaryEnd, y + height + lineWidth2));
+                        p1 = xe.BoundedShape.CreateLine(new PointF(x + secondaryStart, y + height + lineWidth2), new PointF(x + width - secondaryEnd, y + height + lineWidth2));
 
-                        p2 = xe.BoundedShape.psz(new PointF(x + cornerStart, y + height), new PointF(x + width - cornerEnd, y + height));
+                        p2 = xe.BoundedShape.CreateLine(new PointF(x + cornerStart, y + height), new PointF(x + width - cornerEnd, y + height));
 
                         break;
                 }
                 // Both outer strokes share the styled pen. The middle stroke uses its own
                 // flat-capped white pen, which paints over whatever lies beneath it.
-                p0.psr = pen;
+                p0.outlinePen = pen;
 
-                p1.psr = pen;
+                p1.outlinePen = pen;
 
                 Pens.PenSettings myPen = new Pens.PenSettings(Color.White, lineWidth);
 
                 myPen.SetCaps(LineCap.Flat, LineCap.Flat, DashCap.Flat);
 
-                p2.psr = myPen;
+                p2.outlinePen = myPen;
 
-                perPoint.pqp(p0);
-                perPoint.pqp(p1);
-                perPoint.pqp(p2);
+                perPoint.AddChild(p0);
+                perPoint.AddChild(p1);
+                perPoint.AddChild(p2);
 
                 // Deferred double borders are added later by Render from EdgeMap.
                 if (!immediate)
@@ -1006,7 +1006,7 @@ namespace Charting2
                     return;
                 }
 
-                group.pqp(perPoint);
+                group.AddChild(perPoint);
                 return;
             }
 
@@ -1082,7 +1082,7 @@ namespace Charting2
             if (pos != null)
             {
                 pos.Stroke = pen;
-                if (immediate) group.pqp(pos);
+                if (immediate) group.AddChild(pos);
             }
         }
 
@@ -1107,7 +1107,7 @@ namespace Charting2
                     zw.DrawingGroup graphicsPath11 = new zw.DrawingGroup();
                     float num11 = (float)(-Rotation * 0.017453292519943295);
                     float num2 = (float)(1d / Math.Tan(num11));
-                    graphicsPath11.vmethod_1(new Matrix());
+                    graphicsPath11.SetTransform(new Matrix());
                     graphicsPath11.imethod_0().Shear(num2, 0F);
                     // The slot index is used as the side: 0 left, 1 top, 2 right, 3 bottom, 4
                     // diagonal up, 5 diagonal down. Null slots are skipped by DrawEdge.
@@ -1119,13 +1119,13 @@ namespace Charting2
                         DrawEdge(graphicsPath11, hhh, item, v1, v2, 0, 0, width, height, true);
                     }
                     zw.DrawingGroup graphicsPath2 = new zw.DrawingGroup();
-                    graphicsPath2.pqp(graphicsPath11);
+                    graphicsPath2.AddChild(graphicsPath11);
                     // Edges are drawn at the origin and sheared. The translation adds height /
                     // tan(Rotation) to x, which cancels the shear at y = height, so the
                     // bottom-left corner lands at (x, y + height). Example: Rotation 45, height
                     // 20: the shear moves the bottom by -20 and the translation adds 20 back.
-                    graphicsPath2.vmethod_1(new Matrix(1F, 0F, 0F, 1F, x + height / (float)Math.Tan(Rotation / 180 * 3.141592653589793), y));
-                    RotatedGroup.pqp(graphicsPath2);
+                    graphicsPath2.SetTransform(new Matrix(1F, 0F, 0F, 1F, x + height / (float)Math.Tan(Rotation / 180 * 3.141592653589793), y));
+                    RotatedGroup.AddChild(graphicsPath2);
                     return;
                 }
                 foreach (ArrayList item2 in pp)
@@ -1232,7 +1232,7 @@ namespace Charting2
             float num = 0F;
             float num2 = 0F;
             double num4 = Rotation / 180 * 3.141592653589793;
-            path.vmethod_1(null);
+            path.SetTransform(null);
             // Rotations within float.Epsilon of zero count as none and leave the path without a
             // matrix, so unrotated text is placed by ApplyRotationTransform alone.
             if (!(Rotation < -1E-45F) && !(Rotation > float.Epsilon)) return;
@@ -1309,7 +1309,7 @@ namespace Charting2
 
             // The scale comes first and the translation is appended, so the offset is not scaled
             // by FitScale.
-            path.vmethod_1(new Matrix(1F * FitScale, 0F, 0F, 1F * FitScale, 0F, 0F));
+            path.SetTransform(new Matrix(1F * FitScale, 0F, 0F, 1F * FitScale, 0F, 0F));
 
             path.imethod_0().Translate(num, num2, MatrixOrder.Append);
         }
@@ -1322,14 +1322,14 @@ namespace Charting2
         {
             if (Config2.FeatureFlags.atbg(5568))
             {
-                path.vmethod_1(null);
+                path.SetTransform(null);
                 if (!(Rotation < -1E-45F) && Rotation <= float.Epsilon)
                 {
                     // Unrotated text is shrunk again against the box minus 2, and ObtainMinScale
                     // takes 2 more from the width. Example: a 50-point box allows 46 points of
                     // text.
                     if (Series.GetStyle().ShrinkToFit()) if (TextBounds.Width > BoxWidth || TextBounds.Height > BoxHeight) FitScale = ObtainMinScale(BoxWidth - 2, BoxHeight - 2, TextBounds.Width, TextBounds.Height);
-                    path.vmethod_1(new Matrix(1F * FitScale, 0F, 0F, 1F * FitScale, 0F, 0F));
+                    path.SetTransform(new Matrix(1F * FitScale, 0F, 0F, 1F * FitScale, 0F, 0F));
                     // Puts the group's origin at the bottom-left of TextBounds.
                     path.imethod_0().Translate(TextBounds.Left, TextBounds.Bottom, MatrixOrder.Append);
                     return;
@@ -1338,7 +1338,7 @@ namespace Charting2
                 // turns a positive Rotation counterclockwise on the page. The rotation is about
                 // the origin, and ApplyTextTransform places the result.
                 float num = -Rotation;
-                path.vmethod_1(new Matrix(1F * FitScale, 0F, 0F, 1F * FitScale, 0F, 0F));
+                path.SetTransform(new Matrix(1F * FitScale, 0F, 0F, 1F * FitScale, 0F, 0F));
                 path.imethod_0().RotateAt(num, new PointF(0F, 0F));
             }
         }
@@ -1422,7 +1422,7 @@ namespace Charting2
                 if (flag)
                 {
                     rn.TextBlock textBlock = new rn.TextBlock();
-                    textBlock.tjm(Entries);
+                    textBlock.ReorderRuns(Entries);
                 }
 
                 // Right-aligned dates and numbers without Arabic runs are split per character;
@@ -1457,7 +1457,7 @@ namespace Charting2
                 {
                     boundedLabelShape = new Labels2.LabeledRect(TextBounds, pendingLabelText);
 
-                    BackgroundGroup.pqp(boundedLabelShape);
+                    BackgroundGroup.AddChild(boundedLabelShape);
 
                     HasPendingLabel = false;
                 }
@@ -1470,7 +1470,7 @@ namespace Charting2
 
                 ApplyTextTransform(graphicsPath);
 
-                graphicsPath.pqp(TextGroup);
+                graphicsPath.AddChild(TextGroup);
 
                 float num = 0f;
                 float num2 = 0f;
@@ -1486,18 +1486,18 @@ namespace Charting2
 
                 // Only unrotated and ±90 text is clipped. Other angles go to BackgroundGroup
                 // unclipped.
-                if (NoClip) graphicsPath.method_4(null); else if (Rotation == 0 || Rotation == 90 || Rotation == -90) graphicsPath.method_4(new Geometry5.RectRegion(rectangle));
+                if (NoClip) graphicsPath.SetRegion(null); else if (Rotation == 0 || Rotation == 90 || Rotation == -90) graphicsPath.SetRegion(new Geometry5.RectRegion(rectangle));
 
                 if (Rotation != 0 && Rotation != 90 && Rotation != -90)
                 {
-                    BackgroundGroup.pqp(graphicsPath);
+                    BackgroundGroup.AddChild(graphicsPath);
                     return;
                 }
 
                 zw.DrawingGroup graphicsPath2 = new zw.DrawingGroup();
-                graphicsPath2.vmethod_2(new xe.BoundedShape(rectangle));
-                graphicsPath2.pqp(graphicsPath);
-                BackgroundGroup.pqp(graphicsPath2);
+                graphicsPath2.SetClip(new xe.BoundedShape(rectangle));
+                graphicsPath2.AddChild(graphicsPath);
+                BackgroundGroup.AddChild(graphicsPath2);
             }
         }
         /// <summary>
@@ -1514,7 +1514,7 @@ namespace Charting2
         /// Dodaje objekat u grupu dodatnih objekata.
         /// </summary>
         /// <param name="ptp">Objekat za crtanje.</param>
-        public void AddOverlayItem(ll.DrawItem ptp) { OverlayGroup.pqp(ptp); }
+        public void AddOverlayItem(ll.DrawItem ptp) { OverlayGroup.AddChild(ptp); }
         /// <summary>
         /// Ucitava sliku.
         /// </summary>
@@ -1530,13 +1530,13 @@ namespace Charting2
             {
                 if (NoClip)
                 {
-                    OverlayGroup.method_4(null);
+                    OverlayGroup.SetRegion(null);
                     return;
                 }
-                OverlayGroup.method_4(new Geometry5.RectRegion(rectangleF));
+                OverlayGroup.SetRegion(new Geometry5.RectRegion(rectangleF));
                 return;
             }
-            OverlayGroup.pqp(image);
+            OverlayGroup.AddChild(image);
         }
         /// <summary>
         /// Prebacuje slike koje cekaju u izlaznu grupu.
@@ -1548,11 +1548,11 @@ namespace Charting2
             {
                 zw.DrawingGroup graphicsPath = new zw.DrawingGroup();
                 Images.ImageElement image = (Images.ImageElement)MPendingImages.GetValueAt(i);
-                graphicsPath.pqp(image);
-                graphicsPath.vmethod_2(image.context);
-                OverlayGroup.pqp(graphicsPath);
+                graphicsPath.AddChild(image);
+                graphicsPath.SetClip(image.context);
+                OverlayGroup.AddChild(graphicsPath);
             }
-            OutputGroup.pqp(OverlayGroup);
+            OutputGroup.AddChild(OverlayGroup);
             // A new map ensures each image is emitted only once.
             MPendingImages = new Collections5.SortedIntMap();
         }
@@ -1575,7 +1575,7 @@ namespace Charting2
                         zw.DrawingGroup graphicsPath = renderer.Render(rect, Scales, Series.GetVerticalAlignment());
                         if (graphicsPath != null)
                         {
-                            ForegroundGroup.pqp(graphicsPath);
+                            ForegroundGroup.AddChild(graphicsPath);
                             // Clearing Series.method_36() also switches off the sheared border
                             // path in DrawEdges, which needs that list to be non-empty.
                             if (!renderer.CanRender() && Series.GetRuns() != null) Series.GetRuns().Clear();

@@ -178,7 +178,7 @@ namespace Charting21
             }
 
             // Fit the bounds and draw the pie.
-            Rectangle bounds = area.GetLayout().aamg;
+            Rectangle bounds = area.GetLayout().layoutBounds;
             // This must run before the renderer is built, because the renderer takes the fitted
             // bounds. It also stores the depth ratio on the area.
             FitToElevation(ref bounds, area);
@@ -186,9 +186,9 @@ namespace Charting21
             // The renderer is disposed once drawing ends, even if a call throws.
             using (iw.PieChartRenderer renderer = new iw.PieChartRenderer(bounds.X, bounds.Y, bounds.Width, bounds.Height, values, colors, area.method_25(), labels, points))
             {
-                renderer.abul(series);
-                renderer.abum(context);
-                renderer.vmethod_0(context);
+                renderer.SetSeries(series);
+                renderer.LayoutSlices(context);
+                renderer.Draw(context);
             }
         }
 

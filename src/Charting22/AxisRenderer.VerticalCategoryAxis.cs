@@ -421,27 +421,27 @@ namespace Charting22
                     // The display-unit label sits on the far side of the tick labels from the
                     // plot, below them here and above them in the other cases. It is always
                     // right-aligned to bounds.Right.
-                    displayUnitLabel.GetLabel().aamg.Y = (int)(labelY + axis.layoutY);
+                    displayUnitLabel.GetLabel().layoutBounds.Y = (int)(labelY + axis.layoutY);
                 }
                 else if (axis.labelOffset == 2)
                 {
                     labelY = bounds.Y - labelGap - axis.layoutY;
-                    displayUnitLabel.GetLabel().aamg.Y = (int)labelY - displayUnitLabel.GetLabel().aamg.Height;
+                    displayUnitLabel.GetLabel().layoutBounds.Y = (int)labelY - displayUnitLabel.GetLabel().layoutBounds.Height;
                 }
                 else if (axis.labelOffset == 3)
                 {
                     if (isOpposite)
                     {
                         labelY = axisY - labelGap - axis.layoutY;
-                        displayUnitLabel.GetLabel().aamg.Y = (int)labelY - displayUnitLabel.GetLabel().aamg.Height;
+                        displayUnitLabel.GetLabel().layoutBounds.Y = (int)labelY - displayUnitLabel.GetLabel().layoutBounds.Height;
                     }
                     else
                     {
                         labelY = axisY + labelGap;
-                        displayUnitLabel.GetLabel().aamg.Y = (int)(labelY + axis.layoutY);
+                        displayUnitLabel.GetLabel().layoutBounds.Y = (int)(labelY + axis.layoutY);
                     }
                 }
-                displayUnitLabel.GetLabel().aamg.X = bounds.Right - displayUnitLabel.GetLabel().aamg.Width;
+                displayUnitLabel.GetLabel().layoutBounds.X = bounds.Right - displayUnitLabel.GetLabel().layoutBounds.Width;
                 bpo.LabelStyle labelStyle = axis.GetTickLabels();
                 DataPoints2.DataPoint firstPoint = series.GetPoints().GetAt(0);
                 string numberFormat = firstPoint != null ? firstPoint.imethod_10() : "";
@@ -982,7 +982,7 @@ namespace Charting22
                     text = FormatAxisLabel(axis, labelValue);
                     color = Charting.Labels3.DataLabelRenderer.GetLabelColor(labelValue, labelStyle.imethod_0(), color);
                 }
-                Size textSize = ced.TextMeasurer.MeasureRotatedWithSize(axis.GetScaleInfo().imethod_0(), text, labelStyle.Rotation, labelStyle.Font, axis.GetScaleInfo().GetLayout().aamg.Size, alf.TextAlignment.Center, alf.TextAlignment.Center);
+                Size textSize = ced.TextMeasurer.MeasureRotatedWithSize(axis.GetScaleInfo().imethod_0(), text, labelStyle.Rotation, labelStyle.Font, axis.GetScaleInfo().GetLayout().layoutBounds.Size, alf.TextAlignment.Center, alf.TextAlignment.Center);
                 if (textSize.Width > maxWidth)
                 {
                     maxWidth = textSize.Width;

@@ -348,7 +348,7 @@ namespace Charting22
 				}
 
 				double rawMinorUnit = axis.MinorUnit;
-				int exponent = MathHelper.aaza(rawMinorUnit);
+				int exponent = MathHelper.GetWholeDigits(rawMinorUnit);
 				double scaledMinorUnit = axis.IsLogarithmic ? axis.ToLogScale(rawMinorUnit) : rawMinorUnit;
 				if (axis.GetMinorGridLines().IsVisible() && rawMinorUnit > 0)
 				{
@@ -662,14 +662,14 @@ namespace Charting22
 				if (axis.labelOffset == 1)
 				{
 					labelX = plotArea.X - axis.layoutX;
-					displayUnit.GetLabel().aamg.X = (int)labelX - displayUnit.GetLabel().aamg.Width;
+					displayUnit.GetLabel().layoutBounds.X = (int)labelX - displayUnit.GetLabel().layoutBounds.Width;
 				}
 				else if (axis.labelOffset == 2)
 				{
 					alignment = TextAlignment.Left;
 					labelX = plotArea.Right;
 					labelX += tickSpace;
-					displayUnit.GetLabel().aamg.X = (int)(labelX + axis.layoutX);
+					displayUnit.GetLabel().layoutBounds.X = (int)(labelX + axis.layoutX);
 				}
 				else if (axis.labelOffset == 3)
 				{
@@ -678,16 +678,16 @@ namespace Charting22
 						alignment = TextAlignment.Left;
 						labelX = axisX;
 						labelX += tickSpace;
-						displayUnit.GetLabel().aamg.X = (int)(labelX + axis.layoutX);
+						displayUnit.GetLabel().layoutBounds.X = (int)(labelX + axis.layoutX);
 					}
 					else
 					{
 						labelX = axisX - axis.layoutX;
-						displayUnit.GetLabel().aamg.X = (int)labelX - displayUnit.GetLabel().aamg.Width;
+						displayUnit.GetLabel().layoutBounds.X = (int)labelX - displayUnit.GetLabel().layoutBounds.Width;
 					}
 				}
 
-				displayUnit.GetLabel().aamg.Y = plotArea.Y;
+				displayUnit.GetLabel().layoutBounds.Y = plotArea.Y;
 				var tickValues = axis.gridLines;
 				double maxValue = axis.IsLogarithmic ? axis.ToLogScale(axis.MaxValue) : axis.MaxValue;
 				double minValue = axis.IsLogarithmic ? axis.ToLogScale(axis.MinValue) : axis.MinValue;

@@ -65,7 +65,7 @@ namespace Charting23
 
                     ApplyDefaultGapWidth(area);
 
-                    cok.MathHelper.aayu(area.GetCategoryAxis(), area.GetValueAxis(), area.GetSeriesCollection(), area.GetSeriesCollection().GetSeriesAt(0));
+                    cok.MathHelper.PrepareAxes(area.GetCategoryAxis(), area.GetValueAxis(), area.GetSeriesCollection(), area.GetSeriesCollection().GetSeriesAt(0));
 
                     bool is3D = Charting6.AxisHelper.IsMarkerSeriesType(area.Type);
 
@@ -99,24 +99,24 @@ namespace Charting23
                     // bounds 0,0,400,300 give 10,10,380,280.
                     System.Drawing.Rectangle r = new System.Drawing.Rectangle(ChartRenderer.outerMargin + area.aahv().X, ChartRenderer.outerMargin + area.aahv().Y, area.aahv().Width - ChartRenderer.outerMargin * 2, area.aahv().Height - ChartRenderer.outerMargin * 2);
 
-                    if (area.GetTitle().aakv())
+                    if (area.GetTitle().IsShown())
                     {
                         // The title may use at most 80 % of r. It is centred on the chart width,
                         // then r loses its height plus titleSpacing from the top. Example: width
                         // 400 and a 120 by 20 title give title X 140, and r moves to Y 38 with
                         // height 252.
                         System.Drawing.SizeF size = new System.Drawing.SizeF(r.Width * 0.8f, r.Height * 0.8f);
-                        System.Drawing.Size sz = area.GetTitle().aakx(size);
-                        area.GetTitle().method_0().aamg.X = (area.aahv().Width - sz.Width) / 2;
-                        area.GetTitle().method_0().aamg.Y = ChartRenderer.outerMargin;
-                        area.GetTitle().method_0().aamg.Size = sz;
+                        System.Drawing.Size sz = area.GetTitle().MeasureSize(size);
+                        area.GetTitle().GetFrameStyle().layoutBounds.X = (area.aahv().Width - sz.Width) / 2;
+                        area.GetTitle().GetFrameStyle().layoutBounds.Y = ChartRenderer.outerMargin;
+                        area.GetTitle().GetFrameStyle().layoutBounds.Size = sz;
                         r.Y += sz.Height + ChartRenderer.titleSpacing;
                         r.Height -= sz.Height + ChartRenderer.titleSpacing;
                     }
 
                     // The result is stored on the legend so that RenderChart later draws it the
                     // same way it was laid out here.
-                    bool showLegendKey = dy.LegendItemRenderer.abph(area);
+                    bool showLegendKey = dy.LegendItemRenderer.ListsPoints(area);
                     area.GetLegend().aaoe = showLegendKey;
 
                     Charting6.AxisHelper.ApplySeriesColors(area);
@@ -130,12 +130,12 @@ namespace Charting23
                         if (area.Type != Stacking.ChartType.Pie3DExploded && area.Type != Stacking.ChartType.Pie3D && !showLegendKey)
                         {
                             Charting6.AxisHelper.AddLegendEntriesWithTrendlines(area);
-                            dy.LegendItemRenderer.abpr(graphics, area.GetLegend(), ref r);
+                            dy.LegendItemRenderer.LayoutSeriesEntries(graphics, area.GetLegend(), ref r);
                         }
                         else
                         {
                             series = (SeriesModel.Series2)area.GetSeriesCollection().aalp()[0];
-                            dy.LegendItemRenderer.abpq(graphics, area.GetLegend(), series, ref r);
+                            dy.LegendItemRenderer.LayoutPointEntries(graphics, area.GetLegend(), series, ref r);
                         }
                     }
 
@@ -150,15 +150,15 @@ namespace Charting23
                     System.Drawing.Rectangle oldRect = new System.Drawing.Rectangle(r.X, r.Y, r.Width, r.Height);
 
                     //Measures the axis title
-                    if (area.GetCategoryAxis().GetTitle().aakv() && area.GetCategoryAxis().IsVisible)
+                    if (area.GetCategoryAxis().GetTitle().IsShown() && area.GetCategoryAxis().IsVisible)
                         ChartRenderer.LayoutAxisTitle(graphics, area.GetCategoryAxis(), oldRect, ref r, is3D);
                     //Measures the axis title
-                    if (area.GetValueAxis().GetTitle().aakv() && area.GetValueAxis().IsVisible)
+                    if (area.GetValueAxis().GetTitle().IsShown() && area.GetValueAxis().IsVisible)
                         ChartRenderer.LayoutAxisTitle(graphics, area.GetValueAxis(), oldRect, ref r, is3D);
 
                     Charting21.PieLabelLayout.ShrinkPieBounds(area, ref r, scd);
 
-                    area.GetLayout().aamg = new System.Drawing.Rectangle(r.X, r.Y, r.Width, r.Height);
+                    area.GetLayout().layoutBounds = new System.Drawing.Rectangle(r.X, r.Y, r.Width, r.Height);
 
                     // Manual layout keeps the stored plot rectangle. Its far edges are capped at
                     // 4000, then r is clipped to the area size. Example: X 3000 and width 1500
@@ -170,17 +170,17 @@ namespace Charting23
                         if (area.GetLayout().Height + area.GetLayout().Y > 4000)
                             area.GetLayout().Height = 4000 - area.GetLayout().Y;
 
-                        r.X = area.GetLayout().aamy();
-                        r.Y = area.GetLayout().aamz();
-                        r.Width = area.GetLayout().aamw();
-                        r.Height = area.GetLayout().aamx();
+                        r.X = area.GetLayout().GetPixelX();
+                        r.Y = area.GetLayout().GetPixelY();
+                        r.Width = area.GetLayout().GetPixelWidth();
+                        r.Height = area.GetLayout().GetPixelHeight();
 
                         if (r.Right > area.Width)
                             r.Width = area.Width - r.X;
                         if (r.Bottom > area.Height)
                             r.Height = area.Height - r.Y;
                     }
-                    area.GetLayout().aamg = new System.Drawing.Rectangle(r.X, r.Y, r.Width, r.Height);
+                    area.GetLayout().layoutBounds = new System.Drawing.Rectangle(r.X, r.Y, r.Width, r.Height);
 
                     double logMin;
                     double logMax;
@@ -221,7 +221,7 @@ namespace Charting23
                     Charting22.AxisRenderer.HideOverlappingLabels(area);
 
                     if (hasAxis)
-                        if (area.GetSeriesAxis().GetTitle().aakv())
+                        if (area.GetSeriesAxis().GetTitle().IsShown())
                             if (area.GetSeriesAxis().IsVisible)
                                 ChartRenderer.LayoutDepthAxisTitle(graphics, area.GetSeriesAxis(), ref r);
 
@@ -357,7 +357,7 @@ namespace Charting23
                         System.Drawing.Size xTitleSize = new System.Drawing.Size(0, 0);
 
                         if (area.GetSeriesAxis().IsVisible)
-                            xTitleSize = area.GetSeriesAxis().GetTitle().method_0().aamg.Size;
+                            xTitleSize = area.GetSeriesAxis().GetTitle().GetFrameStyle().layoutBounds.Size;
 
                         if (!is3D)
                         {
@@ -488,7 +488,7 @@ namespace Charting23
                                 // isFound stays false throughout this method, so the value axis
                                 // title width is always taken from the spare room.
                                 if (!isFound)
-                                    szSpare -= area.GetValueAxis().GetTitle().method_0().aamg.Size.Width;
+                                    szSpare -= area.GetValueAxis().GetTitle().GetFrameStyle().layoutBounds.Size.Width;
 
                                 int sz = zSize.Width;
                                 if (area.IsDataTableShown)
@@ -594,8 +594,8 @@ namespace Charting23
 
                         System.Drawing.Size yTitleSize = new System.Drawing.Size(0, 0);
 
-                        if (area.GetCategoryAxis().GetTitle().aakv())
-                            yTitleSize = area.GetCategoryAxis().GetTitle().method_0().aamg.Size;
+                        if (area.GetCategoryAxis().GetTitle().IsShown())
+                            yTitleSize = area.GetCategoryAxis().GetTitle().GetFrameStyle().layoutBounds.Size;
 
                         if (!is3D)
                         {
@@ -803,20 +803,20 @@ namespace Charting23
                     if ((area.GetLayout().imethod_3() != true) && area.IsInnerMode && (area.Type != Stacking.ChartType.Pie3D) && (area.Type != Stacking.ChartType.Pie3DExploded))
                     {
                         System.Drawing.Rectangle newRect = new System.Drawing.Rectangle(r.X, r.Y, r.Width, r.Height);
-                        r = new System.Drawing.Rectangle(area.GetLayout().aamg.X, area.GetLayout().aamg.Y, area.GetLayout().aamg.Width, area.GetLayout().aamg.Height);
+                        r = new System.Drawing.Rectangle(area.GetLayout().layoutBounds.X, area.GetLayout().layoutBounds.Y, area.GetLayout().layoutBounds.Width, area.GetLayout().layoutBounds.Height);
 
-                        area.GetLayout().aamg = new System.Drawing.Rectangle(newRect.X, newRect.Y, newRect.Width, newRect.Height);
+                        area.GetLayout().layoutBounds = new System.Drawing.Rectangle(newRect.X, newRect.Y, newRect.Width, newRect.Height);
                     }
 
-                    if (area.GetCategoryAxis().GetTitle().aakv())
+                    if (area.GetCategoryAxis().GetTitle().IsShown())
                         if (area.GetCategoryAxis().IsVisible)
                             ChartRenderer.PositionAxisTitle(area.GetCategoryAxis(), r, is3D, zSize, valueSize, valueSpacing);
 
-                    if (area.GetValueAxis().GetTitle().aakv())
+                    if (area.GetValueAxis().GetTitle().IsShown())
                         if (area.GetValueAxis().IsVisible)
                             ChartRenderer.PositionAxisTitle(area.GetValueAxis(), r, is3D, zSize, valueSize, valueSpacing);
 
-                    if (area.GetSeriesAxis().GetTitle().aakv())
+                    if (area.GetSeriesAxis().GetTitle().IsShown())
                     {
                         //Set the position of the axis title
                         if (area.GetSeriesAxis().IsVisible)
@@ -832,7 +832,7 @@ namespace Charting23
                             if (bds[0].Y == bds[1].Y)
                             {
                                 if (area.Elevation >= 0)
-                                    area.GetSeriesAxis().GetTitle().method_0().aamg.X = (int)((bds[0].X + bds[1].X) / 2 - area.GetSeriesAxis().GetTitle().method_0().aamg.Width / 2);
+                                    area.GetSeriesAxis().GetTitle().GetFrameStyle().layoutBounds.X = (int)((bds[0].X + bds[1].X) / 2 - area.GetSeriesAxis().GetTitle().GetFrameStyle().layoutBounds.Width / 2);
                             }
                             else
                             {
@@ -840,15 +840,15 @@ namespace Charting23
                                 {
                                     case 3:
                                     case 7:
-                                        area.GetSeriesAxis().GetTitle().method_0().aamg.X = (int)(Math.Abs(bds[0].X + bds[1].X) / 2 - area.GetSeriesAxis().GetTitle().method_0().aamg.Width - ChartRenderer.GetRotatedExtent(area, axisSz));
+                                        area.GetSeriesAxis().GetTitle().GetFrameStyle().layoutBounds.X = (int)(Math.Abs(bds[0].X + bds[1].X) / 2 - area.GetSeriesAxis().GetTitle().GetFrameStyle().layoutBounds.Width - ChartRenderer.GetRotatedExtent(area, axisSz));
                                         break;
                                     case 0:
                                     case 4:
                                     case 8:
-                                        area.GetSeriesAxis().GetTitle().method_0().aamg.X = (int)(Math.Abs(bds[0].X + bds[1].X) / 2 + ChartRenderer.GetRotatedExtent(area, axisSz));
+                                        area.GetSeriesAxis().GetTitle().GetFrameStyle().layoutBounds.X = (int)(Math.Abs(bds[0].X + bds[1].X) / 2 + ChartRenderer.GetRotatedExtent(area, axisSz));
                                         break;
                                 }
-                                area.GetSeriesAxis().GetTitle().method_0().aamg.Y = (int)Math.Abs((bds[0].Y + bds[1].Y) / 2);
+                                area.GetSeriesAxis().GetTitle().GetFrameStyle().layoutBounds.Y = (int)Math.Abs((bds[0].Y + bds[1].Y) / 2);
                             }
                         }
                     }
@@ -911,8 +911,8 @@ namespace Charting23
                     Charting6.AxisHelper.CalculateCategoryCrossPosition(area.GetCategoryAxis(), (int)(area.GetAxisLayout().GetBottom() - area.GetAxisLayout().GetHeight()), (int)area.GetAxisLayout().GetHeight(), is3D, area.GetSeriesCollection());
                     Charting6.AxisHelper.CalculateCategoryCrossPosition(area.GetCategoryAxis(), (int)area.GetAxisLayout().GetLeft(), (int)area.GetAxisLayout().GetWidth(), is3D, area.GetSeriesCollection());
 
-                    area.GetLayout().aanh();
-                    System.Drawing.Rectangle drawingRect = area.GetLayout().aamf;
+                    area.GetLayout().ApplyLayoutBoundsInChart();
+                    System.Drawing.Rectangle drawingRect = area.GetLayout().drawBounds;
 
                     Chart.Rendering.BarLayout.BuildBarPaths(graphics, area, is3D);
 
@@ -1009,21 +1009,21 @@ namespace Charting23
                     if ((area.GetFrame().GetFill().method_2() && area.GetLayout().GetFill().method_2()))
                         area.imethod_0().imethod_57(oldRenderingHint);
 
-                    if (area.GetValueAxis().GetTitle().aakv())
+                    if (area.GetValueAxis().GetTitle().IsShown())
                         if (area.GetValueAxis().IsVisible)
                             ChartRenderer.DrawAxisTitle(area, graphics, area.GetValueAxis());
 
-                    if (area.GetCategoryAxis().GetTitle().aakv())
+                    if (area.GetCategoryAxis().GetTitle().IsShown())
                         if (area.GetCategoryAxis().IsVisible)
                             ChartRenderer.DrawAxisTitle(area, graphics, area.GetCategoryAxis());
 
-                    if (area.GetSeriesAxis().GetTitle().aakv())
+                    if (area.GetSeriesAxis().GetTitle().IsShown())
                         if (area.GetSeriesAxis().IsVisible)
                             ChartRenderer.DrawAxisTitle(area, graphics, area.GetSeriesAxis());
 
 
                     // The chart title is drawn after the axes and their titles.
-                    if (area.GetTitle().aakv())
+                    if (area.GetTitle().IsShown())
                         area.GetTitle().Draw();
 
                     //Draws the data table
@@ -1706,8 +1706,8 @@ namespace Charting23
                 // In this branch the title may use up to 80 % of iR. On the left only iR moves. On
                 // the right the title is also placed at the right edge, centred vertically.
                 System.Drawing.SizeF size = new System.Drawing.SizeF(iR.Width * 0.8f, iR.Height * 0.8f);
-                zSize = meuLegend.GetTitle().aakx(size);
-                meuLegend.GetTitle().method_0().aamg.Size = zSize;
+                zSize = meuLegend.GetTitle().MeasureSize(size);
+                meuLegend.GetTitle().GetFrameStyle().layoutBounds.Size = zSize;
 
                 System.Drawing.PointF ptZ = ChartRenderer.GetAxisAnchorPoint(area);
 
@@ -1726,8 +1726,8 @@ namespace Charting23
 
                     if (spare < zSize.Width)
                     {
-                        meuLegend.GetTitle().method_0().aamg.X = iR.Right - zSize.Width;
-                        meuLegend.GetTitle().method_0().aamg.Y = iR.Y + (iR.Height - zSize.Height) / 2;
+                        meuLegend.GetTitle().GetFrameStyle().layoutBounds.X = iR.Right - zSize.Width;
+                        meuLegend.GetTitle().GetFrameStyle().layoutBounds.Y = iR.Y + (iR.Height - zSize.Height) / 2;
 
                         iR.Width -= zSize.Width;
                     }
@@ -1743,10 +1743,10 @@ namespace Charting23
             if (area.Elevation == 0)
             {
                 System.Drawing.SizeF size = new System.Drawing.SizeF(iR.Width * 0.8f, iR.Height * 0.7f);
-                zSize = meuLegend.GetTitle().aakx(size);
-                meuLegend.GetTitle().method_0().aamg.Size = zSize;
+                zSize = meuLegend.GetTitle().MeasureSize(size);
+                meuLegend.GetTitle().GetFrameStyle().layoutBounds.Size = zSize;
 
-                meuLegend.GetTitle().method_0().aamg.Y = iR.Bottom - zSize.Height - ChartRenderer.innerPadding;
+                meuLegend.GetTitle().GetFrameStyle().layoutBounds.Y = iR.Bottom - zSize.Height - ChartRenderer.innerPadding;
 
                 //Adjusts the height of the plot area if the title overlaps with the plot area
                 int ptY = iR.Bottom - (int)bds[0].Y;
@@ -1761,17 +1761,17 @@ namespace Charting23
                     {
                         System.Drawing.SizeF size = new System.Drawing.SizeF(iR.Width * 0.8f, iR.Height * 0.7f);
 
-                        zSize = meuLegend.GetTitle().aakx(size);
-                        meuLegend.GetTitle().method_0().aamg.Size = zSize;
+                        zSize = meuLegend.GetTitle().MeasureSize(size);
+                        meuLegend.GetTitle().GetFrameStyle().layoutBounds.Size = zSize;
 
                         int actualY = (int)iR.Bottom;
 
                         // An is3D chart places the title against iR. Otherwise it goes against the
                         // snapshot bottom with four times innerPadding, 12 pixels.
                         if (oldIndicator)
-                            meuLegend.GetTitle().method_0().aamg.Y = iR.Bottom - zSize.Height - ChartRenderer.innerPadding;
+                            meuLegend.GetTitle().GetFrameStyle().layoutBounds.Y = iR.Bottom - zSize.Height - ChartRenderer.innerPadding;
                         else
-                            meuLegend.GetTitle().method_0().aamg.Y = r.Bottom - zSize.Height - ChartRenderer.innerPadding * 4;
+                            meuLegend.GetTitle().GetFrameStyle().layoutBounds.Y = r.Bottom - zSize.Height - ChartRenderer.innerPadding * 4;
 
                         //Adjusts the height of the plot area if the title overlaps with the plot area
                         actualY = iR.Bottom - (int)bds[0].Y;
@@ -1785,8 +1785,8 @@ namespace Charting23
                         // A slanted edge limits the title to 30 % of iR in each direction.
                         System.Drawing.SizeF size = new System.Drawing.SizeF(iR.Width * 0.3f, iR.Height * 0.3f);
 
-                        zSize = meuLegend.GetTitle().aakx(size);
-                        meuLegend.GetTitle().method_0().aamg.Size = zSize;
+                        zSize = meuLegend.GetTitle().MeasureSize(size);
+                        meuLegend.GetTitle().GetFrameStyle().layoutBounds.Size = zSize;
 
                         switch (area.Rotation / 45)
                         {
@@ -1840,10 +1840,10 @@ namespace Charting23
             if (area.Elevation == 0)
             {
                 System.Drawing.SizeF size = new System.Drawing.SizeF(iR.Width * 0.8f, iR.Height * 0.7f);
-                zSize = meuLegend.GetTitle().aakx(size);
-                meuLegend.GetTitle().method_0().aamg.Size = zSize;
+                zSize = meuLegend.GetTitle().MeasureSize(size);
+                meuLegend.GetTitle().GetFrameStyle().layoutBounds.Size = zSize;
 
-                meuLegend.GetTitle().method_0().aamg.Y = iR.Bottom - zSize.Height - ChartRenderer.innerPadding;
+                meuLegend.GetTitle().GetFrameStyle().layoutBounds.Y = iR.Bottom - zSize.Height - ChartRenderer.innerPadding;
 
                 if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                 {
@@ -1870,13 +1870,13 @@ namespace Charting23
                     {
 
                         System.Drawing.SizeF size = new System.Drawing.SizeF(iR.Width * 0.8f, iR.Height * 0.7f);
-                        zSize = meuLegend.GetTitle().aakx(size);
-                        meuLegend.GetTitle().method_0().aamg.Size = zSize;
+                        zSize = meuLegend.GetTitle().MeasureSize(size);
+                        meuLegend.GetTitle().GetFrameStyle().layoutBounds.Size = zSize;
 
                         //Adjusts the height of the plot area if the title overlaps with the plot area
                         int actualY = 0;
 
-                        meuLegend.GetTitle().method_0().aamg.Y = iR.Bottom - zSize.Height - ChartRenderer.innerPadding;
+                        meuLegend.GetTitle().GetFrameStyle().layoutBounds.Y = iR.Bottom - zSize.Height - ChartRenderer.innerPadding;
 
                         if ((!area.GetLayout().imethod_3()) && area.IsInnerMode)
                         {
@@ -1899,8 +1899,8 @@ namespace Charting23
                     {
                         System.Drawing.SizeF size = new System.Drawing.SizeF(iR.Width * 0.3f, iR.Height * 0.3f);
 
-                        zSize = meuLegend.GetTitle().aakx(size);
-                        meuLegend.GetTitle().method_0().aamg.Size = zSize;
+                        zSize = meuLegend.GetTitle().MeasureSize(size);
+                        meuLegend.GetTitle().GetFrameStyle().layoutBounds.Size = zSize;
 
                         switch (area.Rotation / 45)
                         {
@@ -1984,7 +1984,7 @@ namespace Charting23
 
             if (is3D)
             {
-                System.Drawing.Size szSpare = meuTickLabels.GetTitle().method_0().aamg.Size;
+                System.Drawing.Size szSpare = meuTickLabels.GetTitle().GetFrameStyle().layoutBounds.Size;
 
                 ptZ = ChartRenderer.GetAxisAnchorPoint(area);
 
@@ -1993,8 +1993,8 @@ namespace Charting23
                 // when r has no room for it.
                 if (ptZ.X < area.GetAxisLayout().GetRight())
                 {
-                    meuTickLabels.GetTitle().method_0().aamg.X = meuTickLabels.TickLabelPosition == boz.TickLabelPosition.None ? (int)(ptZ.X - szSpare.Width) : (int)(ptZ.X - labelSz.Width - szSpare.Width);
-                    meuTickLabels.GetTitle().method_0().aamg.Y = (int)(ptZ.Y - area.GetAxisLayout().GetHeight() / 2 - szSpare.Height / 2);
+                    meuTickLabels.GetTitle().GetFrameStyle().layoutBounds.X = meuTickLabels.TickLabelPosition == boz.TickLabelPosition.None ? (int)(ptZ.X - szSpare.Width) : (int)(ptZ.X - labelSz.Width - szSpare.Width);
+                    meuTickLabels.GetTitle().GetFrameStyle().layoutBounds.Y = (int)(ptZ.Y - area.GetAxisLayout().GetHeight() / 2 - szSpare.Height / 2);
 
                     return;
                 }
@@ -2006,8 +2006,8 @@ namespace Charting23
                     return;
                 }
 
-                meuTickLabels.GetTitle().method_0().aamg.X = meuTickLabels.TickLabelPosition == boz.TickLabelPosition.None ? (int)ptZ.X : (int)(ptZ.X + labelSz.Width);
-                meuTickLabels.GetTitle().method_0().aamg.Y = (int)(ptZ.Y - area.GetAxisLayout().GetHeight() / 2 - szSpare.Height / 2);
+                meuTickLabels.GetTitle().GetFrameStyle().layoutBounds.X = meuTickLabels.TickLabelPosition == boz.TickLabelPosition.None ? (int)ptZ.X : (int)(ptZ.X + labelSz.Width);
+                meuTickLabels.GetTitle().GetFrameStyle().layoutBounds.Y = (int)(ptZ.Y - area.GetAxisLayout().GetHeight() / 2 - szSpare.Height / 2);
 
                 return;
             }
@@ -2021,7 +2021,7 @@ namespace Charting23
                     return;
                 }
 
-                meuTickLabels.GetTitle().method_0().aamg.X = (int)((bds[0].X + bds[1].X) / 2 - meuTickLabels.GetTitle().method_0().aamg.Width / 2);
+                meuTickLabels.GetTitle().GetFrameStyle().layoutBounds.X = (int)((bds[0].X + bds[1].X) / 2 - meuTickLabels.GetTitle().GetFrameStyle().layoutBounds.Width / 2);
                 return;
             }
             else
@@ -2029,12 +2029,12 @@ namespace Charting23
                 // Rotations 45 to 89 and 225 to 269 put the title left of the edge midpoint; all
                 // others put it right.
                 if (area.Rotation >= 45 && area.Rotation < 90 || area.Rotation >= 225 && area.Rotation < 270)
-                    meuTickLabels.GetTitle().method_0().aamg.X = (int)(Math.Abs((bds[0].X + bds[1].X) / 2) - meuTickLabels.GetTitle().method_0().aamg.Width - ChartRenderer.GetRotatedExtent(area, labelSz));
+                    meuTickLabels.GetTitle().GetFrameStyle().layoutBounds.X = (int)(Math.Abs((bds[0].X + bds[1].X) / 2) - meuTickLabels.GetTitle().GetFrameStyle().layoutBounds.Width - ChartRenderer.GetRotatedExtent(area, labelSz));
                 else
-                    meuTickLabels.GetTitle().method_0().aamg.X = (int)(Math.Abs((bds[0].X + bds[1].X) / 2) + ChartRenderer.GetRotatedExtent(area, labelSz));
+                    meuTickLabels.GetTitle().GetFrameStyle().layoutBounds.X = (int)(Math.Abs((bds[0].X + bds[1].X) / 2) + ChartRenderer.GetRotatedExtent(area, labelSz));
             }
 
-            meuTickLabels.GetTitle().method_0().aamg.Y = (int)Math.Abs((bds[0].Y + bds[1].Y) / 2);
+            meuTickLabels.GetTitle().GetFrameStyle().layoutBounds.Y = (int)Math.Abs((bds[0].Y + bds[1].Y) / 2);
         }
 
         /// <summary>

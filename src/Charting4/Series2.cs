@@ -90,7 +90,7 @@ namespace Charting4
 				if(source.fill is ej.LinearFill)
 				{
 					this.fill = new ej.LinearFill();
-					((ej.LinearFill)this.fill).aecy((ej.LinearFill)source.fill);
+					((ej.LinearFill)this.fill).CopyFrom((ej.LinearFill)source.fill);
 				}
 				else
 				{
@@ -245,7 +245,7 @@ namespace Charting4
                             ej.LinearFill tmpAngle = new ej.LinearFill();
 
                             // The cast truncates toward zero, so fractional angle units are lost.
-                            tmpAngle.aecw = (Int32)(winkel * DateSystem.DateConstants.AngleUnitsPerDegree);
+                            tmpAngle.angle = (Int32)(winkel * DateSystem.DateConstants.AngleUnitsPerDegree);
 
                             this.fill = tmpAngle;
                         }
@@ -439,7 +439,7 @@ namespace Charting4
 			// Integer division drops partial degrees, so an angle that was set with a fraction
 			// reads back truncated.
 			if(this.fill != null && this.fill is ej.LinearFill)
-				return ((ej.LinearFill)this.fill).aecw / DateSystem.DateConstants.AngleUnitsPerDegree;
+				return ((ej.LinearFill)this.fill).angle / DateSystem.DateConstants.AngleUnitsPerDegree;
 			else
 				return 0;
 		}
@@ -454,7 +454,7 @@ namespace Charting4
 		{
 			// Ignored unless the fill is already linear. No fill is created here.
 			if(this.fill != null && this.fill is ej.LinearFill)
-				((ej.LinearFill)this.fill).aecw = winkel * DateSystem.DateConstants.AngleUnitsPerDegree;
+				((ej.LinearFill)this.fill).angle = winkel * DateSystem.DateConstants.AngleUnitsPerDegree;
 		}
         #endregion //void SetAngle(int winkel)
 
@@ -568,7 +568,7 @@ namespace Charting4
 
                     // These literals must equal the values the builders below write for each kind.
                     // Any other angle, such as one set through SetAngle, reads back as Vertical.
-                    switch (tmpAngle.aecw)
+                    switch (tmpAngle.angle)
                     {
                         default:
                             this.fillSettings.aecs = kp.GradientKind.Vertical;
@@ -895,23 +895,23 @@ namespace Charting4
                                 // The diagonals are written in degrees, Vertical and Horizontal as
                                 // raw units. EnsureFillSettings maps these same values back to a
                                 // kind.
-                                tmpAngle.aecw = 315 * DateSystem.DateConstants.AngleUnitsPerDegree;
+                                tmpAngle.angle = 315 * DateSystem.DateConstants.AngleUnitsPerDegree;
                                 break;
 
                             case kp.GradientKind.DiagonalUp:
-                                tmpAngle.aecw = 45 * DateSystem.DateConstants.AngleUnitsPerDegree;
+                                tmpAngle.angle = 45 * DateSystem.DateConstants.AngleUnitsPerDegree;
                                 break;
 
                             case kp.GradientKind.Vertical:
-                                tmpAngle.aecw = 5400000;
+                                tmpAngle.angle = 5400000;
                                 break;
 
                             case kp.GradientKind.Horizontal:
-                                tmpAngle.aecw = 0;
+                                tmpAngle.angle = 0;
                                 break;
                         }
 
-                        tmpAngle.aecx = true;
+                        tmpAngle.scaled = true;
 
                         // Directions 1 to 4 select the flag pairs (false,false), (true,false),
                         // (false,true) and (true,true). Any other value keeps the previous stop
@@ -1017,23 +1017,23 @@ namespace Charting4
                         switch (kind)
                         {
                             case kp.GradientKind.DiagonalDown:
-                                tmpAngle.aecw = 315 * DateSystem.DateConstants.AngleUnitsPerDegree;
+                                tmpAngle.angle = 315 * DateSystem.DateConstants.AngleUnitsPerDegree;
                                 break;
 
                             case kp.GradientKind.DiagonalUp:
-                                tmpAngle.aecw = 45 * DateSystem.DateConstants.AngleUnitsPerDegree;
+                                tmpAngle.angle = 45 * DateSystem.DateConstants.AngleUnitsPerDegree;
                                 break;
 
                             case kp.GradientKind.Vertical:
-                                tmpAngle.aecw = 5400000;
+                                tmpAngle.angle = 5400000;
                                 break;
 
                             case kp.GradientKind.Horizontal:
-                                tmpAngle.aecw = 0;
+                                tmpAngle.angle = 0;
                                 break;
                         }
 
-                        tmpAngle.aecx = true;
+                        tmpAngle.scaled = true;
                         // The fill becomes TwoColors with variant = direction only when the parsed
                         // count fits: two stops for directions 1 and 2, three for 3 and 4.
                         // Otherwise it stays a preset.
@@ -1224,23 +1224,23 @@ namespace Charting4
                             switch (typ)
                             {
                                 case kp.GradientKind.DiagonalDown:
-                                    tmpAngle.aecw = 315 * DateSystem.DateConstants.AngleUnitsPerDegree;
+                                    tmpAngle.angle = 315 * DateSystem.DateConstants.AngleUnitsPerDegree;
                                     break;
 
                                 case kp.GradientKind.DiagonalUp:
-                                    tmpAngle.aecw = 45 * DateSystem.DateConstants.AngleUnitsPerDegree;
+                                    tmpAngle.angle = 45 * DateSystem.DateConstants.AngleUnitsPerDegree;
                                     break;
 
                                 case kp.GradientKind.Vertical:
-                                    tmpAngle.aecw = 5400000;
+                                    tmpAngle.angle = 5400000;
                                     break;
 
                                 case kp.GradientKind.Horizontal:
-                                    tmpAngle.aecw = 0;
+                                    tmpAngle.angle = 0;
                                     break;
                             }
 
-                            tmpAngle.aecx = true;
+                            tmpAngle.scaled = true;
 
                             // Direction 1 runs from the first color to the second and 2 reverses
                             // it. Direction 3 puts the second color at 50 between two first-color
@@ -1464,23 +1464,23 @@ namespace Charting4
                             switch (typ)
                             {
                                 case kp.GradientKind.DiagonalDown:
-                                    tmpAngle.aecw = 315 * DateSystem.DateConstants.AngleUnitsPerDegree;
+                                    tmpAngle.angle = 315 * DateSystem.DateConstants.AngleUnitsPerDegree;
                                     break;
 
                                 case kp.GradientKind.DiagonalUp:
-                                    tmpAngle.aecw = 45 * DateSystem.DateConstants.AngleUnitsPerDegree;
+                                    tmpAngle.angle = 45 * DateSystem.DateConstants.AngleUnitsPerDegree;
                                     break;
 
                                 case kp.GradientKind.Vertical:
-                                    tmpAngle.aecw = 5400000;
+                                    tmpAngle.angle = 5400000;
                                     break;
 
                                 case kp.GradientKind.Horizontal:
-                                    tmpAngle.aecw = 0;
+                                    tmpAngle.angle = 0;
                                     break;
                             }
 
-                            tmpAngle.aecx = true;
+                            tmpAngle.scaled = true;
 
                             // Same stop patterns as CreateFill: 3 gives color, color2, color at 0,
                             // 50 and 100, and 4 the inverse.

@@ -98,7 +98,7 @@ namespace Charting6
                         series.method_7().SetSizeIfDefault(13);
                     else if (chart.imethod_7() <= 48)
                         series.method_7().SetSizeIfDefault(9);
-                    series.method_7().SetStyleIfDefault(dy.LegendItemRenderer.abpg(series, colorIndex));
+                    series.method_7().SetStyleIfDefault(dy.LegendItemRenderer.GetAutomaticMarker(series, colorIndex));
                     int markerStyle = (int)series.method_7().MarkerStyle;
                     // Marker styles 5, 6 and 8 get Color.Empty for method_1; every other style
                     // gets markerColor.
@@ -199,7 +199,7 @@ namespace Charting6
 
                                 // Varied points pass their own index j here, whereas the shared
                                 // branch below passes the series colorIndex.
-                                point.method_5().SetStyleIfDefault(dy.LegendItemRenderer.abpg(series, j));
+                                point.method_5().SetStyleIfDefault(dy.LegendItemRenderer.GetAutomaticMarker(series, j));
                                 int markerStyle = (int)point.method_5().MarkerStyle;
                                 switch (markerStyle)
                                 {
@@ -272,7 +272,7 @@ namespace Charting6
                                 else if (chart.imethod_7() <= 48)
                                     point.method_5().SetSizeIfDefault(9);
 
-                                point.method_5().SetStyleIfDefault(dy.LegendItemRenderer.abpg(series, colorIndex));
+                                point.method_5().SetStyleIfDefault(dy.LegendItemRenderer.GetAutomaticMarker(series, colorIndex));
 
                                 int markerStyle = (int)point.method_5().MarkerStyle;
                                 switch (markerStyle)
@@ -433,7 +433,7 @@ namespace Charting6
            if ((axis.GetAxisType() == (aci.AxisOrientation)1 || axis.GetAxisType() == (aci.AxisOrientation)3))
                isX = !isX;
            // Only the title is turned, to 90 degrees, and only when aaks is set.
-           if (isX && axis.GetTitle().aaks)
+           if (isX && axis.GetTitle().IsAutoRotation)
                axis.GetTitle().Rotation = 90;
         }
         /// <summary>
@@ -470,7 +470,7 @@ namespace Charting6
             {
                 if (axis.isSelected)
                 {
-                   axis.GetTitle().method_0().aamg.X = axisRect.X;
+                   axis.GetTitle().GetFrameStyle().layoutBounds.X = axisRect.X;
 
                     // For example, a rect at X 10 and 300 wide with a 40-wide label and gap 5 puts
                     // the title at 10 and leaves the rect at X 55, 255 wide.
@@ -480,7 +480,7 @@ namespace Charting6
                 else
                 {
                    // An unselected title sits at the right, so only the width shrinks.
-                   axis.GetTitle().method_0().aamg.X = axisRect.Right - labelSize.Width;
+                   axis.GetTitle().GetFrameStyle().layoutBounds.X = axisRect.Right - labelSize.Width;
                     axisRect.Width -= labelSize.Width + DataTableGap;
                 }
             }
@@ -490,18 +490,18 @@ namespace Charting6
                 // the top.
                 if (axis.isSelected)
                 {
-                   axis.GetTitle().method_0().aamg.Y = axisRect.Bottom - labelSize.Height;
+                   axis.GetTitle().GetFrameStyle().layoutBounds.Y = axisRect.Bottom - labelSize.Height;
                     axisRect.Height -= labelSize.Height + DataTableGap;
                 }
                 else
                 {
-                   axis.GetTitle().method_0().aamg.Y = axisRect.Y;
+                   axis.GetTitle().GetFrameStyle().layoutBounds.Y = axisRect.Y;
                     axisRect.Y += labelSize.Height + DataTableGap;
                     axisRect.Height -= labelSize.Height + DataTableGap;
                 }
             }
            
-           axis.GetTitle().method_0().aamg.Size = labelSize;
+           axis.GetTitle().GetFrameStyle().layoutBounds.Size = labelSize;
         }
 
         /// <summary>
@@ -515,7 +515,7 @@ namespace Charting6
 
             if (Config2.FeatureFlags.atbg(9828)) return;
             // The title size read here is the one already stored in aamg, not axisLabelsSize.
-            System.Drawing.Size labelSize = new System.Drawing.Size(axis.GetTitle().method_0().aamg.Size.Width, axis.GetTitle().method_0().aamg.Size.Height);
+            System.Drawing.Size labelSize = new System.Drawing.Size(axis.GetTitle().GetFrameStyle().layoutBounds.Size.Width, axis.GetTitle().GetFrameStyle().layoutBounds.Size.Height);
             ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
 
             if (axis.GetAxisType() == (aci.AxisOrientation)1 || axis.GetAxisType() == (aci.AxisOrientation)3)
@@ -524,22 +524,22 @@ namespace Charting6
             {
                 if (axis.isSelected)
                 {
-                    if (axisRect.X < labelSize.Width + FirstValue && axis.GetTitle().method_0().imethod_0())
+                    if (axisRect.X < labelSize.Width + FirstValue && axis.GetTitle().GetFrameStyle().imethod_0())
                     {
-                       axis.GetTitle().method_0().aamg.X = FirstValue;
+                       axis.GetTitle().GetFrameStyle().layoutBounds.X = FirstValue;
                     }
                     else
-                       axis.GetTitle().method_0().aamg.X = axisRect.X - labelSize.Width;
+                       axis.GetTitle().GetFrameStyle().layoutBounds.X = axisRect.X - labelSize.Width;
                 }
                 else
                 {
                     // If the room between the rect and the chart's right edge is smaller than the
                     // title plus FirstValue and imethod_0 is true, the title is pinned FirstValue
                     // in from the chart edge. Otherwise it starts at the rect's right edge.
-                    if (chartArea.aahv().Right - axisRect.Right < labelSize.Width + FirstValue && axis.GetTitle().method_0().imethod_0())
-                        axis.GetTitle().method_0().aamg.X = chartArea.aahv().Right - labelSize.Width - FirstValue;
+                    if (chartArea.aahv().Right - axisRect.Right < labelSize.Width + FirstValue && axis.GetTitle().GetFrameStyle().imethod_0())
+                        axis.GetTitle().GetFrameStyle().layoutBounds.X = chartArea.aahv().Right - labelSize.Width - FirstValue;
                     else
-                       axis.GetTitle().method_0().aamg.X = axisRect.Right;
+                       axis.GetTitle().GetFrameStyle().layoutBounds.X = axisRect.Right;
                 }
             }
             else
@@ -548,31 +548,31 @@ namespace Charting6
                 {
                     // The bottom side follows the same rule, using vmethod_1 and the chart's
                     // bottom edge.
-                    if (chartArea.aahv().Bottom - axisRect.Bottom < labelSize.Height + FirstValue && axis.GetTitle().method_0().vmethod_1())
-                        axis.GetTitle().method_0().aamg.Y = chartArea.aahv().Bottom - labelSize.Height - FirstValue;
+                    if (chartArea.aahv().Bottom - axisRect.Bottom < labelSize.Height + FirstValue && axis.GetTitle().GetFrameStyle().IsAutoSized())
+                        axis.GetTitle().GetFrameStyle().layoutBounds.Y = chartArea.aahv().Bottom - labelSize.Height - FirstValue;
                     else
-                       axis.GetTitle().method_0().aamg.Y = axisRect.Bottom;
+                       axis.GetTitle().GetFrameStyle().layoutBounds.Y = axisRect.Bottom;
                 }
                 else
                 {
-                    if (axisRect.Y < labelSize.Height + FirstValue && axis.GetTitle().method_0().vmethod_1())
-                        axis.GetTitle().method_0().aamg.Y = FirstValue;
+                    if (axisRect.Y < labelSize.Height + FirstValue && axis.GetTitle().GetFrameStyle().IsAutoSized())
+                        axis.GetTitle().GetFrameStyle().layoutBounds.Y = FirstValue;
                     else
-                       axis.GetTitle().method_0().aamg.Y = axisRect.Y - labelSize.Height;
+                       axis.GetTitle().GetFrameStyle().layoutBounds.Y = axisRect.Y - labelSize.Height;
                 }
             }
             // The final clamp keeps the title inside the chart area in both directions.
-            if (axis.GetTitle().method_0().aamg.X < 0)
-                axis.GetTitle().method_0().aamg.X = 0;
-            else if (axis.GetTitle().method_0().aamg.Right > chartArea.Width)
-                axis.GetTitle().method_0().X = chartArea.Width - axis.GetTitle().method_0().aamg.Width;
-            if (axis.GetTitle().method_0().aamg.Y < 0)
+            if (axis.GetTitle().GetFrameStyle().layoutBounds.X < 0)
+                axis.GetTitle().GetFrameStyle().layoutBounds.X = 0;
+            else if (axis.GetTitle().GetFrameStyle().layoutBounds.Right > chartArea.Width)
+                axis.GetTitle().GetFrameStyle().X = chartArea.Width - axis.GetTitle().GetFrameStyle().layoutBounds.Width;
+            if (axis.GetTitle().GetFrameStyle().layoutBounds.Y < 0)
             {
-               axis.GetTitle().method_0().aamg.Y = 0;
+               axis.GetTitle().GetFrameStyle().layoutBounds.Y = 0;
                 return;
             }
-            if (axis.GetTitle().method_0().aamg.Bottom > chartArea.Height)
-               axis.GetTitle().method_0().aamg.Y = chartArea.Height - axis.GetTitle().method_0().aamg.Height;
+            if (axis.GetTitle().GetFrameStyle().layoutBounds.Bottom > chartArea.Height)
+               axis.GetTitle().GetFrameStyle().layoutBounds.Y = chartArea.Height - axis.GetTitle().GetFrameStyle().layoutBounds.Height;
         }
 
         /// <summary>
@@ -595,18 +595,18 @@ namespace Charting6
                    // offset and is pulled back to the rect start. For example, a rect at Y 20 and
                    // 100 high with a title 30 high gives 55, while a title 140 high gives 0 and
                    // then 20.
-                   axis.GetTitle().method_0().aamg.Y = axisRect.Y + (axisRect.Height - axis.GetTitle().method_0().aamg.Height) / 2;
-                    if (axis.GetTitle().method_0().aamg.Y >= axisRect.Y)
+                   axis.GetTitle().GetFrameStyle().layoutBounds.Y = axisRect.Y + (axisRect.Height - axis.GetTitle().GetFrameStyle().layoutBounds.Height) / 2;
+                    if (axis.GetTitle().GetFrameStyle().layoutBounds.Y >= axisRect.Y)
                         return;
-                    axis.GetTitle().method_0().aamg.Y = axisRect.Y;
+                    axis.GetTitle().GetFrameStyle().layoutBounds.Y = axisRect.Y;
                 }
 
                 else
                 {
                    // Horizontal centring follows the same rule against the rect's X and width.
-                   axis.GetTitle().method_0().aamg.X = axisRect.X + (axisRect.Width - axis.GetTitle().method_0().aamg.Width) / 2;
-                    if (axis.GetTitle().method_0().aamg.X < axisRect.X)
-                        axis.GetTitle().method_0().aamg.X = axisRect.X;
+                   axis.GetTitle().GetFrameStyle().layoutBounds.X = axisRect.X + (axisRect.Width - axis.GetTitle().GetFrameStyle().layoutBounds.Width) / 2;
+                    if (axis.GetTitle().GetFrameStyle().layoutBounds.X < axisRect.X)
+                        axis.GetTitle().GetFrameStyle().layoutBounds.X = axisRect.X;
                 }
             }
         }

@@ -64,8 +64,8 @@ namespace Charting6
 				AxisHelper.CopyAxisSettings(chartArea.imethod_3(), chartArea.CategoryAxis);
 				AxisHelper.SwapSeriesCategoryLists(chartArea);
 			}
-			cok.MathHelper.aayp(chartArea.GetCategoryAxis(), chartArea.GetSeriesCollection().GetCategoryValues(), primarySeries);
-			cok.MathHelper.aayp(chartArea.GetSecondaryCategoryAxis(), chartArea.GetSeriesCollection().GetSecondaryCategories(), secondarySeries);
+			cok.MathHelper.SetCategoryValues(chartArea.GetCategoryAxis(), chartArea.GetSeriesCollection().GetCategoryValues(), primarySeries);
+			cok.MathHelper.SetCategoryValues(chartArea.GetSecondaryCategoryAxis(), chartArea.GetSeriesCollection().GetSecondaryCategories(), secondarySeries);
 			SeriesModel.Series2 firstPrimary = primarySeries.GetSeriesAt(0);
 			// firstSecondary is never null. With no secondary series it is a new Line series with
 			// no data, so later type checks on it see Line.
@@ -74,30 +74,30 @@ namespace Charting6
 			{
 				firstSecondary = (SeriesModel.Series2)secondarySeries[0];
 			}
-			cok.MathHelper.aayu(chartArea.GetCategoryAxis(), chartArea.GetValueAxis(), primarySeries, firstPrimary);
-			cok.MathHelper.aayu(chartArea.GetSecondaryCategoryAxis(), chartArea.GetSecondaryValueAxis(), secondarySeries, firstSecondary);
+			cok.MathHelper.PrepareAxes(chartArea.GetCategoryAxis(), chartArea.GetValueAxis(), primarySeries, firstPrimary);
+			cok.MathHelper.PrepareAxes(chartArea.GetSecondaryCategoryAxis(), chartArea.GetSecondaryValueAxis(), secondarySeries, firstSecondary);
 			// The orientation of each group comes from the type of its first series only. Later
 			// series in the same group do not change it.
 			bool primaryHorizontal = AxisHelper.IsMarkerSeriesType(firstPrimary.GetChartType());
 			bool secondaryHorizontal = AxisHelper.IsMarkerSeriesType(firstSecondary.GetChartType());
 			AxisHelper.ResolveAxisLabelPositions(chartArea, primaryHorizontal, secondaryHorizontal);
-			bool legendByPoints = dy.LegendItemRenderer.abph(chartArea);
+			bool legendByPoints = dy.LegendItemRenderer.ListsPoints(chartArea);
 			chartArea.GetLegend().aaoe = legendByPoints;
 			AxisHelper.ApplySeriesColors(chartArea);
 			// The plot rectangle starts as aahv inset by FirstValue on every side. With FirstValue
 			// 5 and aahv (0, 0, 400, 300), it becomes (5, 5, 390, 290).
 			global::System.Drawing.Rectangle plotRect = new global::System.Drawing.Rectangle(AxisHelper.FirstValue + chartArea.aahv().X, AxisHelper.FirstValue + chartArea.aahv().Y, chartArea.aahv().Width - AxisHelper.FirstValue * 2, chartArea.aahv().Height - AxisHelper.FirstValue * 2);
-			if (chartArea.GetTitle().aakv())
+			if (chartArea.GetTitle().IsShown())
 			{
 				// The title may use at most 80% of the plot width and 50% of its height. A 390 x
 				// 290 plot allows a 312 x 145 title.
 				global::System.Drawing.SizeF titleMaxSize = new global::System.Drawing.SizeF(plotRect.Width * 0.8f, plotRect.Height * 0.5f);
-				global::System.Drawing.Size titleSize = chartArea.GetTitle().aakx(titleMaxSize);
+				global::System.Drawing.Size titleSize = chartArea.GetTitle().MeasureSize(titleMaxSize);
 				// The title is centred on the whole chart width, not on plotRect. A 500 wide chart
 				// with a 120 wide title gives X = 190.
-				chartArea.GetTitle().method_0().aamg.X = (chartArea.Width - titleSize.Width) / 2;
-				chartArea.GetTitle().method_0().aamg.Y = chartArea.aahv().Y + AxisHelper.FirstValue;
-				chartArea.GetTitle().method_0().aamg.Size = titleSize;
+				chartArea.GetTitle().GetFrameStyle().layoutBounds.X = (chartArea.Width - titleSize.Width) / 2;
+				chartArea.GetTitle().GetFrameStyle().layoutBounds.Y = chartArea.aahv().Y + AxisHelper.FirstValue;
+				chartArea.GetTitle().GetFrameStyle().layoutBounds.Size = titleSize;
 				// Y moves down and Height shrinks by the same amount, so the bottom edge of
 				// plotRect stays where it was.
 				plotRect.Y += titleSize.Height + AxisHelper.DataTableGap;
@@ -123,15 +123,15 @@ namespace Charting6
 							}
 						}
 					}
-					dy.LegendItemRenderer.abpq(context, chartArea.GetLegend(), legendSeries, ref plotRect);
+					dy.LegendItemRenderer.LayoutPointEntries(context, chartArea.GetLegend(), legendSeries, ref plotRect);
 				}
 				else
 				{
 					AxisHelper.AddLegendEntriesWithTrendlines(chartArea);
-					dy.LegendItemRenderer.abpr(context, chartArea.GetLegend(), ref plotRect);
+					dy.LegendItemRenderer.LayoutSeriesEntries(context, chartArea.GetLegend(), ref plotRect);
 				}
 			}
-			if (chartArea.GetCategoryAxis().GetTitle().aakv())
+			if (chartArea.GetCategoryAxis().GetTitle().IsShown())
 			{
 				AxisHelper.RotateTickLabelsVertical(chartArea.GetCategoryAxis(), primaryHorizontal);
 				global::System.Drawing.SizeF categoryTitleMax = default(global::System.Drawing.SizeF);
@@ -143,7 +143,7 @@ namespace Charting6
 				{
 					categoryTitleMax = new global::System.Drawing.SizeF((float)chartArea.Width * 0.9f, (float)chartArea.Height * 0.9f);
 				}
-				global::System.Drawing.Size categoryTitleSize = chartArea.GetCategoryAxis().GetTitle().aakx(categoryTitleMax);
+				global::System.Drawing.Size categoryTitleSize = chartArea.GetCategoryAxis().GetTitle().MeasureSize(categoryTitleMax);
 				// isSelected is cleared when crossing at Maximum and reversed plot order disagree.
 				// When both or neither hold, it keeps its previous value.
 				if (chartArea.GetValueAxis().CrossType == mg.AxisCrossType.Maximum && !chartArea.GetValueAxis().IsPlotOrderReversed)
@@ -156,7 +156,7 @@ namespace Charting6
 				}
 				AxisHelper.DockLabelInRectangle(chartArea.GetCategoryAxis(), ref plotRect, primaryHorizontal, categoryTitleSize);
 			}
-			if (chartArea.GetValueAxis().GetTitle().aakv())
+			if (chartArea.GetValueAxis().GetTitle().IsShown())
 			{
 				AxisHelper.RotateTickLabelsVertical(chartArea.GetValueAxis(), primaryHorizontal);
 				global::System.Drawing.SizeF valueTitleMax = default(global::System.Drawing.SizeF);
@@ -168,7 +168,7 @@ namespace Charting6
 				{
 					valueTitleMax = new global::System.Drawing.SizeF((float)chartArea.Width * 0.9f, (float)chartArea.Height * 0.9f);
 				}
-				global::System.Drawing.Size valueTitleSize = chartArea.GetValueAxis().GetTitle().aakx(valueTitleMax);
+				global::System.Drawing.Size valueTitleSize = chartArea.GetValueAxis().GetTitle().MeasureSize(valueTitleMax);
 				if (chartArea.GetCategoryAxis().CrossType == mg.AxisCrossType.Maximum && !chartArea.GetCategoryAxis().IsPlotOrderReversed)
 				{
 					chartArea.GetValueAxis().isSelected = false;
@@ -179,7 +179,7 @@ namespace Charting6
 				}
 				AxisHelper.DockLabelInRectangle(chartArea.GetValueAxis(), ref plotRect, primaryHorizontal, valueTitleSize);
 			}
-			if (chartArea.GetSecondaryCategoryAxis().GetTitle().aakv() && secondarySeries.Count > 0)
+			if (chartArea.GetSecondaryCategoryAxis().GetTitle().IsShown() && secondarySeries.Count > 0)
 			{
 				AxisHelper.RotateTickLabelsVertical(chartArea.GetSecondaryCategoryAxis(), secondaryHorizontal);
 				global::System.Drawing.SizeF secondCategoryTitleMax = default(global::System.Drawing.SizeF);
@@ -191,7 +191,7 @@ namespace Charting6
 				{
 					secondCategoryTitleMax = new global::System.Drawing.SizeF((float)chartArea.Width * 0.9f, (float)chartArea.Height * 0.9f);
 				}
-				global::System.Drawing.Size secondCategoryTitleSize = chartArea.GetSecondaryCategoryAxis().GetTitle().aakx(secondCategoryTitleMax);
+				global::System.Drawing.Size secondCategoryTitleSize = chartArea.GetSecondaryCategoryAxis().GetTitle().MeasureSize(secondCategoryTitleMax);
 				// With the same orientation in both groups, the secondary category title takes the
 				// opposite isSelected of the primary category axis. Otherwise it takes the
 				// opposite of the primary value axis.
@@ -205,7 +205,7 @@ namespace Charting6
 				}
 				AxisHelper.DockLabelInRectangle(chartArea.GetSecondaryCategoryAxis(), ref plotRect, secondaryHorizontal, secondCategoryTitleSize);
 			}
-			if (chartArea.GetSecondaryValueAxis().GetTitle().aakv() && secondarySeries.Count > 0)
+			if (chartArea.GetSecondaryValueAxis().GetTitle().IsShown() && secondarySeries.Count > 0)
 			{
 				AxisHelper.RotateTickLabelsVertical(chartArea.GetSecondaryValueAxis(), secondaryHorizontal);
 				global::System.Drawing.SizeF secondValueTitleMax = default(global::System.Drawing.SizeF);
@@ -217,7 +217,7 @@ namespace Charting6
 				{
 					secondValueTitleMax = new global::System.Drawing.SizeF((float)chartArea.Width * 0.9f, (float)chartArea.Height * 0.9f);
 				}
-				global::System.Drawing.Size secondValueTitleSize = chartArea.GetSecondaryValueAxis().GetTitle().aakx(secondValueTitleMax);
+				global::System.Drawing.Size secondValueTitleSize = chartArea.GetSecondaryValueAxis().GetTitle().MeasureSize(secondValueTitleMax);
 				if (primaryHorizontal == secondaryHorizontal)
 				{
 					chartArea.GetSecondaryValueAxis().isSelected = !chartArea.GetValueAxis().isSelected;
@@ -228,7 +228,7 @@ namespace Charting6
 				}
 				AxisHelper.DockLabelInRectangle(chartArea.GetSecondaryValueAxis(), ref plotRect, secondaryHorizontal, secondValueTitleSize);
 			}
-			dy.LegendItemRenderer.abpe(chartArea.GetLegend(), plotRect);
+			dy.LegendItemRenderer.CenterLegend(chartArea.GetLegend(), plotRect);
 			global::System.Drawing.Rectangle chartBounds = new global::System.Drawing.Rectangle(0, 0, chartArea.Width, chartArea.Height);
 			// When method_8().imethod_3() is false, the plot rectangle comes from method_8's
 			// stored bounds rather than from the space left after titles and legend.
@@ -236,14 +236,14 @@ namespace Charting6
 			{
 				// A negative Y is cut off the height and Y is set to 0. Y = -20 with Height 300
 				// becomes Y = 0, Height 280. X and Width are handled the same way below.
-				if (chartArea.GetLayout().vmethod_0().Y < 0)
+				if (chartArea.GetLayout().GetManualBounds().Y < 0)
 				{
-					chartArea.GetLayout().Height += chartArea.GetLayout().vmethod_0().Y;
+					chartArea.GetLayout().Height += chartArea.GetLayout().GetManualBounds().Y;
 					chartArea.GetLayout().Y = 0;
 				}
-				if (chartArea.GetLayout().vmethod_0().X < 0)
+				if (chartArea.GetLayout().GetManualBounds().X < 0)
 				{
-					chartArea.GetLayout().Width += chartArea.GetLayout().vmethod_0().X;
+					chartArea.GetLayout().Width += chartArea.GetLayout().GetManualBounds().X;
 					chartArea.GetLayout().X = 0;
 				}
 				// The right and bottom edges are capped at 4000. X = 3900 with Width 300 becomes
@@ -256,10 +256,10 @@ namespace Charting6
 				{
 					chartArea.GetLayout().Height = 4000 - chartArea.GetLayout().Y;
 				}
-				plotRect.X = chartArea.GetLayout().aamy();
-				plotRect.Y = chartArea.GetLayout().aamz();
-				plotRect.Width = chartArea.GetLayout().aamw();
-				plotRect.Height = chartArea.GetLayout().aamx();
+				plotRect.X = chartArea.GetLayout().GetPixelX();
+				plotRect.Y = chartArea.GetLayout().GetPixelY();
+				plotRect.Width = chartArea.GetLayout().GetPixelWidth();
+				plotRect.Height = chartArea.GetLayout().GetPixelHeight();
 				// The rectangle is then clipped to the chart size, so a stored area cannot extend
 				// past the chart.
 				if (plotRect.Right > chartArea.Width)
@@ -272,7 +272,7 @@ namespace Charting6
 				}
 			}
 			chartArea.aahu(plotRect.X, plotRect.Y, plotRect.Width, plotRect.Height);
-			chartArea.GetLayout().aamg = new global::System.Drawing.Rectangle(plotRect.X, plotRect.Y, plotRect.Width, plotRect.Height);
+			chartArea.GetLayout().layoutBounds = new global::System.Drawing.Rectangle(plotRect.X, plotRect.Y, plotRect.Width, plotRect.Height);
 			// initialPlotRect keeps the plot area from before data table and axis label space are
 			// reserved. The margin and padding checks below measure against it.
 			global::System.Drawing.Rectangle initialPlotRect = new global::System.Drawing.Rectangle(plotRect.X, plotRect.Y, plotRect.Width, plotRect.Height);
@@ -814,7 +814,7 @@ namespace Charting6
 			{
 				chartArea.method_24(new global::System.Drawing.RectangleF((float)plotRect.X, (float)plotRect.Y, (float)plotRect.Width, (float)plotRect.Height));
 			}
-			chartArea.GetLayout().aamg = new global::System.Drawing.Rectangle(plotRect.X, plotRect.Y, plotRect.Width, plotRect.Height);
+			chartArea.GetLayout().layoutBounds = new global::System.Drawing.Rectangle(plotRect.X, plotRect.Y, plotRect.Width, plotRect.Height);
 			global::System.Drawing.Rectangle outerRect = new global::System.Drawing.Rectangle(chartArea.aahi, chartArea.aahj, chartArea.aahk, chartArea.aahl);
 			if (chartArea.IsInnerMode && chartArea.IsDataTableShown && isDateOrStock && dataTableHeight != 0)
 			{
@@ -827,39 +827,39 @@ namespace Charting6
 			// DockLabelInRectangle.
 			if (!cok.MathHelper.IsEmpty(plotRect) && !chartArea.GetLayout().imethod_3())
 			{
-				if (chartArea.GetCategoryAxis().GetTitle().aakv())
+				if (chartArea.GetCategoryAxis().GetTitle().IsShown())
 				{
 					AxisHelper.PlaceLabelNearBounds(chartArea.GetCategoryAxis(), outerRect, primaryHorizontal);
 				}
-				if (chartArea.GetSecondaryCategoryAxis().GetTitle().aakv() && secondarySeries.Count > 0)
+				if (chartArea.GetSecondaryCategoryAxis().GetTitle().IsShown() && secondarySeries.Count > 0)
 				{
 					AxisHelper.PlaceLabelNearBounds(chartArea.GetSecondaryCategoryAxis(), outerRect, secondaryHorizontal);
 				}
-				if (chartArea.GetValueAxis().GetTitle().aakv())
+				if (chartArea.GetValueAxis().GetTitle().IsShown())
 				{
 					AxisHelper.PlaceLabelNearBounds(chartArea.GetValueAxis(), outerRect, primaryHorizontal);
 				}
-				if (chartArea.GetSecondaryValueAxis().GetTitle().aakv() && secondarySeries.Count > 0)
+				if (chartArea.GetSecondaryValueAxis().GetTitle().IsShown() && secondarySeries.Count > 0)
 				{
 					AxisHelper.PlaceLabelNearBounds(chartArea.GetSecondaryValueAxis(), outerRect, secondaryHorizontal);
 				}
 			}
 			// aana() produces the inner plot rectangle that axis titles are centred on.
-			chartArea.GetLayout().aana();
-			global::System.Drawing.Rectangle innerPlotRect = chartArea.GetLayout().aamf;
-			if (!cok.MathHelper.IsEmpty(plotRect) && chartArea.GetCategoryAxis().GetTitle().aakv())
+			chartArea.GetLayout().ApplyLayoutBounds();
+			global::System.Drawing.Rectangle innerPlotRect = chartArea.GetLayout().drawBounds;
+			if (!cok.MathHelper.IsEmpty(plotRect) && chartArea.GetCategoryAxis().GetTitle().IsShown())
 			{
 				AxisHelper.CenterLabelOnAxis(chartArea.GetCategoryAxis(), primaryHorizontal, innerPlotRect);
 			}
-			if (!cok.MathHelper.IsEmpty(plotRect) && chartArea.GetValueAxis().GetTitle().aakv())
+			if (!cok.MathHelper.IsEmpty(plotRect) && chartArea.GetValueAxis().GetTitle().IsShown())
 			{
 				AxisHelper.CenterLabelOnAxis(chartArea.GetValueAxis(), primaryHorizontal, innerPlotRect);
 			}
-			if (!cok.MathHelper.IsEmpty(plotRect) && chartArea.GetSecondaryCategoryAxis().GetTitle().aakv() && secondarySeries.Count > 0)
+			if (!cok.MathHelper.IsEmpty(plotRect) && chartArea.GetSecondaryCategoryAxis().GetTitle().IsShown() && secondarySeries.Count > 0)
 			{
 				AxisHelper.CenterLabelOnAxis(chartArea.GetSecondaryCategoryAxis(), secondaryHorizontal, innerPlotRect);
 			}
-			if (!cok.MathHelper.IsEmpty(plotRect) && chartArea.GetSecondaryValueAxis().GetTitle().aakv() && secondarySeries.Count > 0)
+			if (!cok.MathHelper.IsEmpty(plotRect) && chartArea.GetSecondaryValueAxis().GetTitle().IsShown() && secondarySeries.Count > 0)
 			{
 				AxisHelper.CenterLabelOnAxis(chartArea.GetSecondaryValueAxis(), secondaryHorizontal, innerPlotRect);
 			}
@@ -925,8 +925,8 @@ namespace Charting6
 			}
 			// The cross positions below use the rectangle produced by this final aana(), not the
 			// plotRect built above.
-			chartArea.GetLayout().aana();
-			plotRect = chartArea.GetLayout().aamf;
+			chartArea.GetLayout().ApplyLayoutBounds();
+			plotRect = chartArea.GetLayout().drawBounds;
 			float valueCrossX = AxisHelper.CalculateCrossPosition(chartArea.GetValueAxis(), plotRect.X, plotRect.Width, primaryHorizontal);
 			float crossAt = (float)chartArea.GetValueAxis().CrossAt;
 			AxisHelper.CalculateCrossPosition(chartArea.GetSecondaryValueAxis(), plotRect.X, plotRect.Width, secondaryHorizontal);

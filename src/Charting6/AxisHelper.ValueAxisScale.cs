@@ -332,8 +332,8 @@ namespace Charting6 {
 			Charting18.Axis ax,bool adjustMinMax,double seriesMax,double seriesMin,
 			bool maxValueIsFixed,bool minValueIsFixed) {
 			if(Config2.FeatureFlags.atbg(9916)) return;
-			double zeroUP=cok.MathHelper.aayy(oldMaximum, cok.MathHelper.GetDecimals(oldMaximum));
-			double zeroDown=cok.MathHelper.aayy(oldMinimum, cok.MathHelper.GetDecimals(oldMinimum));
+			double zeroUP=cok.MathHelper.RoundToDecimals(oldMaximum, cok.MathHelper.GetDecimals(oldMaximum));
+			double zeroDown=cok.MathHelper.RoundToDecimals(oldMinimum, cok.MathHelper.GetDecimals(oldMinimum));
 			if(ax.IsMajorUnitAuto()) {
 				bool needAdjust=true;
 				double  dlt, dlt_origin;
@@ -360,7 +360,7 @@ namespace Charting6 {
 						if((cok.MathHelper.Subtract(oldMaximum, oldMinimum)) / majorUnit >= 8 ) StepUpNiceValue(ref majorUnit);
 						int dltorder=cok.MathHelper.GetDecimals(majorUnit);
 						double xx = 0;
-						xx = cok.MathHelper.aayy((Math.Floor((3*oldMinimum-oldMaximum)/(2*majorUnit))*majorUnit), dltorder);
+						xx = cok.MathHelper.RoundToDecimals((Math.Floor((3*oldMinimum-oldMaximum)/(2*majorUnit))*majorUnit), dltorder);
 						if (ax.IsTitleShown() && ax.IsMaxAuto()) {
 							if (ax.GetAxisType() == aci.AxisOrientation.ChangeAllValue || ax.GetAxisType() == aci.AxisOrientation.ChangeTheOtherValue) {
 								while (cok.MathHelper.Subtract(seriesMin,xx)>majorUnit) {
@@ -390,7 +390,7 @@ namespace Charting6 {
 						int dltorder=cok.MathHelper.GetDecimals(majorUnit);
 						double xx = 0;
 						for (xx = 0; xx-3*majorUnit>oldMaximum; xx-=majorUnit)
-							xx=cok.MathHelper.aayy(xx,dltorder);
+							xx=cok.MathHelper.RoundToDecimals(xx,dltorder);
 						if(ax.IsMaxAuto() && ax.IsTitleShown()) {
 							if (ax.GetAxisType() == aci.AxisOrientation.ChangeAllValue || ax.GetAxisType() == aci.AxisOrientation.ChangeTheOtherValue) {
 								while (cok.MathHelper.Subtract(xx,seriesMax)>majorUnit) {
@@ -463,14 +463,14 @@ namespace Charting6 {
 						int dltorder=cok.MathHelper.GetDecimals(dlt);
 						double xx = 0;
 						for (xx = 0; xx<minimum; xx+=dlt)
-							xx=cok.MathHelper.aayy(xx,dltorder);
+							xx=cok.MathHelper.RoundToDecimals(xx,dltorder);
 						if(ax.IsTitleShown() && ax.IsMaxAuto()) {
 							dltorder=cok.MathHelper.GetDecimals(majorUnit);
 							double vv=0;
 							// Walks zero up by the fixed unit past xx; the minimum then lands one
 							// unit below the first multiple above xx.
 							for (vv=0; vv<=xx; vv+=majorUnit)
-								vv=cok.MathHelper.aayy(vv,dltorder);
+								vv=cok.MathHelper.RoundToDecimals(vv,dltorder);
 							ax.MinValue=vv-majorUnit;
 							oldMinimum = ax.MinValue;
 							minimum=ax.MinValue;
@@ -492,12 +492,12 @@ namespace Charting6 {
 						int dltorder=cok.MathHelper.GetDecimals(dlt);
 						double xx = 0;
 						for (xx = 0; xx >maximum; xx-=dlt)
-							xx=cok.MathHelper.aayy(xx,dltorder);
+							xx=cok.MathHelper.RoundToDecimals(xx,dltorder);
 						if(ax.IsMaxAuto() && ax.IsTitleShown()) {
 							dltorder=cok.MathHelper.GetDecimals(majorUnit);
 							double vv=0;
 							for (vv=0; vv>=xx; vv-=majorUnit)
-								vv=cok.MathHelper.aayy(vv,dltorder);
+								vv=cok.MathHelper.RoundToDecimals(vv,dltorder);
 							ax.MaxValue=vv+majorUnit;
 							oldMaximum = ax.MaxValue;
 							maximum=ax.MaxValue;
@@ -564,7 +564,7 @@ namespace Charting6 {
 					double dd=maximum;
 					int order=cok.MathHelper.GetDecimals(majorUnit);
 					while (dd>=minimum || cok.MathHelper.Subtract(minimum,dd)<majorUnit || (minimum==majorUnit&&dd>0) || minimum==dd) {
-						dd=cok.MathHelper.aayy(dd, order);
+						dd=cok.MathHelper.RoundToDecimals(dd, order);
 						if (!ax.IsTitleShown() && dd<ax.MinValue) lst.Add(ax.MinValue);
 						else lst.Add(dd);
 						dd=dd-majorUnit;
@@ -577,14 +577,14 @@ namespace Charting6 {
 							dopw=dopw+majorUnit;
 							if ((origmin-maximum)/(dopw-maximum)<=0.9523809523809523) lst.RemoveAt(lst.Count-1);
 						} else if ((origmin-maximum)/(dopw-maximum)>0.9523809523809523 && dopw!=0) {
-							dd=cok.MathHelper.aayy(dopw-majorUnit, order); lst.Add(dd);
+							dd=cok.MathHelper.RoundToDecimals(dopw-majorUnit, order); lst.Add(dd);
 						}
 					}
 				} else if (axisType==2) {//from minimum upwards.
 					double dd=minimum;
 					int order=cok.MathHelper.GetDecimals(majorUnit);
 					while (dd<=maximum || dd<maximum+majorUnit || (dd==majorUnit&&maximum>0) || dd==maximum) {
-						dd=cok.MathHelper.aayy(dd, order);
+						dd=cok.MathHelper.RoundToDecimals(dd, order);
 						if (!ax.IsMaxAuto() && dd>ax.MaxValue) lst.Add(ax.MaxValue);
 						else lst.Add(dd);
 						dd=dd+majorUnit;
@@ -596,7 +596,7 @@ namespace Charting6 {
 							axMaximum=axMaximum-majorUnit;
 							if((origmax-minimum)/(axMaximum-minimum)<=0.9523809523809523) lst.RemoveAt(lst.Count-1);
 						} else if ((origmax-minimum)/(axMaximum-minimum)>0.9523809523809523  && axMaximum!=0)  {//could move upon origmax.
-							dd=cok.MathHelper.aayy(axMaximum+majorUnit, order); lst.Add(dd);							
+							dd=cok.MathHelper.RoundToDecimals(axMaximum+majorUnit, order); lst.Add(dd);							
 						}
 					}
 					lst.Reverse();
@@ -604,7 +604,7 @@ namespace Charting6 {
 					double dd=0;
 					int order=cok.MathHelper.GetDecimals(majorUnit);
 					while (dd<=maximum || cok.MathHelper.Subtract(dd,maximum)<majorUnit || (dd==majorUnit&&maximum>0) || dd==maximum) {
-						dd=cok.MathHelper.aayy(dd, order);
+						dd=cok.MathHelper.RoundToDecimals(dd, order);
 						if (!ax.IsMaxAuto() && dd>ax.MaxValue) lst.Add(ax.MaxValue);
 						else lst.Add(dd);						
 						dd=dd+majorUnit;
@@ -620,13 +620,13 @@ namespace Charting6 {
 							axMaximum=axMaximum-majorUnit;
 							if ((origmax-origmin)/(axMaximum-origmin)<=0.9523809523809523) lst.RemoveAt(lst.Count-1);
 						}else if ((origmax-origmin)/(axMaximum-origmin)>0.9523809523809523) {//could move upon origmax.
-							dd=cok.MathHelper.aayy(axMaximum+majorUnit, order); lst.Add(dd);							
+							dd=cok.MathHelper.RoundToDecimals(axMaximum+majorUnit, order); lst.Add(dd);							
 						} 
 					}
 					lst.Reverse();
 					dd=0-majorUnit;
 					while (dd>=minimum || cok.MathHelper.Subtract(minimum,dd)<majorUnit || (minimum==majorUnit&&dd>0) || minimum==dd) {
-						dd=cok.MathHelper.aayy(dd, order);
+						dd=cok.MathHelper.RoundToDecimals(dd, order);
 						if (!ax.IsTitleShown() && dd<ax.MinValue) lst.Add(ax.MinValue);
 						else lst.Add(dd);						
 						dd=dd-majorUnit;
@@ -638,7 +638,7 @@ namespace Charting6 {
 							axMinimum=axMinimum+majorUnit;
 							if ((origmin-origmax)/(axMinimum-origmax)<=0.9523809523809523) lst.RemoveAt(lst.Count-1);
 						}else  if ((origmin-origmax)/(axMinimum-origmax)>0.9523809523809523) {
-							dd=cok.MathHelper.aayy(axMinimum-majorUnit, order);
+							dd=cok.MathHelper.RoundToDecimals(axMinimum-majorUnit, order);
 							lst.Add(dd);							
 						}
 					}

@@ -372,7 +372,7 @@ namespace Charting6
 							}
 						}
 					}
-					cok.MathHelper.aazf( ref bounds );
+					cok.MathHelper.NormalizeInPlace( ref bounds );
 					// The plot is never allowed below 15 pixels on either side.
 					int minimumSize = 15;
 					if (bounds.Width < 15)
@@ -492,7 +492,7 @@ namespace Charting6
 					}
 					return;
 				}
-				cok.MathHelper.aazf( ref bounds );
+				cok.MathHelper.NormalizeInPlace( ref bounds );
 			}
 		}		
 		private static void ExpandAxisForErrorBars( Charting18.Axis axis, SeriesList.SeriesCollection collection )
@@ -793,9 +793,9 @@ namespace Charting6
 				SeriesModel.Series2 series = (SeriesModel.Series2)list[index];	
 				// One entry per series, indexed by its position in the list.
 				r.Series2 entry = new r.Series2( area, area.ChartDataTable, index );
-				entry.abdf( series.Name );
-				entry.abdh( brp.SeriesKind.Series );
-				entry.method_1( series );
+				entry.SetText( series.Name );
+				entry.SetKind( brp.SeriesKind.Series );
+				entry.SetSeries( series );
 				entries.AppendSeries( entry );
 			}
 		}
@@ -803,8 +803,8 @@ namespace Charting6
 		{
 			IList list = area.GetSeriesCollection().aalp();
 			of.ehh legend = area.GetLegend();
-			Charting.Series.SeriesCollection existingEntries = legend.method_2();
-			Charting.Series.SeriesCollection entries = legend.method_1();
+			Charting.Series.SeriesCollection existingEntries = legend.GetModelEntries();
+			Charting.Series.SeriesCollection entries = legend.GetEntries();
 			bool usePrimary = true;		
 			for (int index = 0; index < list.Count; index++)
 			{
@@ -822,9 +822,9 @@ namespace Charting6
 				if (existing == null)
 				{
 					r.Series2 entry = new r.Series2( area, legend, entryIndex );
-					entry.abdf( series.Name );
-					entry.abdh( brp.SeriesKind.Series );
-					entry.method_1( series );
+					entry.SetText( series.Name );
+					entry.SetKind( brp.SeriesKind.Series );
+					entry.SetSeries( series );
 					entries.AppendSeries( entry );
 				}
 				else
@@ -832,9 +832,9 @@ namespace Charting6
 					if ( existing.IsDeleted == false)
 					{
 						r.Series2 entry = new r.Series2( area, legend, entryIndex );
-						entry.abdf( series.Name );
-						entry.abdh( brp.SeriesKind.Series );
-						entry.method_1( series );
+						entry.SetText( series.Name );
+						entry.SetKind( brp.SeriesKind.Series );
+						entry.SetSeries( series );
 						entry.Font = existing.Font;
 						entry.FontColor = existing.FontColor;
 						entries.AppendSeries( entry );
@@ -855,10 +855,10 @@ namespace Charting6
 					if (existing == null)
 					{
 						r.Series2 entry = new r.Series2( area, legend, entryIndex );
-						entry.abdf( trendline.Name );
-						entry.abdh( brp.SeriesKind.Trendline );
-						entry.method_1( trendline.GetOwner().GetSeries() );
-						entry.method_3( trendline );
+						entry.SetText( trendline.Name );
+						entry.SetKind( brp.SeriesKind.Trendline );
+						entry.SetSeries( trendline.GetOwner().GetSeries() );
+						entry.SetTrendline( trendline );
 						InsertLegendEntrySorted( entry, entries, startIndex );
 					}
 					else
@@ -866,10 +866,10 @@ namespace Charting6
 						if ( existing.IsDeleted == false)
 						{
 							r.Series2 entry = new r.Series2( area, legend, entryIndex );
-							entry.abdf( trendline.Name );
-							entry.abdh( brp.SeriesKind.Trendline );
-							entry.method_1( trendline.GetOwner().GetSeries() );
-							entry.method_3( trendline );
+							entry.SetText( trendline.Name );
+							entry.SetKind( brp.SeriesKind.Trendline );
+							entry.SetSeries( trendline.GetOwner().GetSeries() );
+							entry.SetTrendline( trendline );
 							entry.Font = existing.Font;
 							entry.FontColor = existing.FontColor;
 							InsertLegendEntrySorted( entry, entries, startIndex );
@@ -888,10 +888,10 @@ namespace Charting6
 				if (existing == null)
 				{
 					r.Series2 entry = new r.Series2( area, legend, entryIndex );
-					entry.abdf( trendline.Name );
-					entry.abdh( brp.SeriesKind.Trendline );
-					entry.method_1( trendline.GetOwner().GetSeries() );
-					entry.method_3( trendline );
+					entry.SetText( trendline.Name );
+					entry.SetKind( brp.SeriesKind.Trendline );
+					entry.SetSeries( trendline.GetOwner().GetSeries() );
+					entry.SetTrendline( trendline );
 					InsertLegendEntrySorted( entry, entries, secondaryStartIndex );
 				}
 				else
@@ -899,10 +899,10 @@ namespace Charting6
 					if ( existing.IsDeleted == false)
 					{
 						r.Series2 entry = new r.Series2( area, legend, entryIndex );
-						entry.abdf( trendline.Name );
-						entry.abdh( brp.SeriesKind.Trendline );
-						entry.method_1( trendline.GetOwner().GetSeries() );
-						entry.method_3( trendline );
+						entry.SetText( trendline.Name );
+						entry.SetKind( brp.SeriesKind.Trendline );
+						entry.SetSeries( trendline.GetOwner().GetSeries() );
+						entry.SetTrendline( trendline );
 						entry.Font = existing.Font;
 						entry.FontColor = existing.FontColor;
 						InsertLegendEntrySorted( entry, entries, secondaryStartIndex );
@@ -924,7 +924,7 @@ namespace Charting6
 			bool inserted = false;
 			for (int i = startIndex; i < entries.Count; i++)
 			{
-				if (entries.GetSeries( i ).vmethod_0() > entry.vmethod_0())
+				if (entries.GetSeries( i ).GetId() > entry.GetId())
 				{
 					entries.InsertSeries( i, entry );
 					inserted = true;

@@ -40,7 +40,7 @@ namespace Charting8
 					int ChartDataTableHeight = tableSize.Height + Container.GetBodyHeight();
 					
 
-					SizeF RowHeaderStringSize = dy.LegendItemRenderer.abpd(g, Container.GetChartArea().GetLegend());
+					SizeF RowHeaderStringSize = dy.LegendItemRenderer.GetKeySize(g, Container.GetChartArea().GetLegend());
 
 					ArrayList categories = Container.GetEntries().BuildOrderedSeries(true ,includeAll);
 
@@ -167,7 +167,7 @@ namespace Charting8
 					for (int k = 0; k < categories.Count; k++)
 					{
 						r.Series2 c = (r.Series2) categories[k];
-						bna.Series2 series = c.method_0();
+						bna.Series2 series = c.GetSeries();
 						string catName = series.Name;
 						// Rows are stacked from the top of Rect, one category per row.
 						float topPoint = Rect.Top + (k * distanceBetweenTwoCategories);
@@ -176,13 +176,13 @@ namespace Charting8
 						{
 							System.Drawing.RectangleF rectImage =
 								new RectangleF(
-								(Rect.Left) + dy.LegendItemRenderer.aboz,
+								(Rect.Left) + dy.LegendItemRenderer.EntryGap,
 								(topPoint),
 								RowHeaderStringSize.Width,
 								distanceBetweenTwoCategories
 								);
-							dy.LegendItemRenderer.abpx(g, chart.GetLegend(), rectImage, c);
-							rowValueWidth = RowHeaderStringSize.Width + dy.LegendItemRenderer.aboz;
+							dy.LegendItemRenderer.DrawEntryKey(g, chart.GetLegend(), rectImage, c);
+							rowValueWidth = RowHeaderStringSize.Width + dy.LegendItemRenderer.EntryGap;
 						}
 
 						SizeF stringSize = ced.TextMeasurer.MeasureUnboundedSize(g, catName, font);
@@ -396,10 +396,10 @@ namespace Charting8
 				RowHeaderStringSize = IteratorToGetMaxOfSeriesHeader(g, Container);
 				if (Container.HasLegendKeys())
 				{
-					SizeF RowHeaderStringSizeMore = dy.LegendItemRenderer.abpd(g, Container.GetChartArea().GetLegend());
+					SizeF RowHeaderStringSizeMore = dy.LegendItemRenderer.GetKeySize(g, Container.GetChartArea().GetLegend());
 					// Width is the longest series name plus the legend key, plus aboz and 1 pixel
 					// of padding.
-					Width = (int) (RowHeaderStringSizeMore.Width + RowHeaderStringSize.Width) + dy.LegendItemRenderer.aboz + 1;
+					Width = (int) (RowHeaderStringSizeMore.Width + RowHeaderStringSize.Width) + dy.LegendItemRenderer.EntryGap + 1;
 				}
 				else
 				{
@@ -407,7 +407,7 @@ namespace Charting8
 					// When every name measures zero width, aboz is still added so the column keeps
 					// some width.
 					if (RowHeaderStringSize.Width == 0)
-						Width += dy.LegendItemRenderer.aboz;
+						Width += dy.LegendItemRenderer.EntryGap;
 				}
 			}
 
@@ -416,12 +416,12 @@ namespace Charting8
 			if (RowHeaderStringSize.Height != 0)
 			{
 				// The height is rounded to nearest. For example, 14.4 gives 14 + 1 + aboz.
-				Height = (int) (RowHeaderStringSize.Height + 0.5) + 1 + dy.LegendItemRenderer.aboz;
+				Height = (int) (RowHeaderStringSize.Height + 0.5) + 1 + dy.LegendItemRenderer.EntryGap;
 			}
 			else
 			{
 				SizeF sampleSize = g.ibc(Config2.FeatureFlags.atbh(245622), Container.Font);
-				Height = (int)(sampleSize.Height + 0.5) + 1 + dy.LegendItemRenderer.aboz;
+				Height = (int)(sampleSize.Height + 0.5) + 1 + dy.LegendItemRenderer.EntryGap;
 			}
 
 			if ((Width > Container.GetChartArea().Width))	{

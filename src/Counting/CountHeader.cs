@@ -11,8 +11,8 @@ namespace Counting
 		internal CountHeader(zp.AttributeList styles)
 		{
 			this.lht = 508;
-			string tableStyle = styles.method_0();
-			string pivotStyle = styles.method_2();
+			string tableStyle = styles.GetDefaultTableStyle();
+			string pivotStyle = styles.GetDefaultPivotStyle();
 			this.lhs = new byte[4 + StringSize(tableStyle) + StringSize(pivotStyle)];
 			Array.Copy(BitConverter.GetBytes(styles.Count), 0, this.lhs, 0, 4);
 			int offset = 4;

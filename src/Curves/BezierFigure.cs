@@ -73,7 +73,7 @@ namespace Curves {
         Paths.CurveGroup group = new Paths.CurveGroup();
         group.AddCurve(curve);
         // Each curve goes into its own CurveGroup.
-        figure.pqp(group);
+        figure.AddChild(group);
       }
 
       return figure;
@@ -97,7 +97,7 @@ namespace Curves {
         curve.method_7(points[index + 3]);
         Paths.CurveGroup group = new Paths.CurveGroup();
         group.AddCurve(curve);
-        figure.pqp(group);
+        figure.AddChild(group);
       }
     }
 
@@ -115,7 +115,7 @@ namespace Curves {
       }
 
       Polylines.PointList2 polyline = new Polylines.PointList2(coordinates);
-      figure.pqp(polyline);
+      figure.AddChild(polyline);
     }
   }
 }

@@ -270,7 +270,7 @@ namespace DataBinding
                 }
                 if (array is ICollection)
                 {
-                    this.AddDataSource(tableName, MarkerUtils.afjs((ICollection)array));
+                    this.AddDataSource(tableName, MarkerUtils.CreateObjectSource((ICollection)array));
                     return;
                 }
 
@@ -401,7 +401,7 @@ namespace DataBinding
                 marker.afjm();
                 if (marker.afhq == MarkerKind.Formula)
                 {
-                    string formula = MarkerUtils.afjt(marker.afib, marker.afhr.GetRow(), marker.afhr.GetColumn());
+                    string formula = MarkerUtils.PlaceRowFormula(marker.afib, marker.afhr.GetRow(), marker.afhr.GetColumn());
                     marker.afhr.SetFormulaText(formula);
                     markers.RemoveAt(i--);
                 }
@@ -553,8 +553,8 @@ namespace DataBinding
                         marker = groupMarkers[level];
                         object previous = groupValues[marker.afid];
                         object current = data[marker.afid];
-                        bool previousEmpty = MarkerUtils.afjn(previous);
-                        bool currentEmpty = MarkerUtils.afjn(current);
+                        bool previousEmpty = MarkerUtils.IsEmptyValue(previous);
+                        bool currentEmpty = MarkerUtils.IsEmptyValue(current);
                         // Going from an empty to a non-empty value opens the group at this row
                         // without closing anything, and two empty values count as unchanged.
                         // Equality uses object.Equals on the values as read.
@@ -624,7 +624,7 @@ namespace DataBinding
                     int column = marker.afhr.GetColumn();
                     if (marker.afhq == MarkerKind.RowFormula)
                     {
-                        sheet.ResolveCell(row, column, false).SetFormulaText(MarkerUtils.afjt(marker.afib, row, column));
+                        sheet.ResolveCell(row, column, false).SetFormulaText(MarkerUtils.PlaceRowFormula(marker.afib, row, column));
                     }
                     else
                     {
@@ -728,7 +728,7 @@ namespace DataBinding
                             {
                                 // Example: a group opened at row 4 and closed with row at 9 gets a
                                 // range over rows 4 to 8, the five data rows above its footer.
-                                cell.SetFormulaText(MarkerUtils.afju(subtotal.afim, true, startRow, column, row - 1, column));
+                                cell.SetFormulaText(MarkerUtils.PlaceSubtotalFormula(subtotal.afim, true, startRow, column, row - 1, column));
                             }
                             else
                             {
@@ -767,7 +767,7 @@ namespace DataBinding
                             Cell cell = sheet.ResolveCell(row, other.afhr.GetColumn(), false);
                             cell.SetStoredStyleIndex(other.afiq);
                             if (other.afit)
-                                cell.SetFormulaText(MarkerUtils.afjt(other.afis, cell.GetRow(), cell.GetColumn()));
+                                cell.SetFormulaText(MarkerUtils.PlaceRowFormula(other.afis, cell.GetRow(), cell.GetColumn()));
                             else
                                 cell.SetText(other.afis);
                         }
@@ -890,11 +890,11 @@ namespace DataBinding
                 marker.afin = new string[parts.Length];
                 for (int i = 0; i < parts.Length; i++)
                 {
-                    string[] pieces = MarkerUtils.afjo(parts[i]);
+                    string[] pieces = MarkerUtils.SplitSubtotalReference(parts[i]);
                     string[] names = pieces[0].Split(new char[] { '.' });
                     // Each reference needs a '.'. Without one, names[1] throws and the catch skips
                     // the remaining references.
-                    names[1] = MarkerUtils.afjq(names[1]);
+                    names[1] = MarkerUtils.TrimName(names[1]);
                     marker.afin[i] = names[1];
 
                     if (pieces.Length > 1)
@@ -1171,22 +1171,22 @@ namespace DataBinding
                                 if (positions[j].StartsWith(FeatureFlags.atbh(238826)))
                                 {
                                     marker.afjb = true;
-                                    marker.afjc = MarkerUtils.afjr(positions[j].Substring(FeatureFlags.atbh(238840).Length).Trim(), this.workbook.Worksheets().method_76());
+                                    marker.afjc = MarkerUtils.ParseLength(positions[j].Substring(FeatureFlags.atbh(238840).Length).Trim(), this.workbook.Worksheets().method_76());
                                 }
                                 else if (positions[j].StartsWith(FeatureFlags.atbh(238854)))
                                 {
                                     marker.afjd = true;
-                                    marker.afje = MarkerUtils.afjr(positions[j].Substring(FeatureFlags.atbh(238866).Length).Trim(), this.workbook.Worksheets().method_76());
+                                    marker.afje = MarkerUtils.ParseLength(positions[j].Substring(FeatureFlags.atbh(238866).Length).Trim(), this.workbook.Worksheets().method_76());
                                 }
                                 else if (positions[j].StartsWith(FeatureFlags.atbh(238878)))
                                 {
                                     marker.afjf = true;
-                                    marker.afjg = MarkerUtils.afjr(positions[j].Substring(FeatureFlags.atbh(238894).Length).Trim(), this.workbook.Worksheets().method_76());
+                                    marker.afjg = MarkerUtils.ParseLength(positions[j].Substring(FeatureFlags.atbh(238894).Length).Trim(), this.workbook.Worksheets().method_76());
                                 }
                                 else if (positions[j].StartsWith(FeatureFlags.atbh(238910)))
                                 {
                                     marker.afjh = true;
-                                    marker.afji = MarkerUtils.afjr(positions[j].Substring(FeatureFlags.atbh(238928).Length).Trim(), this.workbook.Worksheets().method_76());
+                                    marker.afji = MarkerUtils.ParseLength(positions[j].Substring(FeatureFlags.atbh(238928).Length).Trim(), this.workbook.Worksheets().method_76());
                                 }
                             }
                         }
@@ -1230,7 +1230,7 @@ namespace DataBinding
                             cell.SetText(null);
 
                         string[] parts = text.Split(new char[] { '.' });
-                        string tableName = MarkerUtils.afjq(parts[0]);
+                        string tableName = MarkerUtils.TrimName(parts[0]);
                         if (tableName == null || tableName == "")
                             return;
 
@@ -1252,12 +1252,12 @@ namespace DataBinding
                                 data.ydz();
                                 ArrayList firstRow = new ArrayList();
                                 firstRow.Add(data[0]);
-                                data = MarkerUtils.afjs(firstRow);
+                                data = MarkerUtils.CreateObjectSource(firstRow);
                                 this.AddDataSource(tableName, data);
                             }
 
-                            string columnName = MarkerUtils.afjq(parts[1]);
-                            int columnIndex = MarkerUtils.afjp(data.Columns, columnName);
+                            string columnName = MarkerUtils.TrimName(parts[1]);
+                            int columnIndex = MarkerUtils.IndexOfColumn(data.Columns, columnName);
                             // An unknown column leaves the marker Unknown, so CollectMarkers drops
                             // it.
                             if (columnIndex == -1)
@@ -1273,8 +1273,8 @@ namespace DataBinding
 
                         if (parts.Length > 2)
                         {
-                            string columnName = MarkerUtils.afjq(parts[1]);
-                            int columnIndex = MarkerUtils.afjp(data.Columns, columnName);
+                            string columnName = MarkerUtils.TrimName(parts[1]);
+                            int columnIndex = MarkerUtils.IndexOfColumn(data.Columns, columnName);
                             if (columnIndex != -1)
                             {
                                 marker.afib = tableName;
@@ -1284,7 +1284,7 @@ namespace DataBinding
                                 // resolves for each value; e.g. "t.c.a.b" gives afjl = { a, b }.
                                 marker.afjl = new string[parts.Length - 2];
                                 for (int z = 2; z < parts.Length; z++)
-                                    marker.afjl[z - 2] = MarkerUtils.afjq(parts[z]);
+                                    marker.afjl[z - 2] = MarkerUtils.TrimName(parts[z]);
                                 marker.afhq = MarkerKind.Field;
                                 marker.afij = data.Count;
                             }
@@ -1443,8 +1443,8 @@ namespace DataBinding
                     {
                         object previous = groupValues[marker.afid];
                         object current = data[marker.afid];
-                        bool previousEmpty = MarkerUtils.afjn(previous);
-                        bool currentEmpty = MarkerUtils.afjn(current);
+                        bool previousEmpty = MarkerUtils.IsEmptyValue(previous);
+                        bool currentEmpty = MarkerUtils.IsEmptyValue(current);
                         if (previousEmpty)
                         {
                             if (currentEmpty)
@@ -1979,7 +1979,7 @@ namespace DataBinding
         {
             string formula = marker.afib;
             Cell cell = sheet.ResolveCell(marker.afhs, marker.afht, false);
-            cell.SetFormulaText(MarkerUtils.afjt(formula, marker.afhs, marker.afht));
+            cell.SetFormulaText(MarkerUtils.PlaceRowFormula(formula, marker.afhs, marker.afht));
             if (marker.afhw)
                 cell.styleIndex = marker.afhx;
         }
@@ -2006,7 +2006,7 @@ namespace DataBinding
                     formulaMarker.afjm();
                     if (formulaMarker.afhq == MarkerKind.Formula)
                     {
-                        string formula = MarkerUtils.afjt(formulaMarker.afib, formulaMarker.afhr.GetRow(), formulaMarker.afhr.GetColumn());
+                        string formula = MarkerUtils.PlaceRowFormula(formulaMarker.afib, formulaMarker.afhr.GetRow(), formulaMarker.afhr.GetColumn());
                         formulaMarker.afhr.SetFormulaText(formula);
                         columnMarkers.RemoveAt(i--);
                     }
@@ -2288,7 +2288,7 @@ namespace DataBinding
                     {
                         object value = data[marker.afid];
                         values.Add(marker.afid, value);
-                        if (marker.afii == -1 && !MarkerUtils.afjn(value))
+                        if (marker.afii == -1 && !MarkerUtils.IsEmptyValue(value))
                             marker.afii = row;
                     }
                 }
@@ -2302,7 +2302,7 @@ namespace DataBinding
                     {
                         object value = data[marker.afid];
                         values[marker.afid] = value;
-                        if (marker.afii == -1 && !MarkerUtils.afjn(value))
+                        if (marker.afii == -1 && !MarkerUtils.IsEmptyValue(value))
                             marker.afii = row;
                     }
                 }

@@ -567,7 +567,7 @@ namespace Decoding
 				if (this.recordType==471)
 				{
 					App.Charting.Data.CellData data=this.ReadCellData(value);
-					entries.GetEntries().afhh(data);
+					entries.GetEntries().Add(data);
 				}
 				else
 				{
@@ -658,7 +658,7 @@ namespace Decoding
 					case 471:
 					{
 						App.Charting.Data.CellData data=this.ReadCellData(value);
-						items.afhh(data);
+						items.Add(data);
 						break;
 					}
 					case 564:
@@ -1228,22 +1228,22 @@ namespace Decoding
 			qd.ClassSettings settings=this.sheet.EnsureProtection();
 
 			settings.SetPasswordHash(System.BitConverter.ToUInt16(this.buffer,0));
-			settings.vtq(this.buffer[2]==0);
-			settings.vtu(this.buffer[6]==1);
-			settings.vty(this.buffer[10]==1);
-			settings.vsk(this.buffer[14]==1);
-			settings.vso(this.buffer[18]==1);
-			settings.vss(this.buffer[22]==1);
-			settings.vsw(this.buffer[26]==1);
-			settings.vte(this.buffer[30]==1);
-			settings.vta(this.buffer[34]==1);
-			settings.vry(this.buffer[38]==1);
-			settings.vsc(this.buffer[42]==1);
-			settings.vug(this.buffer[46]==1);
-			settings.vti(this.buffer[50]==1);
-			settings.vsg(this.buffer[54]==1);
-			settings.vtm(this.buffer[58]==1);
-			settings.vuk(this.buffer[62]==1);
+			settings.SetEditingContentAllowed(this.buffer[2]==0);
+			settings.SetEditingObjectsAllowed(this.buffer[6]==1);
+			settings.SetEditingScenariosAllowed(this.buffer[10]==1);
+			settings.SetFormattingCellsAllowed(this.buffer[14]==1);
+			settings.SetFormattingColumnsAllowed(this.buffer[18]==1);
+			settings.SetFormattingRowsAllowed(this.buffer[22]==1);
+			settings.SetInsertingColumnsAllowed(this.buffer[26]==1);
+			settings.SetInsertingRowsAllowed(this.buffer[30]==1);
+			settings.SetInsertingHyperlinksAllowed(this.buffer[34]==1);
+			settings.SetDeletingColumnsAllowed(this.buffer[38]==1);
+			settings.SetDeletingRowsAllowed(this.buffer[42]==1);
+			settings.SetSelectingLockedCellsAllowed(this.buffer[46]==1);
+			settings.SetSortingAllowed(this.buffer[50]==1);
+			settings.SetFilteringAllowed(this.buffer[54]==1);
+			settings.SetUsingPivotTablesAllowed(this.buffer[58]==1);
+			settings.SetSelectingUnlockedCellsAllowed(this.buffer[62]==1);
 		}
 
 		private void ReadCells()
@@ -1484,7 +1484,7 @@ namespace Decoding
 				buu.CellFormatBuilder info=null;
 				if (end>=16383)
 				{
-					info=columns.method_0();
+					info=columns.EnsureDefaultColumn();
 					info.SetIndex(j);
 				}
 				else

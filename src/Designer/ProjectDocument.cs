@@ -189,10 +189,10 @@ namespace Designer{
 							// value cannot be a key, so its position goes to nullIndex; if there
 							// are several nulls, the last one wins.
 							Hashtable positions=new Hashtable(); 
-							if(item.Source.mqv!=null){
-								int valueCount=item.Source.mqv.Count;  
-								for(int v=0; v < item.Source.mqv.Count; v++){ 
-									object value=((App.Data3.NamedValue) item.Source.mqv[v]).Value; 
+							if(item.Source.sharedItems!=null){
+								int valueCount=item.Source.sharedItems.Count;  
+								for(int v=0; v < item.Source.sharedItems.Count; v++){ 
+									object value=((App.Data3.NamedValue) item.Source.sharedItems[v]).Value; 
 									if(value!=null) 
 										positions.Add(value, v);
 									else nullIndex=v; 
@@ -395,16 +395,16 @@ namespace Designer{
 		[System.Runtime.CompilerServices.SpecialName]
 		internal Groups2.Group ValueItem() {
 			if( this.valueSource == null)
-				return this.Host.opd.Book().GetOwner().ucc(ami.foh.DEFAULT); 
+				return this.Host.opd.Book().GetOwner().GetBuiltInGroup(ami.foh.DEFAULT); 
 			if( this.valueSource is string)
-				return this.Host.opd.Book().GetOwner().uca((string) this.valueSource); 
+				return this.Host.opd.Book().GetOwner().FindGroup((string) this.valueSource); 
 			if(this.valueSource is ami.foh)
 			{
-				return this.Host.opd.Book().GetOwner().ucc((ami.foh) this.valueSource); 
+				return this.Host.opd.Book().GetOwner().GetBuiltInGroup((ami.foh) this.valueSource); 
 			}
 			else if (this.valueSource is Groups2.Group)
 				return (Groups2.Group) this.valueSource; 
-			return this.Host.opd.Book().GetOwner().ucc(ami.foh.xlSheetHidden); 
+			return this.Host.opd.Book().GetOwner().GetBuiltInGroup(ami.foh.xlSheetHidden); 
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -455,7 +455,7 @@ namespace Designer{
 			Runtime2.Workbook2 book=this.Host.opd.BookName().Worksheets();
 			if((source.Cells.Count ==0) || (source.valueSource != null))
 			{
-				int location = book.GetOwner().uby( source.ValueItem().GetName()); 
+				int location = book.GetOwner().IndexOfOrAdd( source.ValueItem().GetName()); 
 				Groups2.Group group = book.GetOwner().GetGroup(location);	
 				group.CopyFrom(source.ValueItem()); 
 				this.SetText( group.GetName()); 
@@ -1154,11 +1154,11 @@ namespace Designer{
 			if(descriptor != null) { 
 				if(text.IndexOf(Config2.FeatureFlags.atbh(126454)) != -1 && text.IndexOf
 					(Config2.FeatureFlags.atbh(126460)) == -1){
-					if(descriptor.miu != null) 
-						descriptor.miu = this.Host.opd.BookName().Worksheets().GetNamedItems().FindByName(text.Substring(1)).GetLocationRecord();
-					descriptor.miw = text.Substring(1); 
-					descriptor.miv = descriptor.miu; 
-					descriptor.mit = descriptor.miu.Worksheet;
+					if(descriptor.resolvedRange != null) 
+						descriptor.resolvedRange = this.Host.opd.BookName().Worksheets().GetNamedItems().FindByName(text.Substring(1)).GetLocationRecord();
+					descriptor.definedName = text.Substring(1); 
+					descriptor.valueRange = descriptor.resolvedRange; 
+					descriptor.sheet = descriptor.resolvedRange.Worksheet;
 				} else { 
 					String sheetName=""; 
 					int firstMarker=text.IndexOf(Config2.FeatureFlags.atbh(126466));
@@ -1173,9 +1173,9 @@ namespace Designer{
 					Spreadsheet3.Sheet sheet=this.Host.opd.BookName().Worksheets().FindSheet(sheetName); 
 					if(sheet != null) { 
 						Ranges2.Range2 range=sheet.SheetData().ParseRange(text); 
-						descriptor.miu = range; 
-						descriptor.miv = range; 
-						descriptor.mit = range.Worksheet; 
+						descriptor.resolvedRange = range; 
+						descriptor.valueRange = range; 
+						descriptor.sheet = range.Worksheet; 
 					}
 				}
 			}
@@ -1266,15 +1266,15 @@ namespace Designer{
 				throw new Errors2.FormulaException( Codes3.ErrorCode.DOCUMENT_WORKBOOK_NOT_EXIST, Config2.FeatureFlags.atbh(126574)); 
 			if(this.Model.InputCells != null){ 
 				for(int i=0; i < this.Model.InputCells.Length; i++) { 
-					Ranges2.Range2 previous = this.Model.InputCells[i].miv; 
-					this.Model.SetTwoVariableInput(this.Model.InputCells[i].miz()); 
+					Ranges2.Range2 previous = this.Model.InputCells[i].valueRange; 
+					this.Model.SetTwoVariableInput(this.Model.InputCells[i].GetDisplayName()); 
 					ArrayList headers = new ArrayList(); 
 					if(this.Model.Headers != null) 
 						this.Model.CollectNonEmptyHeaders(headers); 
-					if((previous == null || this.Model.InputCells[i].miu.Bounds.Equals(previous.Bounds)) 
+					if((previous == null || this.Model.InputCells[i].resolvedRange.Bounds.Equals(previous.Bounds)) 
 						&& this.Items().Count() == this.Model.Columns + headers.Count) 
 						continue; 
-					this.SyncColumns(this.Model.InputCells[i].miu.Bounds); 
+					this.SyncColumns(this.Model.InputCells[i].resolvedRange.Bounds); 
 				}
 				this.RebuildConditions(); 
 				int count=this.Cells.Count;
@@ -1292,7 +1292,7 @@ namespace Designer{
 								ushort index=state.GetStatusCode(); 
 								if(index != 65534 && 
 									selection.items.Items.Count > 0 && state.Items.Count >0 &&
-									this.Items().GetAt(index).Source != null && this.Items().GetAt(index).Source.mqv != null && this.Items().GetAt(index).Source.mqv.Count>1) {
+									this.Items().GetAt(index).Source != null && this.Items().GetAt(index).Source.sharedItems != null && this.Items().GetAt(index).Source.sharedItems.Count>1) {
 									found = true;
 									break;
 								}
@@ -1527,15 +1527,15 @@ namespace Designer{
 				&& item.Kind != Axes2.AxisKind.xlNumFmt))
 				throw new ArgumentException(Config2.FeatureFlags.atbh(127042));
 			Metadata9.CellData data= item.Source; 
-			data.mrc = new App.Cells.CellFormat(data); 
-			data.mqu |= (0x10); 
+			data.fieldGrouping = new App.Cells.CellFormat(data); 
+			data.fieldFlags |= (0x10); 
 
-			App.Cells.CellFormat format = data.mrc; 
+			App.Cells.CellFormat format = data.fieldGrouping; 
 			format.Visible = true; 
 			format.Enabled = true; 
 			format.msg = item.Index; 
-			if(data.method_23()) { 
-				string [] limits=data.mrt(); 
+			if(data.CanGroupByRange()) { 
+				string [] limits=data.GetMinMax(); 
 				format.Scale = 1; 
 				format.NumberStart=Converters2.EnumTextMapper.ParseDouble(limits[0]); 
 				format.NumberEnd=Converters2.EnumTextMapper.ParseDouble(limits[1]); 
@@ -1545,7 +1545,7 @@ namespace Designer{
 					blank.Value=null; 
 					format.Children.Add( blank); 
 				}
-				object[] values=data.mru(format); 
+				object[] values=data.GetGroupItems(format); 
 				foreach(object value in values) { 
 					App.Data3.NamedValue entry=new App.Data3.NamedValue(); 
 					entry.Value=value; 
@@ -1556,7 +1556,7 @@ namespace Designer{
 				return;
 			} 
 			else if(data.IsCollapsed()) {
-				String [] limits=data.mrt(); 
+				String [] limits=data.GetMinMax(); 
 				format.Kind=bko.CellKind.xlDateTime; 
 				try {
 					format.DateStart=System.DateTime.Parse(limits[0]);
@@ -1565,7 +1565,7 @@ namespace Designer{
 				}
 				format.Scale = 1; 
 				format.Children = new ArrayList(); 
-				foreach(object value in data.mru(format)) {
+				foreach(object value in data.GetGroupItems(format)) {
 					App.Data3.NamedValue entry=new App.Data3.NamedValue(); 
 					entry.Value=value; 
 					format.Children.Add(entry); 
@@ -1594,9 +1594,9 @@ namespace Designer{
 			if(kinds == null) 
 				return; 
 			Metadata9.CellData data = item.Source; 
-			data.method_21(true); 
-			data.mrc = new App.Cells.CellFormat(data);
-			App.Cells.CellFormat format = data.mrc; 
+			data.SetRangeGrouped(true); 
+			data.fieldGrouping = new App.Cells.CellFormat(data);
+			App.Cells.CellFormat format = data.fieldGrouping; 
 			format.Enabled=false; 
 			format.Visible=false; 
 			format.msg = item.Index; 
@@ -1605,7 +1605,7 @@ namespace Designer{
 					format.NumberStart=start; format.NumberEnd=end; format.Scale=step; 
 					format.Kind=bko.CellKind.xlGeneral; 
 					format.Children = new ArrayList(); 
-					foreach(object value in data.mrv(start.ToString(), end.ToString(), kinds, step, bko.CellKind.xlGeneral)) {
+					foreach(object value in data.BuildGroupItems(start.ToString(), end.ToString(), kinds, step, bko.CellKind.xlGeneral)) {
 						App.Data3.NamedValue entry=new App.Data3.NamedValue(); 
 						entry.Value=value;
 						format.Children.Add(entry); 
@@ -1639,9 +1639,9 @@ namespace Designer{
 			if(kinds == null) 
 				return; 
 			Metadata9.CellData data = item.Source; 
-			data.method_21(true); 
-			data.mrc = new App.Cells.CellFormat(data);
-			App.Cells.CellFormat format = data.mrc; 
+			data.SetRangeGrouped(true); 
+			data.fieldGrouping = new App.Cells.CellFormat(data);
+			App.Cells.CellFormat format = data.fieldGrouping; 
 			format.Enabled=false; 
 			format.Visible=false; 
 			format.msg = item.Index; 
@@ -1651,8 +1651,8 @@ namespace Designer{
 			if(endText.CompareTo(startText) >= 0) { 
 				// Parse failures are ignored, and the format keeps its default dates.
 				try {
-					item.Source.mrc.DateStart=DateTime.Parse(startText);
-					item.Source.mrc.DateEnd=DateTime.Parse(endText);
+					item.Source.fieldGrouping.DateStart=DateTime.Parse(startText);
+					item.Source.fieldGrouping.DateEnd=DateTime.Parse(endText);
 				}catch(Exception) {
 				}
 				if(kinds.Contains(bko.CellKind.xlGeneral )) 
@@ -1660,11 +1660,11 @@ namespace Designer{
 				kinds.Sort(); 
 				if(kinds.Count == 1 && (bko.CellKind) kinds[0] == bko.CellKind.xlDate) {
 					if(step > 0 && step < 32768) {
-						item.Source.mrc.Scale=step; 
+						item.Source.fieldGrouping.Scale=step; 
 						format.Kind=bko.CellKind.xlDate ; 
 						format.Children = new ArrayList(); 
 						item.ChildItems=new Grouping2.CellGroup(item); 
-						foreach(object value in data.mrv(startText, endText, kinds, step, bko.CellKind.xlDate)) { 
+						foreach(object value in data.BuildGroupItems(startText, endText, kinds, step, bko.CellKind.xlDate)) { 
 							App.Data3.NamedValue entry = new App.Data3.NamedValue(); 
 							entry.Value=value; 
 							format.Children.Add(entry); 
@@ -1679,7 +1679,7 @@ namespace Designer{
 				format.Kind=kind;
 				format.Children = new ArrayList();
 				item.ChildItems=new Grouping2.CellGroup(item); 
-				foreach(object value in data.mrv(startText, endText, kinds, 0.0, kind)) {
+				foreach(object value in data.BuildGroupItems(startText, endText, kinds, 0.0, kind)) {
 					App.Data3.NamedValue entry = new App.Data3.NamedValue(); 
 					entry.Value=value; 
 					format.Children.Add(entry); 
@@ -1700,11 +1700,11 @@ namespace Designer{
 					extra.SetChecked(false); 
 					extra.Kind=item.Kind;
 					Metadata9.CellData extraData=new Metadata9.CellData(this.Model);
-					extraData.method_21(true);
+					extraData.SetRangeGrouped(true);
 					extra.Source=extraData;
 					kind = (bko.CellKind)kinds[k]; 
 					App.Cells.CellFormat extraFormat=new App.Cells.CellFormat(extraData);
-					extraData.mrc=extraFormat;
+					extraData.fieldGrouping=extraFormat;
 					extraFormat.Kind=kind;
 					extraFormat.msg=item.Index; 
 					try {
@@ -1716,15 +1716,15 @@ namespace Designer{
 					string kindName=Checks.AlignmentStyles.aika(kind);
 					// Replace changes every occurrence of the first character, and subtracting 32
 					// turns only a lowercase ASCII letter into its capital.
-					extraData.mqt=kindName.Replace(kindName[0], (char) (kindName[0] -32));
+					extraData.fieldName=kindName.Replace(kindName[0], (char) (kindName[0] -32));
 					extraData.mre=true;
 					extraFormat.Children = new ArrayList();
-					foreach(object value in extraData.mrv(startText, endText, kinds, 0.0, kind)) {
+					foreach(object value in extraData.BuildGroupItems(startText, endText, kinds, 0.0, kind)) {
 						App.Data3.NamedValue entry = new App.Data3.NamedValue(); 
 						entry.Value=value; 
 						extraFormat.Children.Add(entry); 
 					}
-					extraData.mqv = null;
+					extraData.sharedItems = null;
 					extra.PopulateFromRows();
 					this.Model.Headers.Add(extraData);
 				}
@@ -1743,8 +1743,8 @@ namespace Designer{
 		public void ClearItem(Sessions.TreeItem item) {
 			if(item == null || (item.Kind != Axes2.AxisKind.any && item.Kind != Axes2.AxisKind.xlNumFmt))
 				throw new ArgumentException(Config2.FeatureFlags.atbh(127914));
-			item.Source.mrc=null ;
-			item.Source.method_21(false);
+			item.Source.fieldGrouping=null ;
+			item.Source.SetRangeGrouped(false);
 			item.ResetChildren(); 
 			item.PopulateFromValues(); 
 		}

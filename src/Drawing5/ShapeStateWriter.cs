@@ -101,14 +101,14 @@ namespace Drawing5
 		{
 			if (FeatureFlags.atbg(22796))
 			{
-				IEnumerator enumerator = shape.pqr().GetEnumerator();
+				IEnumerator enumerator = shape.GetChildren().GetEnumerator();
 				try
 				{
 					while (enumerator.MoveNext())
 					{
 						BezierFigure figure = (BezierFigure)enumerator.Current;
 						stream.WriteOperatorFormat(FeatureFlags.atbh(569756), PdfWriter.FormatPoint(figure.GetAnchor()));
-						IEnumerator itemEnumerator = figure.pqr().GetEnumerator();
+						IEnumerator itemEnumerator = figure.GetChildren().GetEnumerator();
 						try
 						{
 							while (itemEnumerator.MoveNext())
@@ -172,7 +172,7 @@ namespace Drawing5
 				}
 				// The closing operator is written only when there is at least one figure, so an
 				// empty shape writes nothing.
-				if (shape.pqr().Count > 0)
+				if (shape.GetChildren().Count > 0)
 				{
 					stream.WriteOperator(FeatureFlags.atbh(569812));
 				}

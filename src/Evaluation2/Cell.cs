@@ -138,7 +138,7 @@ namespace Evaluation2
                 buu.CellFormatBuilder format = columns.GetAt(index);
                 return format.HasStyle() ? format.StyleIndex() : 15;
             }
-            return columns.qur(this.column);
+            return columns.GetColumnStyleIndex(this.column);
         }
 
         /// <summary>

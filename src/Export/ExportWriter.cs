@@ -145,7 +145,7 @@ namespace Export {
             {
                 if (items != null)
                 {
-                    ArrayList entries = items.veh();
+                    ArrayList entries = items.GetResources();
                     if (entries != null && entries.Count > 0)
                         LinkEntries.AddRange(entries);
                 }

@@ -148,13 +148,13 @@ namespace Export11
 				xmlWriter.WriteStartElement(FeatureFlags.atbh(651978));
 				xmlWriter.WriteAttributeString(FeatureFlags.atbh(652004), EnumTextMapper.FormatInt(colors));
       
-				string rgbString = colormods.method_0();
+				string rgbString = colormods.GetDefaultTableStyle();
       
 				if (rgbString != null)
-					xmlWriter.WriteAttributeString(FeatureFlags.atbh(652018), colormods.method_0());
+					xmlWriter.WriteAttributeString(FeatureFlags.atbh(652018), colormods.GetDefaultTableStyle());
 
-				if (colormods.method_2() != null)
-					xmlWriter.WriteAttributeString(FeatureFlags.atbh(652056), colormods.method_2());
+				if (colormods.GetDefaultPivotStyle() != null)
+					xmlWriter.WriteAttributeString(FeatureFlags.atbh(652056), colormods.GetDefaultPivotStyle());
 
 				for (i=0; i < colors; i++)
 				{

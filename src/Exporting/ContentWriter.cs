@@ -112,9 +112,9 @@ internal class ContentWriter
 			return;
 		}
 		writer.ybs("Node");
-		if (mapTreeNode.pof() != null)
+		if (mapTreeNode.GetLink() != null)
 		{
-			writer.yby("URL", FormatHyperlink(mapTreeNode.pof()));
+			writer.yby("URL", FormatHyperlink(mapTreeNode.GetLink()));
 		}
 		if (mapTreeNode.imethod_0() != null)
 		{
@@ -122,9 +122,9 @@ internal class ContentWriter
 		}
 		if (ShapeQueries.HasFill(mapTreeNode))
 		{
-			if (mapTreeNode.imethod_1() != null && mapTreeNode.imethod_1().pqr().Count > 0)
+			if (mapTreeNode.imethod_1() != null && mapTreeNode.imethod_1().GetChildren().Count > 0)
 			{
-				ArrayList arrayList = mapTreeNode.imethod_1().pqr();
+				ArrayList arrayList = mapTreeNode.imethod_1().GetChildren();
 				BezierFigure figure = (BezierFigure)arrayList[0];
 				if (Math.Abs(figure.GetAnchor().X) > 1E+07 || Math.Abs(figure.GetAnchor().Y) > 1E+07)
 				{
@@ -168,7 +168,7 @@ internal class ContentWriter
 		{
 			writer.yby("URL", FormatHyperlink(areaNode.Mapping()));
 		}
-		BoundedShape value = BoundedShape.psy(new RectangleF(areaNode.Location(), areaNode.Size()));
+		BoundedShape value = BoundedShape.CreateRectangle(new RectangleF(areaNode.Location(), areaNode.Size()));
 		PathDataWriter pathWriter = new PathDataWriter();
 		writer.yby("Rectangle", pathWriter.ConvertPath(value, false));
 		writer.ybs("Content");
@@ -235,11 +235,11 @@ internal class ContentWriter
 		string text = "";
 		if (placeholderStyle.GetSystemFont().Style != placeholderStyle.GetStyle())
 		{
-			if (placeholderStyle.ppl() && placeholderStyle.IsStrikeout())
+			if (placeholderStyle.IsUnderline() && placeholderStyle.IsStrikeout())
 			{
 				text = "IB,U-,S-,";
 			}
-			else if (placeholderStyle.ppl())
+			else if (placeholderStyle.IsUnderline())
 			{
 				text = "UH,";
 			}

@@ -64,7 +64,7 @@ namespace Fonts3
 		}
 		internal FontDescriptor CreateDescriptor()
 		{
-			return FontDescriptor.ppp(this.faceName, this.GetFontSize(), this.BuildStyle());
+			return FontDescriptor.GetShared(this.faceName, this.GetFontSize(), this.BuildStyle());
 		}
 		internal FontStyle BuildStyle()
 		{

@@ -2007,7 +2007,7 @@ namespace FormulaEncoding
                 CRgObj.Kind = NameScope.AddIn;
 
                 QryTbl = new NameEntry(CRgObj);
-                QryTbl.tzz(alpha, true);
+                QryTbl.SetName(alpha, true);
                 CRgObj.Items.Add(QryTbl);
                 idxC = 1;
 
@@ -2033,7 +2033,7 @@ namespace FormulaEncoding
                 if (found2 == false)
                 { // Nem volt... adjunk hozzá
                     QryTbl = new NameEntry(CRgObj);
-                    QryTbl.tzz(alpha, true);
+                    QryTbl.SetName(alpha, true);
                     CRgObj.Items.Add(QryTbl);
 
                     // Count after the Add is the new item's 1-based index.

@@ -313,7 +313,7 @@ namespace FormulaEvaluation
 			{
 				writer = workbook.GetWorkbook().IsModernLayout() ? new bmq.fzv(workbook) : new crp.fyo(workbook);
 			}
-			return writer.amsa(index, -1, data, row, column, withEquals);
+			return writer.FormulaBytesToText(index, -1, data, row, column, withEquals);
 		}
 
 

@@ -3591,7 +3591,7 @@ namespace Formulas {
                 link = new LinkTarget();
                 link.Kind = NameScope.AddIn;
                 NameEntry entry = new NameEntry(link);
-                entry.tzz(functionName, false);
+                entry.SetName(functionName, false);
                 link.Items.Add(entry);
                 nameIndex = 1;
                 this.workbook.ExternalLinks().tze(link);
@@ -3609,7 +3609,7 @@ namespace Formulas {
                 }
                 if(!nameFound) {
                     NameEntry entry = new NameEntry(link);
-                    entry.tzz(functionName, false);
+                    entry.SetName(functionName, false);
                     link.Items.Add(entry);
                     nameIndex = link.Items.Count;
                 }

@@ -491,7 +491,7 @@ namespace Formulas3
                             }
                             else
                             {
-                                if (ul.TextUtilities.amrl(parts[1]))
+                                if (ul.TextUtilities.IsSingleCellAddress(parts[1]))
                                 {
                                     int row;
                                     int column;
@@ -647,7 +647,7 @@ namespace Formulas3
                 return (object)bcm.ErrorValue.Reference;
             }
             // An unqualified single cell refers to the sheet of the formula's own cell.
-            if (ul.TextUtilities.amrl(text))
+            if (ul.TextUtilities.IsSingleCellAddress(text))
             {
                 int row;
                 int column;

@@ -419,7 +419,7 @@ namespace Formulas3 {
             // Two texts that both pass amrl are read as cell addresses. Their corners are put in
             // order before the range is read from the calling cell's sheet.
             if ( leftValue is string ) {
-                if ( !( rightValue is string ) || !ul.TextUtilities.amrl((string)leftValue) || !ul.TextUtilities.amrl((string)rightValue) ) {
+                if ( !( rightValue is string ) || !ul.TextUtilities.IsSingleCellAddress((string)leftValue) || !ul.TextUtilities.IsSingleCellAddress((string)rightValue) ) {
                     return null;
                 }
                 int firstRow;

@@ -91,7 +91,7 @@ namespace Formulas4
 
 						// When method_38() is true the link is shared within the group, or among
 						// ungrouped siblings; otherwise every sibling of this kind in kst gets it.
-						if (GetDocument().method_38())
+						if (GetDocument().HasGroupBox())
 						{
 							Filtering.FilterQuery erfObj;
 							erfObj = GetGroup();
@@ -174,7 +174,7 @@ namespace Formulas4
 					// position among them.
 					int tmpZOrder = 0;
 
-					if (GetDocument().method_38())
+					if (GetDocument().HasGroupBox())
 					{
 						Filtering.FilterQuery erfObj;
 						erfObj = GetGroup();

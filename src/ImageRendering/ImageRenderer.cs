@@ -141,7 +141,7 @@ namespace ImageRendering
             if(Config2.FeatureFlags.atbg(11384))return;
             var text = new TextBlock();
             
-            text.vmethod_1(acnv.method_0().Clone());
+            text.vmethod_1(acnv.Get().Clone());
             text.Text = str;
             text.method_2(new FontDescriptor(fn.Name, getPtSize(fn), fn.Style));
             // Only a solid brush keeps its color, reduced to a plain ARGB value. Every other brush
@@ -150,8 +150,8 @@ namespace ImageRendering
                 text.pot(Color.FromArgb(((SolidBrush)brsh).Color.ToArgb()));
             else
                 text.pot(Color.Black);
-            text.method_5(new PointF(ToDeviceX(x), ToDeviceX(y+text.GetFontDescriptor().method_1())));
-            acnz.pqp(text);
+            text.method_5(new PointF(ToDeviceX(x), ToDeviceX(y+text.GetFontDescriptor().GetAscent())));
+            acnz.AddChild(text);
         }
 	
 	    internal override float AdjustX(float a, float b)		
@@ -174,7 +174,7 @@ namespace ImageRendering
             // Each call scales the group by 0.75 again, so 400 becomes 300 and a second call gives
             // 225. If a transform already exists, Matrix.Scale prepends to it.
             if (acny.imethod_0() == null)
-                acny.vmethod_1(new Matrix(0.75f, 0, 0, 0.75f, 0, 0));
+                acny.SetTransform(new Matrix(0.75f, 0, 0, 0.75f, 0, 0));
             else
                 acny.imethod_0().Scale(0.75f, 0.75f);
             return acny;
@@ -185,7 +185,7 @@ namespace ImageRendering
             float width = (float)UnitConverter.ToPointsAtResolution(acog, imethod_51());
             float height = (float)UnitConverter.ToPointsAtResolution(acoh, imethod_52());
             var root = new SizeElement(new SizeF(width, height));
-            root.pqp(acny);
+            root.AddChild(acny);
          
             GraphicsUnit srcUnit = GraphicsUnit.Pixel;
             // EMF output is recorded into a metafile. Every other format is saved as a bitmap of

@@ -32,7 +32,7 @@ namespace Indexing2
 		/// </summary>
 		internal void CopyFrom(ChunkIndex source)
 		{
-			this.usageMap.asuq(source.usageMap);
+			this.usageMap.CopyFrom(source.usageMap);
 
 			this.nextBlockId = source.nextBlockId;
 
@@ -96,24 +96,24 @@ namespace Indexing2
 				// rounds up to the next 1024 boundary plus one; asun 5000 gives 5121.
 				limit = (this.blocks.Count * 1024) + 1;
 
-				if(limit < this.GetUsageMap().asun)
+				if(limit < this.GetUsageMap().nextShapeId)
 				{
-					int usedBlocks = (int) System.Math.Ceiling(((this.GetUsageMap().asun - 1) / 1024d));
+					int usedBlocks = (int) System.Math.Ceiling(((this.GetUsageMap().nextShapeId - 1) / 1024d));
 
 					if(usedBlocks > this.blocks.Count)
 					{
-						limit = ((this.GetUsageMap().asun / 1024) + 1) * 1024 + 1;
+						limit = ((this.GetUsageMap().nextShapeId / 1024) + 1) * 1024 + 1;
 					}
 				}
 			}
 
-			this.GetUsageMap().asun = limit;
-			this.GetUsageMap().asup = 1;
-			this.GetUsageMap().asuo = 1;
+			this.GetUsageMap().nextShapeId = limit;
+			this.GetUsageMap().drawingCount = 1;
+			this.GetUsageMap().shapeCount = 1;
 
 			// The returned block uses the incremented id and asun - 1 as its base; asup and asuo
 			// restart at 1.
-			return new Records2.ObjectBlock(items, blockOwner, this.nextBlockId, this.GetUsageMap().asun - 1);
+			return new Records2.ObjectBlock(items, blockOwner, this.nextBlockId, this.GetUsageMap().nextShapeId - 1);
 		}
 
 		internal int RegisterBlock(int shapeId, int count)
@@ -157,13 +157,13 @@ namespace Indexing2
 
 			int limit = (this.blocks.Count * 1024) + 1;
 
-			if(limit < this.GetUsageMap().asun)
+			if(limit < this.GetUsageMap().nextShapeId)
 			{
-				int usedBlocks = (int) System.Math.Ceiling(((this.GetUsageMap().asun - 1) / 1024d));
+				int usedBlocks = (int) System.Math.Ceiling(((this.GetUsageMap().nextShapeId - 1) / 1024d));
 
 				if(usedBlocks > this.blocks.Count)
 				{
-					limit = ((this.GetUsageMap().asun / 1024) + 1) * 1024 + 1;
+					limit = ((this.GetUsageMap().nextShapeId / 1024) + 1) * 1024 + 1;
 				}
 			}
 
@@ -171,9 +171,9 @@ namespace Indexing2
 			// store; 4 blocks give 4096.
 			limit--;
 
-			this.GetUsageMap().asun = limit;
+			this.GetUsageMap().nextShapeId = limit;
 
-			return this.GetUsageMap().asun;
+			return this.GetUsageMap().nextShapeId;
 		}
 
 		internal int ExtendBlock(int shapeId, int count)
@@ -183,7 +183,7 @@ namespace Indexing2
 			if(!Config2.FeatureFlags.atbg(6372))
 			{
 				// asuo grows by count even when shapeId is not found.
-				this.GetUsageMap().asuo = this.GetUsageMap().asuo + count;
+				this.GetUsageMap().shapeCount = this.GetUsageMap().shapeCount + count;
 
 				int index = this.blocks.Count - 1;
 
@@ -206,9 +206,9 @@ namespace Indexing2
 				// already lies past that.
 				if(index == this.blocks.Count - 1)
 				{
-					if((this.GetUsageMap().asun / 1024) <= this.blocks.Count)
+					if((this.GetUsageMap().nextShapeId / 1024) <= this.blocks.Count)
 					{
-						this.GetUsageMap().asun = ((this.blocks.Count + 1) * 1024) + 1;
+						this.GetUsageMap().nextShapeId = ((this.blocks.Count + 1) * 1024) + 1;
 					}
 				}
 
@@ -234,19 +234,19 @@ namespace Indexing2
 
 			int limit = (this.blocks.Count * 1024) + 1;
 
-			if(limit < this.GetUsageMap().asun)
+			if(limit < this.GetUsageMap().nextShapeId)
 			{
-				int usedBlocks = (int) System.Math.Ceiling(((this.GetUsageMap().asun - 1) / 1024d));
+				int usedBlocks = (int) System.Math.Ceiling(((this.GetUsageMap().nextShapeId - 1) / 1024d));
 
 				if(usedBlocks > this.blocks.Count)
 				{
-					limit = ((this.GetUsageMap().asun / 1024) + 1) * 1024 + 1;
+					limit = ((this.GetUsageMap().nextShapeId / 1024) + 1) * 1024 + 1;
 				}
 			}
 
-			this.GetUsageMap().asun = limit;
+			this.GetUsageMap().nextShapeId = limit;
 
-			return this.GetUsageMap().asun;
+			return this.GetUsageMap().nextShapeId;
 		}
 	}
 }

@@ -107,7 +107,7 @@ namespace Layout5
 			if (crf.ArabicShaper.HasArabic(entryItem.pqg))
 			{
 				rn.TextBlock textBlock = new rn.TextBlock();
-				ArrayList arrayList = textBlock.tjl(entryItem);
+				ArrayList arrayList = textBlock.GetRuns(entryItem);
 				foreach (EntryItem item in arrayList)
 				{
 					item.pqh.SetFontName(FeatureFlags.atbh(298296));

@@ -208,7 +208,7 @@ namespace Links2 {
                 for (int index = 0; index < source.items.Count; ++index) {
                     id.NameEntry sourceEntry = (id.NameEntry)source.items[index];
                     id.NameEntry entry = new id.NameEntry(this);
-                    entry.tzr(sourceEntry);
+                    entry.CopyFrom(sourceEntry);
                     this.items.Add((object)entry);
                 }
             }

@@ -190,7 +190,7 @@ namespace Packaging
       packageObject.AddChild(signatureProperties);
       foreach (ArchiveEntry entry in archive)
       {
-        if (entry.GetName().Contains(Config2.FeatureFlags.atbh(277564)) && entry.method_19())
+        if (entry.GetName().Contains(Config2.FeatureFlags.atbh(277564)) && entry.IsFile())
           manifest.AddChild(this.BuildRelationshipsReference(archive, entry));
       }
       ArchiveEntry contentTypesEntry = archive.GetEntry(Config2.FeatureFlags.atbh(277580));

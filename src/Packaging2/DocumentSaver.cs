@@ -466,7 +466,7 @@ namespace Packaging2
                     {
                         this.shapeRecords[index].anchor = new Anchors.ShapeAnchor(0);
 
-                        this.shapeRecords[index].anchor.CopyFrom(sheet.EnsureLinks().method_4().Header());
+                        this.shapeRecords[index].anchor.CopyFrom(sheet.EnsureLinks().GetObjectBlock().Header());
                     }
 
                     // The total is groupings, plus 1 when the page-break flag is set, plus footer
@@ -497,13 +497,13 @@ namespace Packaging2
 
                         if (sheet.LinksOrNull() != null)
                         {
-                            int offset = this.workbook.DrawingGroup().method_2().RegisterBlock(sheet.EnsureLinks().method_4().Header().ShapeId, total);
+                            int offset = this.workbook.DrawingGroup().method_2().RegisterBlock(sheet.EnsureLinks().GetObjectBlock().Header().ShapeId, total);
 
                             // -1 means no block was registered, and the anchor offset is left
                             // unchanged.
                             if (offset != -1)
                             {
-                                sheet.EnsureLinks().method_4().Header().Offset = offset;
+                                sheet.EnsureLinks().GetObjectBlock().Header().Offset = offset;
                             }
                         }
 
@@ -519,17 +519,17 @@ namespace Packaging2
 
                             // One cell covers all groupings, so the item count, anchor offset,
                             // level and block each grow by groups - 1; 3 groupings add 2 to each.
-                            links.method_9(links.method_8() + ((groups - 1)));
+                            links.SetMaxObjectId(links.GetMaxObjectId() + ((groups - 1)));
 
-                            Anchors.ShapeAnchor offsetAnchor = sheet.EnsureLinks().method_4().Header();
+                            Anchors.ShapeAnchor offsetAnchor = sheet.EnsureLinks().GetObjectBlock().Header();
 
                             offsetAnchor.Offset = offsetAnchor.Offset + ((groups - 1));
 
-                            Anchors.ShapeAnchor levelAnchor = sheet.EnsureLinks().method_4().Header();
+                            Anchors.ShapeAnchor levelAnchor = sheet.EnsureLinks().GetObjectBlock().Header();
 
                             levelAnchor.Level = levelAnchor.Level + ((groups - 1));
 
-                            this.workbook.DrawingGroup().method_2().ExtendBlock(sheet.EnsureLinks().method_4().Header().ShapeId, groups - 1);
+                            this.workbook.DrawingGroup().method_2().ExtendBlock(sheet.EnsureLinks().GetObjectBlock().Header().ShapeId, groups - 1);
                         }
 
                         if (sheet.PageBreaksList().method_8())
@@ -559,17 +559,17 @@ namespace Packaging2
 
                                     // Footers follow the same rule: one cell per project, with the
                                     // other counters grown by rows - 1.
-                                    links.method_9(links.method_8() + ((rows.Count() - 1)));
+                                    links.SetMaxObjectId(links.GetMaxObjectId() + ((rows.Count() - 1)));
 
-                                    Anchors.ShapeAnchor offsetAnchor = sheet.EnsureLinks().method_4().Header();
+                                    Anchors.ShapeAnchor offsetAnchor = sheet.EnsureLinks().GetObjectBlock().Header();
 
                                     offsetAnchor.Offset = offsetAnchor.Offset + ((rows.Count() - 1));
 
-                                    Anchors.ShapeAnchor levelAnchor = sheet.EnsureLinks().method_4().Header();
+                                    Anchors.ShapeAnchor levelAnchor = sheet.EnsureLinks().GetObjectBlock().Header();
 
                                     levelAnchor.Level = levelAnchor.Level + ((rows.Count() - 1));
 
-                                    this.workbook.DrawingGroup().method_2().ExtendBlock(sheet.EnsureLinks().method_4().Header().ShapeId, rows.Count() - 1);
+                                    this.workbook.DrawingGroup().method_2().ExtendBlock(sheet.EnsureLinks().GetObjectBlock().Header().ShapeId, rows.Count() - 1);
                                 }
                             }
                         }
@@ -629,7 +629,7 @@ namespace Packaging2
 
                     if (record != null)
                     {
-                        links.method_9(links.method_8() - record.depth);
+                        links.SetMaxObjectId(links.GetMaxObjectId() - record.depth);
 
                         if (record.anchor == null)
                         {
@@ -640,7 +640,7 @@ namespace Packaging2
                         }
                         else
                         {
-                            links.method_4().Header().CopyFrom(record.anchor);
+                            links.GetObjectBlock().Header().CopyFrom(record.anchor);
                         }
                     }
 

@@ -194,13 +194,13 @@ namespace PageStorage
 				currentPage[position + 3] = 240;
 				Array.Copy(BitConverter.GetBytes(btab.GetTableSize()), 0, currentPage, position + 4, 4);
 				position += 8;
-				Array.Copy(BitConverter.GetBytes(btab.GetUsageMap().asun), 0, currentPage, position, 4);
+				Array.Copy(BitConverter.GetBytes(btab.GetUsageMap().nextShapeId), 0, currentPage, position, 4);
 				position += 4;
 				Array.Copy(BitConverter.GetBytes(btab.GetBlocks().Count + 1), 0, currentPage, position, 4);
 				position += 4;
-				Array.Copy(BitConverter.GetBytes(btab.GetUsageMap().asuo), 0, currentPage, position, 4);
+				Array.Copy(BitConverter.GetBytes(btab.GetUsageMap().shapeCount), 0, currentPage, position, 4);
 				position += 4;
-				Array.Copy(BitConverter.GetBytes(btab.GetUsageMap().asup), 0, currentPage, position, 4);
+				Array.Copy(BitConverter.GetBytes(btab.GetUsageMap().drawingCount), 0, currentPage, position, 4);
 				position += 4;
 				foreach (cga.BlockEntry gou in btab.GetBlocks())
 				{

@@ -20,7 +20,7 @@ namespace PathConversion
 			xe.BoundedShape shape = new xe.BoundedShape();
 			Curves.BezierFigure figure = new Curves.BezierFigure();
 			figure.SetClosed(false);
-			shape.pqp(figure);
+			shape.AddChild(figure);
 			System.Drawing.Drawing2D.GraphicsPathIterator graphicsPathIterator = new System.Drawing.Drawing2D.GraphicsPathIterator(path);
 			int startIndex;
 			int endIndex;
@@ -33,7 +33,7 @@ namespace PathConversion
 				{
 					figure = new Curves.BezierFigure();
 					figure.SetClosed(false);
-					shape.pqp(figure);
+					shape.AddChild(figure);
 				}
 				byte pointType;
 				int typeStart;
@@ -42,7 +42,7 @@ namespace PathConversion
 				{
 					// The subpath's first point becomes the anchor only while the figure has no
 					// segments yet.
-					if (figure.pqr() == null || figure.pqr().Count == 0)
+					if (figure.GetChildren() == null || figure.GetChildren().Count == 0)
 					{
 						figure.SetAnchor(new System.Drawing.PointF(renderer.pnw(path.PathPoints[startIndex].X), renderer.pnw(path.PathPoints[startIndex].Y)));
 					}
@@ -70,7 +70,7 @@ namespace PathConversion
 							// Each curve goes into its own CurveGroup.
 							Paths.CurveGroup curveGroup = new Paths.CurveGroup();
 							curveGroup.AddCurve(segment);
-							figure.pqp(curveGroup);
+							figure.AddChild(curveGroup);
 						}
 					}
 					else
@@ -84,7 +84,7 @@ namespace PathConversion
 							array[index++] = renderer.pnw(path.PathPoints[j].Y);
 						}
 						Polylines.PointList2 pointList = new Polylines.PointList2(array);
-						figure.pqp(pointList);
+						figure.AddChild(pointList);
 					}
 				}
 				if (isClosed)

@@ -770,22 +770,22 @@ namespace ProjectXmlLoader
         private void ResetProtection()
         {
             qd.ClassSettings protection = this.sheet.EnsureProtection();
-            protection.vry(false);
-            protection.vsc(false);
-            protection.vtq(true);
-            protection.vtu(true);
-            protection.vty(true);
-            protection.vsg(false);
-            protection.vsk(false);
-            protection.vso(false);
-            protection.vss(false);
-            protection.vsw(false);
-            protection.vta(false);
-            protection.vte(false);
-            protection.vug(true);
-            protection.vuk(true);
-            protection.vti(false);
-            protection.vtm(false);
+            protection.SetDeletingColumnsAllowed(false);
+            protection.SetDeletingRowsAllowed(false);
+            protection.SetEditingContentAllowed(true);
+            protection.SetEditingObjectsAllowed(true);
+            protection.SetEditingScenariosAllowed(true);
+            protection.SetFilteringAllowed(false);
+            protection.SetFormattingCellsAllowed(false);
+            protection.SetFormattingColumnsAllowed(false);
+            protection.SetFormattingRowsAllowed(false);
+            protection.SetInsertingColumnsAllowed(false);
+            protection.SetInsertingHyperlinksAllowed(false);
+            protection.SetInsertingRowsAllowed(false);
+            protection.SetSelectingLockedCellsAllowed(true);
+            protection.SetSelectingUnlockedCellsAllowed(true);
+            protection.SetSortingAllowed(false);
+            protection.SetUsingPivotTablesAllowed(false);
         }
 
         private void ReadProtection(XmlTextReader reader)
@@ -804,83 +804,83 @@ namespace ProjectXmlLoader
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(484580))
                         {
-                            protection.vtq(!EnumTextMapper.IsFlagToken(reader.Value));
+                            protection.SetEditingContentAllowed(!EnumTextMapper.IsFlagToken(reader.Value));
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(484594))
                         {
-                            protection.vtu(!EnumTextMapper.IsFlagToken(reader.Value));
+                            protection.SetEditingObjectsAllowed(!EnumTextMapper.IsFlagToken(reader.Value));
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(484612))
                         {
-                            protection.vty(!EnumTextMapper.IsFlagToken(reader.Value));
+                            protection.SetEditingScenariosAllowed(!EnumTextMapper.IsFlagToken(reader.Value));
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(484634))
                         {
-                            protection.vsk(!EnumTextMapper.IsFlagToken(reader.Value));
+                            protection.SetFormattingCellsAllowed(!EnumTextMapper.IsFlagToken(reader.Value));
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(484660))
                         {
-                            protection.vso(!EnumTextMapper.IsFlagToken(reader.Value));
+                            protection.SetFormattingColumnsAllowed(!EnumTextMapper.IsFlagToken(reader.Value));
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(484690))
                         {
-                            protection.vss(!EnumTextMapper.IsFlagToken(reader.Value));
+                            protection.SetFormattingRowsAllowed(!EnumTextMapper.IsFlagToken(reader.Value));
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(484714))
                         {
-                            protection.vsw(!EnumTextMapper.IsFlagToken(reader.Value));
+                            protection.SetInsertingColumnsAllowed(!EnumTextMapper.IsFlagToken(reader.Value));
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(484744))
                         {
-                            protection.vte(!EnumTextMapper.IsFlagToken(reader.Value));
+                            protection.SetInsertingRowsAllowed(!EnumTextMapper.IsFlagToken(reader.Value));
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(484768))
                         {
-                            protection.vta(!EnumTextMapper.IsFlagToken(reader.Value));
+                            protection.SetInsertingHyperlinksAllowed(!EnumTextMapper.IsFlagToken(reader.Value));
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(484804))
                         {
-                            protection.vry(!EnumTextMapper.IsFlagToken(reader.Value));
+                            protection.SetDeletingColumnsAllowed(!EnumTextMapper.IsFlagToken(reader.Value));
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(484834))
                         {
-                            protection.vsc(!EnumTextMapper.IsFlagToken(reader.Value));
+                            protection.SetDeletingRowsAllowed(!EnumTextMapper.IsFlagToken(reader.Value));
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(484858))
                         {
-                            protection.vug(!EnumTextMapper.IsFlagToken(reader.Value));
+                            protection.SetSelectingLockedCellsAllowed(!EnumTextMapper.IsFlagToken(reader.Value));
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(484896))
                         {
-                            protection.vti(!EnumTextMapper.IsFlagToken(reader.Value));
+                            protection.SetSortingAllowed(!EnumTextMapper.IsFlagToken(reader.Value));
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(484908))
                         {
-                            protection.vsg(!EnumTextMapper.IsFlagToken(reader.Value));
+                            protection.SetFilteringAllowed(!EnumTextMapper.IsFlagToken(reader.Value));
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(484932))
                         {
-                            protection.vtm(!EnumTextMapper.IsFlagToken(reader.Value));
+                            protection.SetUsingPivotTablesAllowed(!EnumTextMapper.IsFlagToken(reader.Value));
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(484958))
                         {
-                            protection.vuk(!EnumTextMapper.IsFlagToken(reader.Value));
+                            protection.SetSelectingUnlockedCellsAllowed(!EnumTextMapper.IsFlagToken(reader.Value));
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(485000))
                         {
-                            protection.method_0().hashAlgorithm = reader.Value;
+                            protection.EnsureStoredPassword().hashAlgorithm = reader.Value;
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(485030))
                         {
-                            protection.method_0().hashValue = Convert.FromBase64String(reader.Value);
+                            protection.EnsureStoredPassword().hashValue = Convert.FromBase64String(reader.Value);
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(485052))
                         {
-                            protection.method_0().saltValue = Convert.FromBase64String(reader.Value);
+                            protection.EnsureStoredPassword().saltValue = Convert.FromBase64String(reader.Value);
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(485074))
                         {
-                            protection.method_0().spinCount = EnumTextMapper.ParseInt(reader.Value);
+                            protection.EnsureStoredPassword().spinCount = EnumTextMapper.ParseInt(reader.Value);
                         }
                     }
                 }
@@ -1465,9 +1465,9 @@ namespace ProjectXmlLoader
             }
             this.sheet.SheetData().hnq(0.0);
             pk.ColumnCollection rowHeightInfo = this.sheet.SheetData().GetColumns();
-            if (rowHeightInfo.qum == null)
+            if (rowHeightInfo.defaultColumn == null)
             {
-                rowHeightInfo.method_0().SetWidthInPixels((int) (num2 + 0.5));
+                rowHeightInfo.EnsureDefaultColumn().SetWidthInPixels((int) (num2 + 0.5));
             }
         }
 
@@ -2970,7 +2970,7 @@ namespace ProjectXmlLoader
                 buu.CellFormatBuilder columnWidthProp = null;
                 if (lastColumn >= 16383)
                 {
-                    columnWidthProp = columnWidthInfo.method_0();
+                    columnWidthProp = columnWidthInfo.EnsureDefaultColumn();
                     columnWidthProp.SetIndex(firstColumn);
                 }
                 else if (firstColumn < previousColumn)
@@ -3755,8 +3755,8 @@ namespace ProjectXmlLoader
         {
             string attribute = reader.GetAttribute(FeatureFlags.atbh(491008));
             string str2 = reader.GetAttribute(FeatureFlags.atbh(491026));
-            threshold.kla(EnumTextMapper.ParseBdjKind(attribute));
-            threshold.klc(Convert.ToInt32(str2));
+            threshold.SetKind(EnumTextMapper.ParseBdjKind(attribute));
+            threshold.SetIconIndex(Convert.ToInt32(str2));
             reader.Skip();
         }
 
@@ -3847,7 +3847,7 @@ namespace ProjectXmlLoader
                 else if (reader.LocalName == FeatureFlags.atbh(491200))
                 {
                     App.Charting.Data.CellData cellData = this.ReadCellData(reader, item);
-                    filterCriteria.GetEntries().afhh(cellData);
+                    filterCriteria.GetEntries().Add(cellData);
                 }
                 else if (reader.LocalName == FeatureFlags.atbh(491212))
                 {
@@ -3883,7 +3883,7 @@ namespace ProjectXmlLoader
                     if (reader.LocalName == FeatureFlags.atbh(491228))
                     {
                         App.Charting.Data.CellData cellData = this.ReadCellData(reader, item);
-                        cells.afhh(cellData);
+                        cells.Add(cellData);
                     }
                     else if (reader.LocalName == FeatureFlags.atbh(491240))
                     {

@@ -125,8 +125,8 @@ namespace ProjectXmlReaders
         private void defaultAirCellFormat()
         {
             qd.ClassSettings settings = this.airDoc.EnsureProtection();
-            settings.vtq(true);
-            settings.vtu(true);
+            settings.SetEditingContentAllowed(true);
+            settings.SetEditingObjectsAllowed(true);
         }
 
         [Markup2.Flag(true)]
@@ -155,22 +155,22 @@ namespace ProjectXmlReaders
                             // left at its default.
                             if (reader.Value == Config2.FeatureFlags.atbh(690614))
                             {
-                                settings.vtq(true);
+                                settings.SetEditingContentAllowed(true);
                             }
                             else
                             {
-                                settings.vtq(false);
+                                settings.SetEditingContentAllowed(false);
                             }
                         }
                         else if (reader.LocalName == Config2.FeatureFlags.atbh(690620))
                         {
                             if (reader.Value == Config2.FeatureFlags.atbh(690638))
                             {
-                                settings.vtu(true);
+                                settings.SetEditingObjectsAllowed(true);
                             }
                             else
                             {
-                                settings.vtu(false);
+                                settings.SetEditingObjectsAllowed(false);
                             }
                         }
                     }

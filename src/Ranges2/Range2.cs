@@ -1920,7 +1920,7 @@ namespace Ranges2
                 case wf.PasteKind.AllExceptBorders:
                     // Links are copied only for a non-transposed paste.
                     if (source.sheetData.Sheet().EnsureLinks().Count != 0 && !options.IsReady)
-                        sheetData.Sheet().EnsureLinks().vgb(source.sheetData.Sheet().EnsureLinks(), source.rangeInternal, rangeInternal, state);
+                        sheetData.Sheet().EnsureLinks().CopyRangeFrom(source.sheetData.Sheet().EnsureLinks(), source.rangeInternal, rangeInternal, state);
                     return;
                 default:
                     return;
@@ -2078,7 +2078,7 @@ namespace Ranges2
             if (source.sheetData.Sheet().PageBreakSource().Count != 0)
                 sheetData.Sheet().PageBreakSource().PasteRanges(source.sheetData.Sheet().PageBreakSource(), source.Bounds, Bounds);
             if (source.sheetData.Sheet().EnsureLinks().Count != 0)
-                sheetData.Sheet().EnsureLinks().vgb(source.sheetData.Sheet().EnsureLinks(), source.rangeInternal, rangeInternal, state);
+                sheetData.Sheet().EnsureLinks().CopyRangeFrom(source.sheetData.Sheet().EnsureLinks(), source.rangeInternal, rangeInternal, state);
             if (source.sheetData.Sheet().PageBreaksList().Count != 0)
                 sheetData.Sheet().PageBreaksList().CopyMovedRange(source.sheetData.Sheet().PageBreaksList(), source.rangeInternal, rangeInternal, state, false);
             if (source.sheetData.Sheet().EnsureCharts().Count != 0)

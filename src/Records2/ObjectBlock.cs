@@ -53,7 +53,7 @@ namespace Records2
 
 		internal Workbook2 Layout()
 		{
-			return items.method_36();
+			return items.GetBook();
 		}
 
 		/// <summary> Registers the block with the drawing and writes the owner to the stream.</summary>

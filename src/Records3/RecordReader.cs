@@ -105,8 +105,8 @@ namespace Records3
 					SetItemList(_items);
 
 					position += 16;
-					_items.method_4().Header().method_2(BitConverter.ToInt32(_data, position));
-					_items.method_4().Header().method_4(BitConverter.ToInt32(_data, position + 4));
+					_items.GetObjectBlock().Header().method_2(BitConverter.ToInt32(_data, position));
+					_items.GetObjectBlock().Header().method_4(BitConverter.ToInt32(_data, position + 4));
 					position += 8;
 
 					while (true)
@@ -128,7 +128,7 @@ namespace Records3
 								byte[] colors = new byte[colorsLength];
 								Array.Copy(_data, position, colors, 0, colors.Length);
 
-								_items.method_4().Extension().Record = colors;
+								_items.GetObjectBlock().Extension().Record = colors;
 								position += colors.Length;
 								break;
 							case 61720:
@@ -156,7 +156,7 @@ namespace Records3
 					{
 						byte[] solver = new byte[solverLength];
 						CopyPayload(0, position, solver, 0, solverLength);
-						_items.method_4().Trailer().asuj = solver;
+						_items.GetObjectBlock().Trailer().asuj = solver;
 					}
 
 					return;
@@ -190,7 +190,7 @@ namespace Records3
 				if (worldObject == null)
 					continue;
 
-				_items.vhf(worldObject, null);
+				_items.AddLoaded(worldObject, null);
 				AnalyzeObject(worldObject);
 			}
 		}
@@ -734,7 +734,7 @@ namespace Records3
 										}
 
 										id.NameEntry name = (id.NameEntry) link.Items[nameIndex - 1];
-										item.SetEntryId(name.method_3());
+										item.SetEntryId(name.GetStorageId());
 									}
 								}
 
@@ -1189,8 +1189,8 @@ namespace Records3
 		{
 			worldObject.SetObjectId(BitConverter.ToUInt16(data, 6));
 
-			if (worldObject.GetObjectId() > worldObject.GetDocument().method_8())
-				worldObject.GetDocument().method_9(worldObject.GetObjectId());
+			if (worldObject.GetObjectId() > worldObject.GetDocument().GetMaxObjectId())
+				worldObject.GetDocument().SetMaxObjectId(worldObject.GetObjectId());
 
 			int abs = data[8];
 
@@ -1674,7 +1674,7 @@ namespace Records3
 						}
 
 						ReadBuffer();
-						_items.vhf(worldObject, null);
+						_items.AddLoaded(worldObject, null);
 						AnalyzeObject(worldObject);
 
 						return GetWorldObject(buffer, position, ToElementKind(_data[4]));
@@ -1685,7 +1685,7 @@ namespace Records3
 						{
 							byte[] solver = new byte[solverLength];
 							CopyPayload(0, position, solver, 0, solverLength);
-							_items.method_4().Trailer().asuj = solver;
+							_items.GetObjectBlock().Trailer().asuj = solver;
 						}
 
 						return worldObject;

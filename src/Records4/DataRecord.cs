@@ -25,7 +25,7 @@ namespace Records4
 			Payload[0]=0x0001;
 			Payload[2]=0x0001;
 			Payload[4]=0x0001;
-			Array.Copy(ptrDefaultRow.method_6(), 0, Payload, 6, 16);
+			Array.Copy(ptrDefaultRow.GetSalt(), 0, Payload, 6, 16);
 			Array.Copy(ptrDefaultRow.txn, 0, Payload, 22, 16);
 			Array.Copy(ptrDefaultRow.txo, 0, Payload, 38, 16);
 		}

@@ -15,9 +15,9 @@ namespace Records8 {
         /// </summary>
         internal void WriteRecord(id.NameEntry entry) {
             byte[] nameBytes = (byte[]) null;
-            if (entry.method_14()) {
+            if (entry.IsBuiltIn()) {
                 byte[] single = new byte[1];
-                single[0] = (byte) entry.tzp;
+                single[0] = (byte) entry.builtInCode;
                 nameBytes = single;
             } else
                 nameBytes = WorkbookUtilities.ToAsciiBytes(entry.GetName());
@@ -27,9 +27,9 @@ namespace Records8 {
                 this.SetPayloadLength((short) (this.GetPayloadLength() + (short) entry.GetData().Length));
 
             this.Payload = new byte[(int) this.GetPayloadLength()];
-            Array.Copy(BitConverter.GetBytes(entry.method_10()), 0, this.Payload, 0, 2);
+            Array.Copy(BitConverter.GetBytes(entry.GetOptions()), 0, this.Payload, 0, 2);
             Array.Copy(BitConverter.GetBytes(entry.method_1()), 0, this.Payload, 2, 4);
-            if (entry.method_14()) {
+            if (entry.IsBuiltIn()) {
                 this.Payload[6] = (byte) 1;
             } else {
                 this.Payload[6] = (byte) entry.GetName().Length;

@@ -127,7 +127,7 @@ namespace Rendering
 			bool skipped = FeatureFlags.atbg(22680);
 			if (!skipped)
 			{
-				RectangleF textBounds = new RectangleF(position, FontDescriptor.ppo(text, this.Context.Font));
+				RectangleF textBounds = new RectangleF(position, FontDescriptor.MeasureText(text, this.Context.Font));
 				// Widens the box by the per-character extra spacing stored through Rotation():
 				// five characters with an extra of 2 add 10 units.
 				textBounds.Width += this.Context.Rotation * (float)text.Length;

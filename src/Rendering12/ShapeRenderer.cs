@@ -83,9 +83,9 @@ namespace Rendering12
 			EndItem(group);
 			// The link is added after EndItem has restored the state, so its rectangle is mapped
 			// with the outer transform rather than the group's.
-			if (group.pof() != null)
+			if (group.GetLink() != null)
 			{
-				AddLink(group.pof());
+				AddLink(group.GetLink());
 			}
 		}
 
@@ -105,13 +105,13 @@ namespace Rendering12
 		public void BeginShape(BoundedShape shape)
 		{
 			BeginItem(shape);
-			if (shape.method_2() != null)
+			if (shape.GetBrush() != null)
 			{
-				penRenderer.WriteBrush(shape.method_2(), false);
+				penRenderer.WriteBrush(shape.GetBrush(), false);
 			}
-			if (shape.psr != null)
+			if (shape.outlinePen != null)
 			{
-				penRenderer.WritePen(shape.psr);
+				penRenderer.WritePen(shape.outlinePen);
 			}
 			currentShape = shape;
 		}
@@ -298,27 +298,27 @@ namespace Rendering12
 			if (!FeatureFlags.atbg(22832))
 			{
 				stringBuilder = new StringBuilder();
-				if (currentShape.method_2() != null && currentShape.psr != null)
+				if (currentShape.GetBrush() != null && currentShape.outlinePen != null)
 				{
 					stringBuilder.Append(IsFigureClosed() ? FeatureFlags.atbh(570394) : FeatureFlags.atbh(570388));
-					if ((int)currentShape.method_4() == 0)
+					if ((int)currentShape.GetFillMode() == 0)
 					{
 						stringBuilder.Append(FeatureFlags.atbh(570400));
 					}
 					return stringBuilder.ToString();
 				}
-				if (currentShape.method_2() == null)
+				if (currentShape.GetBrush() == null)
 				{
-					if (currentShape.psr != null)
+					if (currentShape.outlinePen != null)
 					{
 						stringBuilder.Append(IsFigureClosed() ? FeatureFlags.atbh(570458) : FeatureFlags.atbh(570452));
 					}
 					return stringBuilder.ToString();
 				}
-				if (!(currentShape.method_2() is LinearGradientBrush2))
+				if (!(currentShape.GetBrush() is LinearGradientBrush2))
 				{
 					stringBuilder.Append(FeatureFlags.atbh(570440));
-					if ((int)currentShape.method_4() == 0)
+					if ((int)currentShape.GetFillMode() == 0)
 					{
 						stringBuilder.Append(FeatureFlags.atbh(570446));
 					}
@@ -326,7 +326,7 @@ namespace Rendering12
 				}
 				stringBuilder.Append(FeatureFlags.atbh(570406));
 			}
-			BrushResource resource = aeid.GetResources().GetOrCreateBrush(currentShape.method_2());
+			BrushResource resource = aeid.GetResources().GetOrCreateBrush(currentShape.GetBrush());
 			stringBuilder.Append(FeatureFlags.atbh(570422) + resource.GetResourceNumber() + FeatureFlags.atbh(570428));
 			return stringBuilder.ToString();
 		}
@@ -343,8 +343,8 @@ namespace Rendering12
 			}
 			LinkElement element = new LinkElement(aeid, aeid.GetStateWriter().GetBounds(link.Bounds()), link.Label(), link.HasPrefix());
 			linkReferences.Add(element.GetIndirectReference());
-			aeid.method_3().amjq(element);
-			aeid.method_3().amjr(link.Label(), element.amjm());
+			aeid.method_3().AddLink(element);
+			aeid.method_3().SetDestination(link.Label(), element.amjm());
 		}
 
 		/// <summary>

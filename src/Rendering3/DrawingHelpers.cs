@@ -1496,7 +1496,7 @@ namespace Rendering3
                 | (entry.pqh.IsItalic() ? FontStyle.Italic : FontStyle.Regular)
                 | (entry.pqh.IsDefaultWrap() ? FontStyle.Strikeout : FontStyle.Regular)
                 | ((entry.pqh.GetNumberFormat() == k.UnderlineStyle.None) ? FontStyle.Regular : FontStyle.Underline);
-            bls.TextBlock block = new bls.TextBlock(wc.FontDescriptor.ppp(entry.pqh.GetFontName(), nSize, style), Color.Black, new PointF(0f, 0f), entry.pqg, entry.pqh.HasPositiveTint(), entry.pqh.HasNegativeTint());
+            bls.TextBlock block = new bls.TextBlock(wc.FontDescriptor.GetShared(entry.pqh.GetFontName(), nSize, style), Color.Black, new PointF(0f, 0f), entry.pqg, entry.pqh.HasPositiveTint(), entry.pqh.HasNegativeTint());
             if (Math.Abs(iFirstInScale) == 90)
             {
                 return (int)((((block.Size.Height / 72f) * 96f) * dScale) + 0.999f);
@@ -1517,7 +1517,7 @@ namespace Rendering3
                 | (entry.pqh.IsItalic() ? FontStyle.Italic : FontStyle.Regular)
                 | (entry.pqh.IsDefaultWrap() ? FontStyle.Strikeout : FontStyle.Regular)
                 | ((entry.pqh.GetNumberFormat() == k.UnderlineStyle.None) ? FontStyle.Regular : FontStyle.Underline);
-            bls.TextBlock block = new bls.TextBlock(wc.FontDescriptor.ppp(entry.pqh.GetFontName(), nSize, style), Color.Black, new PointF(0f, 0f), entry.pqg, entry.pqh.HasPositiveTint(), entry.pqh.HasNegativeTint());
+            bls.TextBlock block = new bls.TextBlock(wc.FontDescriptor.GetShared(entry.pqh.GetFontName(), nSize, style), Color.Black, new PointF(0f, 0f), entry.pqg, entry.pqh.HasPositiveTint(), entry.pqh.HasNegativeTint());
             return (int)((((block.Size.Width / 72f) * 96f) * dScale) + 0.999f);
         }
 
@@ -1534,7 +1534,7 @@ namespace Rendering3
                 | (entry.pqh.IsItalic() ? FontStyle.Italic : FontStyle.Regular)
                 | (entry.pqh.IsDefaultWrap() ? FontStyle.Strikeout : FontStyle.Regular)
                 | ((entry.pqh.GetNumberFormat() == k.UnderlineStyle.None) ? FontStyle.Regular : FontStyle.Underline);
-            bls.TextBlock block = new bls.TextBlock(wc.FontDescriptor.ppp(entry.pqh.GetFontName(), nSize, style), Color.Black, new PointF(0f, 0f), entry.pqg, entry.pqh.HasPositiveTint(), entry.pqh.HasNegativeTint());
+            bls.TextBlock block = new bls.TextBlock(wc.FontDescriptor.GetShared(entry.pqh.GetFontName(), nSize, style), Color.Black, new PointF(0f, 0f), entry.pqg, entry.pqh.HasPositiveTint(), entry.pqh.HasNegativeTint());
             return block.Size;
         }
 

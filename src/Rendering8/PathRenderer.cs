@@ -87,8 +87,8 @@ namespace Rendering8
         {
             // A zero-length shape whose pen carries the pixel colour. AddShape is told not to
             // replace that pen with the context pen.
-            BoundedShape shape = BoundedShape.psz(point, point);
-            shape.psr = new PenSettings(color);
+            BoundedShape shape = BoundedShape.CreateLine(point, point);
+            shape.outlinePen = new PenSettings(color);
 
             AddShape(shape, false, false);
         }
@@ -105,19 +105,19 @@ namespace Rendering8
             }
 
             // Outside a path bracket, the line is added at once, with the pen only.
-            BoundedShape shape = BoundedShape.psz(Origin, point);
+            BoundedShape shape = BoundedShape.CreateLine(Origin, point);
             AddShape(shape, true, false);
         }
 
         override internal void FillRectangle(RectangleF rect)
         {
-            BoundedShape shape = BoundedShape.psy(rect);
+            BoundedShape shape = BoundedShape.CreateRectangle(rect);
             AddShape(shape, true, true);
         }
 
         override internal void StrokeRectangle(RectangleF rect)
         {
-            BoundedShape shape = BoundedShape.psy(rect);
+            BoundedShape shape = BoundedShape.CreateRectangle(rect);
             AddShape(shape, false, true);
         }
 
@@ -127,14 +127,14 @@ namespace Rendering8
         /// </summary>
         internal void FillRectangleWithBrush(RectangleF rect, Brush brush)
         {
-            BoundedShape shape = BoundedShape.psy(rect);
-            shape.method_3(brush);
-            if (shape.method_2() == null)
+            BoundedShape shape = BoundedShape.CreateRectangle(rect);
+            shape.SetBrush(brush);
+            if (shape.GetBrush() == null)
                 return;
 
-            shape.method_5(ToFillMode(Context.FillRule));
-            shape.vmethod_1(Context.Transform);
-            CurrentGroup.pqp(shape);
+            shape.SetFillMode(ToFillMode(Context.FillRule));
+            shape.SetTransform(Context.Transform);
+            CurrentGroup.AddChild(shape);
         }
 
         override internal void FillPolygon(PointF[] points)
@@ -246,9 +246,9 @@ namespace Rendering8
             PointF location = new PointF(target.Left, target.Top);
             SizeF size = new SizeF(target.Width, target.Height);
             ImageElement image = new ImageElement(location, size, data);
-            group.pqp(image);
-            group.vmethod_1(Context.Transform);
-            this.CurrentGroup.pqp(group);
+            group.AddChild(image);
+            group.SetTransform(Context.Transform);
+            this.CurrentGroup.AddChild(group);
         }
 
         internal void DrawTransformedImage(RectangleF rect, RectangleF target, Matrix matrix, Color color, RasterOperation mode, byte[] data)
@@ -258,12 +258,12 @@ namespace Rendering8
             SizeF size = new SizeF(target.Width, target.Height);
             ImageElement image = new ImageElement(location, size, data);
             image.SetMode(mode);
-            group.pqp(image);
-            group.vmethod_1(Context.Transform);
+            group.AddChild(image);
+            group.SetTransform(Context.Transform);
             // Matrix.Multiply defaults to Prepend, so the record's matrix acts on points before
             // the context transform.
             group.imethod_0().Multiply(matrix);
-            this.CurrentGroup.pqp(group);
+            this.CurrentGroup.AddChild(group);
         }
 
         /// <summary>
@@ -274,8 +274,8 @@ namespace Rendering8
         {
             BoundedShape shape = new BoundedShape(rect);
             DrawingGroup group = new DrawingGroup();
-            group.vmethod_2(shape);
-            this.CurrentGroup.pqp(group);
+            group.SetClip(shape);
+            this.CurrentGroup.AddChild(group);
             CurrentGroup = group;
         }
 
@@ -286,11 +286,11 @@ namespace Rendering8
         private void AddShape(BoundedShape shape, bool withPen, bool withBrush)
         {
             if (withPen)
-                shape.psr = PenSettings.FromPen(Context.Pen);
+                shape.outlinePen = PenSettings.FromPen(Context.Pen);
             if (withBrush)
-                shape.method_3(Context.Brush);
+                shape.SetBrush(Context.Brush);
 
-            if (shape.psr == null && shape.method_2() == null)
+            if (shape.outlinePen == null && shape.GetBrush() == null)
                 return;
 
             // Only Hidden suppresses the shape. Normal, Background and any unlisted mode fall
@@ -303,10 +303,10 @@ namespace Rendering8
                 case PaintMode.Hidden:
                     return;
             }
-            shape.method_5(ToFillMode(Context.FillRule));
+            shape.SetFillMode(ToFillMode(Context.FillRule));
 
-            shape.vmethod_1(Context.Transform);
-            CurrentGroup.pqp(shape);
+            shape.SetTransform(Context.Transform);
+            CurrentGroup.AddChild(shape);
         }
 
         [Flag(true)]
@@ -341,11 +341,11 @@ namespace Rendering8
                     scaleX = 0.0001f;
                     scaleY = 0.0001f;
                 }
-                m_root.vmethod_1(new System.Drawing.Drawing2D.Matrix(scaleX, 0, 0, scaleY, location.X, location.Y));
+                m_root.SetTransform(new System.Drawing.Drawing2D.Matrix(scaleX, 0, 0, scaleY, location.X, location.Y));
                 // Translate prepends, so the settings origin is subtracted before scaling. That
                 // origin point lands exactly on location.
                 m_root.imethod_0().Translate(-Settings.GetBounds().X, -Settings.GetBounds().Y);
-                m_root.pqp(CurrentGroup);
+                m_root.AddChild(CurrentGroup);
             }
         }
 
@@ -366,7 +366,7 @@ namespace Rendering8
             block.method_5(new PointF(point.X, point.Y));
             // The background is added before the block, so it comes first in the group.
             AppendTextBackground(block);
-            CurrentGroup.pqp(block);
+            CurrentGroup.AddChild(block);
         }
 
         private void AppendTextBackground(TextBlock block)
@@ -374,8 +374,8 @@ namespace Rendering8
             if (FeatureFlags.atbg(13828))
             {
                 RectangleF bounds = new RectangleF(block.GetOrigin(), block.Size);
-                BoundedShape shape = BoundedShape.psy(bounds);
-                shape.method_3(new SolidBrush(Context.DisplayColor));
+                BoundedShape shape = BoundedShape.CreateRectangle(bounds);
+                shape.SetBrush(new SolidBrush(Context.DisplayColor));
 
                 // A transparent background that is pure white is skipped. Only R, G and B are
                 // compared.
@@ -384,9 +384,9 @@ namespace Rendering8
                         if (Context.DisplayColor.G == 255)
                             if (Context.DisplayColor.B == 255)
                                 return;
-                shape.vmethod_1(block.imethod_0().Clone());
-                shape.imethod_0().Translate(0, (-block.GetFontDescriptor().method_1()));
-                CurrentGroup.pqp(shape);
+                shape.SetTransform(block.imethod_0().Clone());
+                shape.imethod_0().Translate(0, (-block.GetFontDescriptor().GetAscent()));
+                CurrentGroup.AddChild(shape);
             }
         }
 
@@ -435,9 +435,9 @@ namespace Rendering8
             m_path.SetClosed(closed);
             if (m_style == null)
                 m_style = new BoundedShape();
-            m_style.vmethod_1(Context.Transform);
-            m_style.method_5(ToFillMode(Context.FillRule));
-            m_style.pqp(m_path);
+            m_style.SetTransform(Context.Transform);
+            m_style.SetFillMode(ToFillMode(Context.FillRule));
+            m_style.AddChild(m_path);
             m_path = null;
         }
 
@@ -450,7 +450,7 @@ namespace Rendering8
             if (m_style != null && Context.Brush != null)
             {
                 Closepath(true);
-                this.m_style.method_3(Context.Brush);
+                this.m_style.SetBrush(Context.Brush);
                 this.opacityProcess();
                 return;
             }
@@ -462,7 +462,7 @@ namespace Rendering8
             {
                 // A stroke leaves the figure open.
                 Closepath(false);
-                m_style.psr = PenSettings.FromPen(Context.Pen);
+                m_style.outlinePen = PenSettings.FromPen(Context.Pen);
                 this.opacityProcess();
                 return;
             }
@@ -475,8 +475,8 @@ namespace Rendering8
                 {
                     Closepath(false);
                     // Brush and pen are both assigned even when one of them is null.
-                    m_style.method_3(Context.Brush);
-                    m_style.psr = PenSettings.FromPen(Context.Pen);
+                    m_style.SetBrush(Context.Brush);
+                    m_style.outlinePen = PenSettings.FromPen(Context.Pen);
                     this.opacityProcess();
                     return;
                 }
@@ -489,7 +489,7 @@ namespace Rendering8
         internal void PushGroup()
         {
             DrawingGroup group = new DrawingGroup();
-            this.CurrentGroup.pqp(group);
+            this.CurrentGroup.AddChild(group);
             savedGroups.Push(CurrentGroup);
             CurrentGroup = group;
             m_style = null;
@@ -505,8 +505,8 @@ namespace Rendering8
 
         private void opacityProcess()
         {
-            m_style.method_5(ToFillMode(Context.FillRule));
-            CurrentGroup.pqp(m_style);
+            m_style.SetFillMode(ToFillMode(Context.FillRule));
+            CurrentGroup.AddChild(m_style);
             m_style = null;
         }
 
@@ -521,21 +521,21 @@ namespace Rendering8
             {
                 // Copy starts a fresh group directly under m_root and discards m_style.
                 case FillMode2.Copy:
-                    this.m_root.pqp(group);
+                    this.m_root.AddChild(group);
                     this.CurrentGroup = group; this.m_style = null;
                     break;
                 // The style shape moves from CurrentGroup into the new group, which then becomes
                 // current.
                 case FillMode2.And:
-                    group.vmethod_2(m_style);
-                    CurrentGroup.pqp(group);
-                    CurrentGroup.pqr().Remove(m_style);
+                    group.SetClip(m_style);
+                    CurrentGroup.AddChild(group);
+                    CurrentGroup.GetChildren().Remove(m_style);
                     CurrentGroup = group; m_style = null;
                     break;
                 // Every other mode hangs the new group under m_root instead of CurrentGroup.
                 default:
-                    group.vmethod_2(m_style);
-                    m_root.pqp(group);
+                    group.SetClip(m_style);
+                    m_root.AddChild(group);
                     CurrentGroup = group; m_style = null;
                     break;
             }

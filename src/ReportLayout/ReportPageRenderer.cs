@@ -145,7 +145,7 @@ namespace ReportLayout
 			parts[3] = DateTime.Now.Year;
 			parts[4] = Config2.FeatureFlags.atbh(260606);
 			bls.TextBlock notice = new bls.TextBlock(font, color, location, string.Concat(parts));
-			canvas.pqp(notice);
+			canvas.AddChild(notice);
 		}
 
 		/// <summary>
@@ -160,9 +160,9 @@ namespace ReportLayout
 				if (page.Objects[i] != null)
 				{
 					zw.DrawingGroup group = (zw.DrawingGroup)page.Objects[i];
-					if (group.method_3().Intersects(clip))
+					if (group.GetRegion().Intersects(clip))
 					{
-						target.pqp(group);
+						target.AddChild(group);
 					}
 				}
 			}
@@ -189,9 +189,9 @@ namespace ReportLayout
 			float height = headingBox.Height;
 			headingSize[0] = width;
 			headingSize[1] = height;
-			xe.BoundedShape box = xe.BoundedShape.psy(new RectangleF(0f, 0f, width, height));
-			box.psr = new Pens.PenSettings(Color.Black, 1f);
-			group.pqp(box);
+			xe.BoundedShape box = xe.BoundedShape.CreateRectangle(new RectangleF(0f, 0f, width, height));
+			box.outlinePen = new Pens.PenSettings(Color.Black, 1f);
+			group.AddChild(box);
 			float x = width;
 			// The font size is scaled vertically and never drops below 2, and the int cast
 			// truncates. Example: 11 × 0.75 gives 8, and 11 × 0.1 gives 2.
@@ -206,14 +206,14 @@ namespace ReportLayout
 				{
 					continue;
 				}
-				box = xe.BoundedShape.psy(new RectangleF(x, 0f, width, height));
-				box.psr = new Pens.PenSettings(Color.Black, 1f);
-				group.pqp(box);
+				box = xe.BoundedShape.CreateRectangle(new RectangleF(x, 0f, width, height));
+				box.outlinePen = new Pens.PenSettings(Color.Black, 1f);
+				group.AddChild(box);
 				float textWidth = Rendering3.DrawingHelpers.MeasureTextWidthPixels(label, workbook.Worksheets().lgx(), scale[1], 0);
 				// The label is centred horizontally and set to sit font.method_2 × scale[1] above
 				// the box bottom.
-				bls.TextBlock text = new bls.TextBlock(font, Color.Black, new PointF(x + (width - textWidth) / 2f, (float)(height - font.method_2() * scale[1])), label);
-				group.pqp(text);
+				bls.TextBlock text = new bls.TextBlock(font, Color.Black, new PointF(x + (width - textWidth) / 2f, (float)(height - font.GetDescent() * scale[1])), label);
+				group.AddChild(text);
 				x += width;
 			}
 			width = headingBox.Width;
@@ -227,16 +227,16 @@ namespace ReportLayout
 				float rowHeight = (float)(worksheet.GetColumnWidthInInchesOf(row) * 72d * scale[1]);
 				if (!(rowHeight <= 0.001f))
 				{
-					box = xe.BoundedShape.psy(new RectangleF(0f, y, width, rowHeight));
-					box.psr = new Pens.PenSettings(Color.Black, 1f);
-					group.pqp(box);
+					box = xe.BoundedShape.CreateRectangle(new RectangleF(0f, y, width, rowHeight));
+					box.outlinePen = new Pens.PenSettings(Color.Black, 1f);
+					group.AddChild(box);
 					float textWidth = Rendering3.DrawingHelpers.MeasureTextWidthPixels(label, workbook.Worksheets().lgx(), scale[1], 0);
-					bls.TextBlock text = new bls.TextBlock(font, Color.Black, new PointF((width - textWidth) / 2f, (float)(y + rowHeight - font.method_2() * scale[1])), label);
-					group.pqp(text);
+					bls.TextBlock text = new bls.TextBlock(font, Color.Black, new PointF((width - textWidth) / 2f, (float)(y + rowHeight - font.GetDescent() * scale[1])), label);
+					group.AddChild(text);
 					y += rowHeight;
 				}
 			}
-			group.vmethod_1(new Matrix(1f, 0f, 0f, 1f, offsetX, offsetY));
+			group.SetTransform(new Matrix(1f, 0f, 0f, 1f, offsetX, offsetY));
 			return group;
 		}
 
@@ -275,7 +275,7 @@ namespace ReportLayout
 			page.Commands.Clear();
 			if (exportOptions == null || !exportOptions.yyf())
 			{
-				canvas.pqp(BuildSummary());
+				canvas.AddChild(BuildSummary());
 			}
 			// Repeat bounds and scale must be set before LayoutRows and LayoutColumns, which read
 			// them.
@@ -294,38 +294,38 @@ namespace ReportLayout
 			clip.Y = rowArea.Y - 0.5f;
 			clip.Width = rowArea.Width + 1f;
 			clip.Height = rowArea.Height + 1f;
-			rowGroup.vmethod_2(new xe.BoundedShape(clip));
-			canvas.pqp(rowGroup);
+			rowGroup.SetClip(new xe.BoundedShape(clip));
+			canvas.AddChild(rowGroup);
 			zw.DrawingGroup columnGroup = LayoutColumns(ref columnArea);
 			clip.X = columnArea.X - 0.5f;
 			clip.Y = columnArea.Y - 0.5f;
 			clip.Width = columnArea.Width + 1f;
 			clip.Height = columnArea.Height + 1f;
-			columnGroup.vmethod_2(new xe.BoundedShape(clip));
-			canvas.pqp(columnGroup);
+			columnGroup.SetClip(new xe.BoundedShape(clip));
+			canvas.AddChild(columnGroup);
 			float[] headingSize = new float[2];
 			zw.DrawingGroup headings = null;
 			if (reportSource.ActiveRows().GetCenterHorizontally())
 			{
 				headings = BuildHeadings(CentimetersToPoints(sectionLayout.agld), CentimetersToPoints(sectionLayout.agle), headingSize);
 			}
-			if (rowGroup.pqr().Count > 0)
+			if (rowGroup.GetChildren().Count > 0)
 			{
-				rowGroup.vmethod_1(new Matrix());
+				rowGroup.SetTransform(new Matrix());
 				// The repeated-column block sits at the left margin, just past the heading band.
 				rowGroup.imethod_0().Translate(CentimetersToPoints(sectionLayout.agld) + headingSize[0], CentimetersToPoints(sectionLayout.agle) + headingSize[1]);
 			}
-			if (columnGroup.pqr().Count > 0)
+			if (columnGroup.GetChildren().Count > 0)
 			{
-				columnGroup.vmethod_1(new Matrix());
+				columnGroup.SetTransform(new Matrix());
 				// The repeated-row block starts right of the repeated-column block, so it lines up
 				// above the body columns.
 				columnGroup.imethod_0().Translate(CentimetersToPoints(sectionLayout.agld) + rowArea.Width + headingSize[0], CentimetersToPoints(sectionLayout.agle) + headingSize[1]);
 			}
-			foreach (kz.LayoutElement child in pqr())
+			foreach (kz.LayoutElement child in GetChildren())
 			{
-				child.method_0(canvas);
-				canvas.pqp(child);
+				child.SetOwner(canvas);
+				canvas.AddChild(child);
 			}
 			// page.output must be set before CollectVisibleObjects, which keeps only objects that
 			// intersect this region.
@@ -341,9 +341,9 @@ namespace ReportLayout
 			CollectVisibleObjects(pageContext, body);
 			// The clip width is capped at agks, rounded up, and given the same one-point
 			// allowance.
-			body.vmethod_2(new xe.BoundedShape(new RectangleF(sectionLayout.aglc.X - 0.5f, sectionLayout.aglc.Y - 0.5f, (float)Math.Ceiling(Math.Min((double)sectionLayout.aglc.Width, sectionLayout.agks)) + 1f, (float)Math.Ceiling((double)(sectionLayout.aglc.Height + 1f)))));
-			body.vmethod_1(new Matrix());
-			canvas.pqp(body);
+			body.SetClip(new xe.BoundedShape(new RectangleF(sectionLayout.aglc.X - 0.5f, sectionLayout.aglc.Y - 0.5f, (float)Math.Ceiling(Math.Min((double)sectionLayout.aglc.Width, sectionLayout.agks)) + 1f, (float)Math.Ceiling((double)(sectionLayout.aglc.Height + 1f)))));
+			body.SetTransform(new Matrix());
+			canvas.AddChild(body);
 			// When Bit6Set is true the body is placed from the right edge. RenderRow mirrors each
 			// cell within the area to match.
 			if (reportSource.Bit6Set())
@@ -356,17 +356,17 @@ namespace ReportLayout
 			}
 			if (headings != null)
 			{
-				headings.vmethod_2(new xe.BoundedShape(new RectangleF(-0.5f, -0.5f, rowArea.Width + headingSize[0] + (float)Math.Ceiling(Math.Min((double)sectionLayout.aglc.Width, sectionLayout.agks)) + 1f, columnArea.Height + (float)Math.Ceiling((double)(sectionLayout.aglc.Height + 1f)) + headingSize[1])));
-				xe.BoundedShape frame = xe.BoundedShape.psy(new RectangleF(0f, 0f, rowArea.Width + headingSize[0] + (float)Math.Ceiling(Math.Min((double)sectionLayout.aglc.Width, sectionLayout.agks)), columnArea.Height + (float)Math.Ceiling((double)sectionLayout.aglc.Height) + headingSize[1]));
-				frame.psr = new Pens.PenSettings(Color.Black);
-				headings.pqp(frame);
-				canvas.pqp(headings);
+				headings.SetClip(new xe.BoundedShape(new RectangleF(-0.5f, -0.5f, rowArea.Width + headingSize[0] + (float)Math.Ceiling(Math.Min((double)sectionLayout.aglc.Width, sectionLayout.agks)) + 1f, columnArea.Height + (float)Math.Ceiling((double)(sectionLayout.aglc.Height + 1f)) + headingSize[1])));
+				xe.BoundedShape frame = xe.BoundedShape.CreateRectangle(new RectangleF(0f, 0f, rowArea.Width + headingSize[0] + (float)Math.Ceiling(Math.Min((double)sectionLayout.aglc.Width, sectionLayout.agks)), columnArea.Height + (float)Math.Ceiling((double)sectionLayout.aglc.Height) + headingSize[1]));
+				frame.outlinePen = new Pens.PenSettings(Color.Black);
+				headings.AddChild(frame);
+				canvas.AddChild(headings);
 			}
 			AddEvaluationNotice(canvas);
 			canvas.Accept(pageContext);
 			// Once the canvas has been visited, the body's clip and method_0 value are cleared.
-			body.vmethod_2(null);
-			body.method_0(null);
+			body.SetClip(null);
+			body.SetOwner(null);
 		}
 
 		private void RenderRange(Geometry4.Region2 range, float left, float top)
@@ -1413,8 +1413,8 @@ namespace ReportLayout
 					{
 						group = new zw.DrawingGroup();
 						zw.DrawingGroup image = ImageExport2.ImageBuilder.BuildImage(shape);
-						group.pqp(image);
-						group.vmethod_1(new Matrix());
+						group.AddChild(image);
+						group.SetTransform(new Matrix());
 						group.imethod_0().Translate(cellRenderer.BoxLeft, cellRenderer.BoxTop);
 						group.imethod_0().Scale((float)scale[0], (float)scale[1]);
 					}
@@ -1426,7 +1426,7 @@ namespace ReportLayout
 					{
 						// Repeated title areas leave the image unclipped. Otherwise the clip gets
 						// the same half-point allowance.
-						group.method_4(new Geometry5.RectRegion(bounds.X - 0.5f, bounds.Y - 0.5f, bounds.Width + 1f, bounds.Height + 1f));
+						group.SetRegion(new Geometry5.RectRegion(bounds.X - 0.5f, bounds.Y - 0.5f, bounds.Width + 1f, bounds.Height + 1f));
 					}
 					if (exportOptions != null && exportOptions.yxz() != null)
 					{
@@ -1564,13 +1564,13 @@ namespace ReportLayout
 			{
 				return group;
 			}
-			group.pqp(image);
+			group.AddChild(image);
 			float originX = 0f;
 			float originY = 0f;
 			float width = image.Size().Width;
 			float height = image.Size().Height;
 			RectangleF frame = new RectangleF(originX - 0.5f, originY - 0.5f, width + 1f, height + 1f);
-			group.vmethod_1(new Matrix());
+			group.SetTransform(new Matrix());
 			// Example: natural 200×100 into 100×100 bounds gives scales 0.5 and 1.
 			float scaleX = bounds.Width / width;
 			float scaleY = bounds.Height / height;
@@ -1586,7 +1586,7 @@ namespace ReportLayout
 					objectSources[drawing] = source;
 					Labels2.LabeledRect link = new Labels2.LabeledRect(new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height), string.Concat(Config2.FeatureFlags.atbh(260884), drawing.GetHashCode()));
 					linkTargets[drawing] = link;
-					cellRenderer.OutputGroup.pqp(link);
+					cellRenderer.OutputGroup.AddChild(link);
 				}
 				else
 				{
@@ -1608,7 +1608,7 @@ namespace ReportLayout
 			{
 				return group;
 			}
-			group.pqp(image);
+			group.AddChild(image);
 			ShapeInterop.ShapeAdjustmentHost crop = shape.GetAdjustmentHost();
 			double cropLeft = crop.Adjustment3;
 			double cropRight = crop.Adjustment4;
@@ -1622,8 +1622,8 @@ namespace ReportLayout
 			float width = (float)(image.Size().Width * (1d - cropLeft - cropRight));
 			float height = (float)(image.Size().Height * (1d - cropTop - cropBottom));
 			RectangleF frame = new RectangleF(originX - 0.5f, originY - 0.5f, width + 1f, height + 1f);
-			group.vmethod_2(new xe.BoundedShape(frame));
-			group.vmethod_1(new Matrix());
+			group.SetClip(new xe.BoundedShape(frame));
+			group.SetTransform(new Matrix());
 			float scaleX = bounds.Width / width;
 			float scaleY = bounds.Height / height;
 			group.imethod_0().Translate(-originX * scaleX + bounds.X, -originY * scaleY + bounds.Y);
@@ -1636,7 +1636,7 @@ namespace ReportLayout
 					objectSources[drawing] = source;
 					Labels2.LabeledRect link = new Labels2.LabeledRect(new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height), string.Concat(Config2.FeatureFlags.atbh(260902), drawing.GetHashCode()));
 					linkTargets[drawing] = link;
-					cellRenderer.OutputGroup.pqp(link);
+					cellRenderer.OutputGroup.AddChild(link);
 				}
 				else
 				{
@@ -1671,11 +1671,11 @@ namespace ReportLayout
 					}
 					if (!cellRenderer.NoClip && !repeated)
 					{
-						group.method_4(new Geometry5.RectRegion(new RectangleF(cellRenderer.BoxLeft + cellRenderer.OffsetX, cellRenderer.BoxTop + cellRenderer.OffsetY, cellRenderer.BoxWidth, cellRenderer.BoxHeight)));
+						group.SetRegion(new Geometry5.RectRegion(new RectangleF(cellRenderer.BoxLeft + cellRenderer.OffsetX, cellRenderer.BoxTop + cellRenderer.OffsetY, cellRenderer.BoxWidth, cellRenderer.BoxHeight)));
 					}
 					else
 					{
-						group.method_4(null);
+						group.SetRegion(null);
 					}
 					if (exportOptions != null && exportOptions.yxz() != null)
 					{
@@ -1766,7 +1766,7 @@ namespace ReportLayout
 						cell.GetCell().GetColumn()
 					}));
 					linkTargets[cell.GetCell()] = link;
-					cellRenderer.OutputGroup.pqp(link);
+					cellRenderer.OutputGroup.AddChild(link);
 				}
 				else
 				{

@@ -409,52 +409,52 @@ namespace Reporting2
 
 			qd.ClassSettings settings = sheet.ProtectionOrNull();
 
-			if ( !settings.vtp() )
+			if ( !settings.AllowEditingContent() )
 				writer.nlm( Text( 601688 ) );
 			else
 				writer.nlm( Text( 601780 ) );
 
-			if ( !settings.vtt() )
+			if ( !settings.AllowEditingObjects() )
 				writer.nlm( Text( 601874 ) );
 			else
 				writer.nlm( Text( 601962 ) );
 
-			if ( !settings.vtx() )
+			if ( !settings.AllowEditingScenarios() )
 				writer.nlm( Text( 602052 ) );
 			else
 				writer.nlm( Text( 602148 ) );
 
 			// One line is written when either of these values is false, and its text depends on
 			// whether both are false.
-			if ( !settings.vuf() || !settings.vuj() )
+			if ( !settings.AllowSelectingLockedCells() || !settings.AllowSelectingUnlockedCells() )
 			{
-				if ( !settings.vuf() && !settings.vuj() )
+				if ( !settings.AllowSelectingLockedCells() && !settings.AllowSelectingUnlockedCells() )
 					writer.nlm( Text( 602246 ) );
 				else
 					writer.nlm( Text( 602352 ) );
 			}
 
-			if ( settings.vsj() )
+			if ( settings.AllowFormattingCells() )
 				writer.nlm( Text( 602462 ) );
-			if ( settings.vsn() )
+			if ( settings.AllowFormattingColumns() )
 				writer.nlm( Text( 602510 ) );
-			if ( settings.vsr() )
+			if ( settings.AllowFormattingRows() )
 				writer.nlm( Text( 602552 ) );
-			if ( settings.vsv() )
+			if ( settings.AllowInsertingColumns() )
 				writer.nlm( Text( 602594 ) );
-			if ( settings.vtd() )
+			if ( settings.AllowInsertingRows() )
 				writer.nlm( Text( 602640 ) );
-			if ( settings.vsz() )
+			if ( settings.AllowInsertingHyperlinks() )
 				writer.nlm( Text( 602686 ) );
-			if ( settings.vrx() )
+			if ( settings.AllowDeletingColumns() )
 				writer.nlm( Text( 602744 ) );
-			if ( settings.vsb() )
+			if ( settings.AllowDeletingRows() )
 				writer.nlm( Text( 602790 ) );
-			if ( settings.vth() )
+			if ( settings.AllowSorting() )
 				writer.nlm( Text( 602836 ) );
-			if ( settings.vsf() )
+			if ( settings.AllowFiltering() )
 				writer.nlm( Text( 602870 ) );
-			if ( settings.vtl() )
+			if ( settings.AllowUsingPivotTables() )
 				writer.nlm( Text( 602908 ) );
 		}
 

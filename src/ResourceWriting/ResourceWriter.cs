@@ -13,13 +13,13 @@ namespace ResourceWriting
 		{
 			this.RecordType = 535;
 			this.Data = new byte[66];
-			System.Array.Copy(System.BitConverter.GetBytes(settings.method_2()), 0, this.Data, 0, 2);
-			this.Data[2] = (byte)(settings.vtp() ? 0 : 1);
+			System.Array.Copy(System.BitConverter.GetBytes(settings.GetPasswordHash()), 0, this.Data, 0, 2);
+			this.Data[2] = (byte)(settings.AllowEditingContent() ? 0 : 1);
 			bool[] flags = new bool[]
 			{
-				settings.vtt(), settings.vtx(), settings.vsj(), settings.vsn(), settings.vsr(),
-				settings.vsv(), settings.vtd(), settings.vsz(), settings.vrx(), settings.vsb(),
-				settings.vuf(), settings.vth(), settings.vsf(), settings.vtl(), settings.vuj()
+				settings.AllowEditingObjects(), settings.AllowEditingScenarios(), settings.AllowFormattingCells(), settings.AllowFormattingColumns(), settings.AllowFormattingRows(),
+				settings.AllowInsertingColumns(), settings.AllowInsertingRows(), settings.AllowInsertingHyperlinks(), settings.AllowDeletingColumns(), settings.AllowDeletingRows(),
+				settings.AllowSelectingLockedCells(), settings.AllowSorting(), settings.AllowFiltering(), settings.AllowUsingPivotTables(), settings.AllowSelectingUnlockedCells()
 			};
 			for (int i = 0; i < flags.Length; i++)
 			{

@@ -150,19 +150,19 @@ namespace Rows
                 zj.CellData data = item.Source;
                 if (data != null)
                 {
-                    if (data.mqv == null)
+                    if (data.sharedItems == null)
                     {
-                        if (data.method_27())
+                        if (data.HasOverflow())
                             throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(128896));
-                        if (data.method_0().Results != null)
-                            data.method_0().Results.BuildColumnIndex(data);
-                        if (data.method_27())
+                        if (data.GetCache().Results != null)
+                            data.GetCache().Results.BuildColumnIndex(data);
+                        if (data.HasOverflow())
                             throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(129046));
-                        if (data.mqv == null || data.mqv.Count <= limit)
+                        if (data.sharedItems == null || data.sharedItems.Count <= limit)
                             return;
                         throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(129196));
                     }
-                    if (data.mqv.Count > limit)
+                    if (data.sharedItems.Count > limit)
                         throw new bap.FormulaException(hn.ErrorCode.InvalidOperation, Config2.FeatureFlags.atbh(129346));
                 }
             }

@@ -62,7 +62,7 @@ namespace Sessions
 		{
 			if (Source != null)
 			{
-				return Source.mrc;
+				return Source.fieldGrouping;
 			}
 			return null;
 		}
@@ -194,9 +194,9 @@ namespace Sessions
 		{
 			// Only fills an empty list, so repeated calls do not add duplicates. Each new cell's
 			// index is its position.
-			if (ChildItems.CellCount() == 0 && Source != null && Source.mqv != null)
+			if (ChildItems.CellCount() == 0 && Source != null && Source.sharedItems != null)
 			{
-				int count = Source.mqv.Count;
+				int count = Source.sharedItems.Count;
 				for (int i = 0; i < count; i++)
 				{
 					Cells.Cell cell = new Cells.Cell(ChildItems);
@@ -208,9 +208,9 @@ namespace Sessions
 
 		internal void PopulateFromRows()
 		{
-			if (ChildItems.CellCount() == 0 && Source != null && Source.mrc.Children != null)
+			if (ChildItems.CellCount() == 0 && Source != null && Source.fieldGrouping.Children != null)
 			{
-				int count = Source.mrc.Children.Count;
+				int count = Source.fieldGrouping.Children.Count;
 				for (int i = 0; i < count; i++)
 				{
 					Cells.Cell cell = new Cells.Cell(ChildItems);
@@ -261,7 +261,7 @@ namespace Sessions
 		{
 			if (Root != null && Root.Source != null)
 			{
-				return Root.Source.method_18();
+				return Root.Source.IsCalculated();
 			}
 			return false;
 		}
@@ -270,7 +270,7 @@ namespace Sessions
 		{
 			if (Root != null && Root.Source != null)
 			{
-				return Converters2.EnumTextMapper.TrimLeadingEquals(Root.Source.mqw);
+				return Converters2.EnumTextMapper.TrimLeadingEquals(Root.Source.formulaText);
 			}
 			return null;
 		}
@@ -338,7 +338,7 @@ namespace Sessions
 			}
 			if (Root.Source != null)
 			{
-				return Root.Source.mqt;
+				return Root.Source.fieldName;
 			}
 			return null;
 		}
@@ -1328,32 +1328,32 @@ namespace Sessions
 			{
 				return null;
 			}
-			if (Source == null || Source.mqv == null)
+			if (Source == null || Source.sharedItems == null)
 			{
 				return null;
 			}
 			// An empty value list triggers one load through Results. The result stays null if the
 			// source still reports method_27 afterwards.
-			if (Source.mqv.Count == 0)
+			if (Source.sharedItems.Count == 0)
 			{
-				if (Source.method_27())
+				if (Source.HasOverflow())
 				{
 					return null;
 				}
-				if (Source.method_0().Results != null)
+				if (Source.GetCache().Results != null)
 				{
-					Source.method_0().Results.BuildColumnIndex(Source);
+					Source.GetCache().Results.BuildColumnIndex(Source);
 				}
-				if (Source.method_27())
+				if (Source.HasOverflow())
 				{
 					return null;
 				}
 			}
-			int count = Source.mqv.Count;
+			int count = Source.sharedItems.Count;
 			string[] array = new string[count];
 			for (int i = 0; i < count; i++)
 			{
-				object obj = ((App.Data3.NamedValue)Source.mqv[i]).Value;
+				object obj = ((App.Data3.NamedValue)Source.sharedItems[i]).Value;
 				if (obj == null)
 				{
 					array[i] = Config2.FeatureFlags.atbh(128818);
@@ -1387,18 +1387,18 @@ namespace Sessions
 				TreeItem target = null;
 				target = ((Root != null) ? Root : this);
 				Spreadsheet.DataTable2 table = target.Host.owner.Model;
-				if (target.Source.mqv == null)
+				if (target.Source.sharedItems == null)
 				{
-					target.Source.mqv = new ArrayList();
+					target.Source.sharedItems = new ArrayList();
 				}
 				// The formula receives the value count before the new entry is added, so its index
 				// matches that entry's position. With 3 existing values, the formula gets 3 and
 				// the new value is stored at index 3.
-				formulaItem = new App.Formulas.Formula(table, this, name, formula, Kind, target.Source.mqv.Count);
+				formulaItem = new App.Formulas.Formula(table, this, name, formula, Kind, target.Source.sharedItems.Count);
 				App.Data3.NamedValue namedValue = new App.Data3.NamedValue();
 				namedValue.IsText = true;
 				namedValue.Value = name;
-				target.Source.mqv.Add(namedValue);
+				target.Source.sharedItems.Add(namedValue);
 				table.RefreshHeaderTypes(ItemId());
 				if (table.Names == null)
 				{

@@ -20,7 +20,7 @@ namespace ShapeChecks
 
         internal static bool IsImageOrGroup(eak shape)
         {
-            return ((shape is BoundedShape) && (((BoundedShape) shape).method_2() != null));
+            return ((shape is BoundedShape) && (((BoundedShape) shape).GetBrush() != null));
         }
 
         internal static bool HasNonIdentityTransform(eak shape)

@@ -21,7 +21,7 @@ namespace Signatures
             result.Append('=');
             p = asheet.GetData();
 
-            var owner = asheet.method_0();
+            var owner = asheet.GetOwner();
 
             string[] names;
             names = owner.Names;

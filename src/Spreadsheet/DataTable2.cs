@@ -185,7 +185,7 @@ namespace Spreadsheet
 								if (@as.InputCells != null)
 								{
 									for (int @in = 0; @in < @as.InputCells.Length; @in++)
-										SetOneVariableInput(@as.InputCells[@in].miz());
+										SetOneVariableInput(@as.InputCells[@in].GetDisplayName());
 								}
 								break;
 
@@ -220,12 +220,12 @@ namespace Spreadsheet
 				// a field found only in Headers is appended to that list. The method returns -1
 				// when no field has the name.
 				CurrentHeader = (zj.CellData)Headers[Headers.Count - 1];
-				ArrayList @do = CurrentHeader.mqy;
+				ArrayList @do = CurrentHeader.referredFields;
 				int ie = -1;
 				for (int @if = 0; @if < @do.Count; @if++)
 				{
 					Segments2.Segment2 @in = (Segments2.Segment2)@do[@if];
-					if (((zj.CellData)bg[(int)@in.ailb]).mqt.ToUpper().Equals(by))
+					if (((zj.CellData)bg[(int)@in.ailb]).fieldName.ToUpper().Equals(by))
 					{
 						ie = @if;
 						break;
@@ -237,7 +237,7 @@ namespace Spreadsheet
 					int @is = 0;
 					for (; @is < bg.Count; @is++)
 					{
-						if (((zj.CellData)bg[@is]).mqt.ToUpper().Equals(by))
+						if (((zj.CellData)bg[@is]).fieldName.ToUpper().Equals(by))
 							break;
 					}
 					if (@is < bg.Count)
@@ -261,7 +261,7 @@ namespace Spreadsheet
 					zj.CellData @do = (zj.CellData)Headers[by];
 					// Duplicate detection here is an exact, case-sensitive comparison, unlike
 					// FindHeader.
-					if (@do.mqt != null && @do.mqt == @as)
+					if (@do.fieldName != null && @do.fieldName == @as)
 						throw new bap.FormulaException(hn.ErrorCode.DuplicateName, Config2.FeatureFlags.atbh(91240));
 				}
 
@@ -275,7 +275,7 @@ namespace Spreadsheet
 				// The formula is parsed with this cache set as context, and the context is cleared
 				// afterwards.
 				@if.method_3(this);
-				ie.mqx = @if.GetFormulaService().EvaluateToBytes(bg, 0, 0, ayp.ArgumentClass.Reference, cet.BorderStyle2.Thin, false, false);
+				ie.parsedFormula = @if.GetFormulaService().EvaluateToBytes(bg, 0, 0, ayp.ArgumentClass.Reference, cet.BorderStyle2.Thin, false, false);
 				@if.method_3(null);
 
 				foreach (Spreadsheet3.Sheet doh in Host.Owner)
@@ -293,7 +293,7 @@ namespace Spreadsheet
 								for (int on = 0; on < Headers.Count; on++)
 								{
 									zj.CellData @or = (zj.CellData) Headers[on];
-									if (@or.method_18() && @or != ie && doh.validation.GetItem(@is).ojr().owd(@or.mqt) == null)
+									if (@or.IsCalculated() && @or != ie && doh.validation.GetItem(@is).ojr().owd(@or.fieldName) == null)
 										doh.validation.GetItem(@is).ojr().AddSourceItem(@or);
 								}
 							}
@@ -325,9 +325,9 @@ namespace Spreadsheet
 			{
 				zj.CellData bg = (zj.CellData)Headers[@as];
 
-				for (int by = 0; by < bg.mqv.Count; by++)
+				for (int by = 0; by < bg.sharedItems.Count; by++)
 				{
-					App.Data3.NamedValue @do = (App.Data3.NamedValue)bg.mqv[by];
+					App.Data3.NamedValue @do = (App.Data3.NamedValue)bg.sharedItems[by];
 					// A field can collect several type flags when its items mix types. A null item
 					// sets method_30.
 					if (@do.Value is double)
@@ -335,9 +335,9 @@ namespace Spreadsheet
 					else if (@do.Value is int || @do.Value is decimal)
 						bg.SetIntegerOnly(true);
 					else if (@do.Value is string)
-						bg.method_13(true);
+						bg.SetContainsText(true);
 					else if (@do.Value == null)
-						bg.method_30(true);
+						bg.SetContainsBlank(true);
 				}
 			}
 		}
@@ -360,11 +360,11 @@ namespace Spreadsheet
 					// It is a name (defined or external reference)?
 
 					// Get a local copy of the defined name, it will appear to have become defined within the worksheet that it refers to
-					bg.miu = ((App.Records2.PokemonRecord)@do).GetLocationRecord();
-					if (bg.miu == null)
+					bg.resolvedRange = ((App.Records2.PokemonRecord)@do).GetLocationRecord();
+					if (bg.resolvedRange == null)
 						throw new ArgumentException(Config2.FeatureFlags.atbh(91400));
-					ie = bg.miu.Worksheet;
-					bg.miu.SetNameInternal(((App.Records2.PokemonRecord)@do).GetSpeciesNameRaw());
+					ie = bg.resolvedRange.Worksheet;
+					bg.resolvedRange.SetNameInternal(((App.Records2.PokemonRecord)@do).GetSpeciesNameRaw());
 				}
 				else if (@do is Owners.ActionKey)
 				{
@@ -391,14 +391,14 @@ namespace Spreadsheet
 					}
 
 					// Height is RowEnd - RowStart + 1, so rows 2 to 5 give 4.
-					bg.miu = ie.SheetData().CreateRange(@in.RowStart, @in.ColumnStart, @in.RowEnd - @in.RowStart + 1, @in.ColumnEnd - @in.ColumnStart + 1);
-					if (bg.miu == null)
+					bg.resolvedRange = ie.SheetData().CreateRange(@in.RowStart, @in.ColumnStart, @in.RowEnd - @in.RowStart + 1, @in.ColumnEnd - @in.ColumnStart + 1);
+					if (bg.resolvedRange == null)
 						throw new ArgumentException(Config2.FeatureFlags.atbh(91466));
-					ie = bg.miu.Worksheet;
+					ie = bg.resolvedRange.Worksheet;
 					if (by.Length > 2)
-						bg.miu.SetNameInternal(@as);
+						bg.resolvedRange.SetNameInternal(@as);
 					else
-						bg.miu.SetNameInternal(((Owners.ActionKey)@do).wbk());
+						bg.resolvedRange.SetNameInternal(((Owners.ActionKey)@do).wbk());
 				}
 				else
 				{
@@ -406,10 +406,10 @@ namespace Spreadsheet
 					if (ie == null)
 						throw new ArgumentException(Config2.FeatureFlags.atbh(91520));
 					Geometry3.Extent @is = (Geometry3.Extent)@do;
-					bg.miu = ie.SheetData().CreateRange(@is.RowStart, @is.ColumnStart, @is.RowEnd - @is.RowStart + 1, @is.ColumnEnd - @is.ColumnStart + 1);
+					bg.resolvedRange = ie.SheetData().CreateRange(@is.RowStart, @is.ColumnStart, @is.RowEnd - @is.RowStart + 1, @is.ColumnEnd - @is.ColumnStart + 1);
 				}
 
-				bg.mit = ie;
+				bg.sheet = ie;
 				return bg;
 			}
 			return null;
@@ -426,7 +426,7 @@ namespace Spreadsheet
 					for (int @do = 0; @do < InputCells.Length; @do++)
 					{
 						tp.ColumnDescriptor ie = InputCells[@do];
-						Ranges2.Range2 @if = ie.miu;
+						Ranges2.Range2 @if = ie.resolvedRange;
 						Geometry3.Extent @in = @if.Bounds;
 
 						for (int @is = 0; @is < by.Book().GetNamedItems().Count; @is++)
@@ -434,7 +434,7 @@ namespace Spreadsheet
 							App.Records2.PokemonRecord on = by.Book().GetNamedItems().GetAt(@is);
 							if (@if.Name == on.GetSpeciesName())
 							{
-								ie.miu = on.GetLocationRecord();
+								ie.resolvedRange = on.GetLocationRecord();
 								// Returning here ends the whole method, so later input cells are
 								// left as they are.
 								return;
@@ -443,13 +443,13 @@ namespace Spreadsheet
 						// The range grows only when the insertion is at its last row. With
 						// RowStart 2, RowEnd 10 and 3 inserted rows, the height becomes 12,
 						// covering rows 2 to 13.
-						if (by == ie.mit && @as == @in.RowEnd)
+						if (by == ie.sheet && @as == @in.RowEnd)
 						{
-							string @or = ie.miu.Name;
+							string @or = ie.resolvedRange.Name;
 
 							// identified range was expanded - redefine pivot cache range
-							ie.miu = new Ranges2.Range2(@in.RowStart, @in.ColumnStart, @in.RowEnd + bg - @in.RowStart + 1, @in.ColumnEnd - @in.ColumnStart + 1, by.SheetData());
-							ie.miu.SetNameInternal(@or);
+							ie.resolvedRange = new Ranges2.Range2(@in.RowStart, @in.ColumnStart, @in.RowEnd + bg - @in.RowStart + 1, @in.ColumnEnd - @in.ColumnStart + 1, by.SheetData());
+							ie.resolvedRange.SetNameInternal(@or);
 						}
 					}
 				}
@@ -467,7 +467,7 @@ namespace Spreadsheet
 					for (int @do = 0; @do < InputCells.Length; @do++)
 					{
 						tp.ColumnDescriptor ie = InputCells[@do];
-						Ranges2.Range2 @if = ie.miu;
+						Ranges2.Range2 @if = ie.resolvedRange;
 						Geometry3.Extent @in = @if.Bounds;
 
 						// When the sheet has any outline entries, no range is adjusted.
@@ -482,16 +482,16 @@ namespace Spreadsheet
 								App.Records2.PokemonRecord on = by.Book().GetNamedItems().GetAt(@is);
 								if (@if.Name == on.GetSpeciesName())
 								{
-									ie.miu = on.GetLocationRecord();
+									ie.resolvedRange = on.GetLocationRecord();
 									return;
 								}
 							}
 
-							if (by == ie.mit)
+							if (by == ie.sheet)
 							{
 								bool @or = false;
 								Geometry3.Extent qq = SheetRanges.RangeOperations.ShiftRows(@in, @as, bg, ref @or);
-								ie.miu = new Ranges2.Range2(qq.RowStart, qq.ColumnStart, qq.RowEnd - qq.RowStart + 1, qq.ColumnEnd - qq.ColumnStart + 1, by.SheetData());
+								ie.resolvedRange = new Ranges2.Range2(qq.RowStart, qq.ColumnStart, qq.RowEnd - qq.RowStart + 1, qq.ColumnEnd - qq.ColumnStart + 1, by.SheetData());
 							}
 
 						}
@@ -504,10 +504,10 @@ namespace Spreadsheet
 		{
 			if (CurrentHeader == null)
 				return "";
-			ArrayList bg = CurrentHeader.mqy;
+			ArrayList bg = CurrentHeader.referredFields;
 			Segments2.Segment2 by = (Segments2.Segment2)bg[@as];
 			zj.CellData @do = (zj.CellData)Headers[(int)by.ailb];
-			string ie = @do.mqt;
+			string ie = @do.fieldName;
 			string @if = "";
 			if (ie == null)
 				@if = Config2.FeatureFlags.atbh(91586);
@@ -526,7 +526,7 @@ namespace Spreadsheet
 				zj.CellData bg = (zj.CellData) Headers[@is];
 				// A field is collected when it has mqw, satisfies method_18, or has an empty item
 				// list with mrc set.
-				if (bg.mqw != null || bg.method_18() || (bg.mqv != null && bg.mqv.Count==0 && bg.mrc != null))
+				if (bg.formulaText != null || bg.IsCalculated() || (bg.sharedItems != null && bg.sharedItems.Count==0 && bg.fieldGrouping != null))
 					@as.Add(bg);
 			}
 		}
@@ -535,11 +535,11 @@ namespace Spreadsheet
 		{
 			ArrayList bg = new ArrayList();
 
-			if (@as.mqv != null)
+			if (@as.sharedItems != null)
 			{
-				for (int by = 0; by < @as.mqv.Count; by++)
+				for (int by = 0; by < @as.sharedItems.Count; by++)
 				{
-					App.Data3.NamedValue @do = (App.Data3.NamedValue)@as.mqv[by];
+					App.Data3.NamedValue @do = (App.Data3.NamedValue)@as.sharedItems[by];
 					// Only text items are carried over.
 					if (@do != null && @do.IsText)
 						bg.Add(@do);
@@ -560,8 +560,8 @@ namespace Spreadsheet
 				if (Headers != null)
 					// Get calculated fields, if any
 					CollectNonEmptyHeaders(by);
-				Ranges2.Range2 @do = bg.miu;
-				bg.mit.SheetData();
+				Ranges2.Range2 @do = bg.resolvedRange;
+				bg.sheet.SheetData();
 				int @in = @do.Column;
 				int @is = @do.Row;
 
@@ -586,8 +586,8 @@ namespace Spreadsheet
 				if (Headers != null)
 					// Get calculated fields, if any
 					CollectNonEmptyHeaders(by);
-				Ranges2.Range2 @do = bg.miu;
-				Spreadsheet5.Worksheet2 ie = bg.mit.SheetData();
+				Ranges2.Range2 @do = bg.resolvedRange;
+				Spreadsheet5.Worksheet2 ie = bg.sheet.SheetData();
 				int @if = @do.Column;
 				int @in = @do.Row;
 
@@ -655,7 +655,7 @@ namespace Spreadsheet
 								App.Data3.NamedValue @out = new App.Data3.NamedValue();
 								@out.Value = null;
 								let.Add(@out);
-								@int.method_30(true);
+								@int.SetContainsBlank(true);
 							}
 							((object[])Results.rows[@not - 1])[@for] = qq;
 						}
@@ -667,7 +667,7 @@ namespace Spreadsheet
 								App.Data3.NamedValue @ref = new App.Data3.NamedValue();
 								@ref.Value = null;
 								let.Add(@ref);
-								@int.method_30(true);
+								@int.SetContainsBlank(true);
 							}
 							((object[])Results.rows[@not - 1])[@for] = qq;
 						}
@@ -682,7 +682,7 @@ namespace Spreadsheet
 									args.Value = null;
 									let.Add(args);
 									qq = @new++;
-									@int.method_30(true);
+									@int.SetContainsBlank(true);
 								}
 								((object[])Results.rows[@not - 1])[@for] = qq;
 							}
@@ -713,7 +713,7 @@ namespace Spreadsheet
 						App.Data3.NamedValue atif = new App.Data3.NamedValue();
 						atif.Value = null;
 						let.Add(atif);
-						@int.method_30(true);
+						@int.SetContainsBlank(true);
 						((object[])Results.rows[on])[@for] = let.Count - 1;
 					}
 
@@ -721,11 +721,11 @@ namespace Spreadsheet
 					if (PreviousHeaders != null && @for < PreviousHeaders.Count)
 						let.AddRange(GetCustomItems((zj.CellData)PreviousHeaders[@for]));
 
-					@int.mqv = let;
+					@int.sharedItems = let;
 					if (PreviousHeaders != null && @for < PreviousHeaders.Count)
-						@int.mrc = ((zj.CellData)PreviousHeaders[@for]).mrc;
-					if (@int.mrc != null)
-						@int.method_21(true);
+						@int.fieldGrouping = ((zj.CellData)PreviousHeaders[@for]).fieldGrouping;
+					if (@int.fieldGrouping != null)
+						@int.SetRangeGrouped(true);
 				}
 
 				// Add the calculated fields
@@ -838,8 +838,8 @@ namespace Spreadsheet
 					ie.Add(@and);
 				}
 				
-				bg.mqv = ie;
-				bg.method_13(true);
+				bg.sharedItems = ie;
+				bg.SetContainsText(true);
 			}
 		}
 
@@ -854,10 +854,10 @@ namespace Spreadsheet
 				switch (Type.GetTypeCode(@as.GetType()))
 				{
 					case TypeCode.Boolean:
-						if (!bg.IsFilterable()) bg.method_13(true);
+						if (!bg.IsFilterable()) bg.SetContainsText(true);
 						break;
 					case TypeCode.Int32:
-						if (!bg.method_6()) bg.SetIntegerOnly(true);
+						if (!bg.ContainsNumber()) bg.SetIntegerOnly(true);
 						break;
 					case TypeCode.Double:
 						double dub = (double) @as;
@@ -871,7 +871,7 @@ namespace Spreadsheet
 						if ((dub2 <= Int32.MaxValue && dub2 == (int) dub2)
 						    || Math.Ceiling(dub2) == dub2)
 						{
-							if (!bg.method_6()) bg.SetIntegerOnly(true);
+							if (!bg.ContainsNumber()) bg.SetIntegerOnly(true);
 							if (dub2 <= Int32.MaxValue)
 								return (int) dub2;
 							else
@@ -879,7 +879,7 @@ namespace Spreadsheet
 						}
 						else
 						{
-							if (!bg.method_10()) bg.SetDecimal(true);
+							if (!bg.IsDecimal()) bg.SetDecimal(true);
 							return dub2;
 						}
 					case TypeCode.DateTime:
@@ -892,7 +892,7 @@ namespace Spreadsheet
 							else
 								dsd = dsd.AddMilliseconds(-dsd.Millisecond);
 						}
-						if (!bg.HasTotals()) bg.method_15(true);
+						if (!bg.HasTotals()) bg.SetContainsDate(true);
 						return dsd;
 					case TypeCode.String:
 						by = true;
@@ -901,7 +901,7 @@ namespace Spreadsheet
 						// A bit of protection here, the limit for a string cache item is 255 chars.
 						if (str.Length > 255)
 							str = str.Substring(0, 255);
-						if (!bg.IsFilterable()) bg.method_13(true);
+						if (!bg.IsFilterable()) bg.SetContainsText(true);
 						return str;
 
 					default:
@@ -960,7 +960,7 @@ namespace Spreadsheet
 				{
 					InputCells[@add] = CreateInputCell(@as[@add]);
 
-					Ranges2.Range2 @and = InputCells[@add].miu;
+					Ranges2.Range2 @and = InputCells[@add].resolvedRange;
 					// Each source adds (Width - 1) * (Height - 1) records, its header row and
 					// column excluded. A 4 x 5 range adds 3 * 4 = 12. RowCount is added to and not
 					// reset, so it must be zero on entry.
@@ -973,11 +973,11 @@ namespace Spreadsheet
 				// maps to one shared item.
 				System.Collections.Hashtable cut = new System.Collections.Hashtable();	// Map object to Shared item index
 				ArrayList @for = new ArrayList();
-				@is.mqv = @for;
+				@is.sharedItems = @for;
 				int @get = 0;
 				System.Collections.Hashtable @int = new System.Collections.Hashtable();	// Map object to Shared item index
 				ArrayList key = new ArrayList();
-				on.mqv = key;
+				on.sharedItems = key;
 				int let = 0;
 				int @new = 0;
 				Evaluation2.Cell @not = null;
@@ -988,8 +988,8 @@ namespace Spreadsheet
 
 				for (int @var = 0; @var < InputCells.Length; @var++)
 				{
-					Spreadsheet5.Worksheet2 args = InputCells[@var].mit.SheetData();
-					Ranges2.Range2 atie = InputCells[@var].miu;
+					Spreadsheet5.Worksheet2 args = InputCells[@var].sheet.SheetData();
+					Ranges2.Range2 atie = InputCells[@var].resolvedRange;
 					int atif = atie.Column;
 					int atig = atie.Width - 1;
 					int atih = atie.Row;
@@ -1001,7 +1001,7 @@ namespace Spreadsheet
 						atij = new ushort[InputIndexes[@var].Length];
 						for (int atik = 0; atik < atij.Length; atik++)
 							if (InputIndexes[@var][atik] == -1)	// Boolean
-								atij[atik] = (ushort)(((zj.CellData) Headers[3 + atik]).mqv.Count - 1);
+								atij[atik] = (ushort)(((zj.CellData) Headers[3 + atik]).sharedItems.Count - 1);
 							else
 								atij[atik] = (ushort)InputIndexes[@var][atik];
 					}
@@ -1158,7 +1158,7 @@ namespace Spreadsheet
 				case che.BitDepth.Worksheet:
 					if (InputCells == null)
 						return -1;
-					@as += InputCells[0].method_0();
+					@as += InputCells[0].GetRecordSize();
 					break;
 
 				default:
@@ -1229,7 +1229,7 @@ namespace Spreadsheet
 
 					case che.BitDepth.Worksheet:
 						// Write the PIVOT_SOURCE_REF
-						bg += InputCells[0].mja(@as, bg);
+						bg += InputCells[0].WriteRecord(@as, bg);
 						break;
 
 					default:
@@ -1324,7 +1324,7 @@ namespace Spreadsheet
 						for (int @try = 0; @try < Headers.Count; @try++)
 						{
 							zj.CellData @var = (zj.CellData)Headers[@try];
-							@var.mrj(bg);
+							@var.WriteRecords(bg);
 						}
 					}
 
@@ -1350,7 +1350,7 @@ namespace Spreadsheet
 				int @as = 10; // PIVOT_CACHE_DEFINITION
 
 				for (int bg = 0; bg < InputCells.Length; bg++)
-					@as += InputCells[bg].method_0();
+					@as += InputCells[bg].GetRecordSize();
 
 				if (InputIndexes == null)
 					@as += 4 * InputCells.Length;
@@ -1384,8 +1384,8 @@ namespace Spreadsheet
 				return 0;
 
 			foreach (tp.ColumnDescriptor @do in InputCells)
-				if (@do.miu != null)
-					@as += @do.miu.Width - 1;
+				if (@do.resolvedRange != null)
+					@as += @do.resolvedRange.Width - 1;
 
 			return @as;
 		}
@@ -1397,7 +1397,7 @@ namespace Spreadsheet
 
 			string[] @as = new string[InputCells.Length];
 			for (int bg = 0; bg < InputCells.Length; bg++)
-				@as[bg] = InputCells[bg].miz();
+				@as[bg] = InputCells[bg].GetDisplayName();
 
 			return @as;
 		}
@@ -1412,7 +1412,7 @@ namespace Spreadsheet
 				bg += WriteHeaderBlock(@as, bg);
 
 				for (int @do = 0; @do < InputCells.Length; @do++)
-					bg += InputCells[@do].mja(@as, bg);
+					bg += InputCells[@do].WriteRecord(@as, bg);
 
 				bg += WriteIndexBlock(@as, bg);
 				if (InputValues != null)

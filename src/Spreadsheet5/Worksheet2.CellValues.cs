@@ -97,7 +97,7 @@ namespace Spreadsheet5
 			options.IsTextMode = isTextMode;
 			// With no usable source, only the header row can be written; the result is the number
 			// of rows written, 1 or 0.
-			bmb.DataCursor source = crd.MarkerUtils.afjs(data);
+			bmb.DataCursor source = crd.MarkerUtils.CreateObjectSource(data);
 			if (source == null)
 			{
 				if (appendHeaderRow && columnNames != null)
@@ -140,7 +140,7 @@ namespace Spreadsheet5
 		}
 		public int ImportTable(ICollection data, int firstRow, int firstColumn, ExportModels.ExportOptions options)
 		{
-			bmb.DataCursor source = crd.MarkerUtils.afjs(data);
+			bmb.DataCursor source = crd.MarkerUtils.CreateObjectSource(data);
 			int result;
 			if (source == null)
 			{
@@ -510,7 +510,7 @@ namespace Spreadsheet5
 					}
 					else
 					{
-						result = this.Columns.qur(column);
+						result = this.Columns.GetColumnStyleIndex(column);
 					}
 				}
 			}

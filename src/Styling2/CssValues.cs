@@ -562,7 +562,7 @@ namespace Imaging
 				}
 				if (@as.GetCurrentImage() != null)
 				{
-					this.SetImageIndex(this.GetDocument().method_5().GetList().uaq(@as.GetCurrentImage(), @as.GetImageIndex(), flag));
+					this.SetImageIndex(this.GetDocument().GetDrawingGroup().GetList().uaq(@as.GetCurrentImage(), @as.GetImageIndex(), flag));
 				}
 			}
 		}
@@ -600,7 +600,7 @@ namespace Imaging
 			{
 				return null;
 			}
-			return this.GetDocument().method_5().GetList().GetAt(this.GetImageIndex() - 1);
+			return this.GetDocument().GetDrawingGroup().GetList().GetAt(this.GetImageIndex() - 1);
 		}
 
 		public int GetImageWidth()
@@ -662,14 +662,14 @@ namespace Imaging
 			{
 				int num = this.GetImageIndex();
 				this.SetImageIndex(0);
-				this.GetDocument().vgy(num);
+				this.GetDocument().ReleasePicture(num);
 			}
 			if (@as != null)
 			{
 				MemoryStream stream = new MemoryStream(@as);
 				// The position returned by uas is zero-based, so one is added to keep the
 				// one-based rule that GetCurrentImage relies on.
-				this.SetImageIndex(this.GetDocument().method_5().GetList().uas(stream) + 1);
+				this.SetImageIndex(this.GetDocument().GetDrawingGroup().GetList().uas(stream) + 1);
 			}
 		}
 

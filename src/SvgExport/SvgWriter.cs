@@ -140,7 +140,7 @@ namespace SvgExport
                     eal clipped = (eal) group;
                     object[] parts = new object[] { FeatureFlags.atbh(233494), clipped.xun, FeatureFlags.atbh(233502), clipped.xuo, FeatureFlags.atbh(233508), clipped.xup, FeatureFlags.atbh(233514), clipped.xuq, FeatureFlags.atbh(233520), clipped.xur };
                     this.WriteAttribute(FeatureFlags.atbh(233486), string.Concat(parts));
-                    BoundedShape shape = BoundedShape.psy(clipped.xus);
+                    BoundedShape shape = BoundedShape.CreateRectangle(clipped.xus);
                     this.writer.WriteStartElement(FeatureFlags.atbh(233526), null);
                     PathDataWriter pathWriter = new PathDataWriter();
                     string pathData = pathWriter.ConvertPath(shape, true);
@@ -214,7 +214,7 @@ namespace SvgExport
                 this.WriteAttribute(FeatureFlags.atbh(233656), font.GetFamilyName());
                 this.WriteNumberAttribute(FeatureFlags.atbh(233682), font.GetSize());
                 this.WriteColorAttribute(FeatureFlags.atbh(233704), text.GetForeColor());
-                if (font.ppl())
+                if (font.IsUnderline())
                 {
                     this.WriteAttribute(FeatureFlags.atbh(233716), FeatureFlags.atbh(233742));
                 }
@@ -246,14 +246,14 @@ namespace SvgExport
                 PathDataWriter pathWriter = new PathDataWriter();
                 string pathData = pathWriter.ConvertPath(shape, false);
                 this.WriteAttribute(FeatureFlags.atbh(234214), pathData);
-                if (shape.psr != null)
+                if (shape.outlinePen != null)
                 {
-                    this.WriteColorAttribute(FeatureFlags.atbh(234220), shape.psr.Color);
-                    this.WriteNumberAttribute(FeatureFlags.atbh(234236), shape.psr.Width);
-                    if ((int) shape.psr.DashStyle != 0)
+                    this.WriteColorAttribute(FeatureFlags.atbh(234220), shape.outlinePen.Color);
+                    this.WriteNumberAttribute(FeatureFlags.atbh(234236), shape.outlinePen.Width);
+                    if ((int) shape.outlinePen.DashStyle != 0)
                     {
-                        this.WriteAttribute(FeatureFlags.atbh(234264), SvgFormat.FormatDashCap(shape.psr.DashCap).ToLower());
-                        this.WriteAttribute(FeatureFlags.atbh(234296), SvgFormat.FormatDashArray(shape.psr.DashPattern()));
+                        this.WriteAttribute(FeatureFlags.atbh(234264), SvgFormat.FormatDashCap(shape.outlinePen.DashCap).ToLower());
+                        this.WriteAttribute(FeatureFlags.atbh(234296), SvgFormat.FormatDashArray(shape.outlinePen.DashPattern()));
                     }
                 }
                 else
@@ -266,25 +266,25 @@ namespace SvgExport
                 // Solid fills are written directly. Texture and hatch fills become pictures and
                 // gradients get a definition, both referenced by a fresh id. Brush types not
                 // listed here write no fill attribute.
-                if (shape.method_2() != null)
+                if (shape.GetBrush() != null)
                 {
-                    if (shape.method_2() is SolidBrush)
+                    if (shape.GetBrush() is SolidBrush)
                     {
-                        SolidBrush brush = (SolidBrush) shape.method_2();
+                        SolidBrush brush = (SolidBrush) shape.GetBrush();
                         this.WriteColorAttribute(FeatureFlags.atbh(234388), brush.Color);
                     }
-                    else if (shape.method_2() is TextureBrush)
+                    else if (shape.GetBrush() is TextureBrush)
                     {
-                        TextureBrush textureBrush = shape.method_2() as TextureBrush;
+                        TextureBrush textureBrush = shape.GetBrush() as TextureBrush;
                         this.WriteTextureBrush(textureBrush);
                     }
-                    else if (shape.method_2() is HatchBrush)
+                    else if (shape.GetBrush() is HatchBrush)
                     {
-                        this.WriteHatchBrush((HatchBrush) shape.method_2());
+                        this.WriteHatchBrush((HatchBrush) shape.GetBrush());
                     }
-                    else if (shape.method_2() is LinearGradientBrush2)
+                    else if (shape.GetBrush() is LinearGradientBrush2)
                     {
-                        LinearGradientBrush2 gradient = (LinearGradientBrush2) shape.method_2();
+                        LinearGradientBrush2 gradient = (LinearGradientBrush2) shape.GetBrush();
                         // The id is written now, and the gradient definition is written later in
                         // WriteDefinitions.
                         long id = this.NextId();
@@ -426,7 +426,7 @@ namespace SvgExport
                         // element.
                         DrawingGroup group = ShapeRenderer.RenderImage(image);
                         // The mapping must be set on the group before vmethod_0 visits it.
-                        group.method_2(image.Mapping());
+                        group.SetLink(image.Mapping());
                         group.vmethod_0(this);
                         break;
                     }

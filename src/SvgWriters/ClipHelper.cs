@@ -23,23 +23,23 @@ namespace SvgWriters
 				return false;
 			}
 			writer.StartElement("uc");
-			if (shape.psr != null)
+			if (shape.outlinePen != null)
 			{
-				writer.WriteAttribute("ow", InvariantFormat.FormatSingleExtended(shape.psr.Width));
-				writer.WriteAttribute("Qb4", SvgFormat.FormatLineJoin(shape.psr.LineJoin));
+				writer.WriteAttribute("ow", InvariantFormat.FormatSingleExtended(shape.outlinePen.Width));
+				writer.WriteAttribute("Qb4", SvgFormat.FormatLineJoin(shape.outlinePen.LineJoin));
 				// A miter limit is written only for miter joins, and dash settings only for
 				// non-solid dashes.
-				if (shape.psr.LineJoin == LineJoin.Miter || shape.psr.LineJoin == LineJoin.MiterClipped)
+				if (shape.outlinePen.LineJoin == LineJoin.Miter || shape.outlinePen.LineJoin == LineJoin.MiterClipped)
 				{
-					writer.WriteAttribute("Wrq", InvariantFormat.FormatSingleExtended(shape.psr.MiterLimit));
+					writer.WriteAttribute("Wrq", InvariantFormat.FormatSingleExtended(shape.outlinePen.MiterLimit));
 				}
-				writer.WriteAttribute("9f4", SvgFormat.FormatLineCap(shape.psr.StartCap));
-				writer.WriteAttribute("01x", SvgFormat.FormatLineCap(shape.psr.EndCap));
-				if (shape.psr.DashStyle != DashStyle.Solid)
+				writer.WriteAttribute("9f4", SvgFormat.FormatLineCap(shape.outlinePen.StartCap));
+				writer.WriteAttribute("01x", SvgFormat.FormatLineCap(shape.outlinePen.EndCap));
+				if (shape.outlinePen.DashStyle != DashStyle.Solid)
 				{
-					writer.WriteAttribute("qat", InvariantFormat.FormatSingleExtended(shape.psr.DashOffset));
-					writer.WriteAttribute("BVh", SvgFormat.FormatDashCap(shape.psr.DashCap));
-					writer.WriteAttribute("lWa", SvgFormat.FormatDashArray(shape.psr.DashPattern()));
+					writer.WriteAttribute("qat", InvariantFormat.FormatSingleExtended(shape.outlinePen.DashOffset));
+					writer.WriteAttribute("BVh", SvgFormat.FormatDashCap(shape.outlinePen.DashCap));
+					writer.WriteAttribute("lWa", SvgFormat.FormatDashArray(shape.outlinePen.DashPattern()));
 				}
 			}
 			if (shape.imethod_0() != null)
@@ -53,13 +53,13 @@ namespace SvgWriters
 			}
 			// Fill and stroke are child elements, so they must follow every attribute.
 			// XmlTextWriter rejects attributes after child content.
-			if (shape.method_2() != null)
+			if (shape.GetBrush() != null)
 			{
-				WriteFill(writer, source, shape.method_2());
+				WriteFill(writer, source, shape.GetBrush());
 			}
-			if (shape.psr != null)
+			if (shape.outlinePen != null)
 			{
-				WriteStroke(writer, source, shape.psr);
+				WriteStroke(writer, source, shape.outlinePen);
 			}
 			return true;
 		}

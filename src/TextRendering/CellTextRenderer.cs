@@ -62,10 +62,10 @@ namespace TextRendering
 
         public static void DrawFormattedText(l.ChartArea @as, cob.ChartTextItem bg)
         {
-            if (bg.vmethod_0() != 0 && bg.vmethod_2())
+            if (bg.GetUnit() != 0 && bg.IsLabelShown())
             {
                 Graphics2.RenderContext by = @as.imethod_0();
-                bxy.BarFill @do = bg.method_2();
+                bxy.BarFill @do = bg.GetFrame();
                 @do.UpdateDrawBounds();
 
                 Rectangle ie = @do.DrawBounds;
@@ -81,7 +81,7 @@ namespace TextRendering
                 }
 
 
-                DrawRotatedText(@as.imethod_0(), @do.DrawBounds, bg.vmethod_1(), bg.Rotation, @do.Font, @do.FontColor,
+                DrawRotatedText(@as.imethod_0(), @do.DrawBounds, bg.GetText(), bg.Rotation, @do.Font, @do.FontColor,
                     bg.TextHorizontalAlignment, bg.TextVerticalAlignment);
             }
         }
@@ -96,12 +96,12 @@ namespace TextRendering
         /// </summary>
         public static Size MeasureAndSetSize(l.ChartArea @as, cob.ChartTextItem bg, SizeF by, Rectangle @do)
         {
-            bxy.BarFill ie = bg.method_2();
+            bxy.BarFill ie = bg.GetFrame();
             Size @if = new Size(0, 0);
 
-            if (bg.vmethod_0() != 0 && bg.vmethod_2())
+            if (bg.GetUnit() != 0 && bg.IsLabelShown())
             {
-                @if = TextMeasurement.TextMeasurer.MeasureRotatedText(@as.imethod_0(), bg.vmethod_1(), bg.Rotation, ie.Font, by, bg.TextHorizontalAlignment,
+                @if = TextMeasurement.TextMeasurer.MeasureRotatedText(@as.imethod_0(), bg.GetText(), bg.Rotation, ie.Font, by, bg.TextHorizontalAlignment,
                     bg.TextVerticalAlignment);
 
                 // These receive the given bounds, not the measured size.

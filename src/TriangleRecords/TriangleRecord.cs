@@ -40,13 +40,13 @@ namespace TriangleRecords
                 var p1 = new PointF(vertices[firstIndex].PositionX, vertices[firstIndex].PositionY);
                 var p2 = new PointF(vertices[secondIndex].PositionX, vertices[secondIndex].PositionY);
                 var p3 = new PointF(vertices[thirdIndex].PositionX, vertices[thirdIndex].PositionY);
-                BoundedShape shape = BoundedShape.psw(p1, p2, p3);
+                BoundedShape shape = BoundedShape.CreateTriangle(p1, p2, p3);
 
                 // Alpha is forced to 255, ignoring the vertex's own alpha.
                 Color color = Color.FromArgb(255, vertices[firstIndex].ColorValue);
-                shape.method_3(new SolidBrush(color));
-                shape.vmethod_1(renderer.Context.Transform);
-                renderer.CurrentGroup.pqp(shape);
+                shape.SetBrush(new SolidBrush(color));
+                shape.SetTransform(renderer.Context.Transform);
+                renderer.CurrentGroup.AddChild(shape);
             }
         }
     }

@@ -23,7 +23,7 @@ namespace Writers
 
 			this.SetHasChannel(true);
 
-			this.Channel(this.visitor.tyx(style));
+			this.Channel(this.visitor.GetStyleIndex(style));
 		}
 	}
 }

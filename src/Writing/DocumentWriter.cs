@@ -85,8 +85,8 @@ namespace Writing
 		{
 			// The segment is turned into a stroked shape and sent back through the visitor, so
 			// marks share the image start and end path.
-			BoundedShape shape = BoundedShape.psz(segment.Start, segment.End);
-			shape.psr = segment.Stroke;
+			BoundedShape shape = BoundedShape.CreateLine(segment.Start, segment.End);
+			shape.outlinePen = segment.Stroke;
 			shape.vmethod_0(this);
 		}
 
@@ -104,7 +104,7 @@ namespace Writing
 			if (image.GetDecoded() == (ImageKind)1 || image.GetDecoded() == (ImageKind)2)
 			{
 				DrawingGroup group = ShapeRenderer.RenderImage(image);
-				group.method_2(image.Mapping());
+				group.SetLink(image.Mapping());
 				group.vmethod_0(this);
 				return;
 			}

@@ -42,13 +42,13 @@ namespace XmlExport
 
 				Streams3.CellSink rg = m_brand.Worksheets().lbd;
 				uj.CellVisitor ts = m_env.rules;
-				xt.WriteAttributeString(p.atbh(668012), Converters2.EnumTextMapper.FormatUInt(ts == null ? rg.GetHeader() : ts.tyu));
+				xt.WriteAttributeString(p.atbh(668012), Converters2.EnumTextMapper.FormatUInt(ts == null ? rg.GetHeader() : ts.stringReferenceCount));
 				// The count also includes the extra named entries written after the loop, so it
 				// can exceed the number of point elements.
-				xt.WriteAttributeString(p.atbh(668026), Converters2.EnumTextMapper.FormatInt(ts == null ? rg.GetCount() : ts.typ + ts.tys.Count));
+				xt.WriteAttributeString(p.atbh(668026), Converters2.EnumTextMapper.FormatInt(ts == null ? rg.GetCount() : ts.baseStringCount + ts.addedStrings.Count));
 				// With rules present only the first typ points are visited, whatever the sink
 				// holds.
-				int iPoints = (ts == null) ? rg.GetCount() : (ts.typ);
+				int iPoints = (ts == null) ? rg.GetCount() : (ts.baseStringCount);
 
 				for (int iCount = 0; iCount < (iPoints); iCount++)
 				{
@@ -75,7 +75,7 @@ namespace XmlExport
 				{
 					// Extra entries follow the indexed points and exist only when rules are
 					// present.
-					foreach (string elements in ts.tys)
+					foreach (string elements in ts.addedStrings)
 					{
 						xt.WriteStartElement(p.atbh(668066));
 						WriteCharacter(xt, elements);

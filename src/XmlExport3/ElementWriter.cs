@@ -690,8 +690,8 @@ namespace XmlExport3
 				if (series.IsLinear())
 				{
 					writer.WriteStartElement(FeatureFlags.atbh(464070), null);
-					writer.WriteAttributeString(FeatureFlags.atbh(464084), EnumTextMapper.FormatInt(series.GetLinearFill().aecw));
-					if (series.GetLinearFill().aecx)
+					writer.WriteAttributeString(FeatureFlags.atbh(464084), EnumTextMapper.FormatInt(series.GetLinearFill().angle));
+					if (series.GetLinearFill().scaled)
 						writer.WriteAttributeString(FeatureFlags.atbh(464094), FeatureFlags.atbh(464110));
 					writer.WriteEndElement();
 				}

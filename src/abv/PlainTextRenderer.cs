@@ -13,12 +13,12 @@ namespace abv
 
 		internal string amqw(Cell cell)
 		{
-			return amry(cell);
+			return GetCellFormulaText(cell);
 		}
 
 		internal string amqy(int index, int length, byte[] data, int row, int column, bool withEquals)
 		{
-			return amsa(index, length, data, row, column, withEquals);
+			return FormulaBytesToText(index, length, data, row, column, withEquals);
 		}
 	}
 }

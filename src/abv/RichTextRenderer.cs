@@ -14,12 +14,12 @@ namespace abv
 
 		internal string anil(Cell cell)
 		{
-			return amry(cell);
+			return GetCellFormulaText(cell);
 		}
 
 		internal string anin(int index, int length, byte[] data, int row, int column, bool withEquals)
 		{
-			return amsa(index, length, data, row, column, withEquals);
+			return FormulaBytesToText(index, length, data, row, column, withEquals);
 		}
 	}
 }

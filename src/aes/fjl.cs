@@ -26,8 +26,8 @@ namespace aes
 			this.item = item;
 			font = mw.dil.Font(item.pqh);
 			Width = mw.dil.Measure(item.pqg, item.pqh);
-			Ascent = font.method_1();
-			Descent = font.method_2();
+			Ascent = font.GetAscent();
+			Descent = font.GetDescent();
 		}
 
 		/// <summary>
@@ -39,7 +39,7 @@ namespace aes
 				return;
 			bls.TextBlock block = new bls.TextBlock(font, Color.FromArgb(255, item.pqh.GetColor()), new PointF(x, baseline), item.pqg.Replace('\r', ' '), item.pqh.nfk(), item.pqh.nfm());
 			block.por = item.pqh.GetNumberFormat();
-			group.pqp(block);
+			group.AddChild(block);
 		}
 	}
 }

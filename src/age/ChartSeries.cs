@@ -954,7 +954,7 @@ namespace age
 				acj.DataPoint point = points.GetPoint(i);
 				if (point != null && point.GetBorder().Formatting == cit.TextFormatting2.Automatic)
 				{
-					point.GetBorder().ytw(line.Color);
+					point.GetBorder().SetAutomaticColor(line.Color);
 					point.GetBorder().Settings.Width = line.Settings.Width;
 					point.GetBorder().Settings.DashStyle = line.Settings.DashStyle;
 				}
@@ -1070,7 +1070,7 @@ namespace age
 			keyPoint.GetFill().ForegroundColor = fill.ForegroundColor;
 			keyPoint.GetFill().BackgroundColor = fill.BackgroundColor;
 			keyPoint.GetBorder().Formatting = line.Formatting;
-			keyPoint.GetBorder().ytw(line.Color);
+			keyPoint.GetBorder().SetAutomaticColor(line.Color);
 			keyPoint.method_5().MarkerStyle = marker.MarkerStyle;
 			keyPoint.method_5().MarkerSize = marker.MarkerSize;
 			return keyPoint;

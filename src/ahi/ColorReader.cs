@@ -196,9 +196,9 @@ namespace ahi
 					string angle = reader.GetAttribute(_ANGLEATTRIBUTE);
 					if (angle != null)
 					{
-						linear.aecw = Converters2.EnumTextMapper.ParseInt(angle);
+						linear.angle = Converters2.EnumTextMapper.ParseInt(angle);
 					}
-					linear.aecx = reader.GetAttribute(_SCALEDATTRIBUTE) == _TRUEVALUE;
+					linear.scaled = reader.GetAttribute(_SCALEDATTRIBUTE) == _TRUEVALUE;
 					gradient.fill = linear;
 					reader.Skip();
 				}

@@ -26,7 +26,7 @@ namespace ank
         /// </summary>
         public ISeries Add(int id)
         {
-            LegendItem item = new LegendItem(area, area.method_6(), id);
+            LegendItem item = new LegendItem(area, area.GetLegend(), id);
             InnerList.Add(item);
             return item;
         }

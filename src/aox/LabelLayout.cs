@@ -141,7 +141,7 @@ namespace aox
 			Graphics2.RenderContext context = area.imethod_0();
 			if (!IsLabelShown() || context == null)
 				return;
-			Rectangle rect = frame.aamg.IsEmpty ? frame.bounds : frame.aamg;
+			Rectangle rect = frame.layoutBounds.IsEmpty ? frame.bounds : frame.layoutBounds;
 			if (rect.Width <= 0 || rect.Height <= 0)
 				return;
 			frame.GetFill().aatu(rect);

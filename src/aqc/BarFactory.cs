@@ -119,7 +119,7 @@ namespace aqc
 					bounds.Width * scale,
 					bounds.Height * scale);
 				xe.BoundedShape shape = new xe.BoundedShape(rect);
-				shape.method_3(new SolidBrush(Blend(inner, outer, (ring - 0.5f) / RingCount)));
+				shape.SetBrush(new SolidBrush(Blend(inner, outer, (ring - 0.5f) / RingCount)));
 				shapes.Add(shape);
 			}
 		}
@@ -176,8 +176,8 @@ namespace aqc
 			Curves.BezierFigure.AppendPolyline(ref figure, points);
 			figure.SetClosed(true);
 			xe.BoundedShape shape = new xe.BoundedShape();
-			shape.pqp(figure);
-			shape.method_3(brush);
+			shape.AddChild(figure);
+			shape.SetBrush(brush);
 			shapes.Add(shape);
 		}
 	}

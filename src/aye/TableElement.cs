@@ -67,8 +67,8 @@ namespace aye
 				System.Drawing.RectangleF iconBounds = new System.Drawing.RectangleF(bounds.X + 1, bounds.Y + (bounds.Height - size) / 2, size, size);
 				zw.DrawingGroup group = new zw.DrawingGroup();
 				xe.BoundedShape shape = new xe.BoundedShape(iconBounds);
-				shape.method_3(new System.Drawing.SolidBrush(color));
-				group.pqp(shape);
+				shape.SetBrush(new System.Drawing.SolidBrush(color));
+				group.AddChild(shape);
 				return group;
 			}
 			catch

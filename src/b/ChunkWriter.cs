@@ -204,7 +204,7 @@ namespace b
 
 		private byte[] BuildHeader(gl.ItemList items)
 		{
-			Records2.ObjectBlock block = items.method_4();
+			Records2.ObjectBlock block = items.GetObjectBlock();
 			int shapes = 48;
 			foreach (bwf.DrawingObject item in items)
 			{

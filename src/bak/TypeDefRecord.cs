@@ -12,8 +12,8 @@ namespace bak
 		internal TypeDefRecord(zp.AttributeList styles)
 		{
 			SetPacketId(2190);
-			string tableStyle = styles.method_0() == null ? "" : styles.method_0();
-			string pivotStyle = styles.method_2() == null ? "" : styles.method_2();
+			string tableStyle = styles.GetDefaultTableStyle() == null ? "" : styles.GetDefaultTableStyle();
+			string pivotStyle = styles.GetDefaultPivotStyle() == null ? "" : styles.GetDefaultPivotStyle();
 			SetPayloadLength((short)(20 + 2 * (tableStyle.Length + pivotStyle.Length)));
 			Payload = new byte[GetPayloadLength()];
 			Array.Copy(BitConverter.GetBytes((ushort)2190), 0, Payload, 0, 2);

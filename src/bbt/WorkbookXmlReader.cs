@@ -238,7 +238,7 @@ namespace bbt
                 item = new NameEntry(link);
                 // The value 16 is ORed into the value from method_10 before any attribute is
                 // applied. An item that sets none of the listed attributes still carries it.
-                item.SetOptions((ushort)(item.method_10() | 16));
+                item.SetOptions((ushort)(item.GetOptions() | 16));
                 while (reader.MoveToNextAttribute())
                 {
                     // Attributes in any namespace are ignored. Only unqualified names are matched.
@@ -247,11 +247,11 @@ namespace bbt
                     if (reader.LocalName == FeatureFlags.atbh(559570))
                         item.SetName(reader.Value);
                     else if (reader.LocalName == FeatureFlags.atbh(559582))
-                        item.method_16(EnumTextMapper.IsFlagToken(reader.Value));
+                        item.SetOle(EnumTextMapper.IsFlagToken(reader.Value));
                     else if (reader.LocalName == FeatureFlags.atbh(559592))
-                        item.method_18(EnumTextMapper.IsFlagToken(reader.Value));
+                        item.SetAdvise(EnumTextMapper.IsFlagToken(reader.Value));
                     else if (reader.LocalName == FeatureFlags.atbh(559608))
-                        item.method_20(EnumTextMapper.IsFlagToken(reader.Value));
+                        item.SetPicture(EnumTextMapper.IsFlagToken(reader.Value));
                 }
                 // The reader must be back on the element before Skip. Skipping from an attribute
                 // node would not move past the whole element.
@@ -472,7 +472,7 @@ namespace bbt
                         entry.SetSheetIndex(EnumTextMapper.ParseInt(sheetId) + 1);
                     // An empty formula is treated like a missing one and is not parsed.
                     if (formula != null && formula != "")
-                        entry.tzx(m_registry.Host.Worksheets(), formula);
+                        entry.SetFormula(m_registry.Host.Worksheets(), formula);
                     link.Items.Add(entry);
                 }
                 else

@@ -899,7 +899,7 @@ namespace bgq
 				if (disposing)
 				{
 					title.GetFrameFill().Dispose();
-					displayUnit.method_2().Dispose();
+					displayUnit.GetFrame().Dispose();
 				}
 				disposed = true;
 			}

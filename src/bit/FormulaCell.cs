@@ -65,7 +65,7 @@ namespace bit {
                 id.NameEntry entry = new id.NameEntry(this.target);
 			    entry.SetName(str);
                 entry.SetSheetIndex(retVal + 1);
-			    entry.tzx(this.owner.Session(), val);
+			    entry.SetFormula(this.owner.Session(), val);
 			    
 			    if (this.target.Items == null)
 				    this.target.Items = new System.Collections.ArrayList();
@@ -77,7 +77,7 @@ namespace bit {
 			    for (b = 0; b < this.target.Items.Count; b++)
 			    {
 				    id.NameEntry existing = (id.NameEntry)this.target.Items[b];
-				    if (existing.tzs() == retVal + 1 && string.Compare(existing.GetName(), str, true) == 0)
+				    if (existing.GetSheetIndex() == retVal + 1 && string.Compare(existing.GetName(), str, true) == 0)
 					    break;
 			    }
 			    

@@ -80,7 +80,7 @@ namespace bls {
 		/// </summary>
 		public SizeF Size {
 			get {
-				SizeF size = FontDescriptor.ppo(text, font);
+				SizeF size = FontDescriptor.MeasureText(text, font);
 				if (text != null)
 					size.Width += characterSpacing * text.Length;
 				return size;

@@ -36,7 +36,7 @@ namespace bmo
 			{
 				this.zip.Write(buffer, 0, read);
 			}
-			this.zip.rdr();
+			this.zip.CloseEntry();
 		}
 
 		/// <summary>

@@ -16,27 +16,27 @@ namespace bmq
 
 		internal void angy()
 		{
-			amrv();
+			ClearNameTexts();
 		}
 
 		internal void angz()
 		{
-			amrw();
+			ClearAllTexts();
 		}
 
 		internal string anhb(Cell cell)
 		{
-			return amry(cell);
+			return GetCellFormulaText(cell);
 		}
 
 		internal string anhd(int index, int length, byte[] data, int row, int column, bool withEquals)
 		{
-			return amsa(index, length, data, row, column, withEquals);
+			return FormulaBytesToText(index, length, data, row, column, withEquals);
 		}
 
 		internal void anhc(StringBuilder builder, FormulaNode node, int row, int column, bool withEquals)
 		{
-			amsb(builder, node, row, column, withEquals);
+			WriteFormulaTree(builder, node, row, column, withEquals);
 		}
 	}
 }

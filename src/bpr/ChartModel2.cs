@@ -1752,7 +1752,7 @@ namespace bpr
 			this.pendingFormats = null;
 			// Items are notified only after all format indexes are final.
 			if(this.items != null)
-				this.items.vej();
+				this.items.MarkTextChanged();
 		}
 
 		internal void AddNewFormatOfSeriesCondition(App.Formatting2.CellFormat newFormat , ArrayList cpkList)
@@ -2163,7 +2163,7 @@ namespace bpr
 			// Both methods below touch the same fields in the same order; one encodes and the
 			// other decodes, so a field added to one belongs in the other.
 			if(this.PeekItems() != null && this.PeekItems().Count > 0)
-				this.Items.vhi();
+				this.Items.EncodeFormulas();
 			aq.AxisTitle lv = this.PeekXLabels();
 			if( lv != null && lv.CompiledLinkedSource != null)
 				lv.CompiledLinkedSource = App.Transcoding.Transcoder.Encode(lv.CompiledLinkedSource , -1 , 0 , 0 , false);
@@ -2228,7 +2228,7 @@ namespace bpr
 			if( Config2.FeatureFlags.atbg(4840))
 				return;
 			if(this.PeekItems() != null && this.PeekItems().Count > 0)
-				this.Items.vhh();
+				this.Items.DecodeFormulas();
 			aq.AxisTitle lv = this.PeekXLabels();
 			if( lv != null && lv.CompiledLinkedSource != null)
 				lv.CompiledLinkedSource = App.Recoding.BlockTranscoder.Decode(lv.CompiledLinkedSource , -1);

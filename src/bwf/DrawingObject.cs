@@ -131,7 +131,7 @@ namespace bwf {
 		/// </summary>
 		internal gl.ItemList kst => items;
 
-		internal Runtime2.Workbook2 GetWorkbook() => items.method_36();
+		internal Runtime2.Workbook2 GetWorkbook() => items.GetBook();
 
 		internal Spreadsheet3.Sheet GetSheet() => items.GetSheet();
 
@@ -212,7 +212,7 @@ namespace bwf {
 
 		internal Graphics.Records.GraphicsObject GetLayout() {
 			if (graphicsObject == null)
-				graphicsObject = new Graphics.Records.GraphicsObject(this, items.method_4());
+				graphicsObject = new Graphics.Records.GraphicsObject(this, items.GetObjectBlock());
 			return graphicsObject;
 		}
 

@@ -38,7 +38,7 @@ namespace bys
 			if (image == null || image.Length == 0)
 				return;
 			image.Seek(0L, SeekOrigin.Begin);
-			group.pqp(Images.ImageElement.FromStream(new PointF(x, baseline - size.Height), size, image));
+			group.AddChild(Images.ImageElement.FromStream(new PointF(x, baseline - size.Height), size, image));
 		}
 	}
 }

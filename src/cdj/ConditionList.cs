@@ -91,7 +91,7 @@ namespace cdj
 			if (key == null || key.GetStyleName() == null)
 				return null;
 			zp.AttributeList styles = this.sheet.Book().GetOwner();
-			int index = styles.uby(key.GetStyleName());
+			int index = styles.IndexOfOrAdd(key.GetStyleName());
 			if (index == -1)
 				return null;
 			jg.BoneId part = jg.BoneId.WholeTable;

@@ -35,9 +35,9 @@ namespace cfn
 		{
 			EntryList2 icons = new EntryList2(owner);
 			// Kind 4 is a percent threshold (see atu.Codec.mgl).
-			icons.thresholds.afhh(new App.Charting.Data.CellData(owner, (btf.BtfKind)4, 0));
-			icons.thresholds.afhh(new App.Charting.Data.CellData(owner, (btf.BtfKind)4, 33));
-			icons.thresholds.afhh(new App.Charting.Data.CellData(owner, (btf.BtfKind)4, 67));
+			icons.thresholds.Add(new App.Charting.Data.CellData(owner, (btf.BtfKind)4, 0));
+			icons.thresholds.Add(new App.Charting.Data.CellData(owner, (btf.BtfKind)4, 33));
+			icons.thresholds.Add(new App.Charting.Data.CellData(owner, (btf.BtfKind)4, 67));
 			return icons;
 		}
 
@@ -114,7 +114,7 @@ namespace cfn
 			{
 				App.Charting.Data.CellData copy = new App.Charting.Data.CellData(this.owner);
 				copy.CopyFrom(source.thresholds.GetItem(i), sourceBook, targetBook, state, rowOffset, columnOffset);
-				this.thresholds.afhh(copy);
+				this.thresholds.Add(copy);
 			}
 			this.kind = source.kind;
 			this.showValue = source.showValue;

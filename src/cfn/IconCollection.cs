@@ -33,8 +33,8 @@ namespace cfn
 			for (int i = 0; i < source.Count; i++)
 			{
 				dw.dbr icon = new dw.dbr();
-				icon.kla(source.GetIcon(i).kkz());
-				icon.klc(source.GetIcon(i).klb());
+				icon.SetKind(source.GetIcon(i).GetKind());
+				icon.SetIconIndex(source.GetIcon(i).GetIconIndex());
 				this.icons.Add(icon);
 			}
 		}

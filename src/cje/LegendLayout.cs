@@ -488,7 +488,7 @@ namespace cje
             for (int i = 1; i < points.Count; i++)
             {
                 if (!points.GetPoint(0).GetFill().IsSameAs(points.GetPoint(i).GetFill()) ||
-                    !points.GetPoint(0).GetBorder().ytx(points.GetPoint(i).GetBorder()) ||
+                    !points.GetPoint(0).GetBorder().Matches(points.GetPoint(i).GetBorder()) ||
                     !points.GetPoint(0).method_5().IsEquivalentTo(points.GetPoint(i).method_5()))
                     return false;
             }
@@ -851,7 +851,7 @@ namespace cje
             // left-aligned and centred vertically.
             if (series.IsBubbleType())
             {
-                float size = series.GetChartArea().method_6().method_10();
+                float size = series.GetChartArea().GetLegend().method_10();
                 RectangleF cookieRect = new RectangleF(bounds.X, bounds.Y + (bounds.Height - size) / 2f, size, size);
                 using (Brush cookieBrush = Charting.Fills.FillHelper.CreateBrush(labelPoint.GetFill(), cookieRect))
                 {
@@ -1176,8 +1176,8 @@ namespace cje
                     legX = chartWidth - borderX - legendSize.Width;
                     // The legend only drops below the method_12() element when yos() is true.
                     // Otherwise it sits borderX from the top.
-                    if (legend.ysf().method_12().HasText() == true)
-                        legY = borderX + legend.ysf().method_12().GetFrameFill().yqb.Height + borderY;
+                    if (legend.ysf().GetTitle().HasText() == true)
+                        legY = borderX + legend.ysf().GetTitle().GetFrameFill().yqb.Height + borderY;
                     else
                         legY = borderX;
 
@@ -1204,7 +1204,7 @@ namespace cje
                     legX = (chartWidth - legendSize.Width) / 2;
                     // For Top docking the legend is always placed below the method_12() element's
                     // height, without checking yos().
-                    legY = borderX + legend.ysf().method_12().GetFrameFill().yqb.Height + borderY;
+                    legY = borderX + legend.ysf().GetTitle().GetFrameFill().yqb.Height + borderY;
                     plotArea.Y += legendSize.Height + borderY;
                     plotArea.Height -= legendSize.Height + borderY;
                     break;
@@ -1369,8 +1369,8 @@ namespace cje
                     break;
                 case bwb.LegendDockStyle.TopRight:
                     newX = chartWidth - borderX - legendSize.Width;
-                    if (legend.method_0().GetOwner().method_12().HasText() == true)
-                        newY = borderX + legend.method_0().GetOwner().method_12().GetFrameFill().yqb.Height + borderY;
+                    if (legend.method_0().GetOwner().GetTitle().HasText() == true)
+                        newY = borderX + legend.method_0().GetOwner().GetTitle().GetFrameFill().yqb.Height + borderY;
                     else
                         newY = borderX;
 
@@ -1397,7 +1397,7 @@ namespace cje
                     break;
                 case bwb.LegendDockStyle.Top:
                     newX = (chartWidth - legendSize.Width) / 2;
-                    newY = borderX + legend.method_0().GetOwner().method_12().GetFrameFill().yqb.Height + borderY;
+                    newY = borderX + legend.method_0().GetOwner().GetTitle().GetFrameFill().yqb.Height + borderY;
                     plotArea.Y += legendSize.Height + borderY;
                     plotArea.Height -= legendSize.Height + borderY;
                     break;

@@ -70,10 +70,10 @@ namespace cjh {
 				using (GraphicsPath path = BuildPath(shape)) {
 					if (path.PointCount == 0)
 						return;
-					if (shape.method_2() != null)
-						graphics.FillPath(shape.method_2(), path);
-					if (shape.psr != null) {
-						using (Pen pen = Pens.PenSettings.ToPen(shape.psr))
+					if (shape.GetBrush() != null)
+						graphics.FillPath(shape.GetBrush(), path);
+					if (shape.outlinePen != null) {
+						using (Pen pen = Pens.PenSettings.ToPen(shape.outlinePen))
 							graphics.DrawPath(pen, path);
 					}
 				}
@@ -96,7 +96,7 @@ namespace cjh {
 				ApplyClip(block.imethod_1());
 				PointF origin = block.GetOrigin();
 				// The block holds the baseline start; GDI+ draws from the top of the line.
-				origin.Y -= block.GetFontDescriptor().method_1();
+				origin.Y -= block.GetFontDescriptor().GetAscent();
 				using (SolidBrush brush = new SolidBrush(block.GetForeColor()))
 					graphics.DrawString(block.Text, font, brush, origin, StringFormat.GenericTypographic);
 			}
@@ -141,8 +141,8 @@ namespace cjh {
 		/// The figures of a shape as one GDI+ path, in the shape's own coordinates.
 		/// </summary>
 		internal static GraphicsPath BuildPath(BoundedShape shape) {
-			PathBuilder builder = new PathBuilder(shape.method_4());
-			foreach (DrawItem child in shape.pqr())
+			PathBuilder builder = new PathBuilder(shape.GetFillMode());
+			foreach (DrawItem child in shape.GetChildren())
 				child.Accept(builder);
 			return builder.Path;
 		}

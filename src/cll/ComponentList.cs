@@ -17,7 +17,7 @@ namespace cll
 			return (atx.BuildOptions)this.InnerList[index];
 		}
 
-		internal void mya(atx.BuildOptions options)
+		internal void Add(atx.BuildOptions options)
 		{
 			this.InnerList.Add(options);
 		}

@@ -9,26 +9,26 @@ namespace clv
 		/// <summary>
 		/// The highest shape id in use, plus one.
 		/// </summary>
-		internal int asun;
+		internal int nextShapeId;
 
 		/// <summary>
 		/// Number of shapes saved.
 		/// </summary>
-		internal int asuo;
+		internal int shapeCount;
 
 		/// <summary>
 		/// Number of drawings saved.
 		/// </summary>
-		internal int asup;
+		internal int drawingCount;
 
 		/// <summary>
 		/// Takes the values of another map.
 		/// </summary>
-		internal void asuq(UsageMap source)
+		internal void CopyFrom(UsageMap source)
 		{
-			this.asun = source.asun;
-			this.asuo = source.asuo;
-			this.asup = source.asup;
+			this.nextShapeId = source.nextShapeId;
+			this.shapeCount = source.shapeCount;
+			this.drawingCount = source.drawingCount;
 		}
 	}
 }

@@ -96,7 +96,7 @@ namespace cma
 		/// <summary>
 		/// True while the colour is still the automatic one.
 		/// </summary>
-		internal bool vmethod_0()
+		internal bool IsAutoColor()
 		{
 			return autoColor;
 		}
@@ -104,7 +104,7 @@ namespace cma
 		/// <summary>
 		/// Gives the line the automatic colour; the colour stays automatic.
 		/// </summary>
-		internal void ytw(Color value)
+		internal void SetAutomaticColor(Color value)
 		{
 			color = value;
 			autoColor = true;
@@ -122,7 +122,7 @@ namespace cma
 		/// Two lines match when both are hidden, or when formatting, colour, width and dash style
 		/// are the same.
 		/// </summary>
-		internal bool ytx(LineStyle other)
+		internal bool Matches(LineStyle other)
 		{
 			if (other == null)
 				return false;

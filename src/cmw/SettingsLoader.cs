@@ -39,7 +39,7 @@ namespace cmw
 		/// Reads the part. An element the writer does not write is skipped, and a value that does
 		/// not parse leaves its property as it was.
 		/// </summary>
-		internal void akqj(XmlTextReader reader)
+		internal void Read(XmlTextReader reader)
 		{
 			reader.WhitespaceHandling = WhitespaceHandling.None;
 			reader.MoveToContent();

@@ -18,7 +18,7 @@ namespace cnm
 		/// <summary>
 		/// Default column width in points.
 		/// </summary>
-		internal double aqwe;
+		internal double defaultColumnWidth;
 
 		internal GroupContext(Spreadsheet.Model.WorkbookData data, Spreadsheet3.Sheet sheet)
 		{
@@ -26,7 +26,7 @@ namespace cnm
 			this.sheet = sheet;
 		}
 
-		internal Spreadsheet3.Sheet aqvz
+		internal Spreadsheet3.Sheet Sheet
 		{
 			get { return sheet; }
 		}
@@ -34,7 +34,7 @@ namespace cnm
 		/// <summary>
 		/// The column runs (aqy.CellSpan), in the order read.
 		/// </summary>
-		internal ArrayList aqwb
+		internal ArrayList ColumnRuns
 		{
 			get { return columns; }
 		}
@@ -42,7 +42,7 @@ namespace cnm
 		/// <summary>
 		/// The row runs (fm.FormatRun) that carry a row style.
 		/// </summary>
-		internal ArrayList aqwc
+		internal ArrayList RowRuns
 		{
 			get { return rows; }
 		}
@@ -51,7 +51,7 @@ namespace cnm
 		/// Called once every row is read, with the last row index (0-based): a column run whose
 		/// cells all use one style (every row counted in aqvu) takes that style as its own.
 		/// </summary>
-		internal void aqwf(int lastRow)
+		internal void ResolveColumnStyles(int lastRow)
 		{
 			int rowCount = lastRow + 1;
 			if (rowCount <= 0)
@@ -81,24 +81,24 @@ namespace cnm
 		/// <summary>
 		/// Style index of the 0-based column; 15 when no run covers it.
 		/// </summary>
-		internal int aqwg(int column)
+		internal int GetColumnStyle(int column)
 		{
-			aqy.CellSpan span = aqwi(column + 1);
+			aqy.CellSpan span = FindColumnRun(column + 1);
 			return span != null ? span.aqvt : 15;
 		}
 
 		/// <summary>
 		/// The style a cell of the 0-based column gets when it names none.
 		/// </summary>
-		internal int aqwh(int column)
+		internal int GetDefaultCellStyle(int column)
 		{
-			return aqwg(column);
+			return GetColumnStyle(column);
 		}
 
 		/// <summary>
 		/// The column run that covers column, or null.
 		/// </summary>
-		internal aqy.CellSpan aqwi(int column)
+		internal aqy.CellSpan FindColumnRun(int column)
 		{
 			foreach (aqy.CellSpan span in columns)
 			{
@@ -115,9 +115,9 @@ namespace cnm
 		/// split so that one starts exactly there; where no run covers column, a default one of
 		/// count columns is added.
 		/// </summary>
-		internal aqy.CellSpan aqwj(int column, int count)
+		internal aqy.CellSpan EnsureColumnRun(int column, int count)
 		{
-			aqy.CellSpan span = aqwi(column);
+			aqy.CellSpan span = FindColumnRun(column);
 			if (span == null)
 			{
 				span = new aqy.CellSpan();
@@ -141,7 +141,7 @@ namespace cnm
 		/// <summary>
 		/// The row run that covers row, or null.
 		/// </summary>
-		internal fm.FormatRun aqwk(int row)
+		internal fm.FormatRun FindRowRun(int row)
 		{
 			foreach (fm.FormatRun run in rows)
 			{

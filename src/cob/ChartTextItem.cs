@@ -27,7 +27,7 @@ namespace cob
 			frame = new bxy.BarFill(area, owner);
 		}
 
-		internal bxy.BarFill method_2()
+		internal bxy.BarFill GetFrame()
 		{
 			return frame;
 		}
@@ -41,14 +41,14 @@ namespace cob
 		/// Power of ten the axis values are multiplied by for display: 0 for none, -3 for
 		/// thousands, -6 for millions.
 		/// </summary>
-		internal int vmethod_0()
+		internal int GetUnit()
 		{
 			return (int)unit;
 		}
 
 		internal int GetPower()
 		{
-			return vmethod_0();
+			return GetUnit();
 		}
 
 		public void SetUnit(ot.NativeResult value)
@@ -59,7 +59,7 @@ namespace cob
 		/// <summary>
 		/// The label text, empty when none is set.
 		/// </summary>
-		internal string vmethod_1()
+		internal string GetText()
 		{
 			return text == null ? "" : text;
 		}
@@ -72,7 +72,7 @@ namespace cob
 		/// <summary>
 		/// The label is shown only for a display unit with its label turned on.
 		/// </summary>
-		internal bool vmethod_2()
+		internal bool IsLabelShown()
 		{
 			return labelShown;
 		}
@@ -98,7 +98,7 @@ namespace cob
 		/// <summary>
 		/// True while the rotation is automatic.
 		/// </summary>
-		internal bool method_0()
+		internal bool IsAutoRotation()
 		{
 			return autoRotation;
 		}

@@ -15,7 +15,7 @@ namespace cok
 		/// <summary>
 		/// Share of the chart width a data label may take before it wraps.
 		/// </summary>
-		internal static float aayn
+		internal static float MaxLabelWidthRatio
 		{
 			get { return 0.2f; }
 		}
@@ -71,7 +71,7 @@ namespace cok
 		/// <summary>
 		/// Rounds to the given number of decimals (0 to 15).
 		/// </summary>
-		internal static double aayy(double value, int decimals)
+		internal static double RoundToDecimals(double value, int decimals)
 		{
 			if (double.IsNaN(value) || double.IsInfinity(value))
 				return value;
@@ -84,7 +84,7 @@ namespace cok
 
 		internal static double Round(double value, int decimals)
 		{
-			return aayy(value, decimals);
+			return RoundToDecimals(value, decimals);
 		}
 
 		/// <summary>
@@ -105,7 +105,7 @@ namespace cok
 		/// </summary>
 		internal static double Subtract(double a, double b)
 		{
-			return aayy(a - b, GetMaxDecimals(new double[] { a, b }));
+			return RoundToDecimals(a - b, GetMaxDecimals(new double[] { a, b }));
 		}
 
 		internal static double Difference(double a, double b)
@@ -118,7 +118,7 @@ namespace cok
 		/// </summary>
 		internal static double Add(double a, double b)
 		{
-			return aayy(a + b, GetMaxDecimals(new double[] { a, b }));
+			return RoundToDecimals(a + b, GetMaxDecimals(new double[] { a, b }));
 		}
 
 		internal static double Floor(double value)
@@ -144,7 +144,7 @@ namespace cok
 		/// <summary>
 		/// Number of digits of the whole part of a value: 123.4 gives 3, 0.5 gives 1.
 		/// </summary>
-		internal static int aaza(double value)
+		internal static int GetWholeDigits(double value)
 		{
 			double whole = Math.Floor(Math.Abs(value));
 			if (double.IsNaN(whole) || double.IsInfinity(whole))
@@ -181,7 +181,7 @@ namespace cok
 		/// <summary>
 		/// Same as Normalize, in place for a whole-pixel rectangle.
 		/// </summary>
-		internal static void aazf(ref Rectangle rect)
+		internal static void NormalizeInPlace(ref Rectangle rect)
 		{
 			if (rect.Width < 0)
 			{
@@ -198,7 +198,7 @@ namespace cok
 		/// <summary>
 		/// The PointF items of a list as an array, for curves and polygons.
 		/// </summary>
-		internal static PointF[] aazb(ArrayList points)
+		internal static PointF[] ToPointArray(ArrayList points)
 		{
 			PointF[] result = new PointF[points.Count];
 			for (int i = 0; i < points.Count; i++)
@@ -283,7 +283,7 @@ namespace cok
 		/// to the axis range. Afterwards value is the visible part of the segment and stacked its
 		/// outer end. False when the segment lies wholly outside the range.
 		/// </summary>
-		internal static bool aazc(ref double value, out double stacked, IList seriesOrder, int stackIndex, int pointIndex, double max, double min)
+		internal static bool StackValue(ref double value, out double stacked, IList seriesOrder, int stackIndex, int pointIndex, double max, double min)
 		{
 			bool positive = value >= 0.0;
 			stacked = 0.0;
@@ -321,22 +321,22 @@ namespace cok
 		/// <summary>
 		/// aazc for a 100% stack: the axis range is in percent of the category total.
 		/// </summary>
-		internal static bool aaze(ref double value, out double stacked, IList seriesOrder, int stackIndex, int pointIndex, Charting18.Axis valueAxis, double total)
+		internal static bool StackPercentValue(ref double value, out double stacked, IList seriesOrder, int stackIndex, int pointIndex, Charting18.Axis valueAxis, double total)
 		{
 			double whole = Math.Abs(total);
-			return aazc(ref value, out stacked, seriesOrder, stackIndex, pointIndex, valueAxis.MaxValue * whole / 100.0, valueAxis.MinValue * whole / 100.0);
+			return StackValue(ref value, out stacked, seriesOrder, stackIndex, pointIndex, valueAxis.MaxValue * whole / 100.0, valueAxis.MinValue * whole / 100.0);
 		}
 
 		internal static bool GetStackRange(ref double value, out double stacked, IList seriesOrder, int stackIndex, int pointIndex, Charting18.Axis valueAxis, double total)
 		{
-			return aaze(ref value, out stacked, seriesOrder, stackIndex, pointIndex, valueAxis, total);
+			return StackPercentValue(ref value, out stacked, seriesOrder, stackIndex, pointIndex, valueAxis, total);
 		}
 
 		/// <summary>
 		/// Gives a category axis its category values before layout: the values of the category
 		/// labels, or the numbers 1 to the largest point count when there are no labels.
 		/// </summary>
-		internal static void aayp(Charting18.Axis axis, ArrayList labels, SeriesList.SeriesCollection series)
+		internal static void SetCategoryValues(Charting18.Axis axis, ArrayList labels, SeriesList.SeriesCollection series)
 		{
 			ArrayList values = new ArrayList();
 			if (labels != null && labels.Count > 0)
@@ -361,7 +361,7 @@ namespace cok
 		/// values, and for scatter and bubble groups, whose X values are numbers, the category axis
 		/// is measured as a value axis too.
 		/// </summary>
-		internal static void aayu(Charting18.Axis categoryAxis, Charting18.Axis valueAxis, SeriesList.SeriesCollection series, SeriesModel.Series2 first)
+		internal static void PrepareAxes(Charting18.Axis categoryAxis, Charting18.Axis valueAxis, SeriesList.SeriesCollection series, SeriesModel.Series2 first)
 		{
 			valueAxis.gridLines = new ArrayList();
 			if (first == null || series.Count == 0)

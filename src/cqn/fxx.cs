@@ -26,19 +26,19 @@ namespace cqn
 		}
 
 		/// <summary>Adds a link annotation.</summary>
-		internal void amjq(cgy.LinkElement link)
+		internal void AddLink(cgy.LinkElement link)
 		{
 			this.links.Add(link);
 		}
 
 		/// <summary>Registers the destination a link name stands for; a later one replaces it.</summary>
-		internal void amjr(string name, object destination)
+		internal void SetDestination(string name, object destination)
 		{
 			this.destinations[name] = destination;
 		}
 
 		/// <summary>Writes the objects of every link added, in the order they were added.</summary>
-		internal void amjs(aqw.ContentWriter writer)
+		internal void WriteLinks(aqw.ContentWriter writer)
 		{
 			foreach (cgy.LinkElement link in this.links)
 				link.WriteObject(writer);

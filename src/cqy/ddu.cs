@@ -34,7 +34,7 @@ namespace cqy
 		/// <summary>
 		/// Fills the table's records from the bytes of the part; the rows found become RowCount.
 		/// </summary>
-		internal void mwn(byte[] data)
+		internal void ReadRecords(byte[] data)
 		{
 			int columns = this.table.Columns;
 			if (data == null || columns <= 0)

@@ -12,7 +12,7 @@ namespace crd
 	internal static class MarkerUtils
 	{
 		/// <summary>True for a value that counts as empty: null, DBNull or an empty string.</summary>
-		internal static bool afjn(object value)
+		internal static bool IsEmptyValue(object value)
 		{
 			if (value == null || value is DBNull)
 				return true;
@@ -24,7 +24,7 @@ namespace crd
 		/// A table, column or property name as written in a marker: trimmed, and without the
 		/// square brackets that let a name hold dots.
 		/// </summary>
-		internal static string afjq(string name)
+		internal static string TrimName(string name)
 		{
 			if (name == null)
 				return null;
@@ -35,7 +35,7 @@ namespace crd
 		}
 
 		/// <summary>The index of the column called name, ignoring case, or -1.</summary>
-		internal static int afjp(string[] columns, string name)
+		internal static int IndexOfColumn(string[] columns, string name)
 		{
 			if (columns == null || name == null)
 				return -1;
@@ -51,7 +51,7 @@ namespace crd
 		/// Splits a subtotal reference "table.column(name:value,name:value)" into the reference
 		/// followed by its attributes. Commas inside double quotes do not split.
 		/// </summary>
-		internal static string[] afjo(string text)
+		internal static string[] SplitSubtotalReference(string text)
 		{
 			int open = text.IndexOf('(');
 			if (open == -1 || text[text.Length - 1] != ')')
@@ -83,7 +83,7 @@ namespace crd
 		/// rows from row (so "{0}" is the row itself and "{-1}" the row above it). Other text is
 		/// kept as it is.
 		/// </summary>
-		internal static string afjt(string formula, int row, int column)
+		internal static string PlaceRowFormula(string formula, int row, int column)
 		{
 			if (formula == null)
 				return null;
@@ -110,7 +110,7 @@ namespace crd
 		/// becomes the range from (firstRow, firstColumn) to (lastRow, lastColumn), with absolute
 		/// rows and columns when absolute is set.
 		/// </summary>
-		internal static string afju(string formula, bool absolute, int firstRow, int firstColumn, int lastRow, int lastColumn)
+		internal static string PlaceSubtotalFormula(string formula, bool absolute, int firstRow, int firstColumn, int lastRow, int lastColumn)
 		{
 			string range = Address(firstRow, firstColumn, absolute) + ":" + Address(lastRow, lastColumn, absolute);
 			return formula.Replace("{}", range);
@@ -131,7 +131,7 @@ namespace crd
 		/// A length in pixels at dpi: a number followed by px (the default), pt, in, cm or mm.
 		/// Text that is not a number gives 0.
 		/// </summary>
-		internal static int afjr(string text, float dpi)
+		internal static int ParseLength(string text, float dpi)
 		{
 			text = text.Trim().ToLowerInvariant();
 			double factor = 1.0;
@@ -167,7 +167,7 @@ namespace crd
 		/// A data source over a collection of objects: each object is a record and the public
 		/// properties of the first one's type are the columns.
 		/// </summary>
-		internal static bmb.DataCursor afjs(ICollection items)
+		internal static bmb.DataCursor CreateObjectSource(ICollection items)
 		{
 			return new App.Data.Reflection.ReflectionDataReader(items);
 		}

@@ -50,7 +50,7 @@ namespace crp
 		/// <summary>
 		/// Forgets the name texts, so names changed since are read again.
 		/// </summary>
-		internal void amrv()
+		internal void ClearNameTexts()
 		{
 			nameTexts.Clear();
 		}
@@ -58,7 +58,7 @@ namespace crp
 		/// <summary>
 		/// Forgets every text written so far.
 		/// </summary>
-		internal void amrw()
+		internal void ClearAllTexts()
 		{
 			nameTexts.Clear();
 			cellTexts.Clear();
@@ -68,7 +68,7 @@ namespace crp
 		/// The formula of a cell as text, with the leading '='. A cell whose formula has no bytes
 		/// gives the formula text it keeps.
 		/// </summary>
-		internal string amry(Cell cell)
+		internal string GetCellFormulaText(Cell cell)
 		{
 			byte[] bytes = cell.GetFormulaBytes();
 			if (bytes == null)
@@ -82,7 +82,7 @@ namespace crp
 			}
 			FormulaNode node = newerLayout ? new Spreadsheet.Formulas2.FormulaTokenParser(workbook).ParseTokens(cell, null, -1) : new ExpressionDecoding.ExpressionDecoder(workbook).DecodeExpression(cell, null, -1);
 			StringBuilder builder = new StringBuilder();
-			amsb(builder, node, cell.GetRow(), cell.GetColumn(), true);
+			WriteFormulaTree(builder, node, cell.GetRow(), cell.GetColumn(), true);
 			text = builder.ToString();
 			cellTexts[bytes] = text;
 			return text;
@@ -94,7 +94,7 @@ namespace crp
 		/// is -1. Relative references are resolved against row and column; withEquals puts '=' in
 		/// front.
 		/// </summary>
-		internal string amsa(int index, int length, byte[] data, int row, int column, bool withEquals)
+		internal string FormulaBytesToText(int index, int length, byte[] data, int row, int column, bool withEquals)
 		{
 			if (data == null)
 			{
@@ -116,7 +116,7 @@ namespace crp
 				node = Parse(tokens, 0);
 			}
 			StringBuilder builder = new StringBuilder();
-			amsb(builder, node, row, column, withEquals);
+			WriteFormulaTree(builder, node, row, column, withEquals);
 			return builder.ToString();
 		}
 
@@ -132,7 +132,7 @@ namespace crp
 		/// <summary>
 		/// Writes a formula tree into builder.
 		/// </summary>
-		internal void amsb(StringBuilder builder, FormulaNode node, int row, int column, bool withEquals)
+		internal void WriteFormulaTree(StringBuilder builder, FormulaNode node, int row, int column, bool withEquals)
 		{
 			if (withEquals)
 			{

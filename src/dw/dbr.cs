@@ -8,22 +8,22 @@ namespace dw
 		private bdj.BdjKind kind;
 		private int index;
 
-		internal bdj.BdjKind kkz()
+		internal bdj.BdjKind GetKind()
 		{
 			return this.kind;
 		}
 
-		internal void kla(bdj.BdjKind value)
+		internal void SetKind(bdj.BdjKind value)
 		{
 			this.kind = value;
 		}
 
-		internal int klb()
+		internal int GetIconIndex()
 		{
 			return this.index;
 		}
 
-		internal void klc(int value)
+		internal void SetIconIndex(int value)
 		{
 			this.index = value;
 		}

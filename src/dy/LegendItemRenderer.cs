@@ -16,7 +16,7 @@ namespace dy
 		/// <summary>
 		/// Gap between a key and its text, and around the entries, in pixels.
 		/// </summary>
-		internal static int aboz
+		internal static int EntryGap
 		{
 			get { return 4; }
 		}
@@ -31,7 +31,7 @@ namespace dy
 		/// <summary>
 		/// The automatic marker of the series (or point) with the given colour index.
 		/// </summary>
-		internal static nc.MarkerStyle abpg(SeriesModel.Series2 series, int index)
+		internal static nc.MarkerStyle GetAutomaticMarker(SeriesModel.Series2 series, int index)
 		{
 			if (index < 0)
 				index = -index;
@@ -42,7 +42,7 @@ namespace dy
 		/// True when the legend lists the points of the first series instead of the series: for
 		/// pie and doughnut charts, and for a single series whose points vary in colour.
 		/// </summary>
-		internal static bool abph(ChartModel2.ChartArea area)
+		internal static bool ListsPoints(ChartModel2.ChartArea area)
 		{
 			SeriesList.SeriesCollection series = area.GetSeriesCollection();
 			if (series.Count == 0)
@@ -56,7 +56,7 @@ namespace dy
 		/// <summary>
 		/// Size of a legend key: as high as a line of the legend's font and somewhat wider.
 		/// </summary>
-		internal static SizeF abpd(Graphics2.RenderContext context, of.ehh legend)
+		internal static SizeF GetKeySize(Graphics2.RenderContext context, of.ehh legend)
 		{
 			Font font = legend.GetFrame().Font;
 			float dpi = context == null ? 96f : context.GetDpiY();
@@ -67,7 +67,7 @@ namespace dy
 		/// <summary>
 		/// Lays out a legend of the series and trendlines and takes its room from rect.
 		/// </summary>
-		internal static void abpr(Graphics2.RenderContext context, of.ehh legend, ref Rectangle rect)
+		internal static void LayoutSeriesEntries(Graphics2.RenderContext context, of.ehh legend, ref Rectangle rect)
 		{
 			Layout(context, legend, GetSeriesEntries(legend), ref rect);
 		}
@@ -75,7 +75,7 @@ namespace dy
 		/// <summary>
 		/// Lays out a legend of the points of the series and takes its room from rect.
 		/// </summary>
-		internal static void abpq(Graphics2.RenderContext context, of.ehh legend, SeriesModel.Series2 series, ref Rectangle rect)
+		internal static void LayoutPointEntries(Graphics2.RenderContext context, of.ehh legend, SeriesModel.Series2 series, ref Rectangle rect)
 		{
 			Layout(context, legend, GetPointEntries(legend, series), ref rect);
 		}
@@ -84,23 +84,23 @@ namespace dy
 		/// Centres the legend along the side of the final plot rectangle it is docked to. A legend
 		/// placed by hand stays where it is.
 		/// </summary>
-		internal static void abpe(of.ehh legend, Rectangle plotRect)
+		internal static void CenterLegend(of.ehh legend, Rectangle plotRect)
 		{
 			nf.BarFillStyle frame = legend.GetFrame();
-			if (!frame.imethod_0() || frame.aamg.IsEmpty)
+			if (!frame.imethod_0() || frame.layoutBounds.IsEmpty)
 				return;
 			switch (legend.GetPosition())
 			{
 				case bwb.LegendDockStyle.Left:
 				case bwb.LegendDockStyle.Right:
-					frame.aamg.Y = plotRect.Y + (plotRect.Height - frame.aamg.Height) / 2;
+					frame.layoutBounds.Y = plotRect.Y + (plotRect.Height - frame.layoutBounds.Height) / 2;
 					break;
 				case bwb.LegendDockStyle.Top:
 				case bwb.LegendDockStyle.Bottom:
-					frame.aamg.X = plotRect.X + (plotRect.Width - frame.aamg.Width) / 2;
+					frame.layoutBounds.X = plotRect.X + (plotRect.Width - frame.layoutBounds.Width) / 2;
 					break;
 			}
-			frame.aana();
+			frame.ApplyLayoutBounds();
 		}
 
 		/// <summary>
@@ -123,7 +123,7 @@ namespace dy
 		/// Draws the key of a series: a line with its marker for the line types, else a box in
 		/// its fill and border.
 		/// </summary>
-		internal static void abpf(Graphics2.RenderContext context, RectangleF rect, SeriesModel.Series2 series)
+		internal static void DrawSeriesKey(Graphics2.RenderContext context, RectangleF rect, SeriesModel.Series2 series)
 		{
 			if (series.method_26())
 			{
@@ -146,7 +146,7 @@ namespace dy
 			DataPoints2.DataPoint point = series.GetPoints().GetAt(pointIndex);
 			if (point == null)
 			{
-				abpf(context, rect, series);
+				DrawSeriesKey(context, rect, series);
 				return;
 			}
 			point.GetFill().FillRectangle(rect);
@@ -157,17 +157,17 @@ namespace dy
 		/// Draws the key of a legend or data table entry: the key of its series, or a line in the
 		/// format of its trendline.
 		/// </summary>
-		internal static void abpx(Graphics2.RenderContext context, of.ehh legend, RectangleF rect, r.Series2 entry)
+		internal static void DrawEntryKey(Graphics2.RenderContext context, of.ehh legend, RectangleF rect, r.Series2 entry)
 		{
-			if (entry.method_0() != null)
+			if (entry.GetSeries() != null)
 			{
-				abpf(context, rect, entry.method_0());
+				DrawSeriesKey(context, rect, entry.GetSeries());
 				return;
 			}
-			if (entry.method_2() != null)
+			if (entry.GetTrendline() != null)
 			{
 				float middle = rect.Y + rect.Height / 2f;
-				entry.method_2().GetLine().DrawLine(rect.X, middle, rect.Right, middle);
+				entry.GetTrendline().GetLine().DrawLine(rect.X, middle, rect.Right, middle);
 			}
 		}
 
@@ -178,15 +178,15 @@ namespace dy
 		private static ArrayList GetSeriesEntries(of.ehh legend)
 		{
 			ArrayList result = new ArrayList();
-			Charting.Series.SeriesCollection entries = legend.method_1();
+			Charting.Series.SeriesCollection entries = legend.GetEntries();
 			for (int i = 0; i < entries.Count; i++)
 			{
 				r.Series2 entry = entries.GetSeries(i);
 				if (entry.IsDeleted)
 					continue;
-				string text = entry.abde();
-				if (text == null && entry.method_2() != null)
-					text = entry.method_2().Name;
+				string text = entry.GetText();
+				if (text == null && entry.GetTrendline() != null)
+					text = entry.GetTrendline().Name;
 				result.Add(new object[] { text == null ? "" : text, entry.Font, entry.FontColor, entry, -1 });
 			}
 			return result;
@@ -230,17 +230,17 @@ namespace dy
 			nf.BarFillStyle frame = legend.GetFrame();
 			if (entries.Count == 0 || context == null)
 			{
-				frame.aamg = Rectangle.Empty;
-				frame.aana();
+				frame.layoutBounds = Rectangle.Empty;
+				frame.ApplyLayoutBounds();
 				return;
 			}
-			SizeF key = abpd(context, legend);
+			SizeF key = GetKeySize(context, legend);
 			bool horizontal = legend.GetPosition() == bwb.LegendDockStyle.Top || legend.GetPosition() == bwb.LegendDockStyle.Bottom;
 			Size size = Measure(context, legend, entries, key, horizontal, horizontal ? rect.Width : rect.Height);
 			size.Width = Math.Min(size.Width, Math.Max(rect.Width, 0));
 			size.Height = Math.Min(size.Height, Math.Max(rect.Height, 0));
 			Rectangle bounds = new Rectangle(0, 0, size.Width, size.Height);
-			int gap = aboz * 2;
+			int gap = EntryGap * 2;
 			switch (legend.GetPosition())
 			{
 				case bwb.LegendDockStyle.Left:
@@ -282,12 +282,12 @@ namespace dy
 			}
 			if (!frame.imethod_0())
 			{
-				Rectangle manual = frame.vmethod_0();
+				Rectangle manual = frame.GetManualBounds();
 				bounds.X = manual.X;
 				bounds.Y = manual.Y;
 			}
-			frame.aamg = bounds;
-			frame.aana();
+			frame.layoutBounds = bounds;
+			frame.ApplyLayoutBounds();
 		}
 
 		/// <summary>
@@ -308,7 +308,7 @@ namespace dy
 					height += entrySize.Height;
 					continue;
 				}
-				if (rowWidth > 0f && rowWidth + entrySize.Width > length - 2 * aboz)
+				if (rowWidth > 0f && rowWidth + entrySize.Width > length - 2 * EntryGap)
 				{
 					width = Math.Max(width, rowWidth);
 					height += rowHeight;
@@ -323,14 +323,14 @@ namespace dy
 				width = Math.Max(width, rowWidth);
 				height += rowHeight;
 			}
-			return new Size((int)Math.Ceiling(width) + 2 * aboz, (int)Math.Ceiling(height) + 2 * aboz);
+			return new Size((int)Math.Ceiling(width) + 2 * EntryGap, (int)Math.Ceiling(height) + 2 * EntryGap);
 		}
 
 		private static SizeF MeasureEntry(Graphics2.RenderContext context, object[] entry, SizeF key)
 		{
 			Font font = (Font)entry[1];
 			SizeF text = font == null ? SizeF.Empty : ced.TextMeasurer.MeasureUnboundedSize(context, (string)entry[0], font);
-			return new SizeF(key.Width + aboz + text.Width + aboz, Math.Max(key.Height, text.Height) + 2);
+			return new SizeF(key.Width + EntryGap + text.Width + EntryGap, Math.Max(key.Height, text.Height) + 2);
 		}
 
 		/// <summary>
@@ -340,22 +340,22 @@ namespace dy
 		private static void Draw(Graphics2.RenderContext context, of.ehh legend, ArrayList entries)
 		{
 			nf.BarFillStyle frame = legend.GetFrame();
-			Rectangle bounds = frame.aamf;
+			Rectangle bounds = frame.drawBounds;
 			if (context == null || entries.Count == 0 || bounds.Width <= 0 || bounds.Height <= 0)
 				return;
 			frame.GetFill().aatu(bounds);
 			frame.GetBorder().Draw(bounds);
-			SizeF key = abpd(context, legend);
+			SizeF key = GetKeySize(context, legend);
 			bool horizontal = legend.GetPosition() == bwb.LegendDockStyle.Top || legend.GetPosition() == bwb.LegendDockStyle.Bottom;
-			float x = bounds.X + aboz;
-			float y = bounds.Y + aboz;
+			float x = bounds.X + EntryGap;
+			float y = bounds.Y + EntryGap;
 			float rowHeight = 0f;
 			foreach (object[] entry in entries)
 			{
 				SizeF entrySize = MeasureEntry(context, entry, key);
-				if (horizontal && x > bounds.X + aboz && x + entrySize.Width > bounds.Right - aboz)
+				if (horizontal && x > bounds.X + EntryGap && x + entrySize.Width > bounds.Right - EntryGap)
 				{
-					x = bounds.X + aboz;
+					x = bounds.X + EntryGap;
 					y += rowHeight;
 					rowHeight = 0f;
 				}
@@ -364,7 +364,7 @@ namespace dy
 				RectangleF keyRect = new RectangleF(x, y + (entrySize.Height - key.Height) / 2f, key.Width, key.Height);
 				object owner = entry[3];
 				if (owner is r.Series2)
-					abpx(context, legend, keyRect, (r.Series2)owner);
+					DrawEntryKey(context, legend, keyRect, (r.Series2)owner);
 				else if (owner is SeriesModel.Series2)
 					DrawLegendKey(context, keyRect, (SeriesModel.Series2)owner, (int)entry[4]);
 				Font font = (Font)entry[1];
@@ -374,7 +374,7 @@ namespace dy
 					using (StringFormat format = new StringFormat())
 					{
 						format.LineAlignment = StringAlignment.Center;
-						RectangleF textRect = new RectangleF(keyRect.Right + aboz, y, entrySize.Width - key.Width - aboz, entrySize.Height);
+						RectangleF textRect = new RectangleF(keyRect.Right + EntryGap, y, entrySize.Width - key.Width - EntryGap, entrySize.Height);
 						context.DrawString((string)entry[0], font, brush, textRect, format);
 					}
 				}

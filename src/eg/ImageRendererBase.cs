@@ -25,7 +25,7 @@ namespace eg {
 			/// <summary>
 			/// The transform in force.
 			/// </summary>
-			internal Matrix method_0() {
+			internal Matrix Get() {
 				return transform;
 			}
 
@@ -160,7 +160,7 @@ namespace eg {
 
 		public override GraphicsState SaveState() {
 			GraphicsState token = stateTokens.Save();
-			savedTransforms[token] = acnv.method_0().Clone();
+			savedTransforms[token] = acnv.Get().Clone();
 			return token;
 		}
 
@@ -178,7 +178,7 @@ namespace eg {
 		}
 
 		public override void MultiplyTransform(Matrix matrix) {
-			acnv.method_0().Multiply(matrix);
+			acnv.Get().Multiply(matrix);
 		}
 
 		public override void ResetTransform() {
@@ -186,15 +186,15 @@ namespace eg {
 		}
 
 		public override void RotateTransform(float angle) {
-			acnv.method_0().Rotate(angle);
+			acnv.Get().Rotate(angle);
 		}
 
 		public override void ScaleTransform(float sx, float sy) {
-			acnv.method_0().Scale(sx, sy);
+			acnv.Get().Scale(sx, sy);
 		}
 
 		public override void TranslateTransform(float dx, float dy) {
-			acnv.method_0().Translate(dx, dy);
+			acnv.Get().Translate(dx, dy);
 		}
 
 		// ---- clipping ----
@@ -213,20 +213,20 @@ namespace eg {
 
 		public override void DrawPath(Pen pen, GraphicsPath path) {
 			BoundedShape shape = ToShape(path);
-			shape.psr = PenSettings.FromPen(pen);
-			acnz.pqp(shape);
+			shape.outlinePen = PenSettings.FromPen(pen);
+			acnz.AddChild(shape);
 		}
 
 		public override void FillPath(Brush brush, GraphicsPath path) {
 			BoundedShape shape = ToShape(path);
-			shape.method_3(brush);
-			shape.method_5(path.FillMode);
-			acnz.pqp(shape);
+			shape.SetBrush(brush);
+			shape.SetFillMode(path.FillMode);
+			acnz.AddChild(shape);
 		}
 
 		private BoundedShape ToShape(GraphicsPath path) {
 			using (GraphicsPath transformed = (GraphicsPath)path.Clone()) {
-				transformed.Transform(acnv.method_0());
+				transformed.Transform(acnv.Get());
 				return PathConversion.PathConverter.ConvertPath(transformed, this);
 			}
 		}

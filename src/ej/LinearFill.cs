@@ -7,9 +7,9 @@ namespace ej
 	internal class LinearFill
 	{
 		/// <summary>The angle, in 60000ths of a degree.</summary>
-		internal int aecw;
+		internal int angle;
 		/// <summary>True when the angle is scaled with the shape.</summary>
-		internal bool aecx;
+		internal bool scaled;
 
 		internal LinearFill()
 		{
@@ -18,10 +18,10 @@ namespace ej
 		/// <summary>
 		/// Copies the angle and the scaled flag of source.
 		/// </summary>
-		internal void aecy(LinearFill source)
+		internal void CopyFrom(LinearFill source)
 		{
-			this.aecw = source.aecw;
-			this.aecx = source.aecx;
+			this.angle = source.angle;
+			this.scaled = source.scaled;
 		}
 	}
 }

@@ -22,7 +22,7 @@ namespace fi
 		/// The full format code: this code, then the code of each embedded format found in
 		/// entries, separated by ';'. A format already on the way is not entered again.
 		/// </summary>
-		internal string qxp(Hashtable entries)
+		internal string GetFullCode(Hashtable entries)
 		{
 			return this.Resolve(entries, new ArrayList());
 		}

@@ -10,7 +10,7 @@ namespace fx
 		/// the position of value when present, else the complement of the position where it
 		/// would go.
 		/// </summary>
-		internal static int apkl(int[] array, int index, int length, int value)
+		internal static int BinarySearch(int[] array, int index, int length, int value)
 		{
 			int low = index;
 			int high = index + length - 1;

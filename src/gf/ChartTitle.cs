@@ -31,7 +31,7 @@ namespace gf
 			frame = new nf.BarFillStyle(area, owner);
 		}
 
-		internal nf.BarFillStyle method_0()
+		internal nf.BarFillStyle GetFrameStyle()
 		{
 			return frame;
 		}
@@ -49,7 +49,7 @@ namespace gf
 		/// <summary>
 		/// A title is shown when it has text.
 		/// </summary>
-		internal bool aakv()
+		internal bool IsShown()
 		{
 			return text != null && text.Length > 0;
 		}
@@ -59,7 +59,7 @@ namespace gf
 		/// </summary>
 		internal bool ShouldDraw()
 		{
-			return aakv() && frame.aamg.Width > 0 && frame.aamg.Height > 0;
+			return IsShown() && frame.layoutBounds.Width > 0 && frame.layoutBounds.Height > 0;
 		}
 
 		public string Text
@@ -84,7 +84,7 @@ namespace gf
 		/// <summary>
 		/// True while the rotation is automatic, so a title on a vertical axis may be turned.
 		/// </summary>
-		internal bool aaks
+		internal bool IsAutoRotation
 		{
 			get { return autoRotation; }
 		}
@@ -104,9 +104,9 @@ namespace gf
 		/// <summary>
 		/// Size the title needs, at most the given size, including a small margin.
 		/// </summary>
-		internal Size aakx(SizeF maxSize)
+		internal Size MeasureSize(SizeF maxSize)
 		{
-			if (!aakv() || frame.Font == null || area.imethod_0() == null)
+			if (!IsShown() || frame.Font == null || area.imethod_0() == null)
 				return Size.Empty;
 			Size size = ced.TextMeasurer.MeasureRotated(area.imethod_0(), text, rotation, frame.Font, maxSize, horizontalAlignment, verticalAlignment);
 			size.Width = Math.Min(size.Width + 4, (int)maxSize.Width);
@@ -122,10 +122,10 @@ namespace gf
 			Graphics2.RenderContext context = area.imethod_0();
 			if (!ShouldDraw() || context == null)
 				return;
-			frame.aana();
-			frame.GetFill().aatu(frame.aamf);
-			frame.GetBorder().Draw(frame.aamf);
-			ChartModel2.ChartArea.DrawText(context, text, frame.Font, frame.FontColor, frame.aamf, rotation, horizontalAlignment, verticalAlignment);
+			frame.ApplyLayoutBounds();
+			frame.GetFill().aatu(frame.drawBounds);
+			frame.GetBorder().Draw(frame.drawBounds);
+			ChartModel2.ChartArea.DrawText(context, text, frame.Font, frame.FontColor, frame.drawBounds, rotation, horizontalAlignment, verticalAlignment);
 		}
 
 		public void Dispose()

@@ -25,7 +25,7 @@ namespace gl {
 			this.index = index;
 		}
 
-		internal Runtime2.Workbook2 method_36() => workbook;
+		internal Runtime2.Workbook2 GetBook() => workbook;
 
 		internal Metadata7.Workbook2 GetWorkbook() => workbook.GetWorkbook();
 
@@ -35,7 +35,7 @@ namespace gl {
 		/// The drawing record block these objects are written in, created on first use with the
 		/// drawing id given at construction.
 		/// </summary>
-		internal Records2.ObjectBlock method_4() {
+		internal Records2.ObjectBlock GetObjectBlock() {
 			if (objectBlock == null)
 				objectBlock = new Records2.ObjectBlock(this, blockOwner, index);
 			return objectBlock;
@@ -44,13 +44,13 @@ namespace gl {
 		/// <summary>
 		/// The drawing group these objects belong to (it keeps the picture store).
 		/// </summary>
-		internal bgk.BlockOwner method_5() => blockOwner;
+		internal bgk.BlockOwner GetDrawingGroup() => blockOwner;
 
 		/// <summary>
 		/// Stores the picture read from stream in the drawing group's picture store and returns
 		/// its 1-based index, as a picture object keeps it.
 		/// </summary>
-		internal int vhd(Imaging.PictureElement picture, System.IO.MemoryStream stream) => method_5().GetList().uas(stream) + 1;
+		internal int StorePicture(Imaging.PictureElement picture, System.IO.MemoryStream stream) => GetDrawingGroup().GetList().uas(stream) + 1;
 
 		internal apt.CalcContext GetSettings() => workbook.GetWorkbook().GetSettings();
 
@@ -78,7 +78,7 @@ namespace gl {
 		/// True when the list holds a group box: option buttons then form one group per group box
 		/// (and one of those outside every box) instead of one group for the whole list.
 		/// </summary>
-		internal bool method_38() {
+		internal bool HasGroupBox() {
 			foreach (bwf.DrawingObject item in InnerList) {
 				if (item.GetKind() == bwq.ItemKind.GroupBox)
 					return true;
@@ -105,8 +105,8 @@ namespace gl {
 		/// A picture no longer uses the store entry at the 1-based index: the entry's reference
 		/// count goes down (the entry keeps its place, so the other indexes stay valid).
 		/// </summary>
-		internal void vgy(int index) {
-			ada.KeyIndex store = method_5().GetList();
+		internal void ReleasePicture(int index) {
+			ada.KeyIndex store = GetDrawingGroup().GetList();
 			if (index < 1 || index > store.Count)
 				return;
 			aok.PictureData entry = store.GetAt(index - 1).Info;
@@ -118,7 +118,7 @@ namespace gl {
 		/// The chart these objects are on has given its fonts their final indexes: the objects'
 		/// text is marked changed so that its runs are written with those indexes.
 		/// </summary>
-		internal void vej() {
+		internal void MarkTextChanged() {
 			foreach (bwf.DrawingObject item in InnerList) {
 				if (item.ktj != null)
 					item.MarkDirty(cax.DirtyFlags.Text);
@@ -129,7 +129,7 @@ namespace gl {
 		/// Encodes the linked-cell and range formulas of the objects, as the chart encodes its own
 		/// formulas before it is kept (vhh decodes them again, the same fields in the same order).
 		/// </summary>
-		internal void vhi() {
+		internal void EncodeFormulas() {
 			foreach (bwf.DrawingObject item in InnerList) {
 				if (item.kti != null)
 					item.kti = App.Transcoding.Transcoder.Encode(item.kti, -1, 0, 0, false);
@@ -142,7 +142,7 @@ namespace gl {
 		/// <summary>
 		/// Decodes the formulas that vhi encoded.
 		/// </summary>
-		internal void vhh() {
+		internal void DecodeFormulas() {
 			foreach (bwf.DrawingObject item in InnerList) {
 				if (item.kti != null)
 					item.kti = App.Recoding.BlockTranscoder.Decode(item.kti, -1);
@@ -156,7 +156,7 @@ namespace gl {
 		/// Adds an object read from a file, keeping its object id; a group given as the second
 		/// argument takes it as a child instead.
 		/// </summary>
-		internal void vhf(bwf.DrawingObject item, Grouping.ShapeGroup group) {
+		internal void AddLoaded(bwf.DrawingObject item, Grouping.ShapeGroup group) {
 			if (group != null) {
 				item.SetParent(group);
 				group.GetChildren().Add(item);
@@ -178,16 +178,16 @@ namespace gl {
 		/// <summary>
 		/// The highest object id handed out so far.
 		/// </summary>
-		internal int method_8() => maxObjectId;
+		internal int GetMaxObjectId() => maxObjectId;
 
-		internal void method_9(int value) {
+		internal void SetMaxObjectId(int value) {
 			maxObjectId = value;
 		}
 
 		/// <summary>
 		/// Files the objects refer to (pictures, linked parts), kept for the writers.
 		/// </summary>
-		internal ArrayList veh() => resources;
+		internal ArrayList GetResources() => resources;
 
 		internal void SetResources(ArrayList value) {
 			resources = value;
@@ -278,7 +278,7 @@ namespace gl {
 			item.SetPlacement(placement);
 			item.SetCorners(row1, rowOffset1, column1, columnOffset1, row2, rowOffset2, column2, columnOffset2);
 			if (data != null && item is Imaging.PictureElement)
-				((Imaging.PictureElement)item).SetImageIndex(vhd((Imaging.PictureElement)item, new System.IO.MemoryStream(data)));
+				((Imaging.PictureElement)item).SetImageIndex(StorePicture((Imaging.PictureElement)item, new System.IO.MemoryStream(data)));
 			return item;
 		}
 
@@ -286,7 +286,7 @@ namespace gl {
 		/// Adds the picture read from stream between the upper-left corners of the two cells, and
 		/// lists it in the sheet's pictures.
 		/// </summary>
-		internal void vfp(int firstRow, int firstColumn, int lastRow, int lastColumn, System.IO.Stream stream) {
+		internal void AddPicture(int firstRow, int firstColumn, int lastRow, int lastColumn, System.IO.Stream stream) {
 			byte[] data = ReadAll(stream);
 			bwf.DrawingObject picture = CreateAnchored(bwq.ItemKind.Picture, yg.Direction.MoveAndSize, firstRow, 0, firstColumn, 0, lastRow, 0, lastColumn, 0, data);
 			sheet.EnsurePrintSettings().AppendPicture((Imaging.PictureElement)picture);
@@ -296,7 +296,7 @@ namespace gl {
 		/// Adds the picture read from stream at the upper-left corner of the cell, at its own size
 		/// scaled by widthScale and heightScale percent, and lists it in the sheet's pictures.
 		/// </summary>
-		internal void vfq(int row, int column, System.IO.Stream stream, int widthScale, int heightScale) {
+		internal void AddPicture(int row, int column, System.IO.Stream stream, int widthScale, int heightScale) {
 			byte[] data = ReadAll(stream);
 			int width;
 			int height;
@@ -305,7 +305,7 @@ namespace gl {
 				height = image.Height * heightScale / 100;
 			}
 			bwf.DrawingObject picture = CreateOffset(bwq.ItemKind.Picture, row, 0, column, 0, height, width);
-			((Imaging.PictureElement)picture).SetImageIndex(vhd((Imaging.PictureElement)picture, new System.IO.MemoryStream(data)));
+			((Imaging.PictureElement)picture).SetImageIndex(StorePicture((Imaging.PictureElement)picture, new System.IO.MemoryStream(data)));
 			sheet.EnsurePrintSettings().AppendPicture((Imaging.PictureElement)picture);
 		}
 
@@ -325,7 +325,7 @@ namespace gl {
 			item.SetPlacement(moveWithCells ? yg.Direction.Move : yg.Direction.FreeFloating);
 			item.SetBounds(left, top, width, height);
 			if (group != null)
-				vhf(item, group);
+				AddLoaded(item, group);
 			return item;
 		}
 
@@ -379,23 +379,23 @@ namespace gl {
 			return item;
 		}
 
-		internal bwf.DrawingObject veo(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.Button, row, rowOffset, column, columnOffset, height, width);
+		internal bwf.DrawingObject AddButton(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.Button, row, rowOffset, column, columnOffset, height, width);
 
-		internal bwf.DrawingObject vex(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.CheckBox, row, rowOffset, column, columnOffset, height, width);
+		internal bwf.DrawingObject AddCheckBox(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.CheckBox, row, rowOffset, column, columnOffset, height, width);
 
-		internal bwf.DrawingObject vew(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.ComboBox, row, rowOffset, column, columnOffset, height, width);
+		internal bwf.DrawingObject AddComboBox(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.ComboBox, row, rowOffset, column, columnOffset, height, width);
 
-		internal bwf.DrawingObject veu(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.GroupBox, row, rowOffset, column, columnOffset, height, width);
+		internal bwf.DrawingObject AddGroupBox(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.GroupBox, row, rowOffset, column, columnOffset, height, width);
 
-		internal bwf.DrawingObject veq(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.Label, row, rowOffset, column, columnOffset, height, width);
+		internal bwf.DrawingObject AddLabel(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.Label, row, rowOffset, column, columnOffset, height, width);
 
-		internal bwf.DrawingObject vet(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.ListBox, row, rowOffset, column, columnOffset, height, width);
+		internal bwf.DrawingObject AddListBox(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.ListBox, row, rowOffset, column, columnOffset, height, width);
 
-		internal bwf.DrawingObject ves(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.OptionButton, row, rowOffset, column, columnOffset, height, width);
+		internal bwf.DrawingObject AddOptionButton(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.OptionButton, row, rowOffset, column, columnOffset, height, width);
 
-		internal bwf.DrawingObject vev(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.ScrollBar, row, rowOffset, column, columnOffset, height, width);
+		internal bwf.DrawingObject AddScrollBar(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.ScrollBar, row, rowOffset, column, columnOffset, height, width);
 
-		internal bwf.DrawingObject ver(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.Spinner, row, rowOffset, column, columnOffset, height, width);
+		internal bwf.DrawingObject AddSpinner(int row, int rowOffset, int column, int columnOffset, int height, int width) => CreateControl(bwq.ItemKind.Spinner, row, rowOffset, column, columnOffset, height, width);
 
 		// ---- groups ----
 
@@ -502,7 +502,7 @@ namespace gl {
 		/// Copies the objects of source that lie in sourceRange, moved by the distance from
 		/// sourceRange to targetRange.
 		/// </summary>
-		internal void vgb(ItemList source, Geometry3.Extent sourceRange, Geometry3.Extent targetRange, Display2.DisplayState state) {
+		internal void CopyRangeFrom(ItemList source, Geometry3.Extent sourceRange, Geometry3.Extent targetRange, Display2.DisplayState state) {
 			int rowShift = targetRange.RowStart - sourceRange.RowStart;
 			int columnShift = targetRange.ColumnStart - sourceRange.ColumnStart;
 			foreach (bwf.DrawingObject item in source.InnerList) {

@@ -88,7 +88,7 @@ namespace i
 		/// <summary>
 		/// The parts of text between the separators.
 		/// </summary>
-		internal static string[] aece(string text, char separator)
+		internal static string[] Split(string text, char separator)
 		{
 			return text.Split(separator);
 		}

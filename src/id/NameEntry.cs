@@ -26,7 +26,7 @@ namespace id
 		/// <summary>
 		/// The code of a built-in name, written in place of its text.
 		/// </summary>
-		internal int tzp;
+		internal int builtInCode;
 
 		internal NameEntry(Links2.LinkTarget owner)
 		{
@@ -34,7 +34,7 @@ namespace id
 			this.name = string.Empty;
 		}
 
-		internal Links2.LinkTarget method_0()
+		internal Links2.LinkTarget GetOwner()
 		{
 			return this.owner;
 		}
@@ -60,7 +60,7 @@ namespace id
 		/// Sets the name; a function name of an add-in also asks for advise, so its value is
 		/// updated by the add-in.
 		/// </summary>
-		internal void tzz(string value, bool function)
+		internal void SetName(string value, bool function)
 		{
 			this.name = value;
 			this.SetBit(Advise, function);
@@ -70,7 +70,7 @@ namespace id
 
 		#region options
 
-		internal int method_10()
+		internal int GetOptions()
 		{
 			return this.options;
 		}
@@ -92,37 +92,37 @@ namespace id
 			}
 		}
 
-		internal bool method_14()
+		internal bool IsBuiltIn()
 		{
 			return (this.options & BuiltIn) != 0;
 		}
 
-		internal bool method_15()
+		internal bool IsOle()
 		{
 			return (this.options & Ole) != 0;
 		}
 
-		internal void method_16(bool value)
+		internal void SetOle(bool value)
 		{
 			this.SetBit(Ole, value);
 		}
 
-		internal bool method_17()
+		internal bool IsAdvise()
 		{
 			return (this.options & Advise) != 0;
 		}
 
-		internal void method_18(bool value)
+		internal void SetAdvise(bool value)
 		{
 			this.SetBit(Advise, value);
 		}
 
-		internal bool method_19()
+		internal bool IsPicture()
 		{
 			return (this.options & Picture) != 0;
 		}
 
-		internal void method_20(bool value)
+		internal void SetPicture(bool value)
 		{
 			this.SetBit(Picture, value);
 		}
@@ -140,12 +140,12 @@ namespace id
 			return this.sheetIndex;
 		}
 
-		internal int method_3()
+		internal int GetStorageId()
 		{
 			return this.sheetIndex;
 		}
 
-		internal int tzs()
+		internal int GetSheetIndex()
 		{
 			return this.sheetIndex;
 		}
@@ -182,7 +182,7 @@ namespace id
 		/// <summary>
 		/// The definition as formula text, read with the book's formula reader.
 		/// </summary>
-		internal string tzw(Runtime2.Workbook2 book)
+		internal string GetFormula(Runtime2.Workbook2 book)
 		{
 			if (this.definition == null)
 			{
@@ -194,7 +194,7 @@ namespace id
 		/// <summary>
 		/// Sets the definition from formula text.
 		/// </summary>
-		internal void tzx(Runtime2.Workbook2 book, string formula)
+		internal void SetFormula(Runtime2.Workbook2 book, string formula)
 		{
 			this.definition = book.GetFormulaService().EvaluateToBytes(formula, 0, 0, ayp.ArgumentClass.Value, cet.BorderStyle2.None, false, true);
 		}
@@ -240,12 +240,12 @@ namespace id
 		/// <summary>
 		/// Takes over the other entry's text, options, sheet and a copy of its definition.
 		/// </summary>
-		internal void tzr(NameEntry source)
+		internal void CopyFrom(NameEntry source)
 		{
 			this.name = source.name;
 			this.options = source.options;
 			this.sheetIndex = source.sheetIndex;
-			this.tzp = source.tzp;
+			this.builtInCode = source.builtInCode;
 			this.definition = source.definition == null ? null : (byte[])source.definition.Clone();
 		}
 	}

@@ -11,7 +11,7 @@ namespace ih
 
 		internal string FormatResult(int index, int length, byte[] data, int row, int column, bool withEquals)
 		{
-			return amsa(index, length, data, row, column, withEquals);
+			return FormulaBytesToText(index, length, data, row, column, withEquals);
 		}
 	}
 }

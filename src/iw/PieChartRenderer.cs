@@ -61,7 +61,7 @@ namespace iw
 		/// <summary>
 		/// The series the slices belong to.
 		/// </summary>
-		internal void abul(SeriesModel.Series2 series)
+		internal void SetSeries(SeriesModel.Series2 series)
 		{
 			this.series = series;
 		}
@@ -72,7 +72,7 @@ namespace iw
 		/// first slice angle (measured from 12 o'clock) and an exploded point moves out along its
 		/// middle angle by its explosion percent of the radius.
 		/// </summary>
-		internal void abum(Graphics2.RenderContext context)
+		internal void LayoutSlices(Graphics2.RenderContext context)
 		{
 			this.slices.Clear();
 			if (float.IsNaN(this.depthRatio) || float.IsInfinity(this.depthRatio) || this.depthRatio < 0f)
@@ -110,7 +110,7 @@ namespace iw
 		/// Draws the pie: the floor of every slice, the side walls of the slices from the back to
 		/// the front, the top faces and then the labels.
 		/// </summary>
-		internal void vmethod_0(Graphics2.RenderContext context)
+		internal void Draw(Graphics2.RenderContext context)
 		{
 			if (this.slices.Count == 0 || this.topBounds.Width <= 0f || this.topBounds.Height <= 0f)
 				return;

@@ -55,7 +55,7 @@ namespace kq
 			{
 				throw new InvalidOperationException("The archive is already finished.");
 			}
-			this.rdr();
+			this.CloseEntry();
 			ld.ArchiveEntry entry = new ld.ArchiveEntry(name);
 			entry.Method = (this.method == afz.CompressionMethod.None || entry.IsDirectory()) ? 0 : 8;
 			if (System.Text.Encoding.UTF8.GetByteCount(name) != name.Length)
@@ -71,7 +71,7 @@ namespace kq
 		/// Closes the open entry: computes its checksum, compresses its data and writes its local
 		/// header and data. Does nothing when no entry is open.
 		/// </summary>
-		internal void rdr()
+		internal void CloseEntry()
 		{
 			if (this.current == null)
 			{
@@ -120,7 +120,7 @@ namespace kq
 			{
 				return;
 			}
-			this.rdr();
+			this.CloseEntry();
 			long start = this.offset;
 			MemoryStream directory = new MemoryStream();
 			foreach (ld.ArchiveEntry entry in this.written)

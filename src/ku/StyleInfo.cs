@@ -11,27 +11,27 @@ namespace ku
 		private bfo.AlignMode alignment;
 		private bfo.Direction direction;
 
-		internal string agmd()
+		internal string GetName()
 		{
 			return this.name;
 		}
 
-		internal void agme(string value)
+		internal void SetName(string value)
 		{
 			this.name = value;
 		}
 
-		internal void method_3(string value)
+		internal void SetText(string value)
 		{
 			this.text = value;
 		}
 
-		internal void agmf(bfo.AlignMode value)
+		internal void SetAlignment(bfo.AlignMode value)
 		{
 			this.alignment = value;
 		}
 
-		internal void method_4(bfo.Direction value)
+		internal void SetDirection(bfo.Direction value)
 		{
 			this.direction = value;
 		}

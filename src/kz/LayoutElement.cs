@@ -12,18 +12,18 @@ namespace kz {
 		/// <summary>
 		/// Appends a child.
 		/// </summary>
-		public void pqp(DrawItem child) {
+		public void AddChild(DrawItem child) {
 			children.Add(child);
 		}
 
 		/// <summary>
 		/// The children, in order. The list is live: removing from it removes the child.
 		/// </summary>
-		public ArrayList pqr() {
+		public ArrayList GetChildren() {
 			return children;
 		}
 
-		public DrawItem pqq(int index) {
+		public DrawItem GetChild(int index) {
 			return (DrawItem)children[index];
 		}
 

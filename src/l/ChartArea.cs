@@ -164,7 +164,7 @@ namespace l
 		/// <summary>
 		/// The walls of a 3-D chart.
 		/// </summary>
-		internal wg.Extent method_5()
+		internal wg.Extent GetWalls()
 		{
 			return walls;
 		}
@@ -217,22 +217,22 @@ namespace l
 			return secondaryValueAxis;
 		}
 
-		internal bgq.Axis method_11()
+		internal bgq.Axis GetSeriesAxis()
 		{
 			return seriesAxis;
 		}
 
-		internal api.TextCell method_12()
+		internal api.TextCell GetTitle()
 		{
 			return title;
 		}
 
-		internal bc.Legend method_6()
+		internal bc.Legend GetLegend()
 		{
 			return legend;
 		}
 
-		internal aey.ChartElement method_4()
+		internal aey.ChartElement GetDataTable()
 		{
 			return dataTable;
 		}
@@ -333,7 +333,7 @@ namespace l
 			return primaryPieRadius;
 		}
 
-		internal void method_18(int value)
+		internal void SetPrimaryPieRadius(int value)
 		{
 			primaryPieRadius = value;
 		}
@@ -343,7 +343,7 @@ namespace l
 			return secondaryPieRadius;
 		}
 
-		internal void method_20(int value)
+		internal void SetSecondaryPieRadius(int value)
 		{
 			secondaryPieRadius = value;
 		}
@@ -353,7 +353,7 @@ namespace l
 			return pieGap;
 		}
 
-		internal void method_22(int value)
+		internal void SetPieGap(int value)
 		{
 			pieGap = value;
 		}
@@ -361,12 +361,12 @@ namespace l
 		/// <summary>
 		/// The inner plot rectangle of the last layout, rounded.
 		/// </summary>
-		internal Rectangle method_23()
+		internal Rectangle GetInnerPlot()
 		{
 			return Rectangle.Round(innerPlot);
 		}
 
-		internal void method_24(RectangleF value)
+		internal void SetInnerPlot(RectangleF value)
 		{
 			innerPlot = value;
 		}
@@ -374,7 +374,7 @@ namespace l
 		/// <summary>
 		/// Sets the outer plot rectangle, which the plot frame is drawn in.
 		/// </summary>
-		internal void method_28(Rectangle value)
+		internal void SetOuterPlot(Rectangle value)
 		{
 			plotFrame.yqb = value;
 		}

@@ -64,7 +64,7 @@ namespace ld
 			return this.name.EndsWith("/") || this.name.EndsWith("\\");
 		}
 
-		internal bool method_19()
+		internal bool IsFile()
 		{
 			return !this.IsDirectory();
 		}

@@ -18,7 +18,7 @@ namespace ll {
 		/// <summary>
 		/// Sets the element this node belongs to; null detaches it.
 		/// </summary>
-		public void method_0(kz.LayoutElement value) {
+		public void SetOwner(kz.LayoutElement value) {
 			owner = value;
 		}
 	}

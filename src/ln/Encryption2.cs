@@ -43,7 +43,7 @@ namespace ln
 		/// <summary>
 		/// The salt.
 		/// </summary>
-		internal byte[] method_6()
+		internal byte[] GetSalt()
 		{
 			return this.salt;
 		}

@@ -10,16 +10,16 @@ namespace mn
 		/// <summary>
 		/// The index of the next row to visit; a negative value ends the walk.
 		/// </summary>
-		internal abstract int gxm();
+		internal abstract int NextRowIndex();
 
 		/// <summary>
 		/// The index of the next cell of the current row to visit; a negative value ends the row.
 		/// </summary>
-		internal abstract int gxn();
+		internal abstract int NextCellIndex();
 
-		internal abstract void aete(App.Sequencing.EventList row);
+		internal abstract void OnRow(App.Sequencing.EventList row);
 
-		internal abstract void aetf(Evaluation2.Cell cell);
+		internal abstract void OnCell(Evaluation2.Cell cell);
 
 		internal abstract bool aetg();
 	}

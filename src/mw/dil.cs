@@ -42,7 +42,7 @@ namespace mw
 			if (format.nfm() || format.nfk())
 				size *= 0.6f;
 			FontStyle style = (FontStyle)((format.IsBold() ? 1 : 0) | (format.IsItalic() ? 2 : 0) | (format.IsDefaultWrap() ? 8 : 0) | (format.GetNumberFormat() != 0 ? 4 : 0));
-			return wc.FontDescriptor.ppp(format.GetFontName(), size, style);
+			return wc.FontDescriptor.GetShared(format.GetFontName(), size, style);
 		}
 
 		/// <summary>

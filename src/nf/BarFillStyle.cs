@@ -58,12 +58,12 @@ namespace nf
 		/// <summary>
 		/// Rectangle given by the layout. Callers move it field by field.
 		/// </summary>
-		internal Rectangle aamg;
+		internal Rectangle layoutBounds;
 
 		/// <summary>
 		/// Rectangle the frame is drawn in.
 		/// </summary>
-		internal Rectangle aamf;
+		internal Rectangle drawBounds;
 
 		internal BarFillStyle(ChartModel2.ChartArea area, object owner)
 		{
@@ -81,7 +81,7 @@ namespace nf
 		/// <summary>
 		/// The element this frame belongs to: a series, a data point, an axis or the chart area.
 		/// </summary>
-		internal object method_0()
+		internal object GetElement()
 		{
 			return owner;
 		}
@@ -131,7 +131,7 @@ namespace nf
 		/// <summary>
 		/// Height of one line of the font in pixels at 96 dpi, 0 without a font.
 		/// </summary>
-		internal float method_15()
+		internal float GetLineHeight()
 		{
 			if (font == null)
 				return 0f;
@@ -229,22 +229,22 @@ namespace nf
 		/// <summary>
 		/// Left edge set by hand, in pixels.
 		/// </summary>
-		internal int aamy()
+		internal int GetPixelX()
 		{
 			return (int)((long)x * ChartWidth() / 4000);
 		}
 
-		internal int aamz()
+		internal int GetPixelY()
 		{
 			return (int)((long)y * ChartHeight() / 4000);
 		}
 
-		internal int aamw()
+		internal int GetPixelWidth()
 		{
 			return (int)((long)width * ChartWidth() / 4000);
 		}
 
-		internal int aamx()
+		internal int GetPixelHeight()
 		{
 			return (int)((long)height * ChartHeight() / 4000);
 		}
@@ -252,9 +252,9 @@ namespace nf
 		/// <summary>
 		/// The rectangle set for the element by hand, in pixels.
 		/// </summary>
-		internal Rectangle vmethod_0()
+		internal Rectangle GetManualBounds()
 		{
-			return new Rectangle(aamy(), aamz(), aamw(), aamx());
+			return new Rectangle(GetPixelX(), GetPixelY(), GetPixelWidth(), GetPixelHeight());
 		}
 
 		/// <summary>
@@ -291,7 +291,7 @@ namespace nf
 		/// <summary>
 		/// True while the element keeps the size the layout gives it.
 		/// </summary>
-		internal bool vmethod_1()
+		internal bool IsAutoSized()
 		{
 			return autoLayout || width == 0 || height == 0;
 		}
@@ -324,7 +324,7 @@ namespace nf
 		/// <summary>
 		/// For a data label: placed outside the end of its bar rather than inside.
 		/// </summary>
-		internal void method_18(bool value)
+		internal void SetOutward(bool value)
 		{
 			outward = value;
 		}
@@ -334,26 +334,26 @@ namespace nf
 		/// </summary>
 		internal bool IsHidden()
 		{
-			return aamg.Width <= 0 || aamg.Height <= 0;
+			return layoutBounds.Width <= 0 || layoutBounds.Height <= 0;
 		}
 
 		/// <summary>
 		/// Takes the laid-out rectangle as the drawing rectangle.
 		/// </summary>
-		internal void aana()
+		internal void ApplyLayoutBounds()
 		{
-			aamf = aamg;
+			drawBounds = layoutBounds;
 		}
 
 		/// <summary>
 		/// Takes the laid-out rectangle as the drawing rectangle, kept inside the chart.
 		/// </summary>
-		internal void aanh()
+		internal void ApplyLayoutBoundsInChart()
 		{
-			Rectangle rect = aamg;
+			Rectangle rect = layoutBounds;
 			if (area != null)
 				rect.Intersect(new Rectangle(0, 0, Math.Max(area.Width, 0), Math.Max(area.Height, 0)));
-			aamf = rect;
+			drawBounds = rect;
 		}
 
 		/// <summary>
@@ -388,7 +388,7 @@ namespace nf
 		/// </summary>
 		internal Rectangle Position
 		{
-			get { return aamf; }
+			get { return drawBounds; }
 		}
 
 		/// <summary>
@@ -410,8 +410,8 @@ namespace nf
 					rect.Y = 0;
 			}
 			actualBounds = rect;
-			aamg = rect;
-			aana();
+			layoutBounds = rect;
+			ApplyLayoutBounds();
 		}
 
 		/// <summary>
@@ -421,8 +421,8 @@ namespace nf
 		{
 			bounds = Rectangle.Empty;
 			actualBounds = Rectangle.Empty;
-			aamg = Rectangle.Empty;
-			aamf = Rectangle.Empty;
+			layoutBounds = Rectangle.Empty;
+			drawBounds = Rectangle.Empty;
 		}
 
 		/// <summary>
@@ -431,7 +431,7 @@ namespace nf
 		/// </summary>
 		internal void UpdateLayout()
 		{
-			Rectangle rect = imethod_3() ? aamg : vmethod_0();
+			Rectangle rect = imethod_3() ? layoutBounds : GetManualBounds();
 			if (!displayArea.IsEmpty)
 			{
 				if (rect.Right > displayArea.Right)
@@ -443,8 +443,8 @@ namespace nf
 				if (rect.Y < displayArea.Y)
 					rect.Y = displayArea.Y;
 			}
-			aamg = rect;
-			aana();
+			layoutBounds = rect;
+			ApplyLayoutBounds();
 		}
 
 		public void Dispose()

@@ -54,7 +54,7 @@ namespace of
 		/// <summary>
 		/// The entries the layout lists.
 		/// </summary>
-		internal Charting.Series.SeriesCollection method_1()
+		internal Charting.Series.SeriesCollection GetEntries()
 		{
 			return entries;
 		}
@@ -62,7 +62,7 @@ namespace of
 		/// <summary>
 		/// The entries the chart builder set.
 		/// </summary>
-		internal Charting.Series.SeriesCollection method_2()
+		internal Charting.Series.SeriesCollection GetModelEntries()
 		{
 			return modelEntries;
 		}

@@ -15,7 +15,7 @@ namespace pk {
 		/// <summary>
 		/// The entry that applies to the columns without their own entry, or null.
 		/// </summary>
-		internal buu.CellFormatBuilder qum;
+		internal buu.CellFormatBuilder defaultColumn;
 
 		internal ColumnCollection(Spreadsheet3.Sheet sheet, double standardWidth) {
 			this.sheet = sheet;
@@ -23,20 +23,20 @@ namespace pk {
 		}
 
 		internal buu.CellFormatBuilder DefaultColumn {
-			get { return qum; }
-			set { qum = value; }
+			get { return defaultColumn; }
+			set { defaultColumn = value; }
 		}
 
 		/// <summary>
 		/// The default entry, created on first use.
 		/// </summary>
-		internal buu.CellFormatBuilder method_0() {
-			if (qum == null)
-				qum = new buu.CellFormatBuilder(0, sheet, DefaultStyleIndex());
-			return qum;
+		internal buu.CellFormatBuilder EnsureDefaultColumn() {
+			if (defaultColumn == null)
+				defaultColumn = new buu.CellFormatBuilder(0, sheet, DefaultStyleIndex());
+			return defaultColumn;
 		}
 
-		internal int DefaultStyleIndex() => qum != null ? qum.GetStyleIndex() : DefaultStyle;
+		internal int DefaultStyleIndex() => defaultColumn != null ? defaultColumn.GetStyleIndex() : DefaultStyle;
 
 		// ---- widths ----
 
@@ -71,15 +71,15 @@ namespace pk {
 			int position = IndexOf(column);
 			if (position != -1)
 				return GetAt(position).Width();
-			if (useDefaultEntry && qum != null && qum.IsCustomWidth())
-				return qum.Width();
+			if (useDefaultEntry && defaultColumn != null && defaultColumn.IsCustomWidth())
+				return defaultColumn.Width();
 			return standardWidth;
 		}
 
 		/// <summary>
 		/// Style index of a column: its entry's, else the default one.
 		/// </summary>
-		internal int qur(int column) {
+		internal int GetColumnStyleIndex(int column) {
 			int position = IndexOf(column);
 			if (position != -1 && GetAt(position).HasStyle())
 				return GetAt(position).GetStyleIndex();
@@ -88,7 +88,7 @@ namespace pk {
 
 		internal bool IsColumnFormatted(int column) {
 			int position = IndexOf(column);
-			return position != -1 ? GetAt(position).HasFormat() : (qum != null && qum.HasFormat());
+			return position != -1 ? GetAt(position).HasFormat() : (defaultColumn != null && defaultColumn.HasFormat());
 		}
 
 		// ---- entries by position ----
@@ -102,7 +102,7 @@ namespace pk {
 		/// <summary>
 		/// Position of the column's entry, or -1.
 		/// </summary>
-		internal int IndexOf(int column) => qvc(column, 0, InnerList.Count - 1);
+		internal int IndexOf(int column) => SearchColumn(column, 0, InnerList.Count - 1);
 
 		internal int FindIndex(int column) => IndexOf(column);
 
@@ -111,7 +111,7 @@ namespace pk {
 		/// <summary>
 		/// Binary search for the column's entry between positions low and high; -1 when absent.
 		/// </summary>
-		internal int qvc(int column, int low, int high) {
+		internal int SearchColumn(int column, int low, int high) {
 			while (low <= high) {
 				int middle = (low + high) >> 1;
 				int found = GetAt(middle).Index();
@@ -151,8 +151,8 @@ namespace pk {
 				else
 					high = middle - 1;
 			}
-			buu.CellFormatBuilder entry = qum != null
-				? new buu.CellFormatBuilder(column, sheet, qum.Width(), qum)
+			buu.CellFormatBuilder entry = defaultColumn != null
+				? new buu.CellFormatBuilder(column, sheet, defaultColumn.Width(), defaultColumn)
 				: new buu.CellFormatBuilder(column, sheet, standardWidth);
 			InnerList.Insert(low, entry);
 			return entry;
@@ -200,9 +200,9 @@ namespace pk {
 		internal void CopyFrom(ColumnCollection source, Display2.DisplayState state) {
 			InnerList.Clear();
 			standardWidth = source.standardWidth;
-			qum = null;
-			if (source.qum != null)
-				qum = new buu.CellFormatBuilder(source.qum.Index(), sheet, source.qum.Width(), source.qum);
+			defaultColumn = null;
+			if (source.defaultColumn != null)
+				defaultColumn = new buu.CellFormatBuilder(source.defaultColumn.Index(), sheet, source.defaultColumn.Width(), source.defaultColumn);
 			foreach (buu.CellFormatBuilder entry in source.InnerList)
 				InnerList.Add(new buu.CellFormatBuilder(entry.Index(), sheet, entry.Width(), entry));
 		}

@@ -14,14 +14,14 @@ namespace qd {
 		/// <summary>
 		/// The password as stored by the package reader (algorithm, salt and hash).
 		/// </summary>
-		internal ajt.ddz vru;
+		internal ajt.ddz storedPassword;
 
 		public ClassSettings() {
 		}
 
-		internal ajt.ddz method_0() => vru ?? (vru = new ajt.ddz());
+		internal ajt.ddz EnsureStoredPassword() => storedPassword ?? (storedPassword = new ajt.ddz());
 
-		internal ushort method_2() => passwordHash;
+		internal ushort GetPasswordHash() => passwordHash;
 
 		internal int PasswordHash() => passwordHash;
 
@@ -79,102 +79,102 @@ namespace qd {
 			objectsAllowed = source.objectsAllowed;
 			scenariosAllowed = source.scenariosAllowed;
 			flags = (bool[])source.flags.Clone();
-			vru = source.vru;
+			storedPassword = source.storedPassword;
 		}
 
-		internal bool vtp() => flags[0];
+		internal bool AllowEditingContent() => flags[0];
 
-		internal void vtq(bool value) {
+		internal void SetEditingContentAllowed(bool value) {
 			flags[0] = value;
 		}
 
-		internal bool vtt() => flags[1];
+		internal bool AllowEditingObjects() => flags[1];
 
-		internal void vtu(bool value) {
+		internal void SetEditingObjectsAllowed(bool value) {
 			flags[1] = value;
 		}
 
-		internal bool vtx() => flags[2];
+		internal bool AllowEditingScenarios() => flags[2];
 
-		internal void vty(bool value) {
+		internal void SetEditingScenariosAllowed(bool value) {
 			flags[2] = value;
 		}
 
-		internal bool vsj() => flags[3];
+		internal bool AllowFormattingCells() => flags[3];
 
-		internal void vsk(bool value) {
+		internal void SetFormattingCellsAllowed(bool value) {
 			flags[3] = value;
 		}
 
-		internal bool vsn() => flags[4];
+		internal bool AllowFormattingColumns() => flags[4];
 
-		internal void vso(bool value) {
+		internal void SetFormattingColumnsAllowed(bool value) {
 			flags[4] = value;
 		}
 
-		internal bool vsr() => flags[5];
+		internal bool AllowFormattingRows() => flags[5];
 
-		internal void vss(bool value) {
+		internal void SetFormattingRowsAllowed(bool value) {
 			flags[5] = value;
 		}
 
-		internal bool vsv() => flags[6];
+		internal bool AllowInsertingColumns() => flags[6];
 
-		internal void vsw(bool value) {
+		internal void SetInsertingColumnsAllowed(bool value) {
 			flags[6] = value;
 		}
 
-		internal bool vtd() => flags[7];
+		internal bool AllowInsertingRows() => flags[7];
 
-		internal void vte(bool value) {
+		internal void SetInsertingRowsAllowed(bool value) {
 			flags[7] = value;
 		}
 
-		internal bool vsz() => flags[8];
+		internal bool AllowInsertingHyperlinks() => flags[8];
 
-		internal void vta(bool value) {
+		internal void SetInsertingHyperlinksAllowed(bool value) {
 			flags[8] = value;
 		}
 
-		internal bool vrx() => flags[9];
+		internal bool AllowDeletingColumns() => flags[9];
 
-		internal void vry(bool value) {
+		internal void SetDeletingColumnsAllowed(bool value) {
 			flags[9] = value;
 		}
 
-		internal bool vsb() => flags[10];
+		internal bool AllowDeletingRows() => flags[10];
 
-		internal void vsc(bool value) {
+		internal void SetDeletingRowsAllowed(bool value) {
 			flags[10] = value;
 		}
 
-		internal bool vuf() => flags[11];
+		internal bool AllowSelectingLockedCells() => flags[11];
 
-		internal void vug(bool value) {
+		internal void SetSelectingLockedCellsAllowed(bool value) {
 			flags[11] = value;
 		}
 
-		internal bool vth() => flags[12];
+		internal bool AllowSorting() => flags[12];
 
-		internal void vti(bool value) {
+		internal void SetSortingAllowed(bool value) {
 			flags[12] = value;
 		}
 
-		internal bool vsf() => flags[13];
+		internal bool AllowFiltering() => flags[13];
 
-		internal void vsg(bool value) {
+		internal void SetFilteringAllowed(bool value) {
 			flags[13] = value;
 		}
 
-		internal bool vtl() => flags[14];
+		internal bool AllowUsingPivotTables() => flags[14];
 
-		internal void vtm(bool value) {
+		internal void SetUsingPivotTablesAllowed(bool value) {
 			flags[14] = value;
 		}
 
-		internal bool vuj() => flags[15];
+		internal bool AllowSelectingUnlockedCells() => flags[15];
 
-		internal void vuk(bool value) {
+		internal void SetSelectingUnlockedCellsAllowed(bool value) {
 			flags[15] = value;
 		}
 	}

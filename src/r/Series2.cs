@@ -48,17 +48,17 @@ namespace r
 		/// <summary>
 		/// Id of the entry: the series' legend id, or the series count plus the trendline's index.
 		/// </summary>
-		internal int vmethod_0()
+		internal int GetId()
 		{
 			return id;
 		}
 
-		internal SeriesModel.Series2 method_0()
+		internal SeriesModel.Series2 GetSeries()
 		{
 			return series;
 		}
 
-		internal void method_1(SeriesModel.Series2 value)
+		internal void SetSeries(SeriesModel.Series2 value)
 		{
 			series = value;
 		}
@@ -66,32 +66,32 @@ namespace r
 		/// <summary>
 		/// The trendline of a trendline entry.
 		/// </summary>
-		internal byx.StackItem method_2()
+		internal byx.StackItem GetTrendline()
 		{
 			return trendline;
 		}
 
-		internal void method_3(byx.StackItem value)
+		internal void SetTrendline(byx.StackItem value)
 		{
 			trendline = value;
 		}
 
-		internal string abde()
+		internal string GetText()
 		{
 			return text;
 		}
 
-		internal void abdf(string value)
+		internal void SetText(string value)
 		{
 			text = value;
 		}
 
-		internal brp.SeriesKind abdg()
+		internal brp.SeriesKind GetKind()
 		{
 			return kind;
 		}
 
-		internal void abdh(brp.SeriesKind value)
+		internal void SetKind(brp.SeriesKind value)
 		{
 			kind = value;
 		}

@@ -20,7 +20,7 @@ namespace rn
 		/// The runs of one entry in drawing order, each a copy of the entry with its part of the
 		/// text. The reading direction is the one of the first letter.
 		/// </summary>
-		internal ArrayList tjl(aya.EntryItem entry)
+		internal ArrayList GetRuns(aya.EntryItem entry)
 		{
 			ArrayList result = new ArrayList();
 			string text = entry.pqg ?? "";
@@ -43,7 +43,7 @@ namespace rn
 		/// Replaces the entries, in place, by their runs in drawing order. When the first letter
 		/// of all the text is Arabic, the entries themselves are drawn last to first.
 		/// </summary>
-		internal void tjm(ArrayList entries)
+		internal void ReorderRuns(ArrayList entries)
 		{
 			StringBuilder all = new StringBuilder();
 			foreach (aya.EntryItem entry in entries)

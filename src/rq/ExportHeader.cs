@@ -15,12 +15,12 @@ namespace rq
 			this.path = path;
 		}
 
-		internal string method_0()
+		internal string GetContentType()
 		{
 			return this.type;
 		}
 
-		internal string method_1()
+		internal string GetPath()
 		{
 			return this.path;
 		}

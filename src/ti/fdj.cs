@@ -22,7 +22,7 @@ namespace ti
 			get { return values.Count; }
 		}
 
-		internal void afhh(App.Charting.Data.CellData value)
+		internal void Add(App.Charting.Data.CellData value)
 		{
 			values.Add(value);
 		}

@@ -11,19 +11,19 @@ namespace tp
 	/// </summary>
 	internal class ColumnDescriptor
 	{
-		internal Spreadsheet3.Sheet mit;
-		internal Ranges2.Range2 miu;
-		internal Ranges2.Range2 miv;
-		internal string miw;
-		internal bool mix;
-		internal string miy;
+		internal Spreadsheet3.Sheet sheet;
+		internal Ranges2.Range2 resolvedRange;
+		internal Ranges2.Range2 valueRange;
+		internal string definedName;
+		internal bool namedWithoutSheet;
+		internal string alias;
 		private Spreadsheet.DataTable2 table;
 		private string reference;
 
 		internal ColumnDescriptor(Spreadsheet.DataTable2 table, Spreadsheet3.Sheet sheet, string reference)
 		{
 			this.table = table;
-			this.mit = sheet;
+			this.sheet = sheet;
 			this.reference = reference;
 		}
 
@@ -42,33 +42,33 @@ namespace tp
 
 		internal Ranges2.Range2 Range
 		{
-			get { return this.miu; }
+			get { return this.resolvedRange; }
 		}
 
 		internal Ranges2.Range2 AltSource
 		{
-			get { return this.miv; }
+			get { return this.valueRange; }
 		}
 
 		internal bool IsRangeHidden
 		{
-			get { return this.mix; }
+			get { return this.namedWithoutSheet; }
 		}
 
 		internal string Label
 		{
-			get { return this.miy; }
+			get { return this.alias; }
 		}
 
 		/// <summary>
 		/// The text the source is known by: its defined name when it was given one, else the
 		/// reference it was made with.
 		/// </summary>
-		internal string miz()
+		internal string GetDisplayName()
 		{
-			if (this.miw != null)
+			if (this.definedName != null)
 			{
-				return this.miw;
+				return this.definedName;
 			}
 			return this.reference;
 		}
@@ -76,7 +76,7 @@ namespace tp
 		/// <summary>
 		/// Size in bytes of the record mja writes, its 4-byte header included.
 		/// </summary>
-		internal int method_0()
+		internal int GetRecordSize()
 		{
 			string name = this.GetSourceName();
 			if (name != null)
@@ -97,10 +97,10 @@ namespace tp
 		/// writes its name with an empty sheet part, so the reader finds it by name; a range
 		/// writes its rows and columns and the sheet name, marked as a sheet of this book.
 		/// </summary>
-		internal int mja(byte[] data, int offset)
+		internal int WriteRecord(byte[] data, int offset)
 		{
 			int start = offset;
-			int size = this.method_0();
+			int size = this.GetRecordSize();
 			string name = this.GetSourceName();
 			Array.Copy(BitConverter.GetBytes((ushort)(name != null ? 0x52 : 0x51)), 0, data, offset, 2);
 			Array.Copy(BitConverter.GetBytes((ushort)(size - 4)), 0, data, offset + 2, 2);
@@ -115,7 +115,7 @@ namespace tp
 				data[offset++] = 0;
 				return offset - start;
 			}
-			Ranges2.Range2 range = this.miu != null ? this.miu : this.miv;
+			Ranges2.Range2 range = this.resolvedRange != null ? this.resolvedRange : this.valueRange;
 			if (range != null)
 			{
 				Array.Copy(BitConverter.GetBytes((ushort)range.Bounds.RowStart), 0, data, offset, 2);
@@ -140,23 +140,23 @@ namespace tp
 
 		private string GetSourceName()
 		{
-			if (this.miw != null && this.miw.Length > 0)
+			if (this.definedName != null && this.definedName.Length > 0)
 			{
-				return this.miw;
+				return this.definedName;
 			}
-			if (this.miu != null && this.miu.Name != null && this.miu.Name.Length > 0)
+			if (this.resolvedRange != null && this.resolvedRange.Name != null && this.resolvedRange.Name.Length > 0)
 			{
-				return this.miu.Name;
+				return this.resolvedRange.Name;
 			}
 			return null;
 		}
 
 		private string GetSheetName()
 		{
-			Spreadsheet3.Sheet sheet = this.mit;
-			if (sheet == null && this.miu != null)
+			Spreadsheet3.Sheet sheet = this.sheet;
+			if (sheet == null && this.resolvedRange != null)
 			{
-				sheet = this.miu.Worksheet;
+				sheet = this.resolvedRange.Worksheet;
 			}
 			if (sheet == null)
 			{

@@ -99,7 +99,7 @@ namespace tq
                 {
                     return false;
                 }
-                if (!border.ytx(other.GetBorder()))
+                if (!border.Matches(other.GetBorder()))
                 {
                     return false;
                 }

@@ -13,42 +13,42 @@ namespace uj
 		/// <summary>
 		/// The workbook being written; set by the first sheet tyv is asked for.
 		/// </summary>
-		internal Runtime2.Workbook2 tyi;
+		internal Runtime2.Workbook2 workbook;
 
 		/// <summary>
 		/// The source that supplies the rows and cells.
 		/// </summary>
-		internal mn.ConfigSection tyj;
+		internal mn.ConfigSection source;
 
 		/// <summary>
 		/// Default cell format of each column of the sheet being written.
 		/// </summary>
-		internal Tables5.ColumnStyleMap tyk;
+		internal Tables5.ColumnStyleMap columnStyles;
 
 		/// <summary>
 		/// Number of entries in the workbook's shared string table when it was bound.
 		/// </summary>
-		internal int typ;
+		internal int baseStringCount;
 
 		/// <summary>
 		/// Number of the workbook's cell styles when it was bound.
 		/// </summary>
-		internal int tyq;
+		internal int baseStyleCount;
 
 		/// <summary>
 		/// Strings added by the streamed cells, numbered from typ on.
 		/// </summary>
-		internal ArrayList tys;
+		internal ArrayList addedStrings;
 
 		/// <summary>
 		/// Styles added by the streamed cells, numbered from tyq on.
 		/// </summary>
-		internal ArrayList tyt;
+		internal ArrayList addedStyles;
 
 		/// <summary>
 		/// Number of cell references to shared strings, the workbook's own and the added ones.
 		/// </summary>
-		internal uint tyu;
+		internal uint stringReferenceCount;
 
 		/// <summary>
 		/// Index of each added plain string, for strings that are gathered once.
@@ -57,64 +57,64 @@ namespace uj
 
 		protected CellVisitor()
 		{
-			this.tys = new ArrayList();
-			this.tyt = new ArrayList();
+			this.addedStrings = new ArrayList();
+			this.addedStyles = new ArrayList();
 			this.stringIndexes = new Hashtable();
 		}
 
 		protected CellVisitor(mn.ConfigSection section) : this()
 		{
-			this.tyj = section;
+			this.source = section;
 		}
 
 		/// <summary>
 		/// Receives each style added by a streamed cell with the index it is written under.
 		/// </summary>
-		internal abstract void vmethod_0(Formatting3.CellStyle style, int index);
+		internal abstract void OnStyleAdded(Formatting3.CellStyle style, int index);
 
 		/// <summary>
 		/// Binds the workbook of the sheet (once) and returns the cursor that walks the sheet's
 		/// stored rows and cells in the order the source asks for them.
 		/// </summary>
-		internal bgj.CellSourceBase tyv(Spreadsheet3.Sheet sheet)
+		internal bgj.CellSourceBase OpenSheet(Spreadsheet3.Sheet sheet)
 		{
 			Spreadsheet5.Worksheet2 worksheet = sheet.SheetData();
 			Runtime2.Workbook2 workbook = worksheet.GetWorkbook();
-			if (this.tyi != workbook)
+			if (this.workbook != workbook)
 			{
-				this.tyi = workbook;
-				this.typ = workbook.lbd.GetCount();
-				this.tyu = workbook.lbd.GetHeader();
-				this.tyq = workbook.Styles().Count;
-				this.tys.Clear();
-				this.tyt.Clear();
+				this.workbook = workbook;
+				this.baseStringCount = workbook.lbd.GetCount();
+				this.stringReferenceCount = workbook.lbd.GetHeader();
+				this.baseStyleCount = workbook.Styles().Count;
+				this.addedStrings.Clear();
+				this.addedStyles.Clear();
 				this.stringIndexes.Clear();
-				this.tyk = new Tables5.ColumnStyleMap(workbook.GetWorkbook());
+				this.columnStyles = new Tables5.ColumnStyleMap(workbook.GetWorkbook());
 			}
-			this.tyk.quk(sheet);
+			this.columnStyles.quk(sheet);
 			return new CellNavigation.CellCursor(sheet, this);
 		}
 
 		/// <summary>
 		/// The style at an index of the written numbering.
 		/// </summary>
-		internal Formatting3.CellStyle tyw(int index)
+		internal Formatting3.CellStyle GetStyle(int index)
 		{
-			if (index < this.tyq)
+			if (index < this.baseStyleCount)
 			{
-				return this.tyi.Styles().GetStyle(index);
+				return this.workbook.Styles().GetStyle(index);
 			}
-			return (Formatting3.CellStyle)this.tyt[index - this.tyq];
+			return (Formatting3.CellStyle)this.addedStyles[index - this.baseStyleCount];
 		}
 
 		/// <summary>
 		/// The written index of a style: an equal style of the workbook or one added before, or
 		/// else a copy of it added at the end.
 		/// </summary>
-		internal int tyx(Formatting3.CellStyle style)
+		internal int GetStyleIndex(Formatting3.CellStyle style)
 		{
-			Workbook.CellList styles = this.tyi.Styles();
-			for (int i = 0; i < this.tyq; i++)
+			Workbook.CellList styles = this.workbook.Styles();
+			for (int i = 0; i < this.baseStyleCount; i++)
 			{
 				Formatting3.CellStyle existing = styles.GetStyle(i);
 				if ((object)existing == (object)style || style.IsEquivalentTo(existing))
@@ -122,18 +122,18 @@ namespace uj
 					return i;
 				}
 			}
-			for (int i = 0; i < this.tyt.Count; i++)
+			for (int i = 0; i < this.addedStyles.Count; i++)
 			{
-				if (style.IsEquivalentTo((Formatting3.CellStyle)this.tyt[i]))
+				if (style.IsEquivalentTo((Formatting3.CellStyle)this.addedStyles[i]))
 				{
-					return this.tyq + i;
+					return this.baseStyleCount + i;
 				}
 			}
-			Formatting3.CellStyle added = new Formatting3.CellStyle(this.tyi);
+			Formatting3.CellStyle added = new Formatting3.CellStyle(this.workbook);
 			added.CopyFrom(style);
-			this.tyt.Add(added);
-			int index = this.tyq + this.tyt.Count - 1;
-			this.vmethod_0(added, index);
+			this.addedStyles.Add(added);
+			int index = this.baseStyleCount + this.addedStyles.Count - 1;
+			this.OnStyleAdded(added, index);
 			return index;
 		}
 
@@ -141,30 +141,30 @@ namespace uj
 		/// The written index of a workbook style index: the workbook's first tyq styles keep
 		/// theirs, a style added to the workbook later is numbered as an added style.
 		/// </summary>
-		internal int tyy(int index)
+		internal int MapStyleIndex(int index)
 		{
-			if (index < this.tyq)
+			if (index < this.baseStyleCount)
 			{
 				return index;
 			}
-			return this.tyx(this.tyi.Styles().GetStyle(index));
+			return this.GetStyleIndex(this.workbook.Styles().GetStyle(index));
 		}
 
 		/// <summary>
 		/// The written index of a string the workbook added to its table after it was bound.
 		/// </summary>
-		internal int tza(string text)
+		internal int GetStringIndex(string text)
 		{
-			return this.tzb(text, true);
+			return this.GetStringIndex(text, true);
 		}
 
 		/// <summary>
 		/// The written index of a streamed cell's text. A gathered string is written once and
 		/// shared by every cell with the same text; any other is added for this cell alone.
 		/// </summary>
-		internal int tzb(string text, bool gather)
+		internal int GetStringIndex(string text, bool gather)
 		{
-			this.tyu++;
+			this.stringReferenceCount++;
 			if (gather)
 			{
 				object known = this.stringIndexes[text];
@@ -173,8 +173,8 @@ namespace uj
 					return (int)known;
 				}
 			}
-			int index = this.typ + this.tys.Count;
-			this.tys.Add(text);
+			int index = this.baseStringCount + this.addedStrings.Count;
+			this.addedStrings.Add(text);
 			if (gather)
 			{
 				this.stringIndexes[text] = index;

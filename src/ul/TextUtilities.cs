@@ -44,7 +44,7 @@ namespace ul
 		/// <summary>
 		/// True for the address of one cell, such as "B7" or "$B$7": a column and a row.
 		/// </summary>
-		internal static bool amrl (string text)
+		internal static bool IsSingleCellAddress (string text)
 		{
 			int row;
 			int column;

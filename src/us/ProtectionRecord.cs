@@ -31,9 +31,9 @@ namespace us
 			Array.Copy(BitConverter.GetBytes(-1), 0, Payload, 15, 4);
 			bool[] allowed = new bool[]
 			{
-				protection.vtt(), protection.vtx(), protection.vsj(), protection.vsn(), protection.vsr(),
-				protection.vsv(), protection.vtd(), protection.vsz(), protection.vrx(), protection.vsb(),
-				protection.vuf(), protection.vth(), protection.vsf(), protection.vtl(), protection.vuj()
+				protection.AllowEditingObjects(), protection.AllowEditingScenarios(), protection.AllowFormattingCells(), protection.AllowFormattingColumns(), protection.AllowFormattingRows(),
+				protection.AllowInsertingColumns(), protection.AllowInsertingRows(), protection.AllowInsertingHyperlinks(), protection.AllowDeletingColumns(), protection.AllowDeletingRows(),
+				protection.AllowSelectingLockedCells(), protection.AllowSorting(), protection.AllowFiltering(), protection.AllowUsingPivotTables(), protection.AllowSelectingUnlockedCells()
 			};
 			int bits = 0;
 			for (int i = 0; i < allowed.Length; i++)

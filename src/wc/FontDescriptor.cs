@@ -31,7 +31,7 @@ namespace wc {
 		/// <summary>
 		/// The shared descriptor of this name, size and style.
 		/// </summary>
-		internal static FontDescriptor ppp(string name, float size, FontStyle style) {
+		internal static FontDescriptor GetShared(string name, float size, FontStyle style) {
 			string key = name + "|" + size.ToString(System.Globalization.CultureInfo.InvariantCulture) + "|" + (int)style;
 			lock (cache) {
 				FontDescriptor descriptor = (FontDescriptor)cache[key];
@@ -46,7 +46,7 @@ namespace wc {
 		/// <summary>
 		/// The size of text in this font, in points, without the padding GDI+ adds by default.
 		/// </summary>
-		internal static SizeF ppo(string text, FontDescriptor font) {
+		internal static SizeF MeasureText(string text, FontDescriptor font) {
 			lock (cache) {
 				if (measureGraphics == null) {
 					measureGraphics = System.Drawing.Graphics.FromImage(new Bitmap(1, 1));
@@ -54,9 +54,9 @@ namespace wc {
 					measureGraphics.TextRenderingHint = TextRenderingHint.AntiAlias;
 				}
 				if (string.IsNullOrEmpty(text))
-					return new SizeF(0f, font.method_1() + font.method_2());
+					return new SizeF(0f, font.GetAscent() + font.GetDescent());
 				SizeF measured = measureGraphics.MeasureString(text, font.font, PointF.Empty, StringFormat.GenericTypographic);
-				return new SizeF(measured.Width, font.method_1() + font.method_2());
+				return new SizeF(measured.Width, font.GetAscent() + font.GetDescent());
 			}
 		}
 
@@ -81,7 +81,7 @@ namespace wc {
 			return style;
 		}
 
-		internal bool ppl() {
+		internal bool IsUnderline() {
 			return (style & FontStyle.Underline) != 0;
 		}
 
@@ -99,7 +99,7 @@ namespace wc {
 		/// <summary>
 		/// Distance from the baseline up to the top of the line, in points.
 		/// </summary>
-		internal float method_1() {
+		internal float GetAscent() {
 			FontFamily family = font.FontFamily;
 			return size * family.GetCellAscent(font.Style) / family.GetEmHeight(font.Style);
 		}
@@ -107,7 +107,7 @@ namespace wc {
 		/// <summary>
 		/// Distance from the baseline down to the bottom of the line, in points.
 		/// </summary>
-		internal float method_2() {
+		internal float GetDescent() {
 			FontFamily family = font.FontFamily;
 			return size * family.GetCellDescent(font.Style) / family.GetEmHeight(font.Style);
 		}

@@ -31,12 +31,12 @@ namespace wg
 			border = new cma.LineStyle(area);
 		}
 
-		internal cma.LineStyle method_0()
+		internal cma.LineStyle GetBorder()
 		{
 			return border;
 		}
 
-		internal bqn.FillStyle method_1()
+		internal bqn.FillStyle GetFill()
 		{
 			return fill;
 		}
@@ -57,27 +57,27 @@ namespace wg
 			}
 		}
 
-		internal void ysy(float value)
+		internal void SetLeft(float value)
 		{
 			left = value;
 		}
 
-		internal void yta(float value)
+		internal void SetBottom(float value)
 		{
 			bottom = value;
 		}
 
-		internal void ytc(float value)
+		internal void SetPlotWidth(float value)
 		{
 			width = value;
 		}
 
-		internal void yte(float value)
+		internal void SetDepth(float value)
 		{
 			depth = value;
 		}
 
-		internal void ytg(float value)
+		internal void SetPlotHeight(float value)
 		{
 			height = value;
 		}
@@ -85,7 +85,7 @@ namespace wg
 		/// <summary>
 		/// Right edge of the plot.
 		/// </summary>
-		internal float method_2()
+		internal float GetRight()
 		{
 			return left + width;
 		}
@@ -119,7 +119,7 @@ namespace wg
 		/// Spacing between two bars of one category from the last yth call: negative when they
 		/// overlap.
 		/// </summary>
-		internal float yti()
+		internal float GetBarGap()
 		{
 			return barGap;
 		}

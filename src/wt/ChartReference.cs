@@ -683,7 +683,7 @@ namespace wt
 		/// Reads the values again from the referenced cells into the cache; a reference that names
 		/// no cells keeps its cache.
 		/// </summary>
-		public void szy()
+		public void RefreshCache()
 		{
 			ArrayList read = this.ReadLevels();
 			if (read == null || read.Count == 0)

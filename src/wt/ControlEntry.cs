@@ -122,6 +122,6 @@ namespace wt {
 		/// <summary>
 		/// Reads the values again from the cells the formula refers to.
 		/// </summary>
-		void szy();
+		void RefreshCache();
 	}
 }

@@ -13,7 +13,7 @@ namespace xe {
 		/// <summary>
 		/// The pen the outline is stroked with, or null for no outline.
 		/// </summary>
-		public Pens.PenSettings psr;
+		public Pens.PenSettings outlinePen;
 
 		private Brush brush;
 
@@ -30,7 +30,7 @@ namespace xe {
 		/// A shape of one closed figure around rect.
 		/// </summary>
 		public BoundedShape(RectangleF rect) {
-			pqp(Figure(new PointF[] {
+			AddChild(Figure(new PointF[] {
 				new PointF(rect.Left, rect.Top),
 				new PointF(rect.Right, rect.Top),
 				new PointF(rect.Right, rect.Bottom),
@@ -48,47 +48,47 @@ namespace xe {
 		/// <summary>
 		/// A rectangle.
 		/// </summary>
-		public static BoundedShape psy(RectangleF rect) {
+		public static BoundedShape CreateRectangle(RectangleF rect) {
 			return new BoundedShape(rect);
 		}
 
 		/// <summary>
 		/// An open line from start to end.
 		/// </summary>
-		public static BoundedShape psz(PointF start, PointF end) {
+		public static BoundedShape CreateLine(PointF start, PointF end) {
 			BoundedShape shape = new BoundedShape();
-			shape.pqp(Figure(new PointF[] { start, end }, false));
+			shape.AddChild(Figure(new PointF[] { start, end }, false));
 			return shape;
 		}
 
 		/// <summary>
 		/// A closed triangle.
 		/// </summary>
-		public static BoundedShape psw(PointF first, PointF second, PointF third) {
+		public static BoundedShape CreateTriangle(PointF first, PointF second, PointF third) {
 			BoundedShape shape = new BoundedShape();
-			shape.pqp(Figure(new PointF[] { first, second, third }, true));
+			shape.AddChild(Figure(new PointF[] { first, second, third }, true));
 			return shape;
 		}
 
 		/// <summary>
 		/// The brush the figures are filled with, or null for no fill.
 		/// </summary>
-		public Brush method_2() {
+		public Brush GetBrush() {
 			return brush;
 		}
 
-		public void method_3(Brush value) {
+		public void SetBrush(Brush value) {
 			brush = value;
 		}
 
 		/// <summary>
 		/// The fill rule (Alternate is 0).
 		/// </summary>
-		public FillMode method_4() {
+		public FillMode GetFillMode() {
 			return fillMode;
 		}
 
-		public void method_5(FillMode value) {
+		public void SetFillMode(FillMode value) {
 			fillMode = value;
 		}
 
@@ -96,7 +96,7 @@ namespace xe {
 			return transform;
 		}
 
-		public virtual void vmethod_1(Matrix value) {
+		public virtual void SetTransform(Matrix value) {
 			transform = value;
 		}
 
@@ -104,7 +104,7 @@ namespace xe {
 			return clip;
 		}
 
-		public virtual void vmethod_2(BoundedShape value) {
+		public virtual void SetClip(BoundedShape value) {
 			clip = value;
 		}
 

@@ -30,43 +30,43 @@ namespace zj
 		private Spreadsheet.DataTable2 owner;
 
 		/// <summary>The flag word of the field record.</summary>
-		internal ushort mqu;
+		internal ushort fieldFlags;
 
 		/// <summary>The parent field (grouping base), as stored in the field record.</summary>
-		internal ushort mra;
+		internal ushort parentField;
 
 		/// <summary>The base field index, set with mrl.</summary>
 		internal ushort mrb;
 
 		/// <summary>The number of items the field record announces.</summary>
-		internal ushort mrd;
+		internal ushort announcedItemCount;
 
 		/// <summary>The SQL type of the field, for caches read from a database.</summary>
-		internal ushort mqz;
+		internal ushort sqlType;
 
 		/// <summary>The field name.</summary>
-		internal string mqt;
+		internal string fieldName;
 
 		/// <summary>The formula text of a calculated field, with its leading '='.</summary>
-		internal string mqw;
+		internal string formulaText;
 
 		/// <summary>The parsed formula of a calculated field.</summary>
-		internal byte[] mqx;
+		internal byte[] parsedFormula;
 
 		/// <summary>The fields a calculated field refers to (Segments2.Segment2 entries).</summary>
-		internal ArrayList mqy;
+		internal ArrayList referredFields;
 
 		/// <summary>The shared items (App.Data3.NamedValue entries), or null when not built.</summary>
-		internal ArrayList mqv;
+		internal ArrayList sharedItems;
 
 		/// <summary>The grouping of the field, or null.</summary>
-		internal App.Cells.CellFormat mrc;
+		internal App.Cells.CellFormat fieldGrouping;
 
 		/// <summary>True for a field that is not a column of the source data.</summary>
 		internal bool mre;
 
 		/// <summary>True when some item text is too long for the short form.</summary>
-		internal bool mrf;
+		internal bool hasLongText;
 
 		internal CellData(Spreadsheet.DataTable2 owner)
 		{
@@ -76,7 +76,7 @@ namespace zj
 		internal CellData(Spreadsheet.DataTable2 owner, string name, bool hasItems)
 			: this(owner)
 		{
-			this.mqt = name;
+			this.fieldName = name;
 			this.SetIndexed(hasItems);
 		}
 
@@ -87,27 +87,27 @@ namespace zj
 		internal CellData(Spreadsheet.DataTable2 owner, string name, string formula)
 			: this(owner)
 		{
-			this.mqt = name;
-			this.mqw = formula;
-			this.mqy = new ArrayList();
-			this.method_19(true);
+			this.fieldName = name;
+			this.formulaText = formula;
+			this.referredFields = new ArrayList();
+			this.SetCalculated(true);
 		}
 
 		private bool GetFlag(ushort flag)
 		{
-			return (this.mqu & flag) != 0;
+			return (this.fieldFlags & flag) != 0;
 		}
 
 		private void SetFlag(ushort flag, bool value)
 		{
 			if (value)
-				this.mqu |= flag;
+				this.fieldFlags |= flag;
 			else
-				this.mqu &= (ushort)~flag;
+				this.fieldFlags &= (ushort)~flag;
 		}
 
 		/// <summary>The cache the field belongs to.</summary>
-		internal Spreadsheet.DataTable2 method_0()
+		internal Spreadsheet.DataTable2 GetCache()
 		{
 			return this.owner;
 		}
@@ -117,28 +117,28 @@ namespace zj
 
 		internal bool GetColumnFlag() { return GetFlag(UsedFlag); }
 
-		internal bool method_6() { return GetFlag(NumberFlag); }
-		internal void method_7(bool value) { SetFlag(NumberFlag, value); }
+		internal bool ContainsNumber() { return GetFlag(NumberFlag); }
+		internal void SetContainsNumber(bool value) { SetFlag(NumberFlag, value); }
 
 		internal bool IsRequired() { return GetFlag(IntegerFlag); }
 		internal void SetIntegerOnly(bool value) { SetFlag(IntegerFlag, value); }
 
-		internal bool method_10() { return GetFlag(FractionFlag); }
+		internal bool IsDecimal() { return GetFlag(FractionFlag); }
 		internal void SetDecimal(bool value) { SetFlag(FractionFlag, value); }
 
 		internal bool IsFilterable() { return GetFlag(TextFlag); }
-		internal void method_13(bool value) { SetFlag(TextFlag, value); }
+		internal void SetContainsText(bool value) { SetFlag(TextFlag, value); }
 
 		internal bool HasTotals() { return GetFlag(DateFlag); }
-		internal void method_15(bool value) { SetFlag(DateFlag, value); }
+		internal void SetContainsDate(bool value) { SetFlag(DateFlag, value); }
 
-		internal bool method_17() { return GetFlag(ParentFlag); }
+		internal bool HasParentField() { return GetFlag(ParentFlag); }
 
-		internal bool method_18() { return GetFlag(CalculatedFlag); }
-		internal void method_19(bool value) { SetFlag(CalculatedFlag, value); }
+		internal bool IsCalculated() { return GetFlag(CalculatedFlag); }
+		internal void SetCalculated(bool value) { SetFlag(CalculatedFlag, value); }
 
-		internal bool method_20() { return GetFlag(RangeGroupFlag); }
-		internal void method_21(bool value) { SetFlag(RangeGroupFlag, value); }
+		internal bool IsRangeGrouped() { return GetFlag(RangeGroupFlag); }
+		internal void SetRangeGrouped(bool value) { SetFlag(RangeGroupFlag, value); }
 
 		/// <summary>True when the items are dates only, so the field can be grouped by date.</summary>
 		internal bool IsCollapsed()
@@ -147,22 +147,22 @@ namespace zj
 		}
 
 		/// <summary>True when the items are numbers only, so the field can be grouped by range.</summary>
-		internal bool method_23()
+		internal bool CanGroupByRange()
 		{
 			return HasNumbers() && !IsFilterable() && !HasTotals();
 		}
 
-		internal bool method_27() { return GetFlag(OverflowFlag); }
+		internal bool HasOverflow() { return GetFlag(OverflowFlag); }
 
 		internal bool IsLocked() { return GetFlag(BlankFlag); }
-		internal void method_30(bool value) { SetFlag(BlankFlag, value); }
+		internal void SetContainsBlank(bool value) { SetFlag(BlankFlag, value); }
 
 		private bool HasNumbers()
 		{
-			return method_6() || IsRequired() || method_10();
+			return ContainsNumber() || IsRequired() || IsDecimal();
 		}
 
-		internal void mrl(ushort baseField)
+		internal void SetBaseField(ushort baseField)
 		{
 			this.mrb = baseField;
 		}
@@ -176,16 +176,16 @@ namespace zj
 		}
 
 		// The grid, the XML export and the pivot painter use these names for the same data.
-		internal string Name { get { return this.mqt; } }
-		internal ArrayList Values { get { return this.mqv; } }
-		internal ArrayList DistinctValues { get { return this.mqv; } set { this.mqv = value; } }
-		internal ArrayList ExternalItems { get { return this.mqy; } }
-		internal App.Cells.CellFormat Format { get { return this.mrc; } }
-		internal App.Cells.CellFormat Grouping { get { return this.mrc; } }
+		internal string Name { get { return this.fieldName; } }
+		internal ArrayList Values { get { return this.sharedItems; } }
+		internal ArrayList DistinctValues { get { return this.sharedItems; } set { this.sharedItems = value; } }
+		internal ArrayList ExternalItems { get { return this.referredFields; } }
+		internal App.Cells.CellFormat Format { get { return this.fieldGrouping; } }
+		internal App.Cells.CellFormat Grouping { get { return this.fieldGrouping; } }
 		internal bool Flagged { get { return this.mre; } }
-		internal bool Marked { get { return this.mrf; } }
+		internal bool Marked { get { return this.hasLongText; } }
 
-		internal string GetFormulaText() { return this.mqw; }
+		internal string GetFormulaText() { return this.formulaText; }
 		internal bool IsSkipped() { return this.mre; }
 		internal void SetOverflow(bool value) { SetFlag(OverflowFlag, value); }
 
@@ -209,10 +209,10 @@ namespace zj
 		/// The smallest and the largest item as text: numbers in invariant form, dates in the
 		/// sortable form. Both are null when the field has no number or date items.
 		/// </summary>
-		internal string[] mrt()
+		internal string[] GetMinMax()
 		{
 			string[] limits = new string[2];
-			if (this.mqv == null)
+			if (this.sharedItems == null)
 				return limits;
 			bool dates = IsCollapsed();
 			double min = double.MaxValue;
@@ -220,7 +220,7 @@ namespace zj
 			DateTime minDate = DateTime.MaxValue;
 			DateTime maxDate = DateTime.MinValue;
 			bool found = false;
-			foreach (object entry in this.mqv)
+			foreach (object entry in this.sharedItems)
 			{
 				object value = ((App.Data3.NamedValue)entry).Value;
 				if (dates && value is DateTime)
@@ -254,13 +254,13 @@ namespace zj
 		}
 
 		/// <summary>The group items of format's range: its limits, its step and its kind.</summary>
-		internal object[] mru(App.Cells.CellFormat format)
+		internal object[] GetGroupItems(App.Cells.CellFormat format)
 		{
 			ArrayList items;
 			if (format.Kind == bko.CellKind.none)
-				items = mrv(format.NumberStart.ToString("R", CultureInfo.InvariantCulture), format.NumberEnd.ToString("R", CultureInfo.InvariantCulture), null, format.Scale, format.Kind);
+				items = BuildGroupItems(format.NumberStart.ToString("R", CultureInfo.InvariantCulture), format.NumberEnd.ToString("R", CultureInfo.InvariantCulture), null, format.Scale, format.Kind);
 			else
-				items = mrv(format.DateStart.ToString("s", CultureInfo.InvariantCulture), format.DateEnd.ToString("s", CultureInfo.InvariantCulture), null, format.Scale, format.Kind);
+				items = BuildGroupItems(format.DateStart.ToString("s", CultureInfo.InvariantCulture), format.DateEnd.ToString("s", CultureInfo.InvariantCulture), null, format.Scale, format.Kind);
 			return items.ToArray();
 		}
 
@@ -269,7 +269,7 @@ namespace zj
 		/// step (numbers), per day span (days with a step) or per date part, and a last item for
 		/// values above end. Years give one item per year of the range.
 		/// </summary>
-		internal ArrayList mrv(string start, string end, ArrayList kinds, double step, bko.CellKind kind)
+		internal ArrayList BuildGroupItems(string start, string end, ArrayList kinds, double step, bko.CellKind kind)
 		{
 			ArrayList items = new ArrayList();
 			if (kind == bko.CellKind.none)
@@ -346,17 +346,17 @@ namespace zj
 		/// Writes the field record, its type record, then either the formula of a calculated
 		/// field or its items, and its grouping records, in BIFF form.
 		/// </summary>
-		internal void mrj(BinaryIo.ByteStreamWriter writer)
+		internal void WriteRecords(BinaryIo.ByteStreamWriter writer)
 		{
-			int itemCount = this.mqv != null ? this.mqv.Count : 0;
-			int groupCount = this.mrc != null && this.mrc.Children != null ? this.mrc.Children.Count : 0;
-			string name = this.mqt ?? string.Empty;
+			int itemCount = this.sharedItems != null ? this.sharedItems.Count : 0;
+			int groupCount = this.fieldGrouping != null && this.fieldGrouping.Children != null ? this.fieldGrouping.Children.Count : 0;
+			string name = this.fieldName ?? string.Empty;
 
 			// SXFDB: flags, parent, base, unique items, group items, items, then the name.
 			writer.WriteUInt16(0xC7);
 			writer.WriteUInt16((ushort)(14 + 3 + name.Length * 2));
-			writer.WriteUInt16(this.mqu);
-			writer.WriteUInt16(this.mra);
+			writer.WriteUInt16(this.fieldFlags);
+			writer.WriteUInt16(this.parentField);
 			writer.WriteUInt16(this.mrb);
 			writer.WriteUInt16((ushort)itemCount);
 			writer.WriteUInt16(0);
@@ -369,51 +369,51 @@ namespace zj
 			// SXFDBTYPE
 			writer.WriteUInt16(0x1BB);
 			writer.WriteUInt16(2);
-			writer.WriteUInt16(this.mqz);
+			writer.WriteUInt16(this.sqlType);
 
-			if (method_18() && this.mqx != null)
+			if (IsCalculated() && this.parsedFormula != null)
 			{
 				// SXFORMULA-style block: the parsed formula with its length.
 				writer.WriteUInt16(0xF9);
-				writer.WriteUInt16((ushort)(4 + this.mqx.Length));
-				writer.WriteUInt16((ushort)this.mqx.Length);
+				writer.WriteUInt16((ushort)(4 + this.parsedFormula.Length));
+				writer.WriteUInt16((ushort)this.parsedFormula.Length);
 				writer.WriteUInt16(0);
-				writer.WriteBuffer(this.mqx);
+				writer.WriteBuffer(this.parsedFormula);
 				return;
 			}
 
-			if (this.mqv != null)
-				WriteItems(writer, this.mqv);
+			if (this.sharedItems != null)
+				WriteItems(writer, this.sharedItems);
 
-			if (this.mrc != null)
+			if (this.fieldGrouping != null)
 			{
 				// SXRNG: the grouping flags, then its limits and step, then its items.
-				byte flags = (byte)((this.mrc.Visible ? 1 : 0) | (this.mrc.Enabled ? 2 : 0) | ((int)this.mrc.Kind << 2));
+				byte flags = (byte)((this.fieldGrouping.Visible ? 1 : 0) | (this.fieldGrouping.Enabled ? 2 : 0) | ((int)this.fieldGrouping.Kind << 2));
 				writer.WriteUInt16(0xD8);
 				writer.WriteUInt16(2);
 				writer.WriteByte(flags);
-				writer.WriteByte(this.mrc.Data[1]);
+				writer.WriteByte(this.fieldGrouping.Data[1]);
 				ArrayList limits = new ArrayList();
 				App.Data3.NamedValue startValue = new App.Data3.NamedValue();
 				App.Data3.NamedValue endValue = new App.Data3.NamedValue();
 				App.Data3.NamedValue stepValue = new App.Data3.NamedValue();
-				if (this.mrc.Kind == bko.CellKind.none)
+				if (this.fieldGrouping.Kind == bko.CellKind.none)
 				{
-					startValue.Value = this.mrc.NumberStart;
-					endValue.Value = this.mrc.NumberEnd;
+					startValue.Value = this.fieldGrouping.NumberStart;
+					endValue.Value = this.fieldGrouping.NumberEnd;
 				}
 				else
 				{
-					startValue.Value = this.mrc.DateStart;
-					endValue.Value = this.mrc.DateEnd;
+					startValue.Value = this.fieldGrouping.DateStart;
+					endValue.Value = this.fieldGrouping.DateEnd;
 				}
-				stepValue.Value = this.mrc.Scale;
+				stepValue.Value = this.fieldGrouping.Scale;
 				limits.Add(startValue);
 				limits.Add(endValue);
 				limits.Add(stepValue);
 				WriteItems(writer, limits);
-				if (this.mrc.Children != null)
-					WriteItems(writer, this.mrc.Children);
+				if (this.fieldGrouping.Children != null)
+					WriteItems(writer, this.fieldGrouping.Children);
 			}
 		}
 

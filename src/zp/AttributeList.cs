@@ -38,7 +38,7 @@ namespace zp
 		/// The index of the group with this name, ordinal and case-sensitive. A name not in the
 		/// list gets a new group appended, so the index is always valid.
 		/// </summary>
-		internal int uby(string name)
+		internal int IndexOfOrAdd(string name)
 		{
 			for (int i = 0; i < this.groups.Count; i++)
 			{
@@ -53,7 +53,7 @@ namespace zp
 		/// <summary>
 		/// The group with this name, ordinal and case-sensitive, or null when the list has none.
 		/// </summary>
-		internal Groups2.Group uca(string name)
+		internal Groups2.Group FindGroup(string name)
 		{
 			for (int i = 0; i < this.groups.Count; i++)
 			{
@@ -70,11 +70,11 @@ namespace zp
 		/// is set and in the list; otherwise each kind has one group of its own, named by the kind's
 		/// text, made on first use and kept apart from the groups the workbook defines.
 		/// </summary>
-		internal Groups2.Group ucc(ami.foh kind)
+		internal Groups2.Group GetBuiltInGroup(ami.foh kind)
 		{
 			if (kind == ami.foh.DEFAULT && this.defaultPivotStyle != null)
 			{
-				Groups2.Group named = this.uca(this.defaultPivotStyle);
+				Groups2.Group named = this.FindGroup(this.defaultPivotStyle);
 				if (named != null)
 				{
 					return named;
@@ -89,22 +89,22 @@ namespace zp
 			return group;
 		}
 
-		internal string method_0()
+		internal string GetDefaultTableStyle()
 		{
 			return this.defaultTableStyle;
 		}
 
-		internal void method_1(string name)
+		internal void SetDefaultTableStyle(string name)
 		{
 			this.defaultTableStyle = name;
 		}
 
-		internal string method_2()
+		internal string GetDefaultPivotStyle()
 		{
 			return this.defaultPivotStyle;
 		}
 
-		internal void method_3(string name)
+		internal void SetDefaultPivotStyle(string name)
 		{
 			this.defaultPivotStyle = name;
 		}

@@ -23,7 +23,7 @@ namespace zw {
 			return transform;
 		}
 
-		public virtual void vmethod_1(Matrix value) {
+		public virtual void SetTransform(Matrix value) {
 			transform = value;
 		}
 
@@ -31,7 +31,7 @@ namespace zw {
 			return clip;
 		}
 
-		public virtual void vmethod_2(BoundedShape value) {
+		public virtual void SetClip(BoundedShape value) {
 			clip = value;
 		}
 
@@ -45,19 +45,19 @@ namespace zw {
 		/// <summary>
 		/// The area the group covers, used to skip groups off the page; null when unbounded.
 		/// </summary>
-		public RectRegion method_3() {
+		public RectRegion GetRegion() {
 			return region;
 		}
 
-		public void method_4(RectRegion value) {
+		public void SetRegion(RectRegion value) {
 			region = value;
 		}
 
-		public LabeledRect pof() {
+		public LabeledRect GetLink() {
 			return link;
 		}
 
-		public void method_2(LabeledRect value) {
+		public void SetLink(LabeledRect value) {
 			link = value;
 		}
 

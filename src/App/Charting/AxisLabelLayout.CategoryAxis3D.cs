@@ -368,7 +368,7 @@ namespace App.Charting
 				// An axis right of method_2() puts labels on its right, left-aligned; otherwise
 				// they go on its left, right-aligned. Either way they stand off by method_18(),
 				// the major tick length, so labels clear the ticks.
-				if (anchor.X > area.GetPlotLayout().method_2())
+				if (anchor.X > area.GetPlotLayout().GetRight())
 				{
 					horizontalAlignment = TextAlignment.Left;
 					labelX = anchor.X;
@@ -426,7 +426,7 @@ namespace App.Charting
 						// Values on a linear axis are scaled by 10 to the integer value of
 						// method_11().vmethod_0(). Example: 3 shows 2.5 as 2500. Logarithmic
 						// values are left as converted back by zcx.
-						displayValue = (axis.IsLogarithmic ? displayValue : (displayValue * Math.Pow(10.0, (double)(int)axis.GetDisplayUnit().vmethod_0())));
+						displayValue = (axis.IsLogarithmic ? displayValue : (displayValue * Math.Pow(10.0, (double)(int)axis.GetDisplayUnit().GetUnit())));
 						Color fontColor = style.FontColor;
 						if (useLinkedFormat)
 						{
@@ -472,7 +472,7 @@ namespace App.Charting
 						break;
 					case TickMarkType.Inside:
 						drawRight = true;
-						if (x > area.GetPlotLayout().method_2())
+						if (x > area.GetPlotLayout().GetRight())
 						{
 							drawRight = false;
 							drawLeft = true;
@@ -480,7 +480,7 @@ namespace App.Charting
 						break;
 					case TickMarkType.Outside:
 						drawLeft = true;
-						if (x > area.GetPlotLayout().method_2())
+						if (x > area.GetPlotLayout().GetRight())
 						{
 							drawLeft = false;
 							drawRight = true;
@@ -517,7 +517,7 @@ namespace App.Charting
 						break;
 					case TickMarkType.Inside:
 						drawRight = true;
-						if (x > area.GetPlotLayout().method_2())
+						if (x > area.GetPlotLayout().GetRight())
 						{
 							drawRight = false;
 							drawLeft = true;
@@ -525,7 +525,7 @@ namespace App.Charting
 						break;
 					case TickMarkType.Outside:
 						drawLeft = true;
-						if (x > area.GetPlotLayout().method_2())
+						if (x > area.GetPlotLayout().GetRight())
 						{
 							drawLeft = false;
 							drawRight = true;

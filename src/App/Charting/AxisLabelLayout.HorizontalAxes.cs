@@ -546,22 +546,22 @@ namespace App.Charting
 			if (axis.ynw == 1) {
 				labelTop = plotArea.Bottom;
 				labelTop += tickSpace;
-				unitsLabel.method_2().yqb.Y = (int)(labelTop + axis.ynq);
+				unitsLabel.GetFrame().yqb.Y = (int)(labelTop + axis.ynq);
 			} else if (axis.ynw == 2) {
 				labelTop = plotArea.Y - axis.ynq;
-				unitsLabel.method_2().yqb.Y = (int)labelTop - unitsLabel.method_2().Height;
+				unitsLabel.GetFrame().yqb.Y = (int)labelTop - unitsLabel.GetFrame().Height;
 			} else if (axis.ynw == 3) {
 				if (isFlipped) {
 					labelTop = axisY - axis.ynq;
-					unitsLabel.method_2().yqb.Y = (int)labelTop - unitsLabel.method_2().Height;
+					unitsLabel.GetFrame().yqb.Y = (int)labelTop - unitsLabel.GetFrame().Height;
 				} else {
 					labelTop = axisY;
 					labelTop += tickSpace;
-					unitsLabel.method_2().yqb.Y = (int)(labelTop + axis.ynq);
+					unitsLabel.GetFrame().yqb.Y = (int)(labelTop + axis.ynq);
 				}
 			}
 			// The units label is right-aligned with the plot.
-			unitsLabel.method_2().yqb.X = plotArea.Right - unitsLabel.method_2().yqb.Width;
+			unitsLabel.GetFrame().yqb.X = plotArea.Right - unitsLabel.GetFrame().yqb.Width;
 			IList values = axis.ynv;
 			axis.method_12();
 			axis.method_13();
@@ -596,7 +596,7 @@ namespace App.Charting
 						Color color = style.FontColor;
 						// Scaled by ten to the power of the units label's vmethod_0, so 2.5 with
 						// an exponent of 3 becomes 2500 before formatting.
-						value = value * Math.Pow(10, (double)axis.GetDisplayUnit().vmethod_0());
+						value = value * Math.Pow(10, (double)axis.GetDisplayUnit().GetUnit());
 						if (useLinked) {
 							text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), value, format, linkedVisible);
 							color = App.Charts.Labels.DataLabelLayout.GetColorForValue(value, format, color);
@@ -629,7 +629,7 @@ namespace App.Charting
 						}
 						string text = "";
 						Color color = style.FontColor;
-						value = value * Math.Pow(10, (double)axis.GetDisplayUnit().vmethod_0());
+						value = value * Math.Pow(10, (double)axis.GetDisplayUnit().GetUnit());
 						if (useLinked) {
 							text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), value, format, linkedVisible);
 							color = App.Charts.Labels.DataLabelLayout.GetColorForValue(value, format, color);

@@ -333,7 +333,7 @@ namespace App.Charting {
                                         // Scatter and bubble values are scaled by a power of ten
                                         // before formatting. For example, 2.5 with exponent 3
                                         // becomes 2500.
-                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.GetDisplayUnit().vmethod_0()), numberFormat, showPositiveSign);
+                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.GetDisplayUnit().GetUnit()), numberFormat, showPositiveSign);
                                     }
                                 }
                                 else
@@ -568,7 +568,7 @@ namespace App.Charting {
                             labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible() : false;
                             if (series.IsXYType())
                             {
-                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.GetDisplayUnit().vmethod_0()), numberFormat, showPositiveSign);
+                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.GetDisplayUnit().GetUnit()), numberFormat, showPositiveSign);
                             }
                             else
                             {
@@ -677,7 +677,7 @@ namespace App.Charting {
                             }
                             else
                             {
-                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.GetDisplayUnit().vmethod_0()), numberFormat, showPositiveSign);
+                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.GetDisplayUnit().GetUnit()), numberFormat, showPositiveSign);
                             }
                         }
                         else
@@ -787,7 +787,7 @@ namespace App.Charting {
                             labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible() : false;
                             if (series.IsXYType())
                             {
-                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.GetDisplayUnit().vmethod_0()), numberFormat, showPositiveSign);
+                                text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.GetDisplayUnit().GetUnit()), numberFormat, showPositiveSign);
                             }
                             else
                             {
@@ -911,7 +911,7 @@ namespace App.Charting {
                                     labelVisible = (i < labels.Count) ? ((cfk.ChartLabel) labels[i]).IsVisible() : false;
                                     if (series.IsXYType())
                                     {
-                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.GetDisplayUnit().vmethod_0()), numberFormat, showPositiveSign);
+                                        text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10.0, (int) axis.GetDisplayUnit().GetUnit()), numberFormat, showPositiveSign);
                                     }
                                     else
                                     {

@@ -193,7 +193,7 @@ namespace App.Charting
 					string data = "";
 					// Scales the stored tick value by a power of ten before formatting. For
 					// example, 2.5 with a power of 3 gives 2500.
-					double axisValue = (double)(prop.ynv[i]) * Math.Pow(10, (int)prop.GetDisplayUnit().vmethod_0());
+					double axisValue = (double)(prop.ynv[i]) * Math.Pow(10, (int)prop.GetDisplayUnit().GetUnit());
 					if (isDoubleToDateConversion)
 					{
 						if(Charting11.AxisScaleHelper.IsTimeScaleType(chartType))
@@ -660,16 +660,16 @@ namespace App.Charting
 				if(isLabelZero == true)
 				{
 					p.GetPrimaryCategoryAxis().TickLabelPosition = boz.TickLabelPosition.None;
-					p.method_11().TickLabelPosition = boz.TickLabelPosition.None;
+					p.GetSeriesAxis().TickLabelPosition = boz.TickLabelPosition.None;
 					p.GetPrimaryCategoryAxis().IsVisible = false;
-					p.method_11().IsVisible = false;
+					p.GetSeriesAxis().IsVisible = false;
 				}
 				else
 				{
 					if(p.GetPrimaryCategoryAxis().TickLabelPosition == boz.TickLabelPosition.NextToAxis)
 					{
 						p.GetPrimaryCategoryAxis().TickLabelPosition = boz.TickLabelPosition.None;
-						p.method_11().TickLabelPosition = boz.TickLabelPosition.None;
+						p.GetSeriesAxis().TickLabelPosition = boz.TickLabelPosition.None;
 					}
 				}
 			}

@@ -317,7 +317,7 @@ namespace App.Charting {
                     // Non-log values are multiplied by 10ⁿ, with n the integer part of
                     // method_11().vmethod_0(). For example, n = 3 turns 2.5 into 2500; log values
                     // pass unchanged.
-                    labelValue = axis.IsLogarithmic ? labelValue : labelValue * Math.Pow(10.0, (double)(int)axis.GetDisplayUnit().vmethod_0());
+                    labelValue = axis.IsLogarithmic ? labelValue : labelValue * Math.Pow(10.0, (double)(int)axis.GetDisplayUnit().GetUnit());
 
                     Color color = labelStyle.FontColor;
                     if (useLinkedFormat) {

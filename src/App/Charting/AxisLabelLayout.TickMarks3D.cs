@@ -687,7 +687,7 @@ namespace App.Charting
                     // Non-logarithmic values are scaled by ten to the truncated
                     // method_11().vmethod_0() power before formatting. For example, an exponent of
                     // 3 shows 2.5 as 2500.
-                    value = axis.IsLogarithmic ? value : value * Math.Pow(10, (int)axis.GetDisplayUnit().vmethod_0());
+                    value = axis.IsLogarithmic ? value : value * Math.Pow(10, (int)axis.GetDisplayUnit().GetUnit());
                     Color c = fd.FontColor;
 
                     // A linked source takes its format from the first data point. Otherwise the

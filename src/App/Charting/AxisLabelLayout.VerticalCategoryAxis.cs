@@ -599,27 +599,27 @@ namespace App.Charting
 				if(axis.ynw == 1)
 				{
 					labelY = bounds.Bottom + offset;
-					textItem.method_2().yqb.Y = (int) (labelY + axis.ynq);
+					textItem.GetFrame().yqb.Y = (int) (labelY + axis.ynq);
 				}
 				else if(axis.ynw == 2)
 				{
 					labelY = bounds.Y - offset - axis.ynq;
-					textItem.method_2().yqb.Y = (int) labelY - textItem.method_2().yqb.Height;
+					textItem.GetFrame().yqb.Y = (int) labelY - textItem.GetFrame().yqb.Height;
 				}
 				else if(axis.ynw == 3)
 				{
 					if(reverseCross)
 					{
 						labelY = axisPosition - offset - axis.ynq;
-						textItem.method_2().yqb.Y = (int) labelY - textItem.method_2().yqb.Height;
+						textItem.GetFrame().yqb.Y = (int) labelY - textItem.GetFrame().yqb.Height;
 					}
 					else
 					{
 						labelY=axisPosition + offset;
-						textItem.method_2().yqb.Y = (int) (labelY + axis.ynq);
+						textItem.GetFrame().yqb.Y = (int) (labelY + axis.ynq);
 					}
 				}
-				textItem.method_2().yqb.X = bounds.Right - textItem.method_2().yqb.Width;
+				textItem.GetFrame().yqb.X = bounds.Right - textItem.GetFrame().yqb.Width;
 
 				ckl.LabelStyle style=axis.GetTickLabelStyle();
 				acj.DataPoint firstPoint=series.GetPoints().GetPoint(0);
@@ -660,7 +660,7 @@ namespace App.Charting
 							System.Drawing.Color color = style.FontColor;
 							// Non-log labels are scaled by ten to the power of
 							// method_11().vmethod_0(); with 3, a value of 25 is shown as 25000.
-							labelValue=axis.IsLogarithmic ? labelValue : labelValue*System.Math.Pow(10, (int) axis.GetDisplayUnit().vmethod_0());
+							labelValue=axis.IsLogarithmic ? labelValue : labelValue*System.Math.Pow(10, (int) axis.GetDisplayUnit().GetUnit());
 							if(linked)
 							{
 								text=App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(),labelValue ,format ,visible);
@@ -695,7 +695,7 @@ namespace App.Charting
 						{
 							string text="";
 							System.Drawing.Color color = style.FontColor;
-							labelValue=axis.IsLogarithmic ? labelValue : labelValue*System.Math.Pow(10, (int) axis.GetDisplayUnit().vmethod_0());
+							labelValue=axis.IsLogarithmic ? labelValue : labelValue*System.Math.Pow(10, (int) axis.GetDisplayUnit().GetUnit());
 							if(linked)
 							{
 								text=App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), labelValue, format, visible);

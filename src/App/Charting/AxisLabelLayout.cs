@@ -469,14 +469,14 @@ namespace App.Charting
                 labelX = bounds.X - axis.ynp;
                 // Labels on the left: the text item is placed to the left of labelX by its own
                 // width. On the right it is placed beyond the label column by ynp.
-                textItem.method_2().yqb.X = (int)labelX - textItem.method_2().yqb.Width;
+                textItem.GetFrame().yqb.X = (int)labelX - textItem.GetFrame().yqb.Width;
             }
             else if (axis.ynw == 2)
             {
                 alignment = alf.TextAlignment.Near;
                 labelX = bounds.Right;
                 labelX += tickGap;
-                textItem.method_2().yqb.X = (int)(labelX + axis.ynp);
+                textItem.GetFrame().yqb.X = (int)(labelX + axis.ynp);
             }
             else if (axis.ynw == 3)
             {
@@ -485,16 +485,16 @@ namespace App.Charting
                     alignment = alf.TextAlignment.Near;
                     labelX = locationX;
                     labelX += tickGap;
-                    textItem.method_2().yqb.X = (int)(labelX + axis.ynp);
+                    textItem.GetFrame().yqb.X = (int)(labelX + axis.ynp);
                 }
                 else
                 {
                     labelX = locationX - axis.ynp;
-                    textItem.method_2().yqb.X = (int)labelX - textItem.method_2().yqb.Width;
+                    textItem.GetFrame().yqb.X = (int)labelX - textItem.GetFrame().yqb.Width;
                 }
             }
 
-            textItem.method_2().yqb.Y = bounds.Y;
+            textItem.GetFrame().yqb.Y = bounds.Y;
             ArrayList tickValues = axis.ynv;
             double maxValue = axis.method_12();
             double minValue = axis.method_13();
@@ -542,7 +542,7 @@ namespace App.Charting
                         // Non-logarithmic values are scaled by 10 to the integer part of
                         // method_11().vmethod_0(). For example, 3 with 2 becomes 300. Logarithmic
                         // values already went through zcx and are left as they are.
-                        labelValue = axis.IsLogarithmic ? labelValue : labelValue * Math.Pow(10.0, (int)axis.GetDisplayUnit().vmethod_0());
+                        labelValue = axis.IsLogarithmic ? labelValue : labelValue * Math.Pow(10.0, (int)axis.GetDisplayUnit().GetUnit());
                         Color fontColor = labelStyle.FontColor;
                         if (useSourceFormat)
                         {
@@ -593,7 +593,7 @@ namespace App.Charting
                         }
 
                         string text = "";
-                        labelValue = axis.IsLogarithmic ? labelValue : labelValue * Math.Pow(10.0, (int)axis.GetDisplayUnit().vmethod_0());
+                        labelValue = axis.IsLogarithmic ? labelValue : labelValue * Math.Pow(10.0, (int)axis.GetDisplayUnit().GetUnit());
                         Color fontColor = labelStyle.FontColor;
                         if (useSourceFormat)
                         {
@@ -617,8 +617,8 @@ namespace App.Charting
             // Minor ticks come after every label and major tick. The text item is then sized to
             // bounds and drawn last.
             DrawMinorTickMarks(context, axis, needInverted, locationX, bounds.Y, bounds.Bottom);
-            textItem.method_2().SetMaxWidth(bounds.Width);
-            textItem.method_2().SetMaxHeight(bounds.Height);
+            textItem.GetFrame().SetMaxWidth(bounds.Width);
+            textItem.GetFrame().SetMaxHeight(bounds.Height);
             CellTextRenderer.DrawFormattedText(axis.GetChartArea(), textItem);
         }
 

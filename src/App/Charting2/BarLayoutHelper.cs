@@ -1282,7 +1282,7 @@ namespace App.Charting2
 			// before the first bar.
 			float rqgm=ch.GetPlotLayout().GetPlotHeight()/valueSize;
 			float height= ch.GetPlotLayout().GetBarWidth(true,valueSize,ei);
-			float lgazt = ch.GetPlotLayout().yti();
+			float lgazt = ch.GetPlotLayout().GetBarGap();
 			float ra5 = height*ch.GapWidth/100;
 			for (int c = 0; c < valueSize; c++)
 			{
@@ -1343,7 +1343,7 @@ namespace App.Charting2
 			float rqgm=t3.GetPlotHeight()/VALUE_SIZE;
 
 			float height= ch.GetPlotLayout().GetBarWidth(true,VALUE_SIZE,I3);
-			float lgazt = ch.GetPlotLayout().yti();
+			float lgazt = ch.GetPlotLayout().GetBarGap();
 			float ra5 = height*ch.GapWidth/100;
 			ArrayList zgpm = AxisScaleHelper.CollectCategoryIndices(ch.GetSeriesCollection().GetFirstGroup(),ch.vmethod_0());
 			int vg1 = zgpm.Count;
@@ -1412,7 +1412,7 @@ namespace App.Charting2
 			ArrayList al = new ArrayList();
 			float rqgm=ch.GetPlotLayout().GetPlotHeight()/valueSize;
 			float height= ch.GetPlotLayout().GetBarWidth(true,valueSize,1);
-			float lgazt = ch.GetPlotLayout().yti();
+			float lgazt = ch.GetPlotLayout().GetBarGap();
 			float ra5 = height*ch.GapWidth/100;
 			for (int c=0;c < valueSize;c++)
 			{
@@ -1504,7 +1504,7 @@ namespace App.Charting2
 			int VALUE_SIZE = AxisLabelLayout.GetUnitDifference(unitScale,maxValueBase,minValueBase,ch.vmethod_0()) + 1;
 			float rqgm=ch.GetPlotLayout().GetPlotHeight()/VALUE_SIZE;
 			float height= ch.GetPlotLayout().GetBarWidth(true,VALUE_SIZE,1);
-			float lgazt = ch.GetPlotLayout().yti();
+			float lgazt = ch.GetPlotLayout().GetBarGap();
 			float ra5 = height*ch.GapWidth/100;
 			ArrayList zgpm = AxisScaleHelper.CollectCategoryIndices(ch.GetSeriesCollection().GetFirstGroup(),ch.vmethod_0());
 			int vg1 = zgpm.Count;
@@ -1599,7 +1599,7 @@ namespace App.Charting2
 			ArrayList al = new ArrayList();
 			float rqgm=ch.GetPlotLayout().GetPlotHeight()/valueSize;
 			float height= ch.GetPlotLayout().GetBarWidth(true,valueSize,1);
-			float lgazt = ch.GetPlotLayout().yti();
+			float lgazt = ch.GetPlotLayout().GetBarGap();
 			float ra5 = height*ch.GapWidth/100;
 			for (int c=0;c < valueSize;c++)
 			{
@@ -1690,7 +1690,7 @@ namespace App.Charting2
 			int VALUE_SIZE = AxisLabelLayout.GetUnitDifference(unitScale,maxValueBase,minValueBase,ch.vmethod_0()) + 1;
 			float rqgm=ch.GetPlotLayout().GetPlotHeight()/VALUE_SIZE;
 			float height= ch.GetPlotLayout().GetBarWidth(true,VALUE_SIZE,1);
-			float lgazt = ch.GetPlotLayout().yti();
+			float lgazt = ch.GetPlotLayout().GetBarGap();
 			float ra5 = height*ch.GapWidth/100;
 			ArrayList zgpm = AxisScaleHelper.CollectCategoryIndices(ch.GetSeriesCollection().GetFirstGroup(),ch.vmethod_0());
 			int vg1 = zgpm.Count;
@@ -1829,7 +1829,7 @@ namespace App.Charting2
 		{
 			PointF corner;
 			float end = left + length;
-			float uz = ch.GetPlotLayout().method_2();
+			float uz = ch.GetPlotLayout().GetRight();
 			float fws;
 			if (end <= uz)
 			{
@@ -1852,7 +1852,7 @@ namespace App.Charting2
 		private static PointF GetStackedLabelPosition(l.ChartArea ch,float position,float height,float depth,float left,float length)
 		{
 			left += length/2;
-			float uz = ch.GetPlotLayout().method_2();
+			float uz = ch.GetPlotLayout().GetRight();
 			float fws;
 			if (left <= uz)
 			{
@@ -2011,7 +2011,7 @@ namespace App.Charting2
 		{
 			bqn.FillStyle ba = pt.GetFill();
 			PointF[] ps = new PointF[8];
-			float uz = ch.GetPlotLayout().method_2();
+			float uz = ch.GetPlotLayout().GetRight();
 			float myga = value;
 			int im = 3;
 			float rqg = lateral*k;
@@ -2117,7 +2117,7 @@ namespace App.Charting2
 		{
 			bqn.FillStyle ba = pt.GetFill();
 			float lateralKopy = value;
-			float uz = ch.GetPlotLayout().method_2();
+			float uz = ch.GetPlotLayout().GetRight();
 			Hashtable fr = new Hashtable();
 			Hashtable pw = new Hashtable();
 			float br = position-height/2.0f;

@@ -420,7 +420,7 @@ namespace App.Charting5
                             double value = first;
                             while (value > last || cok.MathHelper.Subtract(last, value) < step)
                             {
-                                value = cok.MathHelper.aayy(value, decimals);
+                                value = cok.MathHelper.RoundToDecimals(value, decimals);
                                 labels.Add(value);
                                 value -= step;
                             }
@@ -431,7 +431,7 @@ namespace App.Charting5
                             double value = last;
                             while (value <= first || cok.MathHelper.Subtract(value, first) < step)
                             {
-                                value = cok.MathHelper.aayy(value, decimals);
+                                value = cok.MathHelper.RoundToDecimals(value, decimals);
                                 labels.Add(value);
                                 value += step;
                             }
@@ -445,7 +445,7 @@ namespace App.Charting5
                             // Plus numbers on to zero
                             while (value <= first || cok.MathHelper.Subtract(value, first) < step)
                             {
-                                value = cok.MathHelper.aayy(value, decimals);
+                                value = cok.MathHelper.RoundToDecimals(value, decimals);
                                 labels.Add(value);
                                 value += step;
                             }
@@ -455,7 +455,7 @@ namespace App.Charting5
                             value = -step;
                             while (value > last || cok.MathHelper.Subtract(last, value) < step)
                             {
-                                value = cok.MathHelper.aayy(value, decimals);
+                                value = cok.MathHelper.RoundToDecimals(value, decimals);
                                 labels.Add(value);
                                 value -= step;
                             }
@@ -513,7 +513,7 @@ namespace App.Charting5
                     // from 2 to 100, the ratio is 0.98, so the limit extends.
                     if ((xLow - xPad - (xHigh + xPad)) / (xMin - (xHigh + xPad)) > 0.9523809523809523)
                     {
-                        double newMin = cok.MathHelper.aayy(xMin - xMajor, decimals);
+                        double newMin = cok.MathHelper.RoundToDecimals(xMin - xMajor, decimals);
                         labels.Add(newMin);
                         xMin = newMin;
                         xPad = bubbleSize * (xMax - xMin) / bounds.Width;
@@ -527,7 +527,7 @@ namespace App.Charting5
                     // This is the same test mirrored for the right side.
                     if ((xHigh + xPad - (xLow - xPad)) / (xMax - (xLow - xPad)) > 0.9523809523809523)
                     {
-                        double newMax = cok.MathHelper.aayy(xMax + xMajor, decimals);
+                        double newMax = cok.MathHelper.RoundToDecimals(xMax + xMajor, decimals);
                         labels.Insert(0, newMax);
                         xMax = newMax;
                         xPad = bubbleSize * (xMax - xMin) / bounds.Width;
@@ -557,7 +557,7 @@ namespace App.Charting5
                         double value = first;
                         while (value > last || cok.MathHelper.Subtract(last, value) < step)
                         {
-                            value = cok.MathHelper.aayy(value, decimals);
+                            value = cok.MathHelper.RoundToDecimals(value, decimals);
                             labels.Add(value);
                             value -= step;
                         }
@@ -568,7 +568,7 @@ namespace App.Charting5
                         double value = last;
                         while (value <= first || cok.MathHelper.Subtract(value, first) < step)
                         {
-                            value = cok.MathHelper.aayy(value, decimals);
+                            value = cok.MathHelper.RoundToDecimals(value, decimals);
                             labels.Add(value);
                             value += step;
                         }
@@ -582,7 +582,7 @@ namespace App.Charting5
                         // Plus numbers on to zero
                         while (value <= first || cok.MathHelper.Subtract(value, first) < step)
                         {
-                            value = cok.MathHelper.aayy(value, decimals);
+                            value = cok.MathHelper.RoundToDecimals(value, decimals);
                             labels.Add(value);
                             value += step;
                         }
@@ -592,7 +592,7 @@ namespace App.Charting5
                         value = -step;
                         while (value > last || cok.MathHelper.Subtract(last, value) < step)
                         {
-                            value = cok.MathHelper.aayy(value, decimals);
+                            value = cok.MathHelper.RoundToDecimals(value, decimals);
                             labels.Add(value);
                             value -= step;
                         }

@@ -177,8 +177,8 @@ namespace App.Commands
 
             settings.SetPasswordHash(System.BitConverter.ToUInt16(data, 0));
 
-            settings.vtq(data[2] == 0);
-            settings.vtu(data[6] == 0);
+            settings.SetEditingContentAllowed(data[2] == 0);
+            settings.SetEditingObjectsAllowed(data[6] == 0);
         }
 
         /// <summary>

@@ -227,7 +227,7 @@ namespace App.DataTables
 				if (rows[idx] != null)
 				{
 					string ssValue = rows[idx].ToString();
-					rowStrings[idx] = TextComparer.aece(ssValue, '\n');
+					rowStrings[idx] = TextComparer.Split(ssValue, '\n');
 					if (rowStrings[idx] != null && Num < rowStrings[idx].Length)
 					{
 						Num = rowStrings[idx].Length;

@@ -75,7 +75,7 @@ namespace App.Entries {
                 if ((entry.Kind == kind) && (entry.InputCells.Length == names.Length)) {
                     flag = true;
                     for (int i = 0; i < names.Length; i++) {
-                        if (!names[i].Equals(entry.InputCells[i].miz())) {
+                        if (!names[i].Equals(entry.InputCells[i].GetDisplayName())) {
                             flag = false;
                             break;
                         }

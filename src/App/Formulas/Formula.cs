@@ -95,7 +95,7 @@ namespace App.Formulas
 			book.method_3(this);
 			try
 			{
-				return writer.amsa(-1, -1, this.compiledBytes, 0, 0, true);
+				return writer.FormulaBytesToText(-1, -1, this.compiledBytes, 0, 0, true);
 			}
 			finally
 			{
@@ -157,7 +157,7 @@ namespace App.Formulas
 			{
 				field = (zj.CellData)this.table.Headers[this.fieldIndex];
 			}
-			return field == null ? null : field.mqv;
+			return field == null ? null : field.sharedItems;
 		}
 	}
 }

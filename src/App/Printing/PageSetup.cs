@@ -2162,7 +2162,7 @@ public class PageSetup
     {
         PictureElement picture = new PictureElement(this.GetDrawingObjects());
         MemoryStream memoryStream = new MemoryStream(imageData);
-        picture.SetImageIndex(this.GetDrawingObjects().vhd(picture, memoryStream));
+        picture.SetImageIndex(this.GetDrawingObjects().StorePicture(picture, memoryStream));
         picture.SetObjectRecord(null);
         memoryStream.Close();
         picture.GetLayout().GetProperties().pyh(50048, PropertyType.String, name);

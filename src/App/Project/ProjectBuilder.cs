@@ -544,7 +544,7 @@ namespace App.Project
 			{
 				cmw.SettingsLoader settingsLoader = new cmw.SettingsLoader(registry);
 				XmlTextReader xmlTextReader = OpenXml(archive, text);
-				settingsLoader.akqj(xmlTextReader);
+				settingsLoader.Read(xmlTextReader);
 				xmlTextReader.Close();
 			}
 		}

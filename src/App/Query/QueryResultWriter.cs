@@ -260,11 +260,11 @@ namespace App.Query
                     writer.WriteAttributeString(FeatureFlags.atbh(0xa02ee), entry.GetName());
                     // Only values from 1 to 0xFFFE are written, shifted to 0-based, so 3 is
                     // written as "2". A value of 0, or 0xFFFF and above, leaves the attribute out.
-                    if (((entry.tzs() < 0xffff) && (entry.tzs() > 0)))
+                    if (((entry.GetSheetIndex() < 0xffff) && (entry.GetSheetIndex() > 0)))
                     {
-                        writer.WriteAttributeString(FeatureFlags.atbh(0xa02fa), EnumTextMapper.FormatInt(entry.tzs() - 1));
+                        writer.WriteAttributeString(FeatureFlags.atbh(0xa02fa), EnumTextMapper.FormatInt(entry.GetSheetIndex() - 1));
                     }
-                    string str = entry.tzw(this.siteBuilder.project.Worksheets());
+                    string str = entry.GetFormula(this.siteBuilder.project.Worksheets());
                     // A null or empty result leaves the attribute out.
                     if (((str != null) && !(str == "")))
                     {
@@ -306,11 +306,11 @@ namespace App.Query
                     NameEntry entry = (NameEntry)list[i];
                     writer.WriteStartElement(FeatureFlags.atbh(0xa0410));
                     writer.WriteAttributeString(FeatureFlags.atbh(0xa0422), entry.GetName());
-                    if (entry.method_15())
+                    if (entry.IsOle())
                     {
                         writer.WriteAttributeString(FeatureFlags.atbh(0xa042e), FeatureFlags.atbh(0xa0438));
                     }
-                    if (entry.method_17())
+                    if (entry.IsAdvise())
                     {
                         writer.WriteAttributeString(FeatureFlags.atbh(0xa043e), FeatureFlags.atbh(0xa044e));
                     }
@@ -349,11 +349,11 @@ namespace App.Query
                         NameEntry entry = (NameEntry)list[i];
                         writer.WriteStartElement(FeatureFlags.atbh(0xa0540));
                         writer.WriteAttributeString(FeatureFlags.atbh(0xa0552), entry.GetName());
-                        if (entry.method_17())
+                        if (entry.IsAdvise())
                         {
                             writer.WriteAttributeString(FeatureFlags.atbh(0xa055e), FeatureFlags.atbh(0xa056e));
                         }
-                        if (entry.method_19())
+                        if (entry.IsPicture())
                         {
                             writer.WriteAttributeString(FeatureFlags.atbh(0xa0574), FeatureFlags.atbh(0xa058a));
                         }

@@ -299,10 +299,10 @@ namespace App.Resources
 				}
 
 				column = new tp.ColumnDescriptor( document, workingSheet, text ) ;
-				column.miu = range ;
-				column.miv = range ;
+				column.resolvedRange = range ;
+				column.valueRange = range ;
 				selLinks.Add( column ) ;
-				column.mit.Rename( store ) ;
+				column.sheet.Rename( store ) ;
 
 				document.CellCount = document.Columns = range.Height ;
 				document.RowCount = range.Width - 1 ;
@@ -355,8 +355,8 @@ namespace App.Resources
 				}
 
 				tp.ColumnDescriptor rs = new tp.ColumnDescriptor( document, workingSheet, table ) ;
-				rs.miu = location ;
-				rs.miv = location ;
+				rs.resolvedRange = location ;
+				rs.valueRange = location ;
 				selLinks.Add( rs ) ;
 
 				document.CellCount = document.Columns = location.Height ;
@@ -458,19 +458,19 @@ namespace App.Resources
 			
 			document.Headers.Add( simp ) ;
 			int offSet = 20 ; 
-			simp.mqt = RecordSerializer.ReadPrefixedString( incomingBuff, ref offSet ) ;
+			simp.fieldName = RecordSerializer.ReadPrefixedString( incomingBuff, ref offSet ) ;
 			if ( typedIn )
 			{
-				simp.method_19( true ) ;
+				simp.SetCalculated( true ) ;
 				int LHCase = BitConverter.ToInt32 ( incomingBuff, offSet ) ;
 				if ( LHCase > 0 && LHCase <= incomingBuff.Length - offSet - 4 )
 				{
-						simp.mqx = new byte [LHCase] ;
-						Array.Copy( incomingBuff, offSet + 4, simp.mqx, 0, LHCase ) ;
-						simp.mqy = new System.Collections.ArrayList( ) ;
+						simp.parsedFormula = new byte [LHCase] ;
+						Array.Copy( incomingBuff, offSet + 4, simp.parsedFormula, 0, LHCase ) ;
+						simp.referredFields = new System.Collections.ArrayList( ) ;
 				}
 			}
-			simp.mqv = new System.Collections.ArrayList( ) ;
+			simp.sharedItems = new System.Collections.ArrayList( ) ;
 
 			while( true ) 
 			{
@@ -501,8 +501,8 @@ namespace App.Resources
 			incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ; 
 
 			CellFormat scout = new CellFormat( cus ) ; 
-			cus.mrc = scout ; 
-			cus.method_21( true ) ;
+			cus.fieldGrouping = scout ; 
+			cus.SetRangeGrouped( true ) ;
 
 			scout.Column = BitConverter.ToInt32( incomingBuff, 0 ) ;
 			scout.msg = BitConverter.ToInt32( incomingBuff, 4 ) ;
@@ -721,12 +721,12 @@ namespace App.Resources
 			incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ;
 
 			short simpleSearches = BitConverter.ToInt16 ( incomingBuff, 0  ) ;
-			cus.method_15( (simpleSearches & 4) != 0 );
-			cus.method_13( (simpleSearches & 8) != 0 ) ;
-			cus.method_30( (simpleSearches & 16 ) != 0 ) ;
-			cus.method_7( (simpleSearches & 64) != 0 );
+			cus.SetContainsDate( (simpleSearches & 4) != 0 );
+			cus.SetContainsText( (simpleSearches & 8) != 0 ) ;
+			cus.SetContainsBlank( (simpleSearches & 16 ) != 0 ) ;
+			cus.SetContainsNumber( (simpleSearches & 64) != 0 );
 			cus.SetIntegerOnly( (simpleSearches & 128) != 0 );
-			cus.mrf = (simpleSearches & 512) != 0 ;
+			cus.hasLongText = (simpleSearches & 512) != 0 ;
 			
 			NamedValue userFeed ;
 			int UIValue = 0 ;
@@ -743,28 +743,28 @@ namespace App.Resources
 						userFeed.Value = RecordSerializer.ReadPrefixedString( incomingBuff, ref UIValue );
 						int UIState = BitConverter.ToInt16 ( incomingBuff, 0  ) ;
 						userFeed.IsText = ( UIState & 2 ) != 0 ;
-						cus.mqv.Add( userFeed ) ;
+						cus.sharedItems.Add( userFeed ) ;
 						cus.SetIndexed( true ) ;
 						break ;
 					case 20 :
 						incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ;
 						userFeed = new NamedValue() ;
 						userFeed.Value = null ;
-						cus.mqv.Add( userFeed ) ;
+						cus.sharedItems.Add( userFeed ) ;
 						cus.SetIndexed( true ) ;
 						break ;
 					case 21 :
 						incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ;
 						userFeed = new NamedValue() ;
 						userFeed.Value = BitConverter.ToDouble ( incomingBuff, 0  ) ;
-						cus.mqv.Add( userFeed ) ;
+						cus.sharedItems.Add( userFeed ) ;
 						cus.SetIndexed( true ) ;
 						break ;
 					case 22 :
 						incomingBuff = loader.ReadLengthPrefixedBytes( eng );
 						userFeed = new NamedValue();
 						userFeed.Value = incomingBuff[0] != 0 ;
-						cus.mqv.Add( userFeed );
+						cus.sharedItems.Add( userFeed );
 						cus.SetIndexed( true );
 						break ;
 					case 23 :
@@ -794,7 +794,7 @@ namespace App.Resources
 								userFeed.Value = Config2.FeatureFlags.atbh( 83982 ) ;
 								break ;
 						}
-						cus.mqv.Add( userFeed ) ;
+						cus.sharedItems.Add( userFeed ) ;
 						cus.SetIndexed( true ) ;
 						break ;
 					case 24 :
@@ -802,14 +802,14 @@ namespace App.Resources
 						userFeed = new NamedValue() ;
 						UIValue = 0 ;
 						userFeed.Value = RecordSerializer.ReadPrefixedString( incomingBuff, ref UIValue ) ;
-						cus.mqv.Add( userFeed ) ;
+						cus.sharedItems.Add( userFeed ) ;
 						cus.SetIndexed( true ) ;
 						break ;
 					case 25 :
 						incomingBuff = loader.ReadLengthPrefixedBytes( eng ) ;
 						userFeed = new NamedValue() ;
 						userFeed.Value = ReadDate ( incomingBuff, 0  ) ;
-						cus.mqv.Add( userFeed ) ;
+						cus.sharedItems.Add( userFeed ) ;
 						cus.SetIndexed( true ) ;
 						break ;
 					case 191 :
@@ -870,7 +870,7 @@ namespace App.Resources
 									UIValue += 8 ;
 									break ;
 							}
-							cus.mqv.Add( userFeed ) ;
+							cus.sharedItems.Add( userFeed ) ;
 						}
 						cus.SetIndexed( true ) ;
 						break ;
@@ -913,10 +913,10 @@ namespace App.Resources
 					action1 = at.Name() + Config2.FeatureFlags.atbh( 83748 ) + excelTable.Address ;
 				
 				cells = new tp.ColumnDescriptor ( document, at, action1 ) ;
-				cells.miu = excelTable ;
-				cells.miv = excelTable ;
+				cells.resolvedRange = excelTable ;
+				cells.valueRange = excelTable ;
 				numArray.Add( cells ) ; 
-				cells.mit.Rename( sheetName ) ;
+				cells.sheet.Rename( sheetName ) ;
 				document.CellCount = document.Columns = excelTable.Height ;
 				document.RowCount = excelTable.Width - 1 ;
 				document.Sheet = workingSheet ;
@@ -959,8 +959,8 @@ namespace App.Resources
 						key = workingSheet.Name() + Config2.FeatureFlags.atbh( 83774 ) + jovial.Address ;
 				}
 				tp.ColumnDescriptor id = new tp.ColumnDescriptor( document, workingSheet, key ) ;
-				id.miu = jovial ;
-				id.miv = jovial ;
+				id.resolvedRange = jovial ;
+				id.valueRange = jovial ;
 				numArray.Add( id ) ;
 				document.CellCount = document.Columns = jovial.Height ;
 				document.RowCount = jovial.Width - 1 ;
@@ -1074,7 +1074,7 @@ namespace App.Resources
 					cqy.ddu ensureString = new cqy.ddu( loader, config, document, crewmembers.Location, 
 						env ) ;
 					string paths = Config2.FeatureFlags.atbh( 84222 ) + System.IO.Path.GetFileName( crewmembers.Location ) ;
-					ensureString.mwn( PackageLoader.ReadEntryBytes( env, paths ) ) ;
+					ensureString.ReadRecords( PackageLoader.ReadEntryBytes( env, paths ) ) ;
 				}
 			}
 		}

@@ -90,8 +90,8 @@ namespace App.Serialization2
 		/// </summary>
 		internal void InitializeFromSourceAndGroup(CellSink source, CellVisitor visitor)
 		{
-			uniqueCount = visitor.typ + visitor.tys.Count;
-			totalCount = visitor.tyu;
+			uniqueCount = visitor.baseStringCount + visitor.addedStrings.Count;
+			totalCount = visitor.stringReferenceCount;
 			names = source.uau;
 			bucketSize = (uint)Math.Max(uniqueCount / 128 + 1, 8);
 			group = visitor;
@@ -162,7 +162,7 @@ namespace App.Serialization2
 			// 8216 is 8224 minus the 8 count bytes, which keeps the first record's payload at 8224
 			// at most.
 			buffer = new byte[8216];
-			int count = group == null ? uniqueCount : group.typ;
+			int count = group == null ? uniqueCount : group.baseStringCount;
 			for (int index = 0; index < count; index++)
 			{
 				ScopedName name = names[index];
@@ -187,12 +187,12 @@ namespace App.Serialization2
 			}
 			if (group != null)
 			{
-				count = group.tys.Count;
+				count = group.addedStrings.Count;
 				for (int extra = 0; extra < count; extra++)
 				{
 					// Numbering continues from group.typ, so buckets run across both lists without
 					// restarting.
-					if (((extra + group.typ) % bucketSize) == 0)
+					if (((extra + group.baseStringCount) % bucketSize) == 0)
 					{
 						IndexEntry extraEntry;
 						extraEntry = new IndexEntry();
@@ -200,7 +200,7 @@ namespace App.Serialization2
 						extraEntry.anot = (ushort)recordOffset;
 						indexEntries.Add(extraEntry);
 					}
-					WriteString((string)group.tys[extra], null, writer);
+					WriteString((string)group.addedStrings[extra], null, writer);
 				}
 			}
 			// Writes whatever is left in the buffer, even when nothing is.

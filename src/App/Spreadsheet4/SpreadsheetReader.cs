@@ -313,8 +313,8 @@ namespace App.Spreadsheet4
 
                                 tp.ColumnDescriptor descriptor = new tp.ColumnDescriptor(table, targetSheet, address);
 
-                                descriptor.miu = range;
-                                descriptor.miv = range;
+                                descriptor.resolvedRange = range;
+                                descriptor.valueRange = range;
 
 
                                 descriptors.Add(descriptor);
@@ -381,8 +381,8 @@ namespace App.Spreadsheet4
 
                                         tp.ColumnDescriptor refDescriptor = new tp.ColumnDescriptor(table, refSheet, refAddress);
 
-                                        refDescriptor.miu = refRange;
-                                        refDescriptor.miv = refRange;
+                                        refDescriptor.resolvedRange = refRange;
+                                        refDescriptor.valueRange = refRange;
 
 
                                         descriptors.Add(refDescriptor);
@@ -683,15 +683,15 @@ namespace App.Spreadsheet4
 
                             value.Value = System.BitConverter.ToDouble(recordData, 0);
 
-                            if (cell.method_20())
+                            if (cell.IsRangeGrouped())
                             {
-                                if (cell.mrc != null && cell.mrc.Children != null)
-                                    cell.mrc.Children.Add(value);
+                                if (cell.fieldGrouping != null && cell.fieldGrouping.Children != null)
+                                    cell.fieldGrouping.Children.Add(value);
                             }
                             else
                             {
-                                if (cell.mqv != null)
-                                    cell.mqv.Add(value);
+                                if (cell.sharedItems != null)
+                                    cell.sharedItems.Add(value);
                             }
 
                             break;
@@ -704,15 +704,15 @@ namespace App.Spreadsheet4
 
                             value.Value = recordData[0] != 0;
 
-                            if (cell.method_20())
+                            if (cell.IsRangeGrouped())
                             {
-                                if (cell.mrc != null && cell.mrc.Children != null)
-                                    cell.mrc.Children.Add(value);
+                                if (cell.fieldGrouping != null && cell.fieldGrouping.Children != null)
+                                    cell.fieldGrouping.Children.Add(value);
                             }
                             else
                             {
-                                if (cell.mqv != null)
-                                    cell.mqv.Add(value);
+                                if (cell.sharedItems != null)
+                                    cell.sharedItems.Add(value);
                             }
 
                             break;
@@ -764,15 +764,15 @@ namespace App.Spreadsheet4
                                     }
                             }
 
-                            if (cell.method_20())
+                            if (cell.IsRangeGrouped())
                             {
-                                if (cell.mrc != null && cell.mrc.Children != null)
-                                    cell.mrc.Children.Add(errorValue);
+                                if (cell.fieldGrouping != null && cell.fieldGrouping.Children != null)
+                                    cell.fieldGrouping.Children.Add(errorValue);
                             }
                             else
                             {
-                                if (cell.mqv != null)
-                                    cell.mqv.Add(errorValue);
+                                if (cell.sharedItems != null)
+                                    cell.sharedItems.Add(errorValue);
                             }
 
                             break;
@@ -785,15 +785,15 @@ namespace App.Spreadsheet4
 
                             numberValue.Value = System.BitConverter.ToInt16(recordData, 0);
 
-                            if (cell.method_20())
+                            if (cell.IsRangeGrouped())
                             {
-                                if (cell.mrc != null && cell.mrc.Children != null)
-                                    cell.mrc.Children.Add(numberValue);
+                                if (cell.fieldGrouping != null && cell.fieldGrouping.Children != null)
+                                    cell.fieldGrouping.Children.Add(numberValue);
                             }
                             else
                             {
-                                if (cell.mqv != null)
-                                    cell.mqv.Add(numberValue);
+                                if (cell.sharedItems != null)
+                                    cell.sharedItems.Add(numberValue);
                             }
 
                             break;
@@ -822,20 +822,20 @@ namespace App.Spreadsheet4
 
                             value.Value = (string)text;
 
-                            if (cell.method_20())
+                            if (cell.IsRangeGrouped())
                             {
-                                if (cell.mrc != null && cell.mrc.Children != null)
-                                    cell.mrc.Children.Add(value);
+                                if (cell.fieldGrouping != null && cell.fieldGrouping.Children != null)
+                                    cell.fieldGrouping.Children.Add(value);
                             }
                             else
                             {
-                                if (cell.mqv != null)
-                                    cell.mqv.Add(value);
+                                if (cell.sharedItems != null)
+                                    cell.sharedItems.Add(value);
                             }
 
-                            if (!(cell.method_20()))
+                            if (!(cell.IsRangeGrouped()))
                             {
-                                cell.method_13(true);
+                                cell.SetContainsText(true);
                             }
 
                             break;
@@ -848,15 +848,15 @@ namespace App.Spreadsheet4
 
                             value.Value = this.ReadDate(recordData, 0);
 
-                            if (cell.method_20())
+                            if (cell.IsRangeGrouped())
                             {
-                                if (cell.mrc != null && cell.mrc.Children != null)
-                                    cell.mrc.Children.Add(value);
+                                if (cell.fieldGrouping != null && cell.fieldGrouping.Children != null)
+                                    cell.fieldGrouping.Children.Add(value);
                             }
                             else
                             {
-                                if (cell.mqv != null)
-                                    cell.mqv.Add(value);
+                                if (cell.sharedItems != null)
+                                    cell.sharedItems.Add(value);
                             }
 
                             break;
@@ -869,15 +869,15 @@ namespace App.Spreadsheet4
 
                             value.Value = null;
 
-                            if (cell.method_20())
+                            if (cell.IsRangeGrouped())
                             {
-                                if (cell.mrc != null && cell.mrc.Children != null)
-                                    cell.mrc.Children.Add(value);
+                                if (cell.fieldGrouping != null && cell.fieldGrouping.Children != null)
+                                    cell.fieldGrouping.Children.Add(value);
                             }
                             else
                             {
-                                if (cell.mqv != null)
-                                    cell.mqv.Add(value);
+                                if (cell.sharedItems != null)
+                                    cell.sharedItems.Add(value);
                             }
 
                             break;
@@ -893,37 +893,37 @@ namespace App.Spreadsheet4
 
                             table.Headers.Add(cell);
 
-                            cell.mqu = System.BitConverter.ToUInt16(recordData, 0);
-                            cell.mra = System.BitConverter.ToUInt16(recordData, 2);
+                            cell.fieldFlags = System.BitConverter.ToUInt16(recordData, 0);
+                            cell.parentField = System.BitConverter.ToUInt16(recordData, 2);
 
-                            cell.mrl(System.BitConverter.ToUInt16(recordData, 4));
+                            cell.SetBaseField(System.BitConverter.ToUInt16(recordData, 4));
 
-                            cell.mrd = System.BitConverter.ToUInt16(recordData, 12);
+                            cell.announcedItemCount = System.BitConverter.ToUInt16(recordData, 12);
 
                             if (recordData[16] == 0)
-                                cell.mqt = System.Text.Encoding.ASCII.GetString(recordData, 17, recordData.Length - 17);
+                                cell.fieldName = System.Text.Encoding.ASCII.GetString(recordData, 17, recordData.Length - 17);
                             else
-                                cell.mqt = System.Text.Encoding.Unicode.GetString(recordData, 17, recordData.Length - 17);
+                                cell.fieldName = System.Text.Encoding.Unicode.GetString(recordData, 17, recordData.Length - 17);
 
                             if (cell.IsKey())
                             {
-                                cell.mqv = new ArrayList();
+                                cell.sharedItems = new ArrayList();
 
-                                cell.method_13(false);
+                                cell.SetContainsText(false);
 
-                                if (cell.method_20())
+                                if (cell.IsRangeGrouped())
                                 {
                                     App.Cells.CellFormat format = new App.Cells.CellFormat(cell);
 
-                                    cell.mrc = format;
+                                    cell.fieldGrouping = format;
 
                                     format.Children = new ArrayList();
 
-                                    cell.mrc.msg = cell.mrb;
+                                    cell.fieldGrouping.msg = cell.mrb;
 
-                                    if (cell.method_17())
+                                    if (cell.HasParentField())
                                     {
-                                        cell.mrc.Column = cell.mra;
+                                        cell.fieldGrouping.Column = cell.parentField;
                                     }
                                 }
                             }
@@ -940,16 +940,16 @@ namespace App.Spreadsheet4
                         }
                     case 216:
                         {
-                            if (cell.mrc != null)
+                            if (cell.fieldGrouping != null)
                             {
                                 ReadRecord();
 
-                                cell.mrc.Visible = (recordData[0] & 1) != 0;
-                                cell.mrc.Enabled = (recordData[0] & 2) != 0;
+                                cell.fieldGrouping.Visible = (recordData[0] & 1) != 0;
+                                cell.fieldGrouping.Enabled = (recordData[0] & 2) != 0;
 
-                                cell.mrc.Kind = (bko.CellKind)((recordData[0] & 31) >> 2);
+                                cell.fieldGrouping.Kind = (bko.CellKind)((recordData[0] & 31) >> 2);
 
-                                System.Array.Copy(recordData, cell.mrc.Data, 2);
+                                System.Array.Copy(recordData, cell.fieldGrouping.Data, 2);
 
                                 ReadFormatRange(cell);
                             }
@@ -966,7 +966,7 @@ namespace App.Spreadsheet4
                         {
                             ReadRecord();
 
-                            cell.mqz = System.BitConverter.ToUInt16(recordData, 0);
+                            cell.sqlType = System.BitConverter.ToUInt16(recordData, 0);
 
                             break;
                         }
@@ -976,11 +976,11 @@ namespace App.Spreadsheet4
 
                             int size = System.BitConverter.ToUInt16(recordData, 0);
 
-                            cell.mqx = new byte[size];
+                            cell.parsedFormula = new byte[size];
 
-                            System.Array.Copy(recordData, 4, cell.mqx, 0, size);
+                            System.Array.Copy(recordData, 4, cell.parsedFormula, 0, size);
 
-                            cell.mqy = new ArrayList();
+                            cell.referredFields = new ArrayList();
 
                             break;
                         }
@@ -990,7 +990,7 @@ namespace App.Spreadsheet4
 
                             Segments2.Segment2 segment = new Segments2.Segment2();
 
-                            cell.mqy.Add(segment);
+                            cell.referredFields.Add(segment);
 
                             segment.aila = System.BitConverter.ToUInt16(recordData, 0);
                             segment.ailb = System.BitConverter.ToUInt16(recordData, 2);
@@ -1027,7 +1027,7 @@ namespace App.Spreadsheet4
                             int scale = System.BitConverter.ToInt16(recordData, 0);
 
                             if (index == 2)
-                                cell.mrc.Scale = scale;
+                                cell.fieldGrouping.Scale = scale;
 
                             index++;
 
@@ -1042,13 +1042,13 @@ namespace App.Spreadsheet4
                             value.Value = this.ReadDate(recordData, 0);
 
                             if (index == 0)
-                                cell.mrc.DateStart = (DateTime)value.Value;
+                                cell.fieldGrouping.DateStart = (DateTime)value.Value;
                             else if (index == 1)
-                                cell.mrc.DateEnd = (DateTime)value.Value;
+                                cell.fieldGrouping.DateEnd = (DateTime)value.Value;
                             else
                             {
-                                if (cell.mqv != null)
-                                    cell.mqv.Add(value);
+                                if (cell.sharedItems != null)
+                                    cell.sharedItems.Add(value);
                             }
 
                             index++;
@@ -1064,15 +1064,15 @@ namespace App.Spreadsheet4
                             value.Value = System.BitConverter.ToDouble(recordData, 0);
 
                             if (index == 0)
-                                cell.mrc.NumberStart = (double)value.Value;
+                                cell.fieldGrouping.NumberStart = (double)value.Value;
                             else if (index == 1)
-                                cell.mrc.NumberEnd = (double)value.Value;
+                                cell.fieldGrouping.NumberEnd = (double)value.Value;
                             else if (index == 2)
-                                cell.mrc.Scale = (double)value.Value;
+                                cell.fieldGrouping.Scale = (double)value.Value;
                             else
                             {
-                                if (cell.mqv != null)
-                                    cell.mqv.Add(value);
+                                if (cell.sharedItems != null)
+                                    cell.sharedItems.Add(value);
                             }
 
                             index++;

@@ -148,15 +148,15 @@ namespace App.Windows
 						{
 							if (cell.GetValues() != null && cell.GetValues().imethod_4() != null)
 							{
-								cell.GetValues().szy();
+								cell.GetValues().RefreshCache();
 							}
 							if (cell.GetCategories() != null && cell.GetCategories().imethod_4() != null)
 							{
-								cell.GetCategories().szy();
+								cell.GetCategories().RefreshCache();
 							}
 							if (cell.GetBubbleSizes() != null && cell.GetBubbleSizes().imethod_4() != null)
 							{
-								cell.GetBubbleSizes().szy();
+								cell.GetBubbleSizes().RefreshCache();
 							}
 						}
 					}

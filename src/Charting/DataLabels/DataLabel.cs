@@ -70,7 +70,7 @@ namespace Charting.DataLabels
 		{
 			// Reads as None unless both checks on the point pass. The stored value is kept and
 			// comes back once they do.
-			if (GetPoint().imethod_0() && GetPoint().vmethod_1()) return _position;
+			if (GetPoint().imethod_0() && GetPoint().IsAutoSized()) return _position;
 			return cie.LabelPosition.None;
 		}
 		[System.Runtime.CompilerServices.SpecialName]
@@ -102,10 +102,10 @@ namespace Charting.DataLabels
 			if (IsCategoryNameShown) return true;
 			if (IsValueShown) return true;
 			SeriesModel.Series2 dt = null;
-			if (_point.method_0() is SeriesModel.Series2)
-				dt = (SeriesModel.Series2)_point.method_0();
-			else if (_point.method_0() is DataPoints2.DataPoint)
-				dt = ((DataPoints2.DataPoint)_point.method_0()).method_1().method_0();
+			if (_point.GetElement() is SeriesModel.Series2)
+				dt = (SeriesModel.Series2)_point.GetElement();
+			else if (_point.GetElement() is DataPoints2.DataPoint)
+				dt = ((DataPoints2.DataPoint)_point.GetElement()).method_1().method_0();
 			if (dt != null && dt.method_33() && IsPercentageShown) return true;
 			if (dt != null && dt.method_35() && IsBubbleSizeShown) return true;
 			return false;
@@ -122,10 +122,10 @@ namespace Charting.DataLabels
 			if (IsCategoryNameShown == true) return false;
 			if (IsValueShown == true) return false;
 			SeriesModel.Series2 dt = null;
-			if (_point.method_0() is SeriesModel.Series2)
-				dt = (SeriesModel.Series2)_point.method_0();
-			else if (_point.method_0() is DataPoints2.DataPoint)
-				dt = ((DataPoints2.DataPoint)_point.method_0()).method_1().method_0();
+			if (_point.GetElement() is SeriesModel.Series2)
+				dt = (SeriesModel.Series2)_point.GetElement();
+			else if (_point.GetElement() is DataPoints2.DataPoint)
+				dt = ((DataPoints2.DataPoint)_point.GetElement()).method_1().method_0();
 			if (dt != null && dt.method_33() && IsPercentageShown) return false;
 			if (dt != null && dt.method_35() && IsBubbleSizeShown) return false;
 			return true;
@@ -135,10 +135,10 @@ namespace Charting.DataLabels
 		{
 			int rc = 0;
 			SeriesModel.Series2 dd = null;
-			if (_point.method_0() is SeriesModel.Series2)
-				dd = (SeriesModel.Series2)_point.method_0();
-			else if (_point.method_0() is DataPoints2.DataPoint)
-				dd = ((DataPoints2.DataPoint)_point.method_0()).method_1().method_0();
+			if (_point.GetElement() is SeriesModel.Series2)
+				dd = (SeriesModel.Series2)_point.GetElement();
+			else if (_point.GetElement() is DataPoints2.DataPoint)
+				dd = ((DataPoints2.DataPoint)_point.GetElement()).method_1().method_0();
 			// Without a resolvable series, or when method_27 holds, a fixed width of 27 is used
 			// instead of measuring.
 			if (dd == null) rc = 27;
@@ -156,7 +156,7 @@ namespace Charting.DataLabels
 			if (GetPoint().Font != null && GetPoint().Font.Size <= 6) factor = 0.6F; else factor = 0.465F;
 			if (GetPoint().Font != null)
 			{
-				rc = cok.MathHelper.Round(GetPoint().method_15() * factor);
+				rc = cok.MathHelper.Round(GetPoint().GetLineHeight() * factor);
 				if (rc < 3) return 3;
 				return rc;
 			}
@@ -169,7 +169,7 @@ namespace Charting.DataLabels
 			// Returns 0 when the point has no font.
 			if (GetPoint().Font != null)
 			{
-				rc = cok.MathHelper.Round(GetPoint().method_15());
+				rc = cok.MathHelper.Round(GetPoint().GetLineHeight());
 				return rc;
 			}
 			return 0;

@@ -34,7 +34,7 @@ namespace Charting.DataTables
 				System.Drawing.Size headerSize = table.GetHeaderSize();
 				int tableHeight = headerSize.Height + table.GetBodyHeight();
 
-				cje.LegendLayout.MeasureSymbolSize(g, table.GetChartArea().method_6());
+				cje.LegendLayout.MeasureSymbolSize(g, table.GetChartArea().GetLegend());
 
 				// Collect all the series
 				System.Collections.ArrayList items = table.GetEntries().GetPlotOrder(true, plotOrderFlag);
@@ -381,7 +381,7 @@ namespace Charting.DataTables
 				// The step comes before drawing, so ticks mark the end of each child's span and
 				// none is drawn at startX.
 				if (!axis.IsPlotOrderReversed) x += spanWidth; else x -= spanWidth;
-				Charting.Lines.LineHelper.DrawLine(g, x, y1, x, y2, axis.GetChartArea().method_4().GetBorder());
+				Charting.Lines.LineHelper.DrawLine(g, x, y1, x, y2, axis.GetChartArea().GetDataTable().GetBorder());
 			}
 		}
 		internal static System.Drawing.Size MeasureDataTable(Graphics2.RenderContext g, aey.ChartElement table, System.Drawing.Rectangle bounds)

@@ -287,16 +287,16 @@ namespace Charting.Labels3
 			int frameY = y - DataLabelRenderer.LabelPadding;
 			int frameWidth = label.IsLegendKeyShown? width + 2*DataLabelRenderer.LabelPadding: width;
 			int frameHeight = height + 2*DataLabelRenderer.LabelPadding;
-			label.GetPoint().aamf = new Rectangle(frameX, frameY, frameWidth, frameHeight);
-			if(label.GetPoint().aamf.Width > 0 && label.GetPoint().aamf.Height > 0)
+			label.GetPoint().drawBounds = new Rectangle(frameX, frameY, frameWidth, frameHeight);
+			if(label.GetPoint().drawBounds.Width > 0 && label.GetPoint().drawBounds.Height > 0)
 			{
-				label.GetPoint().GetFill().aatu(label.GetPoint().aamf);
-				label.GetPoint().GetBorder().Draw(label.GetPoint().aamf);
+				label.GetPoint().GetFill().aatu(label.GetPoint().drawBounds);
+				label.GetPoint().GetBorder().Draw(label.GetPoint().drawBounds);
 			}
 			// Any shift between the stored frame and the one computed here is carried over to the
 			// text origin.
-			int offsetX = label.GetPoint().aamf.X - frameX;
-			int offsetY = label.GetPoint().aamf.Y - frameY;
+			int offsetX = label.GetPoint().drawBounds.X - frameX;
+			int offsetY = label.GetPoint().drawBounds.Y - frameY;
 			x += offsetX;
 			y += offsetY;
 			if(label.IsLegendKeyShown)
@@ -304,7 +304,7 @@ namespace Charting.Labels3
 				// The key is drawn at the unshifted bounds origin. The text is then moved right
 				// and narrowed by the key's width.
 				RectangleF keyBounds = new RectangleF(bounds.X, bounds.Y, legendKeySize.Width, legendKeySize.Height);
-				LegendItemRenderer.abpf(context, keyBounds, series);
+				LegendItemRenderer.DrawSeriesKey(context, keyBounds, series);
 				x += (int) legendKeySize.Width;
 				width -= (int) legendKeySize.Width;
 			}

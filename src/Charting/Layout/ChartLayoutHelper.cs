@@ -105,8 +105,8 @@ namespace Charting.Layout
 					// layout, positioning and drawing all test these and do nothing.
 					if (!hasSeriesAxis)
 					{
-						area.method_11().method_10().Text = "";
-						area.method_11().IsVisible = false;
+						area.GetSeriesAxis().method_10().Text = "";
+						area.GetSeriesAxis().IsVisible = false;
 					}
 					int spacing = AxisScaleHelper.DefaultMinorDivisions;
 					// Inset by outerMargin on every side. If outerMargin were 10, a 400×300 area
@@ -117,42 +117,42 @@ namespace Charting.Layout
 					{
 						bounds.Height = 0;
 					}
-					if (area.method_12().HasText())
+					if (area.GetTitle().HasText())
 					{
 						// The title may use at most 80% of the remaining bounds each way; 380×280
 						// allows 304×224. It is centred on the full area width, not on bounds, and
 						// bounds then lose its height plus spacing at the top.
 						SizeF titleMaxSize = new SizeF((float)bounds.Width * 0.8f, (float)bounds.Height * 0.8f);
-						Size titleSize = CellTextRenderer.MeasureCellText(context, area.method_12(), titleMaxSize);
-						area.method_12().GetFrameFill().yqb.X = (area.Width - titleSize.Width) / 2;
-						area.method_12().GetFrameFill().yqb.Y = outerMargin;
-						area.method_12().GetFrameFill().yqb.Size = titleSize;
+						Size titleSize = CellTextRenderer.MeasureCellText(context, area.GetTitle(), titleMaxSize);
+						area.GetTitle().GetFrameFill().yqb.X = (area.Width - titleSize.Width) / 2;
+						area.GetTitle().GetFrameFill().yqb.Y = outerMargin;
+						area.GetTitle().GetFrameFill().yqb.Size = titleSize;
 						bounds.Y += titleSize.Height + spacing;
 						bounds.Height -= titleSize.Height + spacing;
 					}
 					bool perPointLegend = LegendLayout.RequiresPerPointLegend(area);
 					// Stored on the legend so that RenderChart chooses DrawGridLegend or
 					// DrawLegendItems by the same rule that picks the positioning call below.
-					area.method_6().ysb = perPointLegend;
+					area.GetLegend().ysb = perPointLegend;
 					AxisScaleHelper.ApplySeriesColors(area);
 					if (area.IsLegendShown)
 					{
 						if (area.Type != ChartType.Pie3D && area.Type != ChartType.Pie && !perPointLegend)
 						{
 							AxisScaleHelper.RebuildSeriesCollection(area);
-							LegendLayout.PositionLegendInRect(context, area.method_6(), ref bounds);
+							LegendLayout.PositionLegendInRect(context, area.GetLegend(), ref bounds);
 						}
 						else
 						{
 							ChartSeries firstSeries = (ChartSeries)area.GetSeriesCollection().GetSortedSeries()[0];
-							LegendLayout.PositionLegend(context, area.method_6(), firstSeries, ref bounds);
+							LegendLayout.PositionLegend(context, area.GetLegend(), firstSeries, ref bounds);
 						}
 					}
 					PieLabelLayout.AdjustLabelBounds(area, ref bounds);
 					area.GetPlotArea().yqb = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
 					if (!area.GetPlotArea().imethod_3())
 					{
-						area.method_28(area.GetPlotArea().GetManualBounds());
+						area.SetOuterPlot(area.GetPlotArea().GetManualBounds());
 						// The plot rectangle's right and bottom edges are held at 4000 or less.
 						// For example, X 3500 with Width 800 becomes Width 500.
 						if (area.GetPlotArea().Width + area.GetPlotArea().X > 4000)
@@ -187,16 +187,16 @@ namespace Charting.Layout
 							// Grown out by padding at the top-left, with each side scaled by 1 −
 							// 2·padding/area size. With padding 4 in a 400-wide area, a width of
 							// 300 passes 300 × 0.98 = 294 to zcu.
-							area.method_28(new Rectangle(bounds.X - padding, bounds.Y - padding, ChartMath.RoundToInt((float)bounds.Width * (1f - (float)(2 * padding) / (float)area.Width)), ChartMath.RoundToInt((float)bounds.Height * (1f - (float)(2 * padding) / (float)area.Height))));
+							area.SetOuterPlot(new Rectangle(bounds.X - padding, bounds.Y - padding, ChartMath.RoundToInt((float)bounds.Width * (1f - (float)(2 * padding) / (float)area.Width)), ChartMath.RoundToInt((float)bounds.Height * (1f - (float)(2 * padding) / (float)area.Height))));
 						}
 						area.GetPlotArea().yqb = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
 					}
 					else
 					{
 						int padding = AxisScaleHelper.DefaultLabelPadding;
-						area.method_28(new Rectangle(bounds.X - padding, bounds.Y - padding, ChartMath.RoundToInt((float)bounds.Width * (1f - (float)(2 * padding) / (float)area.Width)), ChartMath.RoundToInt((float)bounds.Height * (1f - (float)(2 * padding) / (float)area.Height))));
+						area.SetOuterPlot(new Rectangle(bounds.X - padding, bounds.Y - padding, ChartMath.RoundToInt((float)bounds.Width * (1f - (float)(2 * padding) / (float)area.Width)), ChartMath.RoundToInt((float)bounds.Height * (1f - (float)(2 * padding) / (float)area.Height))));
 					}
-					area.method_24(new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height));
+					area.SetInnerPlot(new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height));
 					area.GetPlotArea().yqb = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
 					double dataMax;
 					double dataMin;
@@ -237,9 +237,9 @@ namespace Charting.Layout
 					{
 						LayoutAxisTitle(context, area.GetPrimaryValueAxis(), outerBounds, ref bounds, isHorizontal);
 					}
-					if (!ChartMath.IsEmptyRectangle(bounds) && hasSeriesAxis && area.method_11().method_10().HasText() && area.method_11().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && hasSeriesAxis && area.GetSeriesAxis().method_10().HasText() && area.GetSeriesAxis().IsVisible)
 					{
-						LayoutSeriesAxisTitle(context, area.method_11(), ref bounds);
+						LayoutSeriesAxisTitle(context, area.GetSeriesAxis(), ref bounds);
 					}
 					bool labelsInside = false;
 					// Rotation 0–360 maps to quadrants 0–8; for example, 100 gives 2. Quadrant 8
@@ -249,12 +249,12 @@ namespace Charting.Layout
 					if (!ChartMath.IsEmptyRectangle(bounds) && area.IsDataTableShown)
 					{
 						AxisScaleHelper.AddSeriesItems(area);
-						Size headerSize = DataTableRenderer.MeasureDataTable(context, area.method_4(), bounds);
-						area.method_4().SetHeaderSize(headerSize);
-						int rowsHeight = DataTableRenderer.MeasureDataTableHeight(context, area.method_4(), bounds);
-						area.method_4().SetBodyHeight(rowsHeight);
+						Size headerSize = DataTableRenderer.MeasureDataTable(context, area.GetDataTable(), bounds);
+						area.GetDataTable().SetHeaderSize(headerSize);
+						int rowsHeight = DataTableRenderer.MeasureDataTableHeight(context, area.GetDataTable(), bounds);
+						area.GetDataTable().SetBodyHeight(rowsHeight);
 						int tableHeight = headerSize.Height + rowsHeight;
-						area.method_4().yrm.Height = tableHeight;
+						area.GetDataTable().yrm.Height = tableHeight;
 						GetWallCorners(area);
 						// When the chart is elevated, non-horizontal and in quadrant 0, 3, 4, 7 or
 						// 8, the table takes its height plus titlePadding and the header width on
@@ -283,18 +283,18 @@ namespace Charting.Layout
 							case 5:
 							case 6:
 								bounds.Height -= tableHeight;
-								area.method_4().yrm.X = bounds.X + headerSize.Width;
-								area.method_4().yrm.Y = bounds.Bottom;
-								area.method_4().yrm.Width = bounds.Width - headerSize.Width;
+								area.GetDataTable().yrm.X = bounds.X + headerSize.Width;
+								area.GetDataTable().yrm.Y = bounds.Bottom;
+								area.GetDataTable().yrm.Width = bounds.Width - headerSize.Width;
 								break;
 							}
 						}
 						else
 						{
 							bounds.Height -= tableHeight;
-							area.method_4().yrm.X = bounds.X + headerSize.Width;
-							area.method_4().yrm.Y = bounds.Bottom;
-							area.method_4().yrm.Width = bounds.Width - headerSize.Width;
+							area.GetDataTable().yrm.X = bounds.X + headerSize.Width;
+							area.GetDataTable().yrm.Y = bounds.Bottom;
+							area.GetDataTable().yrm.Width = bounds.Width - headerSize.Width;
 						}
 						Chart3DRenderer.ArrangeSeries3D(area, bounds, isHorizontal);
 					}
@@ -303,13 +303,13 @@ namespace Charting.Layout
 					// against bounds as the series cut already changed it.
 					Rectangle axesBounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
 					int maxPoints = area.GetSeriesCollection().MaxPointCount();
-					Size seriesLabelSize = AxisLabelLayout.MeasureTickLabels(context, area.method_11(), bounds, seriesList.Count, false, seriesList.SeriesAt(0));
-					int seriesTickLength = area.method_11().GetTickLabelStyle().GetOffsetPixels();
-					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_11().TickLabelPosition != TickLabelPosition.None && area.method_11().IsVisible)
+					Size seriesLabelSize = AxisLabelLayout.MeasureTickLabels(context, area.GetSeriesAxis(), bounds, seriesList.Count, false, seriesList.SeriesAt(0));
+					int seriesTickLength = area.GetSeriesAxis().GetTickLabelStyle().GetOffsetPixels();
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetSeriesAxis().TickLabelPosition != TickLabelPosition.None && area.GetSeriesAxis().IsVisible)
 					{
 						if (hasSeriesAxis)
 						{
-							Rectangle seriesLabelBounds = AxisLabelLayout.CalculateLabelBounds(context, area.method_11(), maxPoints, isHorizontal);
+							Rectangle seriesLabelBounds = AxisLabelLayout.CalculateLabelBounds(context, area.GetSeriesAxis(), maxPoints, isHorizontal);
 							// Only sides where the labels come within spacing of axesBounds are
 							// trimmed. For example, with axesBounds.Right 400, margin 5 and label
 							// right edge 410, the width drops by 15.
@@ -346,7 +346,7 @@ namespace Charting.Layout
 						if (!isHorizontal)
 						{
 							PointF anchor = GetLabelAnchor(area);
-							if (anchor.X < area.GetPlotLayout().method_2())
+							if (anchor.X < area.GetPlotLayout().GetRight())
 							{
 								int leftRoom = (int)(anchor.X - (float)bounds.X);
 								if (!labelsInside)
@@ -373,12 +373,12 @@ namespace Charting.Layout
 							// elevation the same half height is taken from the top.
 							if (area.Elevation >= 0)
 							{
-								if ((float)area.method_23().Bottom - anchor.Y < (float)(valueLabelSize.Height / 2))
+								if ((float)area.GetInnerPlot().Bottom - anchor.Y < (float)(valueLabelSize.Height / 2))
 								{
 									bounds.Height -= valueLabelSize.Height / 2;
 								}
 							}
-							else if (anchor.Y - area.GetPlotLayout().GetPlotHeight() - (float)area.method_23().Y < (float)(valueLabelSize.Height / 2))
+							else if (anchor.Y - area.GetPlotLayout().GetPlotHeight() - (float)area.GetInnerPlot().Y < (float)(valueLabelSize.Height / 2))
 							{
 								bounds.Y += valueLabelSize.Height / 2;
 								bounds.Height -= valueLabelSize.Height / 2;
@@ -462,12 +462,12 @@ namespace Charting.Layout
 					// bounds give up the extra height.
 					if (!ChartMath.IsEmptyRectangle(bounds) && area.IsDataTableShown)
 					{
-						int newRowsHeight = DataTableRenderer.MeasureDataTableHeight(context, area.method_4(), bounds);
-						if (newRowsHeight > area.method_4().GetBodyHeight())
+						int newRowsHeight = DataTableRenderer.MeasureDataTableHeight(context, area.GetDataTable(), bounds);
+						if (newRowsHeight > area.GetDataTable().GetBodyHeight())
 						{
-							int extraHeight = newRowsHeight - area.method_4().GetBodyHeight();
-							area.method_4().SetBodyHeight(newRowsHeight);
-							area.method_4().yrm.Height += extraHeight;
+							int extraHeight = newRowsHeight - area.GetDataTable().GetBodyHeight();
+							area.GetDataTable().SetBodyHeight(newRowsHeight);
+							area.GetDataTable().yrm.Height += extraHeight;
 							GetWallCorners(area);
 							if (area.Elevation > 0 && !isHorizontal)
 							{
@@ -490,14 +490,14 @@ namespace Charting.Layout
 									bounds.Height -= extraHeight;
 									// Moves the table up by the added height so it stays against
 									// the shrunk bottom of bounds.
-									area.method_4().yrm.Y -= extraHeight;
+									area.GetDataTable().yrm.Y -= extraHeight;
 									break;
 								}
 							}
 							else
 							{
 								bounds.Height -= extraHeight;
-								area.method_4().yrm.Y -= extraHeight;
+								area.GetDataTable().yrm.Y -= extraHeight;
 							}
 							Chart3DRenderer.ArrangeSeries3D(area, bounds, isHorizontal);
 						}
@@ -536,12 +536,12 @@ namespace Charting.Layout
 					{
 						PositionAxisTitle(area.GetPrimaryValueAxis(), bounds, isHorizontal, valueLabelSize, categoryLabelSize, categoryTickLength);
 					}
-					if (!ChartMath.IsEmptyRectangle(bounds) && area.method_11().method_10().HasText() && area.method_11().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetSeriesAxis().method_10().HasText() && area.GetSeriesAxis().IsVisible)
 					{
 						// The series tick length counts toward the title's offset only when the
 						// series axis shows tick labels.
 						Size seriesTitleLabelSize = seriesLabelSize;
-						if (area.method_11().TickLabelPosition != TickLabelPosition.None)
+						if (area.GetSeriesAxis().TickLabelPosition != TickLabelPosition.None)
 						{
 							seriesTitleLabelSize.Width += seriesTickLength;
 						}
@@ -554,7 +554,7 @@ namespace Charting.Layout
 						{
 							if (area.Elevation >= 0)
 							{
-								area.method_11().method_10().GetFrameFill().yqb.X = (int)((floorEdge[0].X + floorEdge[1].X) / 2f - (float)(area.method_11().method_10().GetFrameFill().yqb.Width / 2));
+								area.GetSeriesAxis().method_10().GetFrameFill().yqb.X = (int)((floorEdge[0].X + floorEdge[1].X) / 2f - (float)(area.GetSeriesAxis().method_10().GetFrameFill().yqb.Width / 2));
 							}
 						}
 						else
@@ -564,7 +564,7 @@ namespace Charting.Layout
 							case 0:
 							case 4:
 							case 8:
-								area.method_11().method_10().GetFrameFill().yqb.X = (int)((float)Math.Abs(floorEdge[0].X + floorEdge[1].X) / 2f + (float)GetRotatedExtent(area, seriesTitleLabelSize));
+								area.GetSeriesAxis().method_10().GetFrameFill().yqb.X = (int)((float)Math.Abs(floorEdge[0].X + floorEdge[1].X) / 2f + (float)GetRotatedExtent(area, seriesTitleLabelSize));
 								break;
 							case 1:
 							case 2:
@@ -573,10 +573,10 @@ namespace Charting.Layout
 								break;
 							case 3:
 							case 7:
-								area.method_11().method_10().GetFrameFill().yqb.X = (int)((float)Math.Abs(floorEdge[0].X + floorEdge[1].X) / 2f - (float)area.method_11().method_10().GetFrameFill().yqb.Width - (float)GetRotatedExtent(area, seriesTitleLabelSize));
+								area.GetSeriesAxis().method_10().GetFrameFill().yqb.X = (int)((float)Math.Abs(floorEdge[0].X + floorEdge[1].X) / 2f - (float)area.GetSeriesAxis().method_10().GetFrameFill().yqb.Width - (float)GetRotatedExtent(area, seriesTitleLabelSize));
 								break;
 							}
-							area.method_11().method_10().GetFrameFill().yqb.Y = (int)((float)Math.Abs(floorEdge[0].Y + floorEdge[1].Y) / 2f);
+							area.GetSeriesAxis().method_10().GetFrameFill().yqb.Y = (int)((float)Math.Abs(floorEdge[0].Y + floorEdge[1].Y) / 2f);
 						}
 					}
 					// Final table placement for the elevated quadrants 0, 3, 4, 7 and 8. It starts
@@ -598,9 +598,9 @@ namespace Charting.Layout
 							case 8:
 							{
 								int cornerIndex = ((tableCorners[0].X < tableCorners[1].X) ? 0 : 1);
-								area.method_4().yrm.X = (int)tableCorners[cornerIndex].X;
-								area.method_4().yrm.Y = (int)tableCorners[cornerIndex].Y;
-								area.method_4().yrm.Width = (int)Math.Abs(tableCorners[1].X - tableCorners[0].X);
+								area.GetDataTable().yrm.X = (int)tableCorners[cornerIndex].X;
+								area.GetDataTable().yrm.Y = (int)tableCorners[cornerIndex].Y;
+								area.GetDataTable().yrm.Width = (int)Math.Abs(tableCorners[1].X - tableCorners[0].X);
 								break;
 							}
 							case 1:
@@ -763,9 +763,9 @@ namespace Charting.Layout
 						AxisLabelLayout.DrawCategoryAxis(context, area.GetPrimaryCategoryAxis(), maxPoints, plotArea, isHorizontal);
 					}
 				}
-				if (area.method_11().IsVisible)
+				if (area.GetSeriesAxis().IsVisible)
 				{
-					AxisLabelLayout.DrawAxisLabels2(context, area.method_11());
+					AxisLabelLayout.DrawAxisLabels2(context, area.GetSeriesAxis());
 				}
 				if (area.GetDocument().GetFill().IsTransparent() && area.GetPlotArea().GetFill().IsTransparent())
 				{
@@ -779,13 +779,13 @@ namespace Charting.Layout
 				{
 					DrawAxisTitle(area, context, area.GetPrimaryCategoryAxis());
 				}
-				if (area.method_11().method_10().HasText() && area.method_11().IsVisible)
+				if (area.GetSeriesAxis().method_10().HasText() && area.GetSeriesAxis().IsVisible)
 				{
-					DrawAxisTitle(area, context, area.method_11());
+					DrawAxisTitle(area, context, area.GetSeriesAxis());
 				}
-				if (area.method_12().HasText())
+				if (area.GetTitle().HasText())
 				{
-					CellTextRenderer.DrawCellText(area, area.method_12());
+					CellTextRenderer.DrawCellText(area, area.GetTitle());
 				}
 				if (area.IsDataTableShown)
 				{
@@ -793,7 +793,7 @@ namespace Charting.Layout
 					{
 						area.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 					}
-					DataTableRenderer.DrawDataTable(context, area.method_4(), isHorizontal);
+					DataTableRenderer.DrawDataTable(context, area.GetDataTable(), isHorizontal);
 					if (area.GetDocument().GetFill().IsTransparent() && area.GetPlotArea().GetFill().IsTransparent())
 					{
 						area.imethod_0().imethod_57(originalHint);
@@ -801,21 +801,21 @@ namespace Charting.Layout
 				}
 				if (area.IsLegendShown)
 				{
-					if (area.GetDocument().GetFill().IsTransparent() && area.method_6().method_0().GetFill().IsTransparent())
+					if (area.GetDocument().GetFill().IsTransparent() && area.GetLegend().method_0().GetFill().IsTransparent())
 					{
 						area.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 					}
 					// Uses the ysb flag that LayoutChart stored from RequiresPerPointLegend. The
 					// legend is therefore drawn with the same style it was measured with.
-					if (area.Type != ChartType.Pie3D && area.Type != ChartType.Pie && !area.method_6().ysb)
+					if (area.Type != ChartType.Pie3D && area.Type != ChartType.Pie && !area.GetLegend().ysb)
 					{
-						LegendLayout.DrawLegendItems(context, area.method_6(), isHorizontal, firstSeries);
+						LegendLayout.DrawLegendItems(context, area.GetLegend(), isHorizontal, firstSeries);
 					}
 					else
 					{
-						LegendLayout.DrawGridLegend(context, area.method_6(), firstSeries);
+						LegendLayout.DrawGridLegend(context, area.GetLegend(), firstSeries);
 					}
-					if (area.GetDocument().GetFill().IsTransparent() && area.method_6().method_0().GetFill().IsTransparent())
+					if (area.GetDocument().GetFill().IsTransparent() && area.GetLegend().method_0().GetFill().IsTransparent())
 					{
 						area.imethod_0().imethod_57(originalHint);
 					}
@@ -879,7 +879,7 @@ namespace Charting.Layout
 			{
 				return default(PointF[]);
 			}
-			PointF center = new PointF(area.GetPlotLayout().method_2(), area.GetPlotLayout().GetBottom());
+			PointF center = new PointF(area.GetPlotLayout().GetRight(), area.GetPlotLayout().GetBottom());
 			int angle = area.Rotation % 90;
 			if (angle >= 45)
 			{
@@ -1043,7 +1043,7 @@ namespace Charting.Layout
 			{
 				return default(PointF[]);
 			}
-			PointF center = new PointF(area.GetPlotLayout().method_2(), area.GetPlotLayout().GetBottom());
+			PointF center = new PointF(area.GetPlotLayout().GetRight(), area.GetPlotLayout().GetBottom());
 			int angle = area.Rotation % 90;
 			if (angle >= 45)
 			{
@@ -1181,7 +1181,7 @@ namespace Charting.Layout
 			{
 				return default(PointF);
 			}
-			PointF center = new PointF(area.GetPlotLayout().method_2(), area.GetPlotLayout().GetBottom());
+			PointF center = new PointF(area.GetPlotLayout().GetRight(), area.GetPlotLayout().GetBottom());
 			int angle = area.Rotation % 90;
 			if (angle >= 45)
 			{
@@ -1366,7 +1366,7 @@ namespace Charting.Layout
 				titleSize = CellTextRenderer.MeasureCellText(area.imethod_0(), axis.method_10(), maxSize);
 				axis.method_10().GetFrameFill().yqb.Size = titleSize;
 				PointF anchor = GetLabelAnchor(area);
-				if (anchor.X < area.GetPlotLayout().method_2())
+				if (anchor.X < area.GetPlotLayout().GetRight())
 				{
 					int leftRoom = (int)(anchor.X - (float)outerBounds.X);
 					if (leftRoom < titleSize.Width)
@@ -1576,7 +1576,7 @@ namespace Charting.Layout
 				{
 					Size titleSize = axis.method_10().GetFrameFill().yqb.Size;
 					PointF anchor = GetLabelAnchor(area);
-					if (anchor.X < area.GetPlotLayout().method_2())
+					if (anchor.X < area.GetPlotLayout().GetRight())
 					{
 						// With tick labels, the title sits left of them. For example, anchor X 75
 						// with labels 40 and title 30 gives X 5. Vertically it is centred half of
@@ -1632,8 +1632,8 @@ namespace Charting.Layout
 		{
 			if (FeatureFlags.atbg(8360))
 			{
-				Axis seriesAxis = area.method_11();
-				ArrayList labels = area.method_11().ynv;
+				Axis seriesAxis = area.GetSeriesAxis();
+				ArrayList labels = area.GetSeriesAxis().ynv;
 				IList sortedSeries = area.GetSeriesCollection().GetSortedSeries();
 				labels.Clear();
 				for (int i = 0; i < sortedSeries.Count; i++)

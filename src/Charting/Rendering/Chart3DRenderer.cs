@@ -204,30 +204,30 @@ namespace Charting.Rendering
 				// and the height of r.
 				if(expectedWidth < height)
 				{
-					that.GetPlotLayout().ytc((float)(width));
-					that.GetPlotLayout().ytg((float)(expectedWidth));
+					that.GetPlotLayout().SetPlotWidth((float)(width));
+					that.GetPlotLayout().SetPlotHeight((float)(expectedWidth));
 				}
 				else 
 				{
-					that.GetPlotLayout().ytc((float)(expectedHeight));
+					that.GetPlotLayout().SetPlotWidth((float)(expectedHeight));
 
-					that.GetPlotLayout().ytg((float)(height));
+					that.GetPlotLayout().SetPlotHeight((float)(height));
 
 				}
 
 				// In auto-scaling mode the 0.67 reduction is applied only after the fit has been
 				// chosen. In the HeightPercent branch it is folded into heightfactor instead.
-				that.GetPlotLayout().ytg(that.GetPlotLayout().GetPlotHeight()*reduce);
+				that.GetPlotLayout().SetPlotHeight(that.GetPlotLayout().GetPlotHeight()*reduce);
 
 				// Depth is recovered from the chosen size divided by bodywidth. Which dimension is
 				// used depends on normaloffset, mirroring the formulas above.
-				that.GetPlotLayout().yte(!normaloffset? ((float) (that.GetPlotLayout().GetPlotWidth()/bodywidth)):((float)(that.GetPlotLayout().GetPlotHeight()/bodywidth)));
+				that.GetPlotLayout().SetDepth(!normaloffset? ((float) (that.GetPlotLayout().GetPlotWidth()/bodywidth)):((float)(that.GetPlotLayout().GetPlotHeight()/bodywidth)));
 			
 
 				// This centres the box horizontally. The Y value is the box's bottom edge, placed
 				// so the leftover height is split equally above and below.
-				that.GetPlotLayout().ysy(r.X + (r.Width - that.GetPlotLayout().GetPlotWidth())/2);
-				that.GetPlotLayout().yta(r.Y + r.Height - (r.Height - that.GetPlotLayout().GetPlotHeight())/2);
+				that.GetPlotLayout().SetLeft(r.X + (r.Width - that.GetPlotLayout().GetPlotWidth())/2);
+				that.GetPlotLayout().SetBottom(r.Y + r.Height - (r.Height - that.GetPlotLayout().GetPlotHeight())/2);
 				
 			}
 			else
@@ -317,18 +317,18 @@ namespace Charting.Rendering
 
 				if(expectedWidth < height)
 				{
-					that.GetPlotLayout().ytc((float)(width));
-					that.GetPlotLayout().ytg((float)(expectedWidth));
+					that.GetPlotLayout().SetPlotWidth((float)(width));
+					that.GetPlotLayout().SetPlotHeight((float)(expectedWidth));
 				}
 				else 
 				{
-					that.GetPlotLayout().ytc((float)(expectedHeight));
-					that.GetPlotLayout().ytg((float)(height));
+					that.GetPlotLayout().SetPlotWidth((float)(expectedHeight));
+					that.GetPlotLayout().SetPlotHeight((float)(height));
 				}
 	
-				that.GetPlotLayout().yte(!normaloffset? ((float) (that.GetPlotLayout().GetPlotWidth()/bodywidth)):((float)(that.GetPlotLayout().GetPlotHeight()/bodywidth)));
-				that.GetPlotLayout().ysy(r.X + (r.Width - that.GetPlotLayout().GetPlotWidth())/2);
-				that.GetPlotLayout().yta(r.Y + r.Height - (r.Height - that.GetPlotLayout().GetPlotHeight())/2);
+				that.GetPlotLayout().SetDepth(!normaloffset? ((float) (that.GetPlotLayout().GetPlotWidth()/bodywidth)):((float)(that.GetPlotLayout().GetPlotHeight()/bodywidth)));
+				that.GetPlotLayout().SetLeft(r.X + (r.Width - that.GetPlotLayout().GetPlotWidth())/2);
+				that.GetPlotLayout().SetBottom(r.Y + r.Height - (r.Height - that.GetPlotLayout().GetPlotHeight())/2);
 
 			
 			}
@@ -387,7 +387,7 @@ namespace Charting.Rendering
 			// Non-cartesian types draw no box. Nothing is drawn when method_8().yrd() is true.
 			if(IsNonCartesianType(that) || that.GetPlotArea().yrd())
 				return;
-			float w = that.GetPlotLayout().method_2();
+			float w = that.GetPlotLayout().GetRight();
 			float h = that.GetPlotLayout().GetBottom();
 			PointF p = new PointF(w,h);
 
@@ -536,15 +536,15 @@ namespace Charting.Rendering
 				// zero.
 				if(that.Elevation >= 0)
 				{
-					using(Brush   minbrush = FillHelper.CreateBrush(that.method_5().method_1(),
+					using(Brush   minbrush = FillHelper.CreateBrush(that.GetWalls().GetFill(),
 						GetBoundingRectangle(new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]})))
 						g.iay(minbrush,new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]});
 				}
 				
-				using (Brush areabrush = FillHelper.CreateBrush(that.GetPlotLayout().method_1(),GetBoundingRectangle(
+				using (Brush areabrush = FillHelper.CreateBrush(that.GetPlotLayout().GetFill(),GetBoundingRectangle(
 					new PointF[]{vertexes[0],vertexes[1],vertexes[2],vertexes[3]})))
 					g.iay(areabrush,new PointF[]{vertexes[0],vertexes[1],vertexes[2],vertexes[3]});
-				using (Brush other = FillHelper.CreateBrush(that.GetPlotLayout().method_1(),GetBoundingRectangle(
+				using (Brush other = FillHelper.CreateBrush(that.GetPlotLayout().GetFill(),GetBoundingRectangle(
 					new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]})))
 					g.iay(other,new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]});
 
@@ -595,7 +595,7 @@ namespace Charting.Rendering
 				
 
 					// The edges are drawn after the fills and gridlines so they stay on top.
-					using (Pen ibrush = LineHelper.CreateLinePen(that.GetPlotLayout().method_0()))
+					using (Pen ibrush = LineHelper.CreateLinePen(that.GetPlotLayout().GetBorder()))
 					{
 						g.imethod_15(ibrush,vertexes[0],vertexes[1]);
 						g.imethod_15(ibrush,vertexes[1],vertexes[2]);
@@ -611,21 +611,21 @@ namespace Charting.Rendering
 				{
 
 					if(that.Elevation > 0)
-					using (Brush   minbrush = FillHelper.CreateBrush(that.method_5().method_1(),
+					using (Brush   minbrush = FillHelper.CreateBrush(that.GetWalls().GetFill(),
 						GetBoundingRectangle(new PointF[]{vertexes[0],vertexes[1],vertexes[2],vertexes[3]})))
 						g.iay(minbrush,new PointF[]{vertexes[0],vertexes[1],vertexes[2],vertexes[3]});
 				// One pen serves every octant below. The switch picks the two back walls that face
 				// the viewer.
-				using (Pen ibrush = LineHelper.CreateLinePen(that.GetPlotLayout().method_0()))
+				using (Pen ibrush = LineHelper.CreateLinePen(that.GetPlotLayout().GetBorder()))
 					switch(rem1)
 					{
 						case 2:
 						case 3:
 
-							using (Brush brush1 = FillHelper.CreateBrush(that.GetPlotLayout().method_1(),GetBoundingRectangle(new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]})))
+							using (Brush brush1 = FillHelper.CreateBrush(that.GetPlotLayout().GetFill(),GetBoundingRectangle(new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]})))
 								g.iay(brush1,new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]});
 
-							using (Brush brush2 = FillHelper.CreateBrush(that.GetPlotLayout().method_1(),GetBoundingRectangle(new PointF[]{vertexes[0],vertexes[1],vertexes[5],vertexes[4]})))
+							using (Brush brush2 = FillHelper.CreateBrush(that.GetPlotLayout().GetFill(),GetBoundingRectangle(new PointF[]{vertexes[0],vertexes[1],vertexes[5],vertexes[4]})))
 								g.iay(brush2,new PointF[]{vertexes[0],vertexes[1],vertexes[5],vertexes[4]});
 
 							if(!that.GetPrimaryValueAxis().IsPlotOrderReversed)
@@ -668,7 +668,7 @@ namespace Charting.Rendering
 							}
 							DrawGridlines(g , that.GetPrimaryCategoryAxis(),plotarea);
 
-							if(!that.method_11().IsPlotOrderReversed)
+							if(!that.GetSeriesAxis().IsPlotOrderReversed)
 							{
 								plotarea[0] = vertexes[1];
 								plotarea[1] = vertexes[2];
@@ -686,7 +686,7 @@ namespace Charting.Rendering
 								plotarea[4] = vertexes[7];
 								plotarea[5] = vertexes[4];
 							}
-							DrawGridlines(g , that.method_11() , plotarea);
+							DrawGridlines(g , that.GetSeriesAxis() , plotarea);
 							DrawWallOutline(g , that,vertexes,normaloffset);
 
 							g.imethod_15(ibrush,vertexes[0],vertexes[4]);
@@ -701,10 +701,10 @@ namespace Charting.Rendering
 						case 4:
 						case 5:
 					
-							using (Brush brush1 = FillHelper.CreateBrush(that.GetPlotLayout().method_1(),GetBoundingRectangle(new PointF[]{vertexes[0],vertexes[1],vertexes[5],vertexes[4]})))
+							using (Brush brush1 = FillHelper.CreateBrush(that.GetPlotLayout().GetFill(),GetBoundingRectangle(new PointF[]{vertexes[0],vertexes[1],vertexes[5],vertexes[4]})))
 								g.iay(brush1,new PointF[]{vertexes[0],vertexes[1],vertexes[5],vertexes[4]});
 						
-							using (Brush brush2 = FillHelper.CreateBrush(that.GetPlotLayout().method_1(),GetBoundingRectangle(new PointF[]{vertexes[1],vertexes[2],vertexes[6],vertexes[5]})))
+							using (Brush brush2 = FillHelper.CreateBrush(that.GetPlotLayout().GetFill(),GetBoundingRectangle(new PointF[]{vertexes[1],vertexes[2],vertexes[6],vertexes[5]})))
 								g.iay(brush2,new PointF[]{vertexes[1],vertexes[2],vertexes[6],vertexes[5]});
 
 							if(!that.GetPrimaryValueAxis().IsPlotOrderReversed)
@@ -747,7 +747,7 @@ namespace Charting.Rendering
 							}
 							DrawGridlines(g , that.GetPrimaryCategoryAxis(),plotarea);
 
-							if(!that.method_11().IsPlotOrderReversed)
+							if(!that.GetSeriesAxis().IsPlotOrderReversed)
 							{
 								plotarea[0] = vertexes[3];
 								plotarea[1] = vertexes[0];
@@ -765,7 +765,7 @@ namespace Charting.Rendering
 								plotarea[4] = vertexes[5];
 								plotarea[5] = vertexes[6];
 							}
-							DrawGridlines(g , that.method_11() , plotarea);
+							DrawGridlines(g , that.GetSeriesAxis() , plotarea);
 							DrawWallOutline(g , that,vertexes,normaloffset);
 
 							g.imethod_15(ibrush,vertexes[0],vertexes[4]);
@@ -780,10 +780,10 @@ namespace Charting.Rendering
 						case 6:
 						case 7:
 
-							using (Brush brush1 = FillHelper.CreateBrush(that.GetPlotLayout().method_1(),GetBoundingRectangle(new PointF[]{vertexes[1],vertexes[2],vertexes[6],vertexes[5]})))
+							using (Brush brush1 = FillHelper.CreateBrush(that.GetPlotLayout().GetFill(),GetBoundingRectangle(new PointF[]{vertexes[1],vertexes[2],vertexes[6],vertexes[5]})))
 								g.iay(brush1,new PointF[]{vertexes[1],vertexes[2],vertexes[6],vertexes[5]});
 
-							using (Brush brush2 = FillHelper.CreateBrush(that.GetPlotLayout().method_1(),GetBoundingRectangle(new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]})))
+							using (Brush brush2 = FillHelper.CreateBrush(that.GetPlotLayout().GetFill(),GetBoundingRectangle(new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]})))
 								g.iay(brush2,new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]});
 
 							if(!that.GetPrimaryValueAxis().IsPlotOrderReversed)
@@ -826,7 +826,7 @@ namespace Charting.Rendering
 							}
 							DrawGridlines(g , that.GetPrimaryCategoryAxis(),plotarea);
 
-							if(!that.method_11().IsPlotOrderReversed)
+							if(!that.GetSeriesAxis().IsPlotOrderReversed)
 							{
 								plotarea[0] = vertexes[3];
 								plotarea[1] = vertexes[0];
@@ -844,7 +844,7 @@ namespace Charting.Rendering
 								plotarea[4] = vertexes[5];
 								plotarea[5] = vertexes[6];
 							}
-							DrawGridlines(g , that.method_11() , plotarea);
+							DrawGridlines(g , that.GetSeriesAxis() , plotarea);
 							DrawWallOutline(g , that,vertexes,normaloffset);
 
 							g.imethod_15(ibrush,vertexes[3],vertexes[7]);
@@ -861,12 +861,12 @@ namespace Charting.Rendering
 						case 8:
 							GraphicsPath path1 = new GraphicsPath();
 							path1.AddPolygon(new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]});
-							using (Brush brush1 = FillHelper.CreateBrush(that.GetPlotLayout().method_1(),GraphicsHelper.GetBounds(path1)))
+							using (Brush brush1 = FillHelper.CreateBrush(that.GetPlotLayout().GetFill(),GraphicsHelper.GetBounds(path1)))
 								g.iay(brush1,new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]});
 
 							GraphicsPath path2 = new GraphicsPath();
 							path2.AddPolygon(new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]});
-							using (Brush brush2 = FillHelper.CreateBrush(that.GetPlotLayout().method_1(),GraphicsHelper.GetBounds(path2)))
+							using (Brush brush2 = FillHelper.CreateBrush(that.GetPlotLayout().GetFill(),GraphicsHelper.GetBounds(path2)))
 								g.iay(brush2,new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]});
 
 							if(!that.GetPrimaryValueAxis().IsPlotOrderReversed)
@@ -910,7 +910,7 @@ namespace Charting.Rendering
 							}
 							DrawGridlines(g , that.GetPrimaryCategoryAxis(),plotarea);
 
-							if(!that.method_11().IsPlotOrderReversed)
+							if(!that.GetSeriesAxis().IsPlotOrderReversed)
 							{
 								plotarea[0] = vertexes[1];
 								plotarea[1] = vertexes[2];
@@ -928,7 +928,7 @@ namespace Charting.Rendering
 								plotarea[4] = vertexes[7];
 								plotarea[5] = vertexes[4];
 							}
-							DrawGridlines(g , that.method_11() , plotarea);
+							DrawGridlines(g , that.GetSeriesAxis() , plotarea);
 							DrawWallOutline(g , that,vertexes,normaloffset);
 
 							g.imethod_15(ibrush,vertexes[0],vertexes[4]);
@@ -965,7 +965,7 @@ namespace Charting.Rendering
 		/// </summary>
 		private static void DrawWallOutline(Graphics2.RenderContext g,l.ChartArea that, PointF[] vertexes, bool flag)
 		{
-			using(Pen pen = LineHelper.CreateLinePen(that.method_5().method_0()))
+			using(Pen pen = LineHelper.CreateLinePen(that.GetWalls().GetBorder()))
 			{
 
 				if(that.Elevation > 0)

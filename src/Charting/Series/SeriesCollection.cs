@@ -41,7 +41,7 @@ namespace Charting.Series
 		{
 			// Returns the first match in insertion order, or null when none matches.
 			foreach (r.Series2 pd in InnerList)
-				if (pd.vmethod_0() == id) return pd;
+				if (pd.GetId() == id) return pd;
 			return null;
 		}
 
@@ -67,13 +67,13 @@ namespace Charting.Series
 			bool useOrder = false;
 			if (barsPri.Count > 0)
 			{
-				SeriesModel.Series2 dc = ((r.Series2)barsPri[0]).method_0();
+				SeriesModel.Series2 dc = ((r.Series2)barsPri[0]).GetSeries();
 				if (dc.method_29() || dc.IsPercentStacked())
 					useOrder = true;
 			}
 			if (barsSec.Count > 0)
 			{
-				SeriesModel.Series2 dc = ((r.Series2)barsSec[0]).method_0();
+				SeriesModel.Series2 dc = ((r.Series2)barsSec[0]).GetSeries();
 				if (dc.method_29() || dc.IsPercentStacked())
 					useOrder = true;
 			}
@@ -145,7 +145,7 @@ namespace Charting.Series
 			rc = new ArrayList();
 			tmp = null;
 			dtLast = null;
-			dtLast = ((r.Series2)views[0]).method_0();
+			dtLast = ((r.Series2)views[0]).GetSeries();
 			tmp = new ArrayList();
 			tmp.Add(views[0]);
 			rc.Add(tmp);
@@ -153,14 +153,14 @@ namespace Charting.Series
 			for (si = 1; si < views.Count; si++)
 			{
 				r.Series2 pd = (r.Series2)views[si];
-				if (pd.method_0().GetChartType() == dtLast.GetChartType())
+				if (pd.GetSeries().GetChartType() == dtLast.GetChartType())
 				{
 					tmp = (ArrayList)rc[rc.Count-1];
 					tmp.Add(views[si]);
 					continue;
 				}
 
-				dtLast = pd.method_0();
+				dtLast = pd.GetSeries();
 				tmp = new ArrayList();
 				tmp.Add(views[si]);
 				rc.Add(tmp);
@@ -183,7 +183,7 @@ namespace Charting.Series
 			for (int j=0; j<Count; j++)
 			{
 				r.Series2 p = GetSeries(j);
-				if (p.abdg() == type && p.method_0().PlotOnSecondAxis == secondaryAxis)
+				if (p.GetKind() == type && p.GetSeries().PlotOnSecondAxis == secondaryAxis)
 					rc.Add(p);
 			}
 			return rc;
@@ -196,9 +196,9 @@ namespace Charting.Series
 			if (List == null) return false;
 			foreach (r.Series2 pd in List)
 			{
-				if (pd.abdg() == brp.SeriesKind.Column)
+				if (pd.GetKind() == brp.SeriesKind.Column)
 					return true;
-				if (pd.abdg() == brp.SeriesKind.Bar && pd.method_0().method_27())
+				if (pd.GetKind() == brp.SeriesKind.Bar && pd.GetSeries().method_27())
 					return true;
 			}
 			return false;

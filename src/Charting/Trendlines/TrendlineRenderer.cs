@@ -924,11 +924,11 @@ namespace Charting.Trendlines
 							System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(trendline.LabelAnchor.X - boxWidth - 8, trendline.LabelAnchor.Y - boxHeight / 2, boxWidth, boxHeight);
 							if (isPolar)
 								bounds = new System.Drawing.RectangleF(trendline.LabelAnchor.X - boxWidth / 2, trendline.LabelAnchor.Y + 10, boxWidth, boxHeight);
-							label.GetPoint().aamg = System.Drawing.Rectangle.Round(bounds);
-							label.GetPoint().aana();
+							label.GetPoint().layoutBounds = System.Drawing.Rectangle.Round(bounds);
+							label.GetPoint().ApplyLayoutBounds();
 							// box border
-							System.Drawing.RectangleF box = new RectangleF(label.GetPoint().aamf.X, label.GetPoint().aamf.Y,
-							   label.GetPoint().aamf.Width, label.GetPoint().aamf.Height);
+							System.Drawing.RectangleF box = new RectangleF(label.GetPoint().drawBounds.X, label.GetPoint().drawBounds.Y,
+							   label.GetPoint().drawBounds.Width, label.GetPoint().drawBounds.Height);
 							trendline.GetLine().GetChartArea().aahw(ref box);
 							// box background with shadow
 							System.Drawing.RectangleF background = box;
@@ -1007,10 +1007,10 @@ namespace Charting.Trendlines
 							if (isPolar)
 								labelBounds = new Rectangle((int)trendline.LabelAnchor.X - labelSize.Width / 2, (int)trendline.LabelAnchor.Y + 10,
 								   labelSize.Width, labelSize.Height);
-							fragmentLabel.GetPoint().aamg = new Rectangle(labelBounds.X, labelBounds.Y, labelBounds.Width, labelBounds.Height);
-							fragmentLabel.GetPoint().aana();
-							System.Drawing.RectangleF textBounds = new RectangleF(fragmentLabel.GetPoint().aamf.X, fragmentLabel.GetPoint().aamf.Y,
-							   fragmentLabel.GetPoint().Width, fragmentLabel.GetPoint().aamf.Height);
+							fragmentLabel.GetPoint().layoutBounds = new Rectangle(labelBounds.X, labelBounds.Y, labelBounds.Width, labelBounds.Height);
+							fragmentLabel.GetPoint().ApplyLayoutBounds();
+							System.Drawing.RectangleF textBounds = new RectangleF(fragmentLabel.GetPoint().drawBounds.X, fragmentLabel.GetPoint().drawBounds.Y,
+							   fragmentLabel.GetPoint().Width, fragmentLabel.GetPoint().drawBounds.Height);
 							DrawTextFragments(context, textBounds, fragmentLabel);
 						} else if (text != "") {
 							Charting.DataLabels.DataLabel textLabel = trendline.GetDataLabel();
@@ -1020,11 +1020,11 @@ namespace Charting.Trendlines
 							System.Drawing.Rectangle labelBounds = new Rectangle((int)trendline.LabelAnchor.X - textSize.Width - 8, (int)trendline.LabelAnchor.Y - textSize.Height / 2, textSize.Width, textSize.Height);
 							if (isPolar)
 								labelBounds = new Rectangle((int)trendline.LabelAnchor.X - textSize.Width / 2, (int)trendline.LabelAnchor.Y + 10, textSize.Width, textSize.Height);
-							textLabel.GetPoint().aamg = new Rectangle(labelBounds.X, labelBounds.Y, labelBounds.Width, labelBounds.Height);
-							textLabel.GetPoint().aana();
+							textLabel.GetPoint().layoutBounds = new Rectangle(labelBounds.X, labelBounds.Y, labelBounds.Width, labelBounds.Height);
+							textLabel.GetPoint().ApplyLayoutBounds();
 							// box border
-							System.Drawing.RectangleF box = new RectangleF(textLabel.GetPoint().aamf.X, textLabel.GetPoint().aamf.Y,
-							   textLabel.GetPoint().aamf.Width, textLabel.GetPoint().aamf.Height);
+							System.Drawing.RectangleF box = new RectangleF(textLabel.GetPoint().drawBounds.X, textLabel.GetPoint().drawBounds.Y,
+							   textLabel.GetPoint().drawBounds.Width, textLabel.GetPoint().drawBounds.Height);
 							trendline.GetLine().GetChartArea().aahw(ref box);
 							// box background with shadow
 							System.Drawing.RectangleF background = box;

@@ -41,7 +41,7 @@ namespace Charts.Export
 		private static void Refresh(wt.ControlEntry reference)
 		{
 			if (reference != null)
-				reference.szy();
+				reference.RefreshCache();
 		}
 	}
 }

@@ -91,9 +91,9 @@ namespace Documents.Layout
                     }
                 }
             }
-            ActSheetProp.aqwe = num2;
-            ActSheetProp.aqvz.SheetData().ColumnWidth(num2 / 72.0);
-            ActSheetProp.aqwf(iCurrentRow);
+            ActSheetProp.defaultColumnWidth = num2;
+            ActSheetProp.Sheet.SheetData().ColumnWidth(num2 / 72.0);
+            ActSheetProp.ResolveColumnStyles(iCurrentRow);
             double num5 = 13.68;
             num = iDefaultRowCount;
             enumerator = htRowStyles.Keys.GetEnumerator();
@@ -111,7 +111,7 @@ namespace Documents.Layout
                     }
                 }
             }
-            ActSheetProp.aqvz.SheetData().hlp = (ushort)(num5 * 20.0 + 0.5);
+            ActSheetProp.Sheet.SheetData().hlp = (ushort)(num5 * 20.0 + 0.5);
         }
 
         private void ApplyPrintArea(string stArea)
@@ -394,7 +394,7 @@ namespace Documents.Layout
             colSpan.aqvp = iCurrentCol + 1;
             colSpan.aqvo = col_span;
             iCurrentCol = iCurrentCol + col_span;
-            ActSheetProp.aqwb.Add(colSpan);
+            ActSheetProp.ColumnRuns.Add(colSpan);
         }
 
         [Flag(true)]
@@ -473,9 +473,9 @@ namespace Documents.Layout
             {
                 this.SheetContent.Skip();
                 string stDefault = ItemPara.Title;
-                for (int i = 0; i < this.ActSheetProp.aqwb.Count; i++)
+                for (int i = 0; i < this.ActSheetProp.ColumnRuns.Count; i++)
                 {
-                    CellSpan column = (CellSpan)this.ActSheetProp.aqwb[i];
+                    CellSpan column = (CellSpan)this.ActSheetProp.ColumnRuns[i];
                     Hashtable hashtable = column.aqvu;
                     if (hashtable[stDefault] != null)
                     {
@@ -559,7 +559,7 @@ namespace Documents.Layout
                         runTemp.aoob = this.iCurrentRow + 1;
                         runTemp.aooc = rowSpan;
                         runTemp.aood = standType;
-                        this.ActSheetProp.aqwc.Add(runTemp);
+                        this.ActSheetProp.RowRuns.Add(runTemp);
                     }
                 }
                 this.iCurrentRow += rowSpan;
@@ -671,11 +671,11 @@ namespace Documents.Layout
                 string text = aglTable;
                 if (aglTable == null)
                 {
-                    CellSpan colSpanTemp = this.ActSheetProp.aqwi(centerNum);
+                    CellSpan colSpanTemp = this.ActSheetProp.FindColumnRun(centerNum);
                     text = ((colSpanTemp == null || colSpanTemp.aqvs == null) ?
                         this.ItemPara.Title : colSpanTemp.aqvs);
                 }
-                CellSpan cellSpan = this.ActSheetProp.aqwj(centerNum, num - i);
+                CellSpan cellSpan = this.ActSheetProp.EnsureColumnRun(centerNum, num - i);
                 Hashtable cellTable = cellSpan.aqvu;
                 if (cellTable[text] != null)
                 {

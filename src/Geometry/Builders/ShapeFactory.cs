@@ -14,7 +14,7 @@ namespace Geometry.Builders
 		{
 			BoundedShape shape = new BoundedShape();
 			BezierFigure path = BezierFigure.FromPoints(points, closed);
-			shape.pqp(path);
+			shape.AddChild(path);
 			return shape;
 		}
 
@@ -25,7 +25,7 @@ namespace Geometry.Builders
 			for (int i = 0; i < length; i++)
 			{
 				BezierFigure path = BezierFigure.FromPoints(pointArrays[i], closed);
-				shape.pqp(path);
+				shape.AddChild(path);
 			}
 			return shape;
 		}
@@ -34,7 +34,7 @@ namespace Geometry.Builders
 		{
 			BoundedShape shape = new BoundedShape();
 			BezierFigure path = BezierFigure.BuildBezier(points);
-			shape.pqp(path);
+			shape.AddChild(path);
 			return shape;
 		}
 
@@ -42,10 +42,10 @@ namespace Geometry.Builders
 		{
 			BoundedShape shape = new BoundedShape();
 			BezierFigure figure = new BezierFigure();
-			shape.pqp(figure);
+			shape.AddChild(figure);
 			ArcShape arc = ShapeFactory.CreateArc(bounds, start, end);
 			figure.SetAnchor(arc.StartPoint());
-			figure.pqp(arc);
+			figure.AddChild(arc);
 			return shape;
 		}
 
@@ -53,10 +53,10 @@ namespace Geometry.Builders
 		{
 			BoundedShape shape = new BoundedShape();
 			BezierFigure figure = new BezierFigure();
-			shape.pqp(figure);
+			shape.AddChild(figure);
 			ArcShape arc = ShapeFactory.CreateArc(bounds, PointF.Empty, PointF.Empty);
 			figure.SetAnchor(arc.StartPoint());
-			figure.pqp(arc);
+			figure.AddChild(arc);
 			return shape;
 		}
 
@@ -64,14 +64,14 @@ namespace Geometry.Builders
 		{
 			BoundedShape shape = new BoundedShape();
 			BezierFigure figure = new BezierFigure();
-			shape.pqp(figure);
+			shape.AddChild(figure);
 			ArcShape arc = ShapeFactory.CreateArc(bounds, start, end);
 			figure.SetAnchor(arc.StartPoint());
-			figure.pqp(arc);
+			figure.AddChild(arc);
 			PointList2 lines = new PointList2();
 			lines.Points().Add(arc.OffsetCenter());
 			lines.Points().Add(figure.GetAnchor());
-			figure.pqp(lines);
+			figure.AddChild(lines);
 			figure.SetClosed(true);
 			return shape;
 		}
@@ -80,13 +80,13 @@ namespace Geometry.Builders
 		{
 			BoundedShape shape = new BoundedShape();
 			BezierFigure figure = new BezierFigure();
-			shape.pqp(figure);
+			shape.AddChild(figure);
 			ArcShape arc = ShapeFactory.CreateArc(bounds, start, end);
 			figure.SetAnchor(arc.StartPoint());
-			figure.pqp(arc);
+			figure.AddChild(arc);
 			PointList2 lines = new PointList2();
 			lines.Points().Add(figure.GetAnchor());
-			figure.pqp(lines);
+			figure.AddChild(lines);
 			return shape;
 		}
 
@@ -94,29 +94,29 @@ namespace Geometry.Builders
 		{
 			BoundedShape shape = new BoundedShape();
 			BezierFigure figure = new BezierFigure();
-			shape.pqp(figure);
+			shape.AddChild(figure);
 			SizeF half = new SizeF(corner.Width / 2f, corner.Height / 2f);
 			figure.SetAnchor(new PointF(bounds.Left + half.Width, bounds.Top));
 			PointList2 topLine = new PointList2();
 			topLine.Points().Add(new PointF(bounds.Right - half.Width, bounds.Top));
-			figure.pqp(topLine);
+			figure.AddChild(topLine);
 			ArcShape topRight = ShapeFactory.CreateArc(new RectangleF(bounds.Right - corner.Width, bounds.Top, corner.Width, corner.Height), new PointF(bounds.Right - half.Width, bounds.Top), new PointF(bounds.Right, bounds.Top + half.Height));
-			figure.pqp(topRight);
+			figure.AddChild(topRight);
 			PointList2 rightLine = new PointList2();
 			rightLine.Points().Add(new PointF(bounds.Right, bounds.Bottom - half.Height));
-			figure.pqp(rightLine);
+			figure.AddChild(rightLine);
 			ArcShape bottomRight = ShapeFactory.CreateArc(new RectangleF(bounds.Right - corner.Width, bounds.Bottom - corner.Height, corner.Width, corner.Height), new PointF(bounds.Right, bounds.Bottom - half.Height), new PointF(bounds.Right - half.Width, bounds.Bottom));
-			figure.pqp(bottomRight);
+			figure.AddChild(bottomRight);
 			PointList2 bottomLine = new PointList2();
 			bottomLine.Points().Add(new PointF(bounds.Left + half.Width, bounds.Bottom));
-			figure.pqp(bottomLine);
+			figure.AddChild(bottomLine);
 			ArcShape bottomLeft = ShapeFactory.CreateArc(new RectangleF(bounds.Left, bounds.Bottom - corner.Height, corner.Width, corner.Height), new PointF(bounds.Left + half.Width, bounds.Bottom), new PointF(bounds.Left, bounds.Bottom - half.Height));
-			figure.pqp(bottomLeft);
+			figure.AddChild(bottomLeft);
 			PointList2 leftLine = new PointList2();
 			leftLine.Points().Add(new PointF(bounds.Left, bounds.Top + half.Height));
-			figure.pqp(leftLine);
+			figure.AddChild(leftLine);
 			ArcShape topLeft = ShapeFactory.CreateArc(new RectangleF(bounds.Left, bounds.Top, corner.Width, corner.Height), new PointF(bounds.Left, bounds.Top + half.Height), new PointF(bounds.Left + half.Width, bounds.Top));
-			figure.pqp(topLeft);
+			figure.AddChild(topLeft);
 			return shape;
 		}
 

@@ -368,7 +368,7 @@ namespace Project.Loading
             // Every header counts as a column unless the flag below takes it back. With 4 headers
             // and one flagged, Columns is 3 while Headers holds all 4.
             m_dtTableSchema.Columns++;
-            cell.method_13(true);
+            cell.SetContainsText(true);
             if (m_dtTableSchema.Headers == null)
                 m_dtTableSchema.Headers = new ArrayList();
             m_dtTableSchema.Headers.Add(cell);
@@ -381,9 +381,9 @@ namespace Project.Loading
                     string attribute = xnx.LocalName;
                     if (attribute == FeatureFlags.atbh(299842))
                     {
-                        cell.mqt = xnx.Value;
-                        if (cell.IsKey() && !cell.method_18())
-                            cell.mqv = new ArrayList();
+                        cell.fieldName = xnx.Value;
+                        if (cell.IsKey() && !cell.IsCalculated())
+                            cell.sharedItems = new ArrayList();
                     }
                     else if (attribute == FeatureFlags.atbh(299874))
                     {
@@ -395,16 +395,16 @@ namespace Project.Loading
                     }
                     else if (attribute == FeatureFlags.atbh(299904))
                     {
-                        cell.method_19(true);
-                        cell.mqw = FeatureFlags.atbh(299922) + xnx.Value;
-                        cell.mqy = new ArrayList();
+                        cell.SetCalculated(true);
+                        cell.formulaText = FeatureFlags.atbh(299922) + xnx.Value;
+                        cell.referredFields = new ArrayList();
                         try
                         {
                             Runtime2.Workbook2 workbook = m_dstSchema.Owner;
                             // The table is set on the workbook before the parse and cleared after
                             // a successful parse.
                             workbook.method_3(m_dtTableSchema);
-                            cell.mqx = workbook.GetFormulaService().EvaluateToBytes(cell.mqw, 0, 0, ArgumentClass.Value, BorderStyle2.Thin, false, false);
+                            cell.parsedFormula = workbook.GetFormulaService().EvaluateToBytes(cell.formulaText, 0, 0, ArgumentClass.Value, BorderStyle2.Thin, false, false);
                             workbook.method_3(null);
                         }
                         catch (Exception)
@@ -441,8 +441,8 @@ namespace Project.Loading
                 CellFormat format = new CellFormat(cell);
                 // The format is attached before reading, so even a self-closing element leaves a
                 // format on the cell.
-                cell.mrc = format;
-                cell.method_21(true);
+                cell.fieldGrouping = format;
+                cell.SetRangeGrouped(true);
                 if (xnx.HasAttributes)
                 {
                     while (xnx.MoveToNextAttribute())
@@ -650,17 +650,17 @@ namespace Project.Loading
                             continue;
                         string attribute = xnx.LocalName;
                         if (attribute == FeatureFlags.atbh(300404))
-                            cell.method_30(xnx.Value == FeatureFlags.atbh(300702));
+                            cell.SetContainsBlank(xnx.Value == FeatureFlags.atbh(300702));
                         else if (attribute == FeatureFlags.atbh(300434))
-                            cell.method_15(xnx.Value == FeatureFlags.atbh(300708));
+                            cell.SetContainsDate(xnx.Value == FeatureFlags.atbh(300708));
                         else if (attribute == FeatureFlags.atbh(300502))
-                            cell.method_7(xnx.Value == FeatureFlags.atbh(300714));
+                            cell.SetContainsNumber(xnx.Value == FeatureFlags.atbh(300714));
                         else if (attribute == FeatureFlags.atbh(300534))
                             cell.SetIntegerOnly(xnx.Value == FeatureFlags.atbh(300720));
                         else if (attribute == FeatureFlags.atbh(300602))
-                            cell.method_13(xnx.Value == FeatureFlags.atbh(300726));
+                            cell.SetContainsText(xnx.Value == FeatureFlags.atbh(300726));
                         else if (attribute == FeatureFlags.atbh(300682))
-                            cell.mrf = xnx.Value == FeatureFlags.atbh(300732);
+                            cell.hasLongText = xnx.Value == FeatureFlags.atbh(300732);
                     }
                     xnx.MoveToElement();
                 }
@@ -690,7 +690,7 @@ namespace Project.Loading
                         name.Value = EnumTextMapper.DecodeName(text);
                         if (xnx.GetAttribute(FeatureFlags.atbh(300750)) == FeatureFlags.atbh(300756))
                             name.IsText = true;
-                        cell.mqv.Add(name);
+                        cell.sharedItems.Add(name);
                         xnx.Skip();
                     }
                     else if (IsElement(xnx, 300762))
@@ -710,7 +710,7 @@ namespace Project.Loading
                             number.Value = EnumTextMapper.ParseDouble(text);
                         if (xnx.GetAttribute(FeatureFlags.atbh(300786)) == FeatureFlags.atbh(300792))
                             number.IsText = true;
-                        cell.mqv.Add(number);
+                        cell.sharedItems.Add(number);
                         xnx.Skip();
                     }
                     else if (IsElement(xnx, 300798))
@@ -719,7 +719,7 @@ namespace Project.Loading
                         date.Value = Convert.ToDateTime(xnx.GetAttribute(FeatureFlags.atbh(300804)));
                         if (xnx.GetAttribute(FeatureFlags.atbh(300810)) == FeatureFlags.atbh(300816))
                             date.IsText = true;
-                        cell.mqv.Add(date);
+                        cell.sharedItems.Add(date);
                         xnx.Skip();
                     }
                     else if (IsElement(xnx, 300822))
@@ -728,7 +728,7 @@ namespace Project.Loading
                         flag.Value = xnx.GetAttribute(FeatureFlags.atbh(300828)) == FeatureFlags.atbh(300834);
                         if (xnx.GetAttribute(FeatureFlags.atbh(300840)) == FeatureFlags.atbh(300846))
                             flag.IsText = true;
-                        cell.mqv.Add(flag);
+                        cell.sharedItems.Add(flag);
                         xnx.Skip();
                     }
                     else if (IsElement(xnx, 300852))
@@ -737,7 +737,7 @@ namespace Project.Loading
                         empty.Value = null;
                         if (xnx.GetAttribute(FeatureFlags.atbh(300858)) == FeatureFlags.atbh(300864))
                             empty.IsText = true;
-                        cell.mqv.Add(empty);
+                        cell.sharedItems.Add(empty);
                         xnx.Skip();
                     }
                     else if (IsElement(xnx, 300870))
@@ -746,7 +746,7 @@ namespace Project.Loading
                         other.Value = xnx.GetAttribute(FeatureFlags.atbh(300876));
                         if (xnx.GetAttribute(FeatureFlags.atbh(300882)) == FeatureFlags.atbh(300888))
                             other.IsText = true;
-                        cell.mqv.Add(other);
+                        cell.sharedItems.Add(other);
                         xnx.Skip();
                     }
                     else
@@ -1030,10 +1030,10 @@ namespace Project.Loading
                 }
                 ColumnDescriptor column = new ColumnDescriptor(m_dtTableSchema, m_efSet, address);
                 Range2 range = m_efSet.SheetData().ParseRange(address);
-                column.miu = range;
-                column.miv = range;
+                column.resolvedRange = range;
+                column.valueRange = range;
                 arrLinkConstraints.Add(column);
-                column.mit.Rename(sheetName);
+                column.sheet.Rename(sheetName);
                 ApplyRange(range);
                 // Results is resized after this input, with at least Tag rows.
                 int rows = Math.Max(m_dtTableSchema.RowCount, m_dtTableSchema.Tag);
@@ -1076,8 +1076,8 @@ namespace Project.Loading
                 return;
             }
             ColumnDescriptor descriptor = new ColumnDescriptor(m_dtTableSchema, m_efSet, name);
-            descriptor.miu = location;
-            descriptor.miv = location;
+            descriptor.resolvedRange = location;
+            descriptor.valueRange = location;
             arrLinkConstraints.Add(descriptor);
             ApplyRange(location);
             // This path sizes Results from RowCount alone; Tag is not applied.
@@ -1144,7 +1144,7 @@ namespace Project.Loading
                             int position = location.LastIndexOf(FeatureFlags.atbh(301608));
                             prefix = location.Substring(0, position + 1) + FeatureFlags.atbh(301614) + location.Substring(position + 1) + FeatureFlags.atbh(301620);
                         }
-                        external.miw = prefix.Replace(FeatureFlags.atbh(301626), FeatureFlags.atbh(301636)) + sheetName;
+                        external.definedName = prefix.Replace(FeatureFlags.atbh(301626), FeatureFlags.atbh(301636)) + sheetName;
                         m_dtTableSchema.Headers = new ArrayList(m_dtTableSchema.Columns);
                         CopyInputCells(columns);
                         MarkExternal();
@@ -1163,11 +1163,11 @@ namespace Project.Loading
                     {
                         ColumnDescriptor column = new ColumnDescriptor(m_dtTableSchema, m_efSet, address);
                         Range2 range = m_efSet.SheetData().ParseRange(address);
-                        column.miu = range;
-                        column.miv = range;
-                        column.miy = alias;
+                        column.resolvedRange = range;
+                        column.valueRange = range;
+                        column.alias = alias;
                         columns.Add(column);
-                        column.mit.Rename(sheetName);
+                        column.sheet.Rename(sheetName);
                         ApplyRange(range);
                     }
                 }
@@ -1262,9 +1262,9 @@ namespace Project.Loading
                     range.SetNameInternal(name);
                     ColumnDescriptor column = new ColumnDescriptor(m_dtTableSchema, m_efSet, name);
                     if (sheetName == null)
-                        column.mix = true;
-                    column.miu = range;
-                    column.miv = range;
+                        column.namedWithoutSheet = true;
+                    column.resolvedRange = range;
+                    column.valueRange = range;
                     columns.Add(column);
                     ApplyRange(range);
                 }

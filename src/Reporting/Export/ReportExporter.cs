@@ -308,14 +308,14 @@ namespace Reporting.Export
 			}
 			if (this.sheet.LinksOrNull() != null)
 			{
-				this.workbook.kdy.AddLinks(this.sheet.LinksOrNull().veh());
+				this.workbook.kdy.AddLinks(this.sheet.LinksOrNull().GetResources());
 			}
 			for (int num = 0; num < this.sheet.Windows().Count; num++)
 			{
 				ChartModel2 model = this.sheet.Windows().GetWindowAt(num);
 				if (model.PeekItems() != null)
 				{
-					this.workbook.kdy.AddLinks(model.PeekItems().veh());
+					this.workbook.kdy.AddLinks(model.PeekItems().GetResources());
 				}
 			}
 			if (this.sheet.tables != null)

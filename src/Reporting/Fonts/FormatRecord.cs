@@ -12,12 +12,12 @@ namespace Reporting.Fonts
 			// 10-byte payload. Bytes 0-1 come from method_2, byte 2 is 1 when vtp is false, and
 			// byte 6 is 1 when vtt is false.
 			this.lhs = new byte[10];
-			Array.Copy(BitConverter.GetBytes(settings.method_2()), 0, this.lhs, 0, 2);
-			if (!settings.vtp())
+			Array.Copy(BitConverter.GetBytes(settings.GetPasswordHash()), 0, this.lhs, 0, 2);
+			if (!settings.AllowEditingContent())
 			{
 				this.lhs[2] = 1;
 			}
-			if (!settings.vtt())
+			if (!settings.AllowEditingObjects())
 			{
 				this.lhs[6] = 1;
 			}

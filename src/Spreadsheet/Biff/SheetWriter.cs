@@ -136,7 +136,7 @@ namespace Spreadsheet.Biff
                 // except for ExportFilter rows.
                 if (_isExternMem && hasReference && !(row is ExportFilter))
                 {
-                    rowStyle = _xfMapping.tpy.tyy(rowStyle);
+                    rowStyle = _xfMapping.tpy.MapStyleIndex(rowStyle);
                 }
                 // Style indices of 4095 or more fall back to 15; cell styles below follow the same
                 // rule.
@@ -254,7 +254,7 @@ namespace Spreadsheet.Biff
                             }
                             else
                             {
-                                xfIndex = _xfMapping.tpy.tyy(xfIndex);
+                                xfIndex = _xfMapping.tpy.MapStyleIndex(xfIndex);
                             }
                         }
                         if (xfIndex >= 4095)
@@ -388,18 +388,18 @@ namespace Spreadsheet.Biff
                                                 if (cell is ExtendedCell)
                                                 {
                                                     extended = (ExtendedCell)cell;
-                                                    stringIndex = _xfMapping.tpy.tzb((string)cell.gzo, extended.isRelative);
+                                                    stringIndex = _xfMapping.tpy.GetStringIndex((string)cell.gzo, extended.isRelative);
                                                 }
                                             }
                                             else
                                             {
-                                                stringIndex = _xfMapping.tpy.tzb((string)cell.gzo, extended.isRelative);
+                                                stringIndex = _xfMapping.tpy.GetStringIndex((string)cell.gzo, extended.isRelative);
                                             }
                                         }
                                     }
-                                    else if (_xfMapping.tpy != null && stringIndex >= _xfMapping.tpy.typ)
+                                    else if (_xfMapping.tpy != null && stringIndex >= _xfMapping.tpy.baseStringCount)
                                     {
-                                        stringIndex = _xfMapping.tpy.tza(((ScopedName)cell.gzo).Name);
+                                        stringIndex = _xfMapping.tpy.GetStringIndex(((ScopedName)cell.gzo).Name);
                                     }
                                     cellWriter.WriteInt32(stringIndex);
                                     break;

@@ -41,11 +41,11 @@ namespace Spreadsheet.Borders {
                             node.ItemIndex = i;
                         node.Records = PendingWires;
                     }
-                    else if (item.Source != null && item.Source.mrc != null) {
+                    else if (item.Source != null && item.Source.fieldGrouping != null) {
                         System.Collections.ArrayList matches = new System.Collections.ArrayList();
-                        int keyIndex = item.Source.mrc.msg;
-                        if (item.Source.mqv != null && item.Source.mqv.Count != 0) {
-                            if (item.Source.mqv != null)
+                        int keyIndex = item.Source.fieldGrouping.msg;
+                        if (item.Source.sharedItems != null && item.Source.sharedItems.Count != 0) {
+                            if (item.Source.sharedItems != null)
                                 matches = SelectDateMatches(i, item, cell);
                         }
                         else
@@ -387,8 +387,8 @@ namespace Spreadsheet.Borders {
 
         internal object EvaluateMeasure(int position)
         {
-            if (aitf.Model.CurrentHeader != null && position < aitf.Model.CurrentHeader.mqy.Count) {
-                Segments2.Segment2 segment = (Segments2.Segment2)aitf.Model.CurrentHeader.mqy[position];
+            if (aitf.Model.CurrentHeader != null && position < aitf.Model.CurrentHeader.referredFields.Count) {
+                Segments2.Segment2 segment = (Segments2.Segment2)aitf.Model.CurrentHeader.referredFields[position];
                 if (segment.ailb >= aitf.Model.Headers.Count)
                     return null;
                 Metadata9.CellData data = (Metadata9.CellData)aitf.Model.Headers[segment.ailb];
@@ -432,7 +432,7 @@ namespace Spreadsheet.Borders {
                 // This painter is registered on the page setup only while the cached formula is
                 // evaluated, then cleared.
                 aitg.GetPageSetup().method_3(this);
-                object cached = LoadCachedValue(item.org.Source.mqx);
+                object cached = LoadCachedValue(item.org.Source.parsedFormula);
                 aitg.GetPageSetup().method_3(null);
                 return cached;
             }
@@ -755,7 +755,7 @@ namespace Collectors {
                     // Indexed fields store, per record, an index into the header's shared item
                     // list rather than the value itself.
                     Metadata9.CellData header = (Metadata9.CellData)table.Headers[fieldIndex];
-                    System.Collections.ArrayList items = header.mqv;
+                    System.Collections.ArrayList items = header.sharedItems;
                     if (items != null && items.Count != 0) {
                         for (int i = 0; i < rows.Count; i++) {
                             Records.RecordRow row = (Records.RecordRow)rows[i];

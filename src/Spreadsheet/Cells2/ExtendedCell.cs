@@ -34,7 +34,7 @@ namespace Spreadsheet.Cells2
                 this.styleIndex = -1;
                 return;
             }
-            this.styleIndex = cap.tyx(style);
+            this.styleIndex = cap.GetStyleIndex(style);
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace Spreadsheet.Cells2
         /// </summary>
         public override CellStyle CreateStyle()
         {
-            CellStyle style = new CellStyle(this.cap.tyi);
+            CellStyle style = new CellStyle(this.cap.workbook);
             int index = this.styleIndex;
             if (index < 0)
             {
@@ -54,10 +54,10 @@ namespace Spreadsheet.Cells2
                 }
                 else
                 {
-                    index = this.cap.tyk.qul(GetColumn());
+                    index = this.cap.columnStyles.qul(GetColumn());
                 }
             }
-            style.CopyFrom(cap.tyw(index));
+            style.CopyFrom(cap.GetStyle(index));
             return style;
         }
 

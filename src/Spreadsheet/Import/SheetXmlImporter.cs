@@ -409,39 +409,39 @@ namespace Spreadsheet.Import
 				{
 					// Controls are created with zero geometry; parsePlacement sets their position
 					// later from the client data anchor.
-					result = items.veo(0, 0, 0, 0, 0, 0);
+					result = items.AddButton(0, 0, 0, 0, 0, 0);
 				}
 				else if (FeatureFlags.atbh(412188).Equals(kind))
 				{
-					result = items.vex(0, 0, 0, 0, 0, 0);
+					result = items.AddCheckBox(0, 0, 0, 0, 0, 0);
 				}
 				else if (FeatureFlags.atbh(412202).Equals(kind))
 				{
-					result = items.vew(0, 0, 0, 0, 0, 0);
+					result = items.AddComboBox(0, 0, 0, 0, 0, 0);
 				}
 				else if (FeatureFlags.atbh(412218).Equals(kind))
 				{
-					result = items.veu(0, 0, 0, 0, 0, 0);
+					result = items.AddGroupBox(0, 0, 0, 0, 0, 0);
 				}
 				else if (FeatureFlags.atbh(412230).Equals(kind))
 				{
-					result = items.veq(0, 0, 0, 0, 0, 0);
+					result = items.AddLabel(0, 0, 0, 0, 0, 0);
 				}
 				else if (FeatureFlags.atbh(412242).Equals(kind))
 				{
-					result = items.vet(0, 0, 0, 0, 0, 0);
+					result = items.AddListBox(0, 0, 0, 0, 0, 0);
 				}
 				else if (FeatureFlags.atbh(412254).Equals(kind))
 				{
-					result = items.ves(0, 0, 0, 0, 0, 0);
+					result = items.AddOptionButton(0, 0, 0, 0, 0, 0);
 				}
 				else if (FeatureFlags.atbh(412268).Equals(kind))
 				{
-					result = items.vev(0, 0, 0, 0, 0, 0);
+					result = items.AddScrollBar(0, 0, 0, 0, 0, 0);
 				}
 				else if (FeatureFlags.atbh(412280).Equals(kind))
 				{
-					result = items.ver(0, 0, 0, 0, 0, 0);
+					result = items.AddSpinner(0, 0, 0, 0, 0, 0);
 				}
 			}
 			if (result != null)

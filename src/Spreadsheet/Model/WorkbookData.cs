@@ -45,7 +45,7 @@ namespace Spreadsheet.Model {
             fi.NamedRange range = (fi.NamedRange)this.Entries[key];
             if (range == null)
                 return null;
-            return range.qxp(this.Entries);
+            return range.GetFullCode(this.Entries);
         }
         #endregion // Methods
 

@@ -217,8 +217,8 @@ namespace Spreadsheet.Packaging {
 				for (int index = 0; index < packageEntries.Count; index++) {
 					ExportHeader entry = (ExportHeader) packageEntries[index];
 					writer.WriteStartElement(FeatureFlags.atbh(176300));
-					writer.WriteAttributeString(FeatureFlags.atbh(176342), FeatureFlags.atbh(176362), null, entry.method_0());
-					writer.WriteAttributeString(FeatureFlags.atbh(176386), FeatureFlags.atbh(176406), null, entry.method_1());
+					writer.WriteAttributeString(FeatureFlags.atbh(176342), FeatureFlags.atbh(176362), null, entry.GetContentType());
+					writer.WriteAttributeString(FeatureFlags.atbh(176386), FeatureFlags.atbh(176406), null, entry.GetPath());
 					writer.WriteEndElement();
 				}
 				writer.WriteEndElement();

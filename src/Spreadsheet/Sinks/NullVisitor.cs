@@ -4,7 +4,7 @@ namespace Spreadsheet.Sinks {
     /// </summary>
     internal class NullVisitor : uj.CellVisitor {
         private Tables5.PackageOptions packageOptions;
-        internal override void vmethod_0(Formatting3.CellStyle style, int index) {
+        internal override void OnStyleAdded(Formatting3.CellStyle style, int index) {
         }
     }
 }

@@ -8,7 +8,7 @@ namespace Spreadsheet.Visitors {
         internal VisitForwarder(Web.Build.SiteBuilder siteBuilder, mn.ConfigSection section) : base(section) {
             this.siteBuilder = siteBuilder;
         }
-        internal override void vmethod_0(Formatting3.CellStyle style, int index) {
+        internal override void OnStyleAdded(Formatting3.CellStyle style, int index) {
             siteBuilder.host.AddCell(style, index);
         }
     }

@@ -1292,7 +1292,7 @@ namespace Drawing.Pictures
 
         public int AddFromStream(int firstRow, int firstColumn, int lastRow, int lastColumn, Stream stream)
         {
-            this.owner.vfp(firstRow, firstColumn, lastRow, lastColumn, stream);
+            this.owner.AddPicture(firstRow, firstColumn, lastRow, lastColumn, stream);
 
             // The index is Count - 1 after the owner call, which is the last entry. It names the
             // new picture only if that call appended exactly one picture through AppendPicture.
@@ -1337,7 +1337,7 @@ namespace Drawing.Pictures
 
         public int AddStreamSized(int row, int column, Stream stream, int widthScale, int heightScale)
         {
-            this.owner.vfq(row, column, stream, widthScale, heightScale);
+            this.owner.AddPicture(row, column, stream, widthScale, heightScale);
 
             return this.Count - 1;
         }

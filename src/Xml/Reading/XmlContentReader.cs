@@ -642,26 +642,26 @@ namespace Xml.Reading
                     string name = reader.LocalName.ToLower();
                     if (name == FeatureFlags.atbh(625630))
                     {
-                        info.agme(reader.Value);
+                        info.SetName(reader.Value);
                     }
                     else if (name == FeatureFlags.atbh(625642))
                     {
-                        info.method_3(reader.Value);
+                        info.SetText(reader.Value);
                     }
                     else if (name == FeatureFlags.atbh(625654))
                     {
-                        info.agmf(EnumParsers.ParseAlignMode(reader.Value));
+                        info.SetAlignment(EnumParsers.ParseAlignMode(reader.Value));
                     }
                     else if (name == FeatureFlags.atbh(625666))
                     {
-                        info.method_4(EnumParsers.ParseDirection(reader.Value));
+                        info.SetDirection(EnumParsers.ParseDirection(reader.Value));
                     }
                 }
                 reader.MoveToElement();
             }
-            if (info.agmd() != null && _doc.Comments[info.agmd()] == null)
+            if (info.GetName() != null && _doc.Comments[info.GetName()] == null)
             {
-                _doc.Comments.Add(info.agmd(), info);
+                _doc.Comments.Add(info.GetName(), info);
             }
             reader.Skip();
         }

@@ -21,7 +21,7 @@ namespace App.Caching.Formats
 				modernWriter.angy();
 				return;
 			}
-			classicWriter.amrv();
+			classicWriter.ClearNameTexts();
 		}
 
 		internal void ClearAll()
@@ -31,7 +31,7 @@ namespace App.Caching.Formats
 				modernWriter.angz();
 				return;
 			}
-			classicWriter.amrw();
+			classicWriter.ClearAllTexts();
 		}
 
 		internal PageWriterRouter(Runtime2.Workbook2 workbook)
@@ -47,7 +47,7 @@ namespace App.Caching.Formats
 			{
 				return modernWriter.anhb(cell);
 			}
-			return classicWriter.amry(cell);
+			return classicWriter.GetCellFormulaText(cell);
 		}
 
 		/// <summary>
@@ -64,7 +64,7 @@ namespace App.Caching.Formats
 			{
 				return modernWriter.anhd(index, secondIndex, data, row, column, isFormula);
 			}
-			return classicWriter.amsa(index, secondIndex, data, row, column, isFormula);
+			return classicWriter.FormulaBytesToText(index, secondIndex, data, row, column, isFormula);
 		}
 
 		// Callers reach the members above under these names too; each is the member named in its
@@ -101,7 +101,7 @@ namespace App.Caching.Formats
 				modernWriter.anhc(builder, node, row, column, isFormula);
 				return;
 			}
-			classicWriter.amsb(builder, node, row, column, isFormula);
+			classicWriter.WriteFormulaTree(builder, node, row, column, isFormula);
 		}
 
 		/// <summary>

@@ -69,10 +69,10 @@ namespace App.Charting.Bars
                 System.Collections.ArrayList shapes = aqc.BarFactory.CreateGradientShapes(barColor, fadeColor, barBounds, (kp.GradientKind)5, 1);
                 zw.DrawingGroup group = new zw.DrawingGroup();
                 // The bar bounds are set on the group before the gradient shapes are added.
-                group.vmethod_2(new xe.BoundedShape(barBounds));
+                group.SetClip(new xe.BoundedShape(barBounds));
                 foreach (xe.BoundedShape shape in shapes)
                 {
-                    group.pqp(shape);
+                    group.AddChild(shape);
                 }
                 return group;
             }

@@ -53,8 +53,8 @@ namespace App.Charting.Renderers
                 System.Drawing.Color fillColor = System.Drawing.Color.FromArgb(((int)(0xff)), red, green, blue);
                 zw.DrawingGroup group = new zw.DrawingGroup();
                 xe.BoundedShape shape = new xe.BoundedShape(bounds);
-                shape.method_3(new System.Drawing.SolidBrush(fillColor));
-                group.pqp(shape);
+                shape.SetBrush(new System.Drawing.SolidBrush(fillColor));
+                group.AddChild(shape);
                 return group;
             }
             catch
@@ -112,8 +112,8 @@ namespace App.Charting.Renderers
                 System.Drawing.Color fillColor = System.Drawing.Color.FromArgb(((int)(0xff)), red, green, blue);
                 zw.DrawingGroup group = new zw.DrawingGroup();
                 xe.BoundedShape shape = new xe.BoundedShape(bounds);
-                shape.method_3(new System.Drawing.SolidBrush(fillColor));
-                group.pqp(shape);
+                shape.SetBrush(new System.Drawing.SolidBrush(fillColor));
+                group.AddChild(shape);
                 return group;
             }
             catch

@@ -228,14 +228,14 @@ namespace App.Pages.Layout
 				line.ppr.Add(run);
 				offset += run.pqe;
 				wc.FontDescriptor font = mw.dil.Font(item.pqh);
-				ascent = System.Math.Max(ascent, font.method_1());
-				descent = System.Math.Max(descent, font.method_2());
+				ascent = System.Math.Max(ascent, font.GetAscent());
+				descent = System.Math.Max(descent, font.GetDescent());
 			}
 			if (pieces.Count == 0 && format != null)
 			{
 				wc.FontDescriptor font = mw.dil.Font(format);
-				ascent = font.method_1();
-				descent = font.method_2();
+				ascent = font.GetAscent();
+				descent = font.GetDescent();
 			}
 			pieces.Clear();
 			line.ppt = offset * (float)scales[0];
@@ -293,7 +293,7 @@ namespace App.Pages.Layout
 						{
 							size *= 0.6f;
 						}
-						font = wc.FontDescriptor.ppp(run.pqc.pqh.GetFontName(), size, fontStyle);
+						font = wc.FontDescriptor.GetShared(run.pqc.pqh.GetFontName(), size, fontStyle);
 						// Vertical runs are placed from the right edge, each later run ppy further
 						// left, with a fixed 2-unit inset.
 						left = lineWidth - (run.pqd + run.pqe) * (float)scales[1] - (float)index * line.ppy - 2f;
@@ -311,7 +311,7 @@ namespace App.Pages.Layout
 							{
 								size *= 0.6f;
 							}
-							font = wc.FontDescriptor.ppp(run.pqc.pqh.GetFontName(), size, fontStyle);
+							font = wc.FontDescriptor.GetShared(run.pqc.pqh.GetFontName(), size, fontStyle);
 							block = new bls.TextBlock(font, color, new System.Drawing.PointF(left * (float)scales[0] + (float)index * line.ppy, line.pps - line.ppw * (float)scales[1]), text, run.pqc.pqh.nfk(), run.pqc.pqh.nfm());
 							if (!(renderer is db.DocumentRenderer))
 							{
@@ -329,7 +329,7 @@ namespace App.Pages.Layout
 							{
 								size *= 0.6f;
 							}
-							font = wc.FontDescriptor.ppp(run.pqc.pqh.GetFontName(), size, fontStyle);
+							font = wc.FontDescriptor.GetShared(run.pqc.pqh.GetFontName(), size, fontStyle);
 							block = new bls.TextBlock(font, color, new System.Drawing.PointF(x, line.pps - line.ppw * (float)scales[1]), text, run.pqc.pqh.nfk(), run.pqc.pqh.nfm());
 							// The next run starts where this one ends. For example, width 40 at
 							// scale 0.5 moves x by 20.
@@ -354,7 +354,7 @@ namespace App.Pages.Layout
 					// spacing slot.
 					if (run.pqc.pqj != civ.dip.Hidden)
 					{
-						group.pqp(block);
+						group.AddChild(block);
 					}
 					index++;
 				}

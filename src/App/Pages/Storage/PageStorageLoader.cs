@@ -34,7 +34,7 @@ namespace App.Pages.Storage
 			options.Path = path;
 			// Options are registered with the path before the transition is examined, so they
 			// apply even when no transition is found.
-			sheet.EnsureHyperlinks().mya(options);
+			sheet.EnsureHyperlinks().Add(options);
 			XmlNodeList elementsByTagName = document.GetElementsByTagName("p:transition");
 			// Zero or several transitions leave the defaults. The lookup uses the prefixed name,
 			// so any other prefix finds nothing.

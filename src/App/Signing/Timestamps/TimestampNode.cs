@@ -24,7 +24,7 @@ namespace App.Signing.Timestamps
             ld.ArchiveEntry entry = context.Writer.PutNextEntry(Name);
             // DateTime.Now is local time, so the stamp depends on the machine's time zone.
             entry.SetModified(DateTime.Now);
-            context.Writer.rdr();
+            context.Writer.CloseEntry();
             foreach (OutputNode child in Children)
             {
                 child.Write(context);

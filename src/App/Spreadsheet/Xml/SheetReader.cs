@@ -192,8 +192,8 @@ namespace App.Spreadsheet.Xml
             {
                 zp.AttributeList groups = this.workbook.GetOwner();
                 // Both attributes are read before the reader moves on to the children.
-                groups.method_1(reader.GetAttribute(Config2.FeatureFlags.atbh(561204)));
-                groups.method_3(reader.GetAttribute(Config2.FeatureFlags.atbh(561242)));
+                groups.SetDefaultTableStyle(reader.GetAttribute(Config2.FeatureFlags.atbh(561204)));
+                groups.SetDefaultPivotStyle(reader.GetAttribute(Config2.FeatureFlags.atbh(561242)));
 
                 if (reader.IsEmptyElement == true)
                 {
@@ -256,7 +256,7 @@ namespace App.Spreadsheet.Xml
                 // placements included, is then skipped below.
                 if (id != null)
                 {
-                    int index = this.workbook.GetOwner().uby(id);
+                    int index = this.workbook.GetOwner().IndexOfOrAdd(id);
                     group = this.workbook.GetOwner().GetGroup(index);
 
                     if (active != null)

@@ -56,9 +56,9 @@ namespace Excel.Biff.Worksheet
 				}
 				// The trailing blob goes out after all items. A single record here carries at most
 				// 8224 bytes.
-				if (this.items.method_4().PeekTrailer() != null && this.items.method_4().PeekTrailer().asuj != null)
+				if (this.items.GetObjectBlock().PeekTrailer() != null && this.items.GetObjectBlock().PeekTrailer().asuj != null)
 				{
-					byte[] data = this.items.method_4().PeekTrailer().asuj;
+					byte[] data = this.items.GetObjectBlock().PeekTrailer().asuj;
 					if (data.Length <= 8224)
 					{
 						// Record 236 with a 16-bit length. Any length up to 8224 fits in that

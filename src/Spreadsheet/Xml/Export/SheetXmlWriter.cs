@@ -490,9 +490,9 @@ namespace Spreadsheet.Xml.Export
 				// encoded. Convert.ToBase64String throws on null, so myd and mye must be set
 				// whenever myc is. Without myc, only method_0 is written, and only when it is
 				// nonzero.
-				if (protection.vru != null)
+				if (protection.storedPassword != null)
 				{
-					ajt.ddz password = protection.vru;
+					ajt.ddz password = protection.storedPassword;
 					if (password.hashAlgorithm == null)
 					{
 						if (password.GetLegacyHash() != 0)
@@ -510,67 +510,67 @@ namespace Spreadsheet.Xml.Export
 				}
 				// vtp, vtt, vtx, vuf and vuj write their attribute when false; all the other flags
 				// write theirs when true.
-				if (!protection.vtp())
+				if (!protection.AllowEditingContent())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(469360), FeatureFlags.atbh(469374));
 				}
-				if (!protection.vtt())
+				if (!protection.AllowEditingObjects())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(469380), FeatureFlags.atbh(469398));
 				}
-				if (!protection.vtx())
+				if (!protection.AllowEditingScenarios())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(469404), FeatureFlags.atbh(469426));
 				}
-				if (protection.vsj())
+				if (protection.AllowFormattingCells())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(469432), FeatureFlags.atbh(469458));
 				}
-				if (protection.vsn())
+				if (protection.AllowFormattingColumns())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(469464), FeatureFlags.atbh(469494));
 				}
-				if (protection.vsr())
+				if (protection.AllowFormattingRows())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(469500), FeatureFlags.atbh(469524));
 				}
-				if (protection.vsv())
+				if (protection.AllowInsertingColumns())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(469530), FeatureFlags.atbh(469560));
 				}
-				if (protection.vtd())
+				if (protection.AllowInsertingRows())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(469566), FeatureFlags.atbh(469590));
 				}
-				if (protection.vsz())
+				if (protection.AllowInsertingHyperlinks())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(469596), FeatureFlags.atbh(469632));
 				}
-				if (protection.vrx())
+				if (protection.AllowDeletingColumns())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(469638), FeatureFlags.atbh(469668));
 				}
-				if (protection.vsb())
+				if (protection.AllowDeletingRows())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(469674), FeatureFlags.atbh(469698));
 				}
-				if (!protection.vuf())
+				if (!protection.AllowSelectingLockedCells())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(469704), FeatureFlags.atbh(469742));
 				}
-				if (protection.vth())
+				if (protection.AllowSorting())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(469748), FeatureFlags.atbh(469760));
 				}
-				if (protection.vsf())
+				if (protection.AllowFiltering())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(469766), FeatureFlags.atbh(469790));
 				}
-				if (protection.vtl())
+				if (protection.AllowUsingPivotTables())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(469796), FeatureFlags.atbh(469822));
 				}
-				if (!protection.vuj())
+				if (!protection.AllowSelectingUnlockedCells())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(469828), FeatureFlags.atbh(469870));
 				}
@@ -1711,7 +1711,7 @@ namespace Spreadsheet.Xml.Export
 				// case a GroupedCursor walks the sheet directly.
 				if (this.exporter.akew.piu != null)
 				{
-					source = this.exporter.akew.piu.tyv(this.sheet);
+					source = this.exporter.akew.piu.OpenSheet(this.sheet);
 					if (source == null)
 					{
 						source = new App.Collections7.GroupedCursor(this.sheet);
@@ -1745,7 +1745,7 @@ namespace Spreadsheet.Xml.Export
 					{
 						if (hasReference && !(row is Writers.ExportFilter))
 						{
-							rowStyle = this.exporter.akew.piu.tyy(rowStyle);
+							rowStyle = this.exporter.akew.piu.MapStyleIndex(rowStyle);
 						}
 					}
 					// Row spans are passed only for unmapped rows that have events. Every other
@@ -1804,7 +1804,7 @@ namespace Spreadsheet.Xml.Export
 									}
 									else
 									{
-										style = this.exporter.akew.piu.tyy(style);
+										style = this.exporter.akew.piu.MapStyleIndex(style);
 									}
 								}
 								// afaw may lack the index. A missing entry writes no style
@@ -1859,11 +1859,11 @@ namespace Spreadsheet.Xml.Export
 									// A name index at or above typ is not written as-is. It is
 									// either renumbered through tzb, or the name itself is written
 									// inline under a different type string.
-									if (this.exporter.akew.piu != null && index >= this.exporter.akew.piu.typ)
+									if (this.exporter.akew.piu != null && index >= this.exporter.akew.piu.baseStringCount)
 									{
-										if (this.exporter.akew.piu.tyj.aetg())
+										if (this.exporter.akew.piu.source.aetg())
 										{
-											valueText = EnumTextMapper.FormatInt(this.exporter.akew.piu.tzb(((Tokens2.ScopedName)displayValue).Name, true));
+											valueText = EnumTextMapper.FormatInt(this.exporter.akew.piu.GetStringIndex(((Tokens2.ScopedName)displayValue).Name, true));
 										}
 										else
 										{
@@ -1884,7 +1884,7 @@ namespace Spreadsheet.Xml.Export
 									if (!isFormula && mapped && (extendedCell != null || cell is Spreadsheet.Cells2.ExtendedCell) && ((Spreadsheet.Cells2.ExtendedCell)cell).isRelative)
 									{
 										typeName = FeatureFlags.atbh(474792);
-										valueText = EnumTextMapper.FormatInt(this.exporter.akew.piu.tzb((string)displayValue, true));
+										valueText = EnumTextMapper.FormatInt(this.exporter.akew.piu.GetStringIndex((string)displayValue, true));
 										break;
 									}
 									typeName = FeatureFlags.atbh(474798);
@@ -2106,13 +2106,13 @@ namespace Spreadsheet.Xml.Export
 			pk.ColumnCollection columns = this.sheet.SheetData().GetColumns();
 			if (columns.Count == 0)
 			{
-				if (columns.qum == null || !columns.qum.IsCustom())
+				if (columns.defaultColumn == null || !columns.defaultColumn.IsCustom())
 				{
 					return;
 				}
 			}
 			writer.WriteStartElement(FeatureFlags.atbh(475372));
-			buu.CellFormatBuilder defaultColumn = columns.qum;
+			buu.CellFormatBuilder defaultColumn = columns.defaultColumn;
 			int num = 16383;
 			if (defaultColumn != null)
 			{
@@ -2833,8 +2833,8 @@ namespace Spreadsheet.Xml.Export
 		private void WriteIcon(XmlTextWriter writer, dw.dbr icon)
 		{
 			writer.WriteStartElement(FeatureFlags.atbh(477212));
-			writer.WriteAttributeString(FeatureFlags.atbh(477236), EnumTextMapper.FormatBdjKind(icon.kkz()));
-			writer.WriteAttributeString(FeatureFlags.atbh(477254), EnumTextMapper.FormatInt(icon.klb()));
+			writer.WriteAttributeString(FeatureFlags.atbh(477236), EnumTextMapper.FormatBdjKind(icon.GetKind()));
+			writer.WriteAttributeString(FeatureFlags.atbh(477254), EnumTextMapper.FormatInt(icon.GetIconIndex()));
 			writer.WriteEndElement();
 		}
 		private void WriteValueObject(XmlTextWriter writer, App.Charting.Data.CellData data, bool extended, bool forDataBar)

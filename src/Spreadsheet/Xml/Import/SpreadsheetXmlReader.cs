@@ -41,8 +41,8 @@ namespace Spreadsheet.Xml.Import
 			}
 			this.reader = xmlTextReader;
 			this.context = document;
-			this.sheet = document.aqvz;
-			this.worksheet = document.aqvz.SheetData();
+			this.sheet = document.Sheet;
+			this.worksheet = document.Sheet.SheetData();
 			this.ResetPosition();
 			if (xmlTextReader.IsEmptyElement)
 			{
@@ -304,9 +304,9 @@ namespace Spreadsheet.Xml.Import
 			}
 			for (int i = 0; i < num; i++)
 			{
-				aqy.CellSpan gks = this.context.aqwi(this.column + i + 1);
+				aqy.CellSpan gks = this.context.FindColumnRun(this.column + i + 1);
 				num3 = gks.aqvt;
-				if (!flag || this.outlineLevel != 0 || Math.Abs(num2 - this.context.aqwe) > 0.0001 || num3 != 15)
+				if (!flag || this.outlineLevel != 0 || Math.Abs(num2 - this.context.defaultColumnWidth) > 0.0001 || num3 != 15)
 				{
 					buu.CellFormatBuilder dlx = this.worksheet.GetCellStore().GetOrCreate(this.column + i + 1);
 					dlx.SetWidth(this.ToColumnWidth(num2));
@@ -512,7 +512,7 @@ namespace Spreadsheet.Xml.Import
 					onlySystemFonts = gli.IsLocked();
 				}
 			}
-			fm.FormatRun gfh = this.context.aqwk(this.row + 1);
+			fm.FormatRun gfh = this.context.FindRowRun(this.row + 1);
 			if (gfh != null && gfh.aood != null)
 			{
 				object obj = this.workbook.Styles[gfh.aood];
@@ -692,7 +692,7 @@ namespace Spreadsheet.Xml.Import
 								array[i] = -1;
 							}
 						}
-						else if (this.context.aqwg(this.column + i) != num2)
+						else if (this.context.GetColumnStyle(this.column + i) != num2)
 						{
 							array[i] = num2;
 							flag = true;
@@ -727,7 +727,7 @@ namespace Spreadsheet.Xml.Import
 				int num3 = 15;
 				if (formula == null)
 				{
-					num3 = this.context.aqwh(this.column);
+					num3 = this.context.GetDefaultCellStyle(this.column);
 				}
 				else
 				{
@@ -1523,7 +1523,7 @@ namespace Spreadsheet.Xml.Import
 			string text = this.reader.ReadElementString();
 			if (target != null && target != "")
 			{
-				Spreadsheet9.RangeCollection ranges = this.context.aqvz.PageBreakSource();
+				Spreadsheet9.RangeCollection ranges = this.context.Sheet.PageBreakSource();
 				if (target[0] == '#')
 				{
 					target = target.Substring(1);
