@@ -36,10 +36,10 @@ namespace AssemblyWriting
 			// Existing key data wins over a password. A password with method_12 zero gets the
 			// short hash form; otherwise the cipher record is written and the same cipher object
 			// is handed to sh.
-			if(sh.method_28()!=null)
+			if(sh.GetEncryption()!=null)
 			{
 				Records4.DataRecord wset=new Records4.DataRecord();
-				wset.SetKeyData(sh.method_28());
+				wset.SetKeyData(sh.GetEncryption());
 				wset.WriteTo(stream);
 			}
 			else if((xlsx.GetSettings().Password()!=null) && (xlsx.GetSettings().Password()!="")){
@@ -55,7 +55,7 @@ namespace AssemblyWriting
 					Records4.DataRecord wset2=new Records4.DataRecord();
 					wset2.SetTableEntry(pst);
 					wset2.WriteTo(stream);
-					sh.method_31(pst);
+					sh.SetRecordCipher(pst);
 				}
 			}
 			if(xlsx.GetSettings().IsWriteProtected())
@@ -64,11 +64,11 @@ namespace AssemblyWriting
 				rulor.WriteTo(stream);
 			}
 
-			if(sh.method_50()!=null && sh.method_50().method_1() != null && sh.method_50().method_1().Count!=0)
+			if(sh.GetKeptRecords()!=null && sh.GetKeptRecords().method_1() != null && sh.GetKeptRecords().method_1().Count!=0)
 			{
-				for(int i=0; i<sh.method_50().method_1().Count;i++)
+				for(int i=0; i<sh.GetKeptRecords().method_1().Count;i++)
 				{
-					byte[] templates=(byte[])sh.method_50().method_1()[i];
+					byte[] templates=(byte[])sh.GetKeptRecords().method_1()[i];
 					stream.WriteBuffer(templates);
 				}
 			}
@@ -76,19 +76,19 @@ namespace AssemblyWriting
 			byte[] version=new byte[]{66, 0, 2, 0, 176, 4};
 			Array.Copy(System.BitConverter.GetBytes(xlsx.GetSettings().CodePage), 0, version, 4, 2);
 			stream.WriteBuffer(version);
-			if(sh.ldc())
+			if(sh.HasSourceStorage())
 			{
 				stream.WriteInt32(211);
-				if(sh.method_19() == true)
+				if(sh.IsSourceAttached() == true)
 				{
 					stream.WriteInt32(445);
 				}
 			}
 
-			if(sh.ldb()!=null)
+			if(sh.GetCodeName()!=null)
 			{
 				Network.Packets2.StringPacket pts=new Network.Packets2.StringPacket();
-				pts.WriteString(sh.ldb());
+				pts.WriteString(sh.GetCodeName());
 				pts.WriteTo(stream);
 			}
 			// Keeps the payload at most 8224 bytes (4112 × 2). With 3 sheets it writes length 6
@@ -102,25 +102,25 @@ namespace AssemblyWriting
 					stream.WriteInt16Cast(i);
 				}
 			}
-			if(sh.lgz()!=null)
+			if(sh.GetOleSize()!=null)
 			{
-				qf.TypeSpecRecord theader=new qf.TypeSpecRecord((Geometry3.Extent)sh.lgz());
+				qf.TypeSpecRecord theader=new qf.TypeSpecRecord((Geometry3.Extent)sh.GetOleSize());
 				theader.WriteTo(stream);
 			}
 
-			if(sh.lhh())
+			if(sh.HasProtection())
 			{
 				stream.WriteInt16Cast(0x0019);
 				stream.WriteInt16Cast(2);
-				if(sh.method_77())stream.WriteInt16Cast(1);
+				if(sh.IsWindowsProtected())stream.WriteInt16Cast(1);
 				else stream.WriteInt16Cast(0);
 				stream.WriteInt16Cast(0x0012);
 				stream.WriteInt16Cast(2);
-				if(sh.method_79())stream.WriteInt16Cast(1);
+				if(sh.IsStructureProtected())stream.WriteInt16Cast(1);
 				else stream.WriteInt16Cast(0);
 
 				stream.WriteInt16Cast(0x0013);
-				if(sh.method_81()==0)
+				if(sh.GetPasswordHash()==0)
 				{
 					stream.WriteInt16Cast(2);
 					stream.WriteInt16Cast(0);
@@ -128,10 +128,10 @@ namespace AssemblyWriting
 				else
 				{
 					stream.WriteInt16Cast(2);
-					stream.WriteUInt16(sh.method_81());
+					stream.WriteUInt16(sh.GetPasswordHash());
 				}
 			}
-			if(sh.method_50()!=null)sh.method_50().tyf(stream);
+			if(sh.GetKeptRecords()!=null)sh.GetKeptRecords().tyf(stream);
 			writeExtendedFormats(stream);
 			// One font record is written per entry even when it yields no keys. Keys skip 4: list
 			// positions 0–3 keep their number and position 4 becomes key 5. DoCellFormat looks
@@ -245,9 +245,9 @@ namespace AssemblyWriting
 			o40b.WriteTo(stream);
 
 			// Each entry's length is written as a short, so entries over 32767 bytes wrap.
-			if(sh.ldd()!=null)
+			if(sh.GetCustomViews()!=null)
 			{
-				ArrayList rowheader = sh.ldd();
+				ArrayList rowheader = sh.GetCustomViews();
 
 				if(rowheader.Count > 0)
 				{
@@ -260,20 +260,20 @@ namespace AssemblyWriting
 					}
 					stream.WriteInt16Cast(0x0160);
 					stream.WriteInt16Cast(2);
-					if(sh.method_14())stream.WriteInt16Cast(1);
+					if(sh.UsesNaturalLanguageFormulas())stream.WriteInt16Cast(1);
 					else stream.WriteInt16Cast(0);
 				}
 			}
 
-			if((sh.lhl() !=null) && (sh.lhl().Count > 0))
+			if((sh.PivotCachesOrNull() !=null) && (sh.PivotCachesOrNull().Count > 0))
 			{
-				foreach(Spreadsheet.DataTable2 sp in sh.lhl())
+				foreach(Spreadsheet.DataTable2 sp in sh.PivotCachesOrNull())
 				{
 					sp.WriteRecord(stream);
 				}
 			}
 
-			if(sh.method_14())
+			if(sh.UsesNaturalLanguageFormulas())
 			{
 				stream.WriteInt16Cast(0x0160);
 				stream.WriteInt16Cast(2);
@@ -359,14 +359,14 @@ namespace AssemblyWriting
 
 			App.Serialization2.IndexedWriter pso=new App.Serialization2.IndexedWriter();
 			if(doc !=null &&doc.tpy !=null)
-				pso.InitializeFromSourceAndGroup(sh.lbd, doc.tpy);
+				pso.InitializeFromSourceAndGroup(sh.SharedStringTable, doc.tpy);
 			else
-				pso.InitializeFromSource(sh.lbd);
+				pso.InitializeFromSource(sh.SharedStringTable);
 			pso.Flush(stream, sh);
-			if(sh.method_50()!=null)
+			if(sh.GetKeptRecords()!=null)
 			{
-				sh.method_50().tyh(stream);
-				sh.method_50().tyg(stream);
+				sh.GetKeptRecords().tyh(stream);
+				sh.GetKeptRecords().tyg(stream);
 			}
 
 			if(xlsx.kec.ubo())
@@ -391,7 +391,7 @@ namespace AssemblyWriting
 			zp.AttributeList namedlist=xlsx.Worksheets().GetAttributes();
 			if(namedlist==null || namedlist.Count==0)return;
 
-			ata.CellFormatList headerlist=xlsx.Worksheets().method_56();
+			ata.CellFormatList headerlist=xlsx.Worksheets().GetDifferentialFormats();
 			int columnCount=headerlist.Count;
 			if(columnCount==0)return;
 
@@ -490,7 +490,7 @@ namespace AssemblyWriting
 
 			stream.WriteInt16Cast(0x00da);
 			stream.WriteInt16Cast(2);
-			stream.WriteUInt16(sh.method_8());
+			stream.WriteUInt16(sh.GetBookOptions());
 		}
 
 		/// <summary>

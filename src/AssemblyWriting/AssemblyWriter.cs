@@ -152,7 +152,7 @@ namespace AssemblyWriting
 				{
 					AssemblyWriter.WriteInstructions(sheet.EnsureGrouping(), this.stream);
 				}
-				if (sheet.SheetData().GetShapeSet() != null && sheet.SheetData().GetShapeSet().Count != 0)
+				if (sheet.SheetData().GetMergedRegions() != null && sheet.SheetData().GetMergedRegions().Count != 0)
 				{
 					this.WriteShapes(sheet);
 				}
@@ -533,7 +533,7 @@ namespace AssemblyWriting
 
 		private void WriteShapes(Sheet sheet)
 		{
-			RegionList regions = sheet.SheetData().GetShapeSet();
+			RegionList regions = sheet.SheetData().GetMergedRegions();
 			new PacketBase(177, regions.Count).WriteTo(this.stream);
 			for (int i = 0; i < regions.Count; i++)
 			{

@@ -29,7 +29,7 @@ namespace BiffSharedStrings
 				int stringCount = BitConverter.ToInt32(record, 4);
 				int recordIndex = 0;
 				int offset = 8;
-				CellSink sink = workbook.lbd;
+				CellSink sink = workbook.SharedStringTable;
 				for (int index = 0; index < stringCount; index++)
 				{
 					if (offset >= record.Length)

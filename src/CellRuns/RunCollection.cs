@@ -57,7 +57,7 @@ namespace CellRuns
             // kept.
             if (!this.TryFindRun(key, out index))
             {
-                App.Sequencing.EventList run = new App.Sequencing.EventList(key, this, (double)this.document.StandardWidthRounded(), this.document.IsVisible());
+                App.Sequencing.EventList run = new App.Sequencing.EventList(key, this, (double)this.document.DefaultRowHeightTwipsRounded(), this.document.IsVisible());
                 this.InnerList.Insert(index, run);
                 // A run inserted at or before the cursor's run moves that run one slot right.
                 if (this.HasCursor() && this.currentRun >= index)
@@ -75,7 +75,7 @@ namespace CellRuns
         /// </summary>
         internal App.Sequencing.EventList AddRunAtEnd(int key, int capacity)
         {
-            App.Sequencing.EventList run = new App.Sequencing.EventList(key, this, (double)this.document.StandardWidthRounded(), capacity);
+            App.Sequencing.EventList run = new App.Sequencing.EventList(key, this, (double)this.document.DefaultRowHeightTwipsRounded(), capacity);
             this.InnerList.Add(run);
             return run;
         }
@@ -105,7 +105,7 @@ namespace CellRuns
                 {
                     return null;
                 }
-                run = new App.Sequencing.EventList(key, this, (double)this.document.StandardWidthRounded(), this.document.IsVisible());
+                run = new App.Sequencing.EventList(key, this, (double)this.document.DefaultRowHeightTwipsRounded(), this.document.IsVisible());
                 this.InnerList.Add(run);
                 return run;
             }
@@ -124,7 +124,7 @@ namespace CellRuns
                 {
                     return null;
                 }
-                run = new App.Sequencing.EventList(key, this, (double)this.document.StandardWidthRounded(), this.document.IsVisible());
+                run = new App.Sequencing.EventList(key, this, (double)this.document.DefaultRowHeightTwipsRounded(), this.document.IsVisible());
                 this.InnerList.Add(run);
                 return run;
             }
@@ -149,7 +149,7 @@ namespace CellRuns
             {
                 return null;
             }
-            run = new App.Sequencing.EventList(key, this, (double)this.document.StandardWidthRounded(), this.document.IsVisible());
+            run = new App.Sequencing.EventList(key, this, (double)this.document.DefaultRowHeightTwipsRounded(), this.document.IsVisible());
             // After the search, current is the last run probed. If its key is smaller, the new run
             // goes one slot to its right. For keys [2, 5, 9] and key 3, the probe ends on 2, so
             // the run is inserted at 1.
@@ -416,7 +416,7 @@ namespace CellRuns
             {
                 return null;
             }
-            run = new App.Sequencing.EventList(row, this, (double)this.document.StandardWidthRounded(), worksheet.IsVisible());
+            run = new App.Sequencing.EventList(row, this, (double)this.document.DefaultRowHeightTwipsRounded(), worksheet.IsVisible());
             this.InnerList.Insert(index, run);
             cell = run.AddNewEvent(column);
             this.totalLength++;

@@ -27,15 +27,15 @@ namespace CellStyleRules
         {
             Spreadsheet3.Sheet sheet = this.filter.GetSource().GetOwner().GetWorksheet();
             afe.Workbook2 workbook = sheet.Book();
-            if (this.ruleIndex >= 0 && this.ruleIndex < workbook.method_56().Count)
+            if (this.ruleIndex >= 0 && this.ruleIndex < workbook.GetDifferentialFormats().Count)
             {
-                Formatting3.CellStyle ruleStyle = workbook.method_56().GetStyle(this.ruleIndex);
+                Formatting3.CellStyle ruleStyle = workbook.GetDifferentialFormats().GetStyle(this.ruleIndex);
                 Formatting3.CellStyle cellStyle = null;
                 int styleIndex = sheet.SheetData().ResolveCellIndex(cell, 0, 0);
                 // A result of -1 takes the style from lgp instead of looking one up by index.
                 if (styleIndex == -1)
                 {
-                    cellStyle = workbook.lgp();
+                    cellStyle = workbook.GetDefaultStyle();
                 }
                 else
                 {

@@ -67,7 +67,7 @@ namespace Cells2
             {
                 return null;
             }
-            string text = base.GetWorkbook().method_4().DecodeBlock(0, this.formulaBytes.Length, this.formulaBytes, 0, 0, false);
+            string text = base.GetWorkbook().GetFormulaDecoder().DecodeBlock(0, this.formulaBytes.Length, this.formulaBytes, 0, 0, false);
             if (((text != null) && (text != "")) && (text[0] == '='))
             {
                 return text.Substring(1);

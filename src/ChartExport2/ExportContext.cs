@@ -373,7 +373,7 @@ namespace ChartExport2
                     if (segments.Count == 0)
                     {
                         CellFormat format = new CellFormat(this.sheet.Book(), null, false);
-                        format.CopyFrom(this.sheet.Book().lgx());
+                        format.CopyFrom(this.sheet.Book().GetDefaultFont());
                         format.SetSourceIndex(1);
                         segments.Add(format);
                     }
@@ -409,7 +409,7 @@ namespace ChartExport2
                         if (list.Count == 0)
                         {
                             CellFormat firstFormat = new CellFormat(this.sheet.Book(), null, false);
-                            firstFormat.CopyFrom(this.sheet.Book().lgx());
+                            firstFormat.CopyFrom(this.sheet.Book().GetDefaultFont());
                             firstFormat.SetSourceIndex(1);
                             list.Add(firstFormat);
                         }

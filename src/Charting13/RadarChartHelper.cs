@@ -42,7 +42,7 @@ namespace Charting13
             // With divisions 4 the step is PI/2, so spokes point up, right, down and left. The
             // angle falls while y is subtracted, so points go clockwise from the top.
             double divisionAngle = Math.PI * 2 / divisions;
-            int Xaxis = cpv.aarq();
+            int Xaxis = cpv.GetIndexInCollection();
             ArrayList arrPt = new ArrayList();
 
             ArrayList arrPtFirst = new ArrayList();

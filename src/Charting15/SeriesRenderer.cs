@@ -143,7 +143,7 @@ namespace Charting15
 
       var step = ( Double )plotArea.Width / GetCategoryIntervals( area, categoryAxis, pointCount );
       var bands = new ArrayList();
-      var stackedSeries = seriesCollection.aalq( group, new[] { chartType } );
+      var stackedSeries = seriesCollection.GetSeriesOfTypes( group, new[] { chartType } );
       // Holds at most two series: the one directly below in the stack (when there is one) and the
       // series itself. The lower one supplies the bottom edge of the drawn band.
       var drawnSeries = GetDrawnSeries( seriesCollection, series, group, chartType );
@@ -156,7 +156,7 @@ namespace Charting15
         // add to its total.
         var stackIndex = seriesCollection.IndexOf( current, group, new[] { chartType } );
         var band = new ArrayList();
-        var dataPoints = seriesCollection.GetSeriesAt( current.aarq() ).GetPoints();
+        var dataPoints = seriesCollection.GetSeriesAt( current.GetIndexInCollection() ).GetPoints();
         for ( var ix = 0; ix < pointCount; ix++ )
         {
           var dataPoint = dataPoints.GetAt( ix );
@@ -222,7 +222,7 @@ namespace Charting15
       var seriesCollection = area.GetSeriesCollection();
       // A stack with no series of this type draws nothing. Drop-line settings come from the first
       // series in the stack.
-      var firstSeries = area.GetSeriesCollection().aaln( group, chartType );
+      var firstSeries = area.GetSeriesCollection().FindFirstOfType( group, chartType );
       if ( firstSeries == null )
         return labels;
 
@@ -237,7 +237,7 @@ namespace Charting15
 
       var step = ( Double )plotArea.Width / GetDateIntervals( area, categoryAxis );
       var bands = new ArrayList();
-      var stackedSeries = seriesCollection.aalq( group, new[] { chartType } );
+      var stackedSeries = seriesCollection.GetSeriesOfTypes( group, new[] { chartType } );
       var drawnSeries = GetDrawnSeries( seriesCollection, series, group, chartType );
       var valueRange = valueAxis.MaxValue - valueAxis.MinValue;
 
@@ -246,7 +246,7 @@ namespace Charting15
         var current = ( SeriesModel.Series2 )drawnSeries[s];
         var stackIndex = seriesCollection.IndexOf( current, group, new[] { chartType } );
         var band = new ArrayList();
-        var dataPoints = seriesCollection.GetSeriesAt( current.aarq() ).GetPoints();
+        var dataPoints = seriesCollection.GetSeriesAt( current.GetIndexInCollection() ).GetPoints();
         for ( var ix = 0; ix < categories.Count; ix++ )
         {
           var dataPoint = dataPoints.GetAt( ix );
@@ -376,7 +376,7 @@ namespace Charting15
       var position = seriesCollection.IndexOf( series, group, new[] { chartType } );
       SeriesModel.Series2 previous = null;
       if ( position > 0 )
-        previous = seriesCollection.aalr( position - 1, group, new[] { chartType } );
+        previous = seriesCollection.GetSeriesOfTypesAt( position - 1, group, new[] { chartType } );
       if ( previous != null )
         drawnSeries.Add( previous );
       drawnSeries.Add( series );
@@ -488,7 +488,7 @@ namespace Charting15
         {
           var point = ( PointF )points[ix];
           if ( !IsEmptyIndex( ix, emptyIndexes ) && series.Points[ix] != null )
-            labels.Add( new object[] { series.aarq(), ix, new PointF( point.X, ( point.Y + baseline ) / 2f ), categoryAxis } );
+            labels.Add( new object[] { series.GetIndexInCollection(), ix, new PointF( point.X, ( point.Y + baseline ) / 2f ), categoryAxis } );
         }
       }
       else
@@ -508,7 +508,7 @@ namespace Charting15
           center = new PointF( middle.X, ( middle.Y + baseline ) / 2f );
         }
         if ( series.Points[0] != null )
-          labels.Add( new object[] { series.aarq(), 0, center, categoryAxis } );
+          labels.Add( new object[] { series.GetIndexInCollection(), 0, center, categoryAxis } );
       }
 
       // Collects runs of consecutive non-empty points; an empty point or the end of the list
@@ -613,7 +613,7 @@ namespace Charting15
             if ( bandSeries.Points[p] != null )
             {
               var vertex = ( PointF )band[p];
-              labels.Add( new object[] { bandSeries.aarq(), p, new PointF( vertex.X, ( vertex.Y + polygon[polygon.Length - 1 - p].Y ) / 2f ), categoryAxis } );
+              labels.Add( new object[] { bandSeries.GetIndexInCollection(), p, new PointF( vertex.X, ( vertex.Y + polygon[polygon.Length - 1 - p].Y ) / 2f ), categoryAxis } );
             }
           }
         }
@@ -646,7 +646,7 @@ namespace Charting15
             }
           }
           if ( bandSeries.Points[0] != null )
-            labels.Add( new object[] { bandSeries.aarq(), 0, center, categoryAxis } );
+            labels.Add( new object[] { bandSeries.GetIndexInCollection(), 0, center, categoryAxis } );
         }
 
         var path = new GraphicsPath();
@@ -743,7 +743,7 @@ namespace Charting15
       var seriesDepth = step * depth / ( 1f + gapDepth );
       var labels = new ArrayList();
       var ribbon = new ArrayList();
-      var seriesList = area.GetSeriesCollection().aalp();
+      var seriesList = area.GetSeriesCollection().GetInnerList();
 
       // Rotation splits into quadrants that decide the paint order. A rotation outside 0 to 359
       // fits neither set, and nothing is drawn.
@@ -764,7 +764,7 @@ namespace Charting15
           position = seriesList.Count - 1 - position;
 
         var current = ( SeriesModel.Series2 )seriesList[position];
-        var seriesIndex = current.aarq();
+        var seriesIndex = current.GetIndexInCollection();
         var dataPoints = current.GetPoints();
         DataPoints2.DataPoint lastPoint = null;
         for ( var c = 0; c < count; c++ )
@@ -897,14 +897,14 @@ namespace Charting15
         baseLayer.Add( GetDepthPoints( area, centers[c], seriesDepth, depthBase ) );
       layers.Add( baseLayer );
 
-      var seriesList = seriesCollection.aalp();
+      var seriesList = seriesCollection.GetInnerList();
       // One slot per series holds its last non-empty point, whose format fills layer s + 1.
       var lastPoints = new DataPoints2.DataPoint[seriesList.Count];
       var previousLayer = baseLayer;
       for ( var s = 0; s < seriesList.Count; s++ )
       {
         var current = ( SeriesModel.Series2 )seriesList[s];
-        var seriesIndex = current.aarq();
+        var seriesIndex = current.GetIndexInCollection();
         var dataPoints = current.GetPoints();
         var layer = new ArrayList();
         for ( var c = 0; c < pointCount; c++ )

@@ -30,10 +30,10 @@ namespace Charting16
 					break;
 				case jv.BarShapeKind.PyramidToPoint:
 					{
-						if( ser.method_29( ) )
+						if( ser.IsStacked( ) )
 						{
 							SeriesList.SeriesCollection ser_col = chart.GetSeriesCollection( );
-							ArrayList list = ser_col.aalp( );
+							ArrayList list = ser_col.GetInnerList( );
 							SeriesModel.Series2 zero_ser = ( SeriesModel.Series2 )list[ 0 ];
 							int zero_pos = Charting6.AxisHelper.GetStackSignCase( list );
 							// offset is the value axis minimum for case 1, its maximum for case 2,
@@ -48,7 +48,7 @@ namespace Charting16
 								offset = chart.ValueAxis.MaxValue;
 
 							double positive, negative;
-							SumPositiveAndNegative( ser.aarp( ), value.abav( ), out positive, out negative );
+							SumPositiveAndNegative( ser.GetOwner( ), value.abav( ), out positive, out negative );
 							if( value.YValue == 0 )
 							{
 								per_value1 = default_per_value2;
@@ -79,7 +79,7 @@ namespace Charting16
 						else if( ser.IsPercentStacked( ) )
 						{
 							double positive, negative;
-							SumPositiveAndNegative( ser.aarp( ), value.abav( ), out positive, out negative );
+							SumPositiveAndNegative( ser.GetOwner( ), value.abav( ), out positive, out negative );
 							if( value.YValue == 0 )
 							{
 								per_value1 = default_per_value2;
@@ -105,12 +105,12 @@ namespace Charting16
 					}
 				case jv.BarShapeKind.PyramidToMax:
 					{
-						if( ser.method_29( ) )
+						if( ser.IsStacked( ) )
 						{
 							double positive, negative;
 							// Here the ratio is measured against the largest sum over all indices,
 							// not against this index's own sum.
-							GetMaxPositiveAndNegative( ser.aarp( ), value.abav( ), out positive, out negative );
+							GetMaxPositiveAndNegative( ser.GetOwner( ), value.abav( ), out positive, out negative );
 							if( value.YValue == 0 )
 							{
 								per_value1 = default_per_value2;
@@ -130,7 +130,7 @@ namespace Charting16
 						else if( ser.IsPercentStacked( ) )
 						{
 							double positive, negative;
-							SumPositiveAndNegative( ser.aarp( ), value.abav( ), out positive, out negative );
+							SumPositiveAndNegative( ser.GetOwner( ), value.abav( ), out positive, out negative );
 							if( value.YValue == 0 )
 							{
 								per_value1 = default_per_value2;
@@ -163,10 +163,10 @@ namespace Charting16
 					break;
 				case jv.BarShapeKind.ConeToPoint:
 					{
-						if( ser.method_29( ) || ser.IsPercentStacked( ) )
+						if( ser.IsStacked( ) || ser.IsPercentStacked( ) )
 						{
 							double positive, negative;
-							SumPositiveAndNegative( ser.aarp( ), value.abav( ), out positive, out negative );
+							SumPositiveAndNegative( ser.GetOwner( ), value.abav( ), out positive, out negative );
 							if( value.YValue == 0 )
 							{
 								per_value1 = default_per_value2;
@@ -191,10 +191,10 @@ namespace Charting16
 					}
 				case jv.BarShapeKind.ConeToMax:
 					{
-						if( ser.method_29( ) )
+						if( ser.IsStacked( ) )
 						{
 							double positive, negative;
-							GetMaxPositiveAndNegative( ser.aarp( ), value.abav( ), out positive, out negative );
+							GetMaxPositiveAndNegative( ser.GetOwner( ), value.abav( ), out positive, out negative );
 							if( value.YValue == 0 )
 							{
 								per_value1 = default_per_value2;
@@ -214,7 +214,7 @@ namespace Charting16
 						else if( ser.IsPercentStacked( ) )
 						{
 							double positive, negative;
-							SumPositiveAndNegative( ser.aarp( ), value.abav( ), out positive, out negative );
+							SumPositiveAndNegative( ser.GetOwner( ), value.abav( ), out positive, out negative );
 							if( value.YValue == 0 )
 							{
 								per_value1 = default_per_value2;

@@ -92,7 +92,7 @@ namespace Charting16
 			ArrayList stackedSeriesPoints = new ArrayList();
 			ArrayList visiblePoints = new ArrayList();
 			
-			IList groupSeries =	seriesList.aalq(axisGroup,chartTypes);
+			IList groupSeries =	seriesList.GetSeriesOfTypes(axisGroup,chartTypes);
 			for(int seriesPosition = 0 ; seriesPosition < groupSeries.Count ; seriesPosition++)
 			{
 				SeriesModel.Series2 series =(SeriesModel.Series2)groupSeries[seriesPosition];
@@ -105,7 +105,7 @@ namespace Charting16
 				// stackIndex is used as a position in groupSeries by the stacking loops, so series
 				// before it in that list count as lying below this one.
 				int stackIndex = seriesList.IndexOf(series,axisGroup,chartTypes);//GetIndex of Bar to be drawn
-				int seriesIndex = series.aarq();
+				int seriesIndex = series.GetIndexInCollection();
 
 				ArrayList seriesPoints = new ArrayList();
 				// Each category gets one entry, so positions in seriesPoints follow point indexes;
@@ -458,7 +458,7 @@ namespace Charting16
 				if(area.Rotation > 180)
 					category = categoryCount - 1 - slot;
 
-				IList seriesOrder=	seriesList.aalp();
+				IList seriesOrder=	seriesList.GetInnerList();
 				// labelScale is shared by the series of one category through the ref argument and
 				// restarts for the next category.
 				double labelScale = 1;
@@ -468,7 +468,7 @@ namespace Charting16
 					if(area.Rotation > 180)
 						seriesPosition = seriesOrder.Count - 1 - order;
 					SeriesModel.Series2 series = (SeriesModel.Series2)seriesOrder[seriesPosition];
-					int seriesIndex = series.aarq();
+					int seriesIndex = series.GetIndexInCollection();
 					float barOffset = seriesPosition * barWidth;
 					// Example: slotHeight 100, category 2, clusterGap 30, seriesPosition 1 and
 					// barWidth 20 give 200 + 15 + 20 = 235 before the aaos() offset.
@@ -557,7 +557,7 @@ namespace Charting16
 				float slotPosition = (float)(slotHeight*unitIndex);
 				slotPosition+=area.GetAxisLayout().GetLeft()+clusterGap/2;
 
-				IList seriesOrder=	seriesList.aalp();
+				IList seriesOrder=	seriesList.GetInnerList();
 				double labelScale = 1;
 				for(int order = 0 ; order< seriesOrder.Count; order ++)
 				{
@@ -565,7 +565,7 @@ namespace Charting16
 					if(area.Rotation > 180)
 						seriesPosition = seriesOrder.Count - 1 - order;
 					SeriesModel.Series2 series = (SeriesModel.Series2)seriesOrder[seriesPosition];
-					int seriesIndex = series.aarq();
+					int seriesIndex = series.GetIndexInCollection();
 					float barOffset = seriesPosition * barWidth;
 					float barPosition = slotPosition + barOffset;
 					
@@ -611,7 +611,7 @@ namespace Charting16
 			
 			Charting18.Axis  valueAxis = area.GetValueAxis();//Value Axis
 			Charting18.Axis categoryAxis = area.GetCategoryAxis();//Category
-			ArrayList seriesOrder=  seriesList.aalp() ; //SeriesOrder
+			ArrayList seriesOrder=  seriesList.GetInnerList() ; //SeriesOrder
 			// Case 1 measures stacks from the axis minimum, case 2 from the maximum, any other
 			// case from zero.
 			int signCase = Charting6.AxisHelper.GetStackSignCase(seriesOrder); 
@@ -659,7 +659,7 @@ namespace Charting16
 				for(int seriesPosition = 0 ; seriesPosition < seriesOrder.Count;seriesPosition++)
 				{
 					SeriesModel.Series2 series = (SeriesModel.Series2) seriesOrder[seriesPosition];
-					int seriesIndex = series.aarq();
+					int seriesIndex = series.GetIndexInCollection();
 			
 					PointStore.DataPointCollection points = series.GetPoints() ;
 					int pointIndex = category;
@@ -783,12 +783,12 @@ namespace Charting16
 
 				ArrayList barSegments = new ArrayList();
 
-				IList seriesOrder=	seriesList.aalp();
+				IList seriesOrder=	seriesList.GetInnerList();
 
 				for(int seriesPosition = 0 ; seriesPosition< seriesOrder.Count; seriesPosition ++)
 				{
 					SeriesModel.Series2 series = (SeriesModel.Series2)seriesOrder[seriesPosition];
-					int seriesIndex = series.aarq();
+					int seriesIndex = series.GetIndexInCollection();
 					
 					PointStore.DataPointCollection points = series.GetPoints() ;
 					int pointIndex = category;
@@ -892,7 +892,7 @@ namespace Charting16
 
 			float clusterGap = barWidth * area.GapWidth / 100f;
 
-			IList seriesOrder=  seriesList.aalp() ;
+			IList seriesOrder=  seriesList.GetInnerList() ;
 			for(int slot = 0 ; slot < categoryCount ;slot++)
 			{
 				int category = slot;
@@ -905,7 +905,7 @@ namespace Charting16
 				for(int seriesPosition = 0 ; seriesPosition < seriesOrder.Count;seriesPosition++)
 				{
 					SeriesModel.Series2 series = (SeriesModel.Series2) seriesOrder[seriesPosition];
-					int seriesIndex = series.aarq();
+					int seriesIndex = series.GetIndexInCollection();
 					
 					PointStore.DataPointCollection points = series.GetPoints() ;
 					int pointIndex = category;

@@ -73,7 +73,7 @@ namespace Charting16
             double categoryWidth = plotArea.Width / (double)intervalCount;
             ArrayList seriesPointLists = new ArrayList();
             ArrayList visiblePoints = new ArrayList();
-            IList lineSeries = seriesCollection.aalq(axisGroup, lineTypes);
+            IList lineSeries = seriesCollection.GetSeriesOfTypes(axisGroup, lineTypes);
             for (int i = 0; i < lineSeries.Count; i++)
             {
                 SeriesModel.Series2 current = (SeriesModel.Series2)lineSeries[i];
@@ -85,7 +85,7 @@ namespace Charting16
                     continue;
                 }
                 seriesCollection.IndexOf(current, axisGroup, lineTypes);
-                int seriesIndex = current.aarq();
+                int seriesIndex = current.GetIndexInCollection();
                 ArrayList points = new ArrayList();
                 PointStore.DataPointCollection dataPoints = current.GetPoints();
                 for (int j = 0; j < pointCount; j++)
@@ -473,7 +473,7 @@ namespace Charting16
             // Otherwise the list holds just this series.
             if (!chartArea.method_30() && (series.vmethod_0() || series.HasUpDownBars))
             {
-                seriesToDraw = seriesCollection.aalq(axisGroup, lineTypes);
+                seriesToDraw = seriesCollection.GetSeriesOfTypes(axisGroup, lineTypes);
             }
             else
             {
@@ -483,7 +483,7 @@ namespace Charting16
             {
                 SeriesModel.Series2 current = (SeriesModel.Series2)seriesToDraw[i];
                 seriesCollection.IndexOf(current, axisGroup, lineTypes);
-                int seriesIndex = current.aarq();
+                int seriesIndex = current.GetIndexInCollection();
                 if ((chartArea.method_30() && !current.Equals(series)) || (!series.HasUpDownBars && !series.vmethod_0() && !current.Equals(series)))
                 {
                     continue;
@@ -800,13 +800,13 @@ namespace Charting16
             {
                 categoryAxis = chartArea.GetCategoryAxis();
                 valueAxis = chartArea.GetValueAxis();
-                stackedSeriesCount = seriesCollection.aalo(AxisRoles.AxisGroup.Primary, stackedType);
+                stackedSeriesCount = seriesCollection.CountOfType(AxisRoles.AxisGroup.Primary, stackedType);
             }
             else
             {
                 categoryAxis = chartArea.GetSecondaryCategoryAxis();
                 valueAxis = chartArea.GetSecondaryValueAxis();
-                stackedSeriesCount = seriesCollection.aalo(AxisRoles.AxisGroup.Secondary, stackedType);
+                stackedSeriesCount = seriesCollection.CountOfType(AxisRoles.AxisGroup.Secondary, stackedType);
             }
             // Date category axes are laid out by LayoutColumns instead.
             if (categoryAxis.CategoryType == Categories.AxisCategoryType.TimeScale)
@@ -848,7 +848,7 @@ namespace Charting16
             }
             double categoryWidth = plotArea.Width / (double)intervalCount;
             float stackOffset = 0f;
-            IList stackedSeries = seriesCollection.aalq(axisGroup, new Stacking.ChartType[]
+            IList stackedSeries = seriesCollection.GetSeriesOfTypes(axisGroup, new Stacking.ChartType[]
             {
                 stackedType
             });
@@ -861,7 +861,7 @@ namespace Charting16
             {
                 return result;
             }
-            int seriesIndex = series.aarq();
+            int seriesIndex = series.GetIndexInCollection();
             PointStore.DataPointCollection dataPoints = series.GetPoints();
             ArrayList previousLines = new ArrayList();
             int pointIndex = 0;

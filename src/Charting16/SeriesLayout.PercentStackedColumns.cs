@@ -52,13 +52,13 @@ namespace Charting16
             {
                 categoryAxis = chartArea.GetCategoryAxis();
                 valueAxis = chartArea.GetValueAxis();
-                columnSeriesCount = seriesCollection.aalo(AxisGroup.Primary, chartType);
+                columnSeriesCount = seriesCollection.CountOfType(AxisGroup.Primary, chartType);
             }
             else
             {
                 categoryAxis = chartArea.GetSecondaryCategoryAxis();
                 valueAxis = chartArea.GetSecondaryValueAxis();
-                columnSeriesCount = seriesCollection.aalo(AxisGroup.Secondary, chartType);
+                columnSeriesCount = seriesCollection.CountOfType(AxisGroup.Secondary, chartType);
             }
             if (categoryAxis.CategoryType == AxisCategoryType.TimeScale) return BuildDateColumnLayout(context, series, plotArea);
 
@@ -89,11 +89,11 @@ namespace Charting16
             slotWidth = (double)plotArea.Width / slotCount;
 
             float offset = 0;
-            stackedSeries = seriesCollection.aalq(axisGroup, chartType);
+            stackedSeries = seriesCollection.GetSeriesOfTypes(axisGroup, chartType);
             stackPosition = seriesCollection.IndexOf(series, axisGroup, chartType);
             // A series with stackPosition -1 produces no layout.
             if (stackPosition == -1) return result;
-            seriesIndex = series.aarq();
+            seriesIndex = series.GetIndexInCollection();
             points = series.GetPoints();
             previousLine = new ArrayList();
 
@@ -408,14 +408,14 @@ namespace Charting16
             {
                 categoryAxis = chartArea.GetCategoryAxis();
                 valueAxis = chartArea.GetValueAxis();
-                columnSeriesCount = seriesCollection.aalo(AxisGroup.Primary, chartType);
+                columnSeriesCount = seriesCollection.CountOfType(AxisGroup.Primary, chartType);
                 labels = AxisHelper.MeasureLabelWidths(chartArea.GetSeriesCollection().GetCategoryValues(), chartArea.vmethod_0());
             }
             else
             {
                 categoryAxis = chartArea.GetSecondaryCategoryAxis();
                 valueAxis = chartArea.GetSecondaryValueAxis();
-                columnSeriesCount = seriesCollection.aalo(AxisGroup.Secondary, chartType);
+                columnSeriesCount = seriesCollection.CountOfType(AxisGroup.Secondary, chartType);
                 labels = AxisHelper.MeasureLabelWidths(chartArea.GetSeriesCollection().GetSecondaryCategories(), chartArea.vmethod_0());
             }
 
@@ -466,10 +466,10 @@ namespace Charting16
 
                 // stackPosition does not depend on pointIndex, so a -1 returns on the first pass
                 // with an empty list.
-                stackedSeries = seriesCollection.aalq(axisGroup, chartType);
+                stackedSeries = seriesCollection.GetSeriesOfTypes(axisGroup, chartType);
                 int stackPosition = seriesCollection.IndexOf(series, axisGroup, chartType);
                 if (stackPosition == -1) return result;
-                seriesIndex = series.aarq();
+                seriesIndex = series.GetIndexInCollection();
 
                 if (categoryAxis.IsPlotOrderReversed) columnX -= stackPosition * (columnWidth - overlapWidth);
                 else columnX += stackPosition * (columnWidth - overlapWidth);
@@ -707,7 +707,7 @@ namespace Charting16
             seriesPoints = new ArrayList();
             linePoints = new ArrayList();
 
-            stackedSeries = seriesCollection.aalq(axisGroup, chartTypes);
+            stackedSeries = seriesCollection.GetSeriesOfTypes(axisGroup, chartTypes);
 
             for (int seriesPosition = 0; seriesPosition < stackedSeries.Count; seriesPosition++)
             {
@@ -722,7 +722,7 @@ namespace Charting16
                 }
 
                 int stackPosition = seriesCollection.IndexOf(other, axisGroup, chartTypes);
-                int otherIndex = other.aarq();
+                int otherIndex = other.GetIndexInCollection();
                 ArrayList otherLine = new ArrayList();
                 DataPointCollection points = other.GetPoints();
 

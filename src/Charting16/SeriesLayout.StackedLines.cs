@@ -30,14 +30,14 @@ namespace Charting16
                 axis2 = chart.GetValueAxis();
                 // From here seriesCount is the number of clustered column series on this axis
                 // group, not the number of all series.
-                seriesCount = collection.aalo(AxisRoles.AxisGroup.Primary, objId);
+                seriesCount = collection.CountOfType(AxisRoles.AxisGroup.Primary, objId);
                 categories = Charting6.AxisHelper.MeasureLabelWidths(chart.GetSeriesCollection().GetCategoryValues(), chart.vmethod_0());
             }
             else
             {
                 axis = chart.GetSecondaryCategoryAxis();
                 axis2 = chart.GetSecondaryValueAxis();
-                seriesCount = collection.aalo(AxisRoles.AxisGroup.Secondary, objId);
+                seriesCount = collection.CountOfType(AxisRoles.AxisGroup.Secondary, objId);
                 categories = Charting6.AxisHelper.MeasureLabelWidths(chart.GetSeriesCollection().GetSecondaryCategories(), chart.vmethod_0());
             }
             // baseline is the pixel row of value zero, found from MaxValue's share of the range,
@@ -110,7 +110,7 @@ namespace Charting16
                 {
                     x = ((rect.X + position) + (gapSize / 2f)) + 1f;
                 }
-                IList seriesOfType = collection.aalq(axisType, new Stacking.ChartType[] { objId });
+                IList seriesOfType = collection.GetSeriesOfTypes(axisType, new Stacking.ChartType[] { objId });
                 int stackIndex = collection.IndexOf(series, axisType, new Stacking.ChartType[] { objId });
                 // stackIndex does not depend on the category. When the series is not among the
                 // clustered column series of its axis group, this returns on the first pass with
@@ -119,7 +119,7 @@ namespace Charting16
                 {
                     return list;
                 }
-                int seriesIndex = series.aarq();
+                int seriesIndex = series.GetIndexInCollection();
                 if (axis.IsPlotOrderReversed)
                 {
                     // Each earlier series in the cluster moves this bar by one bar width less the
@@ -407,12 +407,12 @@ namespace Charting16
             double unitWidth = ((double) rect.Width) / ((double) divisions);
             ArrayList allPoints = new ArrayList();
             ArrayList ownPoints = new ArrayList();
-            IList seriesOfType = collection.aalq(axisType, paths);
+            IList seriesOfType = collection.GetSeriesOfTypes(axisType, paths);
             for (int i = 0; i < seriesOfType.Count; i++)
             {
                 SeriesModel.Series2 current = (SeriesModel.Series2) seriesOfType[i];
                 int stackIndex = collection.IndexOf(current, axisType, paths);
-                int seriesIndex = current.aarq();
+                int seriesIndex = current.GetIndexInCollection();
                 // Other line series are laid out only when up/down bars or vmethod_0() need them
                 // and chart.method_30() is false. Their points go only to allPoints, never to the
                 // result or the drawn line.
@@ -755,7 +755,7 @@ namespace Charting16
             ArrayList list = new ArrayList();
             ArrayList allPoints = new ArrayList();
             ArrayList ownPoints = new ArrayList();
-            IList seriesOfType = collection.aalq(axisType, paths);
+            IList seriesOfType = collection.GetSeriesOfTypes(axisType, paths);
             for (int i = 0; i < seriesOfType.Count; i++)
             {
                 SeriesModel.Series2 current = (SeriesModel.Series2) seriesOfType[i];
@@ -764,7 +764,7 @@ namespace Charting16
                     continue;
                 }
                 int stackIndex = collection.IndexOf(current, axisType, paths);
-                int seriesIndex = current.aarq();
+                int seriesIndex = current.GetIndexInCollection();
                 ArrayList points = new ArrayList();
                 for (int index = 0; index < pointCount; index++)
                 {

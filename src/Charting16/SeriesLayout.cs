@@ -43,13 +43,13 @@ namespace Charting16
             {
                 axis = area.GetCategoryAxis();
                 yAxis = area.GetValueAxis();
-                barSeriesCount = seriesCollection.aalm(AxisGroup.Primary);
+                barSeriesCount = seriesCollection.CountStacked(AxisGroup.Primary);
             }
             else
             {
                 axis = area.GetSecondaryCategoryAxis();
                 yAxis = area.GetSecondaryValueAxis();
-                barSeriesCount = seriesCollection.aalm(AxisGroup.Secondary);
+                barSeriesCount = seriesCollection.CountStacked(AxisGroup.Secondary);
             }
             // A time-scaled category axis positions bars by date units instead of by point index.
             if (axis.CategoryType == AxisCategoryType.Time) return ComputeDataTableEntries(context, series, bounds, lowPlotValue, leftValue);
@@ -60,7 +60,7 @@ namespace Charting16
             leftValue = yAxis.IsLogarithmic ? yAxis.ToLogScale(leftValue) : leftValue;
             float seriesOverlap = 0f;
             float seriesGapPercs = 1.5f;
-            Series2 groupSeries = area.GetSeriesCollection().aall(group);
+            Series2 groupSeries = area.GetSeriesCollection().FindFirstStacked(group);
             if (groupSeries != null)
             {
                 seriesOverlap = groupSeries.Overlap / 100f;
@@ -86,7 +86,7 @@ namespace Charting16
             int clusterIndex = seriesCollection.IndexOf(series, group, new ChartType[] { ChartType.ColumnClustered });
             // Only clustered-column series get entries. Any other series gets an empty list.
             if (clusterIndex == -1) return areaPoints;
-            int barSeriesIndex = series.aarq();
+            int barSeriesIndex = series.GetIndexInCollection();
             DataPointCollection points = series.GetPoints();
             for (int p = 0; p < points.Count; p++)
             {
@@ -240,7 +240,7 @@ namespace Charting16
             AxisGroup group = series.GetAxisGroup();
             float seriesOverlap = 0f;
             float seriesGapPercs = 1.5f;
-            Series2 groupSeries = area.GetSeriesCollection().aall(group);
+            Series2 groupSeries = area.GetSeriesCollection().FindFirstStacked(group);
             if (groupSeries != null)
             {
                 seriesOverlap = groupSeries.Overlap / 100f;
@@ -254,14 +254,14 @@ namespace Charting16
             {
                 axis = area.GetCategoryAxis();
                 yAxis = area.GetValueAxis();
-                barSeriesCount = seriesCollection.aalm(AxisGroup.Primary);
+                barSeriesCount = seriesCollection.CountStacked(AxisGroup.Primary);
                 categories = AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0());
             }
             else
             {
                 axis = area.GetSecondaryCategoryAxis();
                 yAxis = area.GetSecondaryValueAxis();
-                barSeriesCount = seriesCollection.aalm(AxisGroup.Secondary);
+                barSeriesCount = seriesCollection.CountStacked(AxisGroup.Secondary);
                 categories = AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetSecondaryCategories(), area.vmethod_0());
             }
             double maxValue = yAxis.IsLogarithmic ? yAxis.ToLogScale(yAxis.MaxValue) : yAxis.MaxValue;
@@ -306,7 +306,7 @@ namespace Charting16
                 // with an empty list.
                 int clusterIndex = seriesCollection.IndexOf(series, group, new ChartType[] { ChartType.ColumnClustered });
                 if (clusterIndex == -1) return areaPoints;
-                int barSeriesIndex = series.aarq();
+                int barSeriesIndex = series.GetIndexInCollection();
                 // On a reversed axis later cluster members move left instead of right.
                 if (axis.IsPlotOrderReversed) xValue -= clusterIndex * (barWidth - overlapSeriesWidth); else xValue += clusterIndex * (barWidth - overlapSeriesWidth);
                 if (point == null || point.imethod_0()) continue;

@@ -38,13 +38,13 @@ namespace Charting17
             {
                 categoryAxis = area.GetCategoryAxis();
                 valueAxis = area.GetValueAxis();
-                clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Primary, Stacking.ChartType.Bar);
+                clusterCount = allSeries.CountOfType(AxisRoles.AxisGroup.Primary, Stacking.ChartType.Bar);
             }
             else
             {
                 categoryAxis = area.GetSecondaryCategoryAxis();
                 valueAxis = area.GetSecondaryValueAxis();
-                clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Secondary, Stacking.ChartType.Bar);
+                clusterCount = allSeries.CountOfType(AxisRoles.AxisGroup.Secondary, Stacking.ChartType.Bar);
             }
 
             // Date axes place bars by unit distance from the axis minimum rather than by index, so
@@ -85,7 +85,7 @@ namespace Charting17
             int seriesPosition = allSeries.IndexOf(series, group, new[] {chartType});
             if (seriesPosition == -1) return new ArrayList();
 
-            int seriesIndex = series.aarq();
+            int seriesIndex = series.GetIndexInCollection();
             PointStore.DataPointCollection points = series.GetPoints();
 
             for (int i = 0; i < points.Count; i++)
@@ -422,7 +422,7 @@ namespace Charting17
             {
                 categoryAxis = area.GetCategoryAxis();
                 valueAxis = area.GetValueAxis();
-                clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Primary, Stacking.ChartType.Bar);
+                clusterCount = allSeries.CountOfType(AxisRoles.AxisGroup.Primary, Stacking.ChartType.Bar);
                 // Category entries are parsed with int.Parse below, so each entry must be integer
                 // text; anything else throws FormatException.
                 categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0());
@@ -431,7 +431,7 @@ namespace Charting17
             {
                 categoryAxis = area.GetSecondaryCategoryAxis();
                 valueAxis = area.GetSecondaryValueAxis();
-                clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Secondary, Stacking.ChartType.Bar);
+                clusterCount = allSeries.CountOfType(AxisRoles.AxisGroup.Secondary, Stacking.ChartType.Bar);
                 categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetSecondaryCategories(), area.vmethod_0());
             }
 
@@ -499,7 +499,7 @@ namespace Charting17
 
                 if (seriesPosition == -1) return new ArrayList();
 
-                int seriesIndex = series.aarq();
+                int seriesIndex = series.GetIndexInCollection();
 
                 // Later series step away from the first slot edge: downward on a reversed axis,
                 // upward otherwise.
@@ -630,13 +630,13 @@ namespace Charting17
             {
                 categoryAxis = area.GetCategoryAxis();
                 valueAxis = area.GetValueAxis();
-                clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Primary, chartType);
+                clusterCount = allSeries.CountOfType(AxisRoles.AxisGroup.Primary, chartType);
             }
             else
             {
                 categoryAxis = area.GetSecondaryCategoryAxis();
                 valueAxis = area.GetSecondaryValueAxis();
-                clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Secondary, chartType);
+                clusterCount = allSeries.CountOfType(AxisRoles.AxisGroup.Secondary, chartType);
             }
 
             // baseline is the pixel x of value 0. Example: min -50, max 150, width 400, left 0:
@@ -672,12 +672,12 @@ namespace Charting17
 
             // The sums below read stackedSeries at indices 0 to seriesPosition - 1, so
             // seriesPosition must count in the same order as this list.
-            var stackedSeries = allSeries.aalq(group, new[] {chartType});
+            var stackedSeries = allSeries.GetSeriesOfTypes(group, new[] {chartType});
 
             int seriesPosition = allSeries.IndexOf(series, group, new[] {chartType});
             if (seriesPosition == -1) return new ArrayList();
 
-            int seriesIndex = series.aarq();
+            int seriesIndex = series.GetIndexInCollection();
             PointStore.DataPointCollection points = series.GetPoints();
 
             // Holds the rectangle and outward flag of the last bar that had series-line data. It
@@ -928,14 +928,14 @@ namespace Charting17
             {
                 categoryAxis = area.GetCategoryAxis();
                 valueAxis = area.GetValueAxis();
-                clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Primary, chartType);
+                clusterCount = allSeries.CountOfType(AxisRoles.AxisGroup.Primary, chartType);
                 categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0());
             }
             else
             {
                 categoryAxis = area.GetSecondaryCategoryAxis();
                 valueAxis = area.GetSecondaryValueAxis();
-                clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Secondary, chartType);
+                clusterCount = allSeries.CountOfType(AxisRoles.AxisGroup.Secondary, chartType);
                 categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetSecondaryCategories(), area.vmethod_0());
             }
 
@@ -987,12 +987,12 @@ namespace Charting17
 
                 // Looked up per category. A series with no position discards the bars already
                 // collected.
-                var stackedSeries = allSeries.aalq(group, new[] {chartType});
+                var stackedSeries = allSeries.GetSeriesOfTypes(group, new[] {chartType});
 
                 int seriesPosition = allSeries.IndexOf(series, group, new[] {chartType});
                 if (seriesPosition == -1) return new ArrayList();
 
-                int seriesIndex = series.aarq();
+                int seriesIndex = series.GetIndexInCollection();
 
                 if (categoryAxis.IsPlotOrderReversed)
                     top += seriesPosition * (barHeight - overlapHeight);
@@ -1161,13 +1161,13 @@ namespace Charting17
             {
                 categoryAxis = area.GetCategoryAxis();
                 valueAxis = area.GetValueAxis();
-                clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Primary, chartType);
+                clusterCount = allSeries.CountOfType(AxisRoles.AxisGroup.Primary, chartType);
             }
             else
             {
                 categoryAxis = area.GetSecondaryCategoryAxis();
                 valueAxis = area.GetSecondaryValueAxis();
-                clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Secondary, chartType);
+                clusterCount = allSeries.CountOfType(AxisRoles.AxisGroup.Secondary, chartType);
             }
 
             float baseline = 0;
@@ -1197,12 +1197,12 @@ namespace Charting17
             double slotHeight = bounds.Height / (double) slotCount;
             float offset = 0;
 
-            var stackedSeries = allSeries.aalq(group, new[] {chartType});
+            var stackedSeries = allSeries.GetSeriesOfTypes(group, new[] {chartType});
 
             int seriesPosition = allSeries.IndexOf(series, group, new[] {chartType});
             if (seriesPosition == -1) return new ArrayList();
 
-            int seriesIndex = series.aarq();
+            int seriesIndex = series.GetIndexInCollection();
             PointStore.DataPointCollection points = series.GetPoints();
 
             var previousBar = new ArrayList();
@@ -1406,14 +1406,14 @@ namespace Charting17
             {
                 categoryAxis = area.GetCategoryAxis();
                 valueAxis = area.GetValueAxis();
-                clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Primary, chartType);
+                clusterCount = allSeries.CountOfType(AxisRoles.AxisGroup.Primary, chartType);
                 categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0());
             }
             else
             {
                 categoryAxis = area.GetSecondaryCategoryAxis();
                 valueAxis = area.GetSecondaryValueAxis();
-                clusterCount = allSeries.aalo(AxisRoles.AxisGroup.Secondary, chartType);
+                clusterCount = allSeries.CountOfType(AxisRoles.AxisGroup.Secondary, chartType);
                 categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetSecondaryCategories(), area.vmethod_0());
             }
 
@@ -1463,12 +1463,12 @@ namespace Charting17
                 else
                     top = bounds.Y + bounds.Height - barHeight - slotStart - gapHeight / 2;
 
-                var stackedSeries = allSeries.aalq(group, new[] {chartType});
+                var stackedSeries = allSeries.GetSeriesOfTypes(group, new[] {chartType});
 
                 int seriesPosition = allSeries.IndexOf(series, group, new[] {chartType});
                 if (seriesPosition == -1) return new ArrayList();
 
-                int seriesIndex = series.aarq();
+                int seriesIndex = series.GetIndexInCollection();
 
                 if (categoryAxis.IsPlotOrderReversed)
                     top += seriesPosition * (barHeight - overlapHeight);
@@ -1666,7 +1666,7 @@ namespace Charting17
             {
                 // A fresh ordering comes from aalp for each category. Reversing it on a reversed
                 // category axis also reverses the order within the cluster.
-                var ordered = allSeries.aalp();
+                var ordered = allSeries.GetInnerList();
 
                 if (categoryAxis.IsPlotOrderReversed)
                     ordered.Reverse();
@@ -1674,7 +1674,7 @@ namespace Charting17
                 for (int s = 0; s < ordered.Count; s++)
                 {
                     var current = (SeriesModel.Series2) ordered[s];
-                    int seriesIndex = current.aarq();
+                    int seriesIndex = current.GetIndexInCollection();
                     // Series s sits s bar widths into the slot, after half the gap.
                     float shift = s * barWidth,
                         position = slotWidth * category + gap / 2 + shift;
@@ -1769,12 +1769,12 @@ namespace Charting17
 
                 // Series order is used as aalp returns it; a reversed axis only mirrors the point
                 // index.
-                var ordered = allSeries.aalp();
+                var ordered = allSeries.GetInnerList();
 
                 for (int s = 0; s < ordered.Count; s++)
                 {
                     var current = (SeriesModel.Series2) ordered[s];
-                    int seriesIndex = current.aarq();
+                    int seriesIndex = current.GetIndexInCollection();
 
                     float step = barWidth;
 
@@ -1855,12 +1855,12 @@ namespace Charting17
             {
                 var pending = new ArrayList();
 
-                var ordered = allSeries.aalp();
+                var ordered = allSeries.GetInnerList();
 
                 for (int s = 0; s < ordered.Count; s++)
                 {
                     var current = (SeriesModel.Series2) ordered[s];
-                    int seriesIndex = current.aarq();
+                    int seriesIndex = current.GetIndexInCollection();
                     // Every series in a category uses the same position, as segments of one bar.
                     float position = slotWidth * category + gap / 2;
                     position = area.GetAxisLayout().GetBottom() - position;
@@ -1998,12 +1998,12 @@ namespace Charting17
 
                 position = area.GetAxisLayout().GetBottom() - position;
 
-                var ordered = allSeries.aalp();
+                var ordered = allSeries.GetInnerList();
 
                 for (int s = 0; s < ordered.Count; s++)
                 {
                     var current = (SeriesModel.Series2) ordered[s];
-                    int seriesIndex = current.aarq();
+                    int seriesIndex = current.GetIndexInCollection();
                     PointStore.DataPointCollection points = current.GetPoints();
 
                     int pointIndex = category;
@@ -2123,12 +2123,12 @@ namespace Charting17
             {
                 var pending = new ArrayList();
 
-                var ordered = allSeries.aalp();
+                var ordered = allSeries.GetInnerList();
 
                 for (int s = 0; s < ordered.Count; s++)
                 {
                     var current = (SeriesModel.Series2) ordered[s];
-                    int seriesIndex = current.aarq();
+                    int seriesIndex = current.GetIndexInCollection();
                     float position = slotWidth * category + gap / 2;
                     position = area.GetAxisLayout().GetBottom() - position;
 
@@ -2268,12 +2268,12 @@ namespace Charting17
 
                 position = area.GetAxisLayout().GetBottom() - position;
 
-                var ordered = allSeries.aalp();
+                var ordered = allSeries.GetInnerList();
 
                 for (int s = 0; s < ordered.Count; s++)
                 {
                     var current = (SeriesModel.Series2) ordered[s];
-                    int seriesIndex = current.aarq();
+                    int seriesIndex = current.GetIndexInCollection();
                     PointStore.DataPointCollection points = current.GetPoints();
 
                     int pointIndex = category;
@@ -2528,10 +2528,10 @@ namespace Charting17
                     // and each segment takes its slice. Example: total 100, stack end 60 and value
                     // 20 give a tip of (100 - 60) / 100 = 0.4 and a base of (100 - 40) / 100 =
                     // 0.6. A zero total gives 1.
-                    if (owner.method_29() || owner.IsPercentStacked())
+                    if (owner.IsStacked() || owner.IsPercentStacked())
                     {
                         double positiveTotal, negativeTotal;
-                        Charting16.SeriesLayout.SumPositiveAndNegative(owner.aarp(), point.abav(), out positiveTotal,
+                        Charting16.SeriesLayout.SumPositiveAndNegative(owner.GetOwner(), point.abav(), out positiveTotal,
                             out negativeTotal);
 
                         // Only values above zero use the positive total; zero goes to the negative
@@ -2564,10 +2564,10 @@ namespace Charting17
                     // method_29 tapers toward the largest value of the same sign instead of the
                     // total. method_31 uses totals, as PyramidToPoint does. Otherwise the tip
                     // scale comes from GetRelativeValueRatio and the base stays full.
-                    if (owner.method_29())
+                    if (owner.IsStacked())
                     {
                         double positiveMax, negativeMax;
-                        Charting16.SeriesLayout.GetMaxPositiveAndNegative(owner.aarp(), point.abav(), out positiveMax,
+                        Charting16.SeriesLayout.GetMaxPositiveAndNegative(owner.GetOwner(), point.abav(), out positiveMax,
                             out negativeMax);
 
                         if (point.YValue > 0)
@@ -2584,7 +2584,7 @@ namespace Charting17
                     else if (owner.IsPercentStacked())
                     {
                         double positiveTotal, negativeTotal;
-                        Charting16.SeriesLayout.SumPositiveAndNegative(owner.aarp(), point.abav(), out positiveTotal,
+                        Charting16.SeriesLayout.SumPositiveAndNegative(owner.GetOwner(), point.abav(), out positiveTotal,
                             out negativeTotal);
 
                         if (point.YValue > 0)
@@ -2617,10 +2617,10 @@ namespace Charting17
                         (float) baseScale);
                     break;
                 case jv.BarShapeKind.ConeToPoint:
-                    if (owner.method_29() || owner.IsPercentStacked())
+                    if (owner.IsStacked() || owner.IsPercentStacked())
                     {
                         double positiveTotal, negativeTotal;
-                        Charting16.SeriesLayout.SumPositiveAndNegative(owner.aarp(), point.abav(), out positiveTotal,
+                        Charting16.SeriesLayout.SumPositiveAndNegative(owner.GetOwner(), point.abav(), out positiveTotal,
                             out negativeTotal);
 
                         if (point.YValue > 0)
@@ -2645,10 +2645,10 @@ namespace Charting17
                         (float) baseScale);
                     break;
                 case jv.BarShapeKind.ConeToMax:
-                    if (owner.method_29())
+                    if (owner.IsStacked())
                     {
                         double positiveMax, negativeMax;
-                        Charting16.SeriesLayout.GetMaxPositiveAndNegative(owner.aarp(), point.abav(), out positiveMax,
+                        Charting16.SeriesLayout.GetMaxPositiveAndNegative(owner.GetOwner(), point.abav(), out positiveMax,
                             out negativeMax);
 
                         if (point.YValue > 0)
@@ -2665,7 +2665,7 @@ namespace Charting17
                     else if (owner.IsPercentStacked())
                     {
                         double positiveTotal, negativeTotal;
-                        Charting16.SeriesLayout.SumPositiveAndNegative(owner.aarp(), point.abav(), out positiveTotal,
+                        Charting16.SeriesLayout.SumPositiveAndNegative(owner.GetOwner(), point.abav(), out positiveTotal,
                             out negativeTotal);
 
                         if (point.YValue > 0)

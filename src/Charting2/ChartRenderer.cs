@@ -1390,7 +1390,7 @@ namespace Charting2
                 // The rightward walk uses half the overflow plus 1 point. In the example above
                 // that is 21, so an empty 30-wide right neighbour gives yValue = 21.
                 num = (x - y) / 2F + 1F;
-                while (num3 <= DataSource.ResolveDefaultRowHeight(0))
+                while (num3 <= DataSource.GetLastColumnIndexOrDefault(0))
                 {
                     if (DataSource.ResolveCell(row, num3, false).GetFormattedText().Length != 0)
                     {

@@ -114,7 +114,7 @@ namespace Charting21
             if (Config2.FeatureFlags.atbg(11008)) return;
 
             // Get the data.
-            SeriesModel.Series2 series = (SeriesModel.Series2)area.GetSeriesCollection().aalp()[0];
+            SeriesModel.Series2 series = (SeriesModel.Series2)area.GetSeriesCollection().GetInnerList()[0];
             // Only the first series of the area is drawn.
             PointStore.DataPointCollection points = series.GetPoints();
 

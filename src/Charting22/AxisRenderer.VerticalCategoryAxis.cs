@@ -583,7 +583,7 @@ namespace Charting22
                 chartArea.GetSeriesCollection().GetSecondaryLevels();
             }
             float labelGap = axis.GetTickLabels().method_1();
-            int pointCount = Charting6.AxisHelper.GetMaxPointCount(seriesCollection.method_15());
+            int pointCount = Charting6.AxisHelper.GetMaxPointCount(seriesCollection.GetSeriesInPlotOrder());
             double angleStep = 2*Math.PI/pointCount;
             double centerX = bounds.X + bounds.Width/2d;
             double centerY = bounds.Y + bounds.Height/2d;
@@ -702,7 +702,7 @@ namespace Charting22
                 {
                     useLinkedFormat = true;
                 }
-                int pointCount = Charting6.AxisHelper.GetMaxPointCount(seriesCollection.method_15());
+                int pointCount = Charting6.AxisHelper.GetMaxPointCount(seriesCollection.GetSeriesInPlotOrder());
                 double angleStep = 2*Math.PI/pointCount;
                 double centerX = bounds.X + bounds.Width/2d;
                 double centerY = bounds.Y + bounds.Height/2d;

@@ -38,7 +38,7 @@ namespace Charting23
 
                 SeriesList.SeriesCollection group = area.GetSeriesCollection();
 
-                if ((area.GetSeriesCollection().Count != 0) && (Charting6.AxisHelper.GetMaxPointCount(area.GetSeriesCollection().method_15()) != 0))
+                if ((area.GetSeriesCollection().Count != 0) && (Charting6.AxisHelper.GetMaxPointCount(area.GetSeriesCollection().GetSeriesInPlotOrder()) != 0))
                 {
                     if (area.NSeries.imethod_0().Count > 0)
                         area.GetSeriesCollection().aald = true;
@@ -71,7 +71,7 @@ namespace Charting23
 
                     bool hasAxis = Chart.Rendering.BarLayout.IsFlatSeries(area);
 
-                    SeriesModel.Series2 scd = (SeriesModel.Series2)area.GetSeriesCollection().aalp()[0];
+                    SeriesModel.Series2 scd = (SeriesModel.Series2)area.GetSeriesCollection().GetInnerList()[0];
                     // IsMarkerSeriesType decides is3D. When it is set, rotation and elevation are
                     // held to 0 to 44, so Rotation / 45 is always 0 and every octant switch below
                     // takes its first-octant branch.
@@ -134,7 +134,7 @@ namespace Charting23
                         }
                         else
                         {
-                            series = (SeriesModel.Series2)area.GetSeriesCollection().aalp()[0];
+                            series = (SeriesModel.Series2)area.GetSeriesCollection().GetInnerList()[0];
                             dy.LegendItemRenderer.LayoutPointEntries(graphics, area.GetLegend(), series, ref r);
                         }
                     }
@@ -188,7 +188,7 @@ namespace Charting23
                     // The auto settings of the value axis are captured before its first layout.
                     // They are written back before the axis is laid out a second time, further
                     // down.
-                    bool isLogValid = Charting6.AxisHelper.CalculateValueRange(group.method_15(), out logMin, out logMax, area.GetValueAxis());
+                    bool isLogValid = Charting6.AxisHelper.CalculateValueRange(group.GetSeriesInPlotOrder(), out logMin, out logMax, area.GetValueAxis());
 
                     bool isFormatted = area.GetValueAxis().IsMajorUnitAuto();
                     bool isFormattedEx = area.GetValueAxis().IsMinorUnitAuto();
@@ -895,7 +895,7 @@ namespace Charting23
                 // legend can be put back afterwards.
                 TextRenderingHint oldRenderingHint = area.imethod_0().imethod_56();
 
-                if ((area.GetSeriesCollection().Count != 0) && (Charting6.AxisHelper.GetMaxPointCount(area.GetSeriesCollection().method_15()) != 0))
+                if ((area.GetSeriesCollection().Count != 0) && (Charting6.AxisHelper.GetMaxPointCount(area.GetSeriesCollection().GetSeriesInPlotOrder()) != 0))
                 {
 
                     bool is3D = Charting6.AxisHelper.IsMarkerSeriesType(area.Type);
@@ -916,7 +916,7 @@ namespace Charting23
 
                     Chart.Rendering.BarLayout.BuildBarPaths(graphics, area, is3D);
 
-                    SeriesModel.Series2 scd = (SeriesModel.Series2)area.GetSeriesCollection().aalp()[0];
+                    SeriesModel.Series2 scd = (SeriesModel.Series2)area.GetSeriesCollection().GetInnerList()[0];
 
                     // When area.method_8().aang() is true no series are drawn. DrawAxisTitle also
                     // returns early under the same condition.
@@ -2049,7 +2049,7 @@ namespace Charting23
 
             Charting18.Axis axis = area.GetSeriesAxis();
             System.Collections.ArrayList aULabels = area.GetSeriesAxis().gridLines;
-            System.Collections.IList aUValues = area.GetSeriesCollection().aalp();
+            System.Collections.IList aUValues = area.GetSeriesCollection().GetInnerList();
 
             SeriesModel.Series2 sc;
             aULabels.Clear();

@@ -800,7 +800,7 @@ namespace Charting6
                         position = top + (float)Charting22.AxisRenderer.CountUnitsBetween(baseUnit, crossUnit, minUnit, axis.GetScaleInfo().vmethod_0()) / (float)unitCount * h;
                     return position;
                 }
-                int pointCount = GetMaxPointCount(series.method_15());
+                int pointCount = GetMaxPointCount(series.GetSeriesInPlotOrder());
                 // Categories run from 1 to the largest point count, plus one when spaced between
                 // categories or when a data table is shown. The max is at least 2, so maxCategory
                 // - minCategory is never 0. For example, 5 points between categories give 1 to 6.
@@ -915,7 +915,7 @@ namespace Charting6
                                         // This uses the same category range and clamping as
                                         // CalculateCategoryCrossPosition, and the two must stay in
                                         // step.
-                                        pointCount = GetMaxPointCount(series.method_15());
+                                        pointCount = GetMaxPointCount(series.GetSeriesInPlotOrder());
                                         int maxCategory = pointCount;
                                         if (crossAxis.AxisBetweenCategories || chart.IsDataTableShown)
                                             maxCategory += 1;

@@ -14,7 +14,7 @@ namespace Charting6
 			SeriesList.SeriesCollection allSeries = chartArea.GetSeriesCollection();
 			// A chart with no series, or whose series have no points, returns here. This happens
 			// before the compatibility check, so empty charts never throw.
-			if (chartArea.GetSeriesCollection().Count == 0 || AxisHelper.GetMaxPointCount(chartArea.GetSeriesCollection().method_15()) == 0)
+			if (chartArea.GetSeriesCollection().Count == 0 || AxisHelper.GetMaxPointCount(chartArea.GetSeriesCollection().GetSeriesInPlotOrder()) == 0)
 			{
 				return;
 			}
@@ -342,16 +342,16 @@ namespace Charting6
 					}
 				}
 			}
-			int primaryPointCount = AxisHelper.GetMaxPointCount(primarySeries.method_15());
-			int secondaryPointCount = AxisHelper.GetMaxPointCount(secondarySeries.method_15());
+			int primaryPointCount = AxisHelper.GetMaxPointCount(primarySeries.GetSeriesInPlotOrder());
+			int secondaryPointCount = AxisHelper.GetMaxPointCount(secondarySeries.GetSeriesInPlotOrder());
 			bool rangeResult = false;
 			Charting18.Axis sharedAxis;
 			double rangeValue1;
 			double rangeValue2;
-			if (AxisHelper.AreAxesCompatible(chartArea, primarySeries.method_15(), secondarySeries.method_15()))
+			if (AxisHelper.AreAxesCompatible(chartArea, primarySeries.GetSeriesInPlotOrder(), secondarySeries.GetSeriesInPlotOrder()))
 			{
 				sharedAxis = AxisHelper.GetPrimaryAxis(chartArea);
-				rangeResult = AxisHelper.ComputeAxisRange(primarySeries.method_15(), secondarySeries.method_15(), out rangeValue1, out rangeValue2, sharedAxis);
+				rangeResult = AxisHelper.ComputeAxisRange(primarySeries.GetSeriesInPlotOrder(), secondarySeries.GetSeriesInPlotOrder(), out rangeValue1, out rangeValue2, sharedAxis);
 				chartArea.aahg = rangeValue1;
 				chartArea.aahh = rangeValue2;
 				chartArea.aahe = true;
@@ -359,7 +359,7 @@ namespace Charting6
 			}
 			else
 			{
-				rangeResult = AxisHelper.CalculateValueRange(primarySeries.method_15(), out rangeValue1, out rangeValue2, chartArea.GetValueAxis());
+				rangeResult = AxisHelper.CalculateValueRange(primarySeries.GetSeriesInPlotOrder(), out rangeValue1, out rangeValue2, chartArea.GetValueAxis());
 			}
 			// These copies of the range are passed to ApplyAutoScale at the end.
 			double savedRange2 = rangeValue2;
@@ -389,9 +389,9 @@ namespace Charting6
 				{
 					double ownRange1;
 					double ownRange2;
-					bool ownRangeResult = AxisHelper.CalculateValueRange(primarySeries.method_15(), out ownRange1, out ownRange2, chartArea.GetValueAxis());
+					bool ownRangeResult = AxisHelper.CalculateValueRange(primarySeries.GetSeriesInPlotOrder(), out ownRange1, out ownRange2, chartArea.GetValueAxis());
 					AxisHelper.LayoutValueAxis(context, chartArea.GetValueAxis(), ownRange2, ownRange1, ownRangeResult, chartArea.GetValueAxis().gridLines, firstPrimary.GetChartType(), plotRect, primaryHorizontal, primarySeries.GetSeriesAt(0));
-					ownRangeResult = AxisHelper.CalculateValueRange(secondarySeries.method_15(), out ownRange1, out ownRange2, chartArea.GetSecondaryValueAxis());
+					ownRangeResult = AxisHelper.CalculateValueRange(secondarySeries.GetSeriesInPlotOrder(), out ownRange1, out ownRange2, chartArea.GetSecondaryValueAxis());
 					AxisHelper.LayoutValueAxis(context, chartArea.GetSecondaryValueAxis(), ownRange2, ownRange1, ownRangeResult, chartArea.GetSecondaryValueAxis().gridLines, firstSecondary.GetChartType(), plotRect, secondaryHorizontal, secondarySeries.GetSeriesAt(0));
 					AxisHelper.BackupScaleState(chartArea.GetValueAxis());
 					AxisHelper.BackupScaleState(chartArea.GetSecondaryValueAxis());
@@ -512,7 +512,7 @@ namespace Charting6
 				}
 				else
 				{
-					bool secondRangeResult = AxisHelper.CalculateValueRange(secondarySeries.method_15(), out secondRange1, out secondRange2, chartArea.GetSecondaryValueAxis());
+					bool secondRangeResult = AxisHelper.CalculateValueRange(secondarySeries.GetSeriesInPlotOrder(), out secondRange1, out secondRange2, chartArea.GetSecondaryValueAxis());
 					AxisHelper.LayoutValueAxis(context, chartArea.GetSecondaryValueAxis(), secondRange2, secondRange1, secondRangeResult, chartArea.GetSecondaryValueAxis().gridLines, firstSecondary.GetChartType(), plotRect, secondaryHorizontal, secondarySeries.GetSeriesAt(0));
 				}
 				AxisHelper.ExpandAxisForErrorBars(chartArea.GetSecondaryValueAxis(), secondarySeries);

@@ -507,7 +507,7 @@ namespace Charting6
 			{
 				isValueAxis = false;
 			}
-			IList list = collection.aalp();
+			IList list = collection.GetInnerList();
 			for (int index = 0; index < list.Count; index++)
 			{
 				SeriesModel.Series2 series = (SeriesModel.Series2)list[index];
@@ -786,7 +786,7 @@ namespace Charting6
 		}
 		internal static void AddSeriesLegendEntries( ChartModel2.ChartArea area )
 		{
-			IList list = area.GetSeriesCollection().aalp();
+			IList list = area.GetSeriesCollection().GetInnerList();
 			Charting.Series.SeriesCollection entries = area.GetDataTable().GetEntries();
 			for (int index = 0; index < list.Count; index++)
 			{
@@ -801,7 +801,7 @@ namespace Charting6
 		}
 		internal static void AddLegendEntriesWithTrendlines( ChartModel2.ChartArea area )
 		{
-			IList list = area.GetSeriesCollection().aalp();
+			IList list = area.GetSeriesCollection().GetInnerList();
 			of.ehh legend = area.GetLegend();
 			Charting.Series.SeriesCollection existingEntries = legend.GetModelEntries();
 			Charting.Series.SeriesCollection entries = legend.GetEntries();
@@ -1083,7 +1083,7 @@ namespace Charting6
 			min = 0.0;
 			max = 0.0;
 			SeriesModel.Series2 first = (SeriesModel.Series2)list[0];
-			if (first.method_29())
+			if (first.IsStacked())
 			{
 				if (first.method_30())
 				{					
@@ -1095,7 +1095,7 @@ namespace Charting6
 						for (int i = 0; i < list.Count; i++)
 						{
 							SeriesModel.Series2 series = (SeriesModel.Series2)list[i];
-							if (!series.method_29())
+							if (!series.IsStacked())
 							{
 								// The loop stops at the first series for which method_29 is false;
 								// later series in the sorted list are not read.
@@ -1148,7 +1148,7 @@ namespace Charting6
 						for (int i = 0; i < list.Count; i++)
 						{
 							SeriesModel.Series2 series = (SeriesModel.Series2)list[i];
-							if (!series.method_29())
+							if (!series.IsStacked())
 							{
 								break;
 							}

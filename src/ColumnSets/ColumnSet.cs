@@ -50,8 +50,8 @@ namespace ColumnSets
 		public int AddBindingByName(string name, string value)
 		{
 			Runtime2.Workbook2 book = this.owner.Sheet().Book();
-			int index = book.method_92().FindOrAddPair(name, value);
-			NamePairs.NamePair pair = book.method_92().PairAt(index);
+			int index = book.GetNamePairs().FindOrAddPair(name, value);
+			NamePairs.NamePair pair = book.GetNamePairs().PairAt(index);
 			StateMapping.ParameterBinding binding = new StateMapping.ParameterBinding(this);
 			binding.SetPair(pair);
 			base.InnerList.Add(binding);

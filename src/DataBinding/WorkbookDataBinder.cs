@@ -1171,22 +1171,22 @@ namespace DataBinding
                                 if (positions[j].StartsWith(FeatureFlags.atbh(238826)))
                                 {
                                     marker.afjb = true;
-                                    marker.afjc = MarkerUtils.ParseLength(positions[j].Substring(FeatureFlags.atbh(238840).Length).Trim(), this.workbook.Worksheets().method_76());
+                                    marker.afjc = MarkerUtils.ParseLength(positions[j].Substring(FeatureFlags.atbh(238840).Length).Trim(), this.workbook.Worksheets().GetDpiAsFloat());
                                 }
                                 else if (positions[j].StartsWith(FeatureFlags.atbh(238854)))
                                 {
                                     marker.afjd = true;
-                                    marker.afje = MarkerUtils.ParseLength(positions[j].Substring(FeatureFlags.atbh(238866).Length).Trim(), this.workbook.Worksheets().method_76());
+                                    marker.afje = MarkerUtils.ParseLength(positions[j].Substring(FeatureFlags.atbh(238866).Length).Trim(), this.workbook.Worksheets().GetDpiAsFloat());
                                 }
                                 else if (positions[j].StartsWith(FeatureFlags.atbh(238878)))
                                 {
                                     marker.afjf = true;
-                                    marker.afjg = MarkerUtils.ParseLength(positions[j].Substring(FeatureFlags.atbh(238894).Length).Trim(), this.workbook.Worksheets().method_76());
+                                    marker.afjg = MarkerUtils.ParseLength(positions[j].Substring(FeatureFlags.atbh(238894).Length).Trim(), this.workbook.Worksheets().GetDpiAsFloat());
                                 }
                                 else if (positions[j].StartsWith(FeatureFlags.atbh(238910)))
                                 {
                                     marker.afjh = true;
-                                    marker.afji = MarkerUtils.ParseLength(positions[j].Substring(FeatureFlags.atbh(238928).Length).Trim(), this.workbook.Worksheets().method_76());
+                                    marker.afji = MarkerUtils.ParseLength(positions[j].Substring(FeatureFlags.atbh(238928).Length).Trim(), this.workbook.Worksheets().GetDpiAsFloat());
                                 }
                             }
                         }
@@ -1818,11 +1818,11 @@ namespace DataBinding
             // Ranges from GetShapeSet that lie on exactly one template row are reapplied to each
             // row inserted below it. For example, a range over columns 2 to 4 on row 7 with 3
             // inserted rows is applied to rows 8, 9 and 10 with width 3.
-            if (this.insertedRanges != null && data.GetShapeSet().Count > 0)
+            if (this.insertedRanges != null && data.GetMergedRegions().Count > 0)
             {
-                ArrayList mergedRanges = new ArrayList(data.GetShapeSet().Count);
-                for (int i = 0; i < data.GetShapeSet().Count; i++)
-                    mergedRanges.Add(data.GetShapeSet().GetRegion(i));
+                ArrayList mergedRanges = new ArrayList(data.GetMergedRegions().Count);
+                for (int i = 0; i < data.GetMergedRegions().Count; i++)
+                    mergedRanges.Add(data.GetMergedRegions().GetRegion(i));
 
                 for (int i = 0; i < this.insertedRanges.Count; i++)
                 {
@@ -1877,7 +1877,7 @@ namespace DataBinding
             int shiftCount = 0;
             int maxCount = 0;
             ArrayList columnMarkers = null;
-            int lastColumn = sheet.ResolveDefaultRowHeight(0);
+            int lastColumn = sheet.GetLastColumnIndexOrDefault(0);
 
             // Columns are handled from the last to the first, so columns inserted after one marker
             // column never move the marker columns to its left that are still to be handled.
@@ -1992,7 +1992,7 @@ namespace DataBinding
         {
             ArrayList columnMarkers = null;
             object value = null;
-            int lastColumn = sheet.ResolveDefaultRowHeight(0);
+            int lastColumn = sheet.GetLastColumnIndexOrDefault(0);
 
             for (int column = lastColumn; column >= 0; column--)
             {
@@ -2059,9 +2059,9 @@ namespace DataBinding
         private void InsertColumnsAfter(Worksheet2 sheet, MarkerInfo marker, Cell cell, int count)
         {
             int column = cell.GetColumn() + 1;
-            for (int i = 0; i < sheet.GetShapeSet().Count; i++)
+            for (int i = 0; i < sheet.GetMergedRegions().Count; i++)
             {
-                Extent range = sheet.GetShapeSet().GetRegion(i);
+                Extent range = sheet.GetMergedRegions().GetRegion(i);
                 if (range.RowStart <= cell.GetRow() && range.RowEnd >= cell.GetRow() && range.ColumnStart <= cell.GetColumn() && range.ColumnEnd >= cell.GetColumn())
                 {
                     column = range.ColumnEnd + 1;
@@ -2072,8 +2072,8 @@ namespace DataBinding
             if (marker.afhw)
             {
                 sheet.CellStore().InsertSpace(column, count);
-                if (column <= sheet.GetDefaultRowHeight())
-                    sheet.SetDefaultRowHeight((short)(sheet.GetDefaultRowHeight() + count));
+                if (column <= sheet.GetLastColumnIndex())
+                    sheet.SetLastColumnIndex((short)(sheet.GetLastColumnIndex() + count));
                 sheet.GetCellStore().InsertColumns(column, count);
             }
             else
@@ -2140,7 +2140,7 @@ namespace DataBinding
             // inserted rows.
             this.ShiftReferences(sheet, row, -1, true, count);
 
-            if (sheet.GetShapeSet().Count != 0)
+            if (sheet.GetMergedRegions().Count != 0)
             {
                 if (this.insertedRanges == null)
                 {
@@ -2173,10 +2173,10 @@ namespace DataBinding
                 }
             }
 
-            if (sheet.GetPageSetup().method_89().Count != 0)
+            if (sheet.GetPageSetup().GetPivotCaches().Count != 0)
             {
-                for (int m = 0; m < sheet.GetPageSetup().method_89().Count; m++)
-                    sheet.GetPageSetup().method_89().GetEntry(m).AdjustRangesForInsert(row, count, sheet.Sheet());
+                for (int m = 0; m < sheet.GetPageSetup().GetPivotCaches().Count; m++)
+                    sheet.GetPageSetup().GetPivotCaches().GetEntry(m).AdjustRangesForInsert(row, count, sheet.Sheet());
             }
         }
 
@@ -2185,7 +2185,7 @@ namespace DataBinding
         /// </summary>
         public string[] GetDataSourceNames()
         {
-            return this.workbook.Worksheets().lbd.ubj();
+            return this.workbook.Worksheets().SharedStringTable.ubj();
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace DataSetReader
 		{
 			headerRegistry=registry;
 			strEntityName = _strEntityName;
-			iAppData = registry.Host.Worksheets().method_89();
+			iAppData = registry.Host.Worksheets().GetPivotCaches();
 			ds = table;
 			workbook = registry.Host;
 			archive = packageArchive;

@@ -498,8 +498,8 @@ namespace Decoding
 						atu.Codec.ReadRuleKind(this.buffer,type,id1,id2,value);
 						value.SetValueKind(atu.Codec.ToConditionOperator(System.BitConverter.ToInt32(this.buffer,16)));
 						int ci=System.BitConverter.ToInt32(this.buffer,8);
-						if ((ci!=-1)&&(ci<this.workbook.Worksheets().method_56().Count))
-							value.GetTokens().kpb(this.workbook.Worksheets().method_56().GetStyle(ci));
+						if ((ci!=-1)&&(ci<this.workbook.Worksheets().GetDifferentialFormats().Count))
+							value.GetTokens().kpb(this.workbook.Worksheets().GetDifferentialFormats().GetStyle(ci));
 						value.SetIsEnabled(!((this.buffer[28]&2)==0));
 						value.SetStyleIndex(System.BitConverter.ToInt16(this.buffer,12));
 						int v1=System.BitConverter.ToInt32(this.buffer,30);
@@ -1210,7 +1210,7 @@ namespace Decoding
 		{
 			this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
 			int n=System.BitConverter.ToInt32(this.buffer,0);
-			App.Ranges2.RegionList regions=this.sheet.SheetData().GetShapeSet();
+			App.Ranges2.RegionList regions=this.sheet.SheetData().GetMergedRegions();
 			for(int i=0;i<n;i++)
 			{
 				this.recordType=this.reader.ReadCompactInt();

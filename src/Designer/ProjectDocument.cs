@@ -527,7 +527,7 @@ namespace Designer{
 			this.label = source.label;
 			
 			Spreadsheet3.Sheet sheet = this.Host.opd;
-			this.Model = sheet.Book().method_89().AcquireEntry(source.Model, sheet);
+			this.Model = sheet.Book().GetPivotCaches().AcquireEntry(source.Model, sheet);
 
 			this.Tables = new cav.SeriesDefinition(this, source.Description());
 			

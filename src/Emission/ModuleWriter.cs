@@ -463,7 +463,7 @@ namespace Emission
             zz.SheetFlagsRecord record = new zz.SheetFlagsRecord();
             // When the standard width is negative, the record is written without setting flags or
             // a width. The width is cut to 16 bits.
-            if (this.worksheet.StandardWidth() >= 0d) record.WriteFlags(this.worksheet.GetSheetFlags(), (ushort)this.worksheet.StandardWidth());
+            if (this.worksheet.DefaultRowHeightTwips() >= 0d) record.WriteFlags(this.worksheet.GetSheetFlags(), (ushort)this.worksheet.DefaultRowHeightTwips());
             record.WriteTo(writer);
         }
         private void WriteIndexPlaceholder(BinaryIo.ByteStreamWriter writer, int count)
@@ -527,12 +527,12 @@ namespace Emission
         }
         private void WriteShapeGroups(BinaryIo.ByteStreamWriter writer)
         {
-            if (this.worksheet.GetShapeSet().Count > 0)
+            if (this.worksheet.GetMergedRegions().Count > 0)
             {
                 ciq.ShapeGroupRecord record;
-                if (this.worksheet.GetShapeSet().Count <= 1024)
+                if (this.worksheet.GetMergedRegions().Count <= 1024)
                 {
-                    record = new ciq.ShapeGroupRecord(this.worksheet.GetShapeSet());
+                    record = new ciq.ShapeGroupRecord(this.worksheet.GetMergedRegions());
                     record.WriteTo(writer);
                 }
                 else
@@ -541,15 +541,15 @@ namespace Emission
                     // to 1024, 1024 to 2048 and 2048 to 2500.
                     int start = 0;
                     int end = 1024;
-                    while (start < this.worksheet.GetShapeSet().Count)
+                    while (start < this.worksheet.GetMergedRegions().Count)
                     {
-                        ciq.ShapeGroupRecord chunk = new ciq.ShapeGroupRecord(this.worksheet.GetShapeSet(), start, end);
+                        ciq.ShapeGroupRecord chunk = new ciq.ShapeGroupRecord(this.worksheet.GetMergedRegions(), start, end);
                         chunk.WriteTo(writer);
                         start = end;
                         // The last group ends at the exact count, so its size may be anything from
                         // 1 to 1024.
-                        if (end + 1024 < this.worksheet.GetShapeSet().Count) end += 1024;
-                        else end = this.worksheet.GetShapeSet().Count;
+                        if (end + 1024 < this.worksheet.GetMergedRegions().Count) end += 1024;
+                        else end = this.worksheet.GetMergedRegions().Count;
                     }
                 }
             }

@@ -43,9 +43,9 @@ namespace Evaluation2
             this.column = column;
             this.sheet = sheet;
             this.styleIndex = -1;
-            if (column > sheet.GetDefaultRowHeight())
+            if (column > sheet.GetLastColumnIndex())
             {
-                sheet.SetDefaultRowHeight((short)column);
+                sheet.SetLastColumnIndex((short)column);
             }
         }
 

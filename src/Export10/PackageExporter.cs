@@ -76,7 +76,7 @@ namespace Export10
         MemberWriting.MemberWriter memberWriter = new MemberWriting.MemberWriter(this, this.siteBuilder);
         memberWriter.Save(fileName, this.output);
         // The module body part is written only when lbd.method_2 returns non-zero.
-        if (this.workbook.Worksheets().lbd.GetHeader() != 0)
+        if (this.workbook.Worksheets().SharedStringTable.GetHeader() != 0)
         {
           string str3 = Config2.FeatureFlags.atbh(0x5FEF2);
           ModuleBodies.ModuleBodyWriter bodyWriter = new ModuleBodies.ModuleBodyWriter(this, this.workbook);
@@ -717,7 +717,7 @@ namespace Export10
         if (!Config2.FeatureFlags.atbg(0x4564))
         {
           PrepareSheets(this.workbook.Worksheets());
-          this.workbook.Worksheets().ldl();
+          this.workbook.Worksheets().PrepareForExport();
           if (this.workbook.kdy != null)
           {
             this.workbook.kdy.mhc.Open();

@@ -759,7 +759,7 @@ namespace Export11
 
 		private void WriteTagStyles(XmlTextWriter xmlWriter) 
 		{
-			CellFormatList tagList = _entity.Worksheets().method_56();
+			CellFormatList tagList = _entity.Worksheets().GetDifferentialFormats();
 			int count = tagList.Count;
 			// An empty list writes no element.
 			if (count == 0)

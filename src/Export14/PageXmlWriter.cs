@@ -58,11 +58,11 @@ namespace Export14
             // maxRow and maxCol grow to take in shapes, the start cells of hyperlinks and drawing
             // objects, so every anchor falls inside the cell loop.
             this.maxRow = this.drxView.GetLastRowIndexBefore(0);
-            this.maxCol = this.drxView.ResolveDefaultRowHeight(0);
+            this.maxCol = this.drxView.GetLastColumnIndexOrDefault(0);
 
-            for (int i = 0; i < this.drxView.GetShapeSet().Count; i++)
+            for (int i = 0; i < this.drxView.GetMergedRegions().Count; i++)
             {
-                Geometry3.Extent obj = this.drxView.GetShapeSet().GetRegion(i);
+                Geometry3.Extent obj = this.drxView.GetMergedRegions().GetRegion(i);
                 if (obj.ColumnEnd > this.maxCol)
                     this.maxCol = obj.ColumnEnd;
                 if (obj.RowEnd > this.maxRow)
@@ -184,7 +184,7 @@ namespace Export14
             if (FeatureFlags.atbg(23760))
                 return;
 
-            this.exportVars.aras.ResolveDefaultRowHeight(0);
+            this.exportVars.aras.GetLastColumnIndexOrDefault(0);
             pk.ColumnCollection rowsList = this.exportVars.aras.GetCellStore();
 
             // With -1, an entry at column 0 needs no gap before it.

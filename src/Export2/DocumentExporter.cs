@@ -46,7 +46,7 @@ namespace Export2
             // The notice is applied before ldl and before the context exists, so both see the
             // sheets with the notice already added.
             ApplyEvaluationNotice(sheets);
-            sheets.ldl();
+            sheets.PrepareForExport();
             this.context = new FontSourceContext(workbook, null, folderName, stream, options);
         }
 
@@ -61,7 +61,7 @@ namespace Export2
             this.outputPath = path;
             Runtime2.Workbook2 sheets = workbook.Worksheets();
             ApplyEvaluationNotice(sheets);
-            sheets.ldl();
+            sheets.PrepareForExport();
             this.context = new FontSourceContext(workbook, path, folderName, null, options);
         }
 

@@ -197,20 +197,20 @@ namespace Export9
 		/// </summary>
 		private void WriteProtection(XmlTextWriter writer)
 		{
-			if (this.book.method_81() == 0 && !this.book.method_79() && !this.book.method_77())
+			if (this.book.GetPasswordHash() == 0 && !this.book.IsStructureProtected() && !this.book.IsWindowsProtected())
 			{
 				return;
 			}
 			writer.WriteStartElement(_PROTECTIONELEMENT, _NAMESPACE);
-			if (this.book.method_81() != 0)
+			if (this.book.GetPasswordHash() != 0)
 			{
-				writer.WriteAttributeString(_PASSWORDATTRIBUTE, this.book.method_81().ToString("X4", CultureInfo.InvariantCulture));
+				writer.WriteAttributeString(_PASSWORDATTRIBUTE, this.book.GetPasswordHash().ToString("X4", CultureInfo.InvariantCulture));
 			}
-			if (this.book.method_79())
+			if (this.book.IsStructureProtected())
 			{
 				writer.WriteAttributeString(_LOCKSTRUCTUREATTRIBUTE, _TRUEVALUE);
 			}
-			if (this.book.method_77())
+			if (this.book.IsWindowsProtected())
 			{
 				writer.WriteAttributeString(_LOCKWINDOWSATTRIBUTE, _TRUEVALUE);
 			}
@@ -394,7 +394,7 @@ namespace Export9
 
 		private void WriteEmbeddedSize(XmlTextWriter writer)
 		{
-			object value = this.book.lgz();
+			object value = this.book.GetOleSize();
 			if (!(value is Geometry3.Extent))
 			{
 				return;

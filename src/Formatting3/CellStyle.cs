@@ -126,9 +126,9 @@ namespace Formatting3
             {
                 return this.properties;
             }
-            if (this.workbook != null && this.workbook.Styles().Count > 15 && (object)this.workbook.lgp() != (object)this)
+            if (this.workbook != null && this.workbook.Styles().Count > 15 && (object)this.workbook.GetDefaultStyle() != (object)this)
             {
-                return this.workbook.lgp().Properties();
+                return this.workbook.GetDefaultStyle().Properties();
             }
             return this.Properties();
         }

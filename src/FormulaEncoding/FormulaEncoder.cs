@@ -1268,7 +1268,7 @@ namespace FormulaEncoding
 
             // Applies only when method_2() is null; otherwise text ending in ']' is handled as a
             // reference below.
-            if (workbook.method_2() == null && IsArrayReference(fg.GetName()))
+            if (workbook.GetCalculationSource() == null && IsArrayReference(fg.GetName()))
             {
                 bool ErrorFound;
                 fg.SetData(ArrayFormulaReader.amso(workbook, currentCell == null ? -1 : currentCell.GetSheet().Sheet().Position(), baseRow, baseColumn, fg.GetName(), Typ, out ErrorFound));
@@ -2181,11 +2181,11 @@ namespace FormulaEncoding
 
             try
             {
-                if (workbook.method_2() != null)
+                if (workbook.GetCalculationSource() != null)
                 {
-                    if (workbook.method_2() is DataTable2)
+                    if (workbook.GetCalculationSource() is DataTable2)
                     {
-                        DataTable2 table = (DataTable2)workbook.method_2();
+                        DataTable2 table = (DataTable2)workbook.GetCalculationSource();
 
                         // Uses the original casing, unlike the general lookup below.
                         int LAddress = table.FindHeader(a);
@@ -2205,9 +2205,9 @@ namespace FormulaEncoding
                         throw new FormulaException(ErrorCode.NameNotFound, FeatureFlags.atbh(388028));
                     }
 
-                    if (workbook.method_2() is App.Formulas.Formula)
+                    if (workbook.GetCalculationSource() is App.Formulas.Formula)
                     {
-                        App.Formulas.Formula formula = (App.Formulas.Formula)workbook.method_2();
+                        App.Formulas.Formula formula = (App.Formulas.Formula)workbook.GetCalculationSource();
 
                         int LAddress = formula.FindOperandIndex(a);
                         if (LAddress != -1)

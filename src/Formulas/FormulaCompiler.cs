@@ -2779,7 +2779,7 @@ namespace Formulas {
                     return;
                 }
                 bool needsRecalc;
-                if(this.workbook.method_2() == null && this.IsArrayReference(node.GetName())) {
+                if(this.workbook.GetCalculationSource() == null && this.IsArrayReference(node.GetName())) {
                     node.SetData(ArrayFormulaReader.amso(this.workbook, (this.currentCell == null) ? -1 : this.currentCell.GetSheet().Sheet().Position(), this.baseRow, this.baseColumn, node.GetName(), operandClass, out needsRecalc));
                     if(needsRecalc)
                         this.SetNeedsRecalc(true);
@@ -2842,7 +2842,7 @@ namespace Formulas {
                     return;
                 }
                 bool needsRecalc2;
-                if(this.workbook.method_2() == null && this.IsArrayReference(node.GetName())) {
+                if(this.workbook.GetCalculationSource() == null && this.IsArrayReference(node.GetName())) {
                     node.SetData(ArrayFormulaReader.amso(this.workbook, (this.currentCell == null) ? -1 : this.currentCell.GetSheet().Sheet().Position(), this.baseRow, this.baseColumn, node.GetName(), operandClass, out needsRecalc2));
                     if(needsRecalc2)
                         this.SetNeedsRecalc(true);
@@ -3698,9 +3698,9 @@ namespace Formulas {
                 DataTable2 table;
                 int headerIndex;
                 byte[] token;
-                if(this.workbook.method_2() != null) {
-                    if(this.workbook.method_2() is DataTable2) {
-                        table = (DataTable2)this.workbook.method_2();
+                if(this.workbook.GetCalculationSource() != null) {
+                    if(this.workbook.GetCalculationSource() is DataTable2) {
+                        table = (DataTable2)this.workbook.GetCalculationSource();
                         headerIndex = -1;
                         headerIndex = table.FindHeader(name);
                         if(headerIndex != -1) {
@@ -3712,8 +3712,8 @@ namespace Formulas {
                         }
                         throw new FormulaException(ErrorCode.UnknownName, "Unknown Frame Label Name");
                     }
-                    if(this.workbook.method_2() is App.Formulas.Formula) {
-                        App.Formulas.Formula formula = (App.Formulas.Formula)this.workbook.method_2();
+                    if(this.workbook.GetCalculationSource() is App.Formulas.Formula) {
+                        App.Formulas.Formula formula = (App.Formulas.Formula)this.workbook.GetCalculationSource();
                         int operandIndex = -1;
                         operandIndex = formula.FindOperandIndex(name);
                         if(operandIndex != -1) {

@@ -518,7 +518,7 @@ namespace Formulas3
                 }
                 // Under this sheet setting, text operands count as 0 before combining. Without it,
                 // text is passed to AddOrSubtract unchanged.
-                if (cell != null && cell.GetSheet().Sheet().method_25())
+                if (cell != null && cell.GetSheet().Sheet().IsTextTreatedAsZero())
                 {
                     if (expr != null && expr is string) expr = 0.0;
                     if (expr1 != null && expr1 is string) expr1 = 0.0;

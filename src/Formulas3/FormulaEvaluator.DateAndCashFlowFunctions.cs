@@ -70,7 +70,7 @@ namespace Formulas3
 					StringBuilder formulaText = new StringBuilder();
 					// The formula text is rendered relative to the evaluating cell's row and
 					// column.
-					Context.Worksheets().method_4().Render(formulaText, child, cell.GetRow(), cell.GetColumn(), false);
+					Context.Worksheets().GetFormulaDecoder().Render(formulaText, child, cell.GetRow(), cell.GetColumn(), false);
 					formulas.Add(formulaText.ToString());
 					if (child.GetData() != null)
 					{

@@ -398,7 +398,7 @@ namespace Formulas3
                                 sheetName = sheetName.Substring(1, sheetName.Length - 2);
                             }
                             // An unknown sheet name is reported as -1.
-                            int sheetIndex = this.Context.Worksheets().ldi(sheetName);
+                            int sheetIndex = this.Context.Worksheets().GetSheetIndex(sheetName);
                             if (sheetIndex == -1)
                             {
                                 return (object)bcm.ErrorValue.Reference;

@@ -227,8 +227,8 @@ namespace Formulas3
 						{
 							// Bytes 2-5 are read as a signed 32-bit value.
 							int _dr = BitConverter.ToInt32(tokenArray.GetData(), 2);
-							if (Context.Worksheets().method_2() != null)
-								return ((Spreadsheet.Borders.BorderPainter)(Context.Worksheets().method_2())).EvaluateMeasure(_dr);
+							if (Context.Worksheets().GetCalculationSource() != null)
+								return ((Spreadsheet.Borders.BorderPainter)(Context.Worksheets().GetCalculationSource())).EvaluateMeasure(_dr);
 						}
 						else if (tokenArray.GetData()[1] == 0x07)
 						{
@@ -239,7 +239,7 @@ namespace Formulas3
 							Int32 _col = BitConverter.ToUInt16(_da, 2) + 1;
 							int _row = (_da[4] & 0xff);
 							return ReadRange(tokenArray, contextCell.GetSheet().Sheet(), contextCell,
-										_col, contextCell.GetSheet().hrr(), _row, _row, false);
+										_col, contextCell.GetSheet().GetLastUsedRow(), _row, _row, false);
 						}
 						return bcm.ErrorValue.Reference;
 					}

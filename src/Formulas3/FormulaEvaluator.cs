@@ -151,7 +151,7 @@ namespace Formulas3 {
             if ( ( columnMaxRows == null ) || ( count != columnMaxRows.Length ) ) {
                 columnMaxRows = new int[ count ];
                 for ( int index = 0;index < count;index++ ) {
-                    columnMaxRows[ index ] = Context.Worksheets().GetSheet( index ).GetActiveSheet().hrq();
+                    columnMaxRows[ index ] = Context.Worksheets().GetSheet( index ).GetActiveSheet().LastRowIndex();
                     if ( columnMaxRows[ index ] < 0 )
                         columnMaxRows[ index ] = 0;
                 }
@@ -580,7 +580,7 @@ namespace Formulas3 {
             }
             // Only for scalars, and only when the sheet setting method_25 is on, text that is
             // empty after trimming compares as 0.
-            if ( ( ( cell != null ) && cell.GetSheet().Sheet().method_25() ) ) {
+            if ( ( ( cell != null ) && cell.GetSheet().Sheet().IsTextTreatedAsZero() ) ) {
                 if ( ( ( leftValue != null ) && ( leftValue is string ) ) && ( ( (string)leftValue ).Trim() == "" ) ) leftValue = 0d;
                 if ( ( ( rightValue != null ) && ( rightValue is string ) ) && ( ( (string)rightValue ).Trim() == "" ) ) rightValue = 0d;
             }

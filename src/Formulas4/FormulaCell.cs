@@ -68,7 +68,7 @@ namespace Formulas4
 						return null;
 				}
 
-				string value2 = GetWorkbook().method_4().DecodeBlock(0, tmp.Length, tmp, 0, 0, false);
+				string value2 = GetWorkbook().GetFormulaDecoder().DecodeBlock(0, tmp.Length, tmp, 0, 0, false);
 
 				// A leading '=' is dropped, so "=A1" comes back as "A1"; empty text is returned as
 				// is.

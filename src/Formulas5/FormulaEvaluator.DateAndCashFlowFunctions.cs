@@ -27,7 +27,7 @@ namespace Formulas5
                     }
                     values.Add(item);
                     StringBuilder builder = new StringBuilder();
-                    this.Context.Worksheets().method_4().Render(builder, child, cell.GetRow(), cell.GetColumn(), false);
+                    this.Context.Worksheets().GetFormulaDecoder().Render(builder, child, cell.GetRow(), cell.GetColumn(), false);
                     texts.Add(builder.ToString());
                     if (child.GetData() != null)
                     {

@@ -374,7 +374,7 @@ namespace Formulas5
                                 sheetName = sheetName.Substring(1, sheetName.Length - 2);
                             }
 
-                            int sheetIndex = Context.Worksheets().ldi(sheetName);
+                            int sheetIndex = Context.Worksheets().GetSheetIndex(sheetName);
                             if (sheetIndex == -1)
                                 return bcm.ErrorValue.Referencevalue;
                             Spreadsheet3.Sheet sheet = Context.Worksheets().GetSheet(sheetIndex);
@@ -410,7 +410,7 @@ namespace Formulas5
                                         if (startWholeRow)
                                             startColumn = 0;
                                         if (endWholeRow)
-                                            endColumn = sheet.SheetData().ResolveDefaultRowHeight(0);
+                                            endColumn = sheet.SheetData().GetLastColumnIndexOrDefault(0);
                                         if (startWholeColumn)
                                             startRow = 0;
                                         if (endWholeColumn)

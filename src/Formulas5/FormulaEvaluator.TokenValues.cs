@@ -236,8 +236,8 @@ namespace Formulas5
                 else if (@as.GetData()[1] == 0x1D)
                 {
                     _el2 = System.BitConverter.ToInt32(@as.GetData(), 2);
-                    if(Context.Worksheets().method_2()!=null)
-                        return ((Spreadsheet.Borders.BorderPainter)Context.Worksheets().method_2()).EvaluateMeasure(_el2);
+                    if(Context.Worksheets().GetCalculationSource()!=null)
+                        return ((Spreadsheet.Borders.BorderPainter)Context.Worksheets().GetCalculationSource()).EvaluateMeasure(_el2);
 
                 }
                 return bcm.ErrorValue.ajja;

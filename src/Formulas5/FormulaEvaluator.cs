@@ -165,8 +165,8 @@ namespace Formulas5
                 endRow = stRow;
             // The column end is capped by the value GetDefaultRowHeight returns, then kept at
             // least equal to the start column, as for rows.
-            if (endCol > decco.GetDefaultRowHeight())
-                endCol = decco.GetDefaultRowHeight();
+            if (endCol > decco.GetLastColumnIndex())
+                endCol = decco.GetLastColumnIndex();
             if (endCol < stCol)
                 endCol = stCol;
             return this.BuildRangeResult(sheetIdx, stRow, stCol, endRow, endCol, addToCache, repiatNotice, evaluateCells);
@@ -264,7 +264,7 @@ namespace Formulas5
                 // endRow is clamped again to the row capacity. The array keeps its original size,
                 // so rows past the data stay null.
                 if (endRow > this.GetRowLevel(SheetIdx)) endRow = this.GetRowLevel(SheetIdx);
-                if (endCol > this.Context.GetSheets().GetSheetAt(SheetIdx).SheetData().ResolveDefaultRowHeight(0)) endCol = this.Context.GetSheets().GetSheetAt(SheetIdx).SheetData().ResolveDefaultRowHeight(0);
+                if (endCol > this.Context.GetSheets().GetSheetAt(SheetIdx).SheetData().GetLastColumnIndexOrDefault(0)) endCol = this.Context.GetSheets().GetSheetAt(SheetIdx).SheetData().GetLastColumnIndexOrDefault(0);
 
                 // Reading starts at the first run inside the row span. -1 means no stored row
                 // falls in it, and every row except row 0 stays null.

@@ -128,7 +128,7 @@ namespace GridRendering
 		private static void AutoFitColumns(Graphics graphics,Spreadsheet5.Worksheet2 sheet,int startRow,int endRow,int startColumn,int endColumn,RenderOptions.RenderFlags flags)
 		{
 			int lineSpacing=sheet.GetPageSetup().CellPadding()+sheet.GetPageSetup().GetCharWidth()+2;
-			Formatting3.CellStyle defaultStyle=sheet.GetPageSetup().lgp();
+			Formatting3.CellStyle defaultStyle=sheet.GetPageSetup().GetDefaultStyle();
 			Hashtable skippedColumns=new Hashtable();
 			if (flags != null)
 			{
@@ -396,9 +396,9 @@ namespace GridRendering
 		{
 			// The first merged extent holding the cell decides; single-column merges are still
 			// fitted.
-			for (int i=0; i<sheet.GetShapeSet().Count; i++)
+			for (int i=0; i<sheet.GetMergedRegions().Count; i++)
 			{
-				Geometry3.Extent extent=sheet.GetShapeSet().GetRegion(i);
+				Geometry3.Extent extent=sheet.GetMergedRegions().GetRegion(i);
 				if (extent.RowStart <= row && extent.RowEnd>=row && extent.ColumnStart <= column && extent.ColumnEnd>=column)
 				{
 					return extent.ColumnStart != extent.ColumnEnd;

@@ -165,12 +165,12 @@ namespace HeaderFooter
                         if (format == null)
                         {
                             format = new CellFormat(book.Worksheets(), null, false);
-                            format.CopyFrom(book.Worksheets().lgx());
+                            format.CopyFrom(book.Worksheets().GetDefaultFont());
                         }
                         else if (!formatOpen)
                         {
                             format = new CellFormat(book.Worksheets(), null, false);
-                            format.CopyFrom(book.Worksheets().lgx());
+                            format.CopyFrom(book.Worksheets().GetDefaultFont());
                         }
                         formatOpen = true;
                     }

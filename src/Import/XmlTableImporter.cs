@@ -519,7 +519,7 @@ namespace Import{
 						action.wao(startColumn);
 						action.waq(rowCount);
 						action.was(action.GetItems().Count - 1);
-						sheet.Book().lcq++;
+						sheet.Book().importedTableCount++;
 						action.method_34(1);
 						action.GetFilterRange().SetAddressText(FormatExtent(action));
 						action.wch(alr.ValueKind.Xml);

@@ -175,7 +175,7 @@ namespace LayoutReport
             // same column are processed only once.
             int num = -1;
             // The loop bound includes GetDefaultRowHeight.
-            for (int i = 0; i <= this.sheet.SheetData().GetDefaultRowHeight(); i++)
+            for (int i = 0; i <= this.sheet.SheetData().GetLastColumnIndex(); i++)
             {
                 Cell tempCell = this.sheet.SheetData().GetItem(row.TrackIndex(), i);
                 if (num != tempCell.GetColumn())

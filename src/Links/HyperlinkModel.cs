@@ -87,7 +87,7 @@ using Spreadsheet5;
     /// </summary>
     private void ApplyLinkStyle(Sheet sheet,Cell cell)
     {
-      CellFormat defaultFont=sheet.Book().lgx();
+      CellFormat defaultFont=sheet.Book().GetDefaultFont();
       CellStyle style=cell.CloneStyle();
       style.Properties().ApplyFontName(defaultFont.GetFontName());
       style.Properties().SetWholeFontSize(defaultFont.GetFontSizeRounded());

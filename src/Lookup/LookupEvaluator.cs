@@ -57,7 +57,7 @@ namespace Lookup
 				rlo = range.ahkk.hyi;
 				clo = range.ahkk.hyk;
 				rhi = range.ahkk.hyj;
-				int scw = sheet.SheetData().hrr();
+				int scw = sheet.SheetData().GetLastUsedRow();
 				if (scw == -1)
 					return (bcm.ErrorValue)2;
 				chi = range.ahkk.hyl;

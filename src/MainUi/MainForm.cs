@@ -130,7 +130,7 @@ namespace MainUi {
         options.SetCompressOutput(true);
         Sheet sheet = new Workbook2(fileName, options).Worksheets().GetSheet(0);
         totalRowCount = sheet.SheetData().CellStore().Count;
-        columnCount = sheet.SheetData().GetDefaultRowHeight() + 1;
+        columnCount = sheet.SheetData().GetLastColumnIndex() + 1;
         OnUi(delegate {
           UpdateSummary();
           this.Enabled = true;

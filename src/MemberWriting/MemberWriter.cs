@@ -284,7 +284,7 @@ namespace MemberWriting
 		{
 			if (!FeatureFlags.IsSet(18632))
 			{
-				CellFormatList arrayList = this.workbook.GetCore().method_56();
+				CellFormatList arrayList = this.workbook.GetCore().GetDifferentialFormats();
 				int count = arrayList.Count;
 				if (count != 0)
 				{

@@ -513,7 +513,7 @@ namespace Metadata7
 		/// </summary>
 		internal crh.ServerType method_12()
 		{
-			return this.book.method_28() != null ? (crh.ServerType)1 : (crh.ServerType)0;
+			return this.book.GetEncryption() != null ? (crh.ServerType)1 : (crh.ServerType)0;
 		}
 
 		/// <summary>
@@ -564,7 +564,7 @@ namespace Metadata7
 		/// </summary>
 		internal bool HasStorage()
 		{
-			return this.book.method_10() != null;
+			return this.book.GetCompoundFile() != null;
 		}
 
 		/// <summary>
@@ -664,7 +664,7 @@ namespace Metadata7
 		internal void ReleaseMemory()
 		{
 			this.book.GetCache().Clear();
-			this.book.method_11(null);
+			this.book.SetCompoundFile(null);
 		}
 
 		#endregion
@@ -696,7 +696,7 @@ namespace Metadata7
 
 		internal Formatting3.CellStyle GetDefaultStyle()
 		{
-			return this.book.lgp();
+			return this.book.GetDefaultStyle();
 		}
 
 		/// <summary>
@@ -705,7 +705,7 @@ namespace Metadata7
 		internal Formatting3.CellStyle kgi()
 		{
 			Formatting3.CellStyle style = new Formatting3.CellStyle(this.book);
-			style.CopyFrom(this.book.lgp());
+			style.CopyFrom(this.book.GetDefaultStyle());
 			return style;
 		}
 
@@ -714,7 +714,7 @@ namespace Metadata7
 		/// </summary>
 		internal void khe(Formatting3.CellStyle style)
 		{
-			this.book.lgp().CopyFrom(style);
+			this.book.GetDefaultStyle().CopyFrom(style);
 		}
 
 		internal cgx.BoundsData kgj()
@@ -742,7 +742,7 @@ namespace Metadata7
 			{
 				return fontName;
 			}
-			return this.book.lgx().GetFontName();
+			return this.book.GetDefaultFont().GetFontName();
 		}
 
 		#endregion

@@ -57,7 +57,7 @@ namespace Packaging2
 
                     // Save must run after WriteStorage has added every stream and before
                     // RestoreState strips them again.
-                    this.workbook.method_10().Save(output);
+                    this.workbook.GetCompoundFile().Save(output);
 
                     this.RestoreState();
                 }
@@ -71,7 +71,7 @@ namespace Packaging2
 
                 this.WriteStorage(buffer);
 
-                this.workbook.method_10().Save(output);
+                this.workbook.GetCompoundFile().Save(output);
 
                 this.RestoreState();
 
@@ -98,9 +98,9 @@ namespace Packaging2
             // On the first save a compound file is created. When the workbook came from a source
             // stream, that stream's whole root is attached as a subfolder and method_18(true) is
             // set.
-            if (this.workbook.method_10() == null)
+            if (this.workbook.GetCompoundFile() == null)
             {
-                this.workbook.method_11(new Archive2.CompoundFile2(Runtime2.Workbook2.lbg));
+                this.workbook.SetCompoundFile(new Archive2.CompoundFile2(Runtime2.Workbook2.NewRootFolder));
 
                 System.IO.Stream source = this.workbook.GetStream();
 
@@ -108,20 +108,20 @@ namespace Packaging2
                 {
                     Archive2.CompoundFile2 original = new Archive2.CompoundFile2(source);
 
-                    this.workbook.method_18(true);
+                    this.workbook.SetSourceAttached(true);
 
-                    this.workbook.method_10().Root.AddFolder(Config2.FeatureFlags.atbh(210934), original.Root);
+                    this.workbook.GetCompoundFile().Root.AddFolder(Config2.FeatureFlags.atbh(210934), original.Root);
                 }
             }
 
             // Sheet records are written into stream before stream is added to the root.
             this.WriteSheets(writer);
 
-            this.workbook.method_10().Root.Add(Config2.FeatureFlags.atbh(210970), stream);
+            this.workbook.GetCompoundFile().Root.Add(Config2.FeatureFlags.atbh(210970), stream);
 
             // The XML part is built only when lgr has entries and no such stream exists yet, so a
             // part already present is kept as it is.
-            if (this.workbook.GetPages().Count > 0 && this.workbook.method_10().Root.GetStream(Config2.FeatureFlags.atbh(210990)) == null)
+            if (this.workbook.GetPages().Count > 0 && this.workbook.GetCompoundFile().Root.GetStream(Config2.FeatureFlags.atbh(210990)) == null)
             {
                 System.IO.MemoryStream xmlBuffer = new System.IO.MemoryStream();
 
@@ -136,23 +136,23 @@ namespace Packaging2
 
                 xmlWriter.Flush();
 
-                this.workbook.method_10().Root.SetStream(Config2.FeatureFlags.atbh(211000), xmlBuffer);
+                this.workbook.GetCompoundFile().Root.SetStream(Config2.FeatureFlags.atbh(211000), xmlBuffer);
             }
 
-            if (this.workbook.lhl() != null)
+            if (this.workbook.PivotCachesOrNull() != null)
             {
-                App.Entries.EntryList2 tables = this.workbook.lhl();
+                App.Entries.EntryList2 tables = this.workbook.PivotCachesOrNull();
 
                 if (tables.Count > 0)
                 {
-                    Folders.Folder tableFolder = this.workbook.method_10().Root.GetFolder(Config2.FeatureFlags.atbh(211010));
+                    Folders.Folder tableFolder = this.workbook.GetCompoundFile().Root.GetFolder(Config2.FeatureFlags.atbh(211010));
 
                     if (tableFolder == null)
                     {
                         // The folder is created with a fixed class id only when it is missing.
                         tableFolder = new Folders.Folder(new System.Guid(Config2.FeatureFlags.atbh(211034)));
 
-                        this.workbook.method_10().Root.AddFolder(Config2.FeatureFlags.atbh(211110), tableFolder);
+                        this.workbook.GetCompoundFile().Root.AddFolder(Config2.FeatureFlags.atbh(211110), tableFolder);
                     }
 
                     foreach (Spreadsheet.DataTable2 table in tables)
@@ -175,41 +175,41 @@ namespace Packaging2
 
             // At most one protection applies: method_28 first, then method_30, then a rotating
             // cipher keyed by a non-empty string from the document.
-            if (this.workbook.method_28() != null)
+            if (this.workbook.GetEncryption() != null)
             {
-                this.ApplyEncryption(stream, this.workbook.method_10(), this.workbook.method_28());
+                this.ApplyEncryption(stream, this.workbook.GetCompoundFile(), this.workbook.GetEncryption());
             }
             else
             {
-                if (this.workbook.method_30() != null)
+                if (this.workbook.GetRecordCipher() != null)
                 {
-                    this.ApplyRecordFilter(stream, this.workbook.method_10(), this.workbook.method_30());
+                    this.ApplyRecordFilter(stream, this.workbook.GetCompoundFile(), this.workbook.GetRecordCipher());
 
                     // The record filter is cleared once used, so a later save does not apply it
                     // again.
-                    this.workbook.method_31(null);
+                    this.workbook.SetRecordCipher(null);
                 }
                 else if (this.document.GetSettings().Password() != null && this.document.GetSettings().Password() != "")
                 {
                     Checksums2.RotatingCipher cipher = new Checksums2.RotatingCipher(this.document.GetSettings().Password());
 
-                    this.ApplyRotatingCipher(stream, this.workbook.method_10(), cipher);
+                    this.ApplyRotatingCipher(stream, this.workbook.GetCompoundFile(), cipher);
                 }
             }
 
             // Summary streams are written when either property set is present.
-            if (this.workbook.lgt() != null || this.workbook.lgv() != null)
+            if (this.workbook.SummaryPropertiesOrNull() != null || this.workbook.CustomPropertiesOrNull() != null)
             {
                 Metadata4.PropertySetWriter propertyWriter = new Metadata4.PropertySetWriter();
 
-                propertyWriter.WriteSummaryStreams(this.workbook.GetSummary(), this.workbook.GetCustomProperties(), this.workbook.method_10().Root);
+                propertyWriter.WriteSummaryStreams(this.workbook.GetSummary(), this.workbook.GetCustomProperties(), this.workbook.GetCompoundFile().Root);
             }
 
             // The schema parts are copied from the embedded resource only when the root lacks
             // them; with the option off the part is removed.
             if (this.workbook.GetWorkbook().GetSettings().WritesSchemaParts())
             {
-                System.IO.MemoryStream schemaPart = this.workbook.method_10().Root.GetStream(Config2.FeatureFlags.atbh(211134));
+                System.IO.MemoryStream schemaPart = this.workbook.GetCompoundFile().Root.GetStream(Config2.FeatureFlags.atbh(211134));
 
                 if (schemaPart == null)
                 {
@@ -217,18 +217,18 @@ namespace Packaging2
 
                     Metadata7.Workbook2 schemaDocument = new Metadata7.Workbook2(schemaStream);
 
-                    schemaPart = schemaDocument.Worksheets().method_10().Root.GetStream(Config2.FeatureFlags.atbh(211158));
+                    schemaPart = schemaDocument.Worksheets().GetCompoundFile().Root.GetStream(Config2.FeatureFlags.atbh(211158));
 
-                    this.workbook.method_10().Root[Config2.FeatureFlags.atbh(211182)] = schemaPart;
+                    this.workbook.GetCompoundFile().Root[Config2.FeatureFlags.atbh(211182)] = schemaPart;
 
-                    schemaPart = schemaDocument.Worksheets().method_10().Root.GetStream(Config2.FeatureFlags.atbh(211206));
+                    schemaPart = schemaDocument.Worksheets().GetCompoundFile().Root.GetStream(Config2.FeatureFlags.atbh(211206));
 
-                    this.workbook.method_10().Root[Config2.FeatureFlags.atbh(211234)] = schemaPart;
+                    this.workbook.GetCompoundFile().Root[Config2.FeatureFlags.atbh(211234)] = schemaPart;
                 }
             }
             else
             {
-                this.workbook.method_10().Root.Remove(Config2.FeatureFlags.atbh(211262));
+                this.workbook.GetCompoundFile().Root.Remove(Config2.FeatureFlags.atbh(211262));
             }
 
             // Embedded objects are written only for sheets whose item list exists, is not marked
@@ -245,7 +245,7 @@ namespace Packaging2
                         {
                             // The index stream is added once from the resource and reused for
                             // every later sheet.
-                            if (this.workbook.method_10().Root.GetStream(Config2.FeatureFlags.atbh(211286)) == null)
+                            if (this.workbook.GetCompoundFile().Root.GetStream(Config2.FeatureFlags.atbh(211286)) == null)
                             {
                                 byte[] indexBytes = Resources.ResourceLoader.ReadIndexBytes();
 
@@ -253,7 +253,7 @@ namespace Packaging2
 
                                 indexStream.Write(indexBytes, 0, indexBytes.Length);
 
-                                this.workbook.method_10().Root.SetStream(Config2.FeatureFlags.atbh(211306), indexStream);
+                                this.workbook.GetCompoundFile().Root.SetStream(Config2.FeatureFlags.atbh(211306), indexStream);
                             }
 
                             for (int itemIndex = 0; itemIndex < sheet.EnsurePivots().Count; itemIndex++)
@@ -277,7 +277,7 @@ namespace Packaging2
 
                                         imageFolder.SetStream(Config2.FeatureFlags.atbh(211336), imageStream);
 
-                                        this.workbook.method_10().Root.AddFolder(folderName, imageFolder);
+                                        this.workbook.GetCompoundFile().Root.AddFolder(folderName, imageFolder);
                                     }
                                     else if (item.IsNew())
                                     {
@@ -296,7 +296,7 @@ namespace Packaging2
 
                                         newFolder.SetStream(Config2.FeatureFlags.atbh(211354), recordStream);
 
-                                        this.workbook.method_10().Root.AddFolder(folderName, newFolder);
+                                        this.workbook.GetCompoundFile().Root.AddFolder(folderName, newFolder);
                                     }
                                     else if (App.Spreadsheet.WorkbookUtilities.IsZipBytes(item.GetRawData()))
                                     {
@@ -337,7 +337,7 @@ namespace Packaging2
                                             embeddedRoot = wrapper;
                                         }
 
-                                        this.workbook.method_10().Root.AddFolder(folderName, embeddedRoot);
+                                        this.workbook.GetCompoundFile().Root.AddFolder(folderName, embeddedRoot);
                                     }
                                     else
                                     {
@@ -348,7 +348,7 @@ namespace Packaging2
 
                                         rawFolder.SetStream(Config2.FeatureFlags.atbh(211434), dataStream);
 
-                                        this.workbook.method_10().Root.AddFolder(folderName, rawFolder);
+                                        this.workbook.GetCompoundFile().Root.AddFolder(folderName, rawFolder);
                                     }
                                 }
                             }
@@ -589,22 +589,22 @@ namespace Packaging2
                 return;
             }
 
-            this.workbook.method_10().Root.Remove(Config2.FeatureFlags.atbh(211454));
+            this.workbook.GetCompoundFile().Root.Remove(Config2.FeatureFlags.atbh(211454));
 
-            if (this.workbook.lgt() != null)
+            if (this.workbook.SummaryPropertiesOrNull() != null)
             {
-                this.workbook.method_10().Root.Remove(Config2.FeatureFlags.atbh(211474));
+                this.workbook.GetCompoundFile().Root.Remove(Config2.FeatureFlags.atbh(211474));
 
-                this.workbook.method_10().Root.Remove(Config2.FeatureFlags.atbh(211516));
+                this.workbook.GetCompoundFile().Root.Remove(Config2.FeatureFlags.atbh(211516));
             }
 
-            if (this.workbook.lhl() != null)
+            if (this.workbook.PivotCachesOrNull() != null)
             {
-                App.Entries.EntryList2 tables = this.workbook.lhl();
+                App.Entries.EntryList2 tables = this.workbook.PivotCachesOrNull();
 
                 if (tables.Count > 0)
                 {
-                    Folders.Folder tableFolder = this.workbook.method_10().Root.GetFolder(Config2.FeatureFlags.atbh(211574));
+                    Folders.Folder tableFolder = this.workbook.GetCompoundFile().Root.GetFolder(Config2.FeatureFlags.atbh(211574));
 
                     foreach (Spreadsheet.DataTable2 table in tables)
                     {
@@ -654,7 +654,7 @@ namespace Packaging2
 
                             if (!media.IsModified())
                             {
-                                this.workbook.method_10().Root.Remove(Config2.FeatureFlags.atbh(211598) + Formatting2.InvariantFormat.FormatIntAlt(media.GetEntryId()));
+                                this.workbook.GetCompoundFile().Root.Remove(Config2.FeatureFlags.atbh(211598) + Formatting2.InvariantFormat.FormatIntAlt(media.GetEntryId()));
                             }
                         }
                     }
@@ -668,7 +668,7 @@ namespace Packaging2
             else
             {
                 // Without a snapshot the chunk index is cleared.
-                this.workbook.lhj(null);
+                this.workbook.SetDrawingGroup(null);
             }
         }
 

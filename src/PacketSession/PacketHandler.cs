@@ -28,7 +28,7 @@ namespace PacketSession
 		/// </summary>
 		internal Archive2.CompoundFile2 ainu
 		{
-			get { return this.document.Worksheets().method_10(); }
+			get { return this.document.Worksheets().GetCompoundFile(); }
 		}
 
 		internal byte[] GetPayload()
@@ -183,7 +183,7 @@ namespace PacketSession
 			this.payloadLength = reader.ReadUInt16(this.header);
 			this.payload = new byte[this.payloadLength];
 			reader.ReadInto(this.payload);
-			ln.Encryption2 encryption = this.document.Worksheets().method_28();
+			ln.Encryption2 encryption = this.document.Worksheets().GetEncryption();
 			if (decrypt && encryption != null && this.payloadLength > 0)
 			{
 				uint position = (uint)(reader.Position() - this.payloadLength);

@@ -623,10 +623,10 @@ namespace Measurement
 
 		private static bool FindMergedRegion(Worksheet2 sheet, int row, int column, out Extent region)
 		{
-			int num = sheet.GetShapeSet().Count - 1;
+			int num = sheet.GetMergedRegions().Count - 1;
 			for (int i = 0; i <= num; i++)
 			{
-				Extent extent = sheet.GetShapeSet().GetRegion(i);
+				Extent extent = sheet.GetMergedRegions().GetRegion(i);
 				// The first region that contains the cell wins.
 				if (extent.RowStart <= row && extent.RowEnd >= row && extent.ColumnStart <= column && extent.ColumnEnd >= column)
 				{
@@ -649,7 +649,7 @@ namespace Measurement
 			int num = stack.Size() - 1;
 			for (int i = 0; i <= num; i++)
 			{
-				Extent extent = sheet.GetShapeSet().GetRegion(stack.ItemAt(i));
+				Extent extent = sheet.GetMergedRegions().GetRegion(stack.ItemAt(i));
 				if (extent.ColumnStart <= column && extent.ColumnEnd >= column)
 				{
 					return extent;
@@ -661,10 +661,10 @@ namespace Measurement
 		private static Hashtable BuildRowIndex(Worksheet2 sheet, int firstRow, int lastRow, int firstColumn, int lastColumn)
 		{
 			Hashtable hashtable = new Hashtable();
-			int num = sheet.GetShapeSet().Count - 1;
+			int num = sheet.GetMergedRegions().Count - 1;
 			for (int i = 0; i <= num; i++)
 			{
-				Extent extent = sheet.GetShapeSet().GetRegion(i);
+				Extent extent = sheet.GetMergedRegions().GetRegion(i);
 				if (extent.RowStart > lastRow || extent.RowEnd < firstRow)
 				{
 					continue;
@@ -696,14 +696,14 @@ namespace Measurement
 		{
 			// This sum plus 2 pads the width of rotated text.
 			int num = sheet.GetPageSetup().CellPadding() + sheet.GetPageSetup().GetCharWidth() + 2;
-			sheet.GetPageSetup().lgp();
+			sheet.GetPageSetup().GetDefaultStyle();
 			Hashtable hashtable = new Hashtable();
 			Hashtable hashtable2 = new Hashtable();
-			int num2 = MeasureLineHeight(graphics, sheet.GetPageSetup().lgx());
+			int num2 = MeasureLineHeight(graphics, sheet.GetPageSetup().GetDefaultFont());
 			// The style-height cache is seeded with the default line height for keys -1 and 15.
 			hashtable2.Add(-1, num2);
 			hashtable2.Add(15, num2);
-			int num3 = DrawingHelpers.MeasureTextWidth(FeatureFlags.atbh(739580), sheet.GetPageSetup().lgx(), 1.0);
+			int num3 = DrawingHelpers.MeasureTextWidth(FeatureFlags.atbh(739580), sheet.GetPageSetup().GetDefaultFont(), 1.0);
 			RunCollection rows = sheet.CellStore();
 			Sheet sheetInfo = sheet.Sheet();
 			Extent grouping = default(Extent);
@@ -716,7 +716,7 @@ namespace Measurement
 			Hashtable hashtable3 = null;
 			// With more than 1024 regions, a row-to-region index replaces the linear scan done for
 			// every cell.
-			if (sheet.GetShapeSet().Count > 1024)
+			if (sheet.GetMergedRegions().Count > 1024)
 			{
 				hashtable3 = BuildRowIndex(sheet, firstRow, lastRow, firstColumn, lastColumn);
 			}

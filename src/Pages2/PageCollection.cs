@@ -31,9 +31,9 @@ namespace Pages2
 		public CellStyle CreateStyledPage(con.ColorRef color, double tint)
 		{
 			CellStyle style = new CellStyle(workbook);
-			style.Properties().ApplyFontNameWithUnderline(workbook.lgx().GetFontName(), workbook.lgx().GetUnderlineKind());
-			style.Properties().SetWholeFontSize(workbook.lgx().GetFontSizeRounded());
-			style.Properties().Appearance.CopyFrom(workbook.lgx().Appearance);
+			style.Properties().ApplyFontNameWithUnderline(workbook.GetDefaultFont().GetFontName(), workbook.GetDefaultFont().GetUnderlineKind());
+			style.Properties().SetWholeFontSize(workbook.GetDefaultFont().GetFontSizeRounded());
+			style.Properties().Appearance.CopyFrom(workbook.GetDefaultFont().Appearance);
 			style.SetAttribute((aui.FormatFlag) 16);
 			style.SetFillPattern((bty.BorderStyle2) 1);
 			style.SetAttribute((aui.FormatFlag) 34);

@@ -38,7 +38,7 @@ namespace PlacementLists
 		/// <summary>
 		/// The first placement on the given part, or null.
 		/// </summary>
-		internal Placements.Placement2 uds(jg.BoneId kind)
+		internal Placements.Placement2 FindPlacement(jg.BoneId kind)
 		{
 			foreach (Placements.Placement2 placement in this.items)
 			{

@@ -53,7 +53,7 @@ namespace Placements
 			{
 				return null;
 			}
-			ata.CellFormatList styles = this.list.GetOwner().GetOwner().GetWorkbook().method_56();
+			ata.CellFormatList styles = this.list.GetOwner().GetOwner().GetWorkbook().GetDifferentialFormats();
 			if (this.slotIndex >= styles.Count)
 			{
 				return null;

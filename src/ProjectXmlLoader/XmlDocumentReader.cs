@@ -28,7 +28,7 @@ namespace ProjectXmlLoader
             this.book = book;
             this.sheet = book.mxd;
             this.sharedFormulas = new Hashtable();
-            this.cellSink = this.registry.Host.Worksheets().lbd;
+            this.cellSink = this.registry.Host.Worksheets().SharedStringTable;
             this.createEmptyCells = !this.registry.Host.GetSettings().SkipEmptyCells;
             this.checkStyleCache = registry.Host.GetSettings().CheckStyleCache;
         }
@@ -374,13 +374,13 @@ namespace ProjectXmlLoader
             }
             string indexText = reader.GetAttribute(FeatureFlags.atbh(483730));
             int index = int.Parse(indexText);
-            if (index > this.sheet.Book().method_92().Count)
+            if (index > this.sheet.Book().GetNamePairs().Count)
             {
                 reader.Skip();
                 return;
             }
             StateMapping.ParameterBinding binding = new StateMapping.ParameterBinding(set);
-            binding.SetPair(this.sheet.Book().method_92().PairAt(index));
+            binding.SetPair(this.sheet.Book().GetNamePairs().PairAt(index));
             set.AddBinding(binding);
             string first = reader.GetAttribute(FeatureFlags.atbh(483742));
             if (first != null && first == FeatureFlags.atbh(483760))
@@ -940,7 +940,7 @@ namespace ProjectXmlLoader
                 {
                     int index = EnumTextMapper.ParseInt(reader.Value);
                     Formatting3.CellStyle style = new Formatting3.CellStyle(sort.worksheet.Worksheets());
-                    style.CopyFrom(sort.worksheet.Worksheets().method_56().GetStyle(index));
+                    style.CopyFrom(sort.worksheet.Worksheets().GetDifferentialFormats().GetStyle(index));
                     operand.AssignFormula(style);
                 }
                 else if (reader.LocalName == FeatureFlags.atbh(485188))
@@ -1449,7 +1449,7 @@ namespace ProjectXmlLoader
         {
             if (Math.Abs(height - 0.0) < 0.0001)
             {
-                this.sheet.SheetData().hnq(0.0);
+                this.sheet.SheetData().SetDefaultColumnWidth(0.0);
                 return;
             }
             int num = this.registry.Host.Worksheets().GetCharWidth();
@@ -1460,10 +1460,10 @@ namespace ProjectXmlLoader
             }
             if (num2 > 5.0)
             {
-                this.sheet.SheetData().hnq((num2 - 5.0) / num);
+                this.sheet.SheetData().SetDefaultColumnWidth((num2 - 5.0) / num);
                 return;
             }
-            this.sheet.SheetData().hnq(0.0);
+            this.sheet.SheetData().SetDefaultColumnWidth(0.0);
             pk.ColumnCollection rowHeightInfo = this.sheet.SheetData().GetColumns();
             if (rowHeightInfo.defaultColumn == null)
             {
@@ -1500,15 +1500,15 @@ namespace ProjectXmlLoader
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(486772))
                         {
-                            this.sheet.SheetData().method_30((byte) EnumTextMapper.ParseInt(reader.Value));
+                            this.sheet.SheetData().SetMaxColumnOutlineLevel((byte) EnumTextMapper.ParseInt(reader.Value));
                         }
                         else if (reader.LocalName == FeatureFlags.atbh(486806))
                         {
-                            this.sheet.SheetData().method_28((byte) EnumTextMapper.ParseInt(reader.Value));
+                            this.sheet.SheetData().SetMaxRowOutlineLevel((byte) EnumTextMapper.ParseInt(reader.Value));
                         }
                         else if ((reader.LocalName == FeatureFlags.atbh(486840)) && (reader.Value == FeatureFlags.atbh(486864)))
                         {
-                            this.sheet.SheetData().method_26(true);
+                            this.sheet.SheetData().SetRowsHiddenByDefault(true);
                         }
                         else if ((reader.LocalName == FeatureFlags.atbh(486870)) && (reader.Value == FeatureFlags.atbh(486898)))
                         {
@@ -1521,11 +1521,11 @@ namespace ProjectXmlLoader
             reader.Skip();
             if (hidden)
             {
-                this.sheet.SheetData().hry(false);
+                this.sheet.SheetData().SetDefaultRowHeightUnset(false);
             }
             else
             {
-                this.sheet.SheetData().hry(true);
+                this.sheet.SheetData().SetDefaultRowHeightUnset(true);
             }
         }
 
@@ -2424,7 +2424,7 @@ namespace ProjectXmlLoader
                             mergedRange.RowEnd = mergedRange.RowStart;
                             mergedRange.ColumnEnd = mergedRange.ColumnStart;
                         }
-                        this.sheet.SheetData().method_18().AddRegion(mergedRange);
+                        this.sheet.SheetData().MergedRegions().AddRegion(mergedRange);
                     }
                     else
                     {
@@ -2839,7 +2839,7 @@ namespace ProjectXmlLoader
                 {
                     return;
                 }
-                this.registry.Host.Worksheets().lbd.SetSharedString(cell, code);
+                this.registry.Host.Worksheets().SharedStringTable.SetSharedString(cell, code);
                 return;
             }
             if (valueType == FeatureFlags.atbh(489252))
@@ -3733,11 +3733,11 @@ namespace ProjectXmlLoader
             {
                 region.GetItem(index).SetIsEnabled(enabled);
                 region.GetItem(index).SetStyleIndex((short) priority);
-                if ((styleIndex != -1) && (styleIndex < this.sheet.Book().method_56().Count))
+                if ((styleIndex != -1) && (styleIndex < this.sheet.Book().GetDifferentialFormats().Count))
                 {
                     region.GetItem(index).SetRevision(styleIndex);
                     region.GetItem(index).SetTokens(new Formatting3.CellStyle(this.sheet.Book()));
-                    region.GetItem(index).GetTokens().CopyFrom(this.sheet.Book().method_56().GetStyle(styleIndex));
+                    region.GetItem(index).GetTokens().CopyFrom(this.sheet.Book().GetDifferentialFormats().GetStyle(styleIndex));
                 }
                 else if (style != null)
                 {

@@ -1314,7 +1314,7 @@ namespace Ranges2
             // Every step up to here needs the old bounds in rangeInternal: MoveCell offsets,
             // formula and name rewriting, and note matching. The extent is replaced only after
             // this call, so the replacement must stay last.
-            sheetData.GetShapeSet().OffsetRegions(rangeInternal, rows, columns, row, column);
+            sheetData.GetMergedRegions().OffsetRegions(rangeInternal, rows, columns, row, column);
             rangeInternal = default(bqf.Extent);
             rangeInternal.RowStart = row;
             rangeInternal.ColumnStart = column;
@@ -1560,7 +1560,7 @@ namespace Ranges2
         {
             Runtime2.Workbook2 workbook = sheetData.GetPageSetup();
             int index = sheetData.GetCellIndex(row, column);
-            Formatting3.CellStyle style = workbook.lgp();
+            Formatting3.CellStyle style = workbook.GetDefaultStyle();
             Formatting3.CellStyle adjusted = null;
             // Index -1 and index 15 both keep the workbook's default style.
             if (index != -1 && index != 15) style = workbook.Styles().GetStyle(index);
@@ -1599,22 +1599,22 @@ namespace Ranges2
 
             // Areas lying wholly inside the target are removed. Partly overlapping areas are kept.
             // The index steps back after each removal so the next area is not skipped.
-            for (int i = 0; i < sheetData.GetShapeSet().Count; i++)
+            for (int i = 0; i < sheetData.GetMergedRegions().Count; i++)
             {
-                bqf.Extent area = sheetData.GetShapeSet().GetRegion(i);
+                bqf.Extent area = sheetData.GetMergedRegions().GetRegion(i);
                 if (area.RowStart >= target.RowStart && area.RowEnd <= target.RowEnd && area.ColumnStart >= target.ColumnStart && area.ColumnEnd <= target.ColumnEnd)
                 {
-                    sheetData.GetShapeSet().RemoveAt(i);
+                    sheetData.GetMergedRegions().RemoveAt(i);
                     i--;
                 }
             }
 
             // The count is read before any area is added. When source and target are the same
             // sheet, areas added here are not visited again.
-            int count = source.sheetData.GetShapeSet().Count;
+            int count = source.sheetData.GetMergedRegions().Count;
             for (int i = 0; i < count; i++)
             {
-                bqf.Extent area = source.sheetData.GetShapeSet().GetRegion(i);
+                bqf.Extent area = source.sheetData.GetMergedRegions().GetRegion(i);
                 // Only areas wholly inside the source are copied, keeping their offset from the
                 // source's top-left.
                 if (area.RowStart >= origin.RowStart && area.RowEnd <= origin.RowEnd && area.ColumnStart >= origin.ColumnStart && area.ColumnEnd <= origin.ColumnEnd)
@@ -1632,7 +1632,7 @@ namespace Ranges2
                         moved.RowEnd = moved.RowStart + columns - 1;
                         moved.ColumnStart = target.ColumnStart + rowOffset;
                         moved.ColumnEnd = moved.ColumnStart + rows - 1;
-                        sheetData.GetShapeSet().AddRegion(moved);
+                        sheetData.GetMergedRegions().AddRegion(moved);
                     }
                     else
                     {
@@ -1641,7 +1641,7 @@ namespace Ranges2
                         moved.RowEnd = moved.RowStart + rows - 1;
                         moved.ColumnStart = target.ColumnStart + columnOffset;
                         moved.ColumnEnd = moved.ColumnStart + columns - 1;
-                        sheetData.GetShapeSet().AddRegion(moved);
+                        sheetData.GetMergedRegions().AddRegion(moved);
                     }
                 }
             }

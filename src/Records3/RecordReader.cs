@@ -850,7 +850,7 @@ namespace Records3
 					if (nameLength != 0)
 					{
 						int nameOffset = BitConverter.ToUInt16(data, 6);
-						worldObject.SetMacro(_workbook.method_4().DecodeBlock(12, nameOffset, data, 0, 0, false));
+						worldObject.SetMacro(_workbook.GetFormulaDecoder().DecodeBlock(12, nameOffset, data, 0, 0, false));
 
 						if (worldObject.GetMacro() != null && worldObject.GetMacro().StartsWith("!"))
 							worldObject.SetMacro(worldObject.GetMacro().Substring(1));

@@ -404,7 +404,7 @@ namespace Rendering3
             CellStyle b = new CellStyle(clDoc.GetPageSetup());
             Cell fmtCondition = clDoc.FindCell(rcAppearRange.Line, rcAppearRange.Column);
             Region2 headerRange = new Region2(nStartHeaderRow, nEndHeaderRow, nStartFooterRow, nEndFooterRow);
-            CellStyle item = ResolveCellStyle(clDoc, fmtCondition, rcAppearRange.Line, rcAppearRange.Height, clDoc.GetPageSetup().lgp(), headerRange);
+            CellStyle item = ResolveCellStyle(clDoc, fmtCondition, rcAppearRange.Line, rcAppearRange.Height, clDoc.GetPageSetup().GetDefaultStyle(), headerRange);
             fmtCondition = clDoc.FindCell(rcAppearRange.Width, rcAppearRange.Height);
             b.CopyFrom(item);
             b.Borders().GetSlot(atl.BorderEdge.Top).SetLineStyle(ajs.BorderLineStyle.None);
@@ -422,7 +422,7 @@ namespace Rendering3
         /// </summary>
         internal static double[] GetScaleFactors(Sheet thisAppear)
         {
-            CellFormat appRange = thisAppear.BookName().Worksheets().lgx();
+            CellFormat appRange = thisAppear.BookName().Worksheets().GetDefaultFont();
             double num = 1;
             double dblToDevice = 1;
             if (appRange.GetFontName() == FeatureFlags.atbh(298348))

@@ -184,7 +184,7 @@ namespace ReportLayout
 				pageContext.Commands.Add(row);
 			}
 			zw.DrawingGroup group = new zw.DrawingGroup();
-			SizeF headingBox = Rendering3.DrawingHelpers.MeasureTextBox(sectionLayout.agkk.Width, workbook.Worksheets().lgx(), scale);
+			SizeF headingBox = Rendering3.DrawingHelpers.MeasureTextBox(sectionLayout.agkk.Width, workbook.Worksheets().GetDefaultFont(), scale);
 			float width = headingBox.Width;
 			float height = headingBox.Height;
 			headingSize[0] = width;
@@ -195,7 +195,7 @@ namespace ReportLayout
 			float x = width;
 			// The font size is scaled vertically and never drops below 2, and the int cast
 			// truncates. Example: 11 × 0.75 gives 8, and 11 × 0.1 gives 2.
-			wc.FontDescriptor font = new wc.FontDescriptor(workbook.Worksheets().lgx().GetFontName(), (int)Math.Max(workbook.Worksheets().lgx().GetFontSizeRounded() * scale[1], 2d), workbook.Worksheets().lgx().GetFontStyle());
+			wc.FontDescriptor font = new wc.FontDescriptor(workbook.Worksheets().GetDefaultFont().GetFontName(), (int)Math.Max(workbook.Worksheets().GetDefaultFont().GetFontSizeRounded() * scale[1], 2d), workbook.Worksheets().GetDefaultFont().GetFontStyle());
 			for (int index = 0; index < pageContext.Records.Count; index++)
 			{
 				int column = (int)pageContext.Records[index];
@@ -209,7 +209,7 @@ namespace ReportLayout
 				box = xe.BoundedShape.CreateRectangle(new RectangleF(x, 0f, width, height));
 				box.outlinePen = new Pens.PenSettings(Color.Black, 1f);
 				group.AddChild(box);
-				float textWidth = Rendering3.DrawingHelpers.MeasureTextWidthPixels(label, workbook.Worksheets().lgx(), scale[1], 0);
+				float textWidth = Rendering3.DrawingHelpers.MeasureTextWidthPixels(label, workbook.Worksheets().GetDefaultFont(), scale[1], 0);
 				// The label is centred horizontally and set to sit font.method_2 × scale[1] above
 				// the box bottom.
 				bls.TextBlock text = new bls.TextBlock(font, Color.Black, new PointF(x + (width - textWidth) / 2f, (float)(height - font.GetDescent() * scale[1])), label);
@@ -230,7 +230,7 @@ namespace ReportLayout
 					box = xe.BoundedShape.CreateRectangle(new RectangleF(0f, y, width, rowHeight));
 					box.outlinePen = new Pens.PenSettings(Color.Black, 1f);
 					group.AddChild(box);
-					float textWidth = Rendering3.DrawingHelpers.MeasureTextWidthPixels(label, workbook.Worksheets().lgx(), scale[1], 0);
+					float textWidth = Rendering3.DrawingHelpers.MeasureTextWidthPixels(label, workbook.Worksheets().GetDefaultFont(), scale[1], 0);
 					bls.TextBlock text = new bls.TextBlock(font, Color.Black, new PointF((width - textWidth) / 2f, (float)(y + rowHeight - font.GetDescent() * scale[1])), label);
 					group.AddChild(text);
 					y += rowHeight;
@@ -846,7 +846,7 @@ namespace ReportLayout
 						Formatting3.CellStyle merged = new Formatting3.CellStyle(workbook.Worksheets());
 						merged.CopyFrom(layout.GetStyle());
 						layout.SetStyle(merged);
-						ant.PropertyMerger.ApplyGuardedProperties(layout.GetStyle(), conditional, workbook.Worksheets().lgp());
+						ant.PropertyMerger.ApplyGuardedProperties(layout.GetStyle(), conditional, workbook.Worksheets().GetDefaultStyle());
 					}
 				}
 				catch

@@ -368,7 +368,7 @@ namespace Reporting2
 			if ( Config2.FeatureFlags.atbg( 23064 ) )
 				return;
 
-			long offset = TextFormatting.MarkupHelpers.GetByteOffset( sheet.SheetData().hnm() );
+			long offset = TextFormatting.MarkupHelpers.GetByteOffset( sheet.SheetData().GetSheetIndex() );
 			writer.nlm( Text( 601088 ) );
 			writer.nlm( Text( 601132 ) + offset + Text( 601172 ) );
 

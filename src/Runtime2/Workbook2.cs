@@ -82,7 +82,7 @@ namespace Runtime2
 		/// <summary>
 		/// Counts the tables the XML table importer adds, to name the next one.
 		/// </summary>
-		internal int lcq;
+		internal int importedTableCount;
 
 		internal Workbook2(Metadata7.Workbook2 owner)
 		{
@@ -161,7 +161,7 @@ namespace Runtime2
 		/// <summary>
 		/// The index of the sheet with this name, compared without case, or -1.
 		/// </summary>
-		internal int lef(string name)
+		internal int IndexOfSheet(string name)
 		{
 			if (name == null)
 			{
@@ -177,9 +177,9 @@ namespace Runtime2
 			return -1;
 		}
 
-		internal int ldi(string name)
+		internal int GetSheetIndex(string name)
 		{
-			return this.lef(name);
+			return this.IndexOfSheet(name);
 		}
 
 		/// <summary>
@@ -187,7 +187,7 @@ namespace Runtime2
 		/// </summary>
 		internal Spreadsheet3.Sheet FindSheet(string name)
 		{
-			int index = this.lef(name);
+			int index = this.IndexOfSheet(name);
 			return index == -1 ? null : this.GetSheet(index);
 		}
 
@@ -199,7 +199,7 @@ namespace Runtime2
 		/// <summary>
 		/// The sheet with this name; a new one is added at the end when none has it.
 		/// </summary>
-		internal Spreadsheet3.Sheet lee(string name)
+		internal Spreadsheet3.Sheet GetOrAddSheet(string name)
 		{
 			Spreadsheet3.Sheet sheet = this.FindSheet(name);
 			if (sheet == null)
@@ -611,7 +611,7 @@ namespace Runtime2
 		/// <summary>
 		/// The default cell style (index 15).
 		/// </summary>
-		internal Formatting3.CellStyle lgp()
+		internal Formatting3.CellStyle GetDefaultStyle()
 		{
 			return this.styles[15];
 		}
@@ -646,7 +646,7 @@ namespace Runtime2
 			return index;
 		}
 
-		internal void lgq(Formatting3.CellStyle style)
+		internal void AddOrReplaceNamedStyle(Formatting3.CellStyle style)
 		{
 			this.AddNamedStyle(style);
 		}
@@ -655,7 +655,7 @@ namespace Runtime2
 		/// Registers the font of a rich-text run with the book's fonts: the font takes the record
 		/// index of the equal font (added when there is none).
 		/// </summary>
-		internal void lge(App.Formatting2.CellFormat font)
+		internal void RegisterFont(App.Formatting2.CellFormat font)
 		{
 			font.SetSourceIndex(this.AddFont(font));
 		}
@@ -692,7 +692,7 @@ namespace Runtime2
 			{
 				Formatting3.CellStyle style = this.styles[i];
 				style.Properties().CopyFrom(this.GetFormat(style.Properties().GetSourceIndex()));
-				Network.Text.TextPacket format = this.lfs(style.NumberFormatIndex());
+				Network.Text.TextPacket format = this.FindNumberFormat(style.NumberFormatIndex());
 				if (format != null)
 				{
 					string text = format.Text();
@@ -733,7 +733,7 @@ namespace Runtime2
 		/// The globals records kept from the file this book was read from, written back as they
 		/// are when it is saved as BIFF; null when none are kept.
 		/// </summary>
-		internal KeptRecords method_50()
+		internal KeptRecords GetKeptRecords()
 		{
 			return this.keptRecords;
 		}
@@ -756,7 +756,7 @@ namespace Runtime2
 		/// <summary>
 		/// The default font (the first one).
 		/// </summary>
-		internal App.Formatting2.CellFormat lgx()
+		internal App.Formatting2.CellFormat GetDefaultFont()
 		{
 			return (App.Formatting2.CellFormat)this.fonts[0];
 		}
@@ -775,7 +775,7 @@ namespace Runtime2
 					return font;
 				}
 			}
-			return index < this.fonts.Count ? (App.Formatting2.CellFormat)this.fonts[index] : this.lgx();
+			return index < this.fonts.Count ? (App.Formatting2.CellFormat)this.fonts[index] : this.GetDefaultFont();
 		}
 
 		internal App.Formatting2.CellFormat GetFont(int index)
@@ -821,7 +821,7 @@ namespace Runtime2
 		/// <summary>
 		/// The number format record with this format id, or null.
 		/// </summary>
-		internal Network.Text.TextPacket lfs(int formatId)
+		internal Network.Text.TextPacket FindNumberFormat(int formatId)
 		{
 			for (int i = 0; i < this.numberFormats.Count; i++)
 			{
@@ -848,13 +848,13 @@ namespace Runtime2
 		/// The index of the number format with this format string, added under the next free
 		/// id when no record has it.
 		/// </summary>
-		internal int lgg(string format)
+		internal int AddNumberFormat(string format)
 		{
 			// The built-in formats come first: ids below 164 whose text the locale gives.
 			Formatting4.LocaleFormatter locale = this.owner.GetSettings().GetNumberFormats();
 			for (int id = 0; id < 164; id++)
 			{
-				if (this.lfs(id) == null && locale.GetFormatString(id) == format)
+				if (this.FindNumberFormat(id) == null && locale.GetFormatString(id) == format)
 				{
 					return id;
 				}
@@ -882,7 +882,7 @@ namespace Runtime2
 		/// <summary>
 		/// The differential formats (conditional formats and table styles refer to them).
 		/// </summary>
-		internal ata.CellFormatList method_56()
+		internal ata.CellFormatList GetDifferentialFormats()
 		{
 			if (this.differentialFormats == null)
 			{
@@ -937,7 +937,7 @@ namespace Runtime2
 
 		#region strings, pairs, tables, properties
 
-		internal Streams3.CellSink lbd
+		internal Streams3.CellSink SharedStringTable
 		{
 			get { return this.sharedStrings; }
 		}
@@ -957,7 +957,7 @@ namespace Runtime2
 			get { return this.sharedStrings; }
 		}
 
-		internal PairLists2.NamePairCollection method_92()
+		internal PairLists2.NamePairCollection GetNamePairs()
 		{
 			if (this.namePairs == null)
 			{
@@ -969,7 +969,7 @@ namespace Runtime2
 		/// <summary>
 		/// The pivot caches of the book; null until the first one is made through method_89.
 		/// </summary>
-		internal App.Entries.EntryList2 lhl()
+		internal App.Entries.EntryList2 PivotCachesOrNull()
 		{
 			return this.pivotCaches;
 		}
@@ -977,7 +977,7 @@ namespace Runtime2
 		/// <summary>
 		/// The pivot caches, created on first use.
 		/// </summary>
-		internal App.Entries.EntryList2 method_89()
+		internal App.Entries.EntryList2 GetPivotCaches()
 		{
 			if (this.pivotCaches == null)
 			{
@@ -990,12 +990,12 @@ namespace Runtime2
 		/// The object the formulas being built or evaluated belong to (a pivot cache, an array
 		/// formula or a measure), or null for plain cell formulas.
 		/// </summary>
-		internal object method_2()
+		internal object GetCalculationSource()
 		{
 			return this.calculationSource;
 		}
 
-		internal void method_3(object source)
+		internal void SetCalculationSource(object source)
 		{
 			this.calculationSource = source;
 		}
@@ -1012,7 +1012,7 @@ namespace Runtime2
 		/// <summary>
 		/// The summary property set; null until read or created through lgu.
 		/// </summary>
-		internal Metadata3.PropertyBag lgt()
+		internal Metadata3.PropertyBag SummaryPropertiesOrNull()
 		{
 			return this.summaryProperties;
 		}
@@ -1020,7 +1020,7 @@ namespace Runtime2
 		/// <summary>
 		/// The custom property set; null until read or created through lgw.
 		/// </summary>
-		internal Binding.ParameterSet lgv()
+		internal Binding.ParameterSet CustomPropertiesOrNull()
 		{
 			return this.customProperties;
 		}
@@ -1079,7 +1079,7 @@ namespace Runtime2
 		/// <summary>
 		/// The code name of the book, or null.
 		/// </summary>
-		internal string ldb()
+		internal string GetCodeName()
 		{
 			return this.codeName;
 		}
@@ -1087,7 +1087,7 @@ namespace Runtime2
 		/// <summary>
 		/// The custom views kept as their raw records, or null.
 		/// </summary>
-		internal ArrayList ldd()
+		internal ArrayList GetCustomViews()
 		{
 			return this.customViews;
 		}
@@ -1095,7 +1095,7 @@ namespace Runtime2
 		/// <summary>
 		/// Formulas may use natural language labels.
 		/// </summary>
-		internal bool method_14()
+		internal bool UsesNaturalLanguageFormulas()
 		{
 			return this.naturalLanguageFormulas;
 		}
@@ -1104,7 +1104,7 @@ namespace Runtime2
 		/// Two flags of the workbook properties: a backup is made on save, and the pivot field
 		/// list is hidden.
 		/// </summary>
-		internal void lct(bool b)
+		internal void SetBackupOnSave(bool b)
 		{
 			this.backupOnSave = b;
 		}
@@ -1114,7 +1114,7 @@ namespace Runtime2
 			return this.backupOnSave;
 		}
 
-		internal void lcv(bool b)
+		internal void SetPivotFieldListHidden(bool b)
 		{
 			this.hidePivotFieldList = b;
 		}
@@ -1127,7 +1127,7 @@ namespace Runtime2
 		/// <summary>
 		/// The book options word (whether values of external links are saved).
 		/// </summary>
-		internal ushort method_8()
+		internal ushort GetBookOptions()
 		{
 			return this.bookOptions;
 		}
@@ -1143,7 +1143,7 @@ namespace Runtime2
 		/// <summary>
 		/// The table (list object) with this name on any sheet, compared without case, or null.
 		/// </summary>
-		internal Owners.ActionKey lhr(string name)
+		internal Owners.ActionKey FindTable(string name)
 		{
 			for (int i = 0; i < this.sheets.Count; i++)
 			{
@@ -1246,7 +1246,7 @@ namespace Runtime2
 			return this.GetFormulaWriter();
 		}
 
-		internal App.Caching.Formats.PageWriterRouter method_4()
+		internal App.Caching.Formats.PageWriterRouter GetFormulaDecoder()
 		{
 			return this.GetFormulaWriter();
 		}
@@ -1254,7 +1254,7 @@ namespace Runtime2
 		/// <summary>
 		/// The text renderer of the book's formulas, created on first use.
 		/// </summary>
-		internal Rendering11.TextRenderer method_5()
+		internal Rendering11.TextRenderer GetTextRenderer()
 		{
 			if (this.textRenderer == null)
 			{
@@ -1536,7 +1536,7 @@ namespace Runtime2
 		/// Gets the book ready for an export: the positions are renumbered, the active and first
 		/// visible sheet are brought inside the sheet list, and cached values go.
 		/// </summary>
-		internal void ldl()
+		internal void PrepareForExport()
 		{
 			this.Refresh();
 			if (this.activeSheet >= this.sheets.Count)
@@ -1623,7 +1623,7 @@ namespace Runtime2
 			return this.dpi;
 		}
 
-		internal float method_76()
+		internal float GetDpiAsFloat()
 		{
 			return this.dpi;
 		}
@@ -1632,9 +1632,9 @@ namespace Runtime2
 		/// Takes the digit width from the default font: 7 pixels at 11 points, in proportion for
 		/// other sizes, and never below 1.
 		/// </summary>
-		internal void lgy()
+		internal void UpdateDigitWidth()
 		{
-			double size = this.lgx().GetFontSize();
+			double size = this.GetDefaultFont().GetFontSize();
 			if (size > 0)
 			{
 				this.digitWidth = Math.Max(1, (int)(size * 7.0 / 11.0 + 0.5));
@@ -1653,37 +1653,37 @@ namespace Runtime2
 		/// <summary>
 		/// The book has protection records to write.
 		/// </summary>
-		internal bool lhh()
+		internal bool HasProtection()
 		{
 			return this.protectWindows || this.protectStructure || this.passwordHash != 0;
 		}
 
-		internal bool method_77()
+		internal bool IsWindowsProtected()
 		{
 			return this.protectWindows;
 		}
 
-		internal void method_78(bool b)
+		internal void SetWindowsProtected(bool b)
 		{
 			this.protectWindows = b;
 		}
 
-		internal bool method_79()
+		internal bool IsStructureProtected()
 		{
 			return this.protectStructure;
 		}
 
-		internal void method_80(bool b)
+		internal void SetStructureProtected(bool b)
 		{
 			this.protectStructure = b;
 		}
 
-		internal ushort method_81()
+		internal ushort GetPasswordHash()
 		{
 			return this.passwordHash;
 		}
 
-		internal void method_82(ushort value)
+		internal void SetPasswordHash(ushort value)
 		{
 			this.passwordHash = value;
 		}
@@ -1691,17 +1691,17 @@ namespace Runtime2
 		/// <summary>
 		/// The OLE size range (the cells shown when the book is embedded, an Extent), or null when none was read.
 		/// </summary>
-		internal object lgz()
+		internal object GetOleSize()
 		{
 			return this.windowBounds;
 		}
 
-		internal void lha(Geometry3.Extent bounds)
+		internal void SetOleSize(Geometry3.Extent bounds)
 		{
 			this.windowBounds = bounds;
 		}
 
-		internal ln.Encryption2 method_28()
+		internal ln.Encryption2 GetEncryption()
 		{
 			return this.encryption;
 		}
@@ -1711,12 +1711,12 @@ namespace Runtime2
 			this.encryption = value;
 		}
 
-		internal Network.Encryption.PacketCipher method_30()
+		internal Network.Encryption.PacketCipher GetRecordCipher()
 		{
 			return this.recordCipher;
 		}
 
-		internal void method_31(Network.Encryption.PacketCipher value)
+		internal void SetRecordCipher(Network.Encryption.PacketCipher value)
 		{
 			this.recordCipher = value;
 		}
@@ -1748,7 +1748,7 @@ namespace Runtime2
 		/// The root of a new .xls file: an empty storage with the workbook class id. Each call
 		/// gives a new folder, so saves never share one.
 		/// </summary>
-		internal static Folders.Folder lbg
+		internal static Folders.Folder NewRootFolder
 		{
 			get
 			{
@@ -1760,18 +1760,18 @@ namespace Runtime2
 
 		internal static Folders.Folder Template
 		{
-			get { return lbg; }
+			get { return NewRootFolder; }
 		}
 
 		/// <summary>
 		/// The compound file kept for saving, or null before the first save of a new book.
 		/// </summary>
-		internal Archive2.CompoundFile2 method_10()
+		internal Archive2.CompoundFile2 GetCompoundFile()
 		{
 			return this.compoundFile;
 		}
 
-		internal void method_11(Archive2.CompoundFile2 file)
+		internal void SetCompoundFile(Archive2.CompoundFile2 file)
 		{
 			this.compoundFile = file;
 		}
@@ -1789,12 +1789,12 @@ namespace Runtime2
 		/// <summary>
 		/// Set once the source stream's storage has been attached to the compound file.
 		/// </summary>
-		internal void method_18(bool value)
+		internal void SetSourceAttached(bool value)
 		{
 			this.sourceAttached = value;
 		}
 
-		internal bool method_19()
+		internal bool IsSourceAttached()
 		{
 			return this.sourceAttached;
 		}
@@ -1802,7 +1802,7 @@ namespace Runtime2
 		/// <summary>
 		/// The book keeps its source storage (macros and other parts) to write back.
 		/// </summary>
-		internal bool ldc()
+		internal bool HasSourceStorage()
 		{
 			return this.sourceAttached;
 		}
@@ -1816,7 +1816,7 @@ namespace Runtime2
 			return this.drawingGroup;
 		}
 
-		internal void lhj(bgk.BlockOwner value)
+		internal void SetDrawingGroup(bgk.BlockOwner value)
 		{
 			this.drawingGroup = value;
 		}

@@ -184,7 +184,7 @@ namespace SeriesList
 		/// </summary>
 		internal IList GetSeries(AxisRoles.AxisGroup group, params Stacking.ChartType[] types)
 		{
-			return aalq(group, types);
+			return GetSeriesOfTypes(group, types);
 		}
 
 		/// <summary>
@@ -215,7 +215,7 @@ namespace SeriesList
 		/// </summary>
 		internal void AddSeries(SeriesModel.Series2 series)
 		{
-			if (series.aarp() == null)
+			if (series.GetOwner() == null)
 				series.SetOwner(this);
 			series.SetChartArea(chartArea);
 			InnerList.Add(series);
@@ -236,10 +236,10 @@ namespace SeriesList
 		/// <summary>
 		/// The first stacked series on the axis group, or null.
 		/// </summary>
-		internal SeriesModel.Series2 aall(AxisRoles.AxisGroup group)
+		internal SeriesModel.Series2 FindFirstStacked(AxisRoles.AxisGroup group)
 		{
 			foreach (SeriesModel.Series2 series in InnerList)
-				if (series.method_29() && series.GetAxisGroup() == group)
+				if (series.IsStacked() && series.GetAxisGroup() == group)
 					return series;
 			return null;
 		}
@@ -247,11 +247,11 @@ namespace SeriesList
 		/// <summary>
 		/// Number of stacked series on the axis group.
 		/// </summary>
-		internal int aalm(AxisRoles.AxisGroup group)
+		internal int CountStacked(AxisRoles.AxisGroup group)
 		{
 			int count = 0;
 			foreach (SeriesModel.Series2 series in InnerList)
-				if (series.method_29() && series.GetAxisGroup() == group)
+				if (series.IsStacked() && series.GetAxisGroup() == group)
 					count++;
 			return count;
 		}
@@ -259,7 +259,7 @@ namespace SeriesList
 		/// <summary>
 		/// The first series of the type on the axis group, or null.
 		/// </summary>
-		internal SeriesModel.Series2 aaln(AxisRoles.AxisGroup group, Stacking.ChartType type)
+		internal SeriesModel.Series2 FindFirstOfType(AxisRoles.AxisGroup group, Stacking.ChartType type)
 		{
 			foreach (SeriesModel.Series2 series in InnerList)
 				if (series.Type == type && series.GetAxisGroup() == group)
@@ -267,7 +267,7 @@ namespace SeriesList
 			return null;
 		}
 
-		internal int aalo(AxisRoles.AxisGroup group, Stacking.ChartType type)
+		internal int CountOfType(AxisRoles.AxisGroup group, Stacking.ChartType type)
 		{
 			int count = 0;
 			foreach (SeriesModel.Series2 series in InnerList)
@@ -276,7 +276,7 @@ namespace SeriesList
 			return count;
 		}
 
-		internal ArrayList aalp()
+		internal ArrayList GetInnerList()
 		{
 			return InnerList;
 		}
@@ -284,7 +284,7 @@ namespace SeriesList
 		/// <summary>
 		/// A copy of the series in plot order; the collection keeps its own order.
 		/// </summary>
-		internal ArrayList method_15()
+		internal ArrayList GetSeriesInPlotOrder()
 		{
 			ArrayList sorted = new ArrayList(InnerList);
 			sorted.Sort(new abu.eim());
@@ -293,26 +293,26 @@ namespace SeriesList
 
 		internal IList GetSeriesList()
 		{
-			return method_15();
+			return GetSeriesInPlotOrder();
 		}
 
 		internal IList GetPointLists()
 		{
-			return method_15();
+			return GetSeriesInPlotOrder();
 		}
 
 		internal IList GetDrawOrder()
 		{
-			return method_15();
+			return GetSeriesInPlotOrder();
 		}
 
 		/// <summary>
 		/// The series of any of the types on the axis group, in plot order.
 		/// </summary>
-		internal IList aalq(AxisRoles.AxisGroup group, params Stacking.ChartType[] types)
+		internal IList GetSeriesOfTypes(AxisRoles.AxisGroup group, params Stacking.ChartType[] types)
 		{
 			ArrayList result = new ArrayList();
-			foreach (SeriesModel.Series2 series in method_15())
+			foreach (SeriesModel.Series2 series in GetSeriesInPlotOrder())
 				if (series.IsChartType(types) && series.GetAxisGroup() == group)
 					result.Add(series);
 			return result;
@@ -321,9 +321,9 @@ namespace SeriesList
 		/// <summary>
 		/// The series at a position of aalq's list, or null past its end.
 		/// </summary>
-		internal SeriesModel.Series2 aalr(int index, AxisRoles.AxisGroup group, params Stacking.ChartType[] types)
+		internal SeriesModel.Series2 GetSeriesOfTypesAt(int index, AxisRoles.AxisGroup group, params Stacking.ChartType[] types)
 		{
-			IList list = aalq(group, types);
+			IList list = GetSeriesOfTypes(group, types);
 			if (index >= 0 && index < list.Count)
 				return (SeriesModel.Series2)list[index];
 			return null;
@@ -335,7 +335,7 @@ namespace SeriesList
 		/// </summary>
 		internal int IndexOf(SeriesModel.Series2 target, AxisRoles.AxisGroup group, params Stacking.ChartType[] types)
 		{
-			return aalq(group, types).IndexOf(target);
+			return GetSeriesOfTypes(group, types).IndexOf(target);
 		}
 
 		/// <summary>

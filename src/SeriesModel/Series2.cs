@@ -146,7 +146,7 @@ namespace SeriesModel
 		/// <summary>
 		/// The collection the series was created in.
 		/// </summary>
-		internal SeriesList.SeriesCollection aarp()
+		internal SeriesList.SeriesCollection GetOwner()
 		{
 			return owner;
 		}
@@ -159,11 +159,11 @@ namespace SeriesModel
 		/// <summary>
 		/// Position of the series in its collection, -1 outside one.
 		/// </summary>
-		internal int aarq()
+		internal int GetIndexInCollection()
 		{
 			if (owner == null)
 				return -1;
-			return owner.aalp().IndexOf(this);
+			return owner.GetInnerList().IndexOf(this);
 		}
 
 		public string Name
@@ -656,7 +656,7 @@ namespace SeriesModel
 		/// <summary>
 		/// Stacked types, whose values add up from series to series.
 		/// </summary>
-		internal bool method_29()
+		internal bool IsStacked()
 		{
 			return IsChartType(Stacking.ChartType.AreaStacked, Stacking.ChartType.Area3DStacked, Stacking.ChartType.BarStacked,
 				Stacking.ChartType.Bar3DStacked, Stacking.ChartType.ColumnStacked, Stacking.ChartType.Column3DStacked,

@@ -2508,7 +2508,7 @@ namespace SheetProtocol
 					return;
 				}
 				legend.SetOffsetX((int)(legend.Width / 4000f * frameWidth * 72f / workbook.GetDpi() - BitConverter.ToInt32(payload, 12)));
-				legend.SetOffsetY((int)(legend.Height / 4000f * frameHeight * 72f / workbook.method_76() - BitConverter.ToInt32(payload, 16)));
+				legend.SetOffsetY((int)(legend.Height / 4000f * frameHeight * 72f / workbook.GetDpiAsFloat() - BitConverter.ToInt32(payload, 16)));
 			}
 		}
 

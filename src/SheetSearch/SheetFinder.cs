@@ -89,7 +89,7 @@ namespace SheetSearch {
 			if (!options.SearchInOrder) {
 				Extent extent = new Extent();
 				extent.ColumnStart = sheet.GetMinColumnIndex();
-				extent.ColumnEnd = sheet.ResolveDefaultRowHeight(0);
+				extent.ColumnEnd = sheet.GetLastColumnIndexOrDefault(0);
 				extent.RowStart = sheet.GetFirstUsedRow();
 				extent.RowEnd = sheet.GetLastRowIndexBefore(0);
 				if (options.HasRangeInternal) {

@@ -127,18 +127,18 @@ namespace Spreadsheet
 
 					// The compound file and its folder are created on demand before the source's
 					// stream is copied under this cache's own row number.
-					if (Host.Owner.method_10() == null)
-						Host.Owner.method_11(new Archive2.CompoundFile2(afe.Workbook2.lbg));
+					if (Host.Owner.GetCompoundFile() == null)
+						Host.Owner.SetCompoundFile(new Archive2.CompoundFile2(afe.Workbook2.NewRootFolder));
 
-					Folders.Folder by = Host.Owner.method_10().Root.GetFolder(Config2.FeatureFlags.atbh(91018));
+					Folders.Folder by = Host.Owner.GetCompoundFile().Root.GetFolder(Config2.FeatureFlags.atbh(91018));
 					if (by == null)
 					{
 						by = new Folders.Folder(new Guid(Config2.FeatureFlags.atbh(91042)));
-						Host.Owner.method_10().Root.AddFolder(Config2.FeatureFlags.atbh(91118), by);
+						Host.Owner.GetCompoundFile().Root.AddFolder(Config2.FeatureFlags.atbh(91118), by);
 					}
 
 					string @do = Formatting2.InvariantFormat.FormatIntWide(Row);
-					MemoryStream ie = @as.Host.Owner.method_10().Root.GetFolder(Config2.FeatureFlags.atbh(91142)).GetStream(Formatting2.InvariantFormat.FormatIntWide(@as.Row));
+					MemoryStream ie = @as.Host.Owner.GetCompoundFile().Root.GetFolder(Config2.FeatureFlags.atbh(91142)).GetStream(Formatting2.InvariantFormat.FormatIntWide(@as.Row));
 					if (ie != null)
 						by.SetStream(@do, ie);
 				}
@@ -274,9 +274,9 @@ namespace Spreadsheet
 				afe.Workbook2 @if = Host.Owner;
 				// The formula is parsed with this cache set as context, and the context is cleared
 				// afterwards.
-				@if.method_3(this);
+				@if.SetCalculationSource(this);
 				ie.parsedFormula = @if.GetFormulaService().EvaluateToBytes(bg, 0, 0, ayp.ArgumentClass.Reference, cet.BorderStyle2.Thin, false, false);
-				@if.method_3(null);
+				@if.SetCalculationSource(null);
 
 				foreach (Spreadsheet3.Sheet doh in Host.Owner)
 				{
@@ -1551,7 +1551,7 @@ namespace Spreadsheet
 
 				object @in = null;
 				object[] @is = new object[2];
-				Owners.ActionKey on = @as.lhr(ie);
+				Owners.ActionKey on = @as.FindTable(ie);
 				if (on != null)
 				{
 					@is[0] = on;

@@ -145,7 +145,7 @@ namespace Spreadsheet2
 			if (Config2.FeatureFlags.atbg(3804) && this.address != null && !(this.address == ""))
 			{
 				int row = this.extent.RowStart;
-				App.Ranges2.RegionList regions = this.sheet.SheetData().GetShapeSet();
+				App.Ranges2.RegionList regions = this.sheet.SheetData().GetMergedRegions();
 				for (int column = this.extent.ColumnStart; column <= this.extent.ColumnEnd; column++)
 				{
 					int index;
@@ -659,7 +659,7 @@ namespace Spreadsheet2
 				{
 					int count = this.extent.ColumnEnd - this.extent.ColumnStart + 1;
 					int row = this.extent.RowStart;
-					App.Ranges2.RegionList regions = this.sheet.SheetData().GetShapeSet();
+					App.Ranges2.RegionList regions = this.sheet.SheetData().GetMergedRegions();
 					for (int column = this.extent.ColumnStart; column <= this.extent.ColumnEnd; column++)
 					{
 						int index;

@@ -1393,7 +1393,7 @@ namespace Spreadsheet3
 				return;
 			App.Sequencing.EventList lastRow = sheetData.CellStore().RunAt(sheetData.CellStore().Count - 1);
 			RenderOptions.RenderFlags renderFlags = new RenderOptions.RenderFlags();
-			Measurement.TextLayoutHelper.DrawLayout(sheetData, 0, lastRow.trackIndex, 0, sheetData.ResolveDefaultRowHeight(0), renderFlags);
+			Measurement.TextLayoutHelper.DrawLayout(sheetData, 0, lastRow.trackIndex, 0, sheetData.GetLastColumnIndexOrDefault(0), renderFlags);
 		}
 
 		public void ApplyLastRowFlag (bool showHeaders)
@@ -1403,7 +1403,7 @@ namespace Spreadsheet3
 			App.Sequencing.EventList lastRow = sheetData.CellStore().RunAt(sheetData.CellStore().Count - 1);
 			RenderOptions.RenderFlags renderFlags = new RenderOptions.RenderFlags();
 			renderFlags.ShowHeaders = showHeaders;
-			Measurement.TextLayoutHelper.DrawLayout(sheetData, 0, lastRow.trackIndex, 0, sheetData.ResolveDefaultRowHeight(0), renderFlags);
+			Measurement.TextLayoutHelper.DrawLayout(sheetData, 0, lastRow.trackIndex, 0, sheetData.GetLastColumnIndexOrDefault(0), renderFlags);
 		}
 
 		public void ApplyLastRowStyle (RenderOptions.RenderFlags style)
@@ -1411,7 +1411,7 @@ namespace Spreadsheet3
 			if (sheetData.CellStore().Count == 0)
 				return;
 			App.Sequencing.EventList lastRow = sheetData.CellStore().RunAt(sheetData.CellStore().Count - 1);
-			Measurement.TextLayoutHelper.DrawLayout(sheetData, 0, lastRow.trackIndex, 0, sheetData.ResolveDefaultRowHeight(0), style);
+			Measurement.TextLayoutHelper.DrawLayout(sheetData, 0, lastRow.trackIndex, 0, sheetData.GetLastColumnIndexOrDefault(0), style);
 		}
 
 		public void ApplyRowsFlagged (int firstRow, int lastRow)
@@ -2566,7 +2566,7 @@ namespace Spreadsheet3
 		/// <summary>
 		/// The address of the active cell, such as "B3"; "A1" when nothing is selected.
 		/// </summary>
-		internal string hlf ()
+		internal string GetSelectedCellAddress ()
 		{
 			if (selection == null)
 				return App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(0, 0);
@@ -2586,7 +2586,7 @@ namespace Spreadsheet3
 		/// <summary>
 		/// Text that is empty after trimming counts as 0 in comparisons.
 		/// </summary>
-		internal bool method_25 ()
+		internal bool IsTextTreatedAsZero ()
 		{
 			return book.IsTextTreatedAsZero();
 		}

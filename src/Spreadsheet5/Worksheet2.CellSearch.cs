@@ -880,17 +880,17 @@ namespace Spreadsheet5
 			{
 			case BoundsSource.Down:
 				CopyCellStyles(range.RowStart, count, range.ColumnStart, range.ColumnEnd);
-				Shapes.InsertColumns(range, count);
+				mergedRegions.InsertColumns(range, count);
 				break;
 			case BoundsSource.Left:
-				Shapes.DeleteRows(range, count);
+				mergedRegions.DeleteRows(range, count);
 				break;
 			case BoundsSource.Right:
 				CopyColumnStyles(range.ColumnStart, count, range.RowStart, range.RowEnd);
-				Shapes.InsertRows(range, count);
+				mergedRegions.InsertRows(range, count);
 				break;
 			case BoundsSource.Up:
-				Shapes.DeleteColumns(range, count);
+				mergedRegions.DeleteColumns(range, count);
 				break;
 			}
 			// Links and charts are notified only if they already exist. Page breaks, listeners,

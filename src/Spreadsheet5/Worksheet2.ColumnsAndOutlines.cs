@@ -372,9 +372,9 @@ namespace Spreadsheet5
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal App.Ranges2.RegionList GetShapeSet()
+		internal App.Ranges2.RegionList GetMergedRegions()
 		{
-			return Shapes;
+			return mergedRegions;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -483,24 +483,24 @@ namespace Spreadsheet5
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		public int GetDefaultRowHeight()
+		public int GetLastColumnIndex()
 		{
-			return DefaultRowHeightCode;
+			return LastColumnIndex;
 		}
 
-		internal void SetDefaultRowHeight(short value)
+		internal void SetLastColumnIndex(short value)
 		{
-			DefaultRowHeightCode = value;
+			LastColumnIndex = value;
 		}
 
-		internal int ResolveDefaultRowHeight(short fallback)
+		internal int GetLastColumnIndexOrDefault(short fallback)
 		{
 			// A negative stored code means no default is set, so the fallback is used.
-			if (DefaultRowHeightCode < 0)
+			if (LastColumnIndex < 0)
 			{
 				return fallback;
 			}
-			return DefaultRowHeightCode;
+			return LastColumnIndex;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -780,7 +780,7 @@ namespace Spreadsheet5
 					}
 				}
 				cellStore.CopyRangeFrom(source.cellStore, sourceStart, destinationStart, count);
-				Shapes.AppendRegionsFrom(source.Shapes, sourceStart, destinationStart, count);
+				mergedRegions.AppendRegionsFrom(source.mergedRegions, sourceStart, destinationStart, count);
 				Sparklines.SplitRanges(source.Sparklines, sourceStart, destinationStart, count);
 				if (source.sheet.PageBreaksList().Count != 0)
 				{
@@ -812,7 +812,7 @@ namespace Spreadsheet5
 						return;
 					}
 					cellStore.PasteRuns(source.CellStore(), sourceStart, destinationStart, count);
-					Shapes.MoveRegions(source.Shapes, sourceStart, destinationStart, count);
+					mergedRegions.MoveRegions(source.mergedRegions, sourceStart, destinationStart, count);
 					int linkCount = source.Sparklines.Count;
 					for (int index = 0; index < linkCount; index++)
 					{
@@ -899,9 +899,9 @@ namespace Spreadsheet5
 			}
 			IsProtectedFlag = source.IsProtectedFlag;
 			IsLocked = source.IsLocked;
-			if (source.Shapes.Count > 0)
+			if (source.mergedRegions.Count > 0)
 			{
-				Shapes.CloneRegions(source.Shapes);
+				mergedRegions.CloneRegions(source.mergedRegions);
 			}
 			Charts.CopyFrom(source.Charts, state);
 			if (source.ChartObjects.Count > 0)
@@ -1462,9 +1462,9 @@ namespace Spreadsheet5
 				App.Spreadsheet.WorkbookUtilities.ValidateColumnIndex(column);
 				// Column entries and runs are removed before any reference is shifted.
 				Columns.RemoveRange(column, count);
-				if (DefaultRowHeightCode >= column)
+				if (LastColumnIndex >= column)
 				{
-					DefaultRowHeightCode -= (short)count;
+					LastColumnIndex -= (short)count;
 				}
 				cellStore.DeleteRange(column, count);
 				if (updateReferences)
@@ -1498,7 +1498,7 @@ namespace Spreadsheet5
 				}
 				// Every dependent collection gets the same (column, -count) shift. Deleting 2
 				// columns at 5 moves column 8 to 6.
-				Shapes.SubtractSpans(column, -count);
+				mergedRegions.SubtractSpans(column, -count);
 				if (sheet.LinksOrNull() != null)
 				{
 					sheet.EnsureLinks().ShiftColumns(column, -count, sheet, true);

@@ -806,17 +806,17 @@ namespace Spreadsheet5 {
             IsLocked = value;
         }
         public void ApplyStyle(int firstRow, int firstColumn, int totalRows, int totalColumns) {
-            Shapes.InsertRegion(this, firstRow, firstColumn, totalRows, totalColumns);
+            mergedRegions.InsertRegion(this, firstRow, firstColumn, totalRows, totalColumns);
         }
         public void ApplyStyleWithBorder(int firstRow, int firstColumn, int totalRows, int totalColumns, bool flag) {
             // The first flag is always true here, and flag is passed as the second flag.
-            Shapes.MergeRegion(this, firstRow, firstColumn, totalRows, totalColumns, true, flag);
+            mergedRegions.MergeRegion(this, firstRow, firstColumn, totalRows, totalColumns, true, flag);
         }
         public void ApplyStyleFull(int firstRow, int firstColumn, int totalRows, int totalColumns, bool first, bool second) {
-            Shapes.MergeRegion(this, firstRow, firstColumn, totalRows, totalColumns, first, second);
+            mergedRegions.MergeRegion(this, firstRow, firstColumn, totalRows, totalColumns, first, second);
         }
         public void ApplyStyleRange(int firstRow, int firstColumn, int totalRows, int totalColumns) {
-            Shapes.RemoveRegion(firstRow, firstColumn, totalRows, totalColumns);
+            mergedRegions.RemoveRegion(firstRow, firstColumn, totalRows, totalColumns);
         }
         public void SetRowHeight(int index) {
             SetColumnWidth(index, 0);

@@ -87,7 +87,7 @@ namespace Spreadsheet5
 			{
 				sheet.tables.ShiftRows(index, -count);
 			}
-			Shapes.SubtractCells(index, -count);
+			mergedRegions.SubtractCells(index, -count);
 			foreach (Ranges2.Range2 chartObject in ChartObjects)
 			{
 				chartObject.ShiftOnInsert(index, -count);
@@ -189,13 +189,13 @@ namespace Spreadsheet5
 				cellStore.ClearAll();
 				Columns.Clear();
 			}
-			if (Columns.Count > 0 && DefaultRowHeightCode < Columns.GetColumn(Columns.Count - 1).GetIndex())
+			if (Columns.Count > 0 && LastColumnIndex < Columns.GetColumn(Columns.Count - 1).GetIndex())
 			{
 				// The backward scan stops at the first column at or below DefaultRowHeightCode, so
 				// only a trailing block is dropped; this relies on Columns being ordered by index.
 				for (int i = Columns.Count - 1; i >= 0; i--)
 				{
-					if (Columns.GetColumn(i).GetIndex() <= DefaultRowHeightCode)
+					if (Columns.GetColumn(i).GetIndex() <= LastColumnIndex)
 					{
 						break;
 					}
@@ -203,7 +203,7 @@ namespace Spreadsheet5
 				}
 			}
 			// Walks downward so removing a row does not shift indices still to be tested.
-			for (int index = DefaultRowHeightCode; index >= 0; index--)
+			for (int index = LastColumnIndex; index >= 0; index--)
 			{
 				if (IsRowEmpty(index))
 				{
@@ -295,12 +295,12 @@ namespace Spreadsheet5
 			cellStore.InsertSpace(index, count);
 			// DefaultRowHeightCode moves with the insertion when it lies at or after index, capped
 			// at 16383. For example, 10 with 3 inserted at 4 becomes 13.
-			if (index <= DefaultRowHeightCode)
+			if (index <= LastColumnIndex)
 			{
-				DefaultRowHeightCode += (short)count;
-				if (DefaultRowHeightCode > 16383)
+				LastColumnIndex += (short)count;
+				if (LastColumnIndex > 16383)
 				{
-					DefaultRowHeightCode = 16383;
+					LastColumnIndex = 16383;
 				}
 			}
 			Columns.InsertColumns(index, count);
@@ -314,7 +314,7 @@ namespace Spreadsheet5
 				sheet.charts.ShiftColumns(index, count);
 			}
 			Sparklines.DeleteColumns(index, count);
-			Shapes.SubtractSpans(index, count);
+			mergedRegions.SubtractSpans(index, count);
 			// Gives the new columns the styles found at key index - 1; nothing happens when index
 			// is 0.
 			CopyRowStyles(index, count);
@@ -481,7 +481,7 @@ namespace Spreadsheet5
 				sheet.EnsureLinks().ShiftRows(index, count, sheet, true);
 			}
 			Sparklines.DeleteRows(index, count);
-			Shapes.SubtractCells(index, count);
+			mergedRegions.SubtractCells(index, count);
 			foreach (Ranges2.Range2 chartObject in ChartObjects)
 			{
 				chartObject.ShiftOnInsert(index, count);
@@ -902,10 +902,10 @@ namespace Spreadsheet5
 		public Ranges2.Range2 GetUsedRange()
 		{
 			int lastRow = GetLastRowIndex();
-			int lastColumn = GetDefaultRowHeight();
-			for (int i = 0; i < Shapes.Count; i++)
+			int lastColumn = GetLastColumnIndex();
+			for (int i = 0; i < mergedRegions.Count; i++)
 			{
-				Geometry3.Extent region = Shapes.GetRegion(i);
+				Geometry3.Extent region = mergedRegions.GetRegion(i);
 				if (region.RowEnd > lastRow)
 				{
 					lastRow = region.RowEnd;
@@ -1176,9 +1176,9 @@ namespace Spreadsheet5
 					System.Web.UI.WebControls.TableCell tableCell = tableCells[j];
 					// A cell landing inside a region from GetShapeSet moves to the first column
 					// after it; only the first matching region counts.
-					for (int k = 0; k < GetShapeSet().Count; k++)
+					for (int k = 0; k < GetMergedRegions().Count; k++)
 					{
-						Geometry3.Extent region = GetShapeSet().GetRegion(k);
+						Geometry3.Extent region = GetMergedRegions().GetRegion(k);
 						if (region.RowStart <= row && region.RowEnd >= row && region.ColumnStart <= column && region.ColumnEnd >= column)
 						{
 							column = region.ColumnEnd + 1;

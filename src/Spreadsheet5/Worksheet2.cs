@@ -45,14 +45,14 @@ namespace Spreadsheet5
         private bool IsLocked;
         private ColumnSpanCollection Names;
         private RowSpanCollection Hyperlinks;
-        private RegionList Shapes;
+        private RegionList mergedRegions;
         private CellSink workbook;
         private RunCollection cellStore;
         private Sheet sheet;
         private PageSetup Charts;
         private RangeCollection Sparklines;
         private bool IsProtectedFlag;
-        private short DefaultRowHeightCode;
+        private short LastColumnIndex;
         private byte SheetFlags;
         private ColumnCollection Columns;
         private byte MaxRowOutlineLevel;
@@ -75,12 +75,12 @@ namespace Spreadsheet5
             return new RowEnumerator(cellStore);
         }
 
-        internal double StandardWidth()
+        internal double DefaultRowHeightTwips()
         {
             return DefaultRowHeight;
         }
 
-        internal int StandardWidthRounded()
+        internal int DefaultRowHeightTwipsRounded()
         {
             // Truncates to ushort. Heights set through RowHeight are whole twentieths of at most
             // 8190, so only a fraction can be lost.
@@ -111,7 +111,7 @@ namespace Spreadsheet5
         {
             // Starts at -1. TrimToLimits lowers only values of 256 and above, so -1 passes through
             // unchanged.
-            DefaultRowHeightCode = -1;
+            LastColumnIndex = -1;
             sheet = parentSheet;
             workbook = owner;
             // sheet is assigned first because InitializeStorage passes it to the collections it
@@ -130,7 +130,7 @@ namespace Spreadsheet5
             ChartObjects = new RecordCollection();
             Names = new ColumnSpanCollection();
             Hyperlinks = new RowSpanCollection();
-            Shapes = new RegionList();
+            mergedRegions = new RegionList();
             // Character width in pixels for eight digits plus padding. For example, a digit width
             // of 7 and padding of 5 give 61.
             int charWidth = GetPageSetup().GetDigitWidth() * 8 + GetPageSetup().GetDigitPadding();
@@ -165,7 +165,7 @@ namespace Spreadsheet5
 
         public ArrayList MergedAreas()
         {
-            return Shapes.ToArrayList();
+            return mergedRegions.ToArrayList();
         }
 
         /// <summary>
@@ -175,14 +175,14 @@ namespace Spreadsheet5
         /// </summary>
         internal void RemoveOverlappingMerges()
         {
-            if (Shapes != null && Shapes.Count >= 1)
+            if (mergedRegions != null && mergedRegions.Count >= 1)
             {
-                for (int i = 0; i < Shapes.Count - 1; i++)
+                for (int i = 0; i < mergedRegions.Count - 1; i++)
                 {
-                    Extent merged = Shapes.GetRegion(i);
-                    for (int num = Shapes.Count - 1; num > i; num--)
+                    Extent merged = mergedRegions.GetRegion(i);
+                    for (int num = mergedRegions.Count - 1; num > i; num--)
                     {
-                        Extent other = Shapes.GetRegion(num);
+                        Extent other = mergedRegions.GetRegion(num);
                         if (RangeOperations.Intersect(merged, other) != null)
                         {
                             // With DropOverlaps set, or when both regions are identical, the later
@@ -190,21 +190,21 @@ namespace Spreadsheet5
                             if (!GetPageSetup().GetSettings().DropOverlaps() && !RangeOperations.IsSameRange(merged, other))
                             {
                                 merged = RangeOperations.Union(merged, other);
-                                Shapes.RemoveAt(num);
+                                mergedRegions.RemoveAt(num);
                                 // Setting num to Count restarts the inner scan from the end. The
                                 // grown union may now overlap regions already checked and kept,
                                 // and the loop's num-- brings the index back to the last region.
-                                num = Shapes.Count;
+                                num = mergedRegions.Count;
                             }
                             else
                             {
-                                Shapes.RemoveAt(num);
+                                mergedRegions.RemoveAt(num);
                             }
                         }
                     }
                     // The widened region is written back only after every later region has been
                     // compared with it.
-                    Shapes.SetRegion(i, merged);
+                    mergedRegions.SetRegion(i, merged);
                 }
             }
         }
@@ -231,14 +231,14 @@ namespace Spreadsheet5
             }
 
             cellStore.CompactRuns();
-            if (DefaultRowHeightCode >= 256)
+            if (LastColumnIndex >= 256)
             {
-                DefaultRowHeightCode = 255;
+                LastColumnIndex = 255;
             }
 
-            if (Shapes != null)
+            if (mergedRegions != null)
             {
-                Shapes.ClampToLimits();
+                mergedRegions.ClampToLimits();
             }
 
             if (Names != null && Names.Count > 0)
@@ -1410,9 +1410,9 @@ namespace Spreadsheet5
             return GetColumnWidthInChars(row);
         }
 
-        internal RegionList method_18()
+        internal RegionList MergedRegions()
         {
-            return Shapes;
+            return mergedRegions;
         }
 
         /// <summary>
@@ -1420,7 +1420,7 @@ namespace Spreadsheet5
         /// </summary>
         internal void Merge(int row, int column, int rowCount, int columnCount)
         {
-            Shapes.InsertRegion(this, row, column, rowCount, columnCount);
+            mergedRegions.InsertRegion(this, row, column, rowCount, columnCount);
         }
 
         /// <summary>
@@ -1458,12 +1458,12 @@ namespace Spreadsheet5
         /// <summary>
         /// The last row holding a value, or -1.
         /// </summary>
-        internal int hrr()
+        internal int GetLastUsedRow()
         {
             return cellStore.LastUsedRow();
         }
 
-        internal int hrq()
+        internal int LastRowIndex()
         {
             return GetLastRowIndex();
         }
@@ -1476,7 +1476,7 @@ namespace Spreadsheet5
         /// <summary>
         /// The default row height in twentieths of a point.
         /// </summary>
-        internal ushort hlp
+        internal ushort RowHeightTwips
         {
             get { return (ushort)DefaultRowHeight; }
             set { DefaultRowHeight = value; }
@@ -1485,7 +1485,7 @@ namespace Spreadsheet5
         /// <summary>
         /// The default row height was never set (bit 0 of the flags marks a set height).
         /// </summary>
-        internal bool hrx()
+        internal bool IsDefaultRowHeightUnset()
         {
             return (SheetFlags & 1) == 0;
         }
@@ -1493,7 +1493,7 @@ namespace Spreadsheet5
         /// <summary>
         /// Rows are hidden unless set otherwise (bit 1 of the flags).
         /// </summary>
-        internal bool method_25()
+        internal bool AreRowsHiddenByDefault()
         {
             return (SheetFlags & 2) != 0;
         }
@@ -1502,7 +1502,7 @@ namespace Spreadsheet5
         /// Sets whether the default row height was never set (clears bit 0 of the flags) or was
         /// (sets it).
         /// </summary>
-        internal void hry(bool notSet)
+        internal void SetDefaultRowHeightUnset(bool notSet)
         {
             if (notSet)
             {
@@ -1514,7 +1514,7 @@ namespace Spreadsheet5
             }
         }
 
-        internal void method_26(bool hidden)
+        internal void SetRowsHiddenByDefault(bool hidden)
         {
             if (hidden)
             {
@@ -1526,22 +1526,22 @@ namespace Spreadsheet5
             }
         }
 
-        internal byte method_29()
+        internal byte GetMaxColumnOutlineLevel()
         {
             return MaxColumnOutlineLevel;
         }
 
-        internal void method_30(byte value)
+        internal void SetMaxColumnOutlineLevel(byte value)
         {
             MaxColumnOutlineLevel = value;
         }
 
-        internal byte method_27()
+        internal byte GetMaxRowOutlineLevel()
         {
             return MaxRowOutlineLevel;
         }
 
-        internal void method_28(byte value)
+        internal void SetMaxRowOutlineLevel(byte value)
         {
             MaxRowOutlineLevel = value;
         }
@@ -1549,12 +1549,12 @@ namespace Spreadsheet5
         /// <summary>
         /// Sets the default column width, in characters of the default font.
         /// </summary>
-        internal void hnq(double width)
+        internal void SetDefaultColumnWidth(double width)
         {
             GetCellStore().SetStandardWidth(width);
         }
 
-        internal int hnm()
+        internal int GetSheetIndex()
         {
             return sheet.Position();
         }

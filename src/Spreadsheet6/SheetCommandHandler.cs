@@ -728,7 +728,7 @@ namespace Spreadsheet6
                 }
                 else if (rowSpan == 0)
                 {
-                    if (mergeMode == 0 && !grid.GetShapeSet().Contains(row, column))
+                    if (mergeMode == 0 && !grid.GetMergedRegions().Contains(row, column))
                         grid.ApplyStyle(row, column, 1, columnSpan);
                     Extent region = default(Extent);
                     SetExtent(row, column, row, column + rowSpan - 1, ref region);
@@ -763,7 +763,7 @@ namespace Spreadsheet6
                 }
                 else if (rowSpan == 0)
                 {
-                    if (mergeMode == 0 && !grid.GetShapeSet().Contains(row, column))
+                    if (mergeMode == 0 && !grid.GetMergedRegions().Contains(row, column))
                         grid.ApplyStyle(row, column, 1, columnSpan);
                     Extent region = default(Extent);
                     SetExtent(row, column, row, column + rowSpan - 1, ref region);

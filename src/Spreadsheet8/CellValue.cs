@@ -929,7 +929,7 @@ namespace Spreadsheet8
 			}
 			try
 			{
-				string decoded = workbook.method_4().Decode(0, data, row, column, true);
+				string decoded = workbook.GetFormulaDecoder().Decode(0, data, row, column, true);
 				string text;
 				string text2;
 				switch (type)

@@ -1162,7 +1162,7 @@ namespace SpreadsheetXmlExport
 			// sorted by row. With no runs the row stays at -1 unless regions, hyperlinks or notes
 			// raise it.
 			if (sheet.SheetData().CellStore().Count > 0) lastRow = sheet.SheetData().CellStore().RunAt(sheet.SheetData().CellStore().Count - 1).trackIndex;
-			lastColumn = sheet.SheetData().ResolveDefaultRowHeight(0);
+			lastColumn = sheet.SheetData().GetLastColumnIndexOrDefault(0);
 			for (int index = 0; index < regions.Count; index += 1)
 			{
 				Region2 region = (Region2)regions[index];
@@ -1216,7 +1216,7 @@ namespace SpreadsheetXmlExport
 					writer.WriteAttributeString(FeatureFlags.GetString(705070), null, FeatureFlags.GetString(705098));
 				WriteSheetNames(writer, sheet, document);
 				writer.WriteStartElement(FeatureFlags.GetString(705104), null);
-				RegionList mergedRegions = sheet.SheetData().GetShapeSet();
+				RegionList mergedRegions = sheet.SheetData().GetMergedRegions();
 				ArrayList regions = new ArrayList(mergedRegions.Count);
 				for (int index = 0; index < mergedRegions.Count; index += 1)
 					regions.Add(new Region2(mergedRegions.GetRegion(index)));

@@ -86,8 +86,8 @@ namespace StateMapping
 		public void ResolvePair(string name, string value)
 		{
 			Runtime2.Workbook2 book = this.owner.Owner().Sheet().Book();
-			int index = book.method_92().FindOrAddPair(name, value);
-			this.pair = book.method_92().PairAt(index);
+			int index = book.GetNamePairs().FindOrAddPair(name, value);
+			this.pair = book.GetNamePairs().PairAt(index);
 		}
 	}
 }

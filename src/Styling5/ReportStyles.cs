@@ -149,7 +149,7 @@ namespace Styling5
             style.SetSheetIndexFlag(false);
             // Font name, size and the second nfv argument come from this style in most cases, so
             // the built styles follow the workbook's own font.
-            CellStyle defaultStyle = workbook.lgp();
+            CellStyle defaultStyle = workbook.GetDefaultStyle();
             switch (source)
             {
                 // Normal takes everything from the workbook style and only gets a new name.

@@ -276,7 +276,7 @@ namespace TableLayout
 			}
 
 			CollectDrawings(targetSheet);
-			RegionList shapes=targetSheet.SheetData().GetShapeSet();
+			RegionList shapes=targetSheet.SheetData().GetMergedRegions();
 			regions = new ArrayList( shapes.Count );
 			int i2;
 			for ( i2=0;i2<shapes.Count;i2++)
@@ -309,7 +309,7 @@ namespace TableLayout
 				extent.RowStart = worksheet.GetFirstUsedRow();
 				extent.ColumnStart = worksheet.GetMinColumnIndex();
 				extent.RowEnd = worksheet.GetLastRowIndexBefore(0);
-				extent.ColumnEnd = worksheet.ResolveDefaultRowHeight(0);
+				extent.ColumnEnd = worksheet.GetLastColumnIndexOrDefault(0);
 				printAreas=new ArrayList();
 				printAreas.Add(extent);
 				// real w and h

@@ -39,7 +39,7 @@ namespace TextMeasuring
             Bitmap image = new Bitmap(10, 10);
             this.graphics = Graphics.FromImage(image);
             // This font is used for any cell that has no usable format of its own.
-            this.defaultFont = this.CreateFont(workbook.Worksheets().lgx());
+            this.defaultFont = this.CreateFont(workbook.Worksheets().GetDefaultFont());
             this.dpi = workbook.Worksheets().GetDpi();
         }
 

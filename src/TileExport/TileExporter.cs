@@ -402,7 +402,7 @@ namespace TileExport
                     lastRow = lastTrack;
                 }
             }
-            App.Ranges2.RegionList regions = this.sheet.SheetData().GetShapeSet();
+            App.Ranges2.RegionList regions = this.sheet.SheetData().GetMergedRegions();
             if (regions != null && regions.Count > 0)
             {
                 // Only the last region is read, so the result depends on the order of the region
@@ -432,7 +432,7 @@ namespace TileExport
         private int FindLastColumn()
         {
             Spreadsheet5.Worksheet2 data = this.sheet.SheetData();
-            int lastColumn = data.ResolveDefaultRowHeight(0);
+            int lastColumn = data.GetLastColumnIndexOrDefault(0);
             for (int rowIndex = 0; rowIndex < data.CellStore().Count; rowIndex++)
             {
                 App.Sequencing.EventList row = data.CellStore().RunAt(rowIndex);
@@ -504,7 +504,7 @@ namespace TileExport
             }
             // Every region's ColumnEnd and every drawing item's kwg column can widen the range
             // past the cell data.
-            App.Ranges2.RegionList regions = this.sheet.SheetData().GetShapeSet();
+            App.Ranges2.RegionList regions = this.sheet.SheetData().GetMergedRegions();
             if (regions != null)
             {
                 for (int i = 0; i < regions.Count; i++)
@@ -687,7 +687,7 @@ namespace TileExport
 
         private void PrepareMergedRanges()
         {
-            App.Ranges2.RegionList regions = this.sheet.SheetData().GetShapeSet();
+            App.Ranges2.RegionList regions = this.sheet.SheetData().GetMergedRegions();
             int count = regions.Count;
             if (count == 0)
             {

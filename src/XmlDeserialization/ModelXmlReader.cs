@@ -248,7 +248,7 @@ namespace XmlDeserialization
 							// null.
 							if (propertyName != null && propertyValue != null)
 							{
-								registry.Host.Worksheets().method_92().anls(propertyName, propertyValue, comparison);
+								registry.Host.Worksheets().GetNamePairs().anls(propertyName, propertyValue, comparison);
 							}
 						}
 						reader.Skip();
@@ -331,7 +331,7 @@ namespace XmlDeserialization
 						{
 							// Parsed as a hex number into 16 bits, e.g. "CC1A" gives 52250. Values
 							// above FFFF or non-hex text make ushort.Parse throw.
-							workbook.method_82(ushort.Parse(reader.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture));
+							workbook.SetPasswordHash(ushort.Parse(reader.Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture));
 						}
 						else if (reader.LocalName == FeatureFlags.atbh(557162))
 						{
@@ -339,12 +339,12 @@ namespace XmlDeserialization
 							// state.
 							if (reader.Value == FeatureFlags.atbh(557192))
 							{
-								workbook.method_80(b: true);
+								workbook.SetStructureProtected(b: true);
 							}
 						}
 						else if (reader.LocalName == FeatureFlags.atbh(557198) && reader.Value == FeatureFlags.atbh(557224))
 						{
-							workbook.method_78(b: true);
+							workbook.SetWindowsProtected(b: true);
 						}
 					}
 					reader.MoveToElement();
@@ -569,13 +569,13 @@ namespace XmlDeserialization
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(557882) && reader.Value == FeatureFlags.atbh(557922))
 					{
-						registry.Host.Worksheets().lct(b: true);
+						registry.Host.Worksheets().SetBackupOnSave(b: true);
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(557928))
 					{
 						if (reader.Value == FeatureFlags.atbh(557974))
 						{
-							registry.Host.Worksheets().lcv(b: true);
+							registry.Host.Worksheets().SetPivotFieldListHidden(b: true);
 						}
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(557980))

@@ -40,7 +40,7 @@ namespace XmlExport
 					xt.WriteAttributeString(p.atbh(667998), Converters2.EnumTextMapper.FooterTemplate);
 				}
 
-				Streams3.CellSink rg = m_brand.Worksheets().lbd;
+				Streams3.CellSink rg = m_brand.Worksheets().SharedStringTable;
 				uj.CellVisitor ts = m_env.rules;
 				xt.WriteAttributeString(p.atbh(668012), Converters2.EnumTextMapper.FormatUInt(ts == null ? rg.GetHeader() : ts.stringReferenceCount));
 				// The count also includes the extra named entries written after the loop, so it

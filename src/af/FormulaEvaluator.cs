@@ -71,7 +71,7 @@ namespace af
                 firstColumn = range.ahkk.ColumnStart;
                 lastColumn = range.ahkk.ColumnEnd;
                 lastRow = range.ahkk.RowEnd;
-                int lastUsedRow = sheet.SheetData().hrr();
+                int lastUsedRow = sheet.SheetData().GetLastUsedRow();
                 // A sheet with no used rows gives not-available before any read.
                 if (lastUsedRow == -1)
                     return ErrorValue.NotAvailable;

@@ -55,7 +55,7 @@ namespace aya {
 			byte[] runs = map.RunData;
 			Runtime2.Workbook2 model = book.Worksheets();
 			if (defaultFont == null)
-				defaultFont = model.lgx();
+				defaultFont = model.GetDefaultFont();
 			int first = runs != null && runs.Length >= 4 ? Math.Min(BitConverter.ToUInt16(runs, 0), text.Length) : text.Length;
 			if (first > 0) {
 				EntryItem head = new EntryItem();

@@ -338,7 +338,7 @@ namespace bgt {
 				if (fontFormat == null) {
 					Runtime2.Workbook2 workbook = chart.WorkbookContainer;
 					fontFormat = new App.Formatting2.CellFormat(workbook, null, true);
-					fontFormat.CopyFrom(fontIndex == -1 ? workbook.lgx() : workbook.GetFont(fontIndex));
+					fontFormat.CopyFrom(fontIndex == -1 ? workbook.GetDefaultFont() : workbook.GetFont(fontIndex));
 					if (fontPlacement != null)
 						fontFormat.SetTag(fontPlacement);
 					else if (autoScaleFont)

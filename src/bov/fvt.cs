@@ -102,13 +102,13 @@ namespace bov
 		{
 			bpa.PacketBase record = new bpa.PacketBase(534);
 			record.lhs = new byte[8];
-			Array.Copy(BitConverter.GetBytes(this.book.method_81()), 0, record.lhs, 0, 2);
+			Array.Copy(BitConverter.GetBytes(this.book.GetPasswordHash()), 0, record.lhs, 0, 2);
 			int flags = 0;
-			if (this.book.method_79())
+			if (this.book.IsStructureProtected())
 			{
 				flags |= 1;
 			}
-			if (this.book.method_77())
+			if (this.book.IsWindowsProtected())
 			{
 				flags |= 2;
 			}
@@ -278,7 +278,7 @@ namespace bov
 		/// </summary>
 		private void WriteEmbeddedSize()
 		{
-			object value = this.book.lgz();
+			object value = this.book.GetOleSize();
 			if (!(value is Geometry3.Extent))
 			{
 				return;

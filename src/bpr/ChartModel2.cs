@@ -2079,22 +2079,22 @@ namespace bpr
 				// Only number formats given as text and not linked to the source data are resolved
 				// to a workbook format index.
 				if( asdControl != null && asdControl.FormatText != null && !asdControl.IsNumberFormatLinked)
-					asdControl.NumberFormatIndexInternal(this.workbook.lgg( asdControl.FormatText));
+					asdControl.NumberFormatIndexInternal(this.workbook.AddNumberFormat( asdControl.FormatText));
 				asdControl = this.xAxisTitle.TickLabelsInternal();
 				if( asdControl != null && asdControl.FormatText != null && !asdControl.IsNumberFormatLinked)
-					asdControl.NumberFormatIndexInternal(this.workbook.lgg( asdControl.FormatText));
+					asdControl.NumberFormatIndexInternal(this.workbook.AddNumberFormat( asdControl.FormatText));
 				asdControl = this.YAxisTitle.TickLabelsInternal();
 				if( asdControl != null && asdControl.FormatText != null && !asdControl.IsNumberFormatLinked)
-					asdControl.NumberFormatIndexInternal(this.workbook.lgg( asdControl.FormatText));
+					asdControl.NumberFormatIndexInternal(this.workbook.AddNumberFormat( asdControl.FormatText));
 				if( this.PeekZAxisTitle() != null)
 				{
 					asdControl = this.PeekZAxisTitle().TickLabelsInternal();
 					if( asdControl != null && asdControl.FormatText != null && !asdControl.IsNumberFormatLinked)
-						asdControl.NumberFormatIndexInternal(this.workbook.lgg( asdControl.FormatText));
+						asdControl.NumberFormatIndexInternal(this.workbook.AddNumberFormat( asdControl.FormatText));
 				}
 				asdControl = this.CategoryAxisTitle.TickLabelsInternal();
 				if( asdControl != null && asdControl.FormatText != null && !asdControl.IsNumberFormatLinked)
-					asdControl.NumberFormatIndexInternal(this.workbook.lgg( asdControl.FormatText));
+					asdControl.NumberFormatIndexInternal(this.workbook.AddNumberFormat( asdControl.FormatText));
 				foreach( ae.Cell series in this.seriesCells)
 				{
 					bmj.ConditionalRule xyValues = null;
@@ -2106,13 +2106,13 @@ namespace bpr
 							{
 								xyValues = elem.GetRule();
 								if(!xyValues.IsLinkedToSource() && xyValues.GetFormatCode() != null)
-									xyValues.sqh( this.workbook.lgg( xyValues.GetFormatCode()));
+									xyValues.sqh( this.workbook.AddNumberFormat( xyValues.GetFormatCode()));
 							}
 					}
 					xyValues = series.GetRule();
 					if( xyValues != null && xyValues.method_65() && !xyValues.IsLinkedToSource()
 						&& xyValues.GetFormatCode() != null)
-						xyValues.sqh( this.workbook.lgg( xyValues.GetFormatCode()));
+						xyValues.sqh( this.workbook.AddNumberFormat( xyValues.GetFormatCode()));
 				}
 			}
 		}

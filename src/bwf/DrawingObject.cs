@@ -471,7 +471,7 @@ namespace bwf {
 			get {
 				if (kti == null)
 					return null;
-				string text = GetWorkbook().method_4().DecodeBlock(0, kti.Length, kti, 0, 0, false);
+				string text = GetWorkbook().GetFormulaDecoder().DecodeBlock(0, kti.Length, kti, 0, 0, false);
 				if (text != null && text != "" && text[0] == '=')
 					return text.Substring(1);
 				return text;

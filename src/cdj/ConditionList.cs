@@ -99,7 +99,7 @@ namespace cdj
 				part = jg.BoneId.HeaderRow;
 			else if (key.method_19() && row == key.LastRow())
 				part = jg.BoneId.TotalRow;
-			Placements.Placement2 placement = styles.GetGroup(index).GetPlacements().uds(part);
+			Placements.Placement2 placement = styles.GetGroup(index).GetPlacements().FindPlacement(part);
 			if (placement == null)
 				return null;
 			return placement.ResolveTarget();

@@ -349,7 +349,7 @@ namespace cok
 			}
 			else
 			{
-				int count = Charting6.AxisHelper.GetMaxPointCount(series.method_15());
+				int count = Charting6.AxisHelper.GetMaxPointCount(series.GetSeriesInPlotOrder());
 				for (int i = 1; i <= count; i++)
 					values.Add((double)i);
 			}

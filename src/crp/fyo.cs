@@ -307,7 +307,7 @@ namespace crp
 				// An operand of the calculation source: an item of a calculated item's field or a
 				// field of a pivot cache, by index.
 				int index = BitConverter.ToInt32(data, 2);
-				object source = workbook.method_2();
+				object source = workbook.GetCalculationSource();
 				string name = null;
 				if (source is App.Formulas.Formula)
 				{

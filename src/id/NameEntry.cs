@@ -188,7 +188,7 @@ namespace id
 			{
 				return null;
 			}
-			return book.method_4().DecodeBlock(-1, -1, this.definition, 0, 0, true);
+			return book.GetFormulaDecoder().DecodeBlock(-1, -1, this.definition, 0, 0, true);
 		}
 
 		/// <summary>

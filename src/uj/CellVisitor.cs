@@ -83,8 +83,8 @@ namespace uj
 			if (this.workbook != workbook)
 			{
 				this.workbook = workbook;
-				this.baseStringCount = workbook.lbd.GetCount();
-				this.stringReferenceCount = workbook.lbd.GetHeader();
+				this.baseStringCount = workbook.SharedStringTable.GetCount();
+				this.stringReferenceCount = workbook.SharedStringTable.GetHeader();
 				this.baseStyleCount = workbook.Styles().Count;
 				this.addedStrings.Clear();
 				this.addedStyles.Clear();

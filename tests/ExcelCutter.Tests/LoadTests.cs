@@ -59,7 +59,7 @@ namespace ExcelCutter.Tests {
 			Assert.Equal(1, book.Worksheets().Count);
 			Spreadsheet5.Worksheet2 sheet = book.Worksheets().GetSheet(0).SheetData();
 			Assert.Equal(12, sheet.CellStore().Count);
-			Assert.Equal(3, sheet.GetDefaultRowHeight() + 1);
+			Assert.Equal(3, sheet.GetLastColumnIndex() + 1);
 			Assert.Equal("H1", sheet.GetItem(0, 1).GetValueForFormat());
 			Assert.Equal(52.0, sheet.GetItem(5, 2).GetValueForFormat());
 			Assert.Equal(Cells4.CellKind.Number, sheet.GetItem(5, 2).GetValueKind());

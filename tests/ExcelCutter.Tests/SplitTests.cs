@@ -38,7 +38,7 @@ namespace ExcelCutter.Tests {
 			Assert.Equal("text", to.GetItem(0, 1).GetValueForFormat());
 			Assert.Equal(2.5, to.GetItem(0, 2).GetValueForFormat());
 			Assert.Equal(1, to.CellStore().Count);
-			Assert.Equal(2, to.GetDefaultRowHeight());
+			Assert.Equal(2, to.GetLastColumnIndex());
 		}
 
 		[Fact]

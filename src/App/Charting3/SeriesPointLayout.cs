@@ -206,7 +206,7 @@ namespace App.Charting3
                         {
                             // Each entry holds the series value, the point index, its screen
                             // position and the X axis, in that order.
-                            plotPoints.Add(new object[] { series.aarq(), i, item, axis1 });
+                            plotPoints.Add(new object[] { series.GetIndexInCollection(), i, item, axis1 });
                         }
                     }
                     else

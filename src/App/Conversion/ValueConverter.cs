@@ -538,7 +538,7 @@ namespace App.Conversion
 		{
 			// This runs before the reads below, which take their values from the same kgg()
 			// object.
-			workbook.Worksheets().ldl();
+			workbook.Worksheets().PrepareForExport();
 			object [] oo = new object [ 3 ];
 			oo [ 0 ] = workbook.Worksheets().Fonts();
 			Workbook.CellList mcs = workbook.Worksheets().Styles();

@@ -68,15 +68,15 @@ namespace App.Formulas
 			this.fieldIndex = index;
 			this.sourceText = text;
 			Runtime2.Workbook2 book = this.table.Host.Owner;
-			object previous = book.method_2();
-			book.method_3(this);
+			object previous = book.GetCalculationSource();
+			book.SetCalculationSource(this);
 			try
 			{
 				this.compiledBytes = book.GetFormulaService().EvaluateToBytes(text, 0, 0, ayp.ArgumentClass.Name, cet.BorderStyle2.Value, false, true);
 			}
 			finally
 			{
-				book.method_3(previous);
+				book.SetCalculationSource(previous);
 			}
 		}
 
@@ -91,15 +91,15 @@ namespace App.Formulas
 			}
 			Runtime2.Workbook2 book = this.table.Host.Owner;
 			crp.fyo writer = book.GetWorkbook().IsModernLayout() ? new bmq.fzv(book) : new crp.fyo(book);
-			object previous = book.method_2();
-			book.method_3(this);
+			object previous = book.GetCalculationSource();
+			book.SetCalculationSource(this);
 			try
 			{
 				return writer.FormulaBytesToText(-1, -1, this.compiledBytes, 0, 0, true);
 			}
 			finally
 			{
-				book.method_3(previous);
+				book.SetCalculationSource(previous);
 			}
 		}
 

@@ -1333,7 +1333,7 @@ public class PageSetup
         ArrayList arrayList = HeaderFooterSegment.ParseSegments(this.sheet.Book().GetWorkbook(), text);
         HeaderFooterSegment[] array = new HeaderFooterSegment[arrayList.Count];
         CellFormat defaultFormat = new CellFormat(this.sheet.Book(), null, false);
-        defaultFormat.CopyFrom(this.sheet.Book().lgx());
+        defaultFormat.CopyFrom(this.sheet.Book().GetDefaultFont());
         for (Int32 i = 0; i < arrayList.Count; i++)
         {
             array[i] = (HeaderFooterSegment)arrayList[i];

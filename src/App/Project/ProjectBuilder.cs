@@ -217,7 +217,7 @@ namespace App.Project
 							Designer.ProjectDocument document = sheet.validation.GetItem(j);
 							// Models are looked up by ohw from the host workbook, so this runs
 							// after LoadModels.
-							document.Model = registry.Host.Worksheets().method_89().FindById(document.ohw);
+							document.Model = registry.Host.Worksheets().GetPivotCaches().FindById(document.ohw);
 							if (document.Model != null && document.Model.mcw != null)
 							{
 								// Assumes the document has at least as many items as the model has

@@ -23,7 +23,7 @@ namespace App.Ranges3
 				column = (Spreadsheet.Columns.ColumnInfo)columns[i];
 				// Columns without a style never reach workbook.lge and add no run.
 				if(column.PeekStyle()==null) continue;
-				workbook.lge(column.PeekStyle());
+				workbook.RegisterFont(column.PeekStyle());
 				// A range reaching the end of the text drops every later run, so no closing
 				// default entry follows it.
 				if(column.GetStartIndex() + column.GetEndIndex() >= text.Length)

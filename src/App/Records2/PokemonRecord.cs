@@ -211,7 +211,7 @@ namespace App.Records2
 		public string GetDecodedText()
 		{
 			if ((System.Object) DecodedText == null && rawData != null)
-				DecodedText = container.method_4().DecodeBlock(- 1, - 1, rawData, 0, 0, true);
+				DecodedText = container.GetFormulaDecoder().DecodeBlock(- 1, - 1, rawData, 0, 0, true);
 			return DecodedText;
 		}
 		
@@ -246,7 +246,7 @@ namespace App.Records2
 
 		public string GetTextFromData()
 		{
-			return container.method_5().RenderBytesAt(- 1, - 1, rawData, 0, 0, true);
+			return container.GetTextRenderer().RenderBytesAt(- 1, - 1, rawData, 0, 0, true);
 		}
 		
 		public void SetTextFromInput(string value_Renamed)

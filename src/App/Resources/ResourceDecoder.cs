@@ -54,7 +54,7 @@ namespace App.Resources
 			loader = huge ; 
 			config = cache ; 
 			m_sourceFile = sourceFile ;
-			fileLinks = cache.Host.Worksheets().method_89() ;
+			fileLinks = cache.Host.Worksheets().GetPivotCaches() ;
 			engine = cache.Host ; 
 			m_member = member ; 
 			env = session ; 

@@ -31,7 +31,7 @@ namespace App.Selection
         {
             // Stores whatever position ucf reports. The range is checked only when reading, not
             // here.
-            selectedIndex = parent.owner.Host.opd.Book().method_56().IndexOf(style);
+            selectedIndex = parent.owner.Host.opd.Book().GetDifferentialFormats().IndexOf(style);
         }
         /// <summary>
         /// La property de obtención del horario
@@ -41,8 +41,8 @@ namespace App.Selection
         {
             // The index is checked against the current count on every read. An index left beyond
             // the end after the list shrinks returns null instead of throwing.
-            if (selectedIndex != -1 && selectedIndex < parent.owner.Host.opd.Book().method_56().Count)
-                return parent.owner.Host.opd.Book().method_56().GetStyle(selectedIndex);
+            if (selectedIndex != -1 && selectedIndex < parent.owner.Host.opd.Book().GetDifferentialFormats().Count)
+                return parent.owner.Host.opd.Book().GetDifferentialFormats().GetStyle(selectedIndex);
             return null;
         }
     }

@@ -450,7 +450,7 @@ namespace App.Sequencing {
 			// come back with no length. SetDisabledRaw skips this.
 			this.flags &= -33;
 			if (this.duration == 0) {
-				this.duration = (short)this.owner.document.StandardWidth();
+				this.duration = (short)this.owner.document.DefaultRowHeightTwips();
 			}
 		}
 
@@ -523,7 +523,7 @@ namespace App.Sequencing {
 		}
 
 		internal void ResetDefaults() {
-			this.duration = (short)this.owner.document.StandardWidthRounded();
+			this.duration = (short)this.owner.document.DefaultRowHeightTwipsRounded();
 			this.flags = 983296;
 		}
 
@@ -576,13 +576,13 @@ namespace App.Sequencing {
 			// A missing channel, or one beyond the book's style collection, falls back to a copy
 			// of lgp().
 			if (!this.HasChannel()) {
-				style.CopyFrom(Container().Book().lgp());
+				style.CopyFrom(Container().Book().GetDefaultStyle());
 			} else {
 				int num = this.Channel();
 				if (num < Container().Book().Styles().Count) {
 					style.AssignFromSheet(Container().Book(), num);
 				} else {
-					style.CopyFrom(Container().Book().lgp());
+					style.CopyFrom(Container().Book().GetDefaultStyle());
 				}
 			}
 			return style;
@@ -595,13 +595,13 @@ namespace App.Sequencing {
 
 		internal CellStyle GetReference() {
 			if (!this.HasChannel()) {
-				return this.Container().Book().lgp();
+				return this.Container().Book().GetDefaultStyle();
 			}
 			int num = this.Channel();
 			if (num < this.Container().Book().Styles().Count) {
 				return this.Container().Book().Styles().GetStyle(num);
 			}
-			return this.Container().Book().lgp();
+			return this.Container().Book().GetDefaultStyle();
 		}
 
 		[SpecialName]

@@ -610,7 +610,7 @@ namespace App.Spreadsheet2
 				return null;
 			}
 			bool flag = PayloadCodec.WriteFlagAt(GetFormulaContext(), data, offset, true);
-			string text = GetFormulaContext().method_4().Decode(offset, data, row, column, true);
+			string text = GetFormulaContext().GetFormulaDecoder().Decode(offset, data, row, column, true);
 			if (flag)
 			{
 				text = text.Substring(1);

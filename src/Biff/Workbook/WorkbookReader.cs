@@ -1310,7 +1310,7 @@ namespace Biff.Workbook
 		{
 			this.ReadRecord(reader);
 			ushort rowIndex = BitConverter.ToUInt16(this.data, 0);
-			ushort height = (ushort)this.worksheet.StandardWidth();
+			ushort height = (ushort)this.worksheet.DefaultRowHeightTwips();
 			if ((this.data[7] & 128) == 0)
 			{
 				height = BitConverter.ToUInt16(this.data, 6);

@@ -59,7 +59,7 @@ namespace Charting.Series
 			bool xPlotReversed = _chartArea.GetCategoryAxis().IsPlotOrderReversed;
 			bool yPlotReversed = _chartArea.GetValueAxis().IsPlotOrderReversed;
 			bool firstCategoryAxis = true;
-			ArrayList sl = _chartArea.GetSeriesCollection().aalp();
+			ArrayList sl = _chartArea.GetSeriesCollection().GetInnerList();
 			if (sl.Count > 0 && ((SeriesModel.Series2)sl[0]).PlotOnSecondAxis)
 				firstCategoryAxis = false;
 			// Set when the first bar series on either axis answers true to method_29 or method_31.
@@ -68,13 +68,13 @@ namespace Charting.Series
 			if (barsPri.Count > 0)
 			{
 				SeriesModel.Series2 dc = ((r.Series2)barsPri[0]).GetSeries();
-				if (dc.method_29() || dc.IsPercentStacked())
+				if (dc.IsStacked() || dc.IsPercentStacked())
 					useOrder = true;
 			}
 			if (barsSec.Count > 0)
 			{
 				SeriesModel.Series2 dc = ((r.Series2)barsSec[0]).GetSeries();
-				if (dc.method_29() || dc.IsPercentStacked())
+				if (dc.IsStacked() || dc.IsPercentStacked())
 					useOrder = true;
 			}
 			// Reversal only ever happens for RightAxis. With reverse set, useOrder follows the Y

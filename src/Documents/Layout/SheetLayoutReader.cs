@@ -111,7 +111,7 @@ namespace Documents.Layout
                     }
                 }
             }
-            ActSheetProp.Sheet.SheetData().hlp = (ushort)(num5 * 20.0 + 0.5);
+            ActSheetProp.Sheet.SheetData().RowHeightTwips = (ushort)(num5 * 20.0 + 0.5);
         }
 
         private void ApplyPrintArea(string stArea)
@@ -154,7 +154,7 @@ namespace Documents.Layout
                 }
                 if (SheetID != null)
                 {
-                    int iSheet = ItemPara.Context.Worksheets().lef(SheetID);
+                    int iSheet = ItemPara.Context.Worksheets().IndexOfSheet(SheetID);
                     ActSheet = ItemPara.Context.Worksheets().GetSheet(iSheet);
                 }
                 else

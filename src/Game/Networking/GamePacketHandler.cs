@@ -692,9 +692,9 @@ namespace Game.Networking {
             ReadRecord();
             bool flag = false;
             int cacheIndex = BitConverter.ToUInt16(payload, 14);
-            if (workbook.method_89().Count > 0)
+            if (workbook.GetPivotCaches().Count > 0)
             {
-                DataTable2 table = workbook.method_89().GetEntry(cacheIndex);
+                DataTable2 table = workbook.GetPivotCaches().GetEntry(cacheIndex);
                 table.Index++;
                 BitDepth kind = table.Kind;
                 if (kind != BitDepth.Worksheet && kind != BitDepth.Consolidation)

@@ -57,7 +57,7 @@ namespace Project.Loading
         {
             m_cnv = cnv;
             m_strDevPathPart = strDevPathPart;
-            m_dstSchema = cnv.Host.Worksheets().method_89();
+            m_dstSchema = cnv.Host.Worksheets().GetPivotCaches();
             m_dbMetaDBDsgn = cnv.Host;
             m_strOwnerDC = strOwnerDC;
             m_cjg = cjg;
@@ -403,9 +403,9 @@ namespace Project.Loading
                             Runtime2.Workbook2 workbook = m_dstSchema.Owner;
                             // The table is set on the workbook before the parse and cleared after
                             // a successful parse.
-                            workbook.method_3(m_dtTableSchema);
+                            workbook.SetCalculationSource(m_dtTableSchema);
                             cell.parsedFormula = workbook.GetFormulaService().EvaluateToBytes(cell.formulaText, 0, 0, ArgumentClass.Value, BorderStyle2.Thin, false, false);
-                            workbook.method_3(null);
+                            workbook.SetCalculationSource(null);
                         }
                         catch (Exception)
                         {

@@ -431,9 +431,9 @@ namespace Spreadsheet.Borders {
                 aiud = true;
                 // This painter is registered on the page setup only while the cached formula is
                 // evaluated, then cleared.
-                aitg.GetPageSetup().method_3(this);
+                aitg.GetPageSetup().SetCalculationSource(this);
                 object cached = LoadCachedValue(item.org.Source.parsedFormula);
-                aitg.GetPageSetup().method_3(null);
+                aitg.GetPageSetup().SetCalculationSource(null);
                 return cached;
             }
             int count = 0;

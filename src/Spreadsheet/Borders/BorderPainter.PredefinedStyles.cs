@@ -260,21 +260,21 @@ namespace Spreadsheet.Borders
 					if (aitf.ValueItem() == null) return;
 
 					//whole grid
-					Placements.Placement2 placement = aitf.ValueItem().GetPlacements().uds(jg.BoneId.GRID);
+					Placements.Placement2 placement = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.GRID);
 					// Regions run in a fixed order, grid first and left edge last, and all write
 					// into the same block buffers. Keep this order when adding a region, because a
 					// shared cell or edge can end differently.
 					if (placement != null && placement.ResolveTarget() != null) ApplyGridCellStyles(placement.ResolveTarget());
 					//header
-					placement = aitf.ValueItem().GetPlacements().uds(jg.BoneId.HEADER);
+					placement = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.HEADER);
 					if (placement != null && placement.ResolveTarget() != null) ApplyHeaderBand(placement.ResolveTarget());
 					//footer
-					placement = aitf.ValueItem().GetPlacements().uds(jg.BoneId.FOOTER);
+					placement = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.FOOTER);
 					if (placement != null && placement.ResolveTarget() != null) ApplyFooterBand(placement.ResolveTarget());
 
 					//row stripes
-					Placements.Placement2 first = aitf.ValueItem().GetPlacements().uds(jg.BoneId.ROW_STRIPE_1);
-					Placements.Placement2 second = aitf.ValueItem().GetPlacements().uds(jg.BoneId.ROW_STRIPE_2);
+					Placements.Placement2 first = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.ROW_STRIPE_1);
+					Placements.Placement2 second = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.ROW_STRIPE_2);
 					// The stripe pass runs when at least one of the two stripes resolves. A
 					// missing stripe is passed as null with size 1. With only stripe 2 resolving,
 					// at quantity 3, the call is (null, style2, 1, 3).
@@ -293,8 +293,8 @@ namespace Spreadsheet.Borders
 					}
 
 					//column stripes
-					first = aitf.ValueItem().GetPlacements().uds(jg.BoneId.COLUMN_STRIPE_1);
-					second = aitf.ValueItem().GetPlacements().uds(jg.BoneId.COLUMN_STRIPE_2);
+					first = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.COLUMN_STRIPE_1);
+					second = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.COLUMN_STRIPE_2);
 					if (first != null && first.ResolveTarget() != null || second != null && second.ResolveTarget() != null)
 					{
 						Formatting3.CellStyle firstStyle = null, secondStyle = null;
@@ -313,19 +313,19 @@ namespace Spreadsheet.Borders
 					}
 
 					//outer borders
-					placement = aitf.ValueItem().GetPlacements().uds(jg.BoneId.OUTER);
+					placement = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.OUTER);
 					if (placement != null && placement.ResolveTarget() != null) ApplyOuterBorders(placement.ResolveTarget());
 					//bottom edge
-					placement = aitf.ValueItem().GetPlacements().uds(jg.BoneId.BOTTOM_EDGE);
+					placement = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.BOTTOM_EDGE);
 					if (placement != null && placement.ResolveTarget() != null) ApplyBottomEdgeBorders(placement.ResolveTarget());
 					//inner grid
-					placement = aitf.ValueItem().GetPlacements().uds(jg.BoneId.INNER_GRID);
+					placement = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.INNER_GRID);
 					if (placement != null && placement.ResolveTarget() != null) ApplyInnerGridBorders(placement.ResolveTarget());
 
 					//indexed borders
-					first = aitf.ValueItem().GetPlacements().uds(jg.BoneId.INDEXED_1);
-					second = aitf.ValueItem().GetPlacements().uds(jg.BoneId.INDEXED_2);
-					Placements.Placement2 third = aitf.ValueItem().GetPlacements().uds(jg.BoneId.INDEXED_3);
+					first = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.INDEXED_1);
+					second = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.INDEXED_2);
+					Placements.Placement2 third = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.INDEXED_3);
 					// && binds tighter than ||, so the pass runs when any one of the three
 					// placements resolves. The unresolved ones are passed as null.
 					if (first != null && first.ResolveTarget() != null || (second != null && second.ResolveTarget() != null || third != null && third.ResolveTarget() != null))
@@ -339,13 +339,13 @@ namespace Spreadsheet.Borders
 					}
 
 					//leading borders
-					placement = aitf.ValueItem().GetPlacements().uds(jg.BoneId.LEADING);
+					placement = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.LEADING);
 					if (placement != null && placement.ResolveTarget() != null) ApplyLeadingBorders(placement.ResolveTarget());
 
 					//range borders
-					first = aitf.ValueItem().GetPlacements().uds(jg.BoneId.RANGE_1);
-					second = aitf.ValueItem().GetPlacements().uds(jg.BoneId.RANGE_2);
-					third = aitf.ValueItem().GetPlacements().uds(jg.BoneId.RANGE_3);
+					first = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.RANGE_1);
+					second = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.RANGE_2);
+					third = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.RANGE_3);
 					if (first != null && first.ResolveTarget() != null || (second != null && second.ResolveTarget() != null || third != null && third.ResolveTarget() != null))
 					{
 						Formatting3.CellStyle firstStyle = null, secondStyle = null, thirdStyle = null;
@@ -357,9 +357,9 @@ namespace Spreadsheet.Borders
 					}
 
 					//column spans
-					first = aitf.ValueItem().GetPlacements().uds(jg.BoneId.SPAN_1);
-					second = aitf.ValueItem().GetPlacements().uds(jg.BoneId.SPAN_2);
-					third = aitf.ValueItem().GetPlacements().uds(jg.BoneId.SPAN_3);
+					first = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.SPAN_1);
+					second = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.SPAN_2);
+					third = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.SPAN_3);
 					if (first != null && first.ResolveTarget() != null || (second != null && second.ResolveTarget() != null || third != null && third.ResolveTarget() != null))
 					{
 						Formatting3.CellStyle firstStyle = null, secondStyle = null, thirdStyle = null;
@@ -371,9 +371,9 @@ namespace Spreadsheet.Borders
 					}
 
 					//grouped borders
-					first = aitf.ValueItem().GetPlacements().uds(jg.BoneId.GROUP_1);
-					second = aitf.ValueItem().GetPlacements().uds(jg.BoneId.GROUP_2);
-					third = aitf.ValueItem().GetPlacements().uds(jg.BoneId.GROUP_3);
+					first = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.GROUP_1);
+					second = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.GROUP_2);
+					third = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.GROUP_3);
 					if (first != null && first.ResolveTarget() != null || (second != null && second.ResolveTarget() != null || third != null && third.ResolveTarget() != null))
 					{
 						Formatting3.CellStyle firstStyle = null, secondStyle = null, thirdStyle = null;
@@ -385,10 +385,10 @@ namespace Spreadsheet.Borders
 					}
 
 					//bottom
-					placement = aitf.ValueItem().GetPlacements().uds(jg.BoneId.BOTTOM);
+					placement = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.BOTTOM);
 					if (placement != null && placement.ResolveTarget() != null) ApplyBottomEdge(placement.ResolveTarget());
 					//left
-					placement = aitf.ValueItem().GetPlacements().uds(jg.BoneId.LEFT);
+					placement = aitf.ValueItem().GetPlacements().FindPlacement(jg.BoneId.LEFT);
 					if (placement != null && placement.ResolveTarget() != null) ApplyLeftEdge(placement.ResolveTarget());
 				}
 				else

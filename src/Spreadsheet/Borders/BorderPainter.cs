@@ -199,7 +199,7 @@ namespace Spreadsheet.Borders
 		{ 
 			App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 			document.Cells.Add(msgCant);
-			msgCant.selectedIndex = document.Host.opd.Book().method_56().IndexOf(args);
+			msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
 			
 			App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 			msgCant.items = GMT;
@@ -262,7 +262,7 @@ namespace Spreadsheet.Borders
 					#region 7.3.4.1 Choix d'une question facultative
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 					document.Cells.Add(msgCant);
-					msgCant.selectedIndex = document.Host.opd.Book().method_56().IndexOf(args);	
+					msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);	
 					
 					App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 					msgCant.items = GMT;
@@ -284,7 +284,7 @@ namespace Spreadsheet.Borders
 				{
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 					document.Cells.Add(msgCant);
-					msgCant.selectedIndex = document.Host.opd.Book().method_56().IndexOf(args);
+					msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
 										
 					App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 					msgCant.items = GMT;
@@ -314,7 +314,7 @@ namespace Spreadsheet.Borders
 				{
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 					document.Cells.Add(msgCant);
-					msgCant.selectedIndex = document.Host.opd.Book().method_56().IndexOf(args);
+					msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
 										
 					App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 					msgCant.items = GMT;
@@ -342,7 +342,7 @@ namespace Spreadsheet.Borders
 				{
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 					document.Cells.Add(msgCant);
-					msgCant.selectedIndex = document.Host.opd.Book().method_56().IndexOf(args);
+					msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
 										
 					App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 					msgCant.items = GMT;
@@ -365,7 +365,7 @@ namespace Spreadsheet.Borders
 				{
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 					document.Cells.Add(msgCant);
-					msgCant.selectedIndex = document.Host.opd.Book().method_56().IndexOf(args);
+					msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
 										
 					App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 					msgCant.items = GMT;
@@ -394,7 +394,7 @@ namespace Spreadsheet.Borders
 					{
 						App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 						document.Cells.Add(msgCant);
-						msgCant.selectedIndex = document.Host.opd.Book().method_56().IndexOf(args);
+						msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
 						App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 						msgCant.items = GMT;
 						GMT.SetBit9(false);
@@ -508,7 +508,7 @@ namespace Spreadsheet.Borders
 			{
 				App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 				document.Cells.Add(msgCant);
-				msgCant.selectedIndex = document.Host.opd.Book().method_56().IndexOf(args);
+				msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
 				
 				App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 				msgCant.items = GMT;
@@ -530,7 +530,7 @@ namespace Spreadsheet.Borders
 				{
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 					document.Cells.Add(msgCant);
-					msgCant.selectedIndex = document.Host.opd.Book().method_56().IndexOf(args);
+					msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
 										
 					App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 					msgCant.items = GMT;
@@ -556,7 +556,7 @@ namespace Spreadsheet.Borders
 					{
 						App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 						document.Cells.Add(msgCant);
-						msgCant.selectedIndex = document.Host.opd.Book().method_56().IndexOf(args);
+						msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
 						
 						App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 						msgCant.items = GMT;
@@ -671,7 +671,7 @@ namespace Spreadsheet.Borders
 			{
 				App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 				document.Cells.Add(msgCant);
-				msgCant.selectedIndex = document.Host.opd.Book().method_56().IndexOf(args);
+				msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
 				
 				App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 				msgCant.items = GMT;
@@ -696,7 +696,7 @@ namespace Spreadsheet.Borders
 					int iQD = iLigne - document.ogs;
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 					document.Cells.Add(msgCant);
-					msgCant.selectedIndex = document.Host.opd.Book().method_56().IndexOf(args);
+					msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
 					
 					App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 					msgCant.items = GMT;

@@ -400,7 +400,7 @@ namespace Spreadsheet.Sorting
 			// Cells in the sort columns are moved out of the sheet into this clone first, so
 			// writing sorted rows back never overwrites a source row that has not been read yet.
 			// Cells outside the column span stay in the sheet.
-			RunCollection clone = new RunCollection(this.activeSheet, this.activeSheet.StandardWidth(), this.sortRange.RowEnd - this.sortRange.RowStart + 1);
+			RunCollection clone = new RunCollection(this.activeSheet, this.activeSheet.DefaultRowHeightTwips(), this.sortRange.RowEnd - this.sortRange.RowStart + 1);
 			EventList sheet3 = null;
 			for (int j = num; j <= this.sortRange.RowEnd; j++)
 			{

@@ -311,7 +311,7 @@ namespace Web.Build
 			project.kjl(this);
 			resolver = new bug.ProjectResolver(project);
 			host = Spreadsheet.Export.ExportBuilder.BuildFrom(this);
-			project.Worksheets().ldl();
+			project.Worksheets().PrepareForExport();
 			items = new ArrayList();
 			placeholders = new ArrayList();
 			hasCustomPages = HasDatabaseFile();
@@ -527,7 +527,7 @@ namespace Web.Build
 		private void CollectFileRecords()
 		{
 			int first = 1;
-			App.Entries.EntryList2 entries = project.Worksheets().method_89();
+			App.Entries.EntryList2 entries = project.Worksheets().GetPivotCaches();
 			int count = entries.Count;
 			if (count == 0)
 			{

@@ -18,7 +18,7 @@ namespace Workbook.Tokens
 		}
 		internal string GetFormula()
 		{
-			return Owner.Book().method_4().DecodeBlock(-1, -1, FormulaBytes, 0, 0, false);
+			return Owner.Book().GetFormulaDecoder().DecodeBlock(-1, -1, FormulaBytes, 0, 0, false);
 		}
 		/// <summary>
 		/// A leading "=" is dropped here and added back before parsing. Text with ':' but no '!' is

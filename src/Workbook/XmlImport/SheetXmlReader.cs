@@ -410,7 +410,7 @@ namespace Workbook.XmlImport
                     if ((valueType == FeatureFlags.atbh(564140)) && (this.tableReader != null))
                     {
                         int entry = this.tableReader.ReadEntry(reader);
-                        this.registry.Host.Worksheets().lbd.SetSharedString(cell, entry);
+                        this.registry.Host.Worksheets().SharedStringTable.SetSharedString(cell, entry);
                     }
                     else
                     {
@@ -446,7 +446,7 @@ namespace Workbook.XmlImport
                 // The text is used as an index and handed to the host with the cell; it is not
                 // range-checked here.
                 int index = EnumTextMapper.ParseInt(text);
-                this.registry.Host.Worksheets().lbd.SetSharedString(cell, index);
+                this.registry.Host.Worksheets().SharedStringTable.SetSharedString(cell, index);
                 return;
             }
             if ((valueType == FeatureFlags.atbh(564174)) || (valueType == FeatureFlags.atbh(564184)))

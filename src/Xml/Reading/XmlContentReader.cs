@@ -727,13 +727,13 @@ namespace Xml.Reading
             // so defaults flow from it.
             if (_entryName.ToLower() == FeatureFlags.atbh(625778))
             {
-                style = _doc.Context.Worksheets().lgp();
+                style = _doc.Context.Worksheets().GetDefaultStyle();
                 _doc.Title = _entryName;
             }
             else
             {
                 style = new CellStyle(_doc.Context.Worksheets());
-                style.CopyFrom(_doc.Context.Worksheets().lgp());
+                style.CopyFrom(_doc.Context.Worksheets().GetDefaultStyle());
                 if (_namedStyles)
                 {
                     style.SetStyleName(_entryName);
@@ -811,7 +811,7 @@ namespace Xml.Reading
             int index = 0;
             if (_entryName.ToLower() == FeatureFlags.atbh(625920))
             {
-                _workbook.lgq(style);
+                _workbook.AddOrReplaceNamedStyle(style);
             }
             else if (_namedStyles)
             {

@@ -115,7 +115,7 @@ namespace ok.Records {
             buffer = loader.ReadLengthPrefixedBytes(reader);
 
             Runtime2.Workbook2 target = workbook.Worksheets();
-            target.method_82(BitConverter.ToUInt16(buffer, 0));
+            target.SetPasswordHash(BitConverter.ToUInt16(buffer, 0));
             ushort firstFlag;
             if ((buffer[4] & 1) == 0)
                 firstFlag = 0;
@@ -130,9 +130,9 @@ namespace ok.Records {
                 secondFlag = 1;
             bool secondEnabled = secondFlag != 0;
 
-            target.method_80(firstEnabled);
+            target.SetStructureProtected(firstEnabled);
 
-            target.method_78(secondEnabled);
+            target.SetWindowsProtected(secondEnabled);
         }
 
         private void ReadSourceToken()
@@ -156,7 +156,7 @@ namespace ok.Records {
         private void ReadSelection()
         {
             buffer = loader.ReadLengthPrefixedBytes(reader);
-            book.lha(RecordSerializer.ReadRect(buffer, 0));
+            book.SetOleSize(RecordSerializer.ReadRect(buffer, 0));
         }
 
         private void ReadDefinedName()
@@ -486,7 +486,7 @@ namespace ok.Records {
                         string sheetName = RecordSerializer.ReadPrefixedString(
                             buffer, ref offset);
                         Sheet sheet =
-                            workbook.Worksheets().lee(sheetName);
+                            workbook.Worksheets().GetOrAddSheet(sheetName);
                         sheet.tables = new ClientSession(
                             sheet);
 

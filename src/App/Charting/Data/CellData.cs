@@ -148,7 +148,7 @@ namespace App.Charting.Data
                     }
                     int row = position[0];
                     int column = position[1];
-                    this.value = this.owner.GetFormulaContext().method_4().Decode((int)-1, this.valueBytes, row, column, true);
+                    this.value = this.owner.GetFormulaContext().GetFormulaDecoder().Decode((int)-1, this.valueBytes, row, column, true);
                 }
             }
         }
@@ -189,7 +189,7 @@ namespace App.Charting.Data
             }
             int row = position[0];
             int column = position[1];
-            string formula = this.owner.GetFormulaContext().method_4().Decode((int)-1, this.valueBytes, row, column, true);
+            string formula = this.owner.GetFormulaContext().GetFormulaDecoder().Decode((int)-1, this.valueBytes, row, column, true);
             return formula.Substring((int)1);
         }
         internal void SetText(string text)

@@ -392,7 +392,7 @@ namespace App.Import.Xml
 
 			if (previous == null && format != null)
 			{
-				if (format.GetFontName() != workbook.Context.Worksheets().lgx().GetFontName())
+				if (format.GetFontName() != workbook.Context.Worksheets().GetDefaultFont().GetFontName())
 				{
 					t.Append(FeatureFlags.atbh(621978));
 					t.Append(format.GetFontName());

@@ -382,7 +382,7 @@ namespace App.Spreadsheet.Xml
             else
             {
                 afe.Workbook2 book = this.registry.Host.Worksheets();
-                book.lgy();
+                book.UpdateDigitWidth();
 
                 // Integer division truncates before the +1, so the product is rounded up past the
                 // next multiple of 8. With method_72 = 7 and method_73 = 5 the steps are (56 + 5)
@@ -627,7 +627,7 @@ namespace App.Spreadsheet.Xml
                     // Cell formats always apply it.
                     if (descriptor.IsFirst || isCellFormat)
                     {
-                        TextPacket format = this.workbook.lfs(descriptor.Address1);
+                        TextPacket format = this.workbook.FindNumberFormat(descriptor.Address1);
                         // An id that lfs does not know is still recorded, with empty text and the
                         // flag off.
                         if (format != null)
@@ -2131,7 +2131,7 @@ namespace App.Spreadsheet.Xml
                         hm.CellFormat format = this.ReadCellFormat(reader);
                         Formatting3.CellStyle style = new Formatting3.CellStyle(this.workbook);
                         XmlDocumentReader.ApplyFormatting(style, format);
-                        this.workbook.method_56().Add(style);
+                        this.workbook.GetDifferentialFormats().Add(style);
                     }
                     else
                     {

@@ -144,7 +144,7 @@ namespace Excel.Biff.Worksheet
 				for (; column <= (int)range.GetAddress().ColumnEnd; column = nextColumn)
 				{
 					nextColumn = column + 1;
-					App.Ranges2.RegionList regions = this.sheet.SheetData().method_18();
+					App.Ranges2.RegionList regions = this.sheet.SheetData().MergedRegions();
 					for (int i = 0; i < regions.Count; i++)
 					{
 						Geometry3.Extent region = regions.GetRegion(i);
@@ -181,7 +181,7 @@ namespace Excel.Biff.Worksheet
 			}
 			if (formulaCell.GetSharedFormulaOwner() is Ranges3.RangeGroupList)
 			{
-				string reference = formulaCell.GetSheet().hlf();
+				string reference = formulaCell.GetSheet().GetSelectedCellAddress();
 				int row2 = 0;
 				int column2 = 0;
 				App.Spreadsheet3.SpreadsheetUtils.ParseCellAddress(reference, out row2, out column2);

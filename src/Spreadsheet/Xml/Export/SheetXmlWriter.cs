@@ -218,7 +218,7 @@ namespace Spreadsheet.Xml.Export
 						// no children.
 						if (binding.Pair() != null)
 						{
-							num = this.workbook.Worksheets().method_92().IndexOfPair(binding.Pair());
+							num = this.workbook.Worksheets().GetNamePairs().IndexOfPair(binding.Pair());
 							if (num >= 0)
 							{
 								writer.WriteStartElement(FeatureFlags.atbh(467930));
@@ -1505,7 +1505,7 @@ namespace Spreadsheet.Xml.Export
 			}
 			writer.WriteStartElement(FeatureFlags.atbh(473500));
 			writer.WriteStartElement(FeatureFlags.atbh(473524));
-			if (this.workbook.Worksheets().method_77())
+			if (this.workbook.Worksheets().IsWindowsProtected())
 			{
 				writer.WriteAttributeString(FeatureFlags.atbh(473546), FeatureFlags.atbh(473582));
 			}
@@ -1641,12 +1641,12 @@ namespace Spreadsheet.Xml.Export
 			{
 				return;
 			}
-			if (this.sheet.SheetData().method_18().Count == 0)
+			if (this.sheet.SheetData().MergedRegions().Count == 0)
 			{
 				return;
 			}
 			writer.WriteStartElement(FeatureFlags.atbh(474370));
-			App.Ranges2.RegionList regions = this.sheet.SheetData().method_18();
+			App.Ranges2.RegionList regions = this.sheet.SheetData().MergedRegions();
 			// The count attribute equals the number of children written in the loop.
 			writer.WriteAttributeString(FeatureFlags.atbh(474394), EnumTextMapper.FormatInt(regions.Count));
 			for (int i = 0; i < regions.Count; i++)
@@ -2077,21 +2077,21 @@ namespace Spreadsheet.Xml.Export
 			}
 			writer.WriteAttributeString(FeatureFlags.atbh(475170), EnumTextMapper.FormatDouble(num));
 			writer.WriteAttributeString(FeatureFlags.atbh(475204), EnumTextMapper.FormatDouble(this.sheet.SheetData().RowHeight()));
-			if (!this.sheet.SheetData().hrx())
+			if (!this.sheet.SheetData().IsDefaultRowHeightUnset())
 			{
 				writer.WriteAttributeString(FeatureFlags.atbh(475240), FeatureFlags.atbh(475268));
 			}
-			if (this.sheet.SheetData().method_25())
+			if (this.sheet.SheetData().AreRowsHiddenByDefault())
 			{
 				writer.WriteAttributeString(FeatureFlags.atbh(475274), FeatureFlags.atbh(475298));
 			}
-			if (this.sheet.SheetData().method_29() != 0)
+			if (this.sheet.SheetData().GetMaxColumnOutlineLevel() != 0)
 			{
-				writer.WriteAttributeString(FeatureFlags.atbh(475304), EnumTextMapper.FormatByte(this.sheet.SheetData().method_29()));
+				writer.WriteAttributeString(FeatureFlags.atbh(475304), EnumTextMapper.FormatByte(this.sheet.SheetData().GetMaxColumnOutlineLevel()));
 			}
-			if (this.sheet.SheetData().method_27() != 0)
+			if (this.sheet.SheetData().GetMaxRowOutlineLevel() != 0)
 			{
-				writer.WriteAttributeString(FeatureFlags.atbh(475338), EnumTextMapper.FormatByte(this.sheet.SheetData().method_27()));
+				writer.WriteAttributeString(FeatureFlags.atbh(475338), EnumTextMapper.FormatByte(this.sheet.SheetData().GetMaxRowOutlineLevel()));
 			}
 			writer.WriteEndElement();
 		}

@@ -525,7 +525,7 @@ namespace Spreadsheet.Xml.Import
 			{
 				this.worksheet.SetColumnOutlineMax((byte)this.outlineLevel);
 			}
-			if (this.outlineLevel != 0 || Math.Abs(num * 20.0 - this.worksheet.StandardWidth()) > 1.0 || styleIndex != 15 || !flag)
+			if (this.outlineLevel != 0 || Math.Abs(num * 20.0 - this.worksheet.DefaultRowHeightTwips()) > 1.0 || styleIndex != 15 || !flag)
 			{
 				for (int i = 0; i < cellCount; i++)
 				{
