@@ -64,7 +64,7 @@ internal class PdfDocumentWriter
 		{
 			this.Outline().WriteObject(this.writer);
 		}
-		// The value aeio returns is passed on as the offset the trailer ends with.
+		// The value WriteCrossReferenceTable returns is passed on as the offset the trailer ends with.
 		int num = this.writer.WriteCrossReferenceTable();
 		this.WriteTrailer(num);
 		this.writer.aekn(FeatureFlags.atbh(285796));

@@ -72,7 +72,7 @@ namespace AssemblyWriting
 					stream.WriteBuffer(templates);
 				}
 			}
-			// Bytes 4–5 are overwritten with the first two bytes of qob's BitConverter form.
+			// Bytes 4–5 are overwritten with the first two bytes of CodePage's BitConverter form.
 			byte[] version=new byte[]{66, 0, 2, 0, 176, 4};
 			Array.Copy(System.BitConverter.GetBytes(xlsx.GetSettings().CodePage), 0, version, 4, 2);
 			stream.WriteBuffer(version);
@@ -157,8 +157,8 @@ namespace AssemblyWriting
 			App.Packets.Status.StatusPacket dpla=new App.Packets.Status.StatusPacket();
 			Hashtable StyleXFHt=new Hashtable();
 			App.Checksums.Crc16 xfs=new App.Checksums.Crc16();
-			// With doc.tpy, the first tyq styles come from sh and the tyt styles are numbered
-			// after them, e.g. tyq 21 makes tyt[0] position 21.
+			// With doc.tpy, the first baseStyleCount styles come from sh and the addedStyles styles are numbered
+			// after them, e.g. baseStyleCount 21 makes addedStyles[0] position 21.
 			if(doc !=null && doc.tpy !=null)
 			{
 				for(int i=0 ; i < doc.tpy.baseStyleCount; i++)

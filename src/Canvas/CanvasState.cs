@@ -268,7 +268,7 @@ namespace Canvas
                 if (m_theBrush == null)
                 {
                     var scl = new Matrix();
-                    // In Dpi mode the brush scales by aply()/96, so 192 gives 2x. Otherwise it
+                    // In Dpi mode the brush scales by GetDpiX()/96, so 192 gives 2x. Otherwise it
                     // undoes the transform's scale: an m11 of 0.5 gives 2.
                     if (m_sf.method_4().GetKind() == MeasurementUnit.Dpi)
                     {

@@ -13,7 +13,7 @@ namespace CellEditing {
 		internal CellEditor(Runtime2.Workbook2 workbook) {
             this.workbook = workbook;
             options = new anp.EditOptions();
-			// The single-argument constructor turns on aojv; the other uses the given options as
+			// The single-argument constructor turns on SetMatchCase; the other uses the given options as
 			// they are.
 			options.SetMatchCase(true);
 		}
@@ -85,7 +85,7 @@ namespace CellEditing {
 		}
 		
 		/// <summary>
-		/// When aoju() is false, match is uppercased once here and each cell's text per cell,
+		/// When GetMatchCase() is false, match is uppercased once here and each cell's text per cell,
 		/// giving a case-insensitive comparison.
 		/// </summary>
 		internal int  ReplaceText(string match, string name)
@@ -110,7 +110,7 @@ namespace CellEditing {
                         if (addr.GetKind() != atb.CellType.Text)
                             continue;
                         string s = addr.GetFormattedText();
-                        // With aojw() set, only text equal to match as a whole is replaced, and
+                        // With GetMatchEntireCell() set, only text equal to match as a whole is replaced, and
                         // the continue keeps the substring logic from running.
                         if (options.GetMatchEntireCell())
                         {

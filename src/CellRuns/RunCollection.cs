@@ -359,7 +359,7 @@ namespace CellRuns
         internal void ApplyDefaultStyle(Evaluation2.Cell cell, App.Sequencing.EventList run)
         {
             // A row-level style takes precedence over a column format. A column format entry that
-            // fails method_10 leaves the cell's style as it is. With no column entry, qur supplies
+            // fails method_10 leaves the cell's style as it is. With no column entry, GetColumnStyleIndex supplies
             // the style.
             if (run.HasReference())
             {

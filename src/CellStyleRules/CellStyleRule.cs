@@ -32,7 +32,7 @@ namespace CellStyleRules
                 Formatting3.CellStyle ruleStyle = workbook.GetDifferentialFormats().GetStyle(this.ruleIndex);
                 Formatting3.CellStyle cellStyle = null;
                 int styleIndex = sheet.SheetData().ResolveCellIndex(cell, 0, 0);
-                // A result of -1 takes the style from lgp instead of looking one up by index.
+                // A result of -1 takes the style from GetDefaultStyle instead of looking one up by index.
                 if (styleIndex == -1)
                 {
                     cellStyle = workbook.GetDefaultStyle();

@@ -368,7 +368,7 @@ namespace ChartExport2
                 if ((this.headerSegments != null) || (this.footerSegments != null))
                 {
                     ArrayList segments = this.builder.segments;
-                    // Seeds the shared list with a copy of the book's lgx() format at source index
+                    // Seeds the shared list with a copy of the book's GetDefaultFont() format at source index
                     // 1. Run formats then start at 2, unless they equal the seed.
                     if (segments.Count == 0)
                     {

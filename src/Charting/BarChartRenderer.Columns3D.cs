@@ -8,7 +8,7 @@ namespace Charting
 	internal partial struct BarChartRenderer
 	{
 		/// <summary>
-		/// Draws series values as columns at each date period of the category axis; zdd supplies
+		/// Draws series values as columns at each date period of the category axis; TryStackValue supplies
 		/// each value's base. Bars and labels are drawn one row at a time.
 		/// </summary>
 		private static void DrawOverlappedColumns(Graphics2.RenderContext context, l.ChartArea odpvChartArea, float originPixel, double originValue, int stackMode, double baseValue)
@@ -106,7 +106,7 @@ namespace Charting
 						double yValue = point.YValue;
 						double base2;
 	
-						// zdd may change yValue and supplies base2; a false result skips the
+						// TryStackValue may change yValue and supplies base2; a false result skips the
 						// point, so it gets neither a bar nor a label.
 						bool flag = ato.ChartMath.TryStackValue(ref yValue, out base2, serieNames, j1, i1, yAxis.MaxValue, yAxis.MinValue);
 						if (flag)
@@ -297,7 +297,7 @@ namespace Charting
 
 						if (point != null && !point.imethod_0() && !point.method_10())
 						{
-							// zde gives the denominator for this category; a zero total skips
+							// SumAbsoluteValues gives the denominator for this category; a zero total skips
 							// every series here.
 							yValue = ato.ChartMath.SumAbsoluteValues(serieNames, k1);
 							if (yValue != 0.0)
@@ -308,7 +308,7 @@ namespace Charting
 								
 									
 									
-								// zdf may change minValue2 and supplies base1; a false result
+								// TryStackPercentValue may change minValue2 and supplies base1; a false result
 								// skips the point.
 								bool flag = ato.ChartMath.TryStackPercentValue(ref minValue2, out base1, serieNames, l1, k1, yAxis, yValue);
 								if (flag)

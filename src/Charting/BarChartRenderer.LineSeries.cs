@@ -419,7 +419,7 @@ namespace Charting {
                     if (label.IsLegendKeyShown) x -= DataLabelLayout.LegendKeyPadding;
                     break;
             }
-            // The rectangle is rounded into yqb before yqu() runs, and yqa is read only after
+            // The rectangle is rounded into yqb before UpdateDrawBounds() runs, and DrawBounds is read only after
             // that; keep this order.
             label.GetSeries().yqb = new Rectangle(ChartMath.RoundToInt(x), ChartMath.RoundToInt(y), ChartMath.RoundUp(size.Width), ChartMath.RoundUp(size.Height));
             label.GetSeries().UpdateDrawBounds();

@@ -518,7 +518,7 @@ namespace Charting
             // Get the invert best fill value.
             bool invert = point.GetEnvironment().Initialize().GetFill().InvertIfNegative;
 
-            // The point's own InvertIfNegative wins over the series setting unless zdw is set on
+            // The point's own InvertIfNegative wins over the series setting unless IsAutomatic is set on
             // its fill.
             if (!point.GetFill().IsAutomatic)
                 invert = point.GetFill().InvertIfNegative;

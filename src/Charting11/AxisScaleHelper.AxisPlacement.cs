@@ -676,7 +676,7 @@ namespace Charting11
 					}
 				}
 				// Logarithmic axes are clamped and interpolated in zcw space and go back through
-				// zcx only when stored in CrossAt.
+				// Pow10 only when stored in CrossAt.
 				cross = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.CrossAt) : axis.CrossAt;
 				maximum = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MaxValue) : axis.MaxValue;
 				minimum = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MinValue) : axis.MinValue;

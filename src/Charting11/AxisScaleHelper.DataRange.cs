@@ -112,7 +112,7 @@ namespace Charting11
 						}
 					}
 					ato.ChartMath.MakeCenteredSquare(ref rectangle);
-					// After zdh, the returned rectangle is at least 15 by 15.
+					// After MakeCenteredSquare, the returned rectangle is at least 15 by 15.
 					int minSize = 15;
 					if (rectangle.Width < 15)
 					{

@@ -70,13 +70,13 @@ namespace Charting11
 				bool skipSeriesLayout = chartArea.GetPlotArea().yrd();
 
 				// Tested on the original Type, not method_22, so only Pie and PieOfPie take the
-				// yqu path here.
+				// UpdateDrawBounds path here.
 				if(firstSeries.Type != ChartType.Pie && firstSeries.Type != ChartType.PieOfPie)
 					caq.ChartDrawing.DrawFrame(graphics, chartArea.GetPlotArea());
 				else
 					chartArea.GetPlotArea().UpdateDrawBounds();
 
-				// Read after the call above, which receives the same method_8() object whose yqa
+				// Read after the call above, which receives the same method_8() object whose DrawBounds
 				// is used for all positions below.
 				System.Drawing.Rectangle plotRect = chartArea.GetPlotArea().DrawBounds;
 				// The value-cross position is computed along both X and Y for each group.
@@ -739,7 +739,7 @@ namespace Charting11
 		/// <param name="axis"></param>
 		private static void ApplyAxisBetweenCategories(SeriesCollection seriesList, bgq.Axis axis)
 		{
-			// Only scatter series clear AxisBetweenCategories; a mix of scatter and other types
+			// Only scatter series clear AxisBetweenCategories; a namedWithoutSheet of scatter and other types
 			// sets yob instead. With no scatter, or an empty list, the axis is left unchanged.
 			bool hasScatter = false;
 			bool hasOther = false;

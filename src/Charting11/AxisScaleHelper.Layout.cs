@@ -832,7 +832,7 @@ namespace Charting11
 				{
 					BubbleChartRenderer.AutoScaleAxes(context, allSeries, rectangle, allSeries.MaxPointCount(), categoryAutoMax, categoryAutoMin, categoryAutoMajor, categoryAutoMinor, valueAutoMax, valueAutoMin, valueAutoMajor, valueAutoMinor);
 				}
-				// After yqu, the rectangle is read back from yqa, and all axis end points below
+				// After UpdateDrawBounds, the rectangle is read back from DrawBounds, and all axis end points below
 				// are placed from it.
 				area.GetPlotArea().UpdateDrawBounds();
 				rectangle = area.GetPlotArea().DrawBounds;

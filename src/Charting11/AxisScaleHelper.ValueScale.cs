@@ -746,7 +746,7 @@ namespace Charting11
 
 		/// <summary>
 		/// Keeps the sign of the input. Zero gives step 0 and bound 0. Values of 1 or less are
-		/// scaled by 10^zcy(value) before rounding and scaled back afterwards.
+		/// scaled by 10^CountDecimals(value) before rounding and scaled back afterwards.
 		/// </summary>
 		private static void ComputeRoundingBounds(double value, out double step, out double bound)
 		{

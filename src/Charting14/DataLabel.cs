@@ -342,9 +342,9 @@ namespace Charting14
         }
 
         /// <summary>
-        /// Scales the series value yrc by 0.6 for fonts of size 6 or less, otherwise by 0.465, with
-        /// a floor of 3 and 0 when there is no font. For example, yrc 20 with a size 10 font gives
-        /// 20 × 0.465 = 9.3 before ChartMath.zcu converts it.
+        /// Scales the series value GetFontHeight by 0.6 for fonts of size 6 or less, otherwise by 0.465, with
+        /// a floor of 3 and 0 when there is no font. For example, GetFontHeight 20 with a size 10 font gives
+        /// 20 × 0.465 = 9.3 before ChartMath.RoundToInt converts it.
         /// </summary>
         private int CalculateFontSize()
         {

@@ -7,7 +7,7 @@ namespace Charting15
 
   /// <summary>
   /// Static helpers that turn series values into plot coordinates and fill them. Each 2D label
-  /// entry is {aarq(), point index, position, category axis}; 3D entries omit the axis.
+  /// entry is {GetIndexInCollection(), point index, position, category axis}; 3D entries omit the axis.
   /// </summary>
   internal struct SeriesRenderer
   {

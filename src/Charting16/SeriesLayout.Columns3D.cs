@@ -672,7 +672,7 @@ namespace Charting16
 						double segmentValue = dataPoint.YValue;
 						double stackedValue = segmentValue;
 						int stackIndex = seriesPosition;
-						// Points for which aazc returns false are neither drawn nor labelled.
+						// Points for which StackValue returns false are neither drawn nor labelled.
 						if(cok.MathHelper.StackValue(ref segmentValue,out stackedValue,seriesOrder,stackIndex,pointIndex,valueAxis.MaxValue,valueAxis.MinValue))
 						{
 							// For sign cases 1 and 2 the first segment is measured from the

@@ -857,7 +857,7 @@ namespace Charting16
             int compareWidthPoints = MathHelper.GetWholeDigits(maxX - minX);
             int compareHeightPoints = MathHelper.GetWholeDigits(maxY - minY);
             int compareWidthHeight = (compareWidthPoints > compareHeightPoints) ? compareWidthPoints : compareHeightPoints;
-            // Large spans cut the tension by powers of ten. For example, an aaza() result of 6
+            // Large spans cut the tension by powers of ten. For example, an GetWholeDigits() result of 6
             // turns 0.3 into 0.003.
             if (compareWidthHeight > 4) tension *= (float)Math.Pow(10, (4 - compareWidthHeight));
             context.imethod_7(myPen, points, tension);

@@ -389,7 +389,7 @@ namespace Charting17
                 x -= x + Charting.Labels3.DataLabelRenderer.LabelPadding + size.Width - rect.Right;
 
             // The label bounds are stored in whole pixels. They and the outward flag are set on
-            // the point before aana and the draw call run.
+            // the point before ApplyLayoutBounds and the draw call run.
             label.GetPoint().layoutBounds =
                 new Rectangle(cok.MathHelper.Round(x), cok.MathHelper.Round(y), cok.MathHelper.Ceiling(size.Width),
                     cok.MathHelper.Ceiling(size.Height));
@@ -1664,7 +1664,7 @@ namespace Charting17
 
             for (int category = 0; category < categoryCount; category++)
             {
-                // A fresh ordering comes from aalp for each category. Reversing it on a reversed
+                // A fresh ordering comes from GetInnerList for each category. Reversing it on a reversed
                 // category axis also reverses the order within the cluster.
                 var ordered = allSeries.GetInnerList();
 
@@ -1767,7 +1767,7 @@ namespace Charting17
                 // as on the category axis.
                 position = area.GetAxisLayout().GetBottom() - position + barWidth;
 
-                // Series order is used as aalp returns it; a reversed axis only mirrors the point
+                // Series order is used as GetInnerList returns it; a reversed axis only mirrors the point
                 // index.
                 var ordered = allSeries.GetInnerList();
 
@@ -1879,7 +1879,7 @@ namespace Charting17
                     {
                         double value = point.YValue;
                         double stackedEnd;
-                        // aazc can change value and yields the stack end. When it returns false,
+                        // StackValue can change value and yields the stack end. When it returns false,
                         // the point gets no shape and no label.
                         if (cok.MathHelper.StackValue(ref value, out stackedEnd, ordered, orderIndex, pointIndex,
                             valueAxis.MaxValue, valueAxis.MinValue))

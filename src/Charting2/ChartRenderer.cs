@@ -379,7 +379,7 @@ namespace Charting2
             if (!Config2.FeatureFlags.atbg(5540))
             { return; }
 
-            // Diagonals are drawn first, across the whole box, when Series.prb or Series.prc has a
+            // Diagonals are drawn first, across the whole box, when Series.DiagonalUpBorder or Series.DiagonalDownBorder has a
             // style.
             if (Series.DiagonalUpBorder != null && Series.DiagonalUpBorder.LineStyle != ajs.BorderLineStyle.None || Series.DiagonalDownBorder != null && Series.DiagonalDownBorder.LineStyle != ajs.BorderLineStyle.None)
             {
@@ -389,7 +389,7 @@ namespace Charting2
 
             int firstColumn;
 
-            // With a negative Series.prw the span is counted leftward from Series.method_24(),
+            // With a negative Series.SpanDirection the span is counted leftward from Series.method_24(),
             // clamped at column 0. Example: method_24 = 5 and method_27 = 3 give first column 3.
             if (Series.SpanDirection < 0)
             {
@@ -438,7 +438,7 @@ namespace Charting2
 
                     if (cellStyle != null) borders.CopyFrom(cellStyle.Borders());
 
-                    // For a single cell, or when Series.psa() is true, each non-None side of
+                    // For a single cell, or when Series.IsMerged() is true, each non-None side of
                     // Series.method_7().Borders() replaces the cell's own side in style and color.
                     if (Series.GetStyle() != null && Series.GetStyle().Borders() != null && (Series.GetColumnSpan() == 1 && Series.GetRowSpan() == 1 || Series.IsMerged()))
                     {
@@ -1475,7 +1475,7 @@ namespace Charting2
                 float num = 0f;
                 float num2 = 0f;
 
-                // Only centered text, and only when Series.psa() is false, may spill into empty
+                // Only centered text, and only when Series.IsMerged() is false, may spill into empty
                 // neighbours.
                 if (HorizontalAlignment == rv.LineStyle.Center && !Series.IsMerged()) FindXandYAfterScaling(TextBounds.Width, BoxWidth, ref num, ref num2);
 

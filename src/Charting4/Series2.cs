@@ -399,7 +399,7 @@ namespace Charting4
                         case clf.GradientDirection.Rectangle:
                             {
                                 // Order matters because the first matching pair wins. A fill with
-                                // aedb, aeda and aedd all at full scale reports FromCorner4. Shape
+                                // TopInset, LeftInset and RightInset all at full scale reports FromCorner4. Shape
                                 // fills and unmatched offsets fall through to None.
                                 if (on.TopInset == scale && on.LeftInset == scale)
 
@@ -665,8 +665,8 @@ namespace Charting4
                         this.fillSettings.aecs = kp.GradientKind.CenterFade;
                         this.fillSettings.aect = try1 ? aao.FillMode2.TwoColors : aao.FillMode2.Preset;
 
-                        // The variant comes from aeda and aedb. aeda 0 gives 1 or 3, aeda 100000
-                        // gives 2 or 4, and aedb 0 picks the lower number. Any other aeda leaves
+                        // The variant comes from LeftInset and TopInset. LeftInset 0 gives 1 or 3, LeftInset 100000
+                        // gives 2 or 4, and TopInset 0 picks the lower number. Any other LeftInset leaves
                         // the variant at its default.
                         if ((tmpLinear.LeftInset == 0))
                         {

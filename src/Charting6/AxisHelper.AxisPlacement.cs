@@ -432,7 +432,7 @@ namespace Charting6
            // placement method below.
            if ((axis.GetAxisType() == (aci.AxisOrientation)1 || axis.GetAxisType() == (aci.AxisOrientation)3))
                isX = !isX;
-           // Only the title is turned, to 90 degrees, and only when aaks is set.
+           // Only the title is turned, to 90 degrees, and only when IsAutoRotation is set.
            if (isX && axis.GetTitle().IsAutoRotation)
                axis.GetTitle().Rotation = 90;
         }
@@ -514,7 +514,7 @@ namespace Charting6
         {
 
             if (Config2.FeatureFlags.atbg(9828)) return;
-            // The title size read here is the one already stored in aamg, not axisLabelsSize.
+            // The title size read here is the one already stored in layoutBounds, not axisLabelsSize.
             System.Drawing.Size labelSize = new System.Drawing.Size(axis.GetTitle().GetFrameStyle().layoutBounds.Size.Width, axis.GetTitle().GetFrameStyle().layoutBounds.Size.Height);
             ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
 

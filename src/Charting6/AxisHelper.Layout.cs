@@ -844,7 +844,7 @@ namespace Charting6
 					AxisHelper.PlaceLabelNearBounds(chartArea.GetSecondaryValueAxis(), outerRect, secondaryHorizontal);
 				}
 			}
-			// aana() produces the inner plot rectangle that axis titles are centred on.
+			// ApplyLayoutBounds() produces the inner plot rectangle that axis titles are centred on.
 			chartArea.GetLayout().ApplyLayoutBounds();
 			global::System.Drawing.Rectangle innerPlotRect = chartArea.GetLayout().drawBounds;
 			if (!cok.MathHelper.IsEmpty(plotRect) && chartArea.GetCategoryAxis().GetTitle().IsShown())
@@ -923,7 +923,7 @@ namespace Charting6
 			{
 				App.Charting5.ChartHelpers.AutoScaleAxes(context, allSeries, plotRect, allSeries.GetMaxPointCount(), categoryMajorAuto, categoryMinorAuto, categoryMaxAuto, categoryTitleShown, valueMajorAuto, valueMinorAuto, valueMaxAuto, valueTitleShown);
 			}
-			// The cross positions below use the rectangle produced by this final aana(), not the
+			// The cross positions below use the rectangle produced by this final ApplyLayoutBounds(), not the
 			// plotRect built above.
 			chartArea.GetLayout().ApplyLayoutBounds();
 			plotRect = chartArea.GetLayout().drawBounds;

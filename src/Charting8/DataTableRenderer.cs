@@ -397,14 +397,14 @@ namespace Charting8
 				if (Container.HasLegendKeys())
 				{
 					SizeF RowHeaderStringSizeMore = dy.LegendItemRenderer.GetKeySize(g, Container.GetChartArea().GetLegend());
-					// Width is the longest series name plus the legend key, plus aboz and 1 pixel
+					// Width is the longest series name plus the legend key, plus EntryGap and 1 pixel
 					// of padding.
 					Width = (int) (RowHeaderStringSizeMore.Width + RowHeaderStringSize.Width) + dy.LegendItemRenderer.EntryGap + 1;
 				}
 				else
 				{
 					Width = (int)(RowHeaderStringSize.Width) + 1;
-					// When every name measures zero width, aboz is still added so the column keeps
+					// When every name measures zero width, EntryGap is still added so the column keeps
 					// some width.
 					if (RowHeaderStringSize.Width == 0)
 						Width += dy.LegendItemRenderer.EntryGap;
@@ -415,7 +415,7 @@ namespace Charting8
 			// sample string sets the row height instead.
 			if (RowHeaderStringSize.Height != 0)
 			{
-				// The height is rounded to nearest. For example, 14.4 gives 14 + 1 + aboz.
+				// The height is rounded to nearest. For example, 14.4 gives 14 + 1 + EntryGap.
 				Height = (int) (RowHeaderStringSize.Height + 0.5) + 1 + dy.LegendItemRenderer.EntryGap;
 			}
 			else

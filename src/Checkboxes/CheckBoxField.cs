@@ -51,7 +51,7 @@ namespace Checkboxes
 		[System.Runtime.CompilerServices.SpecialName]
 		public asl.EquipSlot GetCheckState()
 		{
-			// Only a linked box calls kzn() before reading; an unlinked one returns the stored
+			// Only a linked box calls UpdateFromLinkedCell() before reading; an unlinked one returns the stored
 			// state as is.
 			if( kti != null )
 				UpdateFromLinkedCell();
@@ -62,7 +62,7 @@ namespace Checkboxes
 		[System.Runtime.CompilerServices.SpecialName]
 		public void SetCheckState(asl.EquipSlot value)
 		{
-			// The state is stored before the cell write, so it changes even when kzl() returns no
+			// The state is stored before the cell write, so it changes even when ResolveLinkedCell() returns no
 			// cell.
 			_checkValue = value;
 

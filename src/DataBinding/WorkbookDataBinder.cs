@@ -241,7 +241,7 @@ namespace DataBinding
                 // int[] and double[] must be copied into object[] because arrays of value types
                 // cannot be cast to object[]; string[] can be, through array covariance. These
                 // checks come before ICollection, which every array implements, so the three array
-                // types never reach afjs. Anything that is not a collection becomes a one-row
+                // types never reach CreateObjectSource. Anything that is not a collection becomes a one-row
                 // source holding the object itself.
                 if (array is int[])
                 {
@@ -1815,7 +1815,7 @@ namespace DataBinding
             if (result.Count == 0)
                 return null;
 
-            // Ranges from GetShapeSet that lie on exactly one template row are reapplied to each
+            // Ranges from GetMergedRegions that lie on exactly one template row are reapplied to each
             // row inserted below it. For example, a range over columns 2 to 4 on row 7 with 3
             // inserted rows is applied to rows 8, 9 and 10 with width 3.
             if (this.insertedRanges != null && data.GetMergedRegions().Count > 0)
@@ -2053,7 +2053,7 @@ namespace DataBinding
         }
 
         /// <summary>
-        /// Inserts count columns after the marker cell, or after the right edge of a GetShapeSet
+        /// Inserts count columns after the marker cell, or after the right edge of a GetMergedRegions
         /// range that contains the cell.
         /// </summary>
         private void InsertColumnsAfter(Worksheet2 sheet, MarkerInfo marker, Cell cell, int count)

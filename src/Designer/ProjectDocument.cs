@@ -1518,7 +1518,7 @@ namespace Designer{
 		} 
 		/// <summary>
 		/// Only row or column items are accepted. The source gets a new visible, enabled format and
-		/// bit 0x10. Numeric sources take their limits from the first two texts of mrt and start
+		/// bit 0x10. Numeric sources take their limits from the first two texts of GetMinMax and start
 		/// with a null entry when method_29 is true. For date sources, a failed date parse is
 		/// ignored.
 		/// </summary>

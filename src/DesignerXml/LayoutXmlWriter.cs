@@ -834,7 +834,7 @@ namespace DesignerXml
                 if (isBar || isBubble)
                 {
                     WriteValueElement(writer, FeatureFlags.atbh(437176), cell.GetArea().IsInvertIfNegative() ? FeatureFlags.atbh(437218) : FeatureFlags.atbh(437212));
-                    // The stored fragment sdh.aedk is appended with WriteRaw only when kjz()
+                    // The stored fragment sdh.RawXml is appended with WriteRaw only when kjz()
                     // holds.
                     if (cell.GetArea().IsInvertIfNegative() && cell.sdh.RawXml != null) writer.WriteRaw(cell.sdh.RawXml);
                 }
@@ -1363,7 +1363,7 @@ namespace DesignerXml
                             ConditionalRule pointLabel = point.GetRule();
                             writer.WriteStartElement(FeatureFlags.atbh(438294), null);
                             WritePrefixedValueElement(writer, FeatureFlags.atbh(438310), FeatureFlags.atbh(438316), EnumTextMapper.FormatInt(point.svj));
-                            // A label with sob() set, or with method_66() false, is written as a
+                            // A label with sob() set, or with SetMacro() false, is written as a
                             // single fixed element and nothing else.
                             if (!pointLabel.IsDeleted() && pointLabel.IsVisible())
                             {

@@ -501,7 +501,7 @@ namespace Engines
             ConfigureSymbols(this.formatHost.Palette);
             StringBuilder stringBuilder = new StringBuilder(end - start);
             NormalizePattern(pattern, start, end, stringBuilder);
-            // From here on, pattern, start and end refer to the text rewritten by qhd, not the
+            // From here on, pattern, start and end refer to the text rewritten by NormalizePattern, not the
             // caller's array.
             pattern = stringBuilder.ToString().ToCharArray();
             stringBuilder.Length = 0;

@@ -8,7 +8,7 @@ namespace Execution
 		internal static void RunWithFlag(Workbook2 workbook)
 		{
 			workbook.GetSettings().IsLoadingProject = true;
-			// The finally block clears qoc and calls aiky even when loading throws.
+			// The finally block clears IsLoadingProject and calls aiky even when loading throws.
 			try
 			{
 				ProjectBuilder builder = new ProjectBuilder(workbook);

@@ -75,7 +75,7 @@ namespace Export10
         string fileName = Config2.FeatureFlags.atbh(0x5FED4);
         MemberWriting.MemberWriter memberWriter = new MemberWriting.MemberWriter(this, this.siteBuilder);
         memberWriter.Save(fileName, this.output);
-        // The module body part is written only when lbd.method_2 returns non-zero.
+        // The module body part is written only when SharedStringTable.method_2 returns non-zero.
         if (this.workbook.Worksheets().SharedStringTable.GetHeader() != 0)
         {
           string str3 = Config2.FeatureFlags.atbh(0x5FEF2);
@@ -230,7 +230,7 @@ namespace Export10
       }
 
       /// <summary>
-      /// Acts only when lzh finds the source entry; -1 means it is absent. The list goes to kdy.mhv
+      /// Acts only when lzh finds the source entry; -1 means it is absent. The list goes to kdy.AddLinks
       /// before being written under targetName, and the reader is closed before the writer opens.
       /// </summary>
       private void CopyLinkedItems(string sourceName, string targetName)
@@ -709,7 +709,7 @@ namespace Export10
       }
 
       /// <summary>
-      /// PrepareSheets and ldl run before the site builder is built. archive stays null when there
+      /// PrepareSheets and PrepareForExport run before the site builder is built. archive stays null when there
       /// is no project. A workbook with no items is rejected before output is created.
       /// </summary>
       private void Prepare()

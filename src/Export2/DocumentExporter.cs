@@ -21,7 +21,7 @@ namespace Export2
     using Platform;
 
     /// <summary>
-    /// Drives one export of a workbook to web output. Both constructors prepare the runtime sheets
+    /// Drives one export of a workbook to GetSecurityDescriptor output. Both constructors prepare the runtime sheets
     /// before the font source context is built, so any notice sheet added in evaluation mode is
     /// part of what gets exported.
     /// </summary>
@@ -43,7 +43,7 @@ namespace Export2
             this.outputKind = options.GetExportSettings();
             this.saveOptions = options;
             Runtime2.Workbook2 sheets = workbook.Worksheets();
-            // The notice is applied before ldl and before the context exists, so both see the
+            // The notice is applied before PrepareForExport and before the context exists, so both see the
             // sheets with the notice already added.
             ApplyEvaluationNotice(sheets);
             sheets.PrepareForExport();
@@ -305,7 +305,7 @@ namespace Export2
 
         /// <summary>
         /// Same sequence as ExportToFile, but the package is written to the caller's stream through
-        /// nky. Here the main page is written right after the first image pass for every output
+        /// SaveToStream. Here the main page is written right after the first image pass for every output
         /// kind, not only for Mhtml.
         /// </summary>
         internal void ExportToStream(Stream stream)

@@ -2065,7 +2065,7 @@ namespace FormulaEncoding
         )
         {
             // Encodes a function not in the fixed table, after possibly stripping one of two
-            // prefixes. Names unknown to BuiltinFunctionInfo, or flagged by amqq, become names:
+            // prefixes. Names unknown to BuiltinFunctionInfo, or flagged by IsUnknownNumber, become names:
             // the second prefix marks an add-in name, and all others are looked up as defined
             // names. Known functions with code 255 become add-in names. The rest get the 4-byte
             // token when ampr and amps differ, and the 3-byte token otherwise.

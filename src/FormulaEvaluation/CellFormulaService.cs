@@ -304,7 +304,7 @@ namespace FormulaEvaluation
 
 
 		/// <summary>
-		/// Formula bytes as text (see crp.fyo.amsa): from index, or after the token length when index
+		/// Formula bytes as text (see crp.fyo.FormulaBytesToText): from index, or after the token length when index
 		/// is -1, with relative references resolved against row and column.
 		/// </summary>
 		internal string aeyl(int index, byte[] data, int row, int column, bool withEquals)

@@ -183,7 +183,7 @@ namespace Formulas3
 					}
 
 				case 0x17:				// normal string
-					// Bit 0 of byte 2 selects the encoding: clear means aehz single-byte text, set
+					// Bit 0 of byte 2 selects the encoding: clear means ReadCompressedString single-byte text, set
 					// means UTF-16LE. Text starts at byte 3, so 11 bytes of data hold 8 bytes of
 					// text, which is 4 UTF-16 characters.
 					if ((tokenArray.GetData()[2] & 1) == 0)
@@ -233,7 +233,7 @@ namespace Formulas3
 						else if (tokenArray.GetData()[1] == 0x07)
 						{
 							byte[] _da = tokenArray.GetData();
-							// Bytes 2-3 plus one are passed as the start row, with hrr() as the
+							// Bytes 2-3 plus one are passed as the start row, with GetLastUsedRow() as the
 							// end row, and byte 4 gives both columns. For example, 4 in bytes 2-3
 							// starts the read at row 5.
 							Int32 _col = BitConverter.ToUInt16(_da, 2) + 1;

@@ -416,7 +416,7 @@ namespace Formulas3 {
             if ( rightValue is bcm.ErrorValue ) return rightValue;
             // Array mode applies when there is no calling cell or the cell holds an array formula.
             bool arrayMode = cell == null || cell.IsArrayFormulaCell();
-            // Two texts that both pass amrl are read as cell addresses. Their corners are put in
+            // Two texts that both pass IsSingleCellAddress are read as cell addresses. Their corners are put in
             // order before the range is read from the calling cell's sheet.
             if ( leftValue is string ) {
                 if ( !( rightValue is string ) || !ul.TextUtilities.IsSingleCellAddress((string)leftValue) || !ul.TextUtilities.IsSingleCellAddress((string)rightValue) ) {

@@ -163,7 +163,7 @@ namespace Formulas5
             // rather than an empty or negative span.
             if (endRow < stRow)
                 endRow = stRow;
-            // The column end is capped by the value GetDefaultRowHeight returns, then kept at
+            // The column end is capped by the value GetLastColumnIndex returns, then kept at
             // least equal to the start column, as for rows.
             if (endCol > decco.GetLastColumnIndex())
                 endCol = decco.GetLastColumnIndex();

@@ -40,8 +40,8 @@ namespace Grouping
 		}
 
 		/// <summary>
-		/// Own kvf() minus 8; nested groups add their total plus 8, other children add their kvf().
-		/// Example: kvf 100 with a 20-unit child and a subgroup totalling 30 gives 92 + 20 + 38 =
+		/// Own GetContainerSize() minus 8; nested groups add their total plus 8, other children add their GetContainerSize().
+		/// Example: GetContainerSize 100 with a 20-unit child and a subgroup totalling 30 gives 92 + 20 + 38 =
 		/// 150.
 		/// </summary>
 		internal int GetTotalSize()

@@ -60,7 +60,7 @@ namespace HeaderFooter
         /// <summary>
         /// Splits a header or footer string on '&amp;' codes. Returns null for null or empty input,
         /// otherwise a list that may be empty. A formatting code that follows text starts a fresh
-        /// copy of the book's lgx() format instead of changing the one earlier runs hold, so each
+        /// copy of the book's GetDefaultFont() format instead of changing the one earlier runs hold, so each
         /// run starts from defaults. For example, "&amp;Bx&amp;Iy" gives a bold "x" and an italic,
         /// not bold, "y". Consecutive codes such as "&amp;B&amp;I" build one format.
         /// </summary>

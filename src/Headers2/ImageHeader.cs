@@ -113,7 +113,7 @@ internal class ImageHeader : System.Object
 	/// <summary>
 	/// Byte count between the 8-byte record header and the payload. ReadHeader, WriteHeader and
 	/// BuildRecord walk the same fields, so all four must change together. The extended layout is
-	/// 50 bytes: 16 Info.astz bytes, 4 signature, 16 bounds, 8 size, 4 payload length and 2 flags.
+	/// 50 bytes: 16 Info.Identifier bytes, 4 signature, 16 bounds, 8 size, 4 payload length and 2 flags.
 	/// The other layout is 17 bytes: the 16 bytes plus the trailer byte. ExtraData adds 16 to
 	/// either.
 	/// </summary>

@@ -227,7 +227,7 @@ internal class ImageFile : System.Object
 			break;
 		}
 
-		// The result becomes Info.astz, from which WriteHeader and BuildRecord copy 16 bytes.
+		// The result becomes Info.Identifier, from which WriteHeader and BuildRecord copy 16 bytes.
 		byte[] hash = ByteTransformer.TransformBytes(data);
 		info = new PictureData();
 		info.Identifier		= hash;
@@ -386,7 +386,7 @@ internal class ImageFile : System.Object
 	}
 
 	/// <summary>
-	/// Header bytes are duplicated through ImageHeader.CopyFrom, and Info is copied through asuf.
+	/// Header bytes are duplicated through ImageHeader.CopyFrom, and Info is copied through CopyFrom.
 	/// </summary>
 	internal void CopyFrom(ImageFile source)
 	{
@@ -463,7 +463,7 @@ internal class ImageFile : System.Object
 		buffer[offset+1]	= this.info.MacFormat;
 		offset += 2;
 		
-		// Info.astz must hold at least 16 bytes, or this copy throws.
+		// Info.Identifier must hold at least 16 bytes, or this copy throws.
 		System.Array.Copy(this.info.Identifier, 0, 
 			buffer, 10, 16);
 		offset += 16;
@@ -740,7 +740,7 @@ internal class ImageFile : System.Object
 				offset += 16;
 			}
 
-			// Skips the 16 stored bytes. Info.astz is recomputed from the payload below rather
+			// Skips the 16 stored bytes. Info.Identifier is recomputed from the payload below rather
 			// than read from here.
 			offset += 16;
 			

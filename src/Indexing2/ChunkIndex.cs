@@ -92,8 +92,8 @@ namespace Indexing2
 
 				this.GetBlocks().Add(entry);
 
-				// Three blocks give 3073. When asun already spans more blocks than exist, it
-				// rounds up to the next 1024 boundary plus one; asun 5000 gives 5121.
+				// Three blocks give 3073. When nextShapeId already spans more blocks than exist, it
+				// rounds up to the next 1024 boundary plus one; nextShapeId 5000 gives 5121.
 				limit = (this.blocks.Count * 1024) + 1;
 
 				if(limit < this.GetUsageMap().nextShapeId)
@@ -111,7 +111,7 @@ namespace Indexing2
 			this.GetUsageMap().drawingCount = 1;
 			this.GetUsageMap().shapeCount = 1;
 
-			// The returned block uses the incremented id and asun - 1 as its base; asup and asuo
+			// The returned block uses the incremented id and nextShapeId - 1 as its base; drawingCount and shapeCount
 			// restart at 1.
 			return new Records2.ObjectBlock(items, blockOwner, this.nextBlockId, this.GetUsageMap().nextShapeId - 1);
 		}
@@ -182,7 +182,7 @@ namespace Indexing2
 
 			if(!Config2.FeatureFlags.atbg(6372))
 			{
-				// asuo grows by count even when shapeId is not found.
+				// shapeCount grows by count even when shapeId is not found.
 				this.GetUsageMap().shapeCount = this.GetUsageMap().shapeCount + count;
 
 				int index = this.blocks.Count - 1;
@@ -202,7 +202,7 @@ namespace Indexing2
 					return -1;
 				}
 
-				// Extending the last block raises asun to (blocks + 1) * 1024 + 1 unless it
+				// Extending the last block raises nextShapeId to (blocks + 1) * 1024 + 1 unless it
 				// already lies past that.
 				if(index == this.blocks.Count - 1)
 				{

@@ -142,7 +142,7 @@ namespace Layout9
 		/// before a token that would take the line past sizeA (96 to 72 units per inch, times
 		/// scales[0], less the point kept on each side). Widths are scaled by scales[0] and heights
 		/// by scales[1]; a line is as high as its tallest font, an empty one as the font of its
-		/// run. totalSize becomes the widest line and sizeC the summed heights, and every aglm
+		/// run. totalSize becomes the widest line and sizeC the summed heights, and every Top
 		/// starts at sizeC, the bottom PositionLines lifts each line from.
 		/// </summary>
 		private void BuildLines(ArrayList entries, LayoutContext context)
@@ -306,8 +306,8 @@ namespace Layout9
 		}
 
 		/// <summary>
-		/// Walks lines from last to first. Each aglm is reduced by the summed aglo of the lines
-		/// after it. Example: with aglo 10 and 12 for lines 0 and 1, line 1 shifts by 0 and line 0
+		/// Walks lines from last to first. Each Top is reduced by the summed Height of the lines
+		/// after it. Example: with Height 10 and 12 for lines 0 and 1, line 1 shifts by 0 and line 0
 		/// by 12.
 		/// </summary>
 		private void PositionLines(LayoutContext context)

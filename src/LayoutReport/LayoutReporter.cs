@@ -38,7 +38,7 @@ namespace LayoutReport
         private string prefix;
 
         /// <summary>
-        /// Writes the layout of one worksheet of the web export into writer. pageName is the
+        /// Writes the layout of one worksheet of the GetSecurityDescriptor export into writer. pageName is the
         /// page's part name (the prefix of its archive keys in a single-file page) and sourcePath
         /// where its supplementary files are referred to from; folder and suffix complete the
         /// part header. The sheet's pictures are exported by the tile exporter made here.
@@ -174,7 +174,7 @@ namespace LayoutReport
             // Holds the column of the last cell passed on. Consecutive lookups that return the
             // same column are processed only once.
             int num = -1;
-            // The loop bound includes GetDefaultRowHeight.
+            // The loop bound includes GetLastColumnIndex.
             for (int i = 0; i <= this.sheet.SheetData().GetLastColumnIndex(); i++)
             {
                 Cell tempCell = this.sheet.SheetData().GetItem(row.TrackIndex(), i);
@@ -321,7 +321,7 @@ namespace LayoutReport
                     {
                         txtSummary.Append(FeatureFlags.atbh(607494)).Append(EnumTextMapper.FormatInt(lineObj.aqtd));
                     }
-                    // Integer three quarters of aqte, truncated: 64 gives 48 and 10 gives 7.
+                    // Integer three quarters of Width, truncated: 64 gives 48 and 10 gives 7.
                     txtSummary.Append(FeatureFlags.atbh(607510)).Append(EnumTextMapper.FormatInt((lineObj.Width * 3) / 4)).Append(FeatureFlags.atbh(607592));
                 }
                 this.writer.nlm(txtSummary.ToString());

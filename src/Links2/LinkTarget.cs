@@ -191,7 +191,7 @@ namespace Links2 {
 
         /// <summary>
         /// Makes a deep copy. Items are appended to the existing list, and each copy is bound to
-        /// this target through tzr. Names and rows are replaced only when the source has them. Null
+        /// this target through CopyFrom. Names and rows are replaced only when the source has them. Null
         /// row slots are kept so the rows still line up with the names.
         /// </summary>
         internal void CopyFrom(LinkTarget source) {

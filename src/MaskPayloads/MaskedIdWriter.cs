@@ -13,8 +13,8 @@ namespace MaskPayloads
       }
 
       /// <summary>
-      /// Record type 0x1d1. 6 bytes: Codec.mgc of afgu at offset 0. Byte 4 gets bit 1 when afgy is
-      /// false and bit 2 when afha is true.
+      /// Record type 0x1d1. 6 bytes: Codec.mgc of GetKind at offset 0. Byte 4 gets bit 1 when GetShowValue is
+      /// false and bit 2 when IsReversed is true.
       /// </summary>
       internal void WriteMaskRecord(EntryList2 entries)
       {

@@ -49,7 +49,7 @@ namespace MimeParsing
 
         /// <summary>
         /// Line-based scan. Empty lines are skipped between parts. The boundary comes from the line
-        /// carrying the boundary header. A part starts at a line that nlr matches against that
+        /// carrying the boundary header. A part starts at a line that IsBoundary matches against that
         /// boundary, or straight after an encoding header with the expected value.
         /// </summary>
         private Hashtable ParseParts(StreamReader inSr, Encoding encode)
@@ -178,7 +178,7 @@ namespace MimeParsing
 
         /// <summary>
         /// Types absent from the table, a null type, and types mapped to 0, 1, 2 or 5 are dropped.
-        /// Type 3 is decoded by ImageReader.nko and stored as a stream. Type 4 is Base64 text
+        /// Type 3 is decoded by ImageReader.DecodeQuotedPrintable and stored as a stream. Type 4 is Base64 text
         /// stored as a ResourceEntry with its tag. Hashtable.Add throws ArgumentException for a
         /// file name already stored.
         /// </summary>

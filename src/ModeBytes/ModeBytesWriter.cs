@@ -3,7 +3,7 @@ namespace ModeBytes
     using awh;
 
     /// <summary>
-    /// Record type 0x1d3. 3 bytes: kmv and kmx each truncated to one byte, then 1 when kmz is true.
+    /// Record type 0x1d3. 3 bytes: GetMinLength and GetMaxLength each truncated to one byte, then 1 when IsValueShown is true.
     /// </summary>
     internal class ModeBytesWriter : bpa.PacketBase
     {

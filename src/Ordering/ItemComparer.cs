@@ -6,7 +6,7 @@ namespace Ordering
 	internal class ItemComparer : System.Collections.IComparer
 	{      
         /// <summary>
-        /// Sorts ascending by vmethod_0, then by zlm, and returns 0 only when both are equal.
+        /// Sorts ascending by vmethod_0, then by GetIndex, and returns 0 only when both are equal.
         /// Anything that is not an ErrorBar throws InvalidCastException.
         /// </summary>
         public int Compare(object x, object y)

@@ -52,7 +52,7 @@ namespace Playback
 			if (enabled)
 			{
 				// Only for an open canvas do the viewport extent and window size both start from
-				// the value returned by apma().
+				// the value returned by GetSize().
 				bool isOpen = this.canvas.IsOpen();
 				if (isOpen)
 				{

@@ -676,7 +676,7 @@ namespace PropertyBags
 					{
 					case PropertyType.Integer:
 					{
-						// Id 4 is a fixed-point angle. When exactly one of kyk and kym holds, it
+						// Id 4 is a fixed-point angle. When exactly one of IsFlippedHorizontally and IsFlippedVertically holds, it
 						// is negated and then wrapped into 0..360, so 30 becomes 330.
 						if (entry.GetId() == 4)
 						{

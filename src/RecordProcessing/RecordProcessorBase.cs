@@ -38,7 +38,7 @@ namespace RecordProcessing
 			bool enabled = FeatureFlags.atbg(22696);
 			if (enabled)
 			{
-				// Unlike RecordPlayer.Play, the sizes are set from apma() whether or not the
+				// Unlike RecordPlayer.Play, the sizes are set from GetSize() whether or not the
 				// target is open.
 				this.host.apnc(this.host.method_4().GetSize());
 				this.GetDrawingContext().SetSize(this.host.method_4().GetSize());

@@ -10,7 +10,7 @@ namespace Records8 {
         /// <summary>
         /// Layout: method_10 in 2 bytes, method_1 in 4 bytes, the name's character count at byte 6,
         /// the flag at byte 7, the name from byte 8, then any method_12 bytes. When method_14 is
-        /// true, the name is the single byte tzp, byte 6 is 1 and byte 7 stays 0. Byte 6 holds the
+        /// true, the name is the single byte builtInCode, byte 6 is 1 and byte 7 stays 0. Byte 6 holds the
         /// count in one byte, so counts above 255 wrap.
         /// </summary>
         internal void WriteRecord(id.NameEntry entry) {

@@ -557,7 +557,7 @@ namespace ReportLayout
 				float left = originLeft;
 				float offset = 0f;
 				int spanStart = cell.GetColumn();
-				// A negative prw means the span runs leftwards from method_24, so the span starts
+				// A negative SpanDirection means the span runs leftwards from method_24, so the span starts
 				// method_27 - 1 columns earlier, never before column 0. Example: column 5 with a
 				// span of 3 starts at column 3.
 				if (cell.SpanDirection < 0)
@@ -692,7 +692,7 @@ namespace ReportLayout
 		{
 			foreach (aya.EntryItem entry in cell.GetRuns())
 			{
-				// Run texts are appended to prt, so a second call on the same cell would repeat
+				// Run texts are appended to Text, so a second call on the same cell would repeat
 				// the text.
 				cell.Text += entry.pqg;
 				if (entry.pqh == null)
@@ -1231,7 +1231,7 @@ namespace ReportLayout
 		/// <summary>
 		/// Returns true to stop growing the span and false after taking in one more column. It
 		/// stops when the next visible column holds content, or when the accumulated width has
-		/// reached pse. A hidden next column is stepped over without adding to the span.
+		/// reached GetTextWidth. A hidden next column is stepped over without adding to the span.
 		/// </summary>
 		internal bool TryMergeCell(cgd.LayoutContext cell, cgd.LayoutContext previous, cgd.LayoutContext next, ref float width, ref int column, ArrayList cells)
 		{
@@ -1293,7 +1293,7 @@ namespace ReportLayout
 				cgd.LayoutContext left = (cgd.LayoutContext)cells[i];
 				// Overflow into the left stops at the first neighbour that has text runs or lies
 				// inside a drawable merge. Each cell it passes through loses its shared border and
-				// adds one to the span, and prw becomes -1 so the span grows leftwards. Example:
+				// adds one to the span, and SpanDirection becomes -1 so the span grows leftwards. Example:
 				// an overflow of 30 px with an empty 64 px neighbour gives span 2.
 				if (left != null && (left.GetRuns() != null || FindMergeAnchor(cell.GetRow(), left.GetColumn()) >= 0L))
 				{

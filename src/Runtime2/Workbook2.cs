@@ -967,7 +967,7 @@ namespace Runtime2
 		}
 
 		/// <summary>
-		/// The pivot caches of the book; null until the first one is made through method_89.
+		/// The pivot caches of the book; null until the first one is made through GetPivotCaches.
 		/// </summary>
 		internal App.Entries.EntryList2 PivotCachesOrNull()
 		{

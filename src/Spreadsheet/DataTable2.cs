@@ -328,7 +328,7 @@ namespace Spreadsheet
 				for (int by = 0; by < bg.sharedItems.Count; by++)
 				{
 					App.Data3.NamedValue @do = (App.Data3.NamedValue)bg.sharedItems[by];
-					// A field can collect several type flags when its items mix types. A null item
+					// A field can collect several type flags when its items namedWithoutSheet types. A null item
 					// sets method_30.
 					if (@do.Value is double)
 						bg.SetDecimal(true);
@@ -524,8 +524,8 @@ namespace Spreadsheet
 			for (int @is = 0; @is < Headers.Count; @is++)
 			{
 				zj.CellData bg = (zj.CellData) Headers[@is];
-				// A field is collected when it has mqw, satisfies method_18, or has an empty item
-				// list with mrc set.
+				// A field is collected when it has formulaText, satisfies method_18, or has an empty item
+				// list with fieldGrouping set.
 				if (bg.formulaText != null || bg.IsCalculated() || (bg.sharedItems != null && bg.sharedItems.Count==0 && bg.fieldGrouping != null))
 					@as.Add(bg);
 			}
@@ -1147,7 +1147,7 @@ namespace Spreadsheet
 		internal int GetRecordSize()
 		{
 			// 6 bytes from WriteRowHeader plus 6 from WriteKindRecord. ToBytes allocates exactly
-			// this size, so it must match what WriteCells or mja writes.
+			// this size, so it must match what WriteCells or WriteRecord writes.
 			int @as = 12;	// Header and footer sizes.
 			switch (Kind)
 			{
@@ -1344,7 +1344,7 @@ namespace Spreadsheet
 		{
 			if (!Config2.FeatureFlags.atbg(2464))
 			{
-				// Must stay in step with WriteCells: 10 for the header block, per source its mja
+				// Must stay in step with WriteCells: 10 for the header block, per source its WriteRecord
 				// size, per index record 4 plus 2 per index (4 alone when there are no indexes),
 				// and per label block 6 plus 6 plus the text size per string.
 				int @as = 10; // PIVOT_CACHE_DEFINITION

@@ -476,7 +476,7 @@ namespace Spreadsheet5
 		}
 		/// <summary>
 		/// Order of precedence: the cell's own index, then the row's Channel when the row has a
-		/// reference, then the column format, then Columns.qur. A column format without method_10
+		/// reference, then the column format, then Columns.GetColumnStyleIndex. A column format without method_10
 		/// gives -1.
 		/// </summary>
 		internal int ResolveCellIndex(Evaluation2.Cell cell, int row, int column)

@@ -177,8 +177,8 @@ namespace Spreadsheet5
 		}
 
 		/// <summary>
-		/// Drops column entries past DefaultRowHeightCode and removes every empty row from
-		/// DefaultRowHeightCode down to 0. When Count() is 0 the store and columns are cleared
+		/// Drops column entries past LastColumnIndex and removes every empty row from
+		/// LastColumnIndex down to 0. When Count() is 0 the store and columns are cleared
 		/// first.
 		/// </summary>
 		public void TrimUndoHistory()
@@ -191,7 +191,7 @@ namespace Spreadsheet5
 			}
 			if (Columns.Count > 0 && LastColumnIndex < Columns.GetColumn(Columns.Count - 1).GetIndex())
 			{
-				// The backward scan stops at the first column at or below DefaultRowHeightCode, so
+				// The backward scan stops at the first column at or below LastColumnIndex, so
 				// only a trailing block is dropped; this relies on Columns being ordered by index.
 				for (int i = Columns.Count - 1; i >= 0; i--)
 				{
@@ -293,7 +293,7 @@ namespace Spreadsheet5
 			GetPageSetup().GetGuard().EnsureEditable();
 			App.Spreadsheet.WorkbookUtilities.ValidateColumnIndex(index);
 			cellStore.InsertSpace(index, count);
-			// DefaultRowHeightCode moves with the insertion when it lies at or after index, capped
+			// LastColumnIndex moves with the insertion when it lies at or after index, capped
 			// at 16383. For example, 10 with 3 inserted at 4 becomes 13.
 			if (index <= LastColumnIndex)
 			{
@@ -894,7 +894,7 @@ namespace Spreadsheet5
 		}
 
 		/// <summary>
-		/// Extends the last cell's position by shape regions and link objects; GetDefaultRowHeight
+		/// Extends the last cell's position by shape regions and link objects; GetLastColumnIndex
 		/// supplies the starting column bound. A last position of row 4, column 2 calls
 		/// CreateRange(0, 0, 5, 3). While either bound is negative, the result is CreateRange(0, 0,
 		/// 1, 1).
@@ -1174,7 +1174,7 @@ namespace Spreadsheet5
 				for (int j = 0; j < tableCells.Count; j++, column++)
 				{
 					System.Web.UI.WebControls.TableCell tableCell = tableCells[j];
-					// A cell landing inside a region from GetShapeSet moves to the first column
+					// A cell landing inside a region from GetMergedRegions moves to the first column
 					// after it; only the first matching region counts.
 					for (int k = 0; k < GetMergedRegions().Count; k++)
 					{

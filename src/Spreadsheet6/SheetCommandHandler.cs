@@ -112,7 +112,7 @@ namespace Spreadsheet6
             this.column = -1;
         }
 
-        // The members below are the same steps under the names the markup and web archive
+        // The members below are the same steps under the names the markup and GetSecurityDescriptor archive
         // readers use.
         internal Runtime2.Workbook2 nyn() => GetWorkbook();
         internal Sheet method_70() => GetSheet();

@@ -538,7 +538,7 @@ namespace Imaging
 		{
 			if (FeatureFlags.atbg(5412))
 			{
-				// True when both pictures return the same method_25 result. In that case aokl is
+				// True when both pictures return the same method_25 result. In that case KeptSubRecords is
 				// kept, and the same flag is passed to uaq when the image is registered.
 				bool flag = @as.GetWorkbook() == this.GetWorkbook();
 				if (@as.ksr != null)
@@ -749,7 +749,7 @@ namespace Imaging
 
 		public double GetDisplayWidth()
 		{
-			// Display sizes go through kyz and print sizes through kyx, both starting from the
+			// Display sizes go through PixelsToPoints and print sizes through PixelsToInches, both starting from the
 			// same pixel value.
 			return this.PixelsToPoints(this.GetImageWidth());
 		}

@@ -138,7 +138,7 @@ namespace Styling5
 
         /// <summary>
         /// Builds one predefined cell style for the given source and names it. Each call returns a
-        /// new CellStyle, and the workbook's style from lgp is only read, never changed. A source
+        /// new CellStyle, and the workbook's style from GetDefaultStyle is only read, never changed. A source
         /// with no case here gives null.
         /// </summary>
         internal static CellStyle BuildStyle(PageSource source, Workbook2 workbook)

@@ -29,7 +29,7 @@ namespace TileExport
         private string namePrefix;
 
         /// <summary>
-        /// Prepares one sheet for the web page writer: the last row (firstIndex) and column
+        /// Prepares one sheet for the GetSecurityDescriptor page writer: the last row (firstIndex) and column
         /// (lastIndex) the page shows, the column blocks, and the merged regions, hyperlinks,
         /// reference ranges and pictures the rows take up, the pictures exported as they are
         /// collected. sourcePath is where the page's supplementary files are referred to from
@@ -388,7 +388,7 @@ namespace TileExport
 
         /// <summary>
         /// The last row is the largest of the row data's own bound, the last cell-store entry, the
-        /// end of the last GetShapeSet region and every drawing item's kwc row.
+        /// end of the last GetMergedRegions region and every drawing item's kwc row.
         /// </summary>
         private int FindLastRow()
         {
@@ -539,14 +539,14 @@ namespace TileExport
             block.aqtg = format.StyleIndex();
             block.Style = format.GetStyle();
             block.Width = this.GetSize(format.Index());
-            // When qvr or method_14 is true, the block is flagged in aqtf and its width becomes
+            // When qvr or method_14 is true, the block is flagged in Hidden and its width becomes
             // zero.
             if (format.IsHidden() || format.IsCollapsed())
             {
                 block.Hidden = true;
                 block.Width = 0;
             }
-            // aqti is set for the same values CreateDefaultColumnBlock uses: format value 15 with
+            // IsDefault is set for the same values CreateDefaultColumnBlock uses: format value 15 with
             // the sheet's default pixel width.
             if (format.StyleIndex() == 15 && block.Width == this.sheet.SheetData().ColumnWidthPixels())
             {
@@ -579,7 +579,7 @@ namespace TileExport
         }
 
         /// <summary>
-        /// Adjacent columns that aqtj reports as matching are folded into one block by raising
+        /// Adjacent columns that CanMerge reports as matching are folded into one block by raising
         /// aqtd. For example, columns 0 to 2 matching and column 3 differing give two blocks, the
         /// first with aqtd raised by two. Columns run from 0 through lastIndex inclusive.
         /// </summary>

@@ -2,7 +2,7 @@ namespace afq
 {
 	/// <summary>
 	/// A chart data reference of a workbook in the newer file format (Factories.RendererFactory
-	/// picks it when the workbook's format flag is set). ajjq gives the same reference for the
+	/// picks it when the workbook's format flag is set). ToLegacy gives the same reference for the
 	/// older format.
 	/// </summary>
 	internal class ModernRenderer : wt.ChartReference

@@ -3,9 +3,9 @@ using System.Collections;
 namespace ajp
 {
 	/// <summary>
-	/// A protected range of a sheet: its title (wdt), its ranges (method_0, Geometry3.Extent
+	/// A protected range of a sheet: its title (GetTitle), its ranges (method_0, Geometry3.Extent
 	/// items), its password hash (method_1/method_2, 0 for none), its security descriptor text
-	/// (web/wec) and its binary security descriptor (wdr, null for none).
+	/// (GetSecurityDescriptor/SetSecurityDescriptor) and its binary security descriptor (wdr, null for none).
 	/// </summary>
 	internal class EntityListData
 	{

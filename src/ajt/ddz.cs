@@ -2,7 +2,7 @@ namespace ajt
 {
 	/// <summary>
 	/// The password of a protection: either the legacy 16-bit hash (method_0), or the hash
-	/// algorithm (myc), hash value (myd), salt (mye) and spin count (myf).
+	/// algorithm (hashAlgorithm), hash value (hashValue), salt (saltValue) and spin count (spinCount).
 	/// </summary>
 	internal class ddz
 	{

@@ -4,9 +4,9 @@ using System.Globalization;
 namespace ake
 {
 	/// <summary>
-	/// A number format as the chart and report writers link it: its name (sya), the format id it
-	/// belongs to, its kind (syd, what the format shows), its elements (syf) and its extra
-	/// attributes (sye, string[2] pairs). A format code with several sections gives one node per section;
+	/// A number format as the chart and report writers link it: its name (Name), the format id it
+	/// belongs to, its kind (Kind, what the format shows), its elements (Elements) and its extra
+	/// attributes (Attributes, string[2] pairs). A format code with several sections gives one node per section;
 	/// the
 	/// last of them is grouped and carries the section count.
 	/// </summary>

@@ -1,9 +1,9 @@
 namespace aki
 {
 	/// <summary>
-	/// A master page read from a document's style part: its name (aons), the page layout it uses
-	/// (aont), and the left, centre and right texts of its header (aonw), footer (aonx) and of the
-	/// header and footer of even pages (aony, aonz). aonu and aonv tell whether the even page
+	/// A master page read from a document's style part: its name (Name), the page layout it uses
+	/// (PageLayoutName), and the left, centre and right texts of its header (HeaderTexts), footer (FooterTexts) and of the
+	/// header and footer of even pages (EvenHeaderTexts, EvenFooterTexts). EvenHeaderShown and EvenFooterShown tell whether the even page
 	/// header and footer are shown.
 	/// </summary>
 	internal class ExtensionHandler

@@ -4,9 +4,9 @@ using System.Runtime.CompilerServices;
 namespace aog
 {
 	/// <summary>
-	/// The view of a sheet as read from a package: its pane (arpj, null for none) and its
-	/// selections (arpk, ats.gmk items). A view read for a sheet is kept with that sheet (arpn)
-	/// so that a save of the sheet writes it back (arpo).
+	/// The view of a sheet as read from a package: its pane (Pane, null for none) and its
+	/// selections (Selections, ats.gmk items). A view read for a sheet is kept with that sheet (KeepFor)
+	/// so that a save of the sheet writes it back (GetKept).
 	/// </summary>
 	internal class gmi
 	{

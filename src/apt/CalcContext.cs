@@ -476,7 +476,7 @@ namespace apt
 		}
 
 		/// <summary>
-		/// Loading leaves out cells that hold nothing (qpv) and checks the style cache (qpw).
+		/// Loading leaves out cells that hold nothing (SkipEmptyCells) and checks the style cache (CheckStyleCache).
 		/// </summary>
 		internal bool SkipEmptyCells;
 

@@ -100,7 +100,7 @@ namespace ato
 		}
 
 		/// <summary>
-		/// Distance between two values, worked out like zcz.
+		/// Distance between two values, worked out like SubtractDecimal.
 		/// </summary>
 		internal static double Distance(double a, double b)
 		{
@@ -113,7 +113,7 @@ namespace ato
 		}
 
 		/// <summary>
-		/// The value rounded to the nearest whole number, as zcu.
+		/// The value rounded to the nearest whole number, as RoundToInt.
 		/// </summary>
 		internal static int ToInt(float value)
 		{
@@ -277,7 +277,7 @@ namespace ato
 		}
 
 		/// <summary>
-		/// The serial number of a date; the inverse of zdl.
+		/// The serial number of a date; the inverse of SerialToDate.
 		/// </summary>
 		internal static double DateToSerial(DateTime date, bool date1904)
 		{
@@ -378,7 +378,7 @@ namespace ato
 		}
 
 		/// <summary>
-		/// zdd.
+		/// TryStackValue.
 		/// </summary>
 		internal static bool TryGetStackedValue(ref double value, out double stackTop, IList seriesList, int seriesIndex, int pointIndex, double max, double min)
 		{
@@ -402,7 +402,7 @@ namespace ato
 		}
 
 		/// <summary>
-		/// As zdd for a percent stacked bar: the stack is cut to the axis range in percent of
+		/// As TryStackValue for a percent stacked bar: the stack is cut to the axis range in percent of
 		/// total, and the top and height are given back as values.
 		/// </summary>
 		internal static bool TryStackPercentValue(ref double value, out double baseValue, IList seriesList, int seriesIndex, int pointIndex, bgq.Axis axis, double total)

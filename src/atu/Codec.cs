@@ -438,7 +438,7 @@ namespace atu
 		}
 
 		/// <summary>
-		/// The record code of a value object's type, the reverse of mgl.
+		/// The record code of a value object's type, the reverse of ToValueObjectKind.
 		/// </summary>
 		internal static int EncodeValueObjectKind(btf.BtfKind kind)
 		{

@@ -1,8 +1,8 @@
 namespace atx
 {
 	/// <summary>
-	/// The options of one page part read from a package: its path (mxt; FileName) and whether
-	/// the page advances on a click (mxv, read by mxy) and after its time (mxu, read by mxw).
+	/// The options of one page part read from a package: its path (Path; FileName) and whether
+	/// the page advances on a click (AdvanceOnClick, read by AdvancesOnClick) and after its time (AdvanceAfterTime, read by AdvancesAfterTime).
 	/// Both switches are on until a part turns them off.
 	/// </summary>
 	internal class BuildOptions

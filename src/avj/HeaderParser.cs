@@ -1,7 +1,7 @@
 namespace avj
 {
 	/// <summary>
-	/// Reads the header lines of a web archive.
+	/// Reads the header lines of a GetSecurityDescriptor archive.
 	/// </summary>
 	internal static class HeaderParser
 	{

@@ -45,7 +45,7 @@ namespace ayc
 		/// Thickness of one bar when count categories share the plot length (the height for
 		/// horizontal bars, else the width) and each holds the given number of bars. The gap
 		/// between categories is GapWidth percent of a bar, and bars of one category overlap by the
-		/// first series' Overlap percent; the spacing that gives between bars is kept for aapd.
+		/// first series' Overlap percent; the spacing that gives between bars is kept for GetBarGap.
 		/// </summary>
 		internal float GetBarWidth(bool horizontal, int count, int bars)
 		{

@@ -6,7 +6,7 @@ namespace b
 	/// <summary>
 	/// Builds the drawing data of a sheet's shapes for the drawing record (0xEC): the drawing's
 	/// opening records before the first shape, one shape container per shape or control, or a
-	/// piece of data kept as read. asux is the length of the payload built.
+	/// piece of data kept as read. PayloadLength is the length of the payload built.
 	/// </summary>
 	internal class ChunkWriter : Network.Packets.PacketBase
 	{
@@ -16,7 +16,7 @@ namespace b
 		internal int PayloadLength;
 
 		/// <summary>
-		/// The drawing's opening records, made by asvb for the first shape.
+		/// The drawing's opening records, made by PrepareHeader for the first shape.
 		/// </summary>
 		private byte[] header;
 

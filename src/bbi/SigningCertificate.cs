@@ -4,8 +4,8 @@ using System.Security.Cryptography.X509Certificates;
 namespace bbi
 {
 	/// <summary>
-	/// A certificate a package is signed with: the certificate and its private key (afko), the
-	/// comment written with the signature (afkq) and the signing time (afks), taken when the
+	/// A certificate a package is signed with: the certificate and its private key (GetCertificate), the
+	/// comment written with the signature (GetComment) and the signing time (GetSigningTime), taken when the
 	/// signing certificate is made.
 	/// </summary>
 	public class SigningCertificate

@@ -6,7 +6,7 @@ namespace bxy
 	/// <summary>
 	/// Frame of a legacy chart element with a box: a title, a data label, a display-unit label or
 	/// the plot area. It holds the element that owns it, the fill, border and font of the box, the
-	/// laid-out rectangle (yqb) and the rectangle it is drawn in (yqa).
+	/// laid-out rectangle (yqb) and the rectangle it is drawn in (DrawBounds).
 	/// </summary>
 	internal class BarFill : bau.IChartElement, IDisposable
 	{
@@ -165,7 +165,7 @@ namespace bxy
 		}
 
 		/// <summary>
-		/// Rectangle the frame is drawn in, set by yqu.
+		/// Rectangle the frame is drawn in, set by UpdateDrawBounds.
 		/// </summary>
 		internal Rectangle DrawBounds
 		{
@@ -422,7 +422,7 @@ namespace bxy
 		}
 
 		/// <summary>
-		/// True while the element is sized and placed by the layout; otherwise vmethod_1 and yqp
+		/// True while the element is sized and placed by the layout; otherwise vmethod_1 and GetSize
 		/// give the rectangle and size set for it.
 		/// </summary>
 		internal bool imethod_3()

@@ -6,7 +6,7 @@ namespace byx
 	/// <summary>
 	/// A trendline of a series of the modern chart canvas: its type and fit settings (order,
 	/// period, forecasts, a fixed intercept), its line and label, and what the last fit gave (the
-	/// coefficients and R squared). abhf is the point the equation label is anchored at.
+	/// coefficients and R squared). LabelAnchor is the point the equation label is anchored at.
 	/// </summary>
 	internal class StackItem : bob.IItem, IDisposable
 	{

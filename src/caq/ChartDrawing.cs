@@ -9,7 +9,7 @@ namespace caq
 	internal static class ChartDrawing
 	{
 		/// <summary>
-		/// Draws the frame in the rectangle its last yqu call set.
+		/// Draws the frame in the rectangle its last UpdateDrawBounds call set.
 		/// </summary>
 		internal static void DrawFrame(Graphics2.RenderContext context, bxy.BarFill frame)
 		{
@@ -18,7 +18,7 @@ namespace caq
 
 		/// <summary>
 		/// Draws the frame in its layout rectangle, or, when that is empty, in the rectangle its
-		/// last yqu call set.
+		/// last UpdateDrawBounds call set.
 		/// </summary>
 		internal static void DrawElement(Graphics2.RenderContext context, bxy.BarFill frame)
 		{

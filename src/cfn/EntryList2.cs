@@ -34,7 +34,7 @@ namespace cfn
 		internal static EntryList2 CreateDefault(App.Spreadsheet2.CellValue owner)
 		{
 			EntryList2 icons = new EntryList2(owner);
-			// Kind 4 is a percent threshold (see atu.Codec.mgl).
+			// Kind 4 is a percent threshold (see atu.Codec.ToValueObjectKind).
 			icons.thresholds.Add(new App.Charting.Data.CellData(owner, (btf.BtfKind)4, 0));
 			icons.thresholds.Add(new App.Charting.Data.CellData(owner, (btf.BtfKind)4, 33));
 			icons.thresholds.Add(new App.Charting.Data.CellData(owner, (btf.BtfKind)4, 67));

@@ -2,8 +2,8 @@ using System.Security.Cryptography;
 
 namespace cfz {
 	/// <summary>
-	/// The MD5 digest the PDF security handler derives its keys with: feed blocks with afqt, end
-	/// with afqu, read method_2, and start over with afqs.
+	/// The MD5 digest the PDF security handler derives its keys with: feed blocks with TransformBlock, end
+	/// with TransformFinalBlock, read method_2, and start over with Initialize.
 	/// </summary>
 	internal class HashCipher {
 		private MD5 md5 = MD5.Create();
@@ -24,7 +24,7 @@ namespace cfz {
 		}
 
 		/// <summary>
-		/// The digest of the blocks fed since the last afqs, after afqu.
+		/// The digest of the blocks fed since the last Initialize, after TransformFinalBlock.
 		/// </summary>
 		internal byte[] GetHash() {
 			return md5.Hash;

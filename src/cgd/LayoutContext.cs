@@ -274,7 +274,7 @@ namespace cgd {
 		internal float GetTextWidth(Spreadsheet5.Worksheet2 worksheet) => contentWidth;
 
 		/// <summary>
-		/// Width in pixels of the columns the cell spans, leftwards when prw is negative.
+		/// Width in pixels of the columns the cell spans, leftwards when SpanDirection is negative.
 		/// </summary>
 		internal int GetSpanWidth(Spreadsheet5.Worksheet2 worksheet) {
 			int first = SpanDirection < 0 ? column - (columnSpan - 1) : column;

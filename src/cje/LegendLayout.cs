@@ -1052,7 +1052,7 @@ namespace cje
             int plotHeight;
             int plotWidth;
             int columns;
-            // Without imethod_3 the legend keeps the stored size from yqp() and nothing is
+            // Without imethod_3 the legend keeps the stored size from GetSize() and nothing is
             // measured.
             if (!legend.method_0().imethod_3())
                 return legend.method_0().GetSize();
@@ -1174,7 +1174,7 @@ namespace cje
                     break;
                 case bwb.LegendDockStyle.TopRight:
                     legX = chartWidth - borderX - legendSize.Width;
-                    // The legend only drops below the method_12() element when yos() is true.
+                    // The legend only drops below the method_12() element when HasText() is true.
                     // Otherwise it sits borderX from the top.
                     if (legend.ysf().GetTitle().HasText() == true)
                         legY = borderX + legend.ysf().GetTitle().GetFrameFill().yqb.Height + borderY;
@@ -1203,7 +1203,7 @@ namespace cje
                 case bwb.LegendDockStyle.Top:
                     legX = (chartWidth - legendSize.Width) / 2;
                     // For Top docking the legend is always placed below the method_12() element's
-                    // height, without checking yos().
+                    // height, without checking HasText().
                     legY = borderX + legend.ysf().GetTitle().GetFrameFill().yqb.Height + borderY;
                     plotArea.Y += legendSize.Height + borderY;
                     plotArea.Height -= legendSize.Height + borderY;
@@ -1402,7 +1402,7 @@ namespace cje
                     plotArea.Height -= legendSize.Height + borderY;
                     break;
                 case bwb.LegendDockStyle.DataModel:
-                    // Unlike PositionLegend, yqs() and yqt() are used directly as pixel positions,
+                    // Unlike PositionLegend, GetX() and GetY() are used directly as pixel positions,
                     // with no 4000 scaling. The plot area is not changed.
                     newX = legend.method_0().GetX();
                     newY = legend.method_0().GetY();
@@ -1572,7 +1572,7 @@ namespace cje
         internal static SizeF GetLegendCellSize(Graphics2.RenderContext context, bc.Legend legend)
         {
             // If there is an alternate series, method_12() gives the cell size. Otherwise the cell
-            // is method_10() wide and one text line (yrc()) high.
+            // is method_10() wide and one text line (GetFontHeight()) high.
             if (legend.method_1().HasAlternateSeries)
                 return legend.method_12();
 

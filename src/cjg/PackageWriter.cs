@@ -5,8 +5,8 @@ using System.Text;
 namespace cjg
 {
 	/// <summary>
-	/// Builds a single-file web archive (Mhtml). The pages and resources are first written as text
-	/// parts into one buffer through the writer from nkw; nkx closes the part list, and nkz or nky
+	/// Builds a single-file GetSecurityDescriptor archive (Mhtml). The pages and resources are first written as text
+	/// parts into one buffer through the writer from GetWriter; EndPartList closes the part list, and SaveToFile or SaveToStream
 	/// copy the buffer to the final file or stream.
 	/// </summary>
 	internal class PackageWriter

@@ -35,7 +35,7 @@ namespace ckb
 		}
 
 		/// <summary>
-		/// The table the last aogw call read, or null when the part held none.
+		/// The table the last Read call read, or null when the part held none.
 		/// </summary>
 		internal Owners.ActionKey GetTable()
 		{

@@ -3,10 +3,10 @@ using System.Collections;
 namespace ckg
 {
 	/// <summary>
-	/// What the page writer knows about the cell at one row (aqwq) and column (aqwr): the stored
+	/// What the page writer knows about the cell at one row (Row) and column (Column): the stored
 	/// cell, the data labels there, the merge starting there and the parts inside it, the
-	/// hyperlink, the note, the style index (aqwz, -1 for none) and how many columns the run of
-	/// like empty cells starting here covers (aqwy, at least 1).
+	/// hyperlink, the note, the style index (StyleIndex, -1 for none) and how many columns the run of
+	/// like empty cells starting here covers (RunLength, at least 1).
 	/// </summary>
 	internal class SpanInfo
 	{

@@ -4,8 +4,8 @@ namespace cnm
 {
 	/// <summary>
 	/// What a sheet layout reader learns about one sheet before its cells are read: the column
-	/// runs with their styles (aqwb), the row runs that share a style (aqwc) and the default
-	/// column width (aqwe). The cell reader then looks a column's or a row's style up here.
+	/// runs with their styles (ColumnRuns), the row runs that share a style (RowRuns) and the default
+	/// column width (defaultColumnWidth). The cell reader then looks a column's or a row's style up here.
 	/// Columns and rows are 1-based unless a member says otherwise.
 	/// </summary>
 	internal class GroupContext

@@ -319,7 +319,7 @@ namespace cok
 		}
 
 		/// <summary>
-		/// aazc for a 100% stack: the axis range is in percent of the category total.
+		/// StackValue for a 100% stack: the axis range is in percent of the category total.
 		/// </summary>
 		internal static bool StackPercentValue(ref double value, out double stacked, IList seriesOrder, int stackIndex, int pointIndex, Charting18.Axis valueAxis, double total)
 		{

@@ -1,7 +1,7 @@
 namespace dw
 {
 	/// <summary>
-	/// The icon set of a conditional format: its kind (kkz/kla) and its icon index (klb/klc).
+	/// The icon set of a conditional format: its kind (GetKind/SetKind) and its icon index (GetIconIndex/SetIconIndex).
 	/// </summary>
 	internal class dbr
 	{

@@ -127,7 +127,7 @@ namespace gl {
 
 		/// <summary>
 		/// Encodes the linked-cell and range formulas of the objects, as the chart encodes its own
-		/// formulas before it is kept (vhh decodes them again, the same fields in the same order).
+		/// formulas before it is kept (DecodeFormulas decodes them again, the same fields in the same order).
 		/// </summary>
 		internal void EncodeFormulas() {
 			foreach (bwf.DrawingObject item in InnerList) {
@@ -140,7 +140,7 @@ namespace gl {
 		}
 
 		/// <summary>
-		/// Decodes the formulas that vhi encoded.
+		/// Decodes the formulas that EncodeFormulas encoded.
 		/// </summary>
 		internal void DecodeFormulas() {
 			foreach (bwf.DrawingObject item in InnerList) {
@@ -371,7 +371,7 @@ namespace gl {
 			return item;
 		}
 
-		// Form controls, created with their upper-left corner and size as kuz takes them.
+		// Form controls, created with their upper-left corner and size as MoveAndResize takes them.
 
 		private bwf.DrawingObject CreateControl(bwq.ItemKind kind, int row, int rowOffset, int column, int columnOffset, int height, int width) {
 			bwf.DrawingObject item = CreateShape(kind);

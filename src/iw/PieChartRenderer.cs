@@ -9,7 +9,7 @@ namespace iw
 	/// Draws a 3-D pie (Charting21.PieLabelLayout.DrawPieLabels): the slices of one series in the
 	/// given bounds, tilted so that the top face is an ellipse and each slice shows its side wall
 	/// below it, then the slice labels. The depth is depthRatio times the height of the bounds.
-	/// abul takes the series (first slice angle, explosion, formats), abum lays the slices out and
+	/// SetSeries takes the series (first slice angle, explosion, formats), LayoutSlices lays the slices out and
 	/// vmethod_0 draws them.
 	/// </summary>
 	internal class PieChartRenderer : IDisposable

@@ -1,8 +1,8 @@
 namespace ku
 {
 	/// <summary>
-	/// A comment style read from the content: its name (agmd/agme), its text (method_3), its
-	/// alignment (agmf) and its direction (method_4).
+	/// A comment style read from the content: its name (GetName/SetName), its text (method_3), its
+	/// alignment (SetAlignment) and its direction (method_4).
 	/// </summary>
 	internal class StyleInfo
 	{

@@ -1,9 +1,9 @@
 namespace mn
 {
 	/// <summary>
-	/// The source a cell cursor asks while it walks a sheet: the index of the next row (gxm) and
-	/// of the next cell in it (gxn), whether an empty cell is relative (aetg), and the callbacks
-	/// that receive each row (aete) and cell (aetf). A caller derives from it to drive the walk.
+	/// The source a cell cursor asks while it walks a sheet: the index of the next row (NextRowIndex) and
+	/// of the next cell in it (NextCellIndex), whether an empty cell is relative (aetg), and the callbacks
+	/// that receive each row (OnRow) and cell (OnCell). A caller derives from it to drive the walk.
 	/// </summary>
 	public abstract class ConfigSection
 	{

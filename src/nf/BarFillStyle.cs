@@ -6,8 +6,8 @@ namespace nf
 	/// <summary>
 	/// Frame of an element of the modern chart canvas that has a box: the chart and plot area, a
 	/// title, a data label, the up and down bars of a series. It holds the element it belongs to,
-	/// the fill, border and font of the box, the rectangle the layout gives it (aamg) and the one
-	/// it is drawn in (aamf). A position or size set by hand is kept in 1/4000 of the chart's
+	/// the fill, border and font of the box, the rectangle the layout gives it (layoutBounds) and the one
+	/// it is drawn in (drawBounds). A position or size set by hand is kept in 1/4000 of the chart's
 	/// width and height; while the element is laid out automatically the layout decides.
 	/// </summary>
 	internal class BarFillStyle : bau.IChartElement, cai.IWall, iy.IFloor, IDisposable

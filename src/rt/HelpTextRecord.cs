@@ -5,7 +5,7 @@ namespace rt
 	/// <summary>
 	/// The picture fill records (0x1066) of a chart object's area: the fill's picture data, in
 	/// records of at most 8224 bytes that follow one another, as the chart reader joins them
-	/// back (cae.CellValue.sbt and sbs).
+	/// back (cae.CellValue.JoinChunks and LoadPicture).
 	/// </summary>
 	internal class HelpTextRecord : Network.Packets.PacketBase
 	{

@@ -3,10 +3,10 @@ using System;
 namespace tp
 {
 	/// <summary>
-	/// One source range of a pivot cache or data table: the sheet it is on (mit), the range it
-	/// resolves to (miu), the range its values come from (miv), the defined name it was given by
-	/// (miw), whether it was named without a sheet (mix) and the alias it was reached through
-	/// (miy). In the binary file it is a source reference record (0x51) or, when it is a name, a
+	/// One source range of a pivot cache or data table: the sheet it is on (sheet), the range it
+	/// resolves to (resolvedRange), the range its values come from (valueRange), the defined name it was given by
+	/// (definedName), whether it was named without a sheet (namedWithoutSheet) and the alias it was reached through
+	/// (alias). In the binary file it is a source reference record (0x51) or, when it is a name, a
 	/// source name record (0x52).
 	/// </summary>
 	internal class ColumnDescriptor
@@ -74,7 +74,7 @@ namespace tp
 		}
 
 		/// <summary>
-		/// Size in bytes of the record mja writes, its 4-byte header included.
+		/// Size in bytes of the record WriteRecord writes, its 4-byte header included.
 		/// </summary>
 		internal int GetRecordSize()
 		{

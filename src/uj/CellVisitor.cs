@@ -4,14 +4,14 @@ namespace uj
 {
 	/// <summary>
 	/// Streams the cells of the sheets being saved from a cell source outside the workbook
-	/// (tyj) and numbers the styles and shared strings those cells bring with them. The first
-	/// tyq styles and the first typ strings are the workbook's own; the styles in tyt and the
-	/// strings in tys follow them. Each new style is reported to vmethod_0.
+	/// (source) and numbers the styles and shared strings those cells bring with them. The first
+	/// baseStyleCount styles and the first typ strings are the workbook's own; the styles in addedStyles and the
+	/// strings in addedStrings follow them. Each new style is reported to vmethod_0.
 	/// </summary>
 	internal abstract class CellVisitor
 	{
 		/// <summary>
-		/// The workbook being written; set by the first sheet tyv is asked for.
+		/// The workbook being written; set by the first sheet OpenSheet is asked for.
 		/// </summary>
 		internal Runtime2.Workbook2 workbook;
 
@@ -41,7 +41,7 @@ namespace uj
 		internal ArrayList addedStrings;
 
 		/// <summary>
-		/// Styles added by the streamed cells, numbered from tyq on.
+		/// Styles added by the streamed cells, numbered from baseStyleCount on.
 		/// </summary>
 		internal ArrayList addedStyles;
 
@@ -138,7 +138,7 @@ namespace uj
 		}
 
 		/// <summary>
-		/// The written index of a workbook style index: the workbook's first tyq styles keep
+		/// The written index of a workbook style index: the workbook's first baseStyleCount styles keep
 		/// theirs, a style added to the workbook later is numbered as an added style.
 		/// </summary>
 		internal int MapStyleIndex(int index)

@@ -6,7 +6,7 @@ using System.Drawing.Text;
 namespace wc {
 	/// <summary>
 	/// A font of a drawing tree: family name, size in points and style, with the GDI+ font made from
-	/// them for measuring. ppp hands out one shared instance per name, size and style.
+	/// them for measuring. GetShared hands out one shared instance per name, size and style.
 	/// </summary>
 	internal class FontDescriptor {
 		private static readonly Hashtable cache = new Hashtable();

@@ -23,7 +23,7 @@ namespace wt
 		/// <summary>The cached values (raw values: numbers, strings, ...), or null.</summary>
 		protected ArrayList cachedValues;
 		protected rx.FormulaTokenKind tokenKind;
-		/// <summary>True when cachedValues were read from the cells (szy).</summary>
+		/// <summary>True when cachedValues were read from the cells (RefreshCache).</summary>
 		protected bool valuesComputed;
 
 		protected ChartReference(Runtime2.Workbook2 workbook, Spreadsheet3.Sheet sheet)

@@ -5,9 +5,9 @@ using System.Globalization;
 namespace zj
 {
 	/// <summary>
-	/// One field of a pivot cache: its name, its shared items (mqv, App.Data3.NamedValue
-	/// entries), its grouping (mrc), the formula of a calculated field, and the flag word of the
-	/// field record (mqu) with the kinds of values the field holds. The flag bits are those of
+	/// One field of a pivot cache: its name, its shared items (sharedItems, App.Data3.NamedValue
+	/// entries), its grouping (fieldGrouping), the formula of a calculated field, and the flag word of the
+	/// field record (fieldFlags) with the kinds of values the field holds. The flag bits are those of
 	/// the BIFF field record: 0x1 items listed, 0x4 used, 0x8 has a parent field, 0x10 grouped
 	/// by range, 0x20 numbers, 0x40 text, 0x80 fractional numbers, 0x100 whole numbers, 0x400
 	/// dates, 0x800 blanks, 0x4000 too many distinct items to list, 0x8000 calculated.
@@ -35,7 +35,7 @@ namespace zj
 		/// <summary>The parent field (grouping base), as stored in the field record.</summary>
 		internal ushort parentField;
 
-		/// <summary>The base field index, set with mrl.</summary>
+		/// <summary>The base field index, set with SetBaseField.</summary>
 		internal ushort mrb;
 
 		/// <summary>The number of items the field record announces.</summary>
@@ -82,7 +82,7 @@ namespace zj
 
 		/// <summary>
 		/// A calculated field. Its formula is parsed by the cache, which looks up the referred
-		/// fields in mqy while it does so.
+		/// fields in referredFields while it does so.
 		/// </summary>
 		internal CellData(Spreadsheet.DataTable2 owner, string name, string formula)
 			: this(owner)

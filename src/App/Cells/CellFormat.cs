@@ -1,7 +1,7 @@
 namespace App.Cells
 {
 	/// <summary>
-	/// The grouping of a pivot cache field (zj.CellData.mrc): how its items are grouped (by a
+	/// The grouping of a pivot cache field (zj.CellData.fieldGrouping): how its items are grouped (by a
 	/// numeric range with a step, or by a date part), the range limits, the field it groups
 	/// (msg) and the group items it produced (Children, as App.Data3.NamedValue entries).
 	/// </summary>

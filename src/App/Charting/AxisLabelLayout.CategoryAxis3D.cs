@@ -425,7 +425,7 @@ namespace App.Charting
 						string text = "";
 						// Values on a linear axis are scaled by 10 to the integer value of
 						// method_11().vmethod_0(). Example: 3 shows 2.5 as 2500. Logarithmic
-						// values are left as converted back by zcx.
+						// values are left as converted back by Pow10.
 						displayValue = (axis.IsLogarithmic ? displayValue : (displayValue * Math.Pow(10.0, (double)(int)axis.GetDisplayUnit().GetUnit())));
 						Color fontColor = style.FontColor;
 						if (useLinkedFormat)

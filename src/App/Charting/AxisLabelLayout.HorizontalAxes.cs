@@ -574,7 +574,7 @@ namespace App.Charting
 					bool skip;
 					// Indexes 0 and 1 both compare with the next value, since i - 1 > 0 fails for
 					// them; later indexes compare with the previous one. A value is skipped when
-					// the zcz test against that neighbour, divided by majorUnit, exceeds 1e-10.
+					// the SubtractDecimal test against that neighbour, divided by majorUnit, exceeds 1e-10.
 					if (i - 1 > 0) {
 						skip = Math.Abs(ato.ChartMath.SubtractDecimal(majorUnit, Math.Abs(ato.ChartMath.SubtractDecimal(value, System.Convert.ToDouble(values[i - 1]))))) / majorUnit > tolerance;
 					} else {

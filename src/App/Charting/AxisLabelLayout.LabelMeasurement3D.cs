@@ -298,7 +298,7 @@ namespace App.Charting
                         {
                             // Set once per pass, on the first tick: the sample width times the
                             // label offset, divided by the area scale, then rounded by
-                            // ChartMath.zcs.
+                            // ChartMath.RoundUp.
                             if (i == 0) axis.GetTickLabelStyle().SetOffsetPixels(ato.ChartMath.RoundUp(sampleSize.Width * axis.GetTickLabelStyle().Offset / scale));
                             string text = "";
                             text = FormatCategoryLabel(axis, ticks[i]);

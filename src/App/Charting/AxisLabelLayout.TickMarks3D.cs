@@ -638,7 +638,7 @@ namespace App.Charting
             ArrayList arr = axis.ynv;
 
             // On a logarithmic axis the bounds and major unit go through ChartMath.zcw. The stored
-            // values are used unchanged for position and go through zcx only for the printed text.
+            // values are used unchanged for position and go through Pow10 only for the printed text.
             // So entries of ynv are in the same space as the zcw results.
             double maximum = axis.IsLogarithmic ? ChartMath.ToLogValue(axis.MaxValue) : axis.MaxValue;
             double minimum = axis.IsLogarithmic ? ChartMath.ToLogValue(axis.MinValue) : axis.MinValue;
@@ -650,7 +650,7 @@ namespace App.Charting
 
                 double value = (axis.IsLogarithmic) ? ChartMath.Pow10(d) : d;
 
-                // An entry is skipped unless its zcz distance to a neighbour equals majorvalue
+                // An entry is skipped unless its SubtractDecimal distance to a neighbour equals majorvalue
                 // exactly. Indices 0 and 1 compare with the next entry, and later ones with the
                 // previous.
                 if (i - 1 > 0)

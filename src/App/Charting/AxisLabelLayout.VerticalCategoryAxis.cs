@@ -640,7 +640,7 @@ namespace App.Charting
 					{
 						double value = System.Convert.ToDouble(values[i]);
 						double labelValue = axis.IsLogarithmic ? ato.ChartMath.Pow10(value) : value;
-                        // A value is labelled and ticked only when the absolute zcz of it and a
+                        // A value is labelled and ticked only when the absolute SubtractDecimal of it and a
                         // neighbour equals majorUnit. From index 2 on, the neighbour is the
                         // previous value; indices 0 and 1 use the next one.
                         if (i - 1 > 0)

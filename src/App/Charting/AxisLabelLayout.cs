@@ -541,7 +541,7 @@ namespace App.Charting
                         string text = "";
                         // Non-logarithmic values are scaled by 10 to the integer part of
                         // method_11().vmethod_0(). For example, 3 with 2 becomes 300. Logarithmic
-                        // values already went through zcx and are left as they are.
+                        // values already went through Pow10 and are left as they are.
                         labelValue = axis.IsLogarithmic ? labelValue : labelValue * Math.Pow(10.0, (int)axis.GetDisplayUnit().GetUnit());
                         Color fontColor = labelStyle.FontColor;
                         if (useSourceFormat)

@@ -196,7 +196,7 @@ namespace App.Charting2
 			}
 			// Bars under 10 px high get an integer top edge.
 			if (rc.Height < 10) rc.Y = (int) rc.Y;
-			// The point's own InvertIfNegative applies when its FillStyle.zdw is false; otherwise
+			// The point's own InvertIfNegative applies when its FillStyle.IsAutomatic is false; otherwise
 			// the series value is used.
 			bool invert = pt.GetEnvironment().Initialize().GetFill().InvertIfNegative;
 			if (!pt.GetFill().IsAutomatic) invert = pt.GetFill().InvertIfNegative;
@@ -1436,7 +1436,7 @@ namespace App.Charting2
 							{
 								double ft = atq.YValue;
 								double gbz;
-								// zdd decides whether the point is drawn and yields gbz; the bar
+								// TryStackValue decides whether the point is drawn and yields gbz; the bar
 								// starts at gbz's position minus its own length.
 								if (ato.ChartMath.TryStackValue(ref ft,out gbz,ss2,ti,I3,cg.MaxValue,cg.MinValue))
 								{
@@ -1622,7 +1622,7 @@ namespace App.Charting2
 							if (!(atq.method_10()))
 							{
 								double gh = ato.ChartMath.SumAbsoluteValues(ss2,I3);
-								// gh from zde is the category total used as 100%; a zero total
+								// gh from SumAbsoluteValues is the category total used as 100%; a zero total
 								// skips the point so the division below cannot fail.
 								if (gh != 0)
 								{

@@ -99,7 +99,7 @@ namespace App.Charting4
 		}
 		internal int AddSeries(age.ChartSeries series)
 		{
-			// method_26 runs only when ywa() returns null. method_2 runs for every added series.
+			// method_26 runs only when GetOwner() returns null. method_2 runs for every added series.
 			if (series.GetOwner() == null)
 			{
 				series.SetOwner(this);

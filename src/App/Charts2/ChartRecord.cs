@@ -71,7 +71,7 @@ namespace App.Charts2
 				}
 				Array.Copy(BitConverter.GetBytes((short)0), 0, Payload, offset + 2, 2);
 				offset += 4;
-				// With fewer than two oql entries, the axis code is 1 and the position is 0xFFFF.
+				// With fewer than two DataFields entries, the axis code is 1 and the position is 0xFFFF.
 				if (series.DataFields.Count() < 2)
 				{
 					Array.Copy(BitConverter.GetBytes((short)1), 0, Payload, offset, 2);

@@ -192,7 +192,7 @@ namespace App.Project
 			for (int i = 0; i < workbook.Worksheets().Count; i++)
 			{
 				global::Spreadsheet3.Sheet sheet = workbook.Worksheets().GetSheet(i);
-				// vyz is called only on outlines that hold entries.
+				// UpdateColumnNames is called only on outlines that hold entries.
 				if (sheet.EnsureOutline() != null && sheet.EnsureOutline().Count > 0)
 				{
 					sheet.EnsureOutline().UpdateColumnNames();

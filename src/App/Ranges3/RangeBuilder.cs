@@ -21,7 +21,7 @@ namespace App.Ranges3
 			for(i=0;i<columns.Length;i++)
 			{
 				column = (Spreadsheet.Columns.ColumnInfo)columns[i];
-				// Columns without a style never reach workbook.lge and add no run.
+				// Columns without a style never reach workbook.RegisterFont and add no run.
 				if(column.PeekStyle()==null) continue;
 				workbook.RegisterFont(column.PeekStyle());
 				// A range reaching the end of the text drops every later run, so no closing

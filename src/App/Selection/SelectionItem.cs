@@ -29,7 +29,7 @@ namespace App.Selection
         /// <param name="style">el horario a asignar</param>
         internal void SetSelected(Formatting3.CellStyle style)
         {
-            // Stores whatever position ucf reports. The range is checked only when reading, not
+            // Stores whatever position IndexOf reports. The range is checked only when reading, not
             // here.
             selectedIndex = parent.owner.Host.opd.Book().GetDifferentialFormats().IndexOf(style);
         }

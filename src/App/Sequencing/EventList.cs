@@ -574,7 +574,7 @@ namespace App.Sequencing {
 		public CellStyle CreateReference() {
 			CellStyle style = new CellStyle(Container().Book());
 			// A missing channel, or one beyond the book's style collection, falls back to a copy
-			// of lgp().
+			// of GetDefaultStyle().
 			if (!this.HasChannel()) {
 				style.CopyFrom(Container().Book().GetDefaultStyle());
 			} else {

@@ -86,7 +86,7 @@ namespace App.Serialization2
 
 		/// <summary>
 		/// In this variant the visitor supplies the counts. The first group.typ entries come from
-		/// names, and the strings in group.tys follow them.
+		/// names, and the strings in group.addedStrings follow them.
 		/// </summary>
 		internal void InitializeFromSourceAndGroup(CellSink source, CellVisitor visitor)
 		{

@@ -61,7 +61,7 @@ namespace App.Windows
 		}
 
 		/// <summary>
-		/// Same as AddWindow, except that a non-Fixed sheet hands the bounds to kuu in parameter
+		/// Same as AddWindow, except that a non-Fixed sheet hands the bounds to SetEdges in parameter
 		/// order. A Fixed sheet gets the same 0, 0, 900, 600 defaults.
 		/// </summary>
 		public int AddCustomWindow(ckw.ActionCode kind, int top, int left, int bottom, int right)
@@ -130,7 +130,7 @@ namespace App.Windows
 		}
 
 		/// <summary>
-		/// Unlike the export methods, this runs only when the check returns true. It calls szy on
+		/// Unlike the export methods, this runs only when the check returns true. It calls RefreshCache on
 		/// each slot that holds a payload.
 		/// </summary>
 		internal void ClearCachedData()

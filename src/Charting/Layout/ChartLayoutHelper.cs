@@ -186,7 +186,7 @@ namespace Charting.Layout
 							int padding = AxisScaleHelper.DefaultLabelPadding;
 							// Grown out by padding at the top-left, with each side scaled by 1 −
 							// 2·padding/area size. With padding 4 in a 400-wide area, a width of
-							// 300 passes 300 × 0.98 = 294 to zcu.
+							// 300 passes 300 × 0.98 = 294 to RoundToInt.
 							area.SetOuterPlot(new Rectangle(bounds.X - padding, bounds.Y - padding, ChartMath.RoundToInt((float)bounds.Width * (1f - (float)(2 * padding) / (float)area.Width)), ChartMath.RoundToInt((float)bounds.Height * (1f - (float)(2 * padding) / (float)area.Height))));
 						}
 						area.GetPlotArea().yqb = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);

@@ -34,7 +34,7 @@ namespace Diagram.SummingJunction
             if (!ihl.GetOutlineStyle().IsNone())
             {
                 // Each end is the centre plus half-width times cos and minus half-height times
-                // sin. Such a point lies on the ellipse for any value acpm returns. The minus is
+                // sin. Such a point lies on the ellipse for any value DegreesToRadians returns. The minus is
                 // there because screen y grows downward.
                 ihh.imethod_10(pen, x, y, width, height); ihh.imethod_16(pen, (x + width / 2 + (float)((width / 2)* Math.Cos(cco.AngleMath2.DegreesToRadians(45)))), (y + height / 2 - (float)((height/2)* Math.Sin(cco.AngleMath2.DegreesToRadians(45)))), (x + width / 2 + (float)((width /2)* Math.Cos(cco.AngleMath2.DegreesToRadians(225)))), (y + height / 2 - (float)((height/2) * Math.Sin(cco.AngleMath2.DegreesToRadians(225))))); ihh.imethod_16(pen, (x + width / 2 + (float)((width / 2) * Math.Cos(cco.AngleMath2.DegreesToRadians(135)))), (y + height / 2 - (float)((height / 2) * Math.Sin(cco.AngleMath2.DegreesToRadians(135)))), (x + width / 2 + (float)((width / 2) * Math.Cos(cco.AngleMath2.DegreesToRadians(315)))), (y + height / 2 - (float)((height / 2) * Math.Sin(cco.AngleMath2.DegreesToRadians(315)))));
             }

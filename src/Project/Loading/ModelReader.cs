@@ -1138,7 +1138,7 @@ namespace Project.Loading
                             location = location.Substring(1);
                         // When the location contains the first marker and ends with the second,
                         // the text after its last separator is wrapped in fixed text. Otherwise
-                        // the prefix stays empty and miw is just the sheet name.
+                        // the prefix stays empty and definedName is just the sheet name.
                         if (location.IndexOf(FeatureFlags.atbh(301590)) != -1 && location.EndsWith(FeatureFlags.atbh(301596)))
                         {
                             int position = location.LastIndexOf(FeatureFlags.atbh(301608));

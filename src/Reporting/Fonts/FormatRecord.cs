@@ -9,8 +9,8 @@ namespace Reporting.Fonts
 		internal FormatRecord(ClassSettings settings)
 		{
 			this.lht = 669;
-			// 10-byte payload. Bytes 0-1 come from method_2, byte 2 is 1 when vtp is false, and
-			// byte 6 is 1 when vtt is false.
+			// 10-byte payload. Bytes 0-1 come from method_2, byte 2 is 1 when AllowEditingContent is false, and
+			// byte 6 is 1 when AllowEditingObjects is false.
 			this.lhs = new byte[10];
 			Array.Copy(BitConverter.GetBytes(settings.GetPasswordHash()), 0, this.lhs, 0, 2);
 			if (!settings.AllowEditingContent())

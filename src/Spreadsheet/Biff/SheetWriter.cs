@@ -132,7 +132,7 @@ namespace Spreadsheet.Biff
                 _sheet.BookName().kjb();
                 bool hasReference = row.HasReference();
                 int rowStyle = row.Channel();
-                // In external memory mode a referenced row's style is remapped through tpy.tyy,
+                // In external memory mode a referenced row's style is remapped through tpy.MapStyleIndex,
                 // except for ExportFilter rows.
                 if (_isExternMem && hasReference && !(row is ExportFilter))
                 {
@@ -376,7 +376,7 @@ namespace Spreadsheet.Biff
                                     cellWriter.WriteInt16((short)xfIndex);
                                     int stringIndex = (int)value;
                                     // A negative index becomes 0, unless in external memory mode
-                                    // with an ExtendedCell, where tpy.tzb looks up the cell's
+                                    // with an ExtendedCell, where tpy.GetStringIndex looks up the cell's
                                     // text.
                                     if (stringIndex < 0)
                                     {

@@ -1723,8 +1723,8 @@ namespace Spreadsheet.Import
 			{
 				writer.SetPlacement(Direction.FreeFloating);
 			}
-			// The anchor text is eight comma-separated integers. kvc receives them with each pair
-			// of neighbours swapped: "1,15,0,2,3,15,4,8" becomes kvc(0, 2, 1, 15, 4, 8, 3, 15).
+			// The anchor text is eight comma-separated integers. SetCorners receives them with each pair
+			// of neighbours swapped: "1,15,0,2,3,15,4,8" becomes SetCorners(0, 2, 1, 15, 4, 8, 3, 15).
 			// Every non-comment object that reaches this line needs an anchor child with at least
 			// eight parts.
 			writer.SetCorners(EnumTextMapper.ParseInt(anchor[2]), EnumTextMapper.ParseInt(anchor[3]), EnumTextMapper.ParseInt(anchor[0]), EnumTextMapper.ParseInt(anchor[1]), EnumTextMapper.ParseInt(anchor[6]), EnumTextMapper.ParseInt(anchor[7]), EnumTextMapper.ParseInt(anchor[4]), EnumTextMapper.ParseInt(anchor[5]));

@@ -19,7 +19,7 @@ namespace Web.Config
 		}
 
 		/// <summary>
-		/// Loads the configuration entry named by options.mxt from the archive. The writer is
+		/// Loads the configuration entry named by options.Path from the archive. The writer is
 		/// flushed but left open for the caller.
 		/// </summary>
 		internal void WriteTo(XmlTextWriter ostream)

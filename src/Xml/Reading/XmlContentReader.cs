@@ -722,7 +722,7 @@ namespace Xml.Reading
             CellStyle style = null;
             int parentIndex = 0;
             _indentFlag = false;
-            // This particular name edits the workbook's own lgp() style object in place and
+            // This particular name edits the workbook's own GetDefaultStyle() style object in place and
             // records the name as _doc.Title. Every other name starts from a copy of that style,
             // so defaults flow from it.
             if (_entryName.ToLower() == FeatureFlags.atbh(625778))
@@ -743,7 +743,7 @@ namespace Xml.Reading
             }
             // A parent is applied only if it was registered earlier in this read and its index is
             // within method_58(). Parents must therefore appear before their children in the
-            // document. The copy replaces what was copied from lgp() above.
+            // document. The copy replaces what was copied from GetDefaultStyle() above.
             if (_parentName != null && _doc.Styles[_parentName] != null)
             {
                 parentIndex = (int)_doc.Styles[_parentName];
@@ -806,7 +806,7 @@ namespace Xml.Reading
             {
                 reader.Skip();
             }
-            // The index stays 0 for the special name handled by lgq, and that 0 is what gets
+            // The index stays 0 for the special name handled by AddOrReplaceNamedStyle, and that 0 is what gets
             // recorded in _doc.Styles.
             int index = 0;
             if (_entryName.ToLower() == FeatureFlags.atbh(625920))

@@ -2,7 +2,7 @@ namespace App.Charting.Bars
 {
     /// <summary>
     /// Draws a data bar whose width reflects where the cell's value falls between the two limits.
-    /// That position is mapped into the kmv..kmx percentage range of the cell width.
+    /// That position is mapped into the GetMinLength..GetMaxLength percentage range of the cell width.
     /// </summary>
     class BarRenderer : App.Charting6.RendererBase
     {
@@ -50,9 +50,9 @@ namespace App.Charting.Bars
                 {
                     fraction = (float)((this.series.GetDoubleValue() - lowerLimit) / (upperLimit - lowerLimit));
                 }
-                // Example: kmv 10, kmx 90 and fraction 0.5 give (0.5*80+10)/100 = 0.5 of the
-                // width. Values beyond the limits are clamped to 0.1..0.9 below. If kmv exceeds
-                // kmx, the kmv clamp is applied last and wins.
+                // Example: GetMinLength 10, GetMaxLength 90 and fraction 0.5 give (0.5*80+10)/100 = 0.5 of the
+                // width. Values beyond the limits are clamped to 0.1..0.9 below. If GetMinLength exceeds
+                // GetMaxLength, the GetMinLength clamp is applied last and wins.
                 fraction = (((float)(((fraction * (this.settings.GetMaxLength() - this.settings.GetMinLength())) + this.settings.GetMinLength()))) / (float)100);
                 if (fraction > (this.settings.GetMaxLength() / (float)100))
                 {

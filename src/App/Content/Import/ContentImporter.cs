@@ -19,7 +19,7 @@ namespace App.Content.Import
         public void ImportFile(string path, Metadata7.Workbook2 workbook, Common.ExportOptions options)
         {
             App.Markup.MarkupParser parser = null;
-            // With parser options, their encoding is passed to workbook.kep().qrw and the parser
+            // With parser options, their encoding is passed to workbook.kep().SetEncoding and the parser
             // gets UTF8. Otherwise the encoding is read from a declaration near the top of the
             // input.
             if (options != null && options is App.Options.ParserOptions)

@@ -66,8 +66,8 @@ namespace App.Diagrams.Rendering
             if (lineStyle.IsEmpty())
                 return new Pen(Color.Empty);
             Pen pen = null;
-            // Both branches use the same jwg() colour and jwl() width. Dash styles are only
-            // applied when jwk() is 0.
+            // Both branches use the same GetColor() colour and jwl() width. Dash styles are only
+            // applied when GetCompoundLines() is 0.
             if ((int)lineStyle.GetCompoundLines() != 0)
             {
                 pen = new Pen(lineStyle.GetColor(), lineStyle.Width());

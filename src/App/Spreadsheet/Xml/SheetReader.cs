@@ -628,7 +628,7 @@ namespace App.Spreadsheet.Xml
                     if (descriptor.IsFirst || isCellFormat)
                     {
                         TextPacket format = this.workbook.FindNumberFormat(descriptor.Address1);
-                        // An id that lfs does not know is still recorded, with empty text and the
+                        // An id that FindNumberFormat does not know is still recorded, with empty text and the
                         // flag off.
                         if (format != null)
                         {
@@ -1771,7 +1771,7 @@ namespace App.Spreadsheet.Xml
                 if (reader.NodeType == XmlNodeType.Element
                     && reader.LocalName == Config2.FeatureFlags.atbh(562928))
                 {
-                    // An empty font element still adds a placeholder marked through armq. Later
+                    // An empty font element still adds a placeholder marked through IsEmptyPlaceholder. Later
                     // fonts therefore keep the positions that Hop refers to, and RegisterStyle
                     // gives each placeholder position 0.
                     if (reader.IsEmptyElement)
@@ -1955,7 +1955,7 @@ namespace App.Spreadsheet.Xml
 
                         agw.Workbook2 host = registry.Host;
 
-                        // When qrr() is non-zero, the scheme font replaces the name read so far. A
+                        // When GetLanguageId() is non-zero, the scheme font replaces the name read so far. A
                         // name element that comes after this element sets the name again, so
                         // element order matters.
                         if (host.GetSettings().GetLanguageId() != 0)
@@ -2124,7 +2124,7 @@ namespace App.Spreadsheet.Xml
                     reader.MoveToContent();
 
                     // Empty entries are skipped without adding a style, so they take no position
-                    // in the list passed to ucg.
+                    // in the list passed to Add.
                     if (reader.NodeType == XmlNodeType.Element
                         && reader.LocalName == Config2.FeatureFlags.atbh(563474) && reader.IsEmptyElement == false)
                     {

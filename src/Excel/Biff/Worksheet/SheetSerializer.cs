@@ -26,7 +26,7 @@ namespace Excel.Biff.Worksheet
 			// Runs only when flag 6872 is set; otherwise nothing at all is written for the sheet.
 			if (Config2.FeatureFlags.atbg(6872))
 			{
-				// Only the first item actually written gets the header block from asvb. Skipped
+				// Only the first item actually written gets the header block from PrepareHeader. Skipped
 				// items do not use up this flag.
 				bool isFirst = true;
 				// Every item gets pzg called in this pass before any item is written, so the

@@ -411,7 +411,7 @@ namespace Excel.Comments.Collections
 		private void RemoveShiftUp(Geometry3.Extent area, int count, acx.BoundsSource shift)
 		{
 			// Runs only when flag 6912 is set. This is the same as RemoveShiftUp's column
-			// counterpart, but for rows within the area's columns, using kvt and kvu.
+			// counterpart, but for rows within the area's columns, using kvt and SetTopRow.
 			if (Config2.FeatureFlags.atbg(6912))
 			{
 				for (int i = 0; i < base.Count; i++)

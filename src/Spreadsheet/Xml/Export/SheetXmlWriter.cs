@@ -486,9 +486,9 @@ namespace Spreadsheet.Xml.Export
 					return;
 				}
 				writer.WriteStartElement(FeatureFlags.atbh(469210));
-				// When myc is set, four attributes are written and the two byte arrays are Base64
-				// encoded. Convert.ToBase64String throws on null, so myd and mye must be set
-				// whenever myc is. Without myc, only method_0 is written, and only when it is
+				// When hashAlgorithm is set, four attributes are written and the two byte arrays are Base64
+				// encoded. Convert.ToBase64String throws on null, so hashValue and saltValue must be set
+				// whenever hashAlgorithm is. Without hashAlgorithm, only method_0 is written, and only when it is
 				// nonzero.
 				if (protection.storedPassword != null)
 				{
@@ -508,7 +508,7 @@ namespace Spreadsheet.Xml.Export
 						writer.WriteAttributeString(FeatureFlags.atbh(469338), EnumTextMapper.FormatInt(password.spinCount));
 					}
 				}
-				// vtp, vtt, vtx, vuf and vuj write their attribute when false; all the other flags
+				// AllowEditingContent, AllowEditingObjects, AllowEditingScenarios, AllowSelectingLockedCells and AllowSelectingUnlockedCells write their attribute when false; all the other flags
 				// write theirs when true.
 				if (!protection.AllowEditingContent())
 				{
@@ -1706,7 +1706,7 @@ namespace Spreadsheet.Xml.Export
 				writer.WriteStartElement(FeatureFlags.atbh(474620));
 				bgj.CellSourceBase source = null;
 				bool mapped = false;
-				// When piu exists and tyv returns a source, cells come from that source and mapped
+				// When piu exists and OpenSheet returns a source, cells come from that source and mapped
 				// is set. This turns on style remapping and suppresses row spans. In every other
 				// case a GroupedCursor walks the sheet directly.
 				if (this.exporter.akew.piu != null)
@@ -1794,7 +1794,7 @@ namespace Spreadsheet.Xml.Export
 							if (style != -1 && style != 15)
 							{
 								// With a mapped source, plain cells have their style index
-								// translated through tyy, while ExtendedCell instances keep their
+								// translated through MapStyleIndex, while ExtendedCell instances keep their
 								// index unchanged.
 								if (mapped)
 								{
@@ -1857,7 +1857,7 @@ namespace Spreadsheet.Xml.Export
 									typeName = FeatureFlags.atbh(474776);
 									int index = ((Tokens2.ScopedName)displayValue).uri;
 									// A name index at or above typ is not written as-is. It is
-									// either renumbered through tzb, or the name itself is written
+									// either renumbered through GetStringIndex, or the name itself is written
 									// inline under a different type string.
 									if (this.exporter.akew.piu != null && index >= this.exporter.akew.piu.baseStringCount)
 									{
@@ -1879,7 +1879,7 @@ namespace Spreadsheet.Xml.Export
 								else if (displayValue is string)
 								{
 									// Only non-formula string cells from a mapped source whose
-									// ExtendedCell has isRelative set are renumbered through tzb.
+									// ExtendedCell has isRelative set are renumbered through GetStringIndex.
 									// All other strings are written inline after EncodeName.
 									if (!isFormula && mapped && (extendedCell != null || cell is Spreadsheet.Cells2.ExtendedCell) && ((Spreadsheet.Cells2.ExtendedCell)cell).isRelative)
 									{
@@ -2101,7 +2101,7 @@ namespace Spreadsheet.Xml.Export
 			{
 				return;
 			}
-			// A sheet with no columns writes nothing unless its default column (qum) passes
+			// A sheet with no columns writes nothing unless its default column (defaultColumn) passes
 			// method_18.
 			pk.ColumnCollection columns = this.sheet.SheetData().GetColumns();
 			if (columns.Count == 0)
@@ -2118,7 +2118,7 @@ namespace Spreadsheet.Xml.Export
 			{
 				if (defaultColumn.IsCustom())
 				{
-					// qvn is later called on this new object rather than on columns.qum, so the
+					// qvn is later called on this new object rather than on columns.defaultColumn, so the
 					// sheet's own default is left unchanged. Its index becomes the lowest start
 					// for default fills.
 					buu.CellFormatBuilder copy = new buu.CellFormatBuilder(defaultColumn.Index(), this.sheet, columns.GetStandardWidth(), defaultColumn);
@@ -2793,7 +2793,7 @@ namespace Spreadsheet.Xml.Export
 				{
 					writer.WriteStartElement(FeatureFlags.atbh(477094));
 				}
-				// When afgw holds, a fixed attribute replaces the icon set name. The individual
+				// When IsCustom holds, a fixed attribute replaces the icon set name. The individual
 				// icons are then listed only in the extended form.
 				if (!rule.GetValidations().IsCustom())
 				{
