@@ -24,9 +24,9 @@ internal class EmbeddedFontWriter : SvgExport2.ReportSource
 	}
 
 	// The report builder reads the export's font and image tables by these names.
-	internal System.Collections.Hashtable method_9() => base.FontCache();
+	internal System.Collections.Hashtable GetFontCache() => base.FontCache();
 
-	internal System.Collections.Hashtable method_10() => base.ImageCache();
+	internal System.Collections.Hashtable GetImageCache() => base.ImageCache();
 
 	internal override string GetNameOf(TextMetrics2 font)
 	{
@@ -46,16 +46,16 @@ internal class EmbeddedFontWriter : SvgExport2.ReportSource
 	{
 		if (FeatureFlags.atbg(13900))
 		{
-			foreach (object obj in this.method_9().Keys)
+			foreach (object obj in this.GetFontCache().Keys)
 			{
 				string text = (string)obj;
-				GlyphMap glyphMap = (GlyphMap)this.method_9()[text];
+				GlyphMap glyphMap = (GlyphMap)this.GetFontCache()[text];
 				this.document.Entries().AddEntry(Obfuscation.FontObfuscator.CreateObfuscatedEntry(glyphMap, text));
 			}
 			// The image table is keyed by the hash of the bytes (an int), so the key is not cast.
-			foreach (object obj2 in this.method_10().Keys)
+			foreach (object obj2 in this.GetImageCache().Keys)
 			{
-				global::EmbeddedResource resource = (global::EmbeddedResource)this.method_10()[obj2];
+				global::EmbeddedResource resource = (global::EmbeddedResource)this.GetImageCache()[obj2];
 				PackageEntry entry = EmbeddedFontWriter.CreateImageEntry(resource);
 				this.document.Entries().AddEntry(entry);
 			}

@@ -60,12 +60,12 @@ namespace Anchors
 		}
 
 		// The drawing record reader sets the level and the offset by these names.
-		internal void method_2(int value)
+		internal void SetLevel(int value)
 		{
 			level = value;
 		}
 
-		internal void method_4(int value)
+		internal void SetOffset(int value)
 		{
 			offset = value;
 		}

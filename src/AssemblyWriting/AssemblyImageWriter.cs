@@ -43,7 +43,7 @@ namespace AssemblyWriting
 				wset.WriteTo(stream);
 			}
 			else if((xlsx.GetSettings().Password()!=null) && (xlsx.GetSettings().Password()!="")){
-				if((int)xlsx.method_12()==0)
+				if((int)xlsx.GetEncryptionType()==0)
 				{
 					Records4.DataRecord wset2=new Records4.DataRecord();
 					wset2.SetNameHash(xlsx.GetSettings().Password());
@@ -51,7 +51,7 @@ namespace AssemblyWriting
 				}
 				else
 				{
-					Network.Encryption.PacketCipher pst=Network.Encryption.PacketCipher.Create(xlsx.GetSettings().Password(), xlsx.method_12(), xlsx.method_14());
+					Network.Encryption.PacketCipher pst=Network.Encryption.PacketCipher.Create(xlsx.GetSettings().Password(), xlsx.GetEncryptionType(), xlsx.GetKeyBits());
 					Records4.DataRecord wset2=new Records4.DataRecord();
 					wset2.SetTableEntry(pst);
 					wset2.WriteTo(stream);
@@ -369,7 +369,7 @@ namespace AssemblyWriting
 				sh.GetKeptRecords().tyg(stream);
 			}
 
-			if(xlsx.kec.ubo())
+			if(xlsx.kec.HasColors())
 			{
 				Manifests.XmlManifestWriter hipag=new Manifests.XmlManifestWriter();
 				hipag.WriteDocument(xlsx);

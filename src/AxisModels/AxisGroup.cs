@@ -31,7 +31,7 @@ namespace AxisModels
         /// <summary>
         /// Caption() by the name the page writer calls it by (the row style name).
         /// </summary>
-        internal string arcf()
+        internal string GetCaption()
         {
             return this.caption;
         }

@@ -352,10 +352,10 @@ namespace StorageWriting
 
                 for (int i = 0; i < sections.Count; i++)
                 {
-                    writer.Write(sections[i].method_1().ToByteArray());
+                    writer.Write(sections[i].GetFormatId().ToByteArray());
                     int value = num + (int)memoryStream.Length;
                     writer.Write(value);
-                    byte[] array = sections[i].anrl();
+                    byte[] array = sections[i].ToBytes();
                     memoryStream.Write(array, 0, array.Length);
                 }
 

@@ -532,22 +532,22 @@ namespace Canvas
             return new SizeF(fWidth, fHeight);
         }
 
-        internal Color afwl()
+        internal Color GetBackgroundColor()
         {
             return DisplayColor;
         }
 
-        internal RectangleF method_12()
+        internal RectangleF GetBounds()
         {
             return Bounds;
         }
 
-        internal Matrix method_26()
+        internal Matrix GetPageTransform()
         {
             return PageTransform;
         }
 
-        internal Matrix method_29()
+        internal Matrix GetTransform()
         {
             return Transform;
         }
@@ -557,47 +557,47 @@ namespace Canvas
             ApplyResource(id);
         }
 
-        internal void afwm(Color color)
+        internal void SetBackgroundColor(Color color)
         {
             BaseColor = color;
         }
 
-        internal void afwo(SmoothingKind mode)
+        internal void SetBackgroundMode(SmoothingKind mode)
         {
             Visibility = mode;
         }
 
-        internal void method_14(Color color)
+        internal void SetTextColor(Color color)
         {
             LineColor = color;
         }
 
-        internal void method_16(AlignmentFlags alignment)
+        internal void SetTextAlign(AlignmentFlags alignment)
         {
             Alignment = alignment;
         }
 
-        internal void method_17(lx.PageUnit unit)
+        internal void SetMapMode(lx.PageUnit unit)
         {
             PageUnit = unit;
         }
 
-        internal void method_19(bll.FillRule rule)
+        internal void SetPolyFillMode(bll.FillRule rule)
         {
             FillRule = rule;
         }
 
-        internal void method_20(InterpolationKind mode)
+        internal void SetIcmMode(InterpolationKind mode)
         {
             PenAlignment = mode;
         }
 
-        internal void method_21(cha.CompositingMode mode)
+        internal void SetStretchMode(cha.CompositingMode mode)
         {
             StrokeStyle = mode;
         }
 
-        internal void method_25(avs.PaintMode mode)
+        internal void SetRop2(avs.PaintMode mode)
         {
             PaintMode = mode;
         }

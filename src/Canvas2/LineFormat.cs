@@ -64,7 +64,7 @@ namespace Canvas2
 		/// <summary>
 		/// Gives the line its automatic colour; a colour set by hand is kept.
 		/// </summary>
-		internal void aass(Color value)
+		internal void SetAutomaticColor(Color value)
 		{
 			if (autoColor)
 				color = value;
@@ -106,7 +106,7 @@ namespace Canvas2
 		/// <summary>
 		/// True while the line keeps its automatic formatting.
 		/// </summary>
-		internal bool aate()
+		internal bool IsAutomatic()
 		{
 			return formatting == cit.TextFormatting2.Automatic;
 		}
@@ -114,7 +114,7 @@ namespace Canvas2
 		/// <summary>
 		/// Width of the line in pixels.
 		/// </summary>
-		internal float aasq()
+		internal float GetWidthF()
 		{
 			return (float)settings.Width;
 		}
@@ -128,7 +128,7 @@ namespace Canvas2
 		/// Two lines match when both are hidden, or when formatting, colour, width and dash style
 		/// are the same.
 		/// </summary>
-		internal bool aasr(LineFormat other)
+		internal bool IsEquivalentTo(LineFormat other)
 		{
 			if (other == null)
 				return false;

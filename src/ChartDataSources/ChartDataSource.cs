@@ -54,7 +54,7 @@ namespace ChartDataSources
 						// none, the current formatting is left unchanged.
 						if(lbl.formatting != null)
 						{
-								formatting = new Formatting7.ShapeFormat(cell.GetGroup ().method_0 ().GetOwner (), this, AnnotationSlot.DataSource);
+								formatting = new Formatting7.ShapeFormat(cell.GetGroup ().GetOwner ().GetOwner (), this, AnnotationSlot.DataSource);
 								formatting.CopyFrom (lbl.formatting);
 						}
 				}
@@ -225,7 +225,7 @@ namespace ChartDataSources
 				internal Formatting7.ShapeFormat GetFormatting ()
 				{
 						if(formatting == null)
-								formatting = new Formatting7.ShapeFormat(cell.GetGroup ().method_0 ().GetOwner (), this, AnnotationSlot.DataSource);
+								formatting = new Formatting7.ShapeFormat(cell.GetGroup ().GetOwner ().GetOwner (), this, AnnotationSlot.DataSource);
 
 						return formatting;
 				}

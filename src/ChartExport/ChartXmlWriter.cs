@@ -303,7 +303,7 @@ namespace ChartExport {
 				if (series.GetDataLabels().ShowValue() && series.GetDataLabels().ShowPercentage()) writer.WriteAttributeString(Strings.atbh(161174), Strings.atbh(161188), null, Strings.atbh(161226)); else if (series.GetDataLabels().ShowValue()) writer.WriteAttributeString(Strings.atbh(161270), Strings.atbh(161284), null, Strings.atbh(161322)); else if (series.GetDataLabels().ShowPercentage()) writer.WriteAttributeString(Strings.atbh(161336), Strings.atbh(161350), null, Strings.atbh(161388));
 				if (!series.GetDataLabels().sny && series.GetDataLabels().GetPosition() != bdb.DataKind.None)
 				{
-					string modeSuffix = EnumTextMapper.GetModeSuffix(series.GetDataLabels().GetPosition(), series.GetGroup().method_11());
+					string modeSuffix = EnumTextMapper.GetModeSuffix(series.GetDataLabels().GetPosition(), series.GetGroup().GetKind());
 					if (modeSuffix != null) writer.WriteAttributeString(Strings.atbh(161412), Strings.atbh(161426), null, modeSuffix);
 				}
 				if (series.GetDataLabels().method_58() && series.GetDataLabels().GetSeparator() != 0)
@@ -1097,9 +1097,9 @@ namespace ChartExport {
 			if (series.GetValues() != null) writer.WriteAttributeString(Strings.atbh(168600), Strings.atbh(168614), null, GetFormula(series.GetValues()));
 			// Line series in stock charts get no type attribute. Doughnut kinds get a fixed value
 			// instead of their category label.
-			if (!IsStockChart(chartType) || !IsLineChart(series.GetGroup().method_11()))
+			if (!IsStockChart(chartType) || !IsLineChart(series.GetGroup().GetKind()))
 			{
-				switch (series.GetGroup().method_11())
+				switch (series.GetGroup().GetKind())
 				{
 				case ckw.ActionCode.Doughnut:
 				case ckw.ActionCode.ExplodedDoughnut:
@@ -1114,7 +1114,7 @@ namespace ChartExport {
 			if (series.IsSecondary() && chart.GetSecondaryValueAxis() != null && chart.GetSecondaryValueAxis().IsTextAxis) writer.WriteAttributeString(Strings.atbh(168794), Strings.atbh(168808), null, Strings.atbh(168838));
 			writer.WriteAttributeString(Strings.atbh(168864), Strings.atbh(168878), null, (string)shapeIds[key]);
 			// The extra formula is only written for bubble and scatter series that have one.
-			if ((IsBubbleChart(series.GetGroup().method_11()) || IsScatterChart(series.GetGroup().method_11())) && series.GetCategories() != null)
+			if ((IsBubbleChart(series.GetGroup().GetKind()) || IsScatterChart(series.GetGroup().GetKind())) && series.GetCategories() != null)
 			{
 				writer.WriteStartElement(Strings.atbh(168902));
 				writer.WriteAttributeString(Strings.atbh(168930), Strings.atbh(168944), null, GetFormula(series.GetCategories()));

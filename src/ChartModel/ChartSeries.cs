@@ -316,7 +316,7 @@ namespace ChartModel
 						// series keeps its own formatting unchanged.
 						if(lbl.formatting != null)
 						{
-								formatting = new Formatting7.ShapeFormat(cell.GetGroup ().method_0 ().GetOwner (), this, AnnotationSlot.Series);
+								formatting = new Formatting7.ShapeFormat(cell.GetGroup ().GetOwner ().GetOwner (), this, AnnotationSlot.Series);
 								formatting.CopyFrom (lbl.formatting);
 						}
 				}
@@ -325,7 +325,7 @@ namespace ChartModel
 				internal Formatting7.ShapeFormat GetFormatting ()
 				{
 						if(formatting == null)
-								formatting = new Formatting7.ShapeFormat(cell.GetGroup ().method_0 ().GetOwner (), this, AnnotationSlot.Series);
+								formatting = new Formatting7.ShapeFormat(cell.GetGroup ().GetOwner ().GetOwner (), this, AnnotationSlot.Series);
 
 						return formatting;
 				}

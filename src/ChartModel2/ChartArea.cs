@@ -183,7 +183,7 @@ namespace ChartModel2
 		/// <summary>
 		/// The rectangle of the whole chart.
 		/// </summary>
-		internal Rectangle aahv()
+		internal Rectangle GetChartBounds()
 		{
 			return new Rectangle(0, 0, Width, Height);
 		}
@@ -211,7 +211,7 @@ namespace ChartModel2
 		/// <summary>
 		/// Sets the inner plot rectangle.
 		/// </summary>
-		internal void aahu(int x, int y, int width, int height)
+		internal void SetInnerPlotRectangle(int x, int y, int width, int height)
 		{
 			aahi = x;
 			aahj = y;
@@ -398,7 +398,7 @@ namespace ChartModel2
 		/// <summary>
 		/// True when dates are serial numbers of the 1900 date system.
 		/// </summary>
-		internal bool vmethod_0()
+		internal bool Uses1900DateSystem()
 		{
 			return !IsDate1904();
 		}
@@ -466,7 +466,7 @@ namespace ChartModel2
 		/// True for 3-D chart types, whose series lie behind one another so each draws only its
 		/// own lines, up/down bars and labels.
 		/// </summary>
-		internal bool method_30()
+		internal bool Is3DChart()
 		{
 			switch (Type)
 			{
@@ -490,7 +490,7 @@ namespace ChartModel2
 		/// <summary>
 		/// True for area chart types.
 		/// </summary>
-		internal bool aahq()
+		internal bool IsAreaChart()
 		{
 			switch (Type)
 			{
@@ -516,7 +516,7 @@ namespace ChartModel2
 		/// <summary>
 		/// Sets the plot rectangle by hand.
 		/// </summary>
-		internal void method_24(RectangleF value)
+		internal void SetPlotRectangle(RectangleF value)
 		{
 			plotRectangle = value;
 			innerPlotAreaSet = true;
@@ -527,7 +527,7 @@ namespace ChartModel2
 			return mainPieRadius;
 		}
 
-		internal void method_19(int value)
+		internal void SetMainPieRadius(int value)
 		{
 			mainPieRadius = value;
 		}
@@ -537,7 +537,7 @@ namespace ChartModel2
 			return secondPlotRadius;
 		}
 
-		internal void method_21(int value)
+		internal void SetSecondPlotSize(int value)
 		{
 			secondPlotRadius = value;
 		}
@@ -547,7 +547,7 @@ namespace ChartModel2
 			return pieGap;
 		}
 
-		internal void method_23(int value)
+		internal void SetPlotGap(int value)
 		{
 			pieGap = value;
 		}
@@ -555,12 +555,12 @@ namespace ChartModel2
 		/// <summary>
 		/// Depth of a 3-D pie as a share of its width.
 		/// </summary>
-		internal float method_25()
+		internal float GetDepthRatio()
 		{
 			return depthRatio;
 		}
 
-		internal void method_26(float value)
+		internal void SetDepthRatio(float value)
 		{
 			depthRatio = value;
 		}
@@ -578,7 +578,7 @@ namespace ChartModel2
 		/// </summary>
 		internal void Calculate()
 		{
-			if (method_30())
+			if (Is3DChart())
 				Charting23.ChartRenderer.LayoutElements(this);
 			else
 				Charting6.AxisHelper.LayoutChart(this);
@@ -591,7 +591,7 @@ namespace ChartModel2
 		/// </summary>
 		public override void imethod_2()
 		{
-			if (method_30())
+			if (Is3DChart())
 				Charting23.ChartRenderer.RenderChart(this);
 			else
 				Charting6.AxisHelper.PaintChart(this);
@@ -798,7 +798,7 @@ namespace ChartModel2
 					color = Shade(accents[(kind - 3) % accents.Length], i, count);
 				// Later rounds of the accents come darker, then lighter.
 				if (kind == 2 && round > 0)
-					color = round % 2 == 1 ? aasb(color, 0.75) : aasa(color, 0.6);
+					color = round % 2 == 1 ? GetDarkerColor(color, 0.75) : GetLighterColor(color, 0.6);
 				colors[i] = color;
 			}
 			return colors;
@@ -830,14 +830,14 @@ namespace ChartModel2
 				return color;
 			double position = (double)index / (count - 1);
 			if (position < 0.5)
-				return aasb(color, 0.5 + position);
-			return aasa(color, 1.0 - (position - 0.5));
+				return GetDarkerColor(color, 0.5 + position);
+			return GetLighterColor(color, 1.0 - (position - 0.5));
 		}
 
 		/// <summary>
 		/// A colour by name; an empty or unknown name gives no colour.
 		/// </summary>
-		internal Color aarw(string name)
+		internal Color GetNamedColor(string name)
 		{
 			if (name == null || name.Length == 0)
 				return Color.Empty;
@@ -848,7 +848,7 @@ namespace ChartModel2
 		/// <summary>
 		/// A lighter tone: keeps factor of the colour and mixes in white for the rest.
 		/// </summary>
-		internal Color aasa(Color color, double factor)
+		internal Color GetLighterColor(Color color, double factor)
 		{
 			return Color.FromArgb(color.A, Mix(color.R, 255, factor), Mix(color.G, 255, factor), Mix(color.B, 255, factor));
 		}
@@ -856,7 +856,7 @@ namespace ChartModel2
 		/// <summary>
 		/// A darker tone: keeps factor of the colour and mixes in black for the rest.
 		/// </summary>
-		internal Color aasb(Color color, double factor)
+		internal Color GetDarkerColor(Color color, double factor)
 		{
 			return Color.FromArgb(color.A, Mix(color.R, 0, factor), Mix(color.G, 0, factor), Mix(color.B, 0, factor));
 		}

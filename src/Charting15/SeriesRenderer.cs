@@ -299,8 +299,8 @@ namespace Charting15
     private static ArrayList GetDateCategories( ChartModel2.ChartArea area, AxisRoles.AxisGroup group )
     {
       if ( group == AxisRoles.AxisGroup.Primary )
-        return Charting6.AxisHelper.MeasureLabelWidths( area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0() );
-      return Charting6.AxisHelper.MeasureLabelWidths( area.GetSeriesCollection().GetSecondaryCategories(), area.vmethod_0() );
+        return Charting6.AxisHelper.MeasureLabelWidths( area.GetSeriesCollection().GetCategoryValues(), area.Uses1900DateSystem() );
+      return Charting6.AxisHelper.MeasureLabelWidths( area.GetSeriesCollection().GetSecondaryCategories(), area.Uses1900DateSystem() );
     }
 
     private static Int32 GetCategoryIntervals( ChartModel2.ChartArea area, Charting18.Axis categoryAxis, Int32 pointCount )
@@ -323,7 +323,7 @@ namespace Charting15
     {
       // Counts base units between the axis minimum and maximum. Between categories, one extra slot
       // is added so the last date also gets a full cell.
-      var intervals = Charting22.AxisRenderer.CountUnitsBetween( categoryAxis.BaseUnitScale, ( Int32 )categoryAxis.MaxValue, ( Int32 )categoryAxis.MinValue, area.vmethod_0() );
+      var intervals = Charting22.AxisRenderer.CountUnitsBetween( categoryAxis.BaseUnitScale, ( Int32 )categoryAxis.MaxValue, ( Int32 )categoryAxis.MinValue, area.Uses1900DateSystem() );
       if ( categoryAxis.AxisBetweenCategories || area.IsDataTableShown )
         return intervals + 1;
       return intervals == 0 ? 1 : intervals;
@@ -344,8 +344,8 @@ namespace Charting15
       // Each category entry's string form must parse as an integer unit number, or Int32.Parse
       // throws. UnitStartNumber then snaps it to the start of its base unit.
       var unit = Int32.Parse( categories[index].ToString() );
-      unit = Charting22.AxisRenderer.UnitStartNumber( categoryAxis.BaseUnitScale, unit, area.vmethod_0() );
-      var units = Charting22.AxisRenderer.CountUnitsBetween( categoryAxis.BaseUnitScale, unit, ( Int32 )categoryAxis.MinValue, area.vmethod_0() );
+      unit = Charting22.AxisRenderer.UnitStartNumber( categoryAxis.BaseUnitScale, unit, area.Uses1900DateSystem() );
+      var units = Charting22.AxisRenderer.CountUnitsBetween( categoryAxis.BaseUnitScale, unit, ( Int32 )categoryAxis.MinValue, area.Uses1900DateSystem() );
       var x = ( Single )( step * units );
       if ( categoryAxis.AxisBetweenCategories || area.IsDataTableShown )
         x += ( Single )( step / 2 );
@@ -440,8 +440,8 @@ namespace Charting15
           case ErrorKinds.ErrorBarType.Custom:
             // Custom values are per point; a point past the end of either list gets 0 on that
             // side.
-            minus = errorBar.MinusValue.Count > index ? errorBar.abgn( errorBar.MinusValue[index] ) : 0.0;
-            plus = errorBar.PlusValue.Count > index ? errorBar.abgn( errorBar.PlusValue[index] ) : 0.0;
+            minus = errorBar.MinusValue.Count > index ? errorBar.ToNumber( errorBar.MinusValue[index] ) : 0.0;
+            plus = errorBar.PlusValue.Count > index ? errorBar.ToNumber( errorBar.PlusValue[index] ) : 0.0;
             break;
           case ErrorKinds.ErrorBarType.FixedValue:
             minus = errorBar.Amount;
@@ -465,7 +465,7 @@ namespace Charting15
         plusLength = ( Single )plus / ( Single )valueRange * height;
       }
       if ( errorBar != null )
-        errorBar.abgm( point, minusLength, plusLength );
+        errorBar.AddSegment( point, minusLength, plusLength );
     }
 
     private static void DrawSeriesArea( Graphics2.RenderContext context, SeriesModel.Series2 series, IList points, ArrayList emptyIndexes, Single baseline, Boolean hasDropLines, Canvas2.LineFormat dropLineFormat, ArrayList labels, Charting18.Axis categoryAxis, Rectangle plotArea )
@@ -702,7 +702,7 @@ namespace Charting15
       var categoryAxis = area.GetCategoryAxis();
       var betweenCategories = categoryAxis.AxisBetweenCategories || area.IsDataTableShown;
       var step = area.GetAxisLayout().GetWidth() / GetDateIntervals( area, categoryAxis );
-      var categories = Charting6.AxisHelper.MeasureLabelWidths( area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0() );
+      var categories = Charting6.AxisHelper.MeasureLabelWidths( area.GetSeriesCollection().GetCategoryValues(), area.Uses1900DateSystem() );
       var centers = new Single[categories.Count];
       for ( var c = 0; c < centers.Length; c++ )
         centers[c] = GetDateCategoryCenter( area, categoryAxis, categories, c, step, betweenCategories );
@@ -724,8 +724,8 @@ namespace Charting15
     private static Single GetDateCategoryCenter( ChartModel2.ChartArea area, Charting18.Axis categoryAxis, ArrayList categories, Int32 index, Single step, Boolean betweenCategories )
     {
       var unit = Int32.Parse( categories[index].ToString() );
-      unit = Charting22.AxisRenderer.UnitStartNumber( categoryAxis.BaseUnitScale, unit, area.vmethod_0() );
-      var units = Charting22.AxisRenderer.CountUnitsBetween( categoryAxis.BaseUnitScale, unit, ( Int32 )categoryAxis.MinValue, area.vmethod_0() );
+      unit = Charting22.AxisRenderer.UnitStartNumber( categoryAxis.BaseUnitScale, unit, area.Uses1900DateSystem() );
+      var units = Charting22.AxisRenderer.CountUnitsBetween( categoryAxis.BaseUnitScale, unit, ( Int32 )categoryAxis.MinValue, area.Uses1900DateSystem() );
       var center = area.GetAxisLayout().GetLeft() + ( Single )( step * units );
       if ( betweenCategories )
         center += step / 2f;
@@ -866,7 +866,7 @@ namespace Charting15
       var categoryAxis = area.GetCategoryAxis();
       var betweenCategories = categoryAxis.AxisBetweenCategories || area.IsDataTableShown;
       var step = area.GetAxisLayout().GetWidth() / GetDateIntervals( area, categoryAxis );
-      var categories = Charting6.AxisHelper.MeasureLabelWidths( area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0() );
+      var categories = Charting6.AxisHelper.MeasureLabelWidths( area.GetSeriesCollection().GetCategoryValues(), area.Uses1900DateSystem() );
       var centers = new Single[categories.Count];
       for ( var c = 0; c < centers.Length; c++ )
         centers[c] = GetDateCategoryCenter( area, categoryAxis, categories, c, step, betweenCategories );

@@ -20,7 +20,7 @@ namespace Charting16
 		private static void LayoutBarLabel( Graphics2.RenderContext graph, DataPoints2.DataPoint value, ChartModel2.ChartArea chart, float cx, float cy, float width, float height, float depth, double minval, ref double default_per_value2 )
 		{
 			if(!Config2.FeatureFlags.atbg(10532))return;
-			SeriesModel.Series2 ser = value.method_1().method_0();
+			SeriesModel.Series2 ser = value.GetOwner().method_0();
 			double per_value1 = 1;
 			double per_value2 = 1;
 			switch( ser.BarShape )
@@ -48,7 +48,7 @@ namespace Charting16
 								offset = chart.ValueAxis.MaxValue;
 
 							double positive, negative;
-							SumPositiveAndNegative( ser.GetOwner( ), value.abav( ), out positive, out negative );
+							SumPositiveAndNegative( ser.GetOwner( ), value.GetIndex( ), out positive, out negative );
 							if( value.YValue == 0 )
 							{
 								per_value1 = default_per_value2;
@@ -79,7 +79,7 @@ namespace Charting16
 						else if( ser.IsPercentStacked( ) )
 						{
 							double positive, negative;
-							SumPositiveAndNegative( ser.GetOwner( ), value.abav( ), out positive, out negative );
+							SumPositiveAndNegative( ser.GetOwner( ), value.GetIndex( ), out positive, out negative );
 							if( value.YValue == 0 )
 							{
 								per_value1 = default_per_value2;
@@ -110,7 +110,7 @@ namespace Charting16
 							double positive, negative;
 							// Here the ratio is measured against the largest sum over all indices,
 							// not against this index's own sum.
-							GetMaxPositiveAndNegative( ser.GetOwner( ), value.abav( ), out positive, out negative );
+							GetMaxPositiveAndNegative( ser.GetOwner( ), value.GetIndex( ), out positive, out negative );
 							if( value.YValue == 0 )
 							{
 								per_value1 = default_per_value2;
@@ -130,7 +130,7 @@ namespace Charting16
 						else if( ser.IsPercentStacked( ) )
 						{
 							double positive, negative;
-							SumPositiveAndNegative( ser.GetOwner( ), value.abav( ), out positive, out negative );
+							SumPositiveAndNegative( ser.GetOwner( ), value.GetIndex( ), out positive, out negative );
 							if( value.YValue == 0 )
 							{
 								per_value1 = default_per_value2;
@@ -166,7 +166,7 @@ namespace Charting16
 						if( ser.IsStacked( ) || ser.IsPercentStacked( ) )
 						{
 							double positive, negative;
-							SumPositiveAndNegative( ser.GetOwner( ), value.abav( ), out positive, out negative );
+							SumPositiveAndNegative( ser.GetOwner( ), value.GetIndex( ), out positive, out negative );
 							if( value.YValue == 0 )
 							{
 								per_value1 = default_per_value2;
@@ -194,7 +194,7 @@ namespace Charting16
 						if( ser.IsStacked( ) )
 						{
 							double positive, negative;
-							GetMaxPositiveAndNegative( ser.GetOwner( ), value.abav( ), out positive, out negative );
+							GetMaxPositiveAndNegative( ser.GetOwner( ), value.GetIndex( ), out positive, out negative );
 							if( value.YValue == 0 )
 							{
 								per_value1 = default_per_value2;
@@ -214,7 +214,7 @@ namespace Charting16
 						else if( ser.IsPercentStacked( ) )
 						{
 							double positive, negative;
-							SumPositiveAndNegative( ser.GetOwner( ), value.abav( ), out positive, out negative );
+							SumPositiveAndNegative( ser.GetOwner( ), value.GetIndex( ), out positive, out negative );
 							if( value.YValue == 0 )
 							{
 								per_value1 = default_per_value2;
@@ -481,7 +481,7 @@ namespace Charting16
 			int noOfPoints, int noOfSeries )
 		{
 			if(Config2.FeatureFlags.atbg(10544))return;
-			SeriesModel.Series2 ser = value.method_1( ).method_0( );
+			SeriesModel.Series2 ser = value.GetOwner( ).method_0( );
 
 			switch( ser.BarShape )
 			{
@@ -1043,7 +1043,7 @@ namespace Charting16
 			double pos0 = csp.GetScaledCrossAt();
 			SeriesList.SeriesCollection clu = value.GetChartArea().GetSeriesCollection();
 			clu.GetMaxPointCount();
-			for (int i = 0; i < value.method_1().Count; i++)
+			for (int i = 0; i < value.GetOwner().Count; i++)
 			{
 				for (int j = 0; j < clu.Count; j++)
 				{

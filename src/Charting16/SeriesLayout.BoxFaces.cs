@@ -18,7 +18,7 @@ namespace Charting16
 			{
 				PointF[] corners = new PointF[8];
 				float axisCenter = area.GetAxisLayout().GetRight();
-				point.method_1().method_0();
+				point.GetOwner().method_0();
 				// The first pass fills slots 0 and 3 from the left edge. offset then drops to 1,
 				// so the second pass fills slots 1 and 2 from the right edge.
 				int offset = 3;

@@ -35,13 +35,13 @@ namespace Charting16
 			{
 				categoryAxis = area.GetCategoryAxis();
 				valueAxis = area.GetValueAxis();
-				categoryLabels = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0());
+				categoryLabels = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.Uses1900DateSystem());
 			}
 			else
 			{
 				categoryAxis = area.GetSecondaryCategoryAxis();
 				valueAxis = area.GetSecondaryValueAxis();
-				categoryLabels = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetSecondaryCategories(), area.vmethod_0());
+				categoryLabels = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetSecondaryCategories(), area.Uses1900DateSystem());
 			}
 
 			float zeroY = 0.0f; // Position of the zero Y value
@@ -77,12 +77,12 @@ namespace Charting16
 			// 100-pixel slots, or 80 with the extra slot.
 			if(!categoryAxis.AxisBetweenCategories && !area.IsDataTableShown) 
 			{
-				slotCount = Charting22.AxisRenderer.CountUnitsBetween(unitScale,maxCategory,minCategory,area.vmethod_0()) ; 
+				slotCount = Charting22.AxisRenderer.CountUnitsBetween(unitScale,maxCategory,minCategory,area.Uses1900DateSystem()) ; 
 				if(slotCount == 0) 
 					slotCount = 1; 
 			}
 			else 
-				slotCount = Charting22.AxisRenderer.CountUnitsBetween(unitScale,maxCategory,minCategory,area.vmethod_0()) + 1 ; 
+				slotCount = Charting22.AxisRenderer.CountUnitsBetween(unitScale,maxCategory,minCategory,area.Uses1900DateSystem()) + 1 ; 
 					
 			slotWidth  = (double) plotRect.Width/slotCount;
 
@@ -99,7 +99,7 @@ namespace Charting16
 				// When method_30() is true only barGroup itself is laid out. Otherwise the other
 				// series of the axis group are kept only if the group has up/down bars or
 				// vmethod_0() is true, because they serve only the high-low and up/down pass.
-				if(area.method_30() && !(series.Equals(barGroup))|| ((!barGroup.HasUpDownBars && (!barGroup.vmethod_0())) && !series.Equals(barGroup)) )
+				if(area.Is3DChart() && !(series.Equals(barGroup))|| ((!barGroup.HasUpDownBars && (!barGroup.vmethod_0())) && !series.Equals(barGroup)) )
 					continue;
 					
 				// stackIndex is used as a position in groupSeries by the stacking loops, so series
@@ -126,13 +126,13 @@ namespace Charting16
 					// otherwise.
 					int category = int.Parse(categoryLabels[pointIndex].ToString());
 					
-					category = Charting22.AxisRenderer.UnitStartNumber(unitScale,category,area.vmethod_0());
-					int unitIndex = Charting22.AxisRenderer.CountUnitsBetween(unitScale,category,minCategory,area.vmethod_0());
+					category = Charting22.AxisRenderer.UnitStartNumber(unitScale,category,area.Uses1900DateSystem());
+					int unitIndex = Charting22.AxisRenderer.CountUnitsBetween(unitScale,category,minCategory,area.Uses1900DateSystem());
 					float offset = (float)(slotWidth*unitIndex);
 					// Width covers the base units in one major unit from this category. Example: a
 					// span of 3 base units with 20-pixel slots gives 60. barWidth keeps the value
 					// of the last placed point and is reused for the up/down bars.
-					barWidth = (float)(slotWidth*Charting22.AxisRenderer.CountUnitsBetween(unitScale,Charting22.AxisRenderer.AddUnits(categoryAxis.BaseUnitScale,categoryAxis.MajorUnitScale,(int)categoryAxis.MajorUnit,category,area.vmethod_0()),category,area.vmethod_0())) ;
+					barWidth = (float)(slotWidth*Charting22.AxisRenderer.CountUnitsBetween(unitScale,Charting22.AxisRenderer.AddUnits(categoryAxis.BaseUnitScale,categoryAxis.MajorUnitScale,(int)categoryAxis.MajorUnit,category,area.Uses1900DateSystem()),category,area.Uses1900DateSystem())) ;
 
 					// The half-slot shift centres points in the extra slot counted above; both
 					// places must use matching conditions.
@@ -219,9 +219,9 @@ namespace Charting16
 							case ErrorKinds.ErrorBarType.Actual:
 								// A missing per-point entry gives 0 for that side. Types other
 								// than the three handled here leave both sides at 0.
-								minusValue =errorBar.MinusValue.Count > pointIndex?errorBar.abgn(errorBar.MinusValue[pointIndex]):0;
+								minusValue =errorBar.MinusValue.Count > pointIndex?errorBar.ToNumber(errorBar.MinusValue[pointIndex]):0;
 								if(errorBar.PlusValue.Count > pointIndex)
-									plusValue =errorBar.abgn(errorBar.PlusValue[pointIndex]);
+									plusValue =errorBar.ToNumber(errorBar.PlusValue[pointIndex]);
 								break;
 											
 							case ErrorKinds.ErrorBarType.AbsoluteValue:
@@ -258,7 +258,7 @@ namespace Charting16
 							else
 								errorPoint.Y += barHeight;
 						}
-						errorBar.abgm(errorPoint, minusHeight,plusHeight);
+						errorBar.AddSegment(errorPoint, minusHeight,plusHeight);
 					}
 					// From here barHeight holds the absolute Y of the bar end rather than a
 					// length, so the error bar above must be placed before this conversion.
@@ -306,7 +306,7 @@ namespace Charting16
 
 			
 			/*_________NOW DRAW UPDOWN BARS PART________________*/
-			if(! area.method_30() )
+			if(! area.Is3DChart() )
 			{
 				for(int categoryIndex=0;categoryIndex < categoryCount; categoryIndex++)
 				{
@@ -419,7 +419,7 @@ namespace Charting16
 			}
 			// visiblePoints holds one entry per category of barGroup, null where its point is
 			// missing.
-			if(!area.method_30()) //Calls Paint events
+			if(!area.Is3DChart()) //Calls Paint events
 				App.Charting3.SeriesPointLayout.MarkVisiblePoints(context,barGroup,visiblePoints,plotRect);
 
 			return drawnPoints;
@@ -533,7 +533,7 @@ namespace Charting16
 			int minCategory = (int)categoryAxis.MinValue; 
 			Units.DateUnit unitScale = categoryAxis.BaseUnitScale;
 			// One slot is always added to the unit count here, so each date owns a full slot.
-			int slotCount = Charting22.AxisRenderer.CountUnitsBetween(unitScale,maxCategory,minCategory,area.vmethod_0())+1 ; 		
+			int slotCount = Charting22.AxisRenderer.CountUnitsBetween(unitScale,maxCategory,minCategory,area.Uses1900DateSystem())+1 ; 		
 			
 			float slotHeight = area.GetAxisLayout().GetWidth()/slotCount; // Height of marker
 			float barWidth = area.GetAxisLayout().GetBarWidth(false, slotCount, seriesCount);//markerwidth
@@ -541,7 +541,7 @@ namespace Charting16
 
 			float clusterGap = barWidth * area.GapWidth / 100f; //clustered gap together
 
-			ArrayList categoryLabels = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(),area.vmethod_0());
+			ArrayList categoryLabels = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(),area.Uses1900DateSystem());
 			int categoryCount = categoryLabels.Count;
 			for(int slot = 0 ; slot < categoryCount; slot++)
 			{
@@ -552,8 +552,8 @@ namespace Charting16
 					category = categoryCount - 1 - slot;
 				
 				int categoryValue = int.Parse(categoryLabels[category].ToString());
-				categoryValue = Charting22.AxisRenderer.UnitStartNumber(unitScale,categoryValue,area.vmethod_0());
-				int unitIndex = Charting22.AxisRenderer.CountUnitsBetween(unitScale,categoryValue,(int)categoryAxis.MinValue,area.vmethod_0());
+				categoryValue = Charting22.AxisRenderer.UnitStartNumber(unitScale,categoryValue,area.Uses1900DateSystem());
+				int unitIndex = Charting22.AxisRenderer.CountUnitsBetween(unitScale,categoryValue,(int)categoryAxis.MinValue,area.Uses1900DateSystem());
 				float slotPosition = (float)(slotHeight*unitIndex);
 				slotPosition+=area.GetAxisLayout().GetLeft()+clusterGap/2;
 
@@ -758,7 +758,7 @@ namespace Charting16
 			int maxCategory = (int)categoryAxis.MaxValue; 
 			int minCategory = (int)categoryAxis.MinValue; 
 			Units.DateUnit unitScale = categoryAxis.BaseUnitScale;
-			int slotCount = Charting22.AxisRenderer.CountUnitsBetween(unitScale,maxCategory,minCategory,area.vmethod_0()) + 1; 
+			int slotCount = Charting22.AxisRenderer.CountUnitsBetween(unitScale,maxCategory,minCategory,area.Uses1900DateSystem()) + 1; 
 
 			float slotHeight = area.GetAxisLayout().GetWidth()/slotCount; // Height of marker
 			float barWidth = area.GetAxisLayout().GetBarWidth(false, slotCount, 1);//markerwidth
@@ -766,7 +766,7 @@ namespace Charting16
 
 			float clusterGap = barWidth * area.GapWidth / 100f; //clustered gap together
 
-			ArrayList categoryLabels = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(),area.vmethod_0());
+			ArrayList categoryLabels = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(),area.Uses1900DateSystem());
 			int categoryCount = categoryLabels.Count;
 
 			for(int slot = 0 ; slot < categoryCount; slot++)
@@ -776,8 +776,8 @@ namespace Charting16
 					category = categoryCount - 1 - slot;
 				
 				int categoryValue = int.Parse(categoryLabels[category].ToString());
-				categoryValue = Charting22.AxisRenderer.UnitStartNumber(unitScale,categoryValue,area.vmethod_0());
-				int unitIndex = Charting22.AxisRenderer.CountUnitsBetween(unitScale,categoryValue,(int)categoryAxis.MinValue,area.vmethod_0());
+				categoryValue = Charting22.AxisRenderer.UnitStartNumber(unitScale,categoryValue,area.Uses1900DateSystem());
+				int unitIndex = Charting22.AxisRenderer.CountUnitsBetween(unitScale,categoryValue,(int)categoryAxis.MinValue,area.Uses1900DateSystem());
 				float slotOffset = (float)(slotHeight*unitIndex);
 				float barPosition = area.GetAxisLayout().GetLeft() + clusterGap/2 + slotOffset;
 

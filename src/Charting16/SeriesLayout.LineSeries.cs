@@ -80,7 +80,7 @@ namespace Charting16
                 // Other line series are gathered only to compute high-low lines and up/down bars.
                 // Their points are located but get no line, drop line or label. When method_30()
                 // holds, only this series is used.
-                if ((chartArea.method_30() && !current.Equals(series)) || (!series.HasUpDownBars && !series.vmethod_0() && !current.Equals(series)))
+                if ((chartArea.Is3DChart() && !current.Equals(series)) || (!series.HasUpDownBars && !series.vmethod_0() && !current.Equals(series)))
                 {
                     continue;
                 }
@@ -136,9 +136,9 @@ namespace Charting16
                         {
                             // Custom amounts are per point. An index past the end of the
                             // MinusValue or PlusValue list counts as 0.
-                            double amount = errorBar.MinusValue.Count > j ? errorBar.abgn(errorBar.MinusValue[j]) : 0.0;
+                            double amount = errorBar.MinusValue.Count > j ? errorBar.ToNumber(errorBar.MinusValue[j]) : 0.0;
                             minusAmount = amount;
-                            amount = errorBar.PlusValue.Count > j ? errorBar.abgn(errorBar.PlusValue[j]) : 0.0;
+                            amount = errorBar.PlusValue.Count > j ? errorBar.ToNumber(errorBar.PlusValue[j]) : 0.0;
                             plusAmount = amount;
                         }
                         else if (errorBar.Type == ErrorKinds.ErrorBarType.Fixed)
@@ -165,7 +165,7 @@ namespace Charting16
                         {
                             errorOrigin.Y += (float)height;
                         }
-                        errorBar.abgm(errorOrigin, minusHeight, plusHeight);
+                        errorBar.AddSegment(errorOrigin, minusHeight, plusHeight);
                     }
                     if (!valueAxis.IsPlotOrderReversed)
                     {
@@ -205,7 +205,7 @@ namespace Charting16
                 }
                 seriesPointLists.Add(points);
             }
-            if (!chartArea.method_30())
+            if (!chartArea.Is3DChart())
             {
                 for (int i = 0; i < pointCount; i++)
                 {
@@ -319,7 +319,7 @@ namespace Charting16
                     }
                 }
             }
-            if (!chartArea.method_30())
+            if (!chartArea.Is3DChart())
             {
                 App.Charting3.SeriesPointLayout.MarkVisiblePoints(context, series, visiblePoints, plotArea);
             }
@@ -338,9 +338,9 @@ namespace Charting16
             // The label clears the point by 4 px. Series with markers add half the marker size,
             // truncated to whole pixels, and bubble series add half of aban instead.
             float offset = 4f;
-            if (labelSeries.Type != Stacking.ChartType.Bubble && labelSeries.Type != Stacking.ChartType.Bubble3D && point.method_5().MarkerStyle != nc.MarkerStyle.None)
+            if (labelSeries.Type != Stacking.ChartType.Bubble && labelSeries.Type != Stacking.ChartType.Bubble3D && point.GetMarker().MarkerStyle != nc.MarkerStyle.None)
             {
-                offset += (int)(point.method_5().MarkerSize / 2f);
+                offset += (int)(point.GetMarker().MarkerSize / 2f);
             }
             else if (labelSeries.Type == Stacking.ChartType.Bubble || labelSeries.Type == Stacking.ChartType.Bubble3D)
             {
@@ -426,13 +426,13 @@ namespace Charting16
             {
                 categoryAxis = chartArea.GetCategoryAxis();
                 valueAxis = chartArea.GetValueAxis();
-                categoryValues = Charting6.AxisHelper.MeasureLabelWidths(chartArea.GetSeriesCollection().GetCategoryValues(), chartArea.vmethod_0());
+                categoryValues = Charting6.AxisHelper.MeasureLabelWidths(chartArea.GetSeriesCollection().GetCategoryValues(), chartArea.Uses1900DateSystem());
             }
             else
             {
                 categoryAxis = chartArea.GetSecondaryCategoryAxis();
                 valueAxis = chartArea.GetSecondaryValueAxis();
-                categoryValues = Charting6.AxisHelper.MeasureLabelWidths(chartArea.GetSeriesCollection().GetSecondaryCategories(), chartArea.vmethod_0());
+                categoryValues = Charting6.AxisHelper.MeasureLabelWidths(chartArea.GetSeriesCollection().GetSecondaryCategories(), chartArea.Uses1900DateSystem());
             }
             double maxValue = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.MaxValue) : valueAxis.MaxValue;
             double minValue = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.MinValue) : valueAxis.MinValue;
@@ -453,7 +453,7 @@ namespace Charting16
                 // The unit count is used like the category count on a plain axis. For example, if
                 // CountUnitsBetween returns 10 for the axis span, on-tick placement gives 10
                 // intervals and between-category placement gives 11 slots.
-                unitCount = Charting22.AxisRenderer.CountUnitsBetween(baseUnit, maxUnit, minUnit, chartArea.vmethod_0());
+                unitCount = Charting22.AxisRenderer.CountUnitsBetween(baseUnit, maxUnit, minUnit, chartArea.Uses1900DateSystem());
                 if (unitCount == 0)
                 {
                     unitCount = 1;
@@ -461,7 +461,7 @@ namespace Charting16
             }
             else
             {
-                unitCount = Charting22.AxisRenderer.CountUnitsBetween(baseUnit, maxUnit, minUnit, chartArea.vmethod_0()) + 1;
+                unitCount = Charting22.AxisRenderer.CountUnitsBetween(baseUnit, maxUnit, minUnit, chartArea.Uses1900DateSystem()) + 1;
             }
             double unitWidth = plotArea.Width / (double)unitCount;
             float majorWidth = 0f;
@@ -471,7 +471,7 @@ namespace Charting16
             IList seriesToDraw = new ArrayList();
             // All line series are walked only when high-low lines or up/down bars need them.
             // Otherwise the list holds just this series.
-            if (!chartArea.method_30() && (series.vmethod_0() || series.HasUpDownBars))
+            if (!chartArea.Is3DChart() && (series.vmethod_0() || series.HasUpDownBars))
             {
                 seriesToDraw = seriesCollection.GetSeriesOfTypes(axisGroup, lineTypes);
             }
@@ -484,7 +484,7 @@ namespace Charting16
                 SeriesModel.Series2 current = (SeriesModel.Series2)seriesToDraw[i];
                 seriesCollection.IndexOf(current, axisGroup, lineTypes);
                 int seriesIndex = current.GetIndexInCollection();
-                if ((chartArea.method_30() && !current.Equals(series)) || (!series.HasUpDownBars && !series.vmethod_0() && !current.Equals(series)))
+                if ((chartArea.Is3DChart() && !current.Equals(series)) || (!series.HasUpDownBars && !series.vmethod_0() && !current.Equals(series)))
                 {
                     continue;
                 }
@@ -505,13 +505,13 @@ namespace Charting16
                     // anything else. The value is then snapped to the start of its base unit
                     // before the offset is counted.
                     int categoryValue = int.Parse(categoryValues[j].ToString());
-                    categoryValue = Charting22.AxisRenderer.UnitStartNumber(baseUnit, categoryValue, chartArea.vmethod_0());
-                    int unitOffset = Charting22.AxisRenderer.CountUnitsBetween(baseUnit, categoryValue, minUnit, chartArea.vmethod_0());
+                    categoryValue = Charting22.AxisRenderer.UnitStartNumber(baseUnit, categoryValue, chartArea.Uses1900DateSystem());
+                    int unitOffset = Charting22.AxisRenderer.CountUnitsBetween(baseUnit, categoryValue, minUnit, chartArea.Uses1900DateSystem());
                     float offsetX = (float)(unitWidth * unitOffset);
                     // majorWidth is the pixel width of one major unit starting at this point's
                     // category. The last non-null point processed sets it. If there is no such
                     // point it stays 0, and every up/down bar then has zero width.
-                    majorWidth = (float)(unitWidth * Charting22.AxisRenderer.CountUnitsBetween(baseUnit, Charting22.AxisRenderer.AddUnits(categoryAxis.BaseUnitScale, categoryAxis.MajorUnitScale, (int)categoryAxis.MajorUnit, categoryValue, chartArea.vmethod_0()), categoryValue, chartArea.vmethod_0()));
+                    majorWidth = (float)(unitWidth * Charting22.AxisRenderer.CountUnitsBetween(baseUnit, Charting22.AxisRenderer.AddUnits(categoryAxis.BaseUnitScale, categoryAxis.MajorUnitScale, (int)categoryAxis.MajorUnit, categoryValue, chartArea.Uses1900DateSystem()), categoryValue, chartArea.Uses1900DateSystem()));
                     if (categoryAxis.AxisBetweenCategories || chartArea.IsDataTableShown)
                     {
                         offsetX += (float)(unitWidth / 2.0);
@@ -540,11 +540,11 @@ namespace Charting16
                         {
                             double amount;
                             if (errorBar.MinusValue.Count > j)
-                                amount = errorBar.abgn(errorBar.MinusValue[j]);
+                                amount = errorBar.ToNumber(errorBar.MinusValue[j]);
                             else amount = 0;
                             minusAmount = amount;
                             if (errorBar.PlusValue.Count > j)
-                                amount = errorBar.abgn(errorBar.PlusValue[j]);
+                                amount = errorBar.ToNumber(errorBar.PlusValue[j]);
                             else amount = 0;
                             plusAmount = amount;
                         }
@@ -568,7 +568,7 @@ namespace Charting16
                         {
                             errorOrigin.Y += height;
                         }
-                        errorBar.abgm(errorOrigin, minusHeight, plusHeight);
+                        errorBar.AddSegment(errorOrigin, minusHeight, plusHeight);
                     }
                     if (!valueAxis.IsPlotOrderReversed)
                     {
@@ -611,7 +611,7 @@ namespace Charting16
                 }
                 seriesPointLists.Add(points);
             }
-            if (!chartArea.method_30())
+            if (!chartArea.Is3DChart())
             {
                 if (series.vmethod_0() || series.HasUpDownBars)
                 {
@@ -715,7 +715,7 @@ namespace Charting16
                     }
                 }
             }
-            if (!chartArea.method_30())
+            if (!chartArea.Is3DChart())
             {
                 App.Charting3.SeriesPointLayout.MarkVisiblePoints(context, series, visiblePoints, plotArea);
             }
@@ -953,9 +953,9 @@ namespace Charting16
                         {
                             if (errorBar.Type == ErrorKinds.ErrorBarType.Custom)
                             {
-                                double amount = errorBar.MinusValue.Count > pointIndex ? errorBar.abgn(errorBar.MinusValue[pointIndex]) : 0.0;
+                                double amount = errorBar.MinusValue.Count > pointIndex ? errorBar.ToNumber(errorBar.MinusValue[pointIndex]) : 0.0;
                                 minusAmount = amount;
-                                amount = errorBar.PlusValue.Count > pointIndex ? errorBar.abgn(errorBar.PlusValue[pointIndex]) : 0.0;
+                                amount = errorBar.PlusValue.Count > pointIndex ? errorBar.ToNumber(errorBar.PlusValue[pointIndex]) : 0.0;
                                 plusAmount = amount;
                             }
                             else if (errorBar.Type == ErrorKinds.ErrorBarType.Fixed)
@@ -990,7 +990,7 @@ namespace Charting16
                                 errorOrigin.Y += stackHeight;
                             }
                         }
-                        errorBar.abgm(errorOrigin, minusHeight, plusHeight);
+                        errorBar.AddSegment(errorOrigin, minusHeight, plusHeight);
                     }
                     float top;
                     if (!valueAxis.IsPlotOrderReversed)

@@ -210,9 +210,9 @@ namespace Charting16
                                 case ErrorBarType.Custom:
                                     // Custom values are per point. A list shorter than the point
                                     // index gives 0 on that side.
-                                    customValue = errorBar.MinusValue.Count > pointIndex ? errorBar.abgn(errorBar.MinusValue[pointIndex]) : 0;
+                                    customValue = errorBar.MinusValue.Count > pointIndex ? errorBar.ToNumber(errorBar.MinusValue[pointIndex]) : 0;
                                     minusAmount = customValue;
-                                    customValue = errorBar.PlusValue.Count > pointIndex ? errorBar.abgn(errorBar.PlusValue[pointIndex]) : 0;
+                                    customValue = errorBar.PlusValue.Count > pointIndex ? errorBar.ToNumber(errorBar.PlusValue[pointIndex]) : 0;
                                     plusAmount = customValue;
                                     break;
 
@@ -245,7 +245,7 @@ namespace Charting16
                             else origin.Y += columnTop;
                         }
 
-                        errorBar.abgm(origin, minusLength, plusLength);
+                        errorBar.AddSegment(origin, minusLength, plusLength);
                     }
 
                     // Turn the distance into a top y. In normal order a positive segment ends
@@ -409,14 +409,14 @@ namespace Charting16
                 categoryAxis = chartArea.GetCategoryAxis();
                 valueAxis = chartArea.GetValueAxis();
                 columnSeriesCount = seriesCollection.CountOfType(AxisGroup.Primary, chartType);
-                labels = AxisHelper.MeasureLabelWidths(chartArea.GetSeriesCollection().GetCategoryValues(), chartArea.vmethod_0());
+                labels = AxisHelper.MeasureLabelWidths(chartArea.GetSeriesCollection().GetCategoryValues(), chartArea.Uses1900DateSystem());
             }
             else
             {
                 categoryAxis = chartArea.GetSecondaryCategoryAxis();
                 valueAxis = chartArea.GetSecondaryValueAxis();
                 columnSeriesCount = seriesCollection.CountOfType(AxisGroup.Secondary, chartType);
-                labels = AxisHelper.MeasureLabelWidths(chartArea.GetSeriesCollection().GetSecondaryCategories(), chartArea.vmethod_0());
+                labels = AxisHelper.MeasureLabelWidths(chartArea.GetSeriesCollection().GetSecondaryCategories(), chartArea.Uses1900DateSystem());
             }
 
             baseline = 0;
@@ -436,10 +436,10 @@ namespace Charting16
             // edges, n units between min and max give n slots; otherwise they give n + 1.
             if (!categoryAxis.AxisBetweenCategories && !chartArea.IsDataTableShown)
             {
-                slotCount = AxisRenderer.CountUnitsBetween(baseUnit, maxValue, minValue, chartArea.vmethod_0());
+                slotCount = AxisRenderer.CountUnitsBetween(baseUnit, maxValue, minValue, chartArea.Uses1900DateSystem());
                 if (slotCount == 0) slotCount = 1;
             }
-            else slotCount = AxisRenderer.CountUnitsBetween(baseUnit, maxValue, minValue, chartArea.vmethod_0()) + 1;
+            else slotCount = AxisRenderer.CountUnitsBetween(baseUnit, maxValue, minValue, chartArea.Uses1900DateSystem()) + 1;
 
             slotWidth = (double)plotArea.Width / slotCount;
             previousLine = new ArrayList();
@@ -453,8 +453,8 @@ namespace Charting16
                 // Each label must be an integer string, or int.Parse throws. The number is snapped
                 // to the start of its unit, and its count of units from minValue picks the slot.
                 int unitNumber = int.Parse(labels[pointIndex].ToString());
-                unitNumber = AxisRenderer.UnitStartNumber(baseUnit, unitNumber, chartArea.vmethod_0());
-                int unitOffset = AxisRenderer.CountUnitsBetween(baseUnit, unitNumber, minValue, chartArea.vmethod_0());
+                unitNumber = AxisRenderer.UnitStartNumber(baseUnit, unitNumber, chartArea.Uses1900DateSystem());
+                int unitOffset = AxisRenderer.CountUnitsBetween(baseUnit, unitNumber, minValue, chartArea.Uses1900DateSystem());
 
                 float slotX = (float)(slotWidth * unitOffset);
                 if (!categoryAxis.AxisBetweenCategories && !chartArea.IsDataTableShown) slotX -= (float)(slotWidth / 2);
@@ -550,9 +550,9 @@ namespace Charting16
                             switch (errorBar.Type)
                             {
                                 case ErrorBarType.Custom:
-                                    customValue = errorBar.MinusValue.Count > pointIndex ? errorBar.abgn(errorBar.MinusValue[pointIndex]) : 0;
+                                    customValue = errorBar.MinusValue.Count > pointIndex ? errorBar.ToNumber(errorBar.MinusValue[pointIndex]) : 0;
                                     minusAmount = customValue;
-                                    customValue = errorBar.PlusValue.Count > pointIndex ? errorBar.abgn(errorBar.PlusValue[pointIndex]) : 0;
+                                    customValue = errorBar.PlusValue.Count > pointIndex ? errorBar.ToNumber(errorBar.PlusValue[pointIndex]) : 0;
                                     plusAmount = customValue;
                                     break;
 
@@ -580,7 +580,7 @@ namespace Charting16
                             else origin.Y += columnTop;
                         }
 
-                        errorBar.abgm(origin, minusLength, plusLength);
+                        errorBar.AddSegment(origin, minusLength, plusLength);
                     }
 
                     if (!valueAxis.IsPlotOrderReversed)
@@ -716,7 +716,7 @@ namespace Charting16
                 // when chartArea.method_30() is false and either the series has up/down bars or
                 // series.vmethod_0() is true. They feed the per-category scan below but draw
                 // nothing themselves.
-                if (chartArea.method_30() && !other.Equals(series) || !series.HasUpDownBars && !series.vmethod_0() && !other.Equals(series))
+                if (chartArea.Is3DChart() && !other.Equals(series) || !series.HasUpDownBars && !series.vmethod_0() && !other.Equals(series))
                 {
                     continue;
                 }
@@ -821,9 +821,9 @@ namespace Charting16
                             switch (errorBar.Type)
                             {
                                 case ErrorBarType.Custom:
-                                    customValue = errorBar.MinusValue.Count > pointIndex ? errorBar.abgn(errorBar.MinusValue[pointIndex]) : 0;
+                                    customValue = errorBar.MinusValue.Count > pointIndex ? errorBar.ToNumber(errorBar.MinusValue[pointIndex]) : 0;
                                     minusAmount = customValue;
-                                    customValue = errorBar.PlusValue.Count > pointIndex ? errorBar.abgn(errorBar.PlusValue[pointIndex]) : 0;
+                                    customValue = errorBar.PlusValue.Count > pointIndex ? errorBar.ToNumber(errorBar.PlusValue[pointIndex]) : 0;
                                     plusAmount = customValue;
                                     break;
                                 case ErrorBarType.FixedValue:
@@ -850,7 +850,7 @@ namespace Charting16
                             else origin.Y += y;
                         }
 
-                        if (other.Equals(series)) errorBar.abgm(origin, minusLength, plusLength);
+                        if (other.Equals(series)) errorBar.AddSegment(origin, minusLength, plusLength);
                     }
 
                     if (!valueAxis.IsPlotOrderReversed)
@@ -886,7 +886,7 @@ namespace Charting16
                 seriesPoints.Add(otherLine);
             }
 
-            if (!chartArea.method_30())
+            if (!chartArea.Is3DChart())
             {
                 // For each category, scan the collected lines in stack order. Pixel y grows
                 // downward, so maxY is the lowest point on screen and minY the highest.
@@ -999,7 +999,7 @@ namespace Charting16
             }
 
             // linePoints still holds null entries for missing points.
-            if (!chartArea.method_30()) SeriesPointLayout.MarkVisiblePoints(context, series, linePoints, plotArea);
+            if (!chartArea.Is3DChart()) SeriesPointLayout.MarkVisiblePoints(context, series, linePoints, plotArea);
             return result;
         }
     }

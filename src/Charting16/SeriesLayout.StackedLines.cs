@@ -31,14 +31,14 @@ namespace Charting16
                 // From here seriesCount is the number of clustered column series on this axis
                 // group, not the number of all series.
                 seriesCount = collection.CountOfType(AxisRoles.AxisGroup.Primary, objId);
-                categories = Charting6.AxisHelper.MeasureLabelWidths(chart.GetSeriesCollection().GetCategoryValues(), chart.vmethod_0());
+                categories = Charting6.AxisHelper.MeasureLabelWidths(chart.GetSeriesCollection().GetCategoryValues(), chart.Uses1900DateSystem());
             }
             else
             {
                 axis = chart.GetSecondaryCategoryAxis();
                 axis2 = chart.GetSecondaryValueAxis();
                 seriesCount = collection.CountOfType(AxisRoles.AxisGroup.Secondary, objId);
-                categories = Charting6.AxisHelper.MeasureLabelWidths(chart.GetSeriesCollection().GetSecondaryCategories(), chart.vmethod_0());
+                categories = Charting6.AxisHelper.MeasureLabelWidths(chart.GetSeriesCollection().GetSecondaryCategories(), chart.Uses1900DateSystem());
             }
             // baseline is the pixel row of value zero, found from MaxValue's share of the range,
             // counted from the top edge or, on a reversed axis, from the bottom. Example: Min -20,
@@ -63,11 +63,11 @@ namespace Charting16
             // Example: 12 units give 13 slots between ticks and 12 on ticks.
             if (axis.AxisBetweenCategories || chart.IsDataTableShown)
             {
-                axisLength = Charting22.AxisRenderer.CountUnitsBetween(baseUnitScale, maximumScale, minimumScale, chart.vmethod_0()) + 1;
+                axisLength = Charting22.AxisRenderer.CountUnitsBetween(baseUnitScale, maximumScale, minimumScale, chart.Uses1900DateSystem()) + 1;
             }
             else
             {
-                axisLength = Charting22.AxisRenderer.CountUnitsBetween(baseUnitScale, maximumScale, minimumScale, chart.vmethod_0());
+                axisLength = Charting22.AxisRenderer.CountUnitsBetween(baseUnitScale, maximumScale, minimumScale, chart.Uses1900DateSystem());
                 if (axisLength == 0)
                 {
                     axisLength = 1;
@@ -90,8 +90,8 @@ namespace Charting16
                 // any non-integer text. The number is moved to the start of its base unit before
                 // its distance from the axis minimum is counted.
                 int category = int.Parse(categories[index].ToString());
-                category = Charting22.AxisRenderer.UnitStartNumber(baseUnitScale, category, chart.vmethod_0());
-                int unitOffset = Charting22.AxisRenderer.CountUnitsBetween(baseUnitScale, category, minimumScale, chart.vmethod_0());
+                category = Charting22.AxisRenderer.UnitStartNumber(baseUnitScale, category, chart.Uses1900DateSystem());
+                int unitOffset = Charting22.AxisRenderer.CountUnitsBetween(baseUnitScale, category, minimumScale, chart.Uses1900DateSystem());
                 float position = (float) (unitWidth * unitOffset);
                 if (!axis.AxisBetweenCategories && !chart.IsDataTableShown)
                 {
@@ -190,8 +190,8 @@ namespace Charting16
                             case ErrorKinds.ErrorBarType.Custom:
                                 // Custom amounts are read per category, and a category with no
                                 // entry gets zero on that side.
-                                minusAmount = (trendLevel.MinusValue.Count > index) ? trendLevel.abgn(trendLevel.MinusValue[index]) : 0.0;
-                                plusAmount = (trendLevel.PlusValue.Count > index) ? trendLevel.abgn(trendLevel.PlusValue[index]) : 0.0;
+                                minusAmount = (trendLevel.MinusValue.Count > index) ? trendLevel.ToNumber(trendLevel.MinusValue[index]) : 0.0;
+                                plusAmount = (trendLevel.PlusValue.Count > index) ? trendLevel.ToNumber(trendLevel.PlusValue[index]) : 0.0;
                                 break;
 
                             case ErrorKinds.ErrorBarType.Fixed:
@@ -227,7 +227,7 @@ namespace Charting16
                         {
                             origin.Y += top;
                         }
-                        trendLevel.abgm(origin, minusLength, plusLength);
+                        trendLevel.AddSegment(origin, minusLength, plusLength);
                     }
                     if (!axis2.IsPlotOrderReversed)
                     {
@@ -416,7 +416,7 @@ namespace Charting16
                 // Other line series are laid out only when up/down bars or vmethod_0() need them
                 // and chart.method_30() is false. Their points go only to allPoints, never to the
                 // result or the drawn line.
-                if ((chart.method_30() && !current.Equals(series)) || ((!series.HasUpDownBars && !series.vmethod_0()) && !current.Equals(series)))
+                if ((chart.Is3DChart() && !current.Equals(series)) || ((!series.HasUpDownBars && !series.vmethod_0()) && !current.Equals(series)))
                 {
                     continue;
                 }
@@ -497,9 +497,9 @@ namespace Charting16
                         switch (errorBar.Type)
                         {
                             case ErrorKinds.ErrorBarType.Custom:
-                                amount = (errorBar.MinusValue.Count > index) ? errorBar.abgn(errorBar.MinusValue[index]) : 0.0;
+                                amount = (errorBar.MinusValue.Count > index) ? errorBar.ToNumber(errorBar.MinusValue[index]) : 0.0;
                                 minusAmount = amount;
-                                amount = (errorBar.PlusValue.Count > index) ? errorBar.abgn(errorBar.PlusValue[index]) : 0.0;
+                                amount = (errorBar.PlusValue.Count > index) ? errorBar.ToNumber(errorBar.PlusValue[index]) : 0.0;
                                 plusAmount = amount;
                                 break;
 
@@ -534,7 +534,7 @@ namespace Charting16
                         {
                             origin.Y += y;
                         }
-                        errorBar.abgm(origin, minusLength, plusLength);
+                        errorBar.AddSegment(origin, minusLength, plusLength);
                     }
                     if (!yAxis.IsPlotOrderReversed)
                     {
@@ -579,7 +579,7 @@ namespace Charting16
             // For each category, high and low are the largest and smallest pixel y among series
             // with a point there, so high is the lowest on screen. A high-low line needs at least
             // two such points.
-            if (!chart.method_30())
+            if (!chart.Is3DChart())
             {
                 for (int k = 0; k < seriesPointCount; k++)
                 {
@@ -683,7 +683,7 @@ namespace Charting16
                     ApplyPlotBounds(ctx, upBars, empty);
                 }
             }
-            if (!chart.method_30())
+            if (!chart.Is3DChart())
             {
                 // ownPoints keeps nulls in category order.
                 App.Charting3.SeriesPointLayout.MarkVisiblePoints(ctx, series, ownPoints, rect);
@@ -709,13 +709,13 @@ namespace Charting16
             {
                 xAxis = chart.GetCategoryAxis();
                 yAxis = chart.GetValueAxis();
-                categories = Charting6.AxisHelper.MeasureLabelWidths(chart.GetSeriesCollection().GetCategoryValues(), chart.vmethod_0());
+                categories = Charting6.AxisHelper.MeasureLabelWidths(chart.GetSeriesCollection().GetCategoryValues(), chart.Uses1900DateSystem());
             }
             else
             {
                 xAxis = chart.GetSecondaryCategoryAxis();
                 yAxis = chart.GetSecondaryValueAxis();
-                categories = Charting6.AxisHelper.MeasureLabelWidths(chart.GetSeriesCollection().GetSecondaryCategories(), chart.vmethod_0());
+                categories = Charting6.AxisHelper.MeasureLabelWidths(chart.GetSeriesCollection().GetSecondaryCategories(), chart.Uses1900DateSystem());
             }
             float baseline = 0f;
             if (yAxis.IsPlotOrderReversed)
@@ -740,7 +740,7 @@ namespace Charting16
             // ticks.
             if (!xAxis.AxisBetweenCategories && !chart.IsDataTableShown)
             {
-                axisLength = Charting22.AxisRenderer.CountUnitsBetween(baseUnitScale, maximumScale, minimumScale, chart.vmethod_0());
+                axisLength = Charting22.AxisRenderer.CountUnitsBetween(baseUnitScale, maximumScale, minimumScale, chart.Uses1900DateSystem());
                 if (axisLength == 0)
                 {
                     axisLength = 1;
@@ -748,7 +748,7 @@ namespace Charting16
             }
             else
             {
-                axisLength = Charting22.AxisRenderer.CountUnitsBetween(baseUnitScale, maximumScale, minimumScale, chart.vmethod_0()) + 1;
+                axisLength = Charting22.AxisRenderer.CountUnitsBetween(baseUnitScale, maximumScale, minimumScale, chart.Uses1900DateSystem()) + 1;
             }
             double unitWidth = ((double) rect.Width) / ((double) axisLength);
             float majorUnitWidth = 0f;
@@ -759,7 +759,7 @@ namespace Charting16
             for (int i = 0; i < seriesOfType.Count; i++)
             {
                 SeriesModel.Series2 current = (SeriesModel.Series2) seriesOfType[i];
-                if ((chart.method_30() && !current.Equals(series)) || ((!series.HasUpDownBars && !series.vmethod_0()) && !current.Equals(series)))
+                if ((chart.Is3DChart() && !current.Equals(series)) || ((!series.HasUpDownBars && !series.vmethod_0()) && !current.Equals(series)))
                 {
                     continue;
                 }
@@ -779,13 +779,13 @@ namespace Charting16
                         continue;
                     }
                     int category = int.Parse(categories[index].ToString());
-                    category = Charting22.AxisRenderer.UnitStartNumber(baseUnitScale, category, chart.vmethod_0());
-                    int unitOffset = Charting22.AxisRenderer.CountUnitsBetween(baseUnitScale, category, minimumScale, chart.vmethod_0());
+                    category = Charting22.AxisRenderer.UnitStartNumber(baseUnitScale, category, chart.Uses1900DateSystem());
+                    int unitOffset = Charting22.AxisRenderer.CountUnitsBetween(baseUnitScale, category, minimumScale, chart.Uses1900DateSystem());
                     float position = (float) (unitWidth * unitOffset);
                     // Pixels covered by one major unit starting at this category. The value left
                     // by the last point placed in any kept series is the one that sizes the
                     // up/down bars.
-                    majorUnitWidth = (float) (unitWidth * Charting22.AxisRenderer.CountUnitsBetween(baseUnitScale, Charting22.AxisRenderer.AddUnits(xAxis.BaseUnitScale, xAxis.MajorUnitScale, (int) xAxis.MajorUnit, category, chart.vmethod_0()), category, chart.vmethod_0()));
+                    majorUnitWidth = (float) (unitWidth * Charting22.AxisRenderer.CountUnitsBetween(baseUnitScale, Charting22.AxisRenderer.AddUnits(xAxis.BaseUnitScale, xAxis.MajorUnitScale, (int) xAxis.MajorUnit, category, chart.Uses1900DateSystem()), category, chart.Uses1900DateSystem()));
                     if (xAxis.AxisBetweenCategories || chart.IsDataTableShown)
                     {
                         // Between ticks the point moves to the middle of its unit.
@@ -845,9 +845,9 @@ namespace Charting16
                         switch (errorBar.Type)
                         {
                             case ErrorKinds.ErrorBarType.Custom:
-                                amount = (errorBar.MinusValue.Count > index) ? errorBar.abgn(errorBar.MinusValue[index]) : 0.0;
+                                amount = (errorBar.MinusValue.Count > index) ? errorBar.ToNumber(errorBar.MinusValue[index]) : 0.0;
                                 minusAmount = amount;
-                                amount = (errorBar.PlusValue.Count > index) ? errorBar.abgn(errorBar.PlusValue[index]) : 0.0;
+                                amount = (errorBar.PlusValue.Count > index) ? errorBar.ToNumber(errorBar.PlusValue[index]) : 0.0;
                                 plusAmount = amount;
                                 break;
 
@@ -882,7 +882,7 @@ namespace Charting16
                         {
                             origin.Y += y;
                         }
-                        errorBar.abgm(origin, minusLength, plusLength);
+                        errorBar.AddSegment(origin, minusLength, plusLength);
                     }
                     if (!yAxis.IsPlotOrderReversed)
                     {
@@ -931,7 +931,7 @@ namespace Charting16
                 }
                 allPoints.Add(points);
             }
-            if (!chart.method_30())
+            if (!chart.Is3DChart())
             {
                 for (int k = 0; k < pointCount; k++)
                 {
@@ -1030,7 +1030,7 @@ namespace Charting16
                     ApplyPlotBounds(ctx, upBars, empty);
                 }
             }
-            if (!chart.method_30())
+            if (!chart.Is3DChart())
             {
                 App.Charting3.SeriesPointLayout.MarkVisiblePoints(ctx, series, ownPoints, rect);
             }

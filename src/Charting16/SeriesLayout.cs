@@ -135,8 +135,8 @@ namespace Charting16
                         case ErrorBarType.Custom:
                             // Custom lists shorter than the point list give zero amounts for the
                             // points beyond their end.
-                            minusAmount = errorBar.MinusValue.Count > p ? errorBar.abgn(errorBar.MinusValue[p]) : 0d;
-                            plusAmount = errorBar.PlusValue.Count > p ? errorBar.abgn(errorBar.PlusValue[p]) : 0d;
+                            minusAmount = errorBar.MinusValue.Count > p ? errorBar.ToNumber(errorBar.MinusValue[p]) : 0d;
+                            plusAmount = errorBar.PlusValue.Count > p ? errorBar.ToNumber(errorBar.PlusValue[p]) : 0d;
                             break;
                         case ErrorBarType.FixedValue:
                             minusAmount = errorBar.Amount;
@@ -154,7 +154,7 @@ namespace Charting16
                     float plusHeight = (float)plusAmount / (float)(maxValue - minValue) * bounds.Height;
                     if (!yAxis.IsPlotOrderReversed) labelPoint.Y += yTempValue;
                     else labelPoint.Y -= yTempValue;
-                    errorBar.abgm(labelPoint, minusHeight, plusHeight);
+                    errorBar.AddSegment(labelPoint, minusHeight, plusHeight);
                 }
                 float bottomValue = lowPlotValue;
                 if (!yAxis.IsPlotOrderReversed)
@@ -227,7 +227,7 @@ namespace Charting16
             {
                 // The border inset is skipped for a bar too narrow to absorb it, and the border
                 // height never goes below one pixel.
-                if (rect.Width > style.GetBorder().aasq() / 2f) rect.Width -= style.GetBorder().aasq() / 2f;
+                if (rect.Width > style.GetBorder().GetWidthF() / 2f) rect.Width -= style.GetBorder().GetWidthF() / 2f;
                 if (rect.Height < 1f) rect.Height = 1f;
                 style.GetBorder().DrawRectangle(rect);
             }
@@ -255,14 +255,14 @@ namespace Charting16
                 axis = area.GetCategoryAxis();
                 yAxis = area.GetValueAxis();
                 barSeriesCount = seriesCollection.CountStacked(AxisGroup.Primary);
-                categories = AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0());
+                categories = AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.Uses1900DateSystem());
             }
             else
             {
                 axis = area.GetSecondaryCategoryAxis();
                 yAxis = area.GetSecondaryValueAxis();
                 barSeriesCount = seriesCollection.CountStacked(AxisGroup.Secondary);
-                categories = AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetSecondaryCategories(), area.vmethod_0());
+                categories = AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetSecondaryCategories(), area.Uses1900DateSystem());
             }
             double maxValue = yAxis.IsLogarithmic ? yAxis.ToLogScale(yAxis.MaxValue) : yAxis.MaxValue;
             double minValue = yAxis.IsLogarithmic ? yAxis.ToLogScale(yAxis.MinValue) : yAxis.MinValue;
@@ -280,10 +280,10 @@ namespace Charting16
             {
                 // Steps are counted in base date units between the axis limits, with one more when
                 // categories sit between ticks.
-                steps = AxisRenderer.CountUnitsBetween(baseUnitScale, maxUnit, minUnit, area.vmethod_0());
+                steps = AxisRenderer.CountUnitsBetween(baseUnitScale, maxUnit, minUnit, area.Uses1900DateSystem());
                 if (steps == 0) steps = 1;
             }
-            else steps = AxisRenderer.CountUnitsBetween(baseUnitScale, maxUnit, minUnit, area.vmethod_0()) + 1;
+            else steps = AxisRenderer.CountUnitsBetween(baseUnitScale, maxUnit, minUnit, area.Uses1900DateSystem()) + 1;
             double categoryWidth = (double)bounds.Width / (double)steps;
             for (int p = 0; p < pointCount; p++)
             {
@@ -294,8 +294,8 @@ namespace Charting16
                 int unitNumber = int.Parse(categories[p].ToString());
                 // The category is snapped to the start of its base unit before its offset from the
                 // axis minimum is counted.
-                unitNumber = AxisRenderer.UnitStartNumber(baseUnitScale, unitNumber, area.vmethod_0());
-                int ticks = AxisRenderer.CountUnitsBetween(baseUnitScale, unitNumber, minUnit, area.vmethod_0());
+                unitNumber = AxisRenderer.UnitStartNumber(baseUnitScale, unitNumber, area.Uses1900DateSystem());
+                int ticks = AxisRenderer.CountUnitsBetween(baseUnitScale, unitNumber, minUnit, area.Uses1900DateSystem());
                 float offset = (float)(categoryWidth * ticks);
                 if (!axis.AxisBetweenCategories && !area.IsDataTableShown) offset -= (float)(categoryWidth / 2d);
                 float xValue = 0f;
@@ -323,8 +323,8 @@ namespace Charting16
                     switch (errorBar.Type)
                     {
                         case ErrorBarType.Custom:
-                            minusAmount = errorBar.MinusValue.Count > p ? errorBar.abgn(errorBar.MinusValue[p]) : 0d;
-                            plusAmount = errorBar.PlusValue.Count > p ? errorBar.abgn(errorBar.PlusValue[p]) : 0d;
+                            minusAmount = errorBar.MinusValue.Count > p ? errorBar.ToNumber(errorBar.MinusValue[p]) : 0d;
+                            plusAmount = errorBar.PlusValue.Count > p ? errorBar.ToNumber(errorBar.PlusValue[p]) : 0d;
                             break;
                         case ErrorBarType.FixedValue:
                             minusAmount = errorBar.Amount;
@@ -339,7 +339,7 @@ namespace Charting16
                     float plusHeight = (float)plusAmount / (float)(maxValue - minValue) * bounds.Height;
                     if (!yAxis.IsPlotOrderReversed) labelPoint.Y += yTempValue;
                     else labelPoint.Y -= yTempValue;
-                    errorBar.abgm(labelPoint, minusHeight, plusHeight);
+                    errorBar.AddSegment(labelPoint, minusHeight, plusHeight);
                 }
                 float bottomValue = lowPlotValue;
                 if (!yAxis.IsPlotOrderReversed)
@@ -391,19 +391,19 @@ namespace Charting16
         private static void ApplyLabelBounds(RenderContext context, DataPoint point, RectangleF rect, float lowPlotValue, Axis yAxis, Rectangle bounds)
         {
             if (point.GetFill().Formatting != 0 || point.GetBorder().IsVisible())
-                point.method_9(new RectangleF(rect.X, rect.Y, rect.Width, rect.Height));
+                point.SetBounds(new RectangleF(rect.X, rect.Y, rect.Width, rect.Height));
             ApplyBackgroundDefaults(point);
             if (point.GetFill().Formatting != 0)
             {
                 // rect is a copy, so this trim only affects the fill and border bounds. The
                 // caller's rectangle is unchanged.
-                if (rect.Bottom > bounds.Bottom && !point.GetBorder().aate())
+                if (rect.Bottom > bounds.Bottom && !point.GetBorder().IsAutomatic())
                     rect.Height -= rect.Bottom - bounds.Bottom;
                 point.GetFill().FillRectangle(rect);
             }
             // The border rectangle is inset by half of aasq() on width and height.
-            rect.Width -= point.GetBorder().aasq() / 2f;
-            rect.Height -= point.GetBorder().aasq() / 2f;
+            rect.Width -= point.GetBorder().GetWidthF() / 2f;
+            rect.Height -= point.GetBorder().GetWidthF() / 2f;
             point.GetBorder().DrawRectangle(rect);
         }
 
@@ -551,7 +551,7 @@ namespace Charting16
                             if (pointsClone.Count > 1) DrawSmoothCurve(context, series, pointsClone, chartRect);
                             pointsClone.Clear();
                         }
-                        else if (!currentPoint.vmethod_1() && !currentPoint.imethod_6() && !currentPoint.vmethod_0())
+                        else if (!currentPoint.IsXBlank() && !currentPoint.imethod_6() && !currentPoint.IsXError())
                         {
                             if (areaPoints[pointCount] != null)
                             {
@@ -577,7 +577,7 @@ namespace Charting16
                     DataPoint candidate = series.GetPoints().GetAt(first);
                     // This finds the first usable point to seed the segment's format owner. A
                     // clipped first entry seeds the format but adds no point.
-                    if (candidate == null || !candidate.vmethod_1() && !candidate.imethod_6() && !candidate.vmethod_0())
+                    if (candidate == null || !candidate.IsXBlank() && !candidate.imethod_6() && !candidate.IsXError())
                     {
                         object firstEntry = areaPoints[first];
                         segmentPoint = candidate;
@@ -591,14 +591,14 @@ namespace Charting16
                     DataPoint currentPoint = series.GetPoints().GetAt(index);
                     if (index == areaPoints.Count - 1)
                         if (series.Type == ChartType.Radar || series.Type == ChartType.RadarMarkers) currentPoint = series.GetPoints().GetAt(0);
-                    if (currentPoint == null || !currentPoint.vmethod_1() && !currentPoint.imethod_6() && !currentPoint.vmethod_0())
+                    if (currentPoint == null || !currentPoint.IsXBlank() && !currentPoint.imethod_6() && !currentPoint.IsXError())
                     {
                         if (currentPoint != null && entry != null)
                         {
                             // When the line format changes, the run so far is drawn in the old
                             // format. The new segment starts from the run's last point, so the
                             // line stays joined.
-                            if (segmentPoint != null && !segmentPoint.GetBorder().aasr(currentPoint.GetBorder()) && segment.Count > 1)
+                            if (segmentPoint != null && !segmentPoint.GetBorder().IsEquivalentTo(currentPoint.GetBorder()) && segment.Count > 1)
                             {
                                 DrawPolyline(context, ToPointArray(segment), segmentPoint);
                                 segmentPoint = currentPoint;

@@ -145,8 +145,8 @@ namespace Charting17
                             // Custom amounts are per point. A point beyond the supplied lists gets
                             // 0 on that side.
                             case ErrorKinds.ErrorBarType.Custom:
-                                minus = errorBar.MinusValue.Count > i ? errorBar.abgn(errorBar.MinusValue[i]) : 0;
-                                plus = errorBar.PlusValue.Count > i ? errorBar.abgn(errorBar.PlusValue[i]) : 0;
+                                minus = errorBar.MinusValue.Count > i ? errorBar.ToNumber(errorBar.MinusValue[i]) : 0;
+                                plus = errorBar.PlusValue.Count > i ? errorBar.ToNumber(errorBar.PlusValue[i]) : 0;
                                 break;
                             case ErrorKinds.ErrorBarType.FixedValue:
                                 minus = plus = errorBar.Amount;
@@ -171,7 +171,7 @@ namespace Charting17
                             anchor.X += length;
                     }
 
-                    if (errorBar != null) errorBar.abgm(anchor, minusLength, plusLength);
+                    if (errorBar != null) errorBar.AddSegment(anchor, minusLength, plusLength);
 
                     // Normalises to a positive length and a left edge. On an unreversed axis,
                     // values above origin grow right from baseline and values below grow left. A
@@ -251,7 +251,7 @@ namespace Charting17
             // The point records its bounds only when it has non-default fill formatting or aasp
             // returns true.
             if (point.GetFill().Formatting != 0 || point.GetBorder().IsVisible())
-                point.method_9(new RectangleF(rect.X, rect.Y, rect.Width, rect.Height));
+                point.SetBounds(new RectangleF(rect.X, rect.Y, rect.Width, rect.Height));
 
             // Background defaults are applied before the formatting is read, so the Formatting
             // check below sees the defaulted values.
@@ -261,8 +261,8 @@ namespace Charting17
 
             // Only the outline rectangle is narrowed by half of aasq. The fill above used the
             // unreduced rectangle.
-            rect.Width -= point.GetBorder().aasq() / 2f;
-            rect.Height -= point.GetBorder().aasq() / 2f;
+            rect.Width -= point.GetBorder().GetWidthF() / 2f;
+            rect.Height -= point.GetBorder().GetWidthF() / 2f;
 
             point.GetBorder().DrawRectangle(rect);
         }
@@ -425,14 +425,14 @@ namespace Charting17
                 clusterCount = allSeries.CountOfType(AxisRoles.AxisGroup.Primary, Stacking.ChartType.Bar);
                 // Category entries are parsed with int.Parse below, so each entry must be integer
                 // text; anything else throws FormatException.
-                categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0());
+                categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.Uses1900DateSystem());
             }
             else
             {
                 categoryAxis = area.GetSecondaryCategoryAxis();
                 valueAxis = area.GetSecondaryValueAxis();
                 clusterCount = allSeries.CountOfType(AxisRoles.AxisGroup.Secondary, Stacking.ChartType.Bar);
-                categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetSecondaryCategories(), area.vmethod_0());
+                categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetSecondaryCategories(), area.Uses1900DateSystem());
             }
 
             double scaledMax = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.MaxValue) : valueAxis.MaxValue,
@@ -455,11 +455,11 @@ namespace Charting17
             {
                 // Between-category placement adds one slot so the last date has a slot of its own.
                 // On-tick placement falls back to one slot when min and max share a unit.
-                slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.vmethod_0());
+                slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.Uses1900DateSystem());
                 if (slotCount == 0) slotCount = 1;
             }
             else
-                slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.vmethod_0()) + 1;
+                slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.Uses1900DateSystem()) + 1;
 
             double slotHeight = bounds.Height / (double) slotCount;
 
@@ -476,8 +476,8 @@ namespace Charting17
 
                 // Snapping to the unit start makes dates within the same unit share a slot.
                 int date = int.Parse(categories[i].ToString());
-                date = Charting22.AxisRenderer.UnitStartNumber(unit, date, area.vmethod_0());
-                int slot = Charting22.AxisRenderer.CountUnitsBetween(unit, date, min, area.vmethod_0());
+                date = Charting22.AxisRenderer.UnitStartNumber(unit, date, area.Uses1900DateSystem());
+                int slot = Charting22.AxisRenderer.CountUnitsBetween(unit, date, min, area.Uses1900DateSystem());
 
                 float slotStart = (float) (slotHeight * slot);
 
@@ -531,8 +531,8 @@ namespace Charting17
                         switch (errorBar.Type)
                         {
                             case ErrorKinds.ErrorBarType.Custom:
-                                minus = errorBar.MinusValue.Count > i ? errorBar.abgn(errorBar.MinusValue[i]) : 0;
-                                plus = errorBar.PlusValue.Count > i ? errorBar.abgn(errorBar.PlusValue[i]) : 0;
+                                minus = errorBar.MinusValue.Count > i ? errorBar.ToNumber(errorBar.MinusValue[i]) : 0;
+                                plus = errorBar.PlusValue.Count > i ? errorBar.ToNumber(errorBar.PlusValue[i]) : 0;
                                 break;
                             case ErrorKinds.ErrorBarType.FixedValue:
                                 minus = plus = errorBar.Amount;
@@ -551,7 +551,7 @@ namespace Charting17
                             anchor.X += length;
                     }
 
-                    if (errorBar != null) errorBar.abgm(anchor, minusLength, plusLength);
+                    if (errorBar != null) errorBar.AddSegment(anchor, minusLength, plusLength);
 
                     // The same direction rules as the category-axis form apply; the result is a
                     // positive length and a left edge.
@@ -759,8 +759,8 @@ namespace Charting17
                         switch (errorBar.Type)
                         {
                             case ErrorKinds.ErrorBarType.Custom:
-                                minus = errorBar.MinusValue.Count > i ? errorBar.abgn(errorBar.MinusValue[i]) : 0;
-                                plus = errorBar.PlusValue.Count > i ? errorBar.abgn(errorBar.PlusValue[i]) : 0;
+                                minus = errorBar.MinusValue.Count > i ? errorBar.ToNumber(errorBar.MinusValue[i]) : 0;
+                                plus = errorBar.PlusValue.Count > i ? errorBar.ToNumber(errorBar.PlusValue[i]) : 0;
                                 break;
                             case ErrorKinds.ErrorBarType.FixedValue:
                                 minus = plus = errorBar.Amount;
@@ -788,7 +788,7 @@ namespace Charting17
                             anchor.X -= extent;
                     }
 
-                    if (errorBar != null) errorBar.abgm(anchor, minusLength, plusLength);
+                    if (errorBar != null) errorBar.AddSegment(anchor, minusLength, plusLength);
 
                     // extent becomes the segment's left x. Continuing the example with baseline
                     // 100: 100 + 100 - 40 = 160, so the segment spans 160 to 200.
@@ -929,14 +929,14 @@ namespace Charting17
                 categoryAxis = area.GetCategoryAxis();
                 valueAxis = area.GetValueAxis();
                 clusterCount = allSeries.CountOfType(AxisRoles.AxisGroup.Primary, chartType);
-                categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0());
+                categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.Uses1900DateSystem());
             }
             else
             {
                 categoryAxis = area.GetSecondaryCategoryAxis();
                 valueAxis = area.GetSecondaryValueAxis();
                 clusterCount = allSeries.CountOfType(AxisRoles.AxisGroup.Secondary, chartType);
-                categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetSecondaryCategories(), area.vmethod_0());
+                categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetSecondaryCategories(), area.Uses1900DateSystem());
             }
 
             float overlap = series.Overlap / 100f, gapWidth = series.GapWidth / 100f;
@@ -952,11 +952,11 @@ namespace Charting17
             int slotCount = 0;
             if (!categoryAxis.AxisBetweenCategories && !area.IsDataTableShown)
             {
-                slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.vmethod_0());
+                slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.Uses1900DateSystem());
                 if (slotCount == 0) slotCount = 1;
             }
             else
-                slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.vmethod_0()) + 1;
+                slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.Uses1900DateSystem()) + 1;
 
             double slotHeight = bounds.Height / (double) slotCount;
 
@@ -971,8 +971,8 @@ namespace Charting17
 
                 // Category entries must be integer text for int.Parse.
                 int date = int.Parse(categories[i].ToString());
-                date = Charting22.AxisRenderer.UnitStartNumber(unit, date, area.vmethod_0());
-                int slot = Charting22.AxisRenderer.CountUnitsBetween(unit, date, min, area.vmethod_0());
+                date = Charting22.AxisRenderer.UnitStartNumber(unit, date, area.Uses1900DateSystem());
+                int slot = Charting22.AxisRenderer.CountUnitsBetween(unit, date, min, area.Uses1900DateSystem());
 
                 float slotStart = (float) (slotHeight * slot);
 
@@ -1053,8 +1053,8 @@ namespace Charting17
                         switch (errorBar.Type)
                         {
                             case ErrorKinds.ErrorBarType.Custom:
-                                minus = errorBar.MinusValue.Count > i ? errorBar.abgn(errorBar.MinusValue[i]) : 0;
-                                plus = errorBar.PlusValue.Count > i ? errorBar.abgn(errorBar.PlusValue[i]) : 0;
+                                minus = errorBar.MinusValue.Count > i ? errorBar.ToNumber(errorBar.MinusValue[i]) : 0;
+                                plus = errorBar.PlusValue.Count > i ? errorBar.ToNumber(errorBar.PlusValue[i]) : 0;
                                 break;
                             case ErrorKinds.ErrorBarType.FixedValue:
                                 minus = plus = errorBar.Amount;
@@ -1080,7 +1080,7 @@ namespace Charting17
                             anchor.X -= extent;
                     }
 
-                    if (errorBar != null) errorBar.abgm(anchor, minusLength, plusLength);
+                    if (errorBar != null) errorBar.AddSegment(anchor, minusLength, plusLength);
 
                     if (!valueAxis.IsPlotOrderReversed)
                     {
@@ -1295,8 +1295,8 @@ namespace Charting17
                         switch (errorBar.Type)
                         {
                             case ErrorKinds.ErrorBarType.Custom:
-                                minus = errorBar.MinusValue.Count > i ? errorBar.abgn(errorBar.MinusValue[i]) : 0;
-                                plus = errorBar.PlusValue.Count > i ? errorBar.abgn(errorBar.PlusValue[i]) : 0;
+                                minus = errorBar.MinusValue.Count > i ? errorBar.ToNumber(errorBar.MinusValue[i]) : 0;
+                                plus = errorBar.PlusValue.Count > i ? errorBar.ToNumber(errorBar.PlusValue[i]) : 0;
                                 break;
                             case ErrorKinds.ErrorBarType.FixedValue:
                                 minus = plus = errorBar.Amount;
@@ -1327,7 +1327,7 @@ namespace Charting17
                             anchor.X -= extent;
                     }
 
-                    if (errorBar != null) errorBar.abgm(anchor, minusLength, plusLength);
+                    if (errorBar != null) errorBar.AddSegment(anchor, minusLength, plusLength);
 
                     if (!valueAxis.IsPlotOrderReversed)
                     {
@@ -1407,14 +1407,14 @@ namespace Charting17
                 categoryAxis = area.GetCategoryAxis();
                 valueAxis = area.GetValueAxis();
                 clusterCount = allSeries.CountOfType(AxisRoles.AxisGroup.Primary, chartType);
-                categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0());
+                categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.Uses1900DateSystem());
             }
             else
             {
                 categoryAxis = area.GetSecondaryCategoryAxis();
                 valueAxis = area.GetSecondaryValueAxis();
                 clusterCount = allSeries.CountOfType(AxisRoles.AxisGroup.Secondary, chartType);
-                categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetSecondaryCategories(), area.vmethod_0());
+                categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetSecondaryCategories(), area.Uses1900DateSystem());
             }
 
             float overlap = series.Overlap / 100f, gapWidth = series.GapWidth / 100f;
@@ -1430,11 +1430,11 @@ namespace Charting17
             int slotCount = 0;
             if (!categoryAxis.AxisBetweenCategories && !area.IsDataTableShown)
             {
-                slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.vmethod_0());
+                slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.Uses1900DateSystem());
                 if (slotCount == 0) slotCount = 1;
             }
             else
-                slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.vmethod_0()) + 1;
+                slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.Uses1900DateSystem()) + 1;
 
             double slotHeight = bounds.Height / (double) slotCount;
 
@@ -1449,8 +1449,8 @@ namespace Charting17
                     gapHeight = barHeight * gapWidth;
 
                 int date = int.Parse(categories[i].ToString());
-                date = Charting22.AxisRenderer.UnitStartNumber(unit, date, area.vmethod_0());
-                int slot = Charting22.AxisRenderer.CountUnitsBetween(unit, date, min, area.vmethod_0());
+                date = Charting22.AxisRenderer.UnitStartNumber(unit, date, area.Uses1900DateSystem());
+                int slot = Charting22.AxisRenderer.CountUnitsBetween(unit, date, min, area.Uses1900DateSystem());
 
                 float slotStart = (float) (slotHeight * slot);
 
@@ -1542,8 +1542,8 @@ namespace Charting17
                         switch (errorBar.Type)
                         {
                             case ErrorKinds.ErrorBarType.Custom:
-                                minus = errorBar.MinusValue.Count > i ? errorBar.abgn(errorBar.MinusValue[i]) : 0;
-                                plus = errorBar.PlusValue.Count > i ? errorBar.abgn(errorBar.PlusValue[i]) : 0;
+                                minus = errorBar.MinusValue.Count > i ? errorBar.ToNumber(errorBar.MinusValue[i]) : 0;
+                                plus = errorBar.PlusValue.Count > i ? errorBar.ToNumber(errorBar.PlusValue[i]) : 0;
                                 break;
                             case ErrorKinds.ErrorBarType.FixedValue:
                                 minus = plus = errorBar.Amount;
@@ -1572,7 +1572,7 @@ namespace Charting17
                             anchor.X -= extent;
                     }
 
-                    if (errorBar != null) errorBar.abgm(anchor, minusLength, plusLength);
+                    if (errorBar != null) errorBar.AddSegment(anchor, minusLength, plusLength);
 
                     if (!valueAxis.IsPlotOrderReversed)
                     {
@@ -1739,7 +1739,7 @@ namespace Charting17
 
             // Unlike the 2D date layouts, one slot is always added here, whatever the tick
             // placement.
-            int slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.vmethod_0()) + 1;
+            int slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.Uses1900DateSystem()) + 1;
 
             float slotWidth = layout.GetHeight() / slotCount,
                 barWidth = area.GetAxisLayout().GetBarWidth(true, slotCount, seriesCount),
@@ -1747,17 +1747,17 @@ namespace Charting17
 
             float gap = barWidth * area.GapWidth / 100;
 
-            var categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0());
+            var categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.Uses1900DateSystem());
 
             int categoryCount = categories.Count;
 
             for (int category = 0; category < categoryCount; category++)
             {
                 var date = int.Parse(categories[category].ToString());
-                date = Charting22.AxisRenderer.UnitStartNumber(unit, date, area.vmethod_0());
+                date = Charting22.AxisRenderer.UnitStartNumber(unit, date, area.Uses1900DateSystem());
 
                 int slot = Charting22.AxisRenderer.CountUnitsBetween(unit, date, (int) categoryAxis.MinValue,
-                    area.vmethod_0());
+                    area.Uses1900DateSystem());
 
                 float slotStart = (float) (slotWidth * slot);
 
@@ -1970,7 +1970,7 @@ namespace Charting17
 
             Units.DateUnit unit = categoryAxis.BaseUnitScale;
 
-            int slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.vmethod_0()) + 1;
+            int slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.Uses1900DateSystem()) + 1;
 
             float slotWidth = area.GetAxisLayout().GetHeight() / slotCount,
                 barWidth = area.GetAxisLayout().GetBarWidth(true, slotCount, 1),
@@ -1978,7 +1978,7 @@ namespace Charting17
 
             float gap = barWidth * area.GapWidth / 100;
 
-            var categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0());
+            var categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.Uses1900DateSystem());
 
             int categoryCount = categories.Count;
 
@@ -1987,10 +1987,10 @@ namespace Charting17
                 var pending = new ArrayList();
                 var date = int.Parse(categories[category].ToString());
 
-                date = Charting22.AxisRenderer.UnitStartNumber(unit, date, area.vmethod_0());
+                date = Charting22.AxisRenderer.UnitStartNumber(unit, date, area.Uses1900DateSystem());
 
                 int slot = Charting22.AxisRenderer.CountUnitsBetween(unit, date, (int) categoryAxis.MinValue,
-                    area.vmethod_0());
+                    area.Uses1900DateSystem());
 
                 float slotStart = (float) (slotWidth * slot);
 
@@ -2239,7 +2239,7 @@ namespace Charting17
 
             Units.DateUnit unit = categoryAxis.BaseUnitScale;
 
-            int slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.vmethod_0()) + 1;
+            int slotCount = Charting22.AxisRenderer.CountUnitsBetween(unit, max, min, area.Uses1900DateSystem()) + 1;
 
             float slotWidth = area.GetAxisLayout().GetHeight() / slotCount,
                 barWidth = area.GetAxisLayout().GetBarWidth(true, slotCount, 1),
@@ -2247,7 +2247,7 @@ namespace Charting17
 
             float gap = barWidth * area.GapWidth / 100;
 
-            var categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.vmethod_0());
+            var categories = Charting6.AxisHelper.MeasureLabelWidths(area.GetSeriesCollection().GetCategoryValues(), area.Uses1900DateSystem());
 
             int categoryCount = categories.Count;
 
@@ -2257,10 +2257,10 @@ namespace Charting17
 
                 var date = int.Parse(categories[category].ToString());
 
-                date = Charting22.AxisRenderer.UnitStartNumber(unit, date, area.vmethod_0());
+                date = Charting22.AxisRenderer.UnitStartNumber(unit, date, area.Uses1900DateSystem());
 
                 int slot = Charting22.AxisRenderer.CountUnitsBetween(unit, date, (int) categoryAxis.MinValue,
-                    area.vmethod_0());
+                    area.Uses1900DateSystem());
 
                 float slotStart = (float) (slotWidth * slot);
 
@@ -2513,7 +2513,7 @@ namespace Charting17
             ChartModel2.ChartArea area, float position, float width, float depth,
             float baseline, float length, double stackedEnd)
         {
-            SeriesModel.Series2 owner = point.method_1().method_0();
+            SeriesModel.Series2 owner = point.GetOwner().method_0();
 
             double tipScale = 1, baseScale = 1;
 
@@ -2531,7 +2531,7 @@ namespace Charting17
                     if (owner.IsStacked() || owner.IsPercentStacked())
                     {
                         double positiveTotal, negativeTotal;
-                        Charting16.SeriesLayout.SumPositiveAndNegative(owner.GetOwner(), point.abav(), out positiveTotal,
+                        Charting16.SeriesLayout.SumPositiveAndNegative(owner.GetOwner(), point.GetIndex(), out positiveTotal,
                             out negativeTotal);
 
                         // Only values above zero use the positive total; zero goes to the negative
@@ -2567,7 +2567,7 @@ namespace Charting17
                     if (owner.IsStacked())
                     {
                         double positiveMax, negativeMax;
-                        Charting16.SeriesLayout.GetMaxPositiveAndNegative(owner.GetOwner(), point.abav(), out positiveMax,
+                        Charting16.SeriesLayout.GetMaxPositiveAndNegative(owner.GetOwner(), point.GetIndex(), out positiveMax,
                             out negativeMax);
 
                         if (point.YValue > 0)
@@ -2584,7 +2584,7 @@ namespace Charting17
                     else if (owner.IsPercentStacked())
                     {
                         double positiveTotal, negativeTotal;
-                        Charting16.SeriesLayout.SumPositiveAndNegative(owner.GetOwner(), point.abav(), out positiveTotal,
+                        Charting16.SeriesLayout.SumPositiveAndNegative(owner.GetOwner(), point.GetIndex(), out positiveTotal,
                             out negativeTotal);
 
                         if (point.YValue > 0)
@@ -2620,7 +2620,7 @@ namespace Charting17
                     if (owner.IsStacked() || owner.IsPercentStacked())
                     {
                         double positiveTotal, negativeTotal;
-                        Charting16.SeriesLayout.SumPositiveAndNegative(owner.GetOwner(), point.abav(), out positiveTotal,
+                        Charting16.SeriesLayout.SumPositiveAndNegative(owner.GetOwner(), point.GetIndex(), out positiveTotal,
                             out negativeTotal);
 
                         if (point.YValue > 0)
@@ -2648,7 +2648,7 @@ namespace Charting17
                     if (owner.IsStacked())
                     {
                         double positiveMax, negativeMax;
-                        Charting16.SeriesLayout.GetMaxPositiveAndNegative(owner.GetOwner(), point.abav(), out positiveMax,
+                        Charting16.SeriesLayout.GetMaxPositiveAndNegative(owner.GetOwner(), point.GetIndex(), out positiveMax,
                             out negativeMax);
 
                         if (point.YValue > 0)
@@ -2665,7 +2665,7 @@ namespace Charting17
                     else if (owner.IsPercentStacked())
                     {
                         double positiveTotal, negativeTotal;
-                        Charting16.SeriesLayout.SumPositiveAndNegative(owner.GetOwner(), point.abav(), out positiveTotal,
+                        Charting16.SeriesLayout.SumPositiveAndNegative(owner.GetOwner(), point.GetIndex(), out positiveTotal,
                             out negativeTotal);
 
                         if (point.YValue > 0)

@@ -344,7 +344,7 @@ namespace Charting2
             if (Config2.FeatureFlags.atbg(5536)) return;
             // Grid lines run after DrawDataCells has filled EdgeMap, which is what lets inner grid
             // lines yield to recorded cell borders.
-            if (DataSource.SheetObjects().vnx()) DrawCellBorders(x, y);
+            if (DataSource.SheetObjects().PrintsGridlines()) DrawCellBorders(x, y);
             LineGroup.AddChild(RotatedGroup);
             // Stored edges are added after RotatedGroup. Hashtable order is unspecified, so
             // overlapping stored edges have no defined stacking order.

@@ -105,7 +105,7 @@ namespace Charting21
             // zero makes the ratio infinite or NaN.
             double depthRatio = depth / bounds.Height;
 
-            area.method_26((float)depthRatio);
+            area.SetDepthRatio((float)depthRatio);
         }
 
         internal static void DrawPieLabels(Graphics2.RenderContext context, ChartModel2.ChartArea area)
@@ -184,7 +184,7 @@ namespace Charting21
             FitToElevation(ref bounds, area);
 
             // The renderer is disposed once drawing ends, even if a call throws.
-            using (iw.PieChartRenderer renderer = new iw.PieChartRenderer(bounds.X, bounds.Y, bounds.Width, bounds.Height, values, colors, area.method_25(), labels, points))
+            using (iw.PieChartRenderer renderer = new iw.PieChartRenderer(bounds.X, bounds.Y, bounds.Width, bounds.Height, values, colors, area.GetDepthRatio(), labels, points))
             {
                 renderer.SetSeries(series);
                 renderer.LayoutSlices(context);

@@ -370,10 +370,10 @@ namespace Charting22
         // Between-category layout adds one extra slot. Otherwise a zero count is raised to 1, so
         // the steps below never divide by zero.
         if(betweenCategories) 
-            unitCount=CountUnitsBetween(baseUnit,maxValue,minValue, axis.GetScaleInfo().vmethod_0())+1; 
+            unitCount=CountUnitsBetween(baseUnit,maxValue,minValue, axis.GetScaleInfo().Uses1900DateSystem())+1; 
         else 
         { 
-            unitCount=CountUnitsBetween(baseUnit, maxValue, minValue, axis.GetScaleInfo().vmethod_0()); 
+            unitCount=CountUnitsBetween(baseUnit, maxValue, minValue, axis.GetScaleInfo().Uses1900DateSystem()); 
             if (unitCount == 0) 
                 unitCount = 1; 
         } 
@@ -391,7 +391,7 @@ namespace Charting22
            
             int value = System.Convert.ToInt32(axis.gridLines[gridIndex]); 
         
-            int index = CountUnitsBetween(baseUnit, value, minValue, axis.GetScaleInfo().vmethod_0()); 
+            int index = CountUnitsBetween(baseUnit, value, minValue, axis.GetScaleInfo().Uses1900DateSystem()); 
           
             string labelText = ""; 
             System.Drawing.Color labelColor = axis.GetTickLabels().FontColor; 

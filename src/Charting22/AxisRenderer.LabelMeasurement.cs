@@ -36,7 +36,7 @@ namespace Charting22
 				}
 			}
 			ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
-			bool areaFlag = chartArea.aahq();
+			bool areaFlag = chartArea.IsAreaChart();
 			bool autoRotate;
 			ArrayList labelItems;
 			ArrayList[] multiLevelLabels;

@@ -36,11 +36,11 @@ namespace Charting22
 				// zero count is raised to 1 to keep the division at 60 defined.
 				if (axis.AxisBetweenCategories || chartArea.IsDataTableShown)
 				{
-					count = CountUnitsBetween(baseUnitScale, max, min, axis.GetScaleInfo().vmethod_0()) + 1;
+					count = CountUnitsBetween(baseUnitScale, max, min, axis.GetScaleInfo().Uses1900DateSystem()) + 1;
 				}
 				else
 				{
-					count = CountUnitsBetween(baseUnitScale, max, min, axis.GetScaleInfo().vmethod_0());
+					count = CountUnitsBetween(baseUnitScale, max, min, axis.GetScaleInfo().Uses1900DateSystem());
 					if (count == 0)
 					{
 						count = 1;
@@ -136,8 +136,8 @@ namespace Charting22
 							// plus one MajorUnit in MajorUnitScale, times the per-unit distance.
 							// It is always measured from MinValue, so every step has the same
 							// length.
-							x += stepX * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.GetScaleInfo().vmethod_0()), (int)axis.MinValue, axis.GetScaleInfo().vmethod_0());
-							y += stepY * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.GetScaleInfo().vmethod_0()), (int)axis.MinValue, axis.GetScaleInfo().vmethod_0());
+							x += stepX * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.GetScaleInfo().Uses1900DateSystem()), (int)axis.MinValue, axis.GetScaleInfo().Uses1900DateSystem());
+							y += stepY * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.GetScaleInfo().Uses1900DateSystem()), (int)axis.MinValue, axis.GetScaleInfo().Uses1900DateSystem());
 						}
 						bool drawMinorRight = false;
 						bool drawMinorLeft = false;
@@ -180,7 +180,7 @@ namespace Charting22
 							{
 								axis.GetAxisLine().DrawLine(x - axis.GetMaxTickIndex(), y, x, y);
 							}
-							bool flag5 = axis.GetScaleInfo().vmethod_0();
+							bool flag5 = axis.GetScaleInfo().Uses1900DateSystem();
 							x += stepX * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, (int)axis.MinValue, flag5), (int)axis.MinValue, flag5);
 							y += stepY * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, (int)axis.MinValue, flag5), (int)axis.MinValue, flag5);
 						}
@@ -228,8 +228,8 @@ namespace Charting22
 							{
 								axis.GetAxisLine().DrawLine(x, y, x, y + axis.GetMinTickIndex());
 							}
-							x += stepX * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.GetScaleInfo().vmethod_0()), (int)axis.MinValue, axis.GetScaleInfo().vmethod_0());
-							y += stepY * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.GetScaleInfo().vmethod_0()), (int)axis.MinValue, axis.GetScaleInfo().vmethod_0());
+							x += stepX * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.GetScaleInfo().Uses1900DateSystem()), (int)axis.MinValue, axis.GetScaleInfo().Uses1900DateSystem());
+							y += stepY * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.GetScaleInfo().Uses1900DateSystem()), (int)axis.MinValue, axis.GetScaleInfo().Uses1900DateSystem());
 						}
 						bool drawMinorAbove = false;
 						bool drawMinorBelow = false;
@@ -272,8 +272,8 @@ namespace Charting22
 							{
 								axis.GetAxisLine().DrawLine(x, y, x, y + axis.GetMaxTickIndex());
 							}
-							x += stepX * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, (int)axis.MinValue, axis.GetScaleInfo().vmethod_0()), (int)axis.MinValue, axis.GetScaleInfo().vmethod_0());
-							y += stepY * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, (int)axis.MinValue, axis.GetScaleInfo().vmethod_0()), (int)axis.MinValue, axis.GetScaleInfo().vmethod_0());
+							x += stepX * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, (int)axis.MinValue, axis.GetScaleInfo().Uses1900DateSystem()), (int)axis.MinValue, axis.GetScaleInfo().Uses1900DateSystem());
+							y += stepY * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, (int)axis.MinValue, axis.GetScaleInfo().Uses1900DateSystem()), (int)axis.MinValue, axis.GetScaleInfo().Uses1900DateSystem());
 						}
 					}
 					if (offset <= 0)
@@ -658,14 +658,14 @@ namespace Charting22
 				int max = (int)axis.MaxValue;
 				int min = (int)axis.MinValue;
 				Units.DateUnit baseUnitScale = axis.BaseUnitScale;
-				int unitCount = CountUnitsBetween(baseUnitScale, max, min, axis.GetScaleInfo().vmethod_0()) + 1;
+				int unitCount = CountUnitsBetween(baseUnitScale, max, min, axis.GetScaleInfo().Uses1900DateSystem()) + 1;
 				// Band per base unit. Example: 300 px over 10 units is 30 px, so a gridline 3
 				// units past min is centred 105 px from the base.
 				float num5 = layout.GetHeight() / unitCount;
 				for (int j = 0; j < values.Count; j++)
 				{
 					int value = Convert.ToInt32(axis.gridLines[j]);
-					int unitIndex = CountUnitsBetween(baseUnitScale, value, min, axis.GetScaleInfo().vmethod_0());
+					int unitIndex = CountUnitsBetween(baseUnitScale, value, min, axis.GetScaleInfo().Uses1900DateSystem());
 					float num6 = (float)(num5 * unitIndex);
 					num6 += num5 / 2f;
 					float num7;
@@ -883,7 +883,7 @@ namespace Charting22
 				// while labels fall on band centres.
 				if ((int)axis.GetAxisType() == 0 && axis.CategoryType == Categories.AxisCategoryType.TimeScale)
 				{
-					num6 = (double)(CountUnitsBetween(baseUnitScale, (int)axis.MaxValue, (int)axis.MinValue, axis.GetScaleInfo().vmethod_0()) + 1);
+					num6 = (double)(CountUnitsBetween(baseUnitScale, (int)axis.MaxValue, (int)axis.MinValue, axis.GetScaleInfo().Uses1900DateSystem()) + 1);
 				}
 				else
 				{
@@ -908,7 +908,7 @@ namespace Charting22
 					{
 						axis.GetAxisLine().DrawLine(num4 - axis.GetMinTickIndex(), num5, num4, num5);
 					}
-					num5 += num3 * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.GetScaleInfo().vmethod_0()), (int)axis.MinValue, axis.GetScaleInfo().vmethod_0());
+					num5 += num3 * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.GetScaleInfo().Uses1900DateSystem()), (int)axis.MinValue, axis.GetScaleInfo().Uses1900DateSystem());
 				}
 				bool drawMinorRight = false;
 				bool drawMinorLeft = false;
@@ -937,7 +937,7 @@ namespace Charting22
 					{
 						axis.GetAxisLine().DrawLine(num4 - axis.GetMaxTickIndex(), num5, num4, num5);
 					}
-					num5 += num3 * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, (int)axis.MinValue, axis.GetScaleInfo().vmethod_0()), (int)axis.MinValue, axis.GetScaleInfo().vmethod_0());
+					num5 += num3 * (float)CountUnitsBetween(baseUnitScale, AddUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, (int)axis.MinValue, axis.GetScaleInfo().Uses1900DateSystem()), (int)axis.MinValue, axis.GetScaleInfo().Uses1900DateSystem());
 				}
 				if (offset <= 0)
 				{

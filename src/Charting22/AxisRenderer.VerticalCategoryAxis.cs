@@ -252,7 +252,7 @@ namespace Charting22
                 Units.DateUnit baseUnit = axis.BaseUnitScale;
                 if (!chartArea.GetCategoryAxis().AxisBetweenCategories && !chartArea.IsDataTableShown)
                 {
-                    categoryCount = CountUnitsBetween(baseUnit, maxValue, minValue, axis.GetScaleInfo().vmethod_0());
+                    categoryCount = CountUnitsBetween(baseUnit, maxValue, minValue, axis.GetScaleInfo().Uses1900DateSystem());
                     // At least one slot is kept so that unitHeight never divides by zero.
                     if (categoryCount == 0)
                     {
@@ -265,7 +265,7 @@ namespace Charting22
                     // unit count is increased by one. For example, a count of 4 gives 5 slots,
                     // each bounds.Height/5 tall, and labels are later offset by half a slot to
                     // centre them.
-                    categoryCount = CountUnitsBetween(baseUnit, maxValue, minValue, axis.GetScaleInfo().vmethod_0()) + 1;
+                    categoryCount = CountUnitsBetween(baseUnit, maxValue, minValue, axis.GetScaleInfo().Uses1900DateSystem()) + 1;
                 }
                 double unitHeight = bounds.Height/(double)categoryCount;
                 float majorStep = 0f;
@@ -283,9 +283,9 @@ namespace Charting22
                 for (index = 0; index < tickValues.Count; index++)
                 {
                     tickValue = Convert.ToInt32(axis.gridLines[index]);
-                    tickOffset = CountUnitsBetween(baseUnit, tickValue, minValue, axis.GetScaleInfo().vmethod_0());
+                    tickOffset = CountUnitsBetween(baseUnit, tickValue, minValue, axis.GetScaleInfo().Uses1900DateSystem());
                     float offset = (float)(unitHeight*tickOffset);
-                    int majorUnits = CountUnitsBetween(baseUnit, AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, tickValue, axis.GetScaleInfo().vmethod_0()), tickValue, axis.GetScaleInfo().vmethod_0());
+                    int majorUnits = CountUnitsBetween(baseUnit, AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, tickValue, axis.GetScaleInfo().Uses1900DateSystem()), tickValue, axis.GetScaleInfo().Uses1900DateSystem());
                     majorStep = (float)(unitHeight*majorUnits);
                     if (axis.AxisBetweenCategories || chartArea.IsDataTableShown)
                     {
@@ -362,7 +362,7 @@ namespace Charting22
                     minorY = bounds.Y + bounds.Height;
                 }
                 int previousValue = minValue;
-                int nextMajor = AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, minValue, axis.GetScaleInfo().vmethod_0());
+                int nextMajor = AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, minValue, axis.GetScaleInfo().Uses1900DateSystem());
                 // Minor ticks are walked from minValue in MinorUnit steps while nextMajor tracks
                 // the next major position. A minor step that lands exactly on a major one draws
                 // nothing, because the major tick is already there. The loop runs at least once
@@ -370,19 +370,19 @@ namespace Charting22
                 do
                 {
                     bool isMinorOnly = true;
-                    int nextMinor = AddUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, previousValue, axis.GetScaleInfo().vmethod_0());
+                    int nextMinor = AddUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, previousValue, axis.GetScaleInfo().Uses1900DateSystem());
                     if (nextMinor == nextMajor)
                     {
                         isMinorOnly = false;
-                        nextMajor = AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, nextMajor, axis.GetScaleInfo().vmethod_0());
+                        nextMajor = AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, nextMajor, axis.GetScaleInfo().Uses1900DateSystem());
                     }
                     // If the minor step overshoots the pending major position, nextMajor moves one
                     // more major unit ahead so it stays ahead of the walk.
                     if (nextMinor >= nextMajor)
                     {
-                        nextMajor = AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, nextMajor, axis.GetScaleInfo().vmethod_0());
+                        nextMajor = AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, nextMajor, axis.GetScaleInfo().Uses1900DateSystem());
                     }
-                    float minorStep = (float)(unitHeight*CountUnitsBetween(baseUnit, nextMinor, previousValue, axis.GetScaleInfo().vmethod_0()));
+                    float minorStep = (float)(unitHeight*CountUnitsBetween(baseUnit, nextMinor, previousValue, axis.GetScaleInfo().Uses1900DateSystem()));
                     if (axis.IsPlotOrderReversed)
                     {
                         minorY = minorY + minorStep;

@@ -79,7 +79,7 @@ namespace Charting22
 					{
 						if (!axis.GetScaleInfo().GetCategoryAxis().AxisBetweenCategories && !axis.GetScaleInfo().IsDataTableShown)
 						{
-							unitCount = CountUnitsBetween(axis.BaseUnitScale, (int)scaleMax, (int)minValue, axis.GetScaleInfo().vmethod_0());
+							unitCount = CountUnitsBetween(axis.BaseUnitScale, (int)scaleMax, (int)minValue, axis.GetScaleInfo().Uses1900DateSystem());
 							// A single category (min == max) would give zero units; 1 keeps the
 							// division finite.
 							if (unitCount == 0)
@@ -89,10 +89,10 @@ namespace Charting22
 						}
 						else
 						{
-							unitCount = CountUnitsBetween(axis.BaseUnitScale, (int)scaleMax, (int)minValue, axis.GetScaleInfo().vmethod_0()) + 1;
+							unitCount = CountUnitsBetween(axis.BaseUnitScale, (int)scaleMax, (int)minValue, axis.GetScaleInfo().Uses1900DateSystem()) + 1;
 							// Between categories the end is pushed one major-scale unit further so
 							// the closing gridline is reached.
-							maxValue = AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, 1, (int)maxValue, axis.GetScaleInfo().vmethod_0());
+							maxValue = AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, 1, (int)maxValue, axis.GetScaleInfo().Uses1900DateSystem());
 						}
 					}
 					else
@@ -136,7 +136,7 @@ namespace Charting22
 						{
 							// Date offsets count base units from minValue, not the raw difference
 							// of the two positions.
-							unitIndex = CountUnitsBetween(axis.BaseUnitScale, (int)position, (int)minValue, axis.GetScaleInfo().vmethod_0());
+							unitIndex = CountUnitsBetween(axis.BaseUnitScale, (int)position, (int)minValue, axis.GetScaleInfo().Uses1900DateSystem());
 							offset = unitLength * unitIndex;
 						}
 						else
@@ -146,7 +146,7 @@ namespace Charting22
 
 						// When the aate check on method_8().method_2() holds, positions exactly at
 						// minValue or maxValue get no gridline.
-						if (!axis.GetScaleInfo().GetLayout().GetBorder().aate() || (position != minValue && position != maxValue))
+						if (!axis.GetScaleInfo().GetLayout().GetBorder().IsAutomatic() || (position != minValue && position != maxValue))
 						{
 							// Value axes on rotated charts get vertical lines measured from the
 							// left (from the right when reversed). Category axes get horizontal
@@ -206,7 +206,7 @@ namespace Charting22
 
 						if (isDateAxis)
 						{
-							position = AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)majorUnit, (int)position, axis.GetScaleInfo().vmethod_0());
+							position = AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)majorUnit, (int)position, axis.GetScaleInfo().Uses1900DateSystem());
 						}
 						else
 						{
@@ -240,8 +240,8 @@ namespace Charting22
 					int majorStep = 0;
 					if (isDateAxis)
 					{
-						int firstMajor = AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)majorUnit, (int)minValue, axis.GetScaleInfo().vmethod_0());
-						majorStep = CountUnitsBetween(axis.BaseUnitScale, firstMajor, (int)minValue, axis.GetScaleInfo().vmethod_0());
+						int firstMajor = AddUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)majorUnit, (int)minValue, axis.GetScaleInfo().Uses1900DateSystem());
+						majorStep = CountUnitsBetween(axis.BaseUnitScale, firstMajor, (int)minValue, axis.GetScaleInfo().Uses1900DateSystem());
 					}
 
 					double minorPosition = minValue;
@@ -251,7 +251,7 @@ namespace Charting22
 						bool skip = false;
 						if (isDateAxis)
 						{
-							int minorIndex = CountUnitsBetween(axis.BaseUnitScale, (int)minorPosition, (int)minValue, axis.GetScaleInfo().vmethod_0());
+							int minorIndex = CountUnitsBetween(axis.BaseUnitScale, (int)minorPosition, (int)minValue, axis.GetScaleInfo().Uses1900DateSystem());
 							minorOffset = unitLength * minorIndex;
 							if (majorStep != 0 && minorIndex % majorStep == 0 && axis.GetMajorGridLines().IsVisible())
 							{
@@ -329,7 +329,7 @@ namespace Charting22
 
 						if (isDateAxis)
 						{
-							minorPosition = AddUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)minorUnit, (int)minorPosition, axis.GetScaleInfo().vmethod_0());
+							minorPosition = AddUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)minorUnit, (int)minorPosition, axis.GetScaleInfo().Uses1900DateSystem());
 						}
 						else
 						{

@@ -97,7 +97,7 @@ namespace Charting23
 
                     // r starts as the chart bounds inset by outerMargin on every side. Example:
                     // bounds 0,0,400,300 give 10,10,380,280.
-                    System.Drawing.Rectangle r = new System.Drawing.Rectangle(ChartRenderer.outerMargin + area.aahv().X, ChartRenderer.outerMargin + area.aahv().Y, area.aahv().Width - ChartRenderer.outerMargin * 2, area.aahv().Height - ChartRenderer.outerMargin * 2);
+                    System.Drawing.Rectangle r = new System.Drawing.Rectangle(ChartRenderer.outerMargin + area.GetChartBounds().X, ChartRenderer.outerMargin + area.GetChartBounds().Y, area.GetChartBounds().Width - ChartRenderer.outerMargin * 2, area.GetChartBounds().Height - ChartRenderer.outerMargin * 2);
 
                     if (area.GetTitle().IsShown())
                     {
@@ -107,7 +107,7 @@ namespace Charting23
                         // height 252.
                         System.Drawing.SizeF size = new System.Drawing.SizeF(r.Width * 0.8f, r.Height * 0.8f);
                         System.Drawing.Size sz = area.GetTitle().MeasureSize(size);
-                        area.GetTitle().GetFrameStyle().layoutBounds.X = (area.aahv().Width - sz.Width) / 2;
+                        area.GetTitle().GetFrameStyle().layoutBounds.X = (area.GetChartBounds().Width - sz.Width) / 2;
                         area.GetTitle().GetFrameStyle().layoutBounds.Y = ChartRenderer.outerMargin;
                         area.GetTitle().GetFrameStyle().layoutBounds.Size = sz;
                         r.Y += sz.Height + ChartRenderer.titleSpacing;
@@ -350,7 +350,7 @@ namespace Charting23
                     // The tick label offset is scaled from a 4000-unit height to pixels.
                     // Multiplying first keeps integer division from truncating to zero. Example:
                     // offset 100 and height 400 give 10.
-                    int axisTitleSpacing = area.GetSeriesAxis().GetTickLabels().Offset * area.aahv().Height / 4000;
+                    int axisTitleSpacing = area.GetSeriesAxis().GetTickLabels().Offset * area.GetChartBounds().Height / 4000;
 
                     if ((!cok.MathHelper.IsEmpty(r)) && (area.GetSeriesAxis().TickLabelPosition != boz.TickLabelPosition.None) && (area.GetSeriesAxis().IsVisible))
                     {

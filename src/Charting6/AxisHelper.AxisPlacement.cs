@@ -12,8 +12,8 @@ namespace Charting6
             SeriesList.SeriesCollection seriesCollection = chart.GetSeriesCollection();
             int seriesCount = seriesCollection.Count;
             System.Drawing.Color[] seriesColors = chart.GetStyle().GetPalette().GetColors(chart.imethod_7(), seriesCollection.method_22());
-            System.Drawing.Color baseColor = chart.GetStyle().GetPalette().aarw(Config2.FeatureFlags.atbh(243946));
-            System.Drawing.Color lightColor = chart.GetStyle().GetPalette().aarw(Config2.FeatureFlags.atbh(243956));
+            System.Drawing.Color baseColor = chart.GetStyle().GetPalette().GetNamedColor(Config2.FeatureFlags.atbh(243946));
+            System.Drawing.Color lightColor = chart.GetStyle().GetPalette().GetNamedColor(Config2.FeatureFlags.atbh(243956));
             for (int i = 0; i < seriesCount; i++)
             {
                 SeriesModel.Series2 series = seriesCollection.GetSeriesAt(i);
@@ -26,7 +26,7 @@ namespace Charting6
                 System.Drawing.Color markerColor = lineColor;
                 if (series.method_26())
                 {
-                    series.method_5().aass(lineColor);
+                    series.method_5().SetAutomaticColor(lineColor);
                     // Line-type series get a border width by style band: up to 8 gives 3, 9–24
                     // gives 5, 25–32 gives 7 and 33–48 gives 5. Styles above 48 keep their current
                     // width. The same bands are repeated for points below and must stay in step.
@@ -53,23 +53,23 @@ namespace Charting6
                     {
                         // FromArgb(255, c) keeps the balanced colour's RGB and forces full
                         // opacity.
-                        series.method_5().aass(System.Drawing.Color.FromArgb(255, BalanceChannels(baseColor)));
+                        series.method_5().SetAutomaticColor(System.Drawing.Color.FromArgb(255, BalanceChannels(baseColor)));
                         SetLabelWidth(series.method_5(), 1);
                     }
                     else if (chart.imethod_7() == 33)
                     {
-                        borderColor = chart.GetStyle().GetPalette().aasa(lightColor, 0.925);
+                        borderColor = chart.GetStyle().GetPalette().GetLighterColor(lightColor, 0.925);
                         // Whatever alpha the blend returns is replaced by 255, and only its RGB is
                         // kept.
                         borderColor = System.Drawing.Color.FromArgb(255, borderColor);
-                        series.method_5().aass(borderColor);
+                        series.method_5().SetAutomaticColor(borderColor);
                         SetLabelWidth(series.method_5(), 1);
                     }
                     else if (chart.imethod_7() == 34)
                     {
-                        darkColor = chart.GetStyle().GetPalette().aasb(lineColor, 0.5);
+                        darkColor = chart.GetStyle().GetPalette().GetDarkerColor(lineColor, 0.5);
                         darkColor = System.Drawing.Color.FromArgb(255, darkColor);
-                        series.method_5().aass(darkColor);
+                        series.method_5().SetAutomaticColor(darkColor);
                         SetLabelWidth(series.method_5(), 1);
                     }
                     if (chart.imethod_7() >= 35 && chart.imethod_7() <= 40)
@@ -78,16 +78,16 @@ namespace Charting6
                         // combined with the looked-up key, and the colour it picks is passed to
                         // aasb with 0.5.
                         styleIndex = chart.imethod_7() - 34;
-                        styleColor = chart.GetStyle().GetPalette().aarw(Config2.FeatureFlags.atbh(243966) + styleIndex);
-                        styleColor = chart.GetStyle().GetPalette().aasb(styleColor, 0.5);
+                        styleColor = chart.GetStyle().GetPalette().GetNamedColor(Config2.FeatureFlags.atbh(243966) + styleIndex);
+                        styleColor = chart.GetStyle().GetPalette().GetDarkerColor(styleColor, 0.5);
                         styleColor = System.Drawing.Color.FromArgb(255, styleColor);
-                        series.method_5().aass(styleColor);
+                        series.method_5().SetAutomaticColor(styleColor);
                         SetLabelWidth(series.method_5(), 1);
                     }
                 }
                 if (series.method_26())
                 {
-                    series.method_7().method_2().aass(markerColor);
+                    series.method_7().method_2().SetAutomaticColor(markerColor);
                     // Marker sizes follow the same style bands as the widths: 7, 9, 13 and 9.
                     // Above 48 the size is left as it is.
                     if (chart.imethod_7() <= 8)
@@ -144,7 +144,7 @@ namespace Charting6
                             point.GetFill().aatr(pointColor);
                             if (series.method_26())
                             {
-                                point.GetBorder().aass(pointColor);
+                                point.GetBorder().SetAutomaticColor(pointColor);
                                 if (chart.imethod_7() <= 8)
                                     SetLabelWidth(point.GetBorder(), 3);
                                 else if (chart.imethod_7() <= 24)
@@ -158,58 +158,58 @@ namespace Charting6
                             {
                                 if (chart.imethod_7() >= 9 && chart.imethod_7() <= 16)
                                 {
-                                    point.GetBorder().aass(System.Drawing.Color.FromArgb(255, BalanceChannels(baseColor)));
+                                    point.GetBorder().SetAutomaticColor(System.Drawing.Color.FromArgb(255, BalanceChannels(baseColor)));
                                     SetLabelWidth(point.GetBorder(), 1);
                                 }
                                 else if (chart.imethod_7() == 33)
                                 {
-                                    System.Drawing.Color borderColor = chart.GetStyle().GetPalette().aasa(lightColor, 0.925);
+                                    System.Drawing.Color borderColor = chart.GetStyle().GetPalette().GetLighterColor(lightColor, 0.925);
                                     borderColor = System.Drawing.Color.FromArgb(255, borderColor);
-                                    point.GetBorder().aass(borderColor);
+                                    point.GetBorder().SetAutomaticColor(borderColor);
                                     SetLabelWidth(point.GetBorder(), 1);
                                 }
                                 else if (chart.imethod_7() == 34)
                                 {
-                                    System.Drawing.Color darkColor = chart.GetStyle().GetPalette().aasb(lineColor, 0.5);
+                                    System.Drawing.Color darkColor = chart.GetStyle().GetPalette().GetDarkerColor(lineColor, 0.5);
                                     darkColor = System.Drawing.Color.FromArgb(255, darkColor);
-                                    point.GetBorder().aass(darkColor);
+                                    point.GetBorder().SetAutomaticColor(darkColor);
                                     SetLabelWidth(point.GetBorder(), 1);
                                 }
                                 if (chart.imethod_7() >= 35 && chart.imethod_7() <= 40)
                                 {
                                     int styleIndex = chart.imethod_7() - 34;
-                                    System.Drawing.Color styleColor = chart.GetStyle().GetPalette().aarw(Config2.FeatureFlags.atbh(243982) + styleIndex);
-                                    styleColor = chart.GetStyle().GetPalette().aasb(styleColor, 0.5);
+                                    System.Drawing.Color styleColor = chart.GetStyle().GetPalette().GetNamedColor(Config2.FeatureFlags.atbh(243982) + styleIndex);
+                                    styleColor = chart.GetStyle().GetPalette().GetDarkerColor(styleColor, 0.5);
                                     styleColor = System.Drawing.Color.FromArgb(255, styleColor);
-                                    point.GetBorder().aass(styleColor);
+                                    point.GetBorder().SetAutomaticColor(styleColor);
                                     SetLabelWidth(point.GetBorder(), 1);
                                 }
                             }
                             if (series.method_26())
                             {
-                                point.method_5().method_2().aass(pointMarkerColor);
+                                point.GetMarker().method_2().SetAutomaticColor(pointMarkerColor);
                                 if (chart.imethod_7() <= 8)
-                                    point.method_5().SetSizeIfDefault(7);
+                                    point.GetMarker().SetSizeIfDefault(7);
                                 else if (chart.imethod_7() <= 24)
-                                    point.method_5().SetSizeIfDefault(9);
+                                    point.GetMarker().SetSizeIfDefault(9);
                                 else if (chart.imethod_7() <= 32)
-                                    point.method_5().SetSizeIfDefault(13);
+                                    point.GetMarker().SetSizeIfDefault(13);
                                 else if (chart.imethod_7() <= 48)
-                                    point.method_5().SetSizeIfDefault(9);
+                                    point.GetMarker().SetSizeIfDefault(9);
 
                                 // Varied points pass their own index j here, whereas the shared
                                 // branch below passes the series colorIndex.
-                                point.method_5().SetStyleIfDefault(dy.LegendItemRenderer.GetAutomaticMarker(series, j));
-                                int markerStyle = (int)point.method_5().MarkerStyle;
+                                point.GetMarker().SetStyleIfDefault(dy.LegendItemRenderer.GetAutomaticMarker(series, j));
+                                int markerStyle = (int)point.GetMarker().MarkerStyle;
                                 switch (markerStyle)
                                 {
                                     case 5:
                                     case 6:
                                     case 8:
-                                        point.method_5().method_1().aatr(System.Drawing.Color.Empty);
+                                        point.GetMarker().method_1().aatr(System.Drawing.Color.Empty);
                                         break;
                                     default:
-                                        point.method_5().method_1().aatr(pointMarkerColor);
+                                        point.GetMarker().method_1().aatr(pointMarkerColor);
                                         break;
                                 }
                             }
@@ -219,7 +219,7 @@ namespace Charting6
                             point.GetFill().aatr(foreColor);
                             if (series.method_26())
                             {
-                                point.GetBorder().aass(lineColor);
+                                point.GetBorder().SetAutomaticColor(lineColor);
                                 if (chart.imethod_7() <= 8)
                                     SetLabelWidth(point.GetBorder(), 3);
                                 else if (chart.imethod_7() <= 24)
@@ -233,57 +233,57 @@ namespace Charting6
                             {
                                 if (chart.imethod_7() >= 9 && chart.imethod_7() <= 16)
                                 {
-                                    point.GetBorder().aass(System.Drawing.Color.FromArgb(255, BalanceChannels(baseColor)));
+                                    point.GetBorder().SetAutomaticColor(System.Drawing.Color.FromArgb(255, BalanceChannels(baseColor)));
                                     SetLabelWidth(point.GetBorder(), 1);
                                 }
                                 else if (chart.imethod_7() == 33)
                                 {
-                                    System.Drawing.Color borderColor = chart.GetStyle().GetPalette().aasa(lightColor, 0.925);
+                                    System.Drawing.Color borderColor = chart.GetStyle().GetPalette().GetLighterColor(lightColor, 0.925);
                                     borderColor = System.Drawing.Color.FromArgb(255, borderColor);
-                                    point.GetBorder().aass(borderColor);
+                                    point.GetBorder().SetAutomaticColor(borderColor);
                                     SetLabelWidth(point.GetBorder(), 1);
                                 }
                                 else if (chart.imethod_7() == 34)
                                 {
-                                    System.Drawing.Color darkColor = chart.GetStyle().GetPalette().aasb(lineColor, 0.5);
+                                    System.Drawing.Color darkColor = chart.GetStyle().GetPalette().GetDarkerColor(lineColor, 0.5);
                                     darkColor = System.Drawing.Color.FromArgb(255, darkColor);
-                                    point.GetBorder().aass(darkColor);
+                                    point.GetBorder().SetAutomaticColor(darkColor);
                                     SetLabelWidth(point.GetBorder(), 1);
                                 }
                                 if (chart.imethod_7() >= 35 && chart.imethod_7() <= 40)
                                 {
                                     int styleIndex = chart.imethod_7() - 34;
-                                    System.Drawing.Color styleColor = chart.GetStyle().GetPalette().aarw(Config2.FeatureFlags.atbh(243998) + styleIndex);
-                                    styleColor = chart.GetStyle().GetPalette().aasb(styleColor, 0.5);
+                                    System.Drawing.Color styleColor = chart.GetStyle().GetPalette().GetNamedColor(Config2.FeatureFlags.atbh(243998) + styleIndex);
+                                    styleColor = chart.GetStyle().GetPalette().GetDarkerColor(styleColor, 0.5);
                                     styleColor = System.Drawing.Color.FromArgb(255, styleColor);
-                                    point.GetBorder().aass(styleColor);
+                                    point.GetBorder().SetAutomaticColor(styleColor);
                                     SetLabelWidth(point.GetBorder(), 1);
                                 }
                             }
                             if (series.method_26())
                             {
-                                point.method_5().method_2().aass(markerColor);
+                                point.GetMarker().method_2().SetAutomaticColor(markerColor);
                                 if (chart.imethod_7() <= 8)
-                                    point.method_5().SetSizeIfDefault(7);
+                                    point.GetMarker().SetSizeIfDefault(7);
                                 else if (chart.imethod_7() <= 24)
-                                    point.method_5().SetSizeIfDefault(9);
+                                    point.GetMarker().SetSizeIfDefault(9);
                                 else if (chart.imethod_7() <= 32)
-                                    point.method_5().SetSizeIfDefault(13);
+                                    point.GetMarker().SetSizeIfDefault(13);
                                 else if (chart.imethod_7() <= 48)
-                                    point.method_5().SetSizeIfDefault(9);
+                                    point.GetMarker().SetSizeIfDefault(9);
 
-                                point.method_5().SetStyleIfDefault(dy.LegendItemRenderer.GetAutomaticMarker(series, colorIndex));
+                                point.GetMarker().SetStyleIfDefault(dy.LegendItemRenderer.GetAutomaticMarker(series, colorIndex));
 
-                                int markerStyle = (int)point.method_5().MarkerStyle;
+                                int markerStyle = (int)point.GetMarker().MarkerStyle;
                                 switch (markerStyle)
                                 {
                                     case 5:
                                     case 6:
                                     case 8:
-                                        point.method_5().method_1().aatr(System.Drawing.Color.Empty);
+                                        point.GetMarker().method_1().aatr(System.Drawing.Color.Empty);
                                         break;
                                     default:
-                                        point.method_5().method_1().aatr(markerColor);
+                                        point.GetMarker().method_1().aatr(markerColor);
                                         break;
                                 }
                             }
@@ -536,8 +536,8 @@ namespace Charting6
                     // If the room between the rect and the chart's right edge is smaller than the
                     // title plus FirstValue and imethod_0 is true, the title is pinned FirstValue
                     // in from the chart edge. Otherwise it starts at the rect's right edge.
-                    if (chartArea.aahv().Right - axisRect.Right < labelSize.Width + FirstValue && axis.GetTitle().GetFrameStyle().imethod_0())
-                        axis.GetTitle().GetFrameStyle().layoutBounds.X = chartArea.aahv().Right - labelSize.Width - FirstValue;
+                    if (chartArea.GetChartBounds().Right - axisRect.Right < labelSize.Width + FirstValue && axis.GetTitle().GetFrameStyle().imethod_0())
+                        axis.GetTitle().GetFrameStyle().layoutBounds.X = chartArea.GetChartBounds().Right - labelSize.Width - FirstValue;
                     else
                        axis.GetTitle().GetFrameStyle().layoutBounds.X = axisRect.Right;
                 }
@@ -548,8 +548,8 @@ namespace Charting6
                 {
                     // The bottom side follows the same rule, using vmethod_1 and the chart's
                     // bottom edge.
-                    if (chartArea.aahv().Bottom - axisRect.Bottom < labelSize.Height + FirstValue && axis.GetTitle().GetFrameStyle().IsAutoSized())
-                        axis.GetTitle().GetFrameStyle().layoutBounds.Y = chartArea.aahv().Bottom - labelSize.Height - FirstValue;
+                    if (chartArea.GetChartBounds().Bottom - axisRect.Bottom < labelSize.Height + FirstValue && axis.GetTitle().GetFrameStyle().IsAutoSized())
+                        axis.GetTitle().GetFrameStyle().layoutBounds.Y = chartArea.GetChartBounds().Bottom - labelSize.Height - FirstValue;
                     else
                        axis.GetTitle().GetFrameStyle().layoutBounds.Y = axisRect.Bottom;
                 }
@@ -768,7 +768,7 @@ namespace Charting6
                     // is forced to at least 1. This keeps the division below from being by zero.
                     if (!axis.AxisBetweenCategories && !theChart.IsDataTableShown)
                     {
-                        unitCount = Charting22.AxisRenderer.CountUnitsBetween(baseUnit, maxUnit, minUnit, axis.GetScaleInfo().vmethod_0());
+                        unitCount = Charting22.AxisRenderer.CountUnitsBetween(baseUnit, maxUnit, minUnit, axis.GetScaleInfo().Uses1900DateSystem());
                         if (unitCount == 0)
                             unitCount = 1;
                     }
@@ -776,12 +776,12 @@ namespace Charting6
                     {
                         // Otherwise the maximum is pushed out by one base unit, so the last date
                         // gets a slot of its own.
-                        maxUnit = Charting22.AxisRenderer.AddUnits(baseUnit, baseUnit, 1, maxUnit, theChart.vmethod_0());
-                        unitCount = Charting22.AxisRenderer.CountUnitsBetween(baseUnit, maxUnit, minUnit, axis.GetScaleInfo().vmethod_0());
+                        maxUnit = Charting22.AxisRenderer.AddUnits(baseUnit, baseUnit, 1, maxUnit, theChart.Uses1900DateSystem());
+                        unitCount = Charting22.AxisRenderer.CountUnitsBetween(baseUnit, maxUnit, minUnit, axis.GetScaleInfo().Uses1900DateSystem());
                     }
 
                     // The crossing is snapped to the start of its base unit before clamping.
-                    int crossUnit = Charting22.AxisRenderer.UnitStartNumber(baseUnit, (int)axis.CrossAt, theChart.vmethod_0());
+                    int crossUnit = Charting22.AxisRenderer.UnitStartNumber(baseUnit, (int)axis.CrossAt, theChart.Uses1900DateSystem());
 
                     if (axis.CrossType == (mg.AxisCrossType)1)
                         crossUnit = maxUnit;
@@ -795,9 +795,9 @@ namespace Charting6
                     // On a date axis, ascending measures up from top + h. For example, 10 units
                     // with the crossing 3 units in, top 0 and h 200 give 140.
                     if (isAscending)
-                        position = top + h - (float)Charting22.AxisRenderer.CountUnitsBetween(baseUnit, crossUnit, minUnit, axis.GetScaleInfo().vmethod_0()) / (float)unitCount * h;
+                        position = top + h - (float)Charting22.AxisRenderer.CountUnitsBetween(baseUnit, crossUnit, minUnit, axis.GetScaleInfo().Uses1900DateSystem()) / (float)unitCount * h;
                     else
-                        position = top + (float)Charting22.AxisRenderer.CountUnitsBetween(baseUnit, crossUnit, minUnit, axis.GetScaleInfo().vmethod_0()) / (float)unitCount * h;
+                        position = top + (float)Charting22.AxisRenderer.CountUnitsBetween(baseUnit, crossUnit, minUnit, axis.GetScaleInfo().Uses1900DateSystem()) / (float)unitCount * h;
                     return position;
                 }
                 int pointCount = GetMaxPointCount(series.GetSeriesInPlotOrder());

@@ -86,7 +86,7 @@ namespace Charting6
 			AxisHelper.ApplySeriesColors(chartArea);
 			// The plot rectangle starts as aahv inset by FirstValue on every side. With FirstValue
 			// 5 and aahv (0, 0, 400, 300), it becomes (5, 5, 390, 290).
-			global::System.Drawing.Rectangle plotRect = new global::System.Drawing.Rectangle(AxisHelper.FirstValue + chartArea.aahv().X, AxisHelper.FirstValue + chartArea.aahv().Y, chartArea.aahv().Width - AxisHelper.FirstValue * 2, chartArea.aahv().Height - AxisHelper.FirstValue * 2);
+			global::System.Drawing.Rectangle plotRect = new global::System.Drawing.Rectangle(AxisHelper.FirstValue + chartArea.GetChartBounds().X, AxisHelper.FirstValue + chartArea.GetChartBounds().Y, chartArea.GetChartBounds().Width - AxisHelper.FirstValue * 2, chartArea.GetChartBounds().Height - AxisHelper.FirstValue * 2);
 			if (chartArea.GetTitle().IsShown())
 			{
 				// The title may use at most 80% of the plot width and 50% of its height. A 390 x
@@ -96,7 +96,7 @@ namespace Charting6
 				// The title is centred on the whole chart width, not on plotRect. A 500 wide chart
 				// with a 120 wide title gives X = 190.
 				chartArea.GetTitle().GetFrameStyle().layoutBounds.X = (chartArea.Width - titleSize.Width) / 2;
-				chartArea.GetTitle().GetFrameStyle().layoutBounds.Y = chartArea.aahv().Y + AxisHelper.FirstValue;
+				chartArea.GetTitle().GetFrameStyle().layoutBounds.Y = chartArea.GetChartBounds().Y + AxisHelper.FirstValue;
 				chartArea.GetTitle().GetFrameStyle().layoutBounds.Size = titleSize;
 				// Y moves down and Height shrinks by the same amount, so the bottom edge of
 				// plotRect stays where it was.
@@ -271,7 +271,7 @@ namespace Charting6
 					plotRect.Height = chartArea.Height - plotRect.Y;
 				}
 			}
-			chartArea.aahu(plotRect.X, plotRect.Y, plotRect.Width, plotRect.Height);
+			chartArea.SetInnerPlotRectangle(plotRect.X, plotRect.Y, plotRect.Width, plotRect.Height);
 			chartArea.GetLayout().layoutBounds = new global::System.Drawing.Rectangle(plotRect.X, plotRect.Y, plotRect.Width, plotRect.Height);
 			// initialPlotRect keeps the plot area from before data table and axis label space are
 			// reserved. The margin and padding checks below measure against it.
@@ -807,12 +807,12 @@ namespace Charting6
 				// The plot is clamped before it is stored and before bar groups are laid out. When
 				// aazg holds for plotRect, the rectangle is stored without clamping.
 				AxisHelper.ClampPlotAreaToBounds(chartArea, ref plotRect);
-				chartArea.method_24(new global::System.Drawing.RectangleF((float)plotRect.X, (float)plotRect.Y, (float)plotRect.Width, (float)plotRect.Height));
+				chartArea.SetPlotRectangle(new global::System.Drawing.RectangleF((float)plotRect.X, (float)plotRect.Y, (float)plotRect.Width, (float)plotRect.Height));
 				AxisHelper.LayoutBarGroups(context, chartArea, firstPrimary, firstSecondary, ref plotRect);
 			}
 			else
 			{
-				chartArea.method_24(new global::System.Drawing.RectangleF((float)plotRect.X, (float)plotRect.Y, (float)plotRect.Width, (float)plotRect.Height));
+				chartArea.SetPlotRectangle(new global::System.Drawing.RectangleF((float)plotRect.X, (float)plotRect.Y, (float)plotRect.Width, (float)plotRect.Height));
 			}
 			chartArea.GetLayout().layoutBounds = new global::System.Drawing.Rectangle(plotRect.X, plotRect.Y, plotRect.Width, plotRect.Height);
 			global::System.Drawing.Rectangle outerRect = new global::System.Drawing.Rectangle(chartArea.aahi, chartArea.aahj, chartArea.aahk, chartArea.aahl);

@@ -278,7 +278,7 @@ namespace Charting6 {
 			int ww=0;
 			// ww is the length the labels must fit in: horizontal when yesOrNO is true, vertical
 			// otherwise.
-			if(ax.GetScaleInfo().aahq()) {
+			if(ax.GetScaleInfo().IsAreaChart()) {
 				if(yesOrNO) {
 					ww=(int)ax.GetScaleInfo().GetAxisLayout().GetWidth();
 				} else {
@@ -543,7 +543,7 @@ namespace Charting6 {
 		/// </summary>
 		/// <param name="area">The chart area</param>
 		static bool IsCategoryType(ChartModel2.ChartArea area) {
-			if (area.aahq() || area.Type==Stacking.ChartType.Line || area.Type==Stacking.ChartType.LineStacked100 ||
+			if (area.IsAreaChart() || area.Type==Stacking.ChartType.Line || area.Type==Stacking.ChartType.LineStacked100 ||
 				area.Type==Stacking.ChartType.LineStacked) return true;
 			return false;
 		}

@@ -421,28 +421,28 @@ namespace Charting6
 						{
 							if (pieSize <= bounds.Height / 2)
 							{
-								area.method_19( pieSize );
+								area.SetMainPieRadius( pieSize );
 							}
 							else
 							{
-								area.method_19( bounds.Height / 2 );
+								area.SetMainPieRadius( bounds.Height / 2 );
 							}
-							area.method_21( (int)(area.GetMainPieRadius() * secondPlotSize / 100f) );
-							area.method_23( (int)(area.GetMainPieRadius() * gapWidth / 100f) );
+							area.SetSecondPlotSize( (int)(area.GetMainPieRadius() * secondPlotSize / 100f) );
+							area.SetPlotGap( (int)(area.GetMainPieRadius() * gapWidth / 100f) );
 						}
 						else
 						{
 							int secondSize = secondPlotSize * pieSize / 100;
 							if (secondSize <= bounds.Height / 2)
 							{
-								area.method_21(secondSize);
+								area.SetSecondPlotSize(secondSize);
 							}
 							else
 							{
-								area.method_21(bounds.Height / 2);
+								area.SetSecondPlotSize(bounds.Height / 2);
 							}
-							area.method_19(area.GetSecondPlotSize() * 100 / secondPlotSize);
-							area.method_23( (int)(area.GetMainPieRadius() * gapWidth / 100f) );
+							area.SetMainPieRadius(area.GetSecondPlotSize() * 100 / secondPlotSize);
+							area.SetPlotGap( (int)(area.GetMainPieRadius() * gapWidth / 100f) );
 						}
 						return;
 					}
@@ -467,28 +467,28 @@ namespace Charting6
 					{
 						if (pieSize <= bounds.Height / 2)
 						{
-							area.method_19( pieSize );
+							area.SetMainPieRadius( pieSize );
 						}
 						else
 						{
-							area.method_19( bounds.Height / 2 );
+							area.SetMainPieRadius( bounds.Height / 2 );
 						}
-						area.method_21( (int)(area.GetMainPieRadius() * secondPlotSize / 100f) );
-						area.method_23( (int)(area.GetMainPieRadius() * gapWidth / 100f) );
+						area.SetSecondPlotSize( (int)(area.GetMainPieRadius() * secondPlotSize / 100f) );
+						area.SetPlotGap( (int)(area.GetMainPieRadius() * gapWidth / 100f) );
 					}
 					else
 					{
 						int secondSize = secondPlotSize * pieSize / 100;
 						if (secondSize <= bounds.Height / 2)
 						{
-							area.method_21(secondSize);
+							area.SetSecondPlotSize(secondSize);
 						}
 						else
 						{
-							area.method_21(bounds.Height / 2);
+							area.SetSecondPlotSize(bounds.Height / 2);
 						}
-						area.method_19(area.GetSecondPlotSize() * 100 / secondPlotSize);
-						area.method_23( (int)(area.GetMainPieRadius() * gapWidth / 100f) );
+						area.SetMainPieRadius(area.GetSecondPlotSize() * 100 / secondPlotSize);
+						area.SetPlotGap( (int)(area.GetMainPieRadius() * gapWidth / 100f) );
 					}
 					return;
 				}
@@ -541,8 +541,8 @@ namespace Charting6
 						{
 							case ErrorKinds.ErrorBarType.Custom:
 							{
-								minus = ((errorBar.MinusValue.Count > pointIndex) ? errorBar.abgn(errorBar.MinusValue[pointIndex]) : 0.0);
-								plus = ((errorBar.PlusValue.Count > pointIndex) ? errorBar.abgn(errorBar.PlusValue[pointIndex]) : 0.0);
+								minus = ((errorBar.MinusValue.Count > pointIndex) ? errorBar.ToNumber(errorBar.MinusValue[pointIndex]) : 0.0);
+								plus = ((errorBar.PlusValue.Count > pointIndex) ? errorBar.ToNumber(errorBar.PlusValue[pointIndex]) : 0.0);
 								break;
 							}
 							case ErrorKinds.ErrorBarType.FixedValue:

@@ -224,7 +224,7 @@ namespace Charting8
 								// the atbh(245610) string, get no value.
 								if (!(csr.imethod_0()))
 								{
-									if (!((csr.vmethod_5() != null) && (csr.vmethod_5().ToString().Equals(Config2.FeatureFlags.atbh(245610)))))
+									if (!((csr.GetValueObject() != null) && (csr.GetValueObject().ToString().Equals(Config2.FeatureFlags.atbh(245610)))))
 									{
 										string format = csr.vmethod_6();
 										bool plural = csr.vmethod_7();

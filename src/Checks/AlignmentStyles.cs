@@ -23,24 +23,24 @@ namespace Checks
 		/// <summary>
 		/// True when a filter type is set, the opposite of IsEmpty.
 		/// </summary>
-		internal static bool aike(Types.EntryOptions style) => style != 0;
+		internal static bool IsNotEmpty(Types.EntryOptions style) => style != 0;
 
 		internal static string GetModeName(ck.OverloadKind mode) => mode.ToString();
 
 		internal static ck.OverloadKind ParseMode(string text) => ParseMemberName<ck.OverloadKind>(text);
 
-		internal static string aika(bko.CellKind kind) => kind.ToString();
+		internal static string GetKindName(bko.CellKind kind) => kind.ToString();
 
-		internal static string aikh(ami.foh kind) => kind.ToString();
+		internal static string GetVisibilityName(ami.foh kind) => kind.ToString();
 
-		internal static ami.foh aiki(string text) => ParseMemberName<ami.foh>(text);
+		internal static ami.foh ParseVisibility(string text) => ParseMemberName<ami.foh>(text);
 
 		/// <summary>
 		/// Reads a record string of length characters at offset and moves offset past it. The
 		/// first byte holds the options: with bit 0 set the characters are UTF-16LE, else one
 		/// byte each.
 		/// </summary>
-		internal static string aikf(ref int offset, int length, byte[] record)
+		internal static string ReadRecordString(ref int offset, int length, byte[] record)
 		{
 			bool wide = (record[offset] & 1) != 0;
 			offset++;

@@ -133,7 +133,7 @@ namespace Collections5
 			}
 		}
 
-		internal void agez(int key, object value) => this[key] = value;
+		internal void SetValue(int key, object value) => this[key] = value;
 
 		internal object GetValue(int key) => this[key];
 

@@ -33,7 +33,7 @@ namespace ColorMarkup
         /// <summary>
         /// The same as Palette.
         /// </summary>
-        internal Formatting4.LocaleFormatter method_0()
+        internal Formatting4.LocaleFormatter GetPalette()
         {
             return this.palette;
         }

@@ -371,7 +371,7 @@ namespace Colors3{
         // the colour of a code, as GetColorByCode gives it
 
         // the colour of an index as a packed ARGB value
-        internal int qjv(byte index)
+        internal int GetArgbAt(byte index)
         {
             return GetColorAt(index).ToArgb();
         }

@@ -45,7 +45,7 @@ namespace Configuration
 			// Nothing changes when method_12() is true. Otherwise the method_2 character becomes
 			// '.' and the method_3 character becomes ','. If both are the same character, '.'
 			// wins.
-			if (!cprov.GetNumberFormats().LocaleData().method_12())
+			if (!cprov.GetNumberFormats().LocaleData().UsesInvariantSeparators())
 			{
 				char modify = cprov.GetNumberFormats().LocaleData().Quote();
 				char modify2 = cprov.GetNumberFormats().LocaleData().Escape();
@@ -91,7 +91,7 @@ namespace Configuration
 			// This runs the other way: '.' becomes method_2 and ';' becomes method_3.
 			// NormalizeDecimalSeparator writes ',' rather than ';', so the two are not exact
 			// inverses.
-			if (!cprov.GetNumberFormats().LocaleData().method_12())
+			if (!cprov.GetNumberFormats().LocaleData().UsesInvariantSeparators())
 			{
 				char ch = cprov.GetNumberFormats().LocaleData().Quote();
 				char ch2 = cprov.GetNumberFormats().LocaleData().Escape();

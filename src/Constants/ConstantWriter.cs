@@ -15,8 +15,8 @@ namespace Constants
 		{
 			this.RecordType = 639;
 			Media.MediaItem item = entry.Item;
-			string programId = item.ljh();
-			bool linked = item.lit();
+			string programId = item.GetFormatName();
+			bool linked = item.HasLinkReference();
 			int size = 14 + 4 + (programId == null ? 0 : programId.Length * 2);
 			size += linked ? 8 : 4 + (entry.Description == null ? 0 : entry.Description.Length * 2);
 			this.Data = new byte[size];

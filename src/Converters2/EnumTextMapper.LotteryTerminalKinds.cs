@@ -190,7 +190,7 @@ namespace Converters2
 			}
 			// Both sentinel checks are needed. kvp must not be ControlSize.max, and lsv must map
 			// it to something other than ErrorKind.max.
-			if (xstore.GetShapeType() != xm.ControlSize.max && lsv(xstore.GetShapeType()) != po.ErrorKind.max)
+			if (xstore.GetShapeType() != xm.ControlSize.max && ConvertCodeToFlag(xstore.GetShapeType()) != po.ErrorKind.max)
 			{
 				return true;
 			}

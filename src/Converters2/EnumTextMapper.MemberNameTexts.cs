@@ -65,7 +65,7 @@ namespace Converters2
 		/// The kind that ConvertFlagToCode maps onto this code, the inverse of that map. A code no
 		/// kind maps onto, ControlSize.max included, gives ErrorKind.max.
 		/// </summary>
-		internal static po.ErrorKind lsv(xm.ControlSize code)
+		internal static po.ErrorKind ConvertCodeToFlag(xm.ControlSize code)
 		{
 			if (code == xm.ControlSize.max)
 			{
@@ -117,7 +117,7 @@ namespace Converters2
 		/// <summary>
 		/// A 24-bit RGB value as six hex digits, or null for a value outside 0 to 0xFFFFFF.
 		/// </summary>
-		internal static string lso(int rgb)
+		internal static string RgbToHex(int rgb)
 		{
 			if (rgb < 0 || rgb > 0xFFFFFF)
 			{

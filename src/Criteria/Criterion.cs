@@ -43,7 +43,7 @@ namespace Criteria
         /// <summary>
         /// Sets Operation; the binary readers use this name.
         /// </summary>
-        internal void pfs(blv.CriterionOperator value)
+        internal void SetOperation(blv.CriterionOperator value)
         {
             this.operation = value;
         }
@@ -51,7 +51,7 @@ namespace Criteria
         /// <summary>
         /// Sets Operand; the binary readers use this name.
         /// </summary>
-        internal void pfu(object value)
+        internal void SetOperand(object value)
         {
             this.operand = value;
         }

@@ -48,12 +48,12 @@ namespace CriteriaLists
         /// <summary>
         /// The MatchAll setter and the indexer by the names the XML reader and writer call them by.
         /// </summary>
-        internal void pfh(bool value)
+        internal void SetMatchAll(bool value)
         {
             this.MatchAll = value;
         }
 
-        internal Criteria.Criterion pfj(int index)
+        internal Criteria.Criterion GetItem(int index)
         {
             return this[index];
         }

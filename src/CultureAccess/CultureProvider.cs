@@ -15,7 +15,7 @@ namespace CultureAccess
 		/// The culture of a language id through its LCID; an id without one gives the current
 		/// culture.
 		/// </summary>
-		internal static CultureInfo quc(anj.LanguageId language)
+		internal static CultureInfo GetCulture(anj.LanguageId language)
 		{
 			short lcid = BitTests.LocaleMapper.ToLcid(language);
 			if (lcid == 0)

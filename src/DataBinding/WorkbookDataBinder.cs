@@ -124,7 +124,7 @@ namespace DataBinding
         [Browsable(false)]
         public void SaveFile(string fileName)
         {
-            this.workbook.kfp(fileName);
+            this.workbook.Save(fileName);
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace DataBinding
         [Browsable(false)]
         public void SaveFileWithOptions(string fileName, AlgorithmKind fileFormat)
         {
-            this.workbook.kfp(fileName);
+            this.workbook.Save(fileName);
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ namespace DataBinding
         [Browsable(false)]
         public void SaveToResponse(string fileName, SaveFormat saveType, AlgorithmKind fileFormat, HttpResponse response)
         {
-            this.workbook.kft(fileName, saveType, fileFormat, response);
+            this.workbook.Save(fileName, saveType, fileFormat, response);
         }
 
         /// <summary>
@@ -2169,7 +2169,7 @@ namespace DataBinding
                     ActionKey condition = conditions.GetAt(l);
                     // Only entries whose wap() equals row itself move down by count.
                     if (condition.LastRow() == row)
-                        condition.waq(condition.LastRow() + count);
+                        condition.SetLastRow(condition.LastRow() + count);
                 }
             }
 

@@ -90,12 +90,12 @@ namespace DataPoints2
 		/// <summary>
 		/// The point collection of the series the point belongs to.
 		/// </summary>
-		internal PointStore.DataPointCollection method_1()
+		internal PointStore.DataPointCollection GetOwner()
 		{
 			return owner;
 		}
 
-		internal void method_2(PointStore.DataPointCollection value)
+		internal void SetOwner(PointStore.DataPointCollection value)
 		{
 			owner = value;
 		}
@@ -103,7 +103,7 @@ namespace DataPoints2
 		/// <summary>
 		/// Position of the point in its series, -1 before it joins one.
 		/// </summary>
-		internal int abav()
+		internal int GetIndex()
 		{
 			if (owner == null)
 				return -1;
@@ -140,7 +140,7 @@ namespace DataPoints2
 		/// <summary>
 		/// The X value as read from its source: a number, a date, text, or null.
 		/// </summary>
-		internal object vmethod_3()
+		internal object GetXValueObject()
 		{
 			return xValueObject == null ? (object)xValue : xValueObject;
 		}
@@ -148,7 +148,7 @@ namespace DataPoints2
 		/// <summary>
 		/// The value as read from its source.
 		/// </summary>
-		internal object vmethod_5()
+		internal object GetValueObject()
 		{
 			return valueObject;
 		}
@@ -213,12 +213,12 @@ namespace DataPoints2
 			return bubbleSize;
 		}
 
-		internal string vmethod_9()
+		internal string GetBubbleNumberFormat()
 		{
 			return bubbleNumberFormat;
 		}
 
-		internal bool vmethod_10()
+		internal bool IsBubbleNumberFormatLinked()
 		{
 			return bubbleNumberFormatLinked;
 		}
@@ -338,7 +338,7 @@ namespace DataPoints2
 		/// <summary>
 		/// True for an X value that is an error.
 		/// </summary>
-		internal bool vmethod_0()
+		internal bool IsXError()
 		{
 			return xError;
 		}
@@ -351,7 +351,7 @@ namespace DataPoints2
 		/// <summary>
 		/// True for a blank X value.
 		/// </summary>
-		internal bool vmethod_1()
+		internal bool IsXBlank()
 		{
 			return xBlank;
 		}
@@ -404,7 +404,7 @@ namespace DataPoints2
 			get { return border; }
 		}
 
-		internal Charting.Markers.MarkerFormat method_5()
+		internal Charting.Markers.MarkerFormat GetMarker()
 		{
 			return marker;
 		}
@@ -427,7 +427,7 @@ namespace DataPoints2
 		/// <summary>
 		/// Rectangle the point was drawn in, kept for its data label and for hit tests.
 		/// </summary>
-		internal void method_9(RectangleF value)
+		internal void SetBounds(RectangleF value)
 		{
 			bounds = value;
 		}

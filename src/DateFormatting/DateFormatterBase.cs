@@ -163,7 +163,7 @@ namespace DateFormatting{
 
 					case 'B':
 					case 'b':
-						if(BitTests.LocaleMapper.IsSamePrimaryLanguage(30,formatHost.method_0().CultureId()))
+						if(BitTests.LocaleMapper.IsSamePrimaryLanguage(30,formatHost.GetPalette().CultureId()))
 						{
 							output.Append('y');
 							SetFlag(1,true);
@@ -194,7 +194,7 @@ namespace DateFormatting{
 
 					case 'G':
 					case 'g':
-						if(BitTests.LocaleMapper.IsSamePrimaryLanguage(16,formatHost.method_0().CultureId()))
+						if(BitTests.LocaleMapper.IsSamePrimaryLanguage(16,formatHost.GetPalette().CultureId()))
 						{
 							output.Append('d');
 							SetFlag(4,true);
@@ -215,7 +215,7 @@ namespace DateFormatting{
 						break;
 
 					case 'J':
-						if(BitTests.LocaleMapper.IsSamePrimaryLanguage(7,formatHost.method_0().CultureId()))
+						if(BitTests.LocaleMapper.IsSamePrimaryLanguage(7,formatHost.GetPalette().CultureId()))
 						{
 							output.Append('y');
 							SetFlag(1,true);
@@ -225,7 +225,7 @@ namespace DateFormatting{
 						break;
 
 					case 'T':
-						if(BitTests.LocaleMapper.IsSamePrimaryLanguage(7,formatHost.method_0().CultureId()))
+						if(BitTests.LocaleMapper.IsSamePrimaryLanguage(7,formatHost.GetPalette().CultureId()))
 						{
 							output.Append('d');
 							SetFlag(4,true);
@@ -235,7 +235,7 @@ namespace DateFormatting{
 						break;
 
 					case '\u0e14':
-						if(BitTests.LocaleMapper.IsSamePrimaryLanguage(30,formatHost.method_0().CultureId()))
+						if(BitTests.LocaleMapper.IsSamePrimaryLanguage(30,formatHost.GetPalette().CultureId()))
 						{
 							output.Append('M');
 							SetFlag(2,true);
@@ -258,7 +258,7 @@ namespace DateFormatting{
 					case 'r':
 						// R is copied unchanged unless the locale matches 17 or 2052. In those
 						// locales the whole R run becomes one string.
-						if(!BitTests.LocaleMapper.IsSamePrimaryLanguage(17,formatHost.method_0().CultureId()) && !BitTests.LocaleMapper.IsSamePrimaryLanguage(2052,formatHost.method_0().CultureId()))
+						if(!BitTests.LocaleMapper.IsSamePrimaryLanguage(17,formatHost.GetPalette().CultureId()) && !BitTests.LocaleMapper.IsSamePrimaryLanguage(2052,formatHost.GetPalette().CultureId()))
 						{
 							output.Append(c);
 							break;
@@ -436,7 +436,7 @@ namespace DateFormatting{
             if(c=='/')
             {
                 // '/' is replaced by the separator string from the host rather than copied.
-                output.Append(formatHost.method_0().LocaleData().method_5());
+                output.Append(formatHost.GetPalette().LocaleData().GetDateSeparator());
                 start++;
             }
             else

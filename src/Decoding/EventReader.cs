@@ -404,14 +404,14 @@ namespace Decoding
 
 						Criteria.Criterion criterion=new Criteria.Criterion();
 						list.AddCriterion(criterion);
-						criterion.pfs(atu.Codec.ToComparison(n));
+						criterion.SetOperation(atu.Codec.ToComparison(n));
 						if (t==6)
 						{
 							string s=Records9.RecordSerializer.ReadStringAt(this.buffer,10);
-							criterion.pfu(s);
+							criterion.SetOperand(s);
 						}
 						else
-							criterion.pfu((object) System.BitConverter.ToDouble(this.buffer,2));
+							criterion.SetOperand((object) System.BitConverter.ToDouble(this.buffer,2));
 						break;
 					}
 					case 173:
@@ -499,7 +499,7 @@ namespace Decoding
 						value.SetValueKind(atu.Codec.ToConditionOperator(System.BitConverter.ToInt32(this.buffer,16)));
 						int ci=System.BitConverter.ToInt32(this.buffer,8);
 						if ((ci!=-1)&&(ci<this.workbook.Worksheets().GetDifferentialFormats().Count))
-							value.GetTokens().kpb(this.workbook.Worksheets().GetDifferentialFormats().GetStyle(ci));
+							value.GetTokens().CopyFontFrom(this.workbook.Worksheets().GetDifferentialFormats().GetStyle(ci));
 						value.SetIsEnabled(!((this.buffer[28]&2)==0));
 						value.SetStyleIndex(System.BitConverter.ToInt16(this.buffer,12));
 						int v1=System.BitConverter.ToInt32(this.buffer,30);
@@ -1615,7 +1615,7 @@ namespace Decoding
 				case 0x1:
 					if (data[offset+1]<64)
 					{
-						color.SetColor(ft,this.workbook.Worksheets().GetPalette().qjv(data[offset+1]));
+						color.SetColor(ft,this.workbook.Worksheets().GetPalette().GetArgbAt(data[offset+1]));
 					}
 					else
 						color.SetOpaque(true);

@@ -415,13 +415,13 @@ namespace Designer{
 				return (string) this.valueSource; 
 			else if (this.valueSource is Groups2.Group)
 				return ((Groups2.Group)this.valueSource).GetName(); 
-			return Checks.AlignmentStyles.aikh((ami.foh) this.valueSource); 
+			return Checks.AlignmentStyles.GetVisibilityName((ami.foh) this.valueSource); 
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		public void SetText(string text){
 			this.HasValue = true; 
-			ami.foh kind = Checks.AlignmentStyles.aiki(text); 
+			ami.foh kind = Checks.AlignmentStyles.ParseVisibility(text); 
 			switch(kind) {
 				case ami.foh.xlSheetVeryHidden:
 				case ami.foh.DEFAULT:
@@ -1713,7 +1713,7 @@ namespace Designer{
 					}catch(Exception) {
 					}
 					extraFormat.Scale = 1; 
-					string kindName=Checks.AlignmentStyles.aika(kind);
+					string kindName=Checks.AlignmentStyles.GetKindName(kind);
 					// Replace changes every occurrence of the first character, and subtracting 32
 					// turns only a lowercase ASCII letter into its capital.
 					extraData.fieldName=kindName.Replace(kindName[0], (char) (kindName[0] -32));
@@ -1850,7 +1850,7 @@ namespace Designer{
 							int length=BitConverter.ToInt16( record,8);
 							if (length > 0) {
 								offset+=2;
-								string name=Checks.AlignmentStyles.aikf(ref offset, length, record);
+								string name=Checks.AlignmentStyles.ReadRecordString(ref offset, length, record);
 								lastItem = this.Items().FindByName(name);
 							}
 							Frames3.FrameWriter.WriteFrame(writer, this.Styles.GetRecord(i));

@@ -24,11 +24,11 @@ namespace DisplayOptions
 		}
 
 		// The XML reader sets the three values under these names.
-		internal void ajhc(bool value) { this.Enabled = value; }
+		internal void SetEnabled(bool value) { this.Enabled = value; }
 
-		internal void ajhe(bool value) { this.Locked = value; }
+		internal void SetLocked(bool value) { this.Locked = value; }
 
-		internal void ajhg(int value) { this.Level = value; }
+		internal void SetLevel(int value) { this.Level = value; }
 
 		public bool Enabled
 		{

@@ -39,7 +39,7 @@ namespace Documents
 
         internal bool HasPending()
         {
-            return this.owner.Owner().method_53();
+            return this.owner.Owner().IsPending();
         }
 
         internal SheetItem(Collections9.NamedItemCollection owner, string name, int index)
@@ -78,7 +78,7 @@ namespace Documents
         /// </summary>
         internal void CopyFrom(SheetItem source)
         {
-            this.owner.Owner().method_12().GetSheet().Book();
+            this.owner.Owner().GetOwner().GetSheet().Book();
             this.name = source.name;
             this.index = source.index;
             this.caption = source.caption;
@@ -110,7 +110,7 @@ namespace Documents
 
         private Runtime2.Workbook2 Workbook()
         {
-            return this.owner.Owner().method_12().GetSheet().Book();
+            return this.owner.Owner().GetOwner().GetSheet().Book();
         }
 
         public string Name()
@@ -126,10 +126,10 @@ namespace Documents
         {
             this.name = value;
             Owners.ActionKey key = this.owner.Owner();
-            bool active = key.waw();
+            bool active = key.HasHeaderRow();
             if (active)
             {
-                Spreadsheet5.Worksheet2 worksheet = key.method_12().GetSheet().SheetData();
+                Spreadsheet5.Worksheet2 worksheet = key.GetOwner().GetSheet().SheetData();
                 worksheet.ResolveCell(key.FirstRow(), this.AbsoluteIndex(), false).SetText(value);
             }
         }
@@ -187,10 +187,10 @@ namespace Documents
             {
                 Owners.ActionKey key = this.owner.Owner();
                 this.style = value;
-                bool active = key.wba();
+                bool active = key.HasDataCellStyle();
                 if (active)
                 {
-                    Spreadsheet5.Worksheet2 worksheet = key.method_12().GetSheet().SheetData();
+                    Spreadsheet5.Worksheet2 worksheet = key.GetOwner().GetSheet().SheetData();
                     Evaluation2.Cell cell = worksheet.ResolveCell(key.LastRow(), this.AbsoluteIndex(), false);
                     // abg clears the cell. Every other style writes a formula built from its
                     // function code.
@@ -227,7 +227,7 @@ namespace Documents
             int num = this.FunctionCode(value);
             stringBuilder.Append(num);
             stringBuilder.Append(Config2.FeatureFlags.atbh(396242));
-            Ranges2.Range2 range = this.owner.Owner().wbe();
+            Ranges2.Range2 range = this.owner.Owner().GetRange();
             string address = App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(range.Column, this.AbsoluteIndex());
             stringBuilder.Append(address);
             stringBuilder.Append(Config2.FeatureFlags.atbh(396248));

@@ -138,7 +138,7 @@ namespace ErrorBars
 		/// <summary>
 		/// A custom value as a number: numbers and numeric text convert, anything else gives 0.
 		/// </summary>
-		internal double abgn(object value)
+		internal double ToNumber(object value)
 		{
 			if (value == null)
 				return 0.0;
@@ -159,7 +159,7 @@ namespace ErrorBars
 		/// <summary>
 		/// Records a bar placed by the layout at origin with the pixel lengths of its sides.
 		/// </summary>
-		internal void abgm(PointF origin, float minusLength, float plusLength)
+		internal void AddSegment(PointF origin, float minusLength, float plusLength)
 		{
 			segments.Add(new Segment(origin, minusLength, plusLength));
 		}

@@ -1000,7 +1000,7 @@ namespace Evaluation2
                 }
             }
             ColumnInfo run = new ColumnInfo(start, count, this.Book(), false);
-            run.GetStyle().CopyFrom(this.GetStyle().kpu());
+            run.GetStyle().CopyFrom(this.GetStyle().GetEffectiveFont());
             segments.Add(run);
             return run;
         }
@@ -1241,7 +1241,7 @@ namespace Evaluation2
             {
                 return null;
             }
-            return this.Book().GetFormulaService().aeyl(-1, entry.formulaBytes, this.row, this.column, true);
+            return this.Book().GetFormulaService().FormulaToText(-1, entry.formulaBytes, this.row, this.column, true);
         }
 
         /// <summary>

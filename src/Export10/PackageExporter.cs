@@ -169,7 +169,7 @@ namespace Export10
           this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x600A6));
         }
         this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x600C4));
-        if (this.workbook.kht())
+        if (this.workbook.HasPackageParts())
         {
           this.CopyEntriesWithPrefix(Config2.FeatureFlags.atbh(0x600EC));
         }

@@ -591,7 +591,7 @@ namespace Export14
         {
             if (FeatureFlags.atbg(23784))
             {
-                this.writer.WriteAttributeString(FeatureFlags.atbh(644312), FeatureFlags.atbh(644326), null, this.exportVars.araj.arcf());
+                this.writer.WriteAttributeString(FeatureFlags.atbh(644312), FeatureFlags.atbh(644326), null, this.exportVars.araj.GetCaption());
                 return repeat;
             }
             // Skipped rows are written as one empty group, with outline groups closed first. For
@@ -608,8 +608,8 @@ namespace Export14
                 if (repeat)
                     this.writer.WriteStartElement(FeatureFlags.atbh(644228));
                 this.writer.WriteStartElement(FeatureFlags.atbh(644278));
-                if (this.exportVars.araj != null && this.exportVars.araj.arcf() != null)
-                    this.writer.WriteAttributeString(FeatureFlags.atbh(644312), FeatureFlags.atbh(644326), null, this.exportVars.araj.arcf());
+                if (this.exportVars.araj != null && this.exportVars.araj.GetCaption() != null)
+                    this.writer.WriteAttributeString(FeatureFlags.atbh(644312), FeatureFlags.atbh(644326), null, this.exportVars.araj.GetCaption());
                 return repeat;
             }
             // openGroups gets nextRow, which writeRows has already moved past this row's run. So
@@ -1343,7 +1343,7 @@ namespace Export14
             this.writer.WriteStartElement(FeatureFlags.atbh(649062));
             // The count is always written here, even when it is 1.
             this.writer.WriteAttributeString(FeatureFlags.atbh(649096), FeatureFlags.atbh(649110), null, ValueConverter.FormatInt(count));
-            this.writer.WriteAttributeString(FeatureFlags.atbh(649154), FeatureFlags.atbh(649168), null, this.exportVars.araj.arcf());
+            this.writer.WriteAttributeString(FeatureFlags.atbh(649154), FeatureFlags.atbh(649168), null, this.exportVars.araj.GetCaption());
             // With arax set, every empty row carries one empty run of all 256 cells.
             if (this.exportVars.arax)
                 writeEmptyCells(15, 256);

@@ -205,7 +205,7 @@ namespace Fills
         		  case 1:
 					  pColor = Color.FromArgb(i);break;
   				  case 2:
-					  pColor = pWorkBook.kec.ubp(i);break;
+					  pColor = pWorkBook.kec.GetColor(i);break;
   				  case 3:
 					  pColor = pWorkBook.Worksheets().GetPalette().GetColorAt(i);break;
   				  case 4:

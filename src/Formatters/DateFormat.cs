@@ -21,7 +21,7 @@ namespace Formatters {
 		/// </summary>
 		internal DateFormat(ColorMarkup.ColorTagParser parser,string text,bool normalize):base(parser,text) {
 			if (text==null) text=parser.Text;
-			this.culture=parser.method_0().Culture();
+			this.culture=parser.GetPalette().Culture();
 			this.pattern=BuildPattern(text,normalize);
 		}
 

@@ -105,13 +105,13 @@ namespace Formatting10{
         // The number formatter asks for the two separators by these names.
 
         // The date formatter writes this string in place of a '/' in a pattern.
-        internal string method_5()
+        internal string GetDateSeparator()
         {
             return this.Separator().ToString();
         }
 
         // true when the separators already are '.' and ',', so numbers need no rewriting
-        internal bool method_12()
+        internal bool UsesInvariantSeparators()
         {
             return this.Quote()=='.' && this.Escape()==',';
         }

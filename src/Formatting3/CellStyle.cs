@@ -120,7 +120,7 @@ namespace Formatting3
         /// <summary>
         /// The font the format shows: its own, or the workbook's default font when it has none.
         /// </summary>
-        internal CellFormat kpu()
+        internal CellFormat GetEffectiveFont()
         {
             if (this.properties != null)
             {
@@ -539,7 +539,7 @@ namespace Formatting3
         /// The horizontal alignment a renderer uses: Left for General, because the value kind is
         /// not known here.
         /// </summary>
-        internal rv.LineStyle kqa()
+        internal rv.LineStyle GetEffectiveHorizontalAlignment()
         {
             if (this.horizontalAlignment == rv.LineStyle.General)
             {
@@ -551,7 +551,7 @@ namespace Formatting3
         /// <summary>
         /// The indent a renderer uses; only left, right and distributed alignment indent.
         /// </summary>
-        internal int kpw()
+        internal int GetEffectiveIndent()
         {
             switch (this.horizontalAlignment)
             {
@@ -984,13 +984,13 @@ namespace Formatting3
         /// <summary>
         /// Takes over the font of other into this format.
         /// </summary>
-        internal void kpb(CellStyle other)
+        internal void CopyFontFrom(CellStyle other)
         {
             if (other == null)
             {
                 return;
             }
-            this.Properties().CopyFrom(other.kpu());
+            this.Properties().CopyFrom(other.GetEffectiveFont());
             this.SetStateFlag(FontUsed, true);
         }
 
@@ -1025,7 +1025,7 @@ namespace Formatting3
             {
                 return false;
             }
-            if ((mask & FontUsed) != 0 && !this.kpu().EqualsBasic(other.kpu()))
+            if ((mask & FontUsed) != 0 && !this.GetEffectiveFont().EqualsBasic(other.GetEffectiveFont()))
             {
                 return false;
             }
@@ -1058,7 +1058,7 @@ namespace Formatting3
             {
                 return false;
             }
-            return this.SameNumberFormat(other) && this.kpu().EqualsBasic(other.kpu()) && this.SameAlignment(other) && this.SameBorders(other) && this.SameFill(other) && this.locked == other.locked && this.hidden == other.hidden && this.marked == other.marked;
+            return this.SameNumberFormat(other) && this.GetEffectiveFont().EqualsBasic(other.GetEffectiveFont()) && this.SameAlignment(other) && this.SameBorders(other) && this.SameFill(other) && this.locked == other.locked && this.hidden == other.hidden && this.marked == other.marked;
         }
 
         private bool SameNumberFormat(CellStyle other)

@@ -164,7 +164,7 @@ namespace Formatting4
                 else
                 {
                     this.cultureId = BitTests.LocaleMapper.ToLcid(languageId);
-                    this.culture = CultureAccess.CultureProvider.quc(languageId);
+                    this.culture = CultureAccess.CultureProvider.GetCulture(languageId);
                 }
                 this.ResetCaches();
             }

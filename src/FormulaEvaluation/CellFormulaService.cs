@@ -46,22 +46,22 @@ namespace FormulaEvaluation
 			if (FeatureFlags.atbg(13420)) return array;
 			if (data == null) return null;
 			array = null;
-			if (source.GetWorkbook().method_21() == target.GetWorkbook().method_21())
+			if (source.GetWorkbook().GetReferenceMode() == target.GetWorkbook().GetReferenceMode())
 			{
 				array = new byte[data.Length];
 				Array.Copy(data, 0, array, 0, data.Length);
 				return array;
 			}
-			switch (source.GetWorkbook().method_21())
+			switch (source.GetWorkbook().GetReferenceMode())
 			{
 			case ValueKind.Legacy:
-				if (target.GetWorkbook().method_21() == ValueKind.Current)
+				if (target.GetWorkbook().GetReferenceMode() == ValueKind.Current)
 				{
 					array = Transcoder.Encode(data, offset, length, flags, false);
 				}
 				break;
 			case ValueKind.Current:
-				switch (target.GetWorkbook().method_21())
+				switch (target.GetWorkbook().GetReferenceMode())
 				{
 				case ValueKind.Legacy:
 					array = BlockTranscoder.Decode(data, offset);
@@ -307,7 +307,7 @@ namespace FormulaEvaluation
 		/// Formula bytes as text (see crp.fyo.FormulaBytesToText): from index, or after the token length when index
 		/// is -1, with relative references resolved against row and column.
 		/// </summary>
-		internal string aeyl(int index, byte[] data, int row, int column, bool withEquals)
+		internal string FormulaToText(int index, byte[] data, int row, int column, bool withEquals)
 		{
 			if (writer == null)
 			{

@@ -498,12 +498,12 @@ namespace FormulaTokens
 								}
 								int column = table.FirstColumn() + rowOffset;
 								int firstRow = table.FirstRow();
-								if (table.method_48() > 0)
+								if (table.GetHeaderRowCount() > 0)
 								{
 									firstRow++;
 								}
 								int lastRow = table.LastRow();
-								if (table.method_19())
+								if (table.IsTotalsRowShown())
 								{
 									lastRow--;
 								}

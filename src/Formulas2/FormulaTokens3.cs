@@ -572,10 +572,10 @@ namespace Formulas2
 							int firstRow = key.FirstRow();
 							// The first row moves down by one when method_48() is positive, and
 							// the last row moves up by one when method_19() is true.
-							if (key.method_48() > 0)
+							if (key.GetHeaderRowCount() > 0)
 								firstRow++;
 							int lastRow = key.LastRow();
-							if (key.method_19())
+							if (key.IsTotalsRowShown())
 								lastRow--;
 							Debugging.DebugHelpers.WriteInt32Offset(result, outPos + 3, firstRow, 0, true, false);
 							Debugging.DebugHelpers.WriteInt32Offset(result, outPos + 7, lastRow, 0, true, false);

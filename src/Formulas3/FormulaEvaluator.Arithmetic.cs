@@ -498,7 +498,7 @@ namespace Formulas3
                         expr = EvaluateToken(val1, cell);
                         break;
                     case vk.NodeKind.Function:
-                        expr = ahdu(val1, cell);
+                        expr = EvaluateFunctionCall(val1, cell);
                         break;
                 }
                 switch (val2.GetNodeKind())
@@ -513,7 +513,7 @@ namespace Formulas3
                         expr1 = EvaluateToken(val2, cell);
                         break;
                     case vk.NodeKind.Function:
-                        expr1 = ahdu(val2, cell);
+                        expr1 = EvaluateFunctionCall(val2, cell);
                         break;
                 }
                 // Under this sheet setting, text operands count as 0 before combining. Without it,
@@ -537,7 +537,7 @@ namespace Formulas3
                 case vk.NodeKind.Operator:
                     return EvaluateToken(val3, cell);
                 case vk.NodeKind.Function:
-                    return ahdu(val3, cell);
+                    return EvaluateFunctionCall(val3, cell);
             }
         }
 
@@ -562,7 +562,7 @@ namespace Formulas3
                         operand1 = EvaluateToken(operand1A, cell);
                         break;
                     case vk.NodeKind.Function:
-                        operand1 = ahdu(operand1A, cell);
+                        operand1 = EvaluateFunctionCall(operand1A, cell);
                         break;
                 }
                 object operand2; switch (operand2A.GetNodeKind())
@@ -577,7 +577,7 @@ namespace Formulas3
                         operand2 = EvaluateToken(operand2A, cell);
                         break;
                     case vk.NodeKind.Function:
-                        operand2 = ahdu(operand2A, cell);
+                        operand2 = EvaluateFunctionCall(operand2A, cell);
                         break;
                 }
                 return Calc.MathOps.AddOrSubtract(Context, operand1, operand2, false);
@@ -643,7 +643,7 @@ namespace Formulas3
                     }
 
                 case vk.NodeKind.Function:
-                    result = ahdu(av, cell);
+                    result = EvaluateFunctionCall(av, cell);
                     if (result == null)
                         return 0.0;
                     if (result is bcm.ErrorValue)
@@ -714,7 +714,7 @@ namespace Formulas3
                     result1 = EvaluateToken(op1, cell);
                     break;
                 case vk.NodeKind.Function:
-                    result1 = ahdu(op1, cell);
+                    result1 = EvaluateFunctionCall(op1, cell);
                     break;
             }
             switch (rp2.GetNodeKind())
@@ -729,7 +729,7 @@ namespace Formulas3
                     result2 = EvaluateToken(rp2, cell);
                     break;
                 case vk.NodeKind.Function:
-                    result2 = ahdu(rp2, cell);
+                    result2 = EvaluateFunctionCall(rp2, cell);
                     break;
             }
             // A null left operand counts as 0. An array left operand goes to ApplyPairwiseRows
@@ -769,7 +769,7 @@ namespace Formulas3
                     result1 = EvaluateToken(leftPar, cell);
                     break;
                 case vk.NodeKind.Function:
-                    result1 = ahdu(leftPar, cell);
+                    result1 = EvaluateFunctionCall(leftPar, cell);
                     break;
             }
             // An empty numerator counts as 0. A left error is returned before the right operand is
@@ -794,7 +794,7 @@ namespace Formulas3
                     result2 = EvaluateToken(rightPar, cell);
                     break;
                 case vk.NodeKind.Function:
-                    result2 = ahdu(rightPar, cell);
+                    result2 = EvaluateFunctionCall(rightPar, cell);
                     break;
             }
             // An empty divisor is treated as 0, so it gives DivideByZero without calling Divide.

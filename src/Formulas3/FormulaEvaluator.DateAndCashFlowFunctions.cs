@@ -79,7 +79,7 @@ namespace Formulas3
 						// A rule is kept only when the child's data parses to exactly one rule.
 						// Otherwise null holds the slot, which keeps the lists aligned.
 						if (parsed.Count == 1)
-							rules.AddItem(parsed.aezi(0));
+							rules.AddItem(parsed.GetItem(0));
 						else
 							rules.AddItem(null);
 					}

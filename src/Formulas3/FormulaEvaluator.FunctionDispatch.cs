@@ -15,7 +15,7 @@ namespace Formulas3
 		/// object array becomes a single row, and a range becomes its evaluated cells. A null host
 		/// result, or the early exit below, returns null.
 		/// </summary>
-		private object ahdu(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell)
+		private object EvaluateFunctionCall(App.Charting.Expressions.FormulaNode node, Evaluation2.Cell cell)
 		{
 			object result = default(object);
 			// When this check is true, the method returns null before the table is built or any

@@ -301,7 +301,7 @@ namespace Formulas3 {
                     break;
                 case vk.NodeKind.Function:
                 case vk.NodeKind.Name:
-                    result = ahdu(node, cell);
+                    result = EvaluateFunctionCall(node, cell);
                     break;
             }
             return result;
@@ -362,7 +362,7 @@ namespace Formulas3 {
             App.Charting.Expressions.FormulaNode operand = (App.Charting.Expressions.FormulaNode)node.GetChildren()[0];
             switch ( operand.GetNodeKind() ) {
                 case vk.NodeKind.Function:
-                    value = ahdu(operand, cell);
+                    value = EvaluateFunctionCall(operand, cell);
                     break;
                 default:
                     value = null;
@@ -521,7 +521,7 @@ namespace Formulas3 {
                     leftValue = EvaluateToken(left, cell);
                     break;
                 case vk.NodeKind.Function:
-                    leftValue = ahdu(left, cell);
+                    leftValue = EvaluateFunctionCall(left, cell);
                     break;
             }
             object rightValue;
@@ -536,7 +536,7 @@ namespace Formulas3 {
                     rightValue = EvaluateToken(right, cell);
                     break;
                 case vk.NodeKind.Function:
-                    rightValue = ahdu(right, cell);
+                    rightValue = EvaluateFunctionCall(right, cell);
                     break;
             }
             if ( leftValue is System.Array ) {
@@ -819,7 +819,7 @@ namespace Formulas3 {
                     leftValue = EvaluateToken(left, cell);
                     break;
                 case vk.NodeKind.Function:
-                    leftValue = ahdu(left, cell);
+                    leftValue = EvaluateFunctionCall(left, cell);
                     break;
             }
             switch ( right.GetNodeKind() ) {
@@ -830,7 +830,7 @@ namespace Formulas3 {
                     rightValue = EvaluateToken(right, cell);
                     break;
                 case vk.NodeKind.Function:
-                    rightValue = ahdu(right, cell);
+                    rightValue = EvaluateFunctionCall(right, cell);
                     break;
                 default:
                     rightValue = null;
@@ -868,7 +868,7 @@ namespace Formulas3 {
                     leftValue = EvaluateToken(left, cell);
                     break;
                 case vk.NodeKind.Function:
-                    leftValue = ahdu(left, cell);
+                    leftValue = EvaluateFunctionCall(left, cell);
                     break;
             }
             switch ( right.GetNodeKind() ) {
@@ -882,7 +882,7 @@ namespace Formulas3 {
                     rightValue = EvaluateToken(right, cell);
                     break;
                 case vk.NodeKind.Function:
-                    rightValue = ahdu(right, cell);
+                    rightValue = EvaluateFunctionCall(right, cell);
                     break;
             }
             // Two arrays are joined pair by pair. An array with a scalar gets special handling

@@ -140,7 +140,7 @@ namespace Formulas4
 		/// <summary>
 		/// Sets LinkedCell (the option button's linked cell, shared with its group).
 		/// </summary>
-		internal void kzm(string value)
+		internal void SetLinkedCell(string value)
 		{
 			LinkedCell = value;
 		}

@@ -23,7 +23,7 @@ namespace Fractions{
                 case 2: millisec=(int)(millisec/10.0F);break;
             }
 
-            output.Append(formatHost.method_0().Culture().NumberFormat.NumberDecimalSeparator);
+            output.Append(formatHost.GetPalette().Culture().NumberFormat.NumberDecimalSeparator);
             string text=millisec.ToString();
             // The value is left-padded to at most three digits, so 5 ms with three digits gives "005",
             // and zeros fill any further digits, so 987 with four gives "9870".

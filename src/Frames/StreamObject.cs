@@ -221,7 +221,7 @@ namespace Frames
 
 		public override void WriteObject(ContentWriter output)
 		{
-            if (aeid.GetSettings().aeny() != null)
+            if (aeid.GetSettings().GetStorage() != null)
 			{
 				WriteEncryptedStreamObject(output);
 			}
@@ -252,9 +252,9 @@ namespace Frames
 			// A subclass returning true takes the mode from aent instead of aens.
 			if (UseEncryption())
 			{
-				return aeid.GetSettings().aent();
+				return aeid.GetSettings().GetImageFilter();
 			}
-			return aeid.GetSettings().aens();
+			return aeid.GetSettings().GetStreamFilter();
 		}
 	}
 }

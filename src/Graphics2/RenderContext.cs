@@ -332,16 +332,16 @@ namespace Graphics2 {
 
 		public void DrawText(string text, Font font, Brush brush, PointF point) => DrawString(text, font, brush, point, null);
 
-		public void iao(string text, Font font, Brush brush, RectangleF layout) => DrawString(text, font, brush, layout, null);
+		public void DrawString(string text, Font font, Brush brush, RectangleF layout) => DrawString(text, font, brush, layout, null);
 
 		public void iap(string text, Font font, Brush brush, PointF point, StringFormat format) => DrawString(text, font, brush, point, format);
 
 		public void iar(string text, Font font, Brush brush, Rectangle layout, StringFormat format) =>
 			DrawString(text, font, brush, (RectangleF)layout, format);
 
-		public void ias(string text, Font font, Brush brush, float x, float y) => DrawString(text, font, brush, new PointF(x, y), null);
+		public void DrawString(string text, Font font, Brush brush, float x, float y) => DrawString(text, font, brush, new PointF(x, y), null);
 
-		public void iat(string text, Font font, Brush brush, float x, float y, StringFormat format) =>
+		public void DrawString(string text, Font font, Brush brush, float x, float y, StringFormat format) =>
 			DrawString(text, font, brush, new PointF(x, y), format);
 
 		/// <summary>

@@ -52,7 +52,7 @@ namespace GridRendering
 				{
 					fontStyle |= FontStyle.Underline;
 				}
-				fontName=style.OwnerSheet().GetWorkbook().keo(format.GetFontName());
+				fontName=style.OwnerSheet().GetWorkbook().GetFontNameOrDefault(format.GetFontName());
 				fontSize=format.GetFontSizeRounded();
 			}
 			FontMetrics.TextMetrics2 metrics=Fonts2.FontManager.GetFont(fontName,fontStyle,false);
@@ -325,7 +325,7 @@ namespace GridRendering
 				{
 					fontStyle |= FontStyle.Underline;
 				}
-				fontName=style.OwnerSheet().GetWorkbook().keo(format.GetFontName());
+				fontName=style.OwnerSheet().GetWorkbook().GetFontNameOrDefault(format.GetFontName());
 				fontSize=format.GetFontSizeRounded();
 			}
 			// With wrapping, only the line with most characters is kept; the first wins a tie.

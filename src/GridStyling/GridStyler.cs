@@ -9,7 +9,7 @@ namespace GridStyling
     {
         internal static Formatting3.CellStyle BuildGridStyle(Spreadsheet5.Worksheet2 sheet, System.Web.UI.WebControls.GridView grid, int dpi)
         {
-            Formatting3.CellStyle style = sheet.GetPageSetup().GetWorkbook().kgi();
+            Formatting3.CellStyle style = sheet.GetPageSetup().GetWorkbook().CreateStyle();
             ApplyFont(style.Properties(), grid.Font, dpi);
             style.SetBackgroundColor(grid.ForeColor);
             style.SetForegroundColor(grid.BackColor);

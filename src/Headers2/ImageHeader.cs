@@ -105,7 +105,7 @@ internal class ImageHeader : System.Object
 	/// <summary>
 	/// The image bytes the format is read from; null when the header holds none.
 	/// </summary>
-	internal byte[] method_6()
+	internal byte[] GetPayload()
 	{
 		return payload;
 	}

@@ -7,18 +7,18 @@ namespace ImageIO
     /// </summary>
     internal class BmpFileHeader
     {
-        internal uint apkp;
+        internal uint FileSize;
 
-        internal uint apks;
+        internal uint PixelOffset;
 
-        internal void apkt(BinaryWriter writer)
+        internal void Write(BinaryWriter writer)
         {
             writer.Write((byte)'B');
             writer.Write((byte)'M');
-            writer.Write(apkp);
+            writer.Write(FileSize);
             writer.Write((ushort)0);
             writer.Write((ushort)0);
-            writer.Write(apks);
+            writer.Write(PixelOffset);
         }
     }
 }

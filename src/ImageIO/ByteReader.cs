@@ -12,17 +12,17 @@ namespace ImageIO
         {
         }
 
-        internal Stream method_0()
+        internal Stream GetStream()
         {
             return BaseStream;
         }
 
-        internal int afpp()
+        internal int ReadInt32BigEndian()
         {
-            return (int)afpq();
+            return (int)ReadUInt32BigEndian();
         }
 
-        internal uint afpq()
+        internal uint ReadUInt32BigEndian()
         {
             byte[] bytes = ReadBytes(4);
             if (bytes.Length < 4)
@@ -33,12 +33,12 @@ namespace ImageIO
         /// <summary>
         /// The TIFF byte-order mark ("II" or "MM"), which reads the same either way.
         /// </summary>
-        internal ushort afpr()
+        internal ushort ReadByteOrderMark()
         {
-            return afps();
+            return ReadUInt16BigEndian();
         }
 
-        internal ushort afps()
+        internal ushort ReadUInt16BigEndian()
         {
             byte[] bytes = ReadBytes(2);
             if (bytes.Length < 2)
@@ -54,7 +54,7 @@ namespace ImageIO
         /// <summary>
         /// count one-byte characters, such as a chunk type or a segment identifier.
         /// </summary>
-        internal char[] afpv(int count)
+        internal char[] ReadAsciiChars(int count)
         {
             return Encoding.ASCII.GetChars(ReadBytes(count));
         }

@@ -7,39 +7,39 @@ namespace ImageIO
     /// </summary>
     internal class DibHeaderReader
     {
-        internal uint apku;
+        internal uint HeaderSize;
 
-        internal int apkv;
+        internal int Width;
 
-        internal int apkw;
+        internal int Height;
 
-        internal ushort apkx;
+        internal ushort Planes;
 
-        internal ushort apky;
+        internal ushort BitCount;
 
-        internal uint apkz;
+        internal uint Compression;
 
-        internal uint apla;
+        internal uint ImageSize;
 
-        internal int aplb;
+        internal int XPelsPerMeter;
 
-        internal int aplc;
+        internal int YPelsPerMeter;
 
-        internal uint apld;
+        internal uint ColorsUsed;
 
-        internal uint aple;
+        internal uint ColorsImportant;
 
         /// <summary>
         /// Size in bytes of the colour table (and bit masks) that follows the header.
         /// </summary>
-        internal int method_0()
+        internal int GetColorTableSize()
         {
-            int colors = (int)apld;
-            if (colors == 0 && apky <= 8)
-                colors = 1 << apky;
+            int colors = (int)ColorsUsed;
+            if (colors == 0 && BitCount <= 8)
+                colors = 1 << BitCount;
             int length = colors * 4;
             // Bit-field bitmaps carry three colour masks after the header.
-            if (apkz == 3 && apku == 40)
+            if (Compression == 3 && HeaderSize == 40)
                 length += 12;
             return length;
         }
@@ -47,39 +47,39 @@ namespace ImageIO
         /// <summary>
         /// Reads the header and skips any larger-header fields after the first 40 bytes.
         /// </summary>
-        internal void aplf(BinaryReader reader)
+        internal void Read(BinaryReader reader)
         {
-            apku = reader.ReadUInt32();
-            apkv = reader.ReadInt32();
-            apkw = reader.ReadInt32();
-            apkx = reader.ReadUInt16();
-            apky = reader.ReadUInt16();
-            apkz = reader.ReadUInt32();
-            apla = reader.ReadUInt32();
-            aplb = reader.ReadInt32();
-            aplc = reader.ReadInt32();
-            apld = reader.ReadUInt32();
-            aple = reader.ReadUInt32();
-            if (apku > 40)
-                reader.BaseStream.Seek(apku - 40, SeekOrigin.Current);
+            HeaderSize = reader.ReadUInt32();
+            Width = reader.ReadInt32();
+            Height = reader.ReadInt32();
+            Planes = reader.ReadUInt16();
+            BitCount = reader.ReadUInt16();
+            Compression = reader.ReadUInt32();
+            ImageSize = reader.ReadUInt32();
+            XPelsPerMeter = reader.ReadInt32();
+            YPelsPerMeter = reader.ReadInt32();
+            ColorsUsed = reader.ReadUInt32();
+            ColorsImportant = reader.ReadUInt32();
+            if (HeaderSize > 40)
+                reader.BaseStream.Seek(HeaderSize - 40, SeekOrigin.Current);
         }
 
         /// <summary>
         /// Writes the header as a 40-byte BITMAPINFOHEADER.
         /// </summary>
-        internal void aplg(BinaryWriter writer)
+        internal void Write(BinaryWriter writer)
         {
             writer.Write(40u);
-            writer.Write(apkv);
-            writer.Write(apkw);
-            writer.Write(apkx);
-            writer.Write(apky);
-            writer.Write(apkz);
-            writer.Write(apla);
-            writer.Write(aplb);
-            writer.Write(aplc);
-            writer.Write(apld);
-            writer.Write(aple);
+            writer.Write(Width);
+            writer.Write(Height);
+            writer.Write(Planes);
+            writer.Write(BitCount);
+            writer.Write(Compression);
+            writer.Write(ImageSize);
+            writer.Write(XPelsPerMeter);
+            writer.Write(YPelsPerMeter);
+            writer.Write(ColorsUsed);
+            writer.Write(ColorsImportant);
         }
     }
 }

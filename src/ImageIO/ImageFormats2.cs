@@ -351,7 +351,7 @@ namespace ImageIO
         {
             var start = (int)reader.BaseStream.Position;
             var dibHeader = new DibHeaderReader();
-            dibHeader.aplf(reader);
+            dibHeader.Read(reader);
             // Rewind so the DIB header that aplf just consumed is copied into the output after the
             // 14-byte file header.
             reader.BaseStream.Position = start;
@@ -360,11 +360,11 @@ namespace ImageIO
             {
                 var writer = new BinaryWriter(output);
                 var fileHeader = new BmpFileHeader();
-                fileHeader.apkp = (uint)(14 + length);
+                fileHeader.FileSize = (uint)(14 + length);
                 // The pixel offset assumes a 40-byte info header: 14 + 40 = 54, plus method_0().
                 // For example, method_0() = 1024 gives an offset of 1078.
-                fileHeader.apks = (uint)(54 + dibHeader.method_0());
-                fileHeader.apkt(writer);
+                fileHeader.PixelOffset = (uint)(54 + dibHeader.GetColorTableSize());
+                fileHeader.Write(writer);
                 // Flush so the file header is in the buffer before the raw DIB is read straight
                 // into it at offset 14. If the stream ends early, Read returns fewer bytes and the
                 // tail stays zero.
@@ -383,8 +383,8 @@ namespace ImageIO
         {
             var start = (int)reader.BaseStream.Position;
             var dibHeader = new DibHeaderReader();
-            dibHeader.aplf(reader);
-            var paletteLength = dibHeader.method_0();
+            dibHeader.Read(reader);
+            var paletteLength = dibHeader.GetColorTableSize();
             if (paletteLength < 0 || paletteLength > reader.BaseStream.Length - reader.BaseStream.Position) throw new InvalidDataException();
             var headerLength = 40 + paletteLength;
             // The 14L forces long arithmetic, so an oversized total is caught here instead of
@@ -397,10 +397,10 @@ namespace ImageIO
             {
                 var writer = new BinaryWriter(output);
                 var fileHeader = new BmpFileHeader();
-                fileHeader.apkp = (uint)(14 + headerLength + pixelLength);
-                fileHeader.apks = (uint)(14 + headerLength);
-                fileHeader.apkt(writer);
-                dibHeader.aplg(writer);
+                fileHeader.FileSize = (uint)(14 + headerLength + pixelLength);
+                fileHeader.PixelOffset = (uint)(14 + headerLength);
+                fileHeader.Write(writer);
+                dibHeader.Write(writer);
                 writer.Write(palette);
                 writer.Flush();
                 reader.Read(buffer, 14 + headerLength, pixelLength);
@@ -442,10 +442,10 @@ namespace ImageIO
                 stream.Position = 14L;
                 var reader = new BinaryReader(stream);
                 var dibHeader = new DibHeaderReader();
-                dibHeader.aplf(reader);
+                dibHeader.Read(reader);
                 // BMP resolution is in pixels per metre. For example, 3780 / 39.37 ≈ 96 DPI. A
                 // zero value falls back to DefaultResolution.
-                var info = Metrics.ScaledRect.CreateWithDpi(dibHeader.apkv, dibHeader.apkw, dibHeader.aplb / 39.37007874015748d, dibHeader.aplc / 39.37007874015748d);
+                var info = Metrics.ScaledRect.CreateWithDpi(dibHeader.Width, dibHeader.Height, dibHeader.XPelsPerMeter / 39.37007874015748d, dibHeader.YPelsPerMeter / 39.37007874015748d);
                 if (info.HorizontalDpi() == 0.0) info.SetHorizontalDpi(ImageFormats2.DefaultResolution);
                 if (info.VerticalDpi() == 0.0) info.SetVerticalDpi(ImageFormats2.DefaultResolution);
                 return info;
@@ -479,12 +479,12 @@ namespace ImageIO
                 while (!done)
                 {
                     if (stream.Position >= stream.Length) break;
-                    var chunkLength = reader.afpq();
-                    var chunkType = new string(reader.afpv(4));
+                    var chunkLength = reader.ReadUInt32BigEndian();
+                    var chunkType = new string(reader.ReadAsciiChars(4));
                     if (chunkType == Config2.FeatureFlags.atbh(232238))
                     {
-                        info.SetWidth(reader.afpp());
-                        info.SetHeight(reader.afpp());
+                        info.SetWidth(reader.ReadInt32BigEndian());
+                        info.SetHeight(reader.ReadInt32BigEndian());
                         // Step back over the 8 bytes just read, so the common skip below (length +
                         // 4 CRC bytes) starts from the chunk data. For example, length 13 means a
                         // skip of 17.
@@ -492,8 +492,8 @@ namespace ImageIO
                     }
                     else if (chunkType == Config2.FeatureFlags.atbh(232250))
                     {
-                        var pixelsPerUnitX = reader.afpq();
-                        var pixelsPerUnitY = reader.afpq();
+                        var pixelsPerUnitX = reader.ReadUInt32BigEndian();
+                        var pixelsPerUnitY = reader.ReadUInt32BigEndian();
                         var unit = reader.afpt();
                         // Only unit 1 (per metre) is converted, dividing by inches per metre.
                         // Otherwise the resolution stays at CreateDefault's values.
@@ -527,8 +527,8 @@ namespace ImageIO
             {
                 var info = Metrics.ScaledRect.CreateDefault();
                 var reader = new ByteReader(stream);
-                reader.afps();
-                var marker = reader.afps();
+                reader.ReadUInt16BigEndian();
+                var marker = reader.ReadUInt16BigEndian();
                 // Scans until the first marker from 65472 to 65487, except 65476 and 65484. The
                 // width and height are read from that segment.
                 while ((marker & 65520) != 65472 || marker == 65476 || marker == 65484)
@@ -537,13 +537,13 @@ namespace ImageIO
                     // skip is not applied again.
                     if (!ReadJpegSegment(marker, reader, info))
                     {
-                        var segmentLength = reader.afps();
+                        var segmentLength = reader.ReadUInt16BigEndian();
                         // The segment length counts its own 2 bytes, which afps has already read,
                         // hence the - 2.
                         stream.Seek(segmentLength - 2, SeekOrigin.Current);
                     }
 
-                    marker = reader.afps();
+                    marker = reader.ReadUInt16BigEndian();
                 }
 
                 if (info.HorizontalDpi() == 0.0) info.SetHorizontalDpi(96.0);
@@ -551,8 +551,8 @@ namespace ImageIO
                 // Skip the 2-byte length and one more byte. Height comes before width in this
                 // segment.
                 stream.Seek(3L, SeekOrigin.Current);
-                info.SetHeight(reader.afps());
-                info.SetWidth(reader.afps());
+                info.SetHeight(reader.ReadUInt16BigEndian());
+                info.SetWidth(reader.ReadUInt16BigEndian());
                 return info;
             }
         }
@@ -577,13 +577,13 @@ namespace ImageIO
         private static void ReadJfifDensity(ByteReader reader, Metrics.ScaledRect info)
         {
             if (Config2.FeatureFlags.atbg(7764)) return;
-            var segmentLength = reader.afps();
+            var segmentLength = reader.ReadUInt16BigEndian();
             // Consumed so far: the 2-byte length, then these 7 bytes. With the unit byte and two
             // 16-bit densities that makes 14, which the final seek subtracts.
-            reader.method_0().Seek(7L, SeekOrigin.Current);
+            reader.GetStream().Seek(7L, SeekOrigin.Current);
             var units = reader.afpt();
-            var densityX = reader.afps();
-            var densityY = reader.afps();
+            var densityX = reader.ReadUInt16BigEndian();
+            var densityY = reader.ReadUInt16BigEndian();
             switch (units)
             {
             case 1:
@@ -601,7 +601,7 @@ namespace ImageIO
 
             if (info.HorizontalDpi() == 0.0) info.SetHorizontalDpi(96.0);
             if (info.VerticalDpi() == 0.0) info.SetVerticalDpi(96.0);
-            reader.method_0().Seek(segmentLength - 14, SeekOrigin.Current);
+            reader.GetStream().Seek(segmentLength - 14, SeekOrigin.Current);
         }
 
         private static void ReadExifResolution(ByteReader reader, Metrics.ScaledRect info)
@@ -610,13 +610,13 @@ namespace ImageIO
             {
                 // The position is taken before the length field, because the length counts itself.
                 // segmentStart + segmentLength is then the segment end.
-                var segmentStart = reader.method_0().Position;
-                var segmentLength = reader.afps();
-                var identifier = new string(reader.afpv(6));
+                var segmentStart = reader.GetStream().Position;
+                var segmentLength = reader.ReadUInt16BigEndian();
+                var identifier = new string(reader.ReadAsciiChars(6));
                 if (identifier.StartsWith(Config2.FeatureFlags.atbh(232274)))
                 {
-                    long tiffStart = reader.method_0().Position;
-                    var byteOrder = reader.afpr();
+                    long tiffStart = reader.GetStream().Position;
+                    var byteOrder = reader.ReadByteOrderMark();
                     var bigEndian = byteOrder == 19789;
                     ReadUInt16Ordered(reader, bigEndian);
                     var ifdOffset = ReadUInt32Ordered(reader, bigEndian);
@@ -625,7 +625,7 @@ namespace ImageIO
                     // and the lower bound of 8.
                     if (ifdOffset >= 8U && HasBytes(reader, tiffStart + ifdOffset, 2L))
                     {
-                        reader.method_0().Seek(ifdOffset - 8L, SeekOrigin.Current);
+                        reader.GetStream().Seek(ifdOffset - 8L, SeekOrigin.Current);
                         var entryCount = ReadUInt16Ordered(reader, bigEndian);
                         // Each entry is 12 bytes: tag, type, count and value offset. Only tags 282
                         // and 283 are used, and only when all 8 bytes of their value lie inside
@@ -642,11 +642,11 @@ namespace ImageIO
                     }
                 }
 
-                reader.method_0().Position = segmentStart + segmentLength;
+                reader.GetStream().Position = segmentStart + segmentLength;
             }
         }
 
-        private static bool HasBytes(ByteReader reader, long offset, long count) => offset >= 0 && offset + count <= reader.method_0().Length;
+        private static bool HasBytes(ByteReader reader, long offset, long count) => offset >= 0 && offset + count <= reader.GetStream().Length;
 
         /// <summary>
         /// Reads two 32-bit values at an absolute offset and restores the position, so the IFD
@@ -655,11 +655,11 @@ namespace ImageIO
         /// </summary>
         private static double ReadRational(ByteReader reader, long offset, bool bigEndian)
         {
-            var position = reader.method_0().Position;
-            reader.method_0().Position = offset;
+            var position = reader.GetStream().Position;
+            reader.GetStream().Position = offset;
             var numerator = ReadUInt32Ordered(reader, bigEndian);
             var denominator = ReadUInt32Ordered(reader, bigEndian);
-            reader.method_0().Position = position;
+            reader.GetStream().Position = position;
             return (double)numerator / denominator;
         }
 
@@ -669,14 +669,14 @@ namespace ImageIO
         /// </summary>
         private static ushort ReadUInt16Ordered(ByteReader reader, bool bigEndian)
         {
-            var value = reader.afps();
+            var value = reader.ReadUInt16BigEndian();
             if (!bigEndian) value = ConversionHelper.SwapUInt16(value);
             return value;
         }
 
         private static uint ReadUInt32Ordered(ByteReader reader, bool bigEndian)
         {
-            var value = reader.afpq();
+            var value = reader.ReadUInt32BigEndian();
             if (!bigEndian) value = ConversionHelper.SwapUInt32(value);
             return value;
         }
@@ -690,8 +690,8 @@ namespace ImageIO
                 {
                     var reader = new BinaryReader(ms);
                     var head = new WmfHeader();
-                    head.aplq(reader);
-                    var cro = Metrics.ScaledRect.CreateFromBounds(head.method_2().Left, head.method_2().Top, head.method_2().Right, head.method_2().Bottom, head.method_3(), head.method_3());
+                    head.Read(reader);
+                    var cro = Metrics.ScaledRect.CreateFromBounds(head.GetBounds().Left, head.GetBounds().Top, head.GetBounds().Right, head.GetBounds().Bottom, head.GetUnitsPerInch(), head.GetUnitsPerInch());
                     // The fallback happens only when both width and height are non-positive. Data
                     // that is neither icon nor placeable WMF throws.
                     if (cro.Width() <= 0 && cro.Height() <= 0)
@@ -715,13 +715,13 @@ namespace ImageIO
             {
                 var reader = new BinaryReader(stream);
                 var header = new PlaceableWmfHeader();
-                header.apmp(reader);
+                header.Read(reader);
                 // Bounds are rounded up. For example, 10.2 becomes 11 and -3.7 becomes -3.
-                int left = (int)Math.Ceiling(header.method_1().Left);
-                int top = (int)Math.Ceiling(header.method_1().Top);
-                int right = (int)Math.Ceiling(header.method_1().Right);
-                int bottom = (int)Math.Ceiling(header.method_1().Bottom);
-                return Metrics.ScaledRect.CreateFromBounds(left, top, right, bottom, header.apmr(), header.apms());
+                int left = (int)Math.Ceiling(header.GetBounds().Left);
+                int top = (int)Math.Ceiling(header.GetBounds().Top);
+                int right = (int)Math.Ceiling(header.GetBounds().Right);
+                int bottom = (int)Math.Ceiling(header.GetBounds().Bottom);
+                return Metrics.ScaledRect.CreateFromBounds(left, top, right, bottom, header.GetHorizontalDpi(), header.GetVerticalDpi());
             }
         }
 

@@ -12,7 +12,7 @@ namespace ImageIO
 
         private float unitsPerInch;
 
-        internal void apmp(BinaryReader reader)
+        internal void Read(BinaryReader reader)
         {
             reader.ReadUInt32();
             reader.ReadUInt16();
@@ -26,7 +26,7 @@ namespace ImageIO
             reader.ReadUInt16();
         }
 
-        internal RectangleF method_1()
+        internal RectangleF GetBounds()
         {
             return bounds;
         }
@@ -34,12 +34,12 @@ namespace ImageIO
         /// <summary>
         /// Horizontal resolution: metafile units per inch.
         /// </summary>
-        internal double apmr()
+        internal double GetHorizontalDpi()
         {
             return unitsPerInch;
         }
 
-        internal double apms()
+        internal double GetVerticalDpi()
         {
             return unitsPerInch;
         }

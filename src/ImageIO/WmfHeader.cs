@@ -13,7 +13,7 @@ namespace ImageIO
 
         private int unitsPerInch;
 
-        internal void aplq(BinaryReader reader)
+        internal void Read(BinaryReader reader)
         {
             reader.ReadUInt32();
             reader.ReadUInt16();
@@ -27,12 +27,12 @@ namespace ImageIO
             reader.ReadUInt16();
         }
 
-        internal Rectangle method_2()
+        internal Rectangle GetBounds()
         {
             return bounds;
         }
 
-        internal int method_3()
+        internal int GetUnitsPerInch()
         {
             return unitsPerInch;
         }

@@ -823,7 +823,7 @@ internal class ImageFile : System.Object
 	/// <summary>
 	/// The picture as a file (ExportBytes).
 	/// </summary>
-	internal byte[] method_2()
+	internal byte[] GetExportBytes()
 	{
 		return ExportBytes;
 	}
@@ -871,12 +871,12 @@ internal class ImageFile : System.Object
 	/// <summary>
 	/// Height and Width in pixels, under the names the page setup sizes header pictures by.
 	/// </summary>
-	internal int wzn()
+	internal int GetHeight()
 	{
 		return Height;
 	}
 
-	internal int wzp()
+	internal int GetWidth()
 	{
 		return Width;
 	}

@@ -515,16 +515,16 @@ namespace Import{
 						for (int i = 0;((i < action.GetItems().Count));i ++)
 							sheet.SheetData().GetItem(startRow, startColumn + i).SetStringValue(action.GetItems().agqg(i).Name());
 						sheet.ApplyWholeSheet();
-						action.wam(startRow);
-						action.wao(startColumn);
-						action.waq(rowCount);
-						action.was(action.GetItems().Count - 1);
+						action.SetFirstRow(startRow);
+						action.SetFirstColumn(startColumn);
+						action.SetLastRow(rowCount);
+						action.SetLastColumn(action.GetItems().Count - 1);
 						sheet.Book().importedTableCount++;
-						action.method_34(1);
+						action.SetKind(1);
 						action.GetFilterRange().SetAddressText(FormatExtent(action));
-						action.wch(alr.ValueKind.Xml);
-						action.wcl(sheet.EnsureOutline().Count);
-						action.method_14(jp.MarkerKind.Imported);
+						action.SetSourceKind(alr.ValueKind.Xml);
+						action.SetId(sheet.EnsureOutline().Count);
+						action.SetListKind(jp.MarkerKind.Imported);
 					}
 					catch (System.Exception )
 					{

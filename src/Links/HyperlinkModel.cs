@@ -109,11 +109,11 @@ using Spreadsheet5;
    internal HyperlinkModel(){}
 
     // The readers, writers and renderers reach the properties under these names as well.
-    internal string wkw(){return Address;}
-    internal void wkx(string value){Address=value;}
-    internal string wky(){return TextToDisplay;}
-    internal void wkz(string value){TextToDisplay=value;}
-    internal string wle(){return ScreenTip;}
+    internal string GetAddress(){return Address;}
+    internal void SetAddress(string value){Address=value;}
+    internal string GetTextToDisplay(){return TextToDisplay;}
+    internal void SetTextToDisplay(string value){TextToDisplay=value;}
+    internal string GetScreenTip(){return ScreenTip;}
     internal void SetScreenTip(string value){ScreenTip=value;}
     internal Extent GetExtent(){return target;}
     internal void SetExtent(Extent value){SetTarget(value);}

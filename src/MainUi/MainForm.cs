@@ -243,7 +243,7 @@ namespace MainUi {
             StatusLabel.Text = string.Format(FeatureFlags.atbh(736), processed, totalRowCount);
           });
         }
-        target.kgb(outputPath, xlsRadioButton.Checked ? OutputKind.Excel97To2003 : OutputKind.Xlsx);
+        target.Save(outputPath, xlsRadioButton.Checked ? OutputKind.Excel97To2003 : OutputKind.Xlsx);
         GC.Collect();
       }
       OnUi(delegate {

@@ -273,36 +273,36 @@ namespace MapXmlImport
 								switch(geoType)
 								{
 									case "Middle":
-										mcShape.GetCategoryAxis ().rqw ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
-										mcShape.GetCategoryAxis ().rqw ().SetCapStyle (lineSty.method_18 ());
-										mcShape.GetCategoryAxis ().rrt ().rts ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
-										mcShape.GetCategoryAxis ().rrd (lineSty.method_46 ());
+										mcShape.GetCategoryAxis ().GetGridlines ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
+										mcShape.GetCategoryAxis ().GetGridlines ().SetCapStyle (lineSty.method_18 ());
+										mcShape.GetCategoryAxis ().GetTickLabels ().GetTextFormatter ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
+										mcShape.GetCategoryAxis ().SetReference (lineSty.method_46 ());
 										if(lineSty.qxh ()!= null)
-											mcShape.GetCategoryAxis ().rrt ().rue (NormalizeRotation(lineSty.qxh ()));
+											mcShape.GetCategoryAxis ().GetTickLabels ().SetRotationAngle (NormalizeRotation(lineSty.qxh ()));
 										break;
 									case "Ends":
-										mcShape.GetValueAxis ().rqw ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
-										mcShape.GetValueAxis ().rqw ().SetCapStyle (lineSty.method_18 ());
-										mcShape.GetValueAxis ().rrt ().rts ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
-										mcShape.GetValueAxis ().rrd (lineSty.method_46 ());
+										mcShape.GetValueAxis ().GetGridlines ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
+										mcShape.GetValueAxis ().GetGridlines ().SetCapStyle (lineSty.method_18 ());
+										mcShape.GetValueAxis ().GetTickLabels ().GetTextFormatter ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
+										mcShape.GetValueAxis ().SetReference (lineSty.method_46 ());
 										if(lineSty.qxh ()!= null)
-											mcShape.GetValueAxis ().rrt ().rue (NormalizeRotation(lineSty.qxh ()));
+											mcShape.GetValueAxis ().GetTickLabels ().SetRotationAngle (NormalizeRotation(lineSty.qxh ()));
 										break;
 									case "Start":
-										mcShape.GetSecondaryCategoryAxis ().rqw ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
-										mcShape.GetSecondaryCategoryAxis ().rqw ().SetCapStyle (lineSty.method_18 ());
-										mcShape.GetSecondaryCategoryAxis ().rrt ().rts ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
-										mcShape.GetSecondaryCategoryAxis ().rrd (lineSty.method_46 ());
+										mcShape.GetSecondaryCategoryAxis ().GetGridlines ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
+										mcShape.GetSecondaryCategoryAxis ().GetGridlines ().SetCapStyle (lineSty.method_18 ());
+										mcShape.GetSecondaryCategoryAxis ().GetTickLabels ().GetTextFormatter ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
+										mcShape.GetSecondaryCategoryAxis ().SetReference (lineSty.method_46 ());
 										if(lineSty.qxh ()!= null)
-											mcShape.GetSecondaryCategoryAxis ().rrt ().rue (NormalizeRotation(lineSty.qxh ()));
+											mcShape.GetSecondaryCategoryAxis ().GetTickLabels ().SetRotationAngle (NormalizeRotation(lineSty.qxh ()));
 										break;
 									case "Both":
-										mcShape.GetSecondaryValueAxis ().rqw ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
-										mcShape.GetSecondaryValueAxis ().rqw ().SetCapStyle (lineSty.method_18 ());
-										mcShape.GetSecondaryValueAxis ().rrt ().rts ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
-										mcShape.GetSecondaryValueAxis ().rrd (lineSty.method_46 ());
+										mcShape.GetSecondaryValueAxis ().GetGridlines ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
+										mcShape.GetSecondaryValueAxis ().GetGridlines ().SetCapStyle (lineSty.method_18 ());
+										mcShape.GetSecondaryValueAxis ().GetTickLabels ().GetTextFormatter ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
+										mcShape.GetSecondaryValueAxis ().SetReference (lineSty.method_46 ());
 										if(lineSty.qxh ()!= null)
-											mcShape.GetSecondaryValueAxis ().rrt ().rue (NormalizeRotation(lineSty.qxh ()));
+											mcShape.GetSecondaryValueAxis ().GetTickLabels ().SetRotationAngle (NormalizeRotation(lineSty.qxh ()));
 										break;
 								}
 							}
@@ -452,16 +452,16 @@ namespace MapXmlImport
 							switch(geo)
 							{
 								case "Middle":
-									mcShape.GetCategoryAxis ().rsz ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
+									mcShape.GetCategoryAxis ().GetMajorGridlines ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
 									break;
 								case "Ends":
-									mcShape.GetValueAxis ().rsz ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
+									mcShape.GetValueAxis ().GetMajorGridlines ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
 									break;
 								case "Start":
-									mcShape.GetSecondaryCategoryAxis ().rsz ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
+									mcShape.GetSecondaryCategoryAxis ().GetMajorGridlines ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
 									break;
 								case "Both":
-									mcShape.GetSecondaryValueAxis ().rsz ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
+									mcShape.GetSecondaryValueAxis ().GetMajorGridlines ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
 									break;
 							}
 						}
@@ -490,20 +490,20 @@ namespace MapXmlImport
 						switch(geo)
 						{
 							case "Tip":
-								mcShape.GetCategoryAxis ().rsi ().ruy = geop.InnerText;
-								if ((defSty != null) && (IsBlank (defSty.qxh ())== false)) mcShape.GetCategoryAxis ().rsi ().SetRotationAngle (NormalizeAngle(defSty.qxh ()));
+								mcShape.GetCategoryAxis ().GetTitle ().ruy = geop.InnerText;
+								if ((defSty != null) && (IsBlank (defSty.qxh ())== false)) mcShape.GetCategoryAxis ().GetTitle ().SetRotationAngle (NormalizeAngle(defSty.qxh ()));
 								break;
 							case "Tip2":
-								mcShape.GetValueAxis ().rsi ().ruy = geop.InnerText;
-								if ((defSty != null) && (IsBlank (defSty.qxh ())== false)) mcShape.GetValueAxis ().rsi ().SetRotationAngle (NormalizeAngle(defSty.qxh ()));
+								mcShape.GetValueAxis ().GetTitle ().ruy = geop.InnerText;
+								if ((defSty != null) && (IsBlank (defSty.qxh ())== false)) mcShape.GetValueAxis ().GetTitle ().SetRotationAngle (NormalizeAngle(defSty.qxh ()));
 								break;
 							case "Tip3":
-								mcShape.GetSecondaryCategoryAxis ().rsi ().ruy = geop.InnerText;
-								if ((defSty != null) && (IsBlank (defSty.qxh ())== false)) mcShape.GetSecondaryCategoryAxis ().rsi ().SetRotationAngle (NormalizeAngle(defSty.qxh ()));
+								mcShape.GetSecondaryCategoryAxis ().GetTitle ().ruy = geop.InnerText;
+								if ((defSty != null) && (IsBlank (defSty.qxh ())== false)) mcShape.GetSecondaryCategoryAxis ().GetTitle ().SetRotationAngle (NormalizeAngle(defSty.qxh ()));
 								break;
 							case "Tip4":
-								mcShape.GetSecondaryValueAxis ().rsi ().ruy = geop.InnerText;
-								if (defSty != null && (IsBlank (defSty.qxh ())== false)) mcShape.GetSecondaryValueAxis ().rsi ().SetRotationAngle (NormalizeAngle(defSty.qxh ()));
+								mcShape.GetSecondaryValueAxis ().GetTitle ().ruy = geop.InnerText;
+								if (defSty != null && (IsBlank (defSty.qxh ())== false)) mcShape.GetSecondaryValueAxis ().GetTitle ().SetRotationAngle (NormalizeAngle(defSty.qxh ()));
 								break;
 						}
 						break;

@@ -13,17 +13,17 @@ namespace Mapping
         {
             this.lht = 343;
             string style = key.GetStyleName();
-            string name = key.wbn();
+            string name = key.GetName();
             string comment = key.GetComment();
             this.lhs = new byte[64 + StringSize(style) + StringSize(name) + StringSize(comment)];
             Records9.RecordSerializer.WriteRect(this.BuildExtent(key), this.lhs, 0);
             object listKind = key.GetListKind();
             System.Array.Copy(System.BitConverter.GetBytes(listKind != null ? (int)listKind : 0), 0, this.lhs, 16, 4);
             System.Array.Copy(System.BitConverter.GetBytes(key.GetId()), 0, this.lhs, 20, 4);
-            System.Array.Copy(System.BitConverter.GetBytes(key.method_48()), 0, this.lhs, 24, 4);
+            System.Array.Copy(System.BitConverter.GetBytes(key.GetHeaderRowCount()), 0, this.lhs, 24, 4);
             System.Array.Copy(System.BitConverter.GetBytes(key.GetTotalsRowCount()), 0, this.lhs, 28, 4);
             byte flags = 0;
-            if (key.method_19())
+            if (key.IsTotalsRowShown())
             {
                 flags |= 1;
             }
@@ -35,7 +35,7 @@ namespace Mapping
             {
                 flags |= 8;
             }
-            if (key.method_53())
+            if (key.IsPending())
             {
                 flags |= 0x10;
             }

@@ -71,7 +71,7 @@ namespace Media {
 		/// <summary>
 		/// The class name (program id) of the object.
 		/// </summary>
-		internal string ljh() => formatName;
+		internal string GetFormatName() => formatName;
 
 		internal void SetFormatName(string value) {
 			formatName = value;
@@ -206,9 +206,9 @@ namespace Media {
 			linkReference = value;
 		}
 
-		internal bool lit() => linkReference != null;
+		internal bool HasLinkReference() => linkReference != null;
 
-		internal string method_91() => linkReference;
+		internal string GetLinkReference() => linkReference;
 
 		/// <summary>
 		/// True when the object is updated automatically from its link.

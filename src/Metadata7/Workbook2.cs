@@ -159,7 +159,7 @@ namespace Metadata7
 		/// <summary>
 		/// Saves to the file in the given format; Auto takes the format from the extension.
 		/// </summary>
-		internal void kgb(string path, bp.OutputKind kind)
+		internal void Save(string path, bp.OutputKind kind)
 		{
 			SaveOptions.SaveSettings target = Codecs.FormatFactory.CreateConverter(path, kind, this.GetSaveSettings());
 			using (FileStream stream = File.Create(path))
@@ -172,9 +172,9 @@ namespace Metadata7
 		/// <summary>
 		/// Saves to the file in the format its extension names.
 		/// </summary>
-		internal void kfp(string path)
+		internal void Save(string path)
 		{
-			this.kgb(path, bp.OutputKind.Auto);
+			this.Save(path, bp.OutputKind.Auto);
 		}
 
 		/// <summary>
@@ -233,7 +233,7 @@ namespace Metadata7
 		/// Saves for a GetSecurityDescriptor response: the file goes into a buffer in the format the name and kind
 		/// ask for, then into the response.
 		/// </summary>
-		internal void kft(string name, bp.OutputKind kind, cnu.AlgorithmKind format, System.Web.HttpResponse response)
+		internal void Save(string name, bp.OutputKind kind, cnu.AlgorithmKind format, System.Web.HttpResponse response)
 		{
 			SaveOptions.SaveSettings target = Codecs.FormatFactory.CreateConverter(name, kind, this.GetSaveSettings());
 			MemoryStream buffer = new MemoryStream();
@@ -270,7 +270,7 @@ namespace Metadata7
 			this.fileFormat = kind;
 		}
 
-		internal cnu.AlgorithmKind kir()
+		internal cnu.AlgorithmKind GetAlgorithm()
 		{
 			return this.fileFormat;
 		}
@@ -462,7 +462,7 @@ namespace Metadata7
 		/// <summary>
 		/// How formulas refer to the cells of another book.
 		/// </summary>
-		internal bsf.ValueKind method_21()
+		internal bsf.ValueKind GetReferenceMode()
 		{
 			return this.referenceMode;
 		}
@@ -511,7 +511,7 @@ namespace Metadata7
 		/// <summary>
 		/// The kind of record protection a password gives: 0 the short hash, else the cipher.
 		/// </summary>
-		internal crh.ServerType method_12()
+		internal crh.ServerType GetEncryptionType()
 		{
 			return this.book.GetEncryption() != null ? (crh.ServerType)1 : (crh.ServerType)0;
 		}
@@ -519,7 +519,7 @@ namespace Metadata7
 		/// <summary>
 		/// The cipher's key length in bits.
 		/// </summary>
-		internal int method_14()
+		internal int GetKeyBits()
 		{
 			return 128;
 		}
@@ -570,7 +570,7 @@ namespace Metadata7
 		/// <summary>
 		/// The book came from a package whose parts are kept for the next save.
 		/// </summary>
-		internal bool kht()
+		internal bool HasPackageParts()
 		{
 			return this.kdy != null;
 		}
@@ -583,7 +583,7 @@ namespace Metadata7
 			return this.customXml;
 		}
 
-		internal void kjg(string xml)
+		internal void SetCustomXml(string xml)
 		{
 			this.customXml = xml;
 		}
@@ -596,7 +596,7 @@ namespace Metadata7
 		/// <summary>
 		/// The workbook's custom options (name and value pairs), created on first use.
 		/// </summary>
-		internal OptionCollections.OptionCollection kje()
+		internal OptionCollections.OptionCollection GetCustomOptions()
 		{
 			if (this.options == null)
 			{
@@ -689,7 +689,7 @@ namespace Metadata7
 			get { return this.theme; }
 		}
 
-		internal WorkbookTheme kih()
+		internal WorkbookTheme GetTheme()
 		{
 			return this.theme;
 		}
@@ -702,7 +702,7 @@ namespace Metadata7
 		/// <summary>
 		/// A new style with the default style's settings, owned by this book.
 		/// </summary>
-		internal Formatting3.CellStyle kgi()
+		internal Formatting3.CellStyle CreateStyle()
 		{
 			Formatting3.CellStyle style = new Formatting3.CellStyle(this.book);
 			style.CopyFrom(this.book.GetDefaultStyle());
@@ -712,12 +712,12 @@ namespace Metadata7
 		/// <summary>
 		/// Makes this style the default cell style.
 		/// </summary>
-		internal void khe(Formatting3.CellStyle style)
+		internal void SetDefaultStyle(Formatting3.CellStyle style)
 		{
 			this.book.GetDefaultStyle().CopyFrom(style);
 		}
 
-		internal cgx.BoundsData kgj()
+		internal cgx.BoundsData CreateColor()
 		{
 			return new cgx.BoundsData(this);
 		}
@@ -736,7 +736,7 @@ namespace Metadata7
 		/// The font name to use for this one: a name the system has is kept; otherwise the
 		/// default font's name.
 		/// </summary>
-		internal string keo(string fontName)
+		internal string GetFontNameOrDefault(string fontName)
 		{
 			if (fontName != null && fontName != "")
 			{
@@ -750,7 +750,7 @@ namespace Metadata7
 		/// <summary>
 		/// The site build that works on this book; its steps find one another through it.
 		/// </summary>
-		internal void kjl(Web.Build.SiteBuilder builder)
+		internal void SetSiteBuilder(Web.Build.SiteBuilder builder)
 		{
 			this.siteBuilder = builder;
 		}

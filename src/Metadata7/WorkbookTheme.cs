@@ -67,7 +67,7 @@ namespace Metadata7
 		/// <summary>
 		/// The theme has its colours.
 		/// </summary>
-		internal bool ubo()
+		internal bool HasColors()
 		{
 			return this.Colors != null && this.Colors.Length != 0;
 		}
@@ -75,7 +75,7 @@ namespace Metadata7
 		/// <summary>
 		/// The theme colour at this index, or Color.Empty.
 		/// </summary>
-		internal Color ubp(int index)
+		internal Color GetColor(int index)
 		{
 			if (this.Colors == null || index < 0 || index >= this.Colors.Length)
 			{
@@ -96,7 +96,7 @@ namespace Metadata7
 		/// The font for a language: its own script font when the scheme names one, else the
 		/// Latin heading or body font.
 		/// </summary>
-		internal string ajii(anj.LanguageId language, bool major)
+		internal string GetFontForLanguage(anj.LanguageId language, bool major)
 		{
 			string font = (string)this.scriptFonts[(major ? 1 : 0) + ":" + (int)language];
 			if (font != null)

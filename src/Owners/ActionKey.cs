@@ -55,23 +55,23 @@ namespace Owners {
 		/// <summary>
 		/// The sheet's table list this table is in.
 		/// </summary>
-		internal cdj.ConditionList method_12() => owner;
+		internal cdj.ConditionList GetOwner() => owner;
 
 		// ---- area ----
 
-		internal void wam(int value) {
+		internal void SetFirstRow(int value) {
 			firstRow = value;
 		}
 
-		internal void wao(int value) {
+		internal void SetFirstColumn(int value) {
 			firstColumn = value;
 		}
 
-		internal void waq(int value) {
+		internal void SetLastRow(int value) {
 			lastRow = value;
 		}
 
-		internal void was(int value) {
+		internal void SetLastColumn(int value) {
 			lastColumn = value;
 		}
 
@@ -94,13 +94,13 @@ namespace Owners {
 		/// <summary>
 		/// The table's cells as a range of its sheet.
 		/// </summary>
-		internal Ranges2.Range2 wbe() =>
+		internal Ranges2.Range2 GetRange() =>
 			owner.GetSheet().SheetData().CreateRange(firstRow, firstColumn, lastRow - firstRow + 1, lastColumn - firstColumn + 1);
 
 		/// <summary>
 		/// Recomputes the column names from the header row when the table has one.
 		/// </summary>
-		internal void wbf() {
+		internal void UpdateColumnNames() {
 			if (!hasHeaderRow)
 				return;
 			Spreadsheet5.Worksheet2 cells = owner.GetSheet().SheetData();
@@ -117,37 +117,37 @@ namespace Owners {
 
 		internal Collections9.NamedItemCollection GetItems() => columns;
 
-		internal void wau(Collections9.NamedItemCollection value) {
+		internal void SetItems(Collections9.NamedItemCollection value) {
 			columns = value;
 		}
 
 		// ---- names ----
 
-		internal string wbn() => name;
+		internal string GetName() => name;
 
-		internal void wbo(string value) {
+		internal void SetName(string value) {
 			name = value;
 			if (displayName == null)
 				displayName = value;
 		}
 
-		internal string wbk() => displayName ?? name;
+		internal string GetDisplayName() => displayName ?? name;
 
-		internal void wbq(string value) {
+		internal void SetComment(string value) {
 			comment = value;
 		}
 
-		internal void wcm(string value) {
+		internal void SetStyleName(string value) {
 			styleName = value;
 		}
 
-		internal void wcj(string value) {
+		internal void SetConnectionName(string value) {
 			connectionName = value;
 		}
 
 		internal string GetConnectionName() => connectionName;
 
-		internal void wcl(int value) {
+		internal void SetId(int value) {
 			id = value;
 		}
 
@@ -155,15 +155,15 @@ namespace Owners {
 
 		internal string GetStyleName() => styleName;
 
-		internal void method_34(int value) {
+		internal void SetKind(int value) {
 			kind = value;
 		}
 
-		internal void wch(object value) {
+		internal void SetSourceKind(object value) {
 			sourceKind = value;
 		}
 
-		internal void method_14(object value) {
+		internal void SetListKind(object value) {
 			listKind = value;
 		}
 
@@ -191,14 +191,14 @@ namespace Owners {
 		/// <summary>
 		/// Number of header rows above the data (0 or 1).
 		/// </summary>
-		internal int method_48() => hasHeaderRow ? headerRowCount : 0;
+		internal int GetHeaderRowCount() => hasHeaderRow ? headerRowCount : 0;
 
-		internal void method_49(int value) {
+		internal void SetHeaderRowCount(int value) {
 			headerRowCount = value;
 			hasHeaderRow = value > 0;
 		}
 
-		internal void method_52(int value) {
+		internal void SetTotalsRowCount(int value) {
 			totalsRowCount = value;
 		}
 
@@ -207,53 +207,53 @@ namespace Owners {
 		/// <summary>
 		/// True when the table shows a totals row below its data.
 		/// </summary>
-		internal bool method_19() => totalsRowShown || totalsRowCount > 0;
+		internal bool IsTotalsRowShown() => totalsRowShown || totalsRowCount > 0;
 
-		internal void method_20(bool value) {
+		internal void SetTotalsRowShown(bool value) {
 			totalsRowShown = value;
 		}
 
-		internal void method_22(bool value) {
+		internal void SetAutoFilterShown(bool value) {
 			autoFilterShown = value;
 		}
 
 		internal bool IsAutoFilterShown() => autoFilterShown;
 
-		internal void method_18(bool value) {
+		internal void SetPublished(bool value) {
 			published = value;
 		}
 
 		internal bool IsPublished() => published;
 
-		internal void method_26(bool value) {
+		internal void SetPending(bool value) {
 			pending = value;
 		}
 
 		/// <summary>
 		/// True when the header row is shown, so that the column names live in the cells.
 		/// </summary>
-		internal bool waw() => hasHeaderRow;
+		internal bool HasHeaderRow() => hasHeaderRow;
 
 		/// <summary>
 		/// True when the data cells take the table's cell style.
 		/// </summary>
-		internal bool wba() => dataCellStyle != 0 || styleName != null;
+		internal bool HasDataCellStyle() => dataCellStyle != 0 || styleName != null;
 
-		internal bool method_53() => pending;
+		internal bool IsPending() => pending;
 
-		internal void wbs(bool value) {
+		internal void SetFirstColumnStriped(bool value) {
 			firstColumnStriped = value;
 		}
 
-		internal void wbu(bool value) {
+		internal void SetLastColumnStriped(bool value) {
 			lastColumnStriped = value;
 		}
 
-		internal void wbw(bool value) {
+		internal void SetRowsStriped(bool value) {
 			rowsStriped = value;
 		}
 
-		internal void wby(bool value) {
+		internal void SetColumnsStriped(bool value) {
 			columnsStriped = value;
 		}
 

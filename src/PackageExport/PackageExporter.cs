@@ -796,7 +796,7 @@ namespace PackageExport {
 					}
 				} 
 				bool hasPlaceholder = site.ContainsPlaceholder(site.placeholders, Config2.FeatureFlags.GetText(676596));
-				OptionCollections.OptionCollection options = site.project.kje();
+				OptionCollections.OptionCollection options = site.project.GetCustomOptions();
 				// With no options and no placeholder, nothing is written.
 				if(options.Count == 0 && !hasPlaceholder) return;
 				string path = Config2.FeatureFlags.GetText(676754);

@@ -548,7 +548,7 @@ namespace Parsing3
 			return Parse(text);
 		}
 
-		internal override string qkv()
+		internal override string GetDisplayFormat()
 		{
 			return GetOutputText();
 		}

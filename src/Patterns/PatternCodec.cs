@@ -476,7 +476,7 @@ namespace Patterns
 				color.Transparency(tint);
 			}
 
-			cgx.BoundsData style = workbook.kgj();
+			cgx.BoundsData style = workbook.CreateColor();
 			style.kkh = color;
 			return style;
 		}

@@ -66,7 +66,7 @@ namespace PointStore
 		internal DataPoints2.DataPoint Add(double value)
 		{
 			DataPoints2.DataPoint point = new DataPoints2.DataPoint(area, value);
-			point.method_2(this);
+			point.SetOwner(this);
 			InnerList.Add(point);
 			return point;
 		}

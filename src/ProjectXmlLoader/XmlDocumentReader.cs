@@ -1294,7 +1294,7 @@ namespace ProjectXmlLoader
         private static void ReadCriteria(XmlTextReader reader, CriteriaLists.CriteriaList criteria)
         {
             string str = reader.GetAttribute(FeatureFlags.atbh(486148), "");
-            criteria.pfh(str == FeatureFlags.atbh(486158));
+            criteria.SetMatchAll(str == FeatureFlags.atbh(486158));
             if (reader.IsEmptyElement)
             {
                 reader.Skip();
@@ -1314,14 +1314,14 @@ namespace ProjectXmlLoader
                     string str3 = reader.GetAttribute(FeatureFlags.atbh(486212));
                     Criteria.Criterion ri = new Criteria.Criterion();
                     criteria.AddCriterion(ri);
-                    ri.pfs(EnumTextMapper.ParseStatusKind2(attribute));
+                    ri.SetOperation(EnumTextMapper.ParseStatusKind2(attribute));
                     if (App.Spreadsheet.WorkbookUtilities.IsLocalizedNumber(str3))
                     {
-                        ri.pfu(EnumTextMapper.ParseDouble(str3));
+                        ri.SetOperand(EnumTextMapper.ParseDouble(str3));
                     }
                     else
                     {
-                        ri.pfu(str3);
+                        ri.SetOperand(str3);
                     }
                     reader.Skip();
                 }
@@ -3701,15 +3701,15 @@ namespace ProjectXmlLoader
                 {
                     if (showValueText == FeatureFlags.atbh(490996))
                     {
-                        rule.GetCellFormat().ajhc(false);
+                        rule.GetCellFormat().SetEnabled(false);
                     }
                     if (reverseText == FeatureFlags.atbh(491002))
                     {
-                        rule.GetCellFormat().ajhe(true);
+                        rule.GetCellFormat().SetLocked(true);
                     }
                     if (formatText != null)
                     {
-                        rule.GetCellFormat().ajhg(EnumTextMapper.ParseInt(formatText));
+                        rule.GetCellFormat().SetLevel(EnumTextMapper.ParseInt(formatText));
                     }
                 }
                 if (valueText != null)

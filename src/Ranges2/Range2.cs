@@ -1455,8 +1455,8 @@ namespace Ranges2
             {
                 // An entry is refreshed when waw() holds, its wal() row lies in the area, and its
                 // wan()..war() column span overlaps the area's columns.
-                if (key.waw() && key.FirstRow() >= area.RowStart && key.FirstRow() <= area.RowEnd && key.FirstColumn() <= area.ColumnEnd && key.LastColumn() >= area.ColumnStart)
-                    key.wbf();
+                if (key.HasHeaderRow() && key.FirstRow() >= area.RowStart && key.FirstRow() <= area.RowEnd && key.FirstColumn() <= area.ColumnEnd && key.LastColumn() >= area.ColumnStart)
+                    key.UpdateColumnNames();
             }
         }
 

@@ -105,8 +105,8 @@ namespace Records3
 					SetItemList(_items);
 
 					position += 16;
-					_items.GetObjectBlock().Header().method_2(BitConverter.ToInt32(_data, position));
-					_items.GetObjectBlock().Header().method_4(BitConverter.ToInt32(_data, position + 4));
+					_items.GetObjectBlock().Header().SetLevel(BitConverter.ToInt32(_data, position));
+					_items.GetObjectBlock().Header().SetOffset(BitConverter.ToInt32(_data, position + 4));
 					position += 8;
 
 					while (true)

@@ -1303,7 +1303,7 @@ namespace Rendering3
             Owners.ActionKey key = null;
             foreach (Owners.ActionKey candidate in thisAppear.EnsureOutline())
             {
-                if (candidate.wbk() == input)
+                if (candidate.GetDisplayName() == input)
                 {
                     key = candidate;
                 }
@@ -1327,14 +1327,14 @@ namespace Rendering3
                         Match match2 = regex.Match(text2);
                         if (!match2.Success)
                         {
-                            return key.wbe().mjk();
+                            return key.GetRange().mjk();
                         }
                         string value = match2.Groups[1].Value;
                         foreach (SheetItem item in key.GetItems())
                         {
                             if (item.Name() == value)
                             {
-                                extent = key.wbe().mjk();
+                                extent = key.GetRange().mjk();
                                 extent.ColumnStart = extent.ColumnEnd = item.AbsoluteIndex();
                             }
                         }
@@ -1345,7 +1345,7 @@ namespace Rendering3
                         extent.RowStart = key.FirstRow();
                         // This span is method_48 rows long, starting at wal. Example: wal 4 with a
                         // count of 3 gives rows 4 to 6.
-                        extent.RowEnd = (extent.RowStart + key.method_48()) - 1;
+                        extent.RowEnd = (extent.RowStart + key.GetHeaderRowCount()) - 1;
                         extent.ColumnStart = key.FirstColumn();
                         extent.ColumnEnd = key.LastColumn();
                     }

@@ -86,7 +86,7 @@ namespace Rendering6
 			currentState = startState;
 			buffer = "";
 			parameters = new CellFormat(document.Book(), null);
-			parameters.CopyFrom(document.BookName().GetDefaultStyle().kpu());
+			parameters.CopyFrom(document.BookName().GetDefaultStyle().GetEffectiveFont());
 			pointToMmConversionRates = layout.pointToMmConversionRates;
 			maxWidth = layout.Bounds.Width;
 			pageSetup = document.ActiveRows();
@@ -112,7 +112,7 @@ namespace Rendering6
 			parameters.SetFontName(param.Substring(0, num));
 			if (parameters.GetFontName().StartsWith(FeatureFlags.atbh(298122)))
 			{
-				parameters.SetFontName(document.BookName().GetDefaultStyle().kpu().GetFontName());
+				parameters.SetFontName(document.BookName().GetDefaultStyle().GetEffectiveFont().GetFontName());
 			}
 			param = param.Substring(num + 1);
 			// Unrecognised words are ignored. The third pair clears both bold and italic, so its
@@ -194,14 +194,14 @@ namespace Rendering6
 			// kih().vil, then DocumentDefaults.DefaultLabel. The style is kept throughout.
 			if (!FontManager.CanRender(item.pqh.GetFontName(), item.pqh.GetFontStyle(), item.pqg))
 			{
-				CellFormat fallback = document.BookName().GetDefaultStyle().kpu();
+				CellFormat fallback = document.BookName().GetDefaultStyle().GetEffectiveFont();
 				if (FontManager.CanRender(fallback.GetFontName(), item.pqh.GetFontStyle(), item.pqg))
 				{
 					item.pqh.SetFontName(fallback.GetFontName());
 				}
-				else if (document.BookName().kih().vil != null && document.BookName().kih().vil.Length > 0)
+				else if (document.BookName().GetTheme().vil != null && document.BookName().GetTheme().vil.Length > 0)
 				{
-					item.pqh.SetFontName(document.BookName().kih().vil);
+					item.pqh.SetFontName(document.BookName().GetTheme().vil);
 				}
 				else
 				{

@@ -1590,7 +1590,7 @@ namespace ReportLayout
 				}
 				else
 				{
-					image.SetMapping(new Labels2.LabeledRect(frame, shape.GetHyperlink().wkw()));
+					image.SetMapping(new Labels2.LabeledRect(frame, shape.GetHyperlink().GetAddress()));
 				}
 			}
 			return group;
@@ -1640,7 +1640,7 @@ namespace ReportLayout
 				}
 				else
 				{
-					image.SetMapping(new Labels2.LabeledRect(frame, shape.GetHyperlink().wkw()));
+					image.SetMapping(new Labels2.LabeledRect(frame, shape.GetHyperlink().GetAddress()));
 				}
 			}
 			return group;
@@ -1775,7 +1775,7 @@ namespace ReportLayout
 					case 0:
 					case 1:
 						cellRenderer.HasPendingLabel = true;
-						cellRenderer.pendingLabelText = cell.GetHyperlink().wkw();
+						cellRenderer.pendingLabelText = cell.GetHyperlink().GetAddress();
 						break;
 					}
 				}

@@ -52,9 +52,9 @@ internal class ReportBuilder
 		PackageEntry postData = document.Entries().GetEntry("./maplist.xml");
 		// Keys are cast to string. Only fonts whose IsLocked is true get a relation on
 		// maplist.xml.
-		foreach (object key in fontWriter.method_9().Keys)
+		foreach (object key in fontWriter.GetFontCache().Keys)
 		{
-			TextMetrics2 oldValue = ((GlyphMap)fontWriter.method_9()[key]).Font();
+			TextMetrics2 oldValue = ((GlyphMap)fontWriter.GetFontCache()[key]).Font();
 			if (oldValue.IsLocked())
 			{
 				postData.Relations().GetOrAddId("./images/$ParentMapNode$", (string)key, false);

@@ -1151,7 +1151,7 @@ namespace Runtime2
 				for (int j = 0; j < tables.Count; j++)
 				{
 					Owners.ActionKey table = tables.GetAt(j);
-					if (string.Compare(table.wbn(), name, StringComparison.OrdinalIgnoreCase) == 0)
+					if (string.Compare(table.GetName(), name, StringComparison.OrdinalIgnoreCase) == 0)
 					{
 						return table;
 					}

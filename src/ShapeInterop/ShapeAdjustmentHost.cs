@@ -58,7 +58,7 @@ namespace ShapeInterop
 				// gets a new BoundsData carrying the first end's kkh, not a stored one.
 				if (connectionLink.agua == -1 && connectionLink.aguc == 0)
 				{
-					cgx.BoundsData result = m_jseln.Palette.GetWorkbook().kgj();
+					cgx.BoundsData result = m_jseln.Palette.GetWorkbook().CreateColor();
 					result.kkh = connectionLink.FirstBound.kkh;
 					return result;
 				}
@@ -70,9 +70,9 @@ namespace ShapeInterop
 				if (value != null && !value.kkh.IsAutomatic())
 				{
 					connectionLink = new App.Models.BoundaryPair();
-					connectionLink.FirstBound = m_jseln.Palette.GetWorkbook().kgj();
+					connectionLink.FirstBound = m_jseln.Palette.GetWorkbook().CreateColor();
 					connectionLink.FirstBound.kkh = value.kkh;
-					connectionLink.agub = m_jseln.Palette.GetWorkbook().kgj();
+					connectionLink.agub = m_jseln.Palette.GetWorkbook().CreateColor();
 					connectionLink.agub.kkh = value.kkh;
 					connectionLink.aguc = 0;
 					return;

@@ -140,12 +140,12 @@ namespace SheetProtocol
 					break;
 				case 161:
 					ReadPayload();
-					if (payload == null || payload.Length == 0 || model.GetPageSetup().method_0())
+					if (payload == null || payload.Length == 0 || model.GetPageSetup().IsInitialized())
 					{
 						break;
 					}
 					model.GetPageSetup().LoadFromBytes(payload);
-					model.GetPageSetup().method_1(true);
+					model.GetPageSetup().SetInitialized(true);
 					break;
 				case 233:
 					ReadPictures(reader);

@@ -74,15 +74,15 @@ namespace Snapshots
                 {
                     // Outer and inner edges are replaced with new edge objects before the values
                     // are applied. Nothing from the old edge is carried over.
-                    style.Borders().method_1(new Borders.BorderEdge(style.Borders(), (atl.BorderEdge)63));
-                    this.ApplyEdge(this.outerValue, style.Borders().method_0());
+                    style.Borders().SetOuterEdge(new Borders.BorderEdge(style.Borders(), (atl.BorderEdge)63));
+                    this.ApplyEdge(this.outerValue, style.Borders().GetOuterEdge());
                 }
 
                 bool flag8 = this.innerValue != null;
                 if (flag8)
                 {
-                    style.Borders().method_3(new Borders.BorderEdge(style.Borders(), (atl.BorderEdge)64));
-                    this.ApplyEdge(this.innerValue, style.Borders().method_2());
+                    style.Borders().SetInnerEdge(new Borders.BorderEdge(style.Borders(), (atl.BorderEdge)64));
+                    this.ApplyEdge(this.innerValue, style.Borders().GetInnerEdge());
                 }
             }
 
@@ -116,16 +116,16 @@ namespace Snapshots
             snapshot.rightValue = AttributeValues.AttributeValue.FromRecord(style, (atl.BorderEdge)1);
             snapshot.leftValue = AttributeValues.AttributeValue.FromRecord(style, (atl.BorderEdge)8);
             snapshot.bottomValue = AttributeValues.AttributeValue.FromRecord(style, (atl.BorderEdge)2);
-            bool flag2 = style.Borders().method_0() != null;
+            bool flag2 = style.Borders().GetOuterEdge() != null;
             if (flag2)
             {
-                snapshot.outerValue = AttributeValues.AttributeValue.FromSource(style.Borders().method_0());
+                snapshot.outerValue = AttributeValues.AttributeValue.FromSource(style.Borders().GetOuterEdge());
             }
 
-            bool flag3 = style.Borders().method_2() != null;
+            bool flag3 = style.Borders().GetInnerEdge() != null;
             if (flag3)
             {
-                snapshot.innerValue = AttributeValues.AttributeValue.FromSource(style.Borders().method_2());
+                snapshot.innerValue = AttributeValues.AttributeValue.FromSource(style.Borders().GetInnerEdge());
             }
 
             // Mode 0 clears both flags, 1 sets primary, 2 sets secondary, and 3 sets both. Any

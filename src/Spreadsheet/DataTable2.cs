@@ -398,7 +398,7 @@ namespace Spreadsheet
 					if (by.Length > 2)
 						bg.resolvedRange.SetNameInternal(@as);
 					else
-						bg.resolvedRange.SetNameInternal(((Owners.ActionKey)@do).wbk());
+						bg.resolvedRange.SetNameInternal(((Owners.ActionKey)@do).GetDisplayName());
 				}
 				else
 				{
@@ -1570,14 +1570,14 @@ namespace Spreadsheet
 							Owners.ActionKey cut = @add.EnsureOutline().GetAt(@and);
 							// Only references containing ':' that end in the given suffix and are
 							// at least as long as the entry's name are considered.
-							if (ie.Length < cut.wbn().Length || ie.IndexOf(':') == -1 || !ie.EndsWith(Config2.FeatureFlags.atbh(91958)))
+							if (ie.Length < cut.GetName().Length || ie.IndexOf(':') == -1 || !ie.EndsWith(Config2.FeatureFlags.atbh(91958)))
 								continue;
 
 							// The rewrite of ie persists for later entries and for the final
 							// fallback resolution.
 							ie = ie.Replace(Config2.FeatureFlags.atbh(91964), Config2.FeatureFlags.atbh(91972)).Replace(Config2.FeatureFlags.atbh(91978), Config2.FeatureFlags.atbh(91986));					
-							string @for = ie.Substring(0, cut.wbn().Length);
-							if (@for == cut.wbn())
+							string @for = ie.Substring(0, cut.GetName().Length);
+							if (@for == cut.GetName())
 							{
 								int @get = ie.IndexOf(':');
 								// The first name skips two characters after the prefix and one
@@ -1594,7 +1594,7 @@ namespace Spreadsheet
 								if (let != -1 && @new != -1)
 								{
 									@or[0] = cut;
-									@or[1] = cut.wbe().Worksheet;
+									@or[1] = cut.GetRange().Worksheet;
 									@or[2] = let;
 									@or[3] = @new;
 									return @or;

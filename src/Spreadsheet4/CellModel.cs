@@ -84,7 +84,7 @@ namespace Spreadsheet4
                 {
                     CriteriaLists.CriteriaList criteria = (CriteriaLists.CriteriaList)filter.GetPayload();
                     Criteria.Criterion first = criteria[0];
-                    first.pfu(value);
+                    first.SetOperand(value);
                 }
                 else if (kind == sb.EntryKind.TopN)
                 {
@@ -138,7 +138,7 @@ namespace Spreadsheet4
                     if (criteria.Count > 1)
                     {
                         Criteria.Criterion second = criteria[1];
-                        second.pfu(value);
+                        second.SetOperand(value);
                     }
                     else this.comment = value;
                 }

@@ -1285,7 +1285,7 @@ namespace Spreadsheet6
         {
             if (grid != null && grid.HyperlinkAreas().Count > 0)
             {
-                grid.HyperlinkAreas().GetRangeAt(grid.HyperlinkAreas().Count - 1).wkz(DecodeEntities(text));
+                grid.HyperlinkAreas().GetRangeAt(grid.HyperlinkAreas().Count - 1).SetTextToDisplay(DecodeEntities(text));
                 text = "";
             }
         }
@@ -1340,7 +1340,7 @@ namespace Spreadsheet6
                                 CellStyle style = cell.CreateStyle();
                                 if (style.NumberFormatIndex() == 0 && IsEmpty(style.NumberFormat()))
                                 {
-                                    style.SetNumberFormat(numberParser.qkv());
+                                    style.SetNumberFormat(numberParser.GetDisplayFormat());
                                     cell.SetStyleIndex(style);
                                 }
                             }
@@ -1363,7 +1363,7 @@ namespace Spreadsheet6
                             else
                             {
                                 cell.SetValue(date);
-                                style.SetNumberFormat(dateParser.qkv());
+                                style.SetNumberFormat(dateParser.GetDisplayFormat());
                                 cell.SetStyleIndex(style);
                             }
                             return;

@@ -79,11 +79,11 @@ namespace Spreadsheet9
 			// text.
 			if (text.StartsWith(FeatureFlags.atbh(221526)))
 			{
-				data8.wkx((FeatureFlags.atbh(221538) + Value));
+				data8.SetAddress((FeatureFlags.atbh(221538) + Value));
 			}
 			else
 			{
-				data8.wkx(Value);
+				data8.SetAddress(Value);
 			}
 			base.InnerList.Add(data8);
 			return (base.Count - 1);
@@ -102,7 +102,7 @@ namespace Spreadsheet9
 			data5.RowEnd = nLeft + nWidth - 1;
 			data5.ColumnEnd = nTop + nHeigth - 1;
 			HyperlinkModel data6 = new HyperlinkModel(this, data5);
-			data6.wkx(Value);
+			data6.SetAddress(Value);
 			data6.AssignDisplayText(Value);
 			data6.SetVisited(true);
 			if (Value.Length > 2 && Value[1] == ':')
@@ -135,7 +135,7 @@ namespace Spreadsheet9
 			data5.RowEnd = nLeft + nWidth - 1;
 			data5.ColumnEnd = nTop + nHeigth - 1;
 			HyperlinkModel data6 = new HyperlinkModel(this, data5);
-			data6.wkx(Value);
+			data6.SetAddress(Value);
 			data6.AssignDisplayText(Value);
 			base.InnerList.Add(data6);
 			return (base.InnerList.Count - 1);
@@ -165,7 +165,7 @@ namespace Spreadsheet9
 			HyperlinkModel dwdRow = this.GetRangeAt(nInsertLocation);
 			if (StyleID != null && StyleID != "")
 			{
-				dwdRow.wkz(StyleID);
+				dwdRow.SetTextToDisplay(StyleID);
 			}
 			if (CellID != null && CellID != "")
 			{
@@ -441,7 +441,7 @@ namespace Spreadsheet9
 						// what AddTextRange assigned.
 						if (dwdRow.TextToDisplay != null)
 						{
-							GetRangeAt(num6).wkz(dwdRow.TextToDisplay);
+							GetRangeAt(num6).SetTextToDisplay(dwdRow.TextToDisplay);
 						}
 						if (dwdRow.ScreenTip != null)
 						{

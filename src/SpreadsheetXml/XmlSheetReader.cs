@@ -299,7 +299,7 @@ namespace SpreadsheetXml
         {
             // A new BoundsData and ColorChoice are made for each element. Absent attributes leave
             // the ColorChoice as constructed.
-            cgx.BoundsData data = docx.Host.kgj();
+            cgx.BoundsData data = docx.Host.CreateColor();
             Fills.ColorChoice dataNode = new Fills.ColorChoice(false);
             if (reader.HasAttributes)
             {

@@ -740,7 +740,7 @@ namespace Imaging
 		{
 			ImageFile imageFile = this.GetCurrentImage();
 			// Falls back to Bmp when there is no image or its header lacks the needed part.
-			if (imageFile != null && imageFile.Header != null && imageFile.Header.method_6() != null)
+			if (imageFile != null && imageFile.Header != null && imageFile.Header.GetPayload() != null)
 			{
 				return imageFile.FileFormat;
 			}

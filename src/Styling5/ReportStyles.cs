@@ -214,7 +214,7 @@ namespace Styling5
                     // every case that passes it below.
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
-                    style.Properties().method_12(2);
+                    style.Properties().SetFontFamily(2);
                     style.Properties().nek.SetColor(ValueKind.Theme, 1);
                     style.SetAttribute(FormatFlag.Font);
                     style.SetFillPattern(BorderStyle2.Solid);
@@ -228,7 +228,7 @@ namespace Styling5
                     style.SetStyleNameValue(FeatureFlags.atbh(185332));
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
-                    style.Properties().method_12(2);
+                    style.Properties().SetFontFamily(2);
                     style.Properties().nek.SetColor(ValueKind.Rgb, Color.Red.ToArgb());
                     style.SetAttribute(FormatFlag.Font);
                     return style;
@@ -240,7 +240,7 @@ namespace Styling5
                     style.Properties().ApplyFontNameWithUnderline(FeatureFlags.atbh(185374), Alignment.Major);
                     style.Properties().SetBold(true);
                     style.Properties().SetFontSize(18);
-                    style.Properties().method_12(2);
+                    style.Properties().SetFontFamily(2);
                     style.Properties().nek.SetColor(ValueKind.Theme, 3);
                     style.SetAttribute(FormatFlag.Font);
                     return style;
@@ -252,7 +252,7 @@ namespace Styling5
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().GetUnderlineKind());
                     style.Properties().SetBold(true);
                     style.Properties().SetFontSize(15);
-                    style.Properties().method_12(2);
+                    style.Properties().SetFontFamily(2);
                     style.Properties().nek.SetColor(ValueKind.Theme, 3);
                     style.SetAttribute(FormatFlag.Font);
                     // Heading1 has a thick bottom border in theme color 4 with no tint. Heading2
@@ -268,7 +268,7 @@ namespace Styling5
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().GetUnderlineKind());
                     style.Properties().SetBold(true);
                     style.Properties().SetFontSize(13);
-                    style.Properties().method_12(2);
+                    style.Properties().SetFontFamily(2);
                     style.Properties().nek.SetColor(ValueKind.Theme, 3);
                     style.SetAttribute(FormatFlag.Font);
                     style.Borders().GetSlot(BorderEdge.Bottom).SetLineStyle(BorderLineStyle.Thick);
@@ -282,7 +282,7 @@ namespace Styling5
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().GetUnderlineKind());
                     style.Properties().SetBold(true);
                     style.Properties().SetFontSize(11);
-                    style.Properties().method_12(2);
+                    style.Properties().SetFontFamily(2);
                     style.Properties().nek.SetColor(ValueKind.Theme, 3);
                     style.SetAttribute(FormatFlag.Font);
                     style.Borders().GetSlot(BorderEdge.Bottom).SetLineStyle(BorderLineStyle.Medium);
@@ -297,7 +297,7 @@ namespace Styling5
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().GetUnderlineKind());
                     style.Properties().SetBold(true);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
-                    style.Properties().method_12(2);
+                    style.Properties().SetFontFamily(2);
                     style.Properties().nek.SetColor(ValueKind.Theme, 3);
                     style.SetAttribute(FormatFlag.Font);
                     return style;
@@ -310,7 +310,7 @@ namespace Styling5
                     style.Properties().SetBold(true);
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
-                    style.Properties().method_12(2);
+                    style.Properties().SetFontFamily(2);
                     style.Properties().nek.SetColor(ValueKind.Rgb, 4145014);
                     style.SetAttribute(FormatFlag.Font);
                     style.SetFillPattern(BorderStyle2.Solid);
@@ -324,7 +324,7 @@ namespace Styling5
                     style.Properties().SetBold(true);
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
-                    style.Properties().method_12(2);
+                    style.Properties().SetFontFamily(2);
                     style.Properties().nek.SetColor(ValueKind.Rgb, 4144959);
                     style.SetAttribute(FormatFlag.Font);
                     style.SetFillPattern(BorderStyle2.Solid);
@@ -338,7 +338,7 @@ namespace Styling5
                     style.Properties().SetBold(true);
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
-                    style.Properties().method_12(2);
+                    style.Properties().SetFontFamily(2);
                     style.Properties().nek.SetColor(ValueKind.Rgb, 16416000);
                     style.SetAttribute(FormatFlag.Font);
                     style.SetFillPattern(BorderStyle2.Solid);
@@ -354,7 +354,7 @@ namespace Styling5
                     style.Properties().SetBold(true);
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
-                    style.Properties().method_12(2);
+                    style.Properties().SetFontFamily(2);
                     style.Properties().nek.SetColor(ValueKind.Theme, 0);
                     style.SetAttribute(FormatFlag.Font);
                     style.SetFillPattern(BorderStyle2.Solid);
@@ -368,7 +368,7 @@ namespace Styling5
                     style.SetStyleNameValue(FeatureFlags.atbh(185552));
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
-                    style.Properties().method_12(2);
+                    style.Properties().SetFontFamily(2);
                     style.Properties().nek.SetColor(ValueKind.Rgb, 16416000);
                     style.SetAttribute(FormatFlag.Font);
                     style.Borders().GetSlot(BorderEdge.Bottom).SetLineStyle(BorderLineStyle.Double);
@@ -383,7 +383,7 @@ namespace Styling5
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), defaultStyle.Properties().GetUnderlineKind());
                     style.Properties().SetBold(true);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
-                    style.Properties().method_12(2);
+                    style.Properties().SetFontFamily(2);
                     style.Properties().nek.SetColor(ValueKind.Theme, 3);
                     style.SetAttribute(FormatFlag.Font);
                     style.Borders().GetSlot(BorderEdge.Bottom).SetLineStyle(BorderLineStyle.Double);
@@ -586,7 +586,7 @@ namespace Styling5
                     style.Properties().SetItalic(true);
                     style.Properties().ApplyFontNameWithUnderline(defaultStyle.Properties().GetFontName(), Alignment.Minor);
                     style.Properties().SetFontSize(defaultStyle.Properties().GetFontSizeRounded());
-                    style.Properties().method_12(2);
+                    style.Properties().SetFontFamily(2);
                     style.Properties().nek.SetColor(ValueKind.Rgb, 8355711);
                     style.SetAttribute(FormatFlag.Font);
                     return style;
@@ -616,7 +616,7 @@ namespace Styling5
         {
             target.Properties().SetFontSize(source.Properties().GetFontSizeRounded());
             target.Properties().ApplyFontNameWithUnderline(source.Properties().GetFontName(), Alignment.Minor);
-            target.Properties().method_12(source.Properties().method_11());
+            target.Properties().SetFontFamily(source.Properties().GetFontFamily());
             target.Properties().nek.SetColor(ValueKind.Theme, fontTheme);
             target.SetAttribute(FormatFlag.Font);
         }

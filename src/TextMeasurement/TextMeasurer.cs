@@ -424,12 +424,12 @@ namespace TextMeasurement
 
                         // A sideways character is centred using its height against the first
                         // character's width.
-                        @as.iat(@add, by, @or, // 让单词垂直居中 设定上下左右间距等于宽(高的一半)的一半
+                        @as.DrawString(@add, by, @or, // 让单词垂直居中 设定上下左右间距等于宽(高的一半)的一半
                             ie - (@and.Height - on.Width) / 2f, @if, cut);
                     }
                     else
                     {
-                        @as.ias(@add, by, @or, ie - (@and.Width - on.Width) / 2f,
+                        @as.DrawString(@add, by, @or, ie - (@and.Width - on.Width) / 2f,
                             @if);
                     }
 

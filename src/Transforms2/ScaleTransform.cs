@@ -29,7 +29,7 @@ namespace Transforms2
 			writer.BeginObject(this);
 			writer.BeginDictionary();
 			writer.WriteNameValue(FeatureFlags.atbh(570498), FeatureFlags.atbh(570512));
-			if (aeid.GetSettings().aenw() == ComplianceLevel.PdfA)
+			if (aeid.GetSettings().GetPolicy() == ComplianceLevel.PdfA)
 			{
 				writer.WriteNameValue(FeatureFlags.atbh(570536), FeatureFlags.atbh(570546));
 				writer.WriteNameValue(FeatureFlags.atbh(570556), FeatureFlags.atbh(570566));

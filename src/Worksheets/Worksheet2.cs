@@ -522,7 +522,7 @@ namespace Worksheets
             {
                 return null;
             }
-            BoundsData copy = this.owner.GetWorkbook().BookName().kgj();
+            BoundsData copy = this.owner.GetWorkbook().BookName().CreateColor();
             copy.CopyFrom(style, state);
             return copy;
         }

@@ -944,10 +944,10 @@ namespace XmlDeserialization
 								{
 									string part = content.Substring(0, commaIndex);
 									int start = part.LastIndexOf('!') + 1;
-									titleSheet.ActiveRows().vlp(part.Substring(start));
+									titleSheet.ActiveRows().SetTitleColumns(part.Substring(start));
 									part = content.Substring(commaIndex + 1);
 									start = part.LastIndexOf('!') + 1;
-									titleSheet.ActiveRows().vlr(part.Substring(start));
+									titleSheet.ActiveRows().SetTitleRows(part.Substring(start));
 								}
 								else
 								{
@@ -958,10 +958,10 @@ namespace XmlDeserialization
 									switch (ClassifyReference(range))
 									{
 									case 1:
-										titleSheet.ActiveRows().vlr(range);
+										titleSheet.ActiveRows().SetTitleRows(range);
 										break;
 									case 2:
-										titleSheet.ActiveRows().vlp(range);
+										titleSheet.ActiveRows().SetTitleColumns(range);
 										break;
 									default:
 										break;

@@ -25,7 +25,7 @@ namespace XmlExport2
 
 		internal void WriteReport(XmlTextWriter writer)
 		{
-			OptionCollections.OptionCollection options = this.site.project.kje();
+			OptionCollections.OptionCollection options = this.site.project.GetCustomOptions();
 			writer.WriteStartDocument(true);
 			writer.WriteStartElement(_ROOTELEMENT, _NAMESPACE);
 			foreach (string id in options.Keys)

@@ -906,7 +906,7 @@ namespace XmlExport3
 			// one start element is always opened for the closing WriteEndElement.
 			if (useRgb)
 			{
-				string rgb = EnumTextMapper.lso(color.ToRgb(workbook));
+				string rgb = EnumTextMapper.RgbToHex(color.ToRgb(workbook));
 				if (rgb != null)
 				{
 					writer.WriteStartElement(FeatureFlags.atbh(464750), FeatureFlags.atbh(464756), null);

@@ -36,7 +36,7 @@ namespace XmlImport
 			{
 				return false;
 			}
-			OptionCollections.OptionCollection options = this.registry.Host.kje();
+			OptionCollections.OptionCollection options = this.registry.Host.GetCustomOptions();
 			if (partCount <= 1)
 			{
 				// The only part holds every option, so it replaces what the collection had.

@@ -24,7 +24,7 @@ namespace XmlItemExport
 
 		internal void WriteItems(XmlTextWriter writer)
 		{
-			OptionCollections.OptionCollection options = this.site.project.kje();
+			OptionCollections.OptionCollection options = this.site.project.GetCustomOptions();
 			writer.WriteStartDocument(true);
 			writer.WriteStartElement(_ROOTELEMENT, _NAMESPACE);
 			for (int i = 0; i < options.Count; i++)

@@ -554,34 +554,34 @@ namespace ant
 				// method_0 supplies the top and bottom edges. It is used only where the matching
 				// edge flag above is off, so it does not overwrite an edge taken from second's own
 				// top or bottom.
-				if (second.Borders().method_0() != null)
+				if (second.Borders().GetOuterEdge() != null)
 				{
 					if ((masterSimulationFlags.AutoFit) && (!masterSimulationFlags.ShowRowTotals))
 					{
-						first.Borders().GetSlot(atl.BorderEdge.Top).CopyFrom(second.Borders().method_0());
+						first.Borders().GetSlot(atl.BorderEdge.Top).CopyFrom(second.Borders().GetOuterEdge());
 						keyframesToBeTeleported[atl.BorderEdge.Top] = (int)forceTeleport;
 						first.SetAttribute(aui.FormatFlag.TopBorder);
 					}
 					if ((masterSimulationFlags.Compact) && (!masterSimulationFlags.ShowColumnTotals))
 					{
-						first.Borders().GetSlot(atl.BorderEdge.Bottom).CopyFrom(second.Borders().method_0());
+						first.Borders().GetSlot(atl.BorderEdge.Bottom).CopyFrom(second.Borders().GetOuterEdge());
 						keyframesToBeTeleported[atl.BorderEdge.Bottom] = (int)forceTeleport;
 						first.SetAttribute(aui.FormatFlag.BottomBorder);
 					}
 				}
 				// method_2 supplies the left and right edges, under the same rule as method_0:
 				// only where the ShowRowHeaders or ShowColumnHeaders edge was not taken.
-				if (second.Borders().method_2() != null)
+				if (second.Borders().GetInnerEdge() != null)
 				{
 					if ((masterSimulationFlags.Outline) && (!masterSimulationFlags.ShowRowHeaders))
 					{
-						first.Borders().GetSlot(atl.BorderEdge.Left).CopyFrom(second.Borders().method_2());
+						first.Borders().GetSlot(atl.BorderEdge.Left).CopyFrom(second.Borders().GetInnerEdge());
 						keyframesToBeTeleported[atl.BorderEdge.Left] = (int)forceTeleport;
 						first.SetAttribute(aui.FormatFlag.LeftBorder);
 					}
 					if ((masterSimulationFlags.ShowEmpty) && (!masterSimulationFlags.ShowColumnHeaders))
 					{
-						first.Borders().GetSlot(atl.BorderEdge.Right).CopyFrom(second.Borders().method_2());
+						first.Borders().GetSlot(atl.BorderEdge.Right).CopyFrom(second.Borders().GetInnerEdge());
 						keyframesToBeTeleported[atl.BorderEdge.Right] = (int)forceTeleport;
 						first.SetAttribute(aui.FormatFlag.RightBorder);
 					}
@@ -668,32 +668,32 @@ namespace ant
 					keyframesToBeTeleported[atl.BorderEdge.Bottom] = forceTeleport;
 					first.SetAttribute(aui.FormatFlag.BottomBorder);
 				}
-				if (second.Borders().method_0() != null)
+				if (second.Borders().GetOuterEdge() != null)
 				{
 					if ((masterSimulationFlags.AutoFit) && (!masterSimulationFlags.ShowRowTotals))
 					{
-						first.Borders().GetSlot(atl.BorderEdge.Top).CopyFrom(second.Borders().method_0());
+						first.Borders().GetSlot(atl.BorderEdge.Top).CopyFrom(second.Borders().GetOuterEdge());
 						keyframesToBeTeleported[atl.BorderEdge.Top] = forceTeleport;
 						first.SetAttribute(aui.FormatFlag.TopBorder);
 					}
 					if ((masterSimulationFlags.Compact) && (!masterSimulationFlags.ShowColumnTotals))
 					{
-						first.Borders().GetSlot(atl.BorderEdge.Bottom).CopyFrom(second.Borders().method_0());
+						first.Borders().GetSlot(atl.BorderEdge.Bottom).CopyFrom(second.Borders().GetOuterEdge());
 						keyframesToBeTeleported[atl.BorderEdge.Bottom] = forceTeleport;
 						first.SetAttribute(aui.FormatFlag.BottomBorder);
 					}
 				}
-				if (second.Borders().method_2() != null)
+				if (second.Borders().GetInnerEdge() != null)
 				{
 					if ((masterSimulationFlags.Outline) && (!masterSimulationFlags.ShowRowHeaders))
 					{
-						first.Borders().GetSlot(atl.BorderEdge.Left).CopyFrom(second.Borders().method_2());
+						first.Borders().GetSlot(atl.BorderEdge.Left).CopyFrom(second.Borders().GetInnerEdge());
 						keyframesToBeTeleported[atl.BorderEdge.Left] = forceTeleport;
 						first.SetAttribute(aui.FormatFlag.LeftBorder);
 					}
 					if ((masterSimulationFlags.ShowEmpty) && (!masterSimulationFlags.ShowColumnHeaders))
 					{   
-						first.Borders().GetSlot(atl.BorderEdge.Right).CopyFrom(second.Borders().method_2());
+						first.Borders().GetSlot(atl.BorderEdge.Right).CopyFrom(second.Borders().GetInnerEdge());
 						keyframesToBeTeleported[atl.BorderEdge.Right] = forceTeleport;
 						first.SetAttribute(aui.FormatFlag.RightBorder);
 					}

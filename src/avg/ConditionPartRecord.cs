@@ -62,7 +62,7 @@ namespace avg
 		internal void LoadThirdPart(Owners.ActionKey table)
 		{
 			BinaryWriter writer = Begin(2, table);
-			writer.Write(bma.ConditionRecord.UnicodeString(table.wbk()));
+			writer.Write(bma.ConditionRecord.UnicodeString(table.GetDisplayName()));
 			writer.Write(bma.ConditionRecord.UnicodeString(table.GetComment()));
 			End(writer);
 		}

@@ -109,12 +109,12 @@ namespace bjd
 				}
 				int column = table.FirstColumn() + position;
 				int firstRow = table.FirstRow();
-				if (table.method_48() > 0)
+				if (table.GetHeaderRowCount() > 0)
 				{
 					firstRow++;
 				}
 				int lastRow = table.LastRow();
-				if (table.method_19())
+				if (table.IsTotalsRowShown())
 				{
 					lastRow--;
 				}

@@ -42,8 +42,8 @@ namespace bma
 			Collections9.NamedItemCollection columns = table.GetItems();
 			writer.Write(0);
 			writer.Write(ListId(table, index));
-			writer.Write(table.method_48());
-			writer.Write(table.method_19() ? 1 : 0);
+			writer.Write(table.GetHeaderRowCount());
+			writer.Write(table.IsTotalsRowShown() ? 1 : 0);
 			writer.Write(columns.Count + 1);
 			writer.Write(0x40);
 			writer.Write((ushort)0);
@@ -51,14 +51,14 @@ namespace bma
 			ushort options = 0;
 			if (table.IsAutoFilterShown())
 				options |= 1 << 1;
-			if (table.method_19())
+			if (table.IsTotalsRowShown())
 				options |= 1 << 6;
 			writer.Write(options);
 			writer.Write((ushort)(table.IsPublished() ? 1 << 8 : 0));
 			// Cache position, sizes and edit mode, then the hash parameters: none.
 			for (int i = 0; i < 8; i++)
 				writer.Write(0);
-			writer.Write(UnicodeString(table.wbn()));
+			writer.Write(UnicodeString(table.GetName()));
 			writer.Write((ushort)columns.Count);
 			for (int i = 0; i < columns.Count; i++)
 				WriteColumn(writer, columns.GetItem(i), i);
@@ -139,7 +139,7 @@ namespace bma
 		/// </summary>
 		internal static int ListId(Owners.ActionKey table)
 		{
-			cdj.ConditionList list = table.method_12();
+			cdj.ConditionList list = table.GetOwner();
 			for (int i = 0; list != null && i < list.Count; i++)
 			{
 				if (list.GetAt(i) == table)

@@ -189,10 +189,10 @@ namespace bpi
                             {
                                 string part = formula.Substring(0, comma);
                                 int start = part.IndexOf('!') + 1;
-                                sheet.ActiveRows().vlp(part.Substring(start));
+                                sheet.ActiveRows().SetTitleColumns(part.Substring(start));
                                 part = formula.Substring(comma + 1);
                                 start = part.IndexOf('!') + 1;
-                                sheet.ActiveRows().vlr(part.Substring(start));
+                                sheet.ActiveRows().SetTitleRows(part.Substring(start));
                             }
                             else
                             {
@@ -201,9 +201,9 @@ namespace bpi
                                 // A single range is routed by its first character that is neither
                                 // '$' nor ':'. "$1:$3" goes to vlr and "$A:$C" goes to vlp.
                                 if (IsRowRange(range))
-                                    sheet.ActiveRows().vlr(range);
+                                    sheet.ActiveRows().SetTitleRows(range);
                                 else
-                                    sheet.ActiveRows().vlp(range);
+                                    sheet.ActiveRows().SetTitleColumns(range);
                             }
                         }
                         else

@@ -1891,7 +1891,7 @@ namespace bpr
 			{
 				// Nothing to do when the workbook uses the default kind and the legend has no own
 				// font.
-				if( this.workbook.GetWorkbook().method_21() == bsf.ValueKind.Default && this.legend.ryz() == null)	
+				if( this.workbook.GetWorkbook().GetReferenceMode() == bsf.ValueKind.Default && this.legend.ryz() == null)	
 					return;
 
 				if(this.legend.ryz() != null || this.legend.FontIndex() == -1 || this.legend.GetStyleIndex() == -1)

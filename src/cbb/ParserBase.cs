@@ -9,6 +9,6 @@ namespace cbb
 	{
 		internal abstract object ParseValue(string text);
 
-		internal abstract string qkv();
+		internal abstract string GetDisplayFormat();
 	}
 }

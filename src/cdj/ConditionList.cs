@@ -48,7 +48,7 @@ namespace cdj
 		internal void UpdateColumnNames()
 		{
 			for (int i = 0; i < this.Count; i++)
-				GetAt(i).wbf();
+				GetAt(i).UpdateColumnNames();
 		}
 
 		/// <summary>The table called name (ignoring case), or null.</summary>
@@ -57,7 +57,7 @@ namespace cdj
 			for (int i = 0; i < this.Count; i++)
 			{
 				Owners.ActionKey key = GetAt(i);
-				if (key.wbn() != null && string.Compare(key.wbn(), name, true) == 0)
+				if (key.GetName() != null && string.Compare(key.GetName(), name, true) == 0)
 					return key;
 			}
 			return null;
@@ -78,7 +78,7 @@ namespace cdj
 		internal bool IsHeaderCell(int row, int column)
 		{
 			Owners.ActionKey key = FindAt(row, column);
-			return key != null && key.method_48() > 0 && row < key.FirstRow() + key.method_48();
+			return key != null && key.GetHeaderRowCount() > 0 && row < key.FirstRow() + key.GetHeaderRowCount();
 		}
 
 		/// <summary>
@@ -95,9 +95,9 @@ namespace cdj
 			if (index == -1)
 				return null;
 			jg.BoneId part = jg.BoneId.WholeTable;
-			if (key.method_48() > 0 && row < key.FirstRow() + key.method_48())
+			if (key.GetHeaderRowCount() > 0 && row < key.FirstRow() + key.GetHeaderRowCount())
 				part = jg.BoneId.HeaderRow;
-			else if (key.method_19() && row == key.LastRow())
+			else if (key.IsTotalsRowShown() && row == key.LastRow())
 				part = jg.BoneId.TotalRow;
 			Placements.Placement2 placement = styles.GetGroup(index).GetPlacements().FindPlacement(part);
 			if (placement == null)
@@ -133,8 +133,8 @@ namespace cdj
 			for (int i = 0; i < this.Count; i++)
 			{
 				Owners.ActionKey key = GetAt(i);
-				key.wam(Shift(key.FirstRow(), row, count));
-				key.waq(Shift(key.LastRow(), row, count));
+				key.SetFirstRow(Shift(key.FirstRow(), row, count));
+				key.SetLastRow(Shift(key.LastRow(), row, count));
 			}
 		}
 
@@ -144,8 +144,8 @@ namespace cdj
 			for (int i = 0; i < this.Count; i++)
 			{
 				Owners.ActionKey key = GetAt(i);
-				key.wao(Shift(key.FirstColumn(), column, count));
-				key.was(Shift(key.LastColumn(), column, count));
+				key.SetFirstColumn(Shift(key.FirstColumn(), column, count));
+				key.SetLastColumn(Shift(key.LastColumn(), column, count));
 			}
 		}
 
@@ -174,8 +174,8 @@ namespace cdj
 						if (key.FirstColumn() >= range.ColumnStart && key.LastColumn() <= range.ColumnEnd && key.FirstRow() >= range.RowStart)
 						{
 							int rows = shift == acx.BoundsSource.Down ? count : -count;
-							key.wam(key.FirstRow() + rows);
-							key.waq(key.LastRow() + rows);
+							key.SetFirstRow(key.FirstRow() + rows);
+							key.SetLastRow(key.LastRow() + rows);
 						}
 						break;
 					case acx.BoundsSource.Right:
@@ -183,8 +183,8 @@ namespace cdj
 						if (key.FirstRow() >= range.RowStart && key.LastRow() <= range.RowEnd && key.FirstColumn() >= range.ColumnStart)
 						{
 							int columns = shift == acx.BoundsSource.Right ? count : -count;
-							key.wao(key.FirstColumn() + columns);
-							key.was(key.LastColumn() + columns);
+							key.SetFirstColumn(key.FirstColumn() + columns);
+							key.SetLastColumn(key.LastColumn() + columns);
 						}
 						break;
 				}

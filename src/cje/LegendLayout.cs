@@ -803,7 +803,7 @@ namespace cje
 
                 if (bSingleLine)
                 {
-                    context.iat(text, legend.method_0().Font,
+                    context.DrawString(text, legend.method_0().Font,
                        new SolidBrush(legend.method_0().FontColor), p.X, p.Y, sf);
 
                     SizeF szLabel = TextMeasurement.TextMeasurer.MeasureWrappedWithSize(context, text,
@@ -1736,7 +1736,7 @@ namespace cje
 
                 if (bSingleLine)
                 {
-                    context.iat(text, legend.method_0().Font,
+                    context.DrawString(text, legend.method_0().Font,
                        new SolidBrush(legend.method_0().FontColor), p.X, p.Y, sf);
                     Size tempSize = legend.method_0().DrawBounds.Size;
                     // If the legend is shorter than one text line, the label is measured in a box

@@ -55,37 +55,37 @@ namespace ckb
 			string id = reader.GetAttribute(_IDATTRIBUTE);
 			if (id != null)
 			{
-				this.table.wcl(Converters2.EnumTextMapper.ParseInt(id));
+				this.table.SetId(Converters2.EnumTextMapper.ParseInt(id));
 			}
 			// The display name is given first, so that a table whose two names differ keeps both.
 			string displayName = reader.GetAttribute(_DISPLAYNAMEATTRIBUTE);
 			if (displayName != null && displayName.Length > 0)
 			{
-				this.table.wbo(displayName);
+				this.table.SetName(displayName);
 			}
 			string name = reader.GetAttribute(_NAMEATTRIBUTE);
 			if (name != null && name.Length > 0)
 			{
-				this.table.wbo(name);
+				this.table.SetName(name);
 			}
 			string area = reader.GetAttribute(_REFATTRIBUTE);
 			if (area != null)
 			{
 				Geometry3.Extent extent = Converters2.EnumTextMapper.ParseRange(area);
-				this.table.wam(extent.RowStart);
-				this.table.wao(extent.ColumnStart);
-				this.table.waq(extent.RowEnd);
-				this.table.was(extent.ColumnEnd);
+				this.table.SetFirstRow(extent.RowStart);
+				this.table.SetFirstColumn(extent.ColumnStart);
+				this.table.SetLastRow(extent.RowEnd);
+				this.table.SetLastColumn(extent.ColumnEnd);
 			}
 			string headerRows = reader.GetAttribute(_HEADERROWCOUNTATTRIBUTE);
 			if (headerRows != null)
 			{
-				this.table.method_49(Converters2.EnumTextMapper.ParseInt(headerRows));
+				this.table.SetHeaderRowCount(Converters2.EnumTextMapper.ParseInt(headerRows));
 			}
 			string totalsShown = reader.GetAttribute(_TOTALSROWSHOWNATTRIBUTE);
 			if (totalsShown != null)
 			{
-				this.table.method_20(totalsShown == _TRUEVALUE);
+				this.table.SetTotalsRowShown(totalsShown == _TRUEVALUE);
 			}
 			sheet.EnsureOutline().Add(this.table);
 			if (reader.IsEmptyElement)
@@ -110,7 +110,7 @@ namespace ckb
 					string style = reader.GetAttribute(_NAMEATTRIBUTE);
 					if (style != null && style.Length > 0)
 					{
-						this.table.wcm(style);
+						this.table.SetStyleName(style);
 					}
 					reader.Skip();
 				}
@@ -127,7 +127,7 @@ namespace ckb
 		private void ReadColumns(XmlTextReader reader)
 		{
 			Collections9.NamedItemCollection columns = new Collections9.NamedItemCollection(this.table);
-			this.table.wau(columns);
+			this.table.SetItems(columns);
 			if (reader.IsEmptyElement)
 			{
 				reader.Skip();

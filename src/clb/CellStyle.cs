@@ -116,7 +116,7 @@ namespace clb
 			}
 			if (this.family.HasValue)
 			{
-				format.method_12(this.family.Value);
+				format.SetFontFamily(this.family.Value);
 			}
 			if (this.bold.HasValue)
 			{
@@ -136,11 +136,11 @@ namespace clb
 			}
 			if (this.superscript)
 			{
-				format.nfl(true);
+				format.SetSuperscript(true);
 			}
 			if (this.subscript)
 			{
-				format.nfn(true);
+				format.SetSubscript(true);
 			}
 			if (this.charset.HasValue)
 			{

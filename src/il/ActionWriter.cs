@@ -48,8 +48,8 @@ namespace il
 			writer.WriteStartDocument(true);
 			writer.WriteStartElement(_TABLEELEMENT, _NAMESPACE);
 			writer.WriteAttributeString(_IDATTRIBUTE, Converters2.EnumTextMapper.FormatInt(this.table.GetId()));
-			writer.WriteAttributeString(_NAMEATTRIBUTE, this.table.wbn());
-			writer.WriteAttributeString(_DISPLAYNAMEATTRIBUTE, this.table.wbk());
+			writer.WriteAttributeString(_NAMEATTRIBUTE, this.table.GetName());
+			writer.WriteAttributeString(_DISPLAYNAMEATTRIBUTE, this.table.GetDisplayName());
 			Geometry3.Extent extent = new Geometry3.Extent();
 			extent.RowStart = this.table.FirstRow();
 			extent.ColumnStart = this.table.FirstColumn();
@@ -57,11 +57,11 @@ namespace il
 			extent.ColumnEnd = this.table.LastColumn();
 			writer.WriteAttributeString(_REFATTRIBUTE, Converters2.EnumTextMapper.FormatRangeA1(extent));
 			// A table has one header row unless it is told otherwise, so only 0 is written.
-			if (this.table.method_48() != 1)
+			if (this.table.GetHeaderRowCount() != 1)
 			{
-				writer.WriteAttributeString(_HEADERROWCOUNTATTRIBUTE, Converters2.EnumTextMapper.FormatInt(this.table.method_48()));
+				writer.WriteAttributeString(_HEADERROWCOUNTATTRIBUTE, Converters2.EnumTextMapper.FormatInt(this.table.GetHeaderRowCount()));
 			}
-			if (this.table.method_19())
+			if (this.table.IsTotalsRowShown())
 			{
 				writer.WriteAttributeString(_TOTALSROWSHOWNATTRIBUTE, _TRUEVALUE);
 			}

@@ -39,7 +39,7 @@ namespace mw
 		internal static wc.FontDescriptor Font(App.Formatting2.CellFormat format)
 		{
 			float size = System.Math.Max(0.1f, (float)format.GetFontSizeRounded());
-			if (format.nfm() || format.nfk())
+			if (format.IsSubscript() || format.IsSuperscript())
 				size *= 0.6f;
 			FontStyle style = (FontStyle)((format.IsBold() ? 1 : 0) | (format.IsItalic() ? 2 : 0) | (format.IsDefaultWrap() ? 8 : 0) | (format.GetNumberFormat() != 0 ? 4 : 0));
 			return wc.FontDescriptor.GetShared(format.GetFontName(), size, style);

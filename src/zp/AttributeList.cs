@@ -83,7 +83,7 @@ namespace zp
 			Groups2.Group group = (Groups2.Group)this.builtIn[kind];
 			if (group == null)
 			{
-				group = new Groups2.Group(this, Checks.AlignmentStyles.aikh(kind));
+				group = new Groups2.Group(this, Checks.AlignmentStyles.GetVisibilityName(kind));
 				this.builtIn[kind] = group;
 			}
 			return group;

@@ -48,7 +48,7 @@ namespace ExcelCutter.Tests {
 			Metadata7.Workbook2 book = new Metadata7.Workbook2();
 			book.Worksheets().GetSheet(0).SheetData().GetItem(0, 0).SetValue(1.0);
 			string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xls");
-			Assert.Throws<Errors2.FormulaException>(() => book.kgb(path, bp.OutputKind.Excel97To2003));
+			Assert.Throws<Errors2.FormulaException>(() => book.Save(path, bp.OutputKind.Excel97To2003));
 			Assert.Equal(2, book.Worksheets().Count);
 		}
 	}

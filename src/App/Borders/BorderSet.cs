@@ -64,18 +64,18 @@ namespace App.Borders {
 		/// <summary>
 		/// The edge a range format puts around the range, or null.
 		/// </summary>
-		internal global::Borders.BorderEdge method_0() => outer;
+		internal global::Borders.BorderEdge GetOuterEdge() => outer;
 
-		internal void method_1(global::Borders.BorderEdge value) {
+		internal void SetOuterEdge(global::Borders.BorderEdge value) {
 			outer = value;
 		}
 
 		/// <summary>
 		/// The edge a range format puts between its cells, or null.
 		/// </summary>
-		internal global::Borders.BorderEdge method_2() => inner;
+		internal global::Borders.BorderEdge GetInnerEdge() => inner;
 
-		internal void method_3(global::Borders.BorderEdge value) {
+		internal void SetInnerEdge(global::Borders.BorderEdge value) {
 			inner = value;
 		}
 

@@ -106,8 +106,8 @@ namespace App.Charting3
                                 case ErrorBarType.Custom:
                                     // Custom amounts are read by point index. A list shorter than
                                     // the series gives 0 for the points past its end.
-                                    minusAmount = (xErrorBar.MinusValue.Count > i) ? xErrorBar.abgn(xErrorBar.MinusValue[i]) : 0.0;
-                                    plusAmount = (xErrorBar.PlusValue.Count > i) ? xErrorBar.abgn(xErrorBar.PlusValue[i]) : 0.0;
+                                    minusAmount = (xErrorBar.MinusValue.Count > i) ? xErrorBar.ToNumber(xErrorBar.MinusValue[i]) : 0.0;
+                                    plusAmount = (xErrorBar.PlusValue.Count > i) ? xErrorBar.ToNumber(xErrorBar.PlusValue[i]) : 0.0;
                                     break;
 
                                 case ErrorBarType.FixedValue:
@@ -141,7 +141,7 @@ namespace App.Charting3
                         }
                         if (xErrorBar != null)
                         {
-                            xErrorBar.abgm(plusPosition, minusLength, plusLength);
+                            xErrorBar.AddSegment(plusPosition, minusLength, plusLength);
                         }
                         ErrorBar yErrorBar = series.GetYErrorBars();
                         minusAmount = 0.0;
@@ -153,8 +153,8 @@ namespace App.Charting3
                             switch (yErrorBar.Type)
                             {
                                 case ErrorBarType.Custom:
-                                    minusAmount = (yErrorBar.MinusValue.Count > i) ? yErrorBar.abgn(yErrorBar.MinusValue[i]) : 0.0;
-                                    plusAmount = (yErrorBar.PlusValue.Count > i) ? yErrorBar.abgn(yErrorBar.PlusValue[i]) : 0.0;
+                                    minusAmount = (yErrorBar.MinusValue.Count > i) ? yErrorBar.ToNumber(yErrorBar.MinusValue[i]) : 0.0;
+                                    plusAmount = (yErrorBar.PlusValue.Count > i) ? yErrorBar.ToNumber(yErrorBar.PlusValue[i]) : 0.0;
                                     break;
 
                                 case ErrorBarType.FixedValue:
@@ -174,7 +174,7 @@ namespace App.Charting3
                         }
                         if (yErrorBar != null)
                         {
-                            yErrorBar.abgm(plusPosition, minusLength, plusLength);
+                            yErrorBar.AddSegment(plusPosition, minusLength, plusLength);
                         }
                         if (!axis2.IsPlotOrderReversed)
                         {
@@ -187,8 +187,8 @@ namespace App.Charting3
                         PointF item = new PointF((float) x, (float) y);
                         linePoints.Add(item);
                         DataLabel label = point.GetDataLabel();
-                        int xDigits = axis1.IsLogarithmic ? MathHelper.GetDecimals((double) point.vmethod_3()) : 0;
-                        int yDigits = axis2.IsLogarithmic ? MathHelper.GetDecimals((double) point.vmethod_5()) : 0;
+                        int xDigits = axis1.IsLogarithmic ? MathHelper.GetDecimals((double) point.GetXValueObject()) : 0;
+                        int yDigits = axis2.IsLogarithmic ? MathHelper.GetDecimals((double) point.GetValueObject()) : 0;
                         bool xOutOfRange = true;
                         bool yOutOfRange = true;
                         // On log axes, the range test is done in original units, with both sides
@@ -243,9 +243,9 @@ namespace App.Charting3
                         // The point is looked up by list index, so points must be in series order.
                         DataPoint point = series.GetPoints().GetAt(i);
                         PointF position = (PointF) value;
-                        if ((!(position.X < rect.X) && !(position.Y < rect.Y) && !(position.X > rect.Right) && !(position.Y > rect.Bottom)) && point.method_5().abdr())
+                        if ((!(position.X < rect.X) && !(position.Y < rect.Y) && !(position.X > rect.Right) && !(position.Y > rect.Bottom)) && point.GetMarker().abdr())
                         {
-                            point.method_5().DrawMarkerAt(position.X, position.Y);
+                            point.GetMarker().DrawMarkerAt(position.X, position.Y);
                         }
                     }
                 }

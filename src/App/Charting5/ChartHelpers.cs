@@ -106,10 +106,10 @@ namespace App.Charting5
                                 // A custom list shorter than the point index gives zero on that
                                 // side, so missing entries draw no bar rather than failing.
                                 minus = xErrorBar.MinusValue.Count > index
-                                    ? xErrorBar.abgn(xErrorBar.MinusValue[index])
+                                    ? xErrorBar.ToNumber(xErrorBar.MinusValue[index])
                                     : 0;
                                 plus = xErrorBar.PlusValue.Count > index
-                                    ? xErrorBar.abgn(xErrorBar.PlusValue[index])
+                                    ? xErrorBar.ToNumber(xErrorBar.PlusValue[index])
                                     : 0;
                                 break;
 
@@ -128,7 +128,7 @@ namespace App.Charting5
                         minusLength = (float)(minus / (xMax - xMin) * bounds.Width);
                         plusLength = (float)(plus / (xMax - xMin) * bounds.Width);
 
-                        xErrorBar.abgm(errorOrigin, minusLength, plusLength);
+                        xErrorBar.AddSegment(errorOrigin, minusLength, plusLength);
                     }
 
                     ErrorBars.ErrorBar yErrorBar = series.GetYErrorBars();
@@ -141,10 +141,10 @@ namespace App.Charting5
                         {
                             case ErrorBarType.Custom:
                                 minus = yErrorBar.MinusValue.Count > index
-                                    ? yErrorBar.abgn(yErrorBar.MinusValue[index])
+                                    ? yErrorBar.ToNumber(yErrorBar.MinusValue[index])
                                     : 0;
                                 plus = yErrorBar.PlusValue.Count > index
-                                    ? yErrorBar.abgn(yErrorBar.PlusValue[index])
+                                    ? yErrorBar.ToNumber(yErrorBar.PlusValue[index])
                                     : 0;
                                 break;
 
@@ -158,7 +158,7 @@ namespace App.Charting5
                         }
                         minusLength = (float)minus / (float)(yMax - yMin) * bounds.Height;
                         plusLength = (float)plus / (float)(yMax - yMin) * bounds.Height;
-                        yErrorBar.abgm(errorOrigin, minusLength, plusLength);
+                        yErrorBar.AddSegment(errorOrigin, minusLength, plusLength);
                     }
 
                     // Screen Y grows downward, so on a normal axis a value above the base moves

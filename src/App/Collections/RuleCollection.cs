@@ -49,7 +49,7 @@ namespace App.Collections
 			}
 		}
 
-		internal Workbook.Formulas.NamedRange aezi(int index)
+		internal Workbook.Formulas.NamedRange GetItem(int index)
 		{
 			return this[index];
 		}

@@ -3362,7 +3362,7 @@ namespace App.DateParsing
             return ParseText(text);
         }
 
-        internal override string qkv()
+        internal override string GetDisplayFormat()
         {
             return DescribeOutput();
         }

@@ -488,7 +488,7 @@ namespace App.Documents
                         }
                         else
                         {
-                            itempic = GetEngine().GetClock().kgi();
+                            itempic = GetEngine().GetClock().CreateStyle();
                             clrupgravars = -1;
                         }
 
@@ -496,7 +496,7 @@ namespace App.Documents
                         if (clrupgravars < 0)
                             clrupgravars = GetEngine().GetClock().Worksheets().Styles().AddOrMerge(itempic);
                         else
-                            GetEngine().GetClock().khe(itempic);
+                            GetEngine().GetClock().SetDefaultStyle(itempic);
 
                         GetEngine().GetStyleIndexes().Add(itemfile.GetName2(), clrupgravars);
                     }

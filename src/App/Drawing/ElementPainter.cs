@@ -192,7 +192,7 @@ namespace App.Drawing {
                 path.AddLine(rect.Right, rect.Y, rect.Right - rightGap, rect.Y);
                 ctx.imethod_18(pen, path);
                 RectangleF captionRect = new RectangleF(rect.X + leftGap, rect.Y - (textSize.Height / 2f), textSize.Width, textSize.Height);
-                ctx.iao(shape.Text(), shape.Font(), new SolidBrush(Color.Black), captionRect);
+                ctx.DrawString(shape.Text(), shape.Font(), new SolidBrush(Color.Black), captionRect);
             }
         }
 
@@ -297,7 +297,7 @@ namespace App.Drawing {
                 for (index = shape.Index(); (shape.Handles() != null) && ((index < shape.Handles().Count) && (itemTop < (bounds.Bottom - 1f))); index++) {
                     string s = Convert.ToString(shape.Handles()[index]);
                     itemRect = new RectangleF(bounds.X + 1f, itemTop, listRect.Width - 2f, lineHeight);
-                    ctx.iao(s, shape.Font(), new SolidBrush(shape.Color()), itemRect);
+                    ctx.DrawString(s, shape.Font(), new SolidBrush(shape.Color()), itemRect);
                     if (shape.Points() != null) {
                         foreach (object selected in shape.Points()) {
                             if (Convert.ToInt16(selected) == index) {

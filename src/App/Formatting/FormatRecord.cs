@@ -159,7 +159,7 @@ namespace App.Formatting
 				if (style.IsAttributeSet(aui.FormatFlag.FontScript))
 				{
 					short script = 1;
-					if (style.Properties().nfm())
+					if (style.Properties().IsSubscript())
 					{
 						script = 2;
 					}

@@ -1224,7 +1224,7 @@ namespace App.Formatting2
         /// true makes the text superscript; false returns superscript text to the baseline and
         /// leaves subscript as it is.
         /// </summary>
-        internal void nfl(bool value)
+        internal void SetSuperscript(bool value)
         {
             if (value)
                 this.SetUnderlineKind(fv.Alignment.Superscript);
@@ -1232,13 +1232,13 @@ namespace App.Formatting2
                 this.SetUnderlineKind(fv.Alignment.Baseline);
         }
 
-        internal bool nfk() { return this.GetUnderlineKind() == fv.Alignment.Superscript; }
+        internal bool IsSuperscript() { return this.GetUnderlineKind() == fv.Alignment.Superscript; }
 
         /// <summary>
         /// true makes the text subscript; false returns subscript text to the baseline and leaves
         /// superscript as it is.
         /// </summary>
-        internal void nfn(bool value)
+        internal void SetSubscript(bool value)
         {
             if (value)
                 this.SetUnderlineKind(fv.Alignment.Subscript);
@@ -1246,7 +1246,7 @@ namespace App.Formatting2
                 this.SetUnderlineKind(fv.Alignment.Baseline);
         }
 
-        internal bool nfm() { return this.GetUnderlineKind() == fv.Alignment.Subscript; }
+        internal bool IsSubscript() { return this.GetUnderlineKind() == fv.Alignment.Subscript; }
 
         internal void SetName(string value) { this.SetFontName(value); }
 
@@ -1255,9 +1255,9 @@ namespace App.Formatting2
         /// <summary>
         /// The font family, which is kept as the pattern kind.
         /// </summary>
-        internal void method_12(int value) { this.SetPatternKind((byte)value); }
+        internal void SetFontFamily(int value) { this.SetPatternKind((byte)value); }
 
-        internal int method_11() { return this.GetPatternKind(); }
+        internal int GetFontFamily() { return this.GetPatternKind(); }
 
         /// <summary>
         /// The font color, the same object as Appearance.

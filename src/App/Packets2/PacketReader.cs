@@ -88,45 +88,45 @@ namespace App.Packets2
 			// 16.
 			extent = Records9.RecordSerializer.ReadRect(buffer, 0);
 			table = new Owners.ActionKey(sheet.EnsureOutline());
-			table.wam(extent.RowStart);
-			table.wao(extent.ColumnStart);
-			table.waq(extent.RowEnd);
-			table.was(extent.ColumnEnd);
+			table.SetFirstRow(extent.RowStart);
+			table.SetFirstColumn(extent.ColumnStart);
+			table.SetLastRow(extent.RowEnd);
+			table.SetLastColumn(extent.ColumnEnd);
 			sheet.EnsureOutline().Add(table);
 			int num;
 			num = BitConverter.ToInt32(buffer, 16);
-			table.method_14(atu.Codec.ToTableType(num));
+			table.SetListKind(atu.Codec.ToTableType(num));
 			int num2;
 			num2 = BitConverter.ToInt32(buffer, 20);
-			table.wcl(num2);
+			table.SetId(num2);
 			int num3;
 			num3 = BitConverter.ToInt32(buffer, 24);
 
 			if (num3 != 0)
 			{
-				table.method_49(num3);
+				table.SetHeaderRowCount(num3);
 			}
 
 			// Flag byte 32 is applied before the int at 28 is checked, so that the branch below
 			// can override bit 1.
 			byte b;
 			b = buffer[32];
-			table.method_20((b & 1) != 0);
-			table.method_22((b & 2) != 0);
-			table.method_18((b & 8) != 0);
-			table.method_26((b & 0x10) != 0);
+			table.SetTotalsRowShown((b & 1) != 0);
+			table.SetAutoFilterShown((b & 2) != 0);
+			table.SetPublished((b & 8) != 0);
+			table.SetPending((b & 0x10) != 0);
 
 			int num4;
 			num4 = BitConverter.ToInt32(buffer, 28);
 
 			if (num4 != 0)
 			{
-				table.method_52(num4);
+				table.SetTotalsRowCount(num4);
 			}
 			else
 			{
 				// A zero value at 28 forces the bit-1 setting off, whatever the flag byte said.
-				table.method_20(false);
+				table.SetTotalsRowShown(false);
 			}
 			table.wah[0] = BitConverter.ToInt32(buffer, 36);
 			table.wah[1] = BitConverter.ToInt32(buffer, 40);
@@ -134,7 +134,7 @@ namespace App.Packets2
 			table.wah[3] = BitConverter.ToInt32(buffer, 48);
 			table.wah[4] = BitConverter.ToInt32(buffer, 52);
 			table.wah[5] = BitConverter.ToInt32(buffer, 56);
-			table.method_34(BitConverter.ToInt32(buffer, 60));
+			table.SetKind(BitConverter.ToInt32(buffer, 60));
 			int startIndex;
 			// The strings start after the fixed part and are read in sequence through startIndex,
 			// so their order must not change.
@@ -146,7 +146,7 @@ namespace App.Packets2
 			// passed on.
 			if (text != null && text.Length > 0)
 			{
-				table.wcm(text);
+				table.SetStyleName(text);
 			}
 
 			string text2;
@@ -154,9 +154,9 @@ namespace App.Packets2
 
 			if (text2 != null && text2.Length > 0)
 			{
-				table.wbo(text2);
+				table.SetName(text2);
 			}
-			table.wbq(Records9.RecordSerializer.ReadPrefixedString(buffer, ref startIndex));
+			table.SetComment(Records9.RecordSerializer.ReadPrefixedString(buffer, ref startIndex));
 		}
 
 		private void ReadColumns()
@@ -165,7 +165,7 @@ namespace App.Packets2
 			BitConverter.ToInt32(buffer, 0);
 			// The column collection is replaced before the column records arrive. Index i counts
 			// only column records, so skipped records leave no gaps.
-			table.wau(new Collections9.NamedItemCollection(table));
+			table.SetItems(new Collections9.NamedItemCollection(table));
 			int i;
 			i = 0;
 			while (true)
@@ -264,12 +264,12 @@ namespace App.Packets2
 			buffer = loader.ReadLengthPrefixedBytes(reader);
 			byte b;
 			b = buffer[0];
-			table.wbs((b & 1) != 0);
-			table.wbu((b & 2) != 0);
-			table.wbw((b & 4) != 0);
-			table.wby((b & 8) != 0);
+			table.SetFirstColumnStriped((b & 1) != 0);
+			table.SetLastColumnStriped((b & 2) != 0);
+			table.SetRowsStriped((b & 4) != 0);
+			table.SetColumnsStriped((b & 8) != 0);
 			// Byte 1 is not read, and the string starts at offset 2.
-			table.wcj(Records9.RecordSerializer.ReadStringAt(buffer, 2));
+			table.SetConnectionName(Records9.RecordSerializer.ReadStringAt(buffer, 2));
 		}
 
 		private void ReadAutoFilter()
@@ -441,17 +441,17 @@ namespace App.Packets2
 					byte b2 = buffer[1];
 					Criteria.Criterion criterion = new Criteria.Criterion();
 					criteria.AddCriterion(criterion);
-					criterion.pfs(atu.Codec.ToComparison(b2));
+					criterion.SetOperation(atu.Codec.ToComparison(b2));
 					// Type 6 carries a string at offset 10. Any other type carries a double at
 					// offset 2.
 					if (b == 6)
 					{
 						string value = Records9.RecordSerializer.ReadStringAt(buffer, 10);
-						criterion.pfu(value);
+						criterion.SetOperand(value);
 					}
 					else
 					{
-						criterion.pfu(BitConverter.ToDouble(buffer, 2));
+						criterion.SetOperand(BitConverter.ToDouble(buffer, 2));
 					}
 				}
 				else if (recordType == 173)

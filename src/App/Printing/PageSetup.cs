@@ -187,20 +187,20 @@ public class PageSetup
 
     // The readers, writers and painters reach the settings under these names as well.
     internal string TitleRows() { return this.GetPrintTitleRows(); }
-    internal void vlr(string value) { this.SetPrintTitleRows(value); }
+    internal void SetTitleRows(string value) { this.SetPrintTitleRows(value); }
     internal string TitleColumns() { return this.GetPrintTitleColumns(); }
-    internal void vlp(string value) { this.SetPrintTitleColumns(value); }
+    internal void SetTitleColumns(string value) { this.SetPrintTitleColumns(value); }
     internal bool PrintTitlesChanged() { return this.GetIsDirty(); }
     internal void SetPrintTitlesChanged(bool value) { this.SetIsDirty(value); }
     internal string PrintArea() { return this.GetPrintArea(); }
     internal void vpq(string value) { this.SetPrintArea(value); }
     internal bool PrintAreaChanged() { return this.GetPrintAreaModified(); }
     internal void SetPrintAreaChanged(bool value) { this.SetPrintAreaModified(value); }
-    internal bool method_0() { return this.GetIsInitialized(); }
-    internal void method_1(bool value) { this.SetIsInitialized(value); }
+    internal bool IsInitialized() { return this.GetIsInitialized(); }
+    internal void SetInitialized(bool value) { this.SetIsInitialized(value); }
     internal byte[] method_4() { return this.GetPreservedData(); }
     internal void method_5(byte[] value) { this.SetPreservedData(value); }
-    internal bool vnx() { return this.GetPrintGridlines(); }
+    internal bool PrintsGridlines() { return this.GetPrintGridlines(); }
     internal void SetBlackAndWhite(bool value) { this.SetPrintBlackAndWhite(value); }
     internal void SetDraft(bool value) { this.SetPrintDraft(value); }
     internal void SetPrintHeadings(bool value) { this.SetPrintRowColHeadings(value); }
@@ -2169,8 +2169,8 @@ public class PageSetup
         picture.GetLayout().method_7().method_4(Direction.None);
         picture.GetLayout().method_7().achu(0);
         picture.GetLayout().method_7().achs(0);
-        picture.GetLayout().method_7().achy(picture.GetCurrentImage().wzn());
-        picture.GetLayout().method_7().achw(picture.GetCurrentImage().wzp());
+        picture.GetLayout().method_7().achy(picture.GetCurrentImage().GetHeight());
+        picture.GetLayout().method_7().achw(picture.GetCurrentImage().GetWidth());
         return picture;
     }
 

@@ -55,7 +55,7 @@ namespace App.Project
 				workbook.kdy.DropLoadedParts();
 				workbook.Worksheets().GetGuard().BindExternalLinks(workbook.Worksheets().ExternalLinks());
 				workbook.Worksheets().GetNamedItems().mpn(true);
-				if (workbook.kht())
+				if (workbook.HasPackageParts())
 				{
 					// The archive reader shares this builder's archive and is created only when
 					// kht returns true.
@@ -520,7 +520,7 @@ namespace App.Project
 				// Skips the declaration and leading whitespace so ReadOuterXml returns the root
 				// element's markup.
 				xmlTextReader.MoveToContent();
-				workbook.kjg(xmlTextReader.ReadOuterXml());
+				workbook.SetCustomXml(xmlTextReader.ReadOuterXml());
 				xmlTextReader.Close();
 			}
 		}

@@ -41,7 +41,7 @@ namespace App.Serialization4
 		/// <summary>
 		/// The format id of the section.
 		/// </summary>
-		internal Guid method_1()
+		internal Guid GetFormatId()
 		{
 			return this.formatId;
 		}
@@ -50,7 +50,7 @@ namespace App.Serialization4
 		/// The section as written into the stream: its size, the property count, the id and offset
 		/// of each property, then the values, each padded to four bytes.
 		/// </summary>
-		internal byte[] anrl()
+		internal byte[] ToBytes()
 		{
 			MemoryStream values = new MemoryStream();
 			BinaryWriter valueWriter = new BinaryWriter(values);

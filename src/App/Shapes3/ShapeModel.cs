@@ -370,9 +370,9 @@ namespace App.Shapes3
 		internal ColumnCursor GetCursor() => GetGlowOrNull();
 
 		// The list, the kind and the area default under the names the chart writers use.
-		internal ItemList method_0() => owner;
+		internal ItemList GetOwner() => owner;
 
-		internal ActionCode method_11() => kind;
+		internal ActionCode GetKind() => kind;
 
 		internal ActionCode Kind
 		{

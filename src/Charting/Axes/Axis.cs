@@ -700,23 +700,23 @@ namespace Charting.Axes {
 
         // The names the chart map importer uses (MapXmlImport.MapImporter): the gridlines, the
         // reference, the tick labels, the title and the major gridlines.
-        internal pi.AreaFormatSource rqw() {
+        internal pi.AreaFormatSource GetGridlines() {
             return Gridlines;
         }
 
-        internal void rrd(amn.AxisReference value) {
+        internal void SetReference(amn.AxisReference value) {
             Reference = value;
         }
 
-        internal Charting.Labels2.TickLabels rrt() {
+        internal Charting.Labels2.TickLabels GetTickLabels() {
             return TickLabels;
         }
 
-        internal aq.AxisTitle rsi() {
+        internal aq.AxisTitle GetTitle() {
             return Title;
         }
 
-        internal pi.AreaFormatSource rsz() {
+        internal pi.AreaFormatSource GetMajorGridlines() {
             return MajorGridlines;
         }
     }

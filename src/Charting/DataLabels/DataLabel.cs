@@ -105,7 +105,7 @@ namespace Charting.DataLabels
 			if (_point.GetElement() is SeriesModel.Series2)
 				dt = (SeriesModel.Series2)_point.GetElement();
 			else if (_point.GetElement() is DataPoints2.DataPoint)
-				dt = ((DataPoints2.DataPoint)_point.GetElement()).method_1().method_0();
+				dt = ((DataPoints2.DataPoint)_point.GetElement()).GetOwner().method_0();
 			if (dt != null && dt.method_33() && IsPercentageShown) return true;
 			if (dt != null && dt.method_35() && IsBubbleSizeShown) return true;
 			return false;
@@ -125,7 +125,7 @@ namespace Charting.DataLabels
 			if (_point.GetElement() is SeriesModel.Series2)
 				dt = (SeriesModel.Series2)_point.GetElement();
 			else if (_point.GetElement() is DataPoints2.DataPoint)
-				dt = ((DataPoints2.DataPoint)_point.GetElement()).method_1().method_0();
+				dt = ((DataPoints2.DataPoint)_point.GetElement()).GetOwner().method_0();
 			if (dt != null && dt.method_33() && IsPercentageShown) return false;
 			if (dt != null && dt.method_35() && IsBubbleSizeShown) return false;
 			return true;
@@ -138,7 +138,7 @@ namespace Charting.DataLabels
 			if (_point.GetElement() is SeriesModel.Series2)
 				dd = (SeriesModel.Series2)_point.GetElement();
 			else if (_point.GetElement() is DataPoints2.DataPoint)
-				dd = ((DataPoints2.DataPoint)_point.GetElement()).method_1().method_0();
+				dd = ((DataPoints2.DataPoint)_point.GetElement()).GetOwner().method_0();
 			// Without a resolvable series, or when method_27 holds, a fixed width of 27 is used
 			// instead of measuring.
 			if (dd == null) rc = 27;

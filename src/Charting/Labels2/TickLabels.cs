@@ -140,11 +140,11 @@ namespace Charting.Labels2 {
         }
 
         // The font and the rotation under the names the chart map importer uses.
-        internal App.Formatting2.CellFormat rts() {
+        internal App.Formatting2.CellFormat GetTextFormatter() {
             return TextFormatter;
         }
 
-        internal void rue(int value) {
+        internal void SetRotationAngle(int value) {
             RotationAngle = value;
         }
 

@@ -71,7 +71,7 @@ namespace Charting.Labels3
 			{
 				if(IsSpecialFunction(series.GetChartType()))
 				{
-					object xValue = point.vmethod_3();
+					object xValue = point.GetXValueObject();
 					categoryText = FormatLabelValue(area.vmethod_2(), xValue, format, textLinked);
 					if(linkedSource)
 						categoryText = FormatLabelValue(area.vmethod_2(), xValue, point.imethod_10(), point.imethod_12());
@@ -92,7 +92,7 @@ namespace Charting.Labels3
 					if(pointIndex < categoryItems.Count)
 					{
 						object categoryValue = ((LabelItem) categoryItems[pointIndex]).GetValue();
-						int axisIndex = AxisHelper.ToAxisValue(categoryValue, area.vmethod_0());
+						int axisIndex = AxisHelper.ToAxisValue(categoryValue, area.Uses1900DateSystem());
 						object displayValue = ((LabelItem) displayItems[pointIndex]).GetValue();
 						// A category value that AxisHelper maps to -1 gets no text.
 						if(axisIndex == -1)
@@ -119,7 +119,7 @@ namespace Charting.Labels3
 				valueText = FormatLabelValue(area.vmethod_2(), value, point.vmethod_6(), point.vmethod_7());
 			string bubbleText = FormatLabelValue(area.vmethod_2(), point.vmethod_8(), format, textLinked);
 			if(linkedSource)
-				bubbleText = FormatLabelValue(area.vmethod_2(), point.vmethod_8(), point.vmethod_9(), point.vmethod_10());
+				bubbleText = FormatLabelValue(area.vmethod_2(), point.vmethod_8(), point.GetBubbleNumberFormat(), point.IsBubbleNumberFormatLinked());
 			string separator = GetSeparatorText(label.Separator);
 			Font font = label.GetPoint().Font;
 			int rotation = label.Rotation;
@@ -158,7 +158,7 @@ namespace Charting.Labels3
 			else
 				text = label.Text;
 			// Wrapping is limited to maxWidth across and to half the area height down.
-			SizeF maxSize = new SizeF(maxWidth, area.aahv().Height*0.5f);
+			SizeF maxSize = new SizeF(maxWidth, area.GetChartBounds().Height*0.5f);
 			Size textSize = TextMeasurer.MeasureRotated(context, text, rotation, font, maxSize, horizontalAlignment, verticalAlignment);
 			if(text == "")
 				return new SizeF(0, 0);
@@ -213,7 +213,7 @@ namespace Charting.Labels3
 			{
 				if(IsSpecialFunction(series.GetChartType()))
 				{
-					object xValue = point.vmethod_3();
+					object xValue = point.GetXValueObject();
 					categoryText = FormatLabelValue(area.vmethod_2(), xValue, format, textLinked);
 					if(linkedSource)
 					{
@@ -233,7 +233,7 @@ namespace Charting.Labels3
 					if(pointIndex < categoryItems.Count)
 					{
 						object categoryValue = ((LabelItem) categoryItems[pointIndex]).GetValue();
-						int axisIndex = AxisHelper.ToAxisValue(categoryValue, area.vmethod_0());
+						int axisIndex = AxisHelper.ToAxisValue(categoryValue, area.Uses1900DateSystem());
 						object displayValue = ((LabelItem) displayItems[pointIndex]).GetValue();
 						if(axisIndex == -1)
 							categoryText = "";
@@ -268,7 +268,7 @@ namespace Charting.Labels3
 			}
 			string bubbleText = FormatLabelValue(area.vmethod_2(), point.vmethod_8(), format, textLinked);
 			if(linkedSource)
-				bubbleText = FormatLabelValue(area.vmethod_2(), point.vmethod_8(), point.vmethod_9(), point.vmethod_10());
+				bubbleText = FormatLabelValue(area.vmethod_2(), point.vmethod_8(), point.GetBubbleNumberFormat(), point.IsBubbleNumberFormatLinked());
 			string separator = GetSeparatorText(label.Separator);
 			Font font = label.GetPoint().Font;
 			Color color = label.GetPoint().FontColor;

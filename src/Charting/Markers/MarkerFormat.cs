@@ -78,7 +78,7 @@ namespace Charting.Markers
 			{
 				if (MarkerStyle != other.MarkerStyle) return false;
 				if (!GetAreaFill().aatq(other.GetAreaFill())) return false;
-				if (!GetBorderLine().aasr(other.GetBorderLine())) return false;
+				if (!GetBorderLine().IsEquivalentTo(other.GetBorderLine())) return false;
 				if (MarkerStyle != other.MarkerStyle) return false;
 				if (MarkerSize != other.MarkerSize) return false;
 			}

@@ -98,7 +98,7 @@ namespace Charting.Trendlines
 			// On a time category axis the major unit is replaced by the result of AddUnits for
 			// months, so spacing follows that result and not the raw MajorUnit.
 			if (categoryAxis.CategoryType == Categories.AxisCategoryType.Time) majorUnit = Charting22.AxisRenderer.AddUnits(Units.DateUnit.Months, categoryAxis.MajorUnitScale,
-			   (int)categoryAxis.MajorUnit, 0, series.GetChartArea().vmethod_0());
+			   (int)categoryAxis.MajorUnit, 0, series.GetChartArea().Uses1900DateSystem());
 			double startOffset, endOffset;
 			// When points sit between categories, the span grows by one major unit and every x
 			// moves by half a unit, which puts points in the centre of their category slot.
@@ -160,7 +160,7 @@ namespace Charting.Trendlines
 			double axisMax = categoryAxis.IsLogarithmic ? categoryAxis.ToLogScale(categoryAxis.MaxValue) : categoryAxis.MaxValue;
 			double axisMin = categoryAxis.IsLogarithmic ? categoryAxis.ToLogScale(categoryAxis.MinValue) : categoryAxis.MinValue;
 			if (categoryAxis.CategoryType == Categories.AxisCategoryType.Time) majorUnit = Charting22.AxisRenderer.AddUnits(Units.DateUnit.Months, categoryAxis.MajorUnitScale,
-			   (int)categoryAxis.MajorUnit, 0, series.GetChartArea().vmethod_0());
+			   (int)categoryAxis.MajorUnit, 0, series.GetChartArea().Uses1900DateSystem());
 			if (!categoryAxis.AxisBetweenCategories && !area.IsDataTableShown) span = axisMax - axisMin; else span = axisMax - axisMin + majorUnit;
 			System.Collections.IList points = new System.Collections.ArrayList();
 			// One sample for each pixel column. Example: span 5 over 400 px gives a step of
@@ -212,7 +212,7 @@ namespace Charting.Trendlines
 			double axisMax = categoryAxis.IsLogarithmic ? categoryAxis.ToLogScale(categoryAxis.MaxValue) : categoryAxis.MaxValue;
 			double axisMin = categoryAxis.IsLogarithmic ? categoryAxis.ToLogScale(categoryAxis.MinValue) : categoryAxis.MinValue;
 			if (categoryAxis.CategoryType == Categories.AxisCategoryType.Time)
-				majorUnit = Charting22.AxisRenderer.AddUnits(Units.DateUnit.Months, categoryAxis.MajorUnitScale, (int)categoryAxis.MajorUnit, 0, series.GetChartArea().vmethod_0());
+				majorUnit = Charting22.AxisRenderer.AddUnits(Units.DateUnit.Months, categoryAxis.MajorUnitScale, (int)categoryAxis.MajorUnit, 0, series.GetChartArea().Uses1900DateSystem());
 			if (!categoryAxis.AxisBetweenCategories && !area.IsDataTableShown)
 				span = axisMax - axisMin;
 			else
@@ -295,7 +295,7 @@ namespace Charting.Trendlines
 			double axisMax = categoryAxis.IsLogarithmic ? categoryAxis.ToLogScale(categoryAxis.MaxValue) : categoryAxis.MaxValue;
 			double axisMin = categoryAxis.IsLogarithmic ? categoryAxis.ToLogScale(categoryAxis.MinValue) : categoryAxis.MinValue;
 			if (categoryAxis.CategoryType == Categories.AxisCategoryType.Time) majorUnit = Charting22.AxisRenderer.AddUnits(Units.DateUnit.Months, categoryAxis.MajorUnitScale,
-				(int)categoryAxis.MajorUnit, 0, series.GetChartArea().vmethod_0());
+				(int)categoryAxis.MajorUnit, 0, series.GetChartArea().Uses1900DateSystem());
 			double startOffset, endOffset;
 			if (!categoryAxis.AxisBetweenCategories && !area.IsDataTableShown) {
 				span = axisMax - axisMin;
@@ -352,7 +352,7 @@ namespace Charting.Trendlines
 			double axisMax = categoryAxis.IsLogarithmic ? categoryAxis.ToLogScale(categoryAxis.MaxValue) : categoryAxis.MaxValue;
 			double axisMin = categoryAxis.IsLogarithmic ? categoryAxis.ToLogScale(categoryAxis.MinValue) : categoryAxis.MinValue;
 			if (categoryAxis.CategoryType == Categories.AxisCategoryType.Time) majorUnit = Charting22.AxisRenderer.AddUnits(Units.DateUnit.Months, categoryAxis.MajorUnitScale,
-				(int)categoryAxis.MajorUnit, 0, series.GetChartArea().vmethod_0());
+				(int)categoryAxis.MajorUnit, 0, series.GetChartArea().Uses1900DateSystem());
 			if (!categoryAxis.AxisBetweenCategories && !area.IsDataTableShown)
 				span = axisMax - axisMin;
 			else span = axisMax - axisMin + majorUnit;
@@ -410,7 +410,7 @@ namespace Charting.Trendlines
 			double axisMax = categoryAxis.IsLogarithmic ? categoryAxis.ToLogScale(categoryAxis.MaxValue) : categoryAxis.MaxValue;
 			double axisMin = categoryAxis.IsLogarithmic ? categoryAxis.ToLogScale(categoryAxis.MinValue) : categoryAxis.MinValue;
 			if (categoryAxis.CategoryType == Categories.AxisCategoryType.Time) majorUnit = Charting22.AxisRenderer.AddUnits(Units.DateUnit.Months, categoryAxis.MajorUnitScale,
-			   (int)categoryAxis.MajorUnit, 0, series.GetChartArea().vmethod_0());
+			   (int)categoryAxis.MajorUnit, 0, series.GetChartArea().Uses1900DateSystem());
 			if (!categoryAxis.AxisBetweenCategories && !area.IsDataTableShown) span = axisMax - axisMin; else span = axisMax - axisMin + majorUnit;
 			double scale = plotArea.Height / span;
 			System.Collections.IList points = new System.Collections.ArrayList();
@@ -732,7 +732,7 @@ namespace Charting.Trendlines
 						// to get the equation
 						if (trendline.DisplayEquation) {
 							double[] coefficients = trendline.GetCoefficients();
-							string[] formatted = abrc(series.GetChartArea(), trendline.GetCoefficients(), trendline);
+							string[] formatted = FormatCoefficients(series.GetChartArea(), trendline.GetCoefficients(), trendline);
 							switch (trendline.Type) {
 								case bjp.TrendlineType.Exponential:
 									text = Config2.FeatureFlags.atbh(245644);
@@ -1076,7 +1076,7 @@ namespace Charting.Trendlines
 		/// Formats each coefficient of a trendline (without its sign) with the number format of the
 		/// trendline's label, for the equation text.
 		/// </summary>
-		private static string[] abrc(ChartModel2.ChartArea area, double[] coefficients, byx.StackItem trendline)
+		private static string[] FormatCoefficients(ChartModel2.ChartArea area, double[] coefficients, byx.StackItem trendline)
 		{
 			string format = trendline.GetDataLabel().GetNumberFormat();
 			if (format == null)

@@ -78,12 +78,12 @@ namespace Client.Settings2
 			return Environment.OSVersion.Platform == PlatformID.Win32NT;
 		}
 
-		internal ComplianceLevel aenw()
+		internal ComplianceLevel GetPolicy()
 		{
 			return Policy;
 		}
 
-		internal EncryptionDictionary aeny()
+		internal EncryptionDictionary GetStorage()
 		{
 			return Storage;
 		}
@@ -106,7 +106,7 @@ namespace Client.Settings2
 		/// <summary>
 		/// The filter of content streams.
 		/// </summary>
-		internal ColorMode aens()
+		internal ColorMode GetStreamFilter()
 		{
 			return streamFilter;
 		}
@@ -114,7 +114,7 @@ namespace Client.Settings2
 		/// <summary>
 		/// The filter of the streams that hold image data.
 		/// </summary>
-		internal ColorMode aent()
+		internal ColorMode GetImageFilter()
 		{
 			return imageFilter;
 		}

@@ -290,7 +290,7 @@ namespace Diagram.Rendering {
                 // The caption box is centred vertically on the top edge and starts just after the
                 // left stub.
                 System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(bounds.X + leftGap, bounds.Y - textSize.Height / 2f, textSize.Width, textSize.Height);
-                context.iao(shape.GetText(), shape.GetFont(), new System.Drawing.SolidBrush(System.Drawing.Color.Black), textBounds);
+                context.DrawString(shape.GetText(), shape.GetFont(), new System.Drawing.SolidBrush(System.Drawing.Color.Black), textBounds);
             }
         }
         /// <summary>
@@ -414,7 +414,7 @@ namespace Diagram.Rendering {
                     }
                     string itemText = System.Convert.ToString(shape.GetLayers()[row]);
                     System.Drawing.RectangleF rowBounds = new System.Drawing.RectangleF(bounds.X + 1f, rowTop, listArea.Width - 2f, rowHeight);
-                    context.iao(itemText, shape.GetFont(), new System.Drawing.SolidBrush(shape.GetColor()), rowBounds);
+                    context.DrawString(itemText, shape.GetFont(), new System.Drawing.SolidBrush(shape.GetColor()), rowBounds);
                     if (shape.GetAttachedShapes() != null) {
                         // Each entry of GetAttachedShapes() is read as a row index through
                         // Convert.ToInt16. A value outside the Int16 range throws

@@ -30,19 +30,19 @@ namespace Drawing.RoundedFrames
             Pen p = Diagram.Rendering2.ShapeRenderer.CreatePen(ShapeData.GetOutlineStyle());
             // Paths and brushes are built for all five parts even when the fill style is empty,
             // because the outline pass below strokes the same paths.
-            GraphicsPath g1 = add(left, top, width, height, 0);
+            GraphicsPath g1 = BuildPath(left, top, width, height, 0);
             Brush b1 = Diagram.Rendering2.ShapeRenderer.CreatePathBrush(ShapeData.GetLineStyle(), g1);
 
-            GraphicsPath g2 = add(left, top, width, height, 1);
+            GraphicsPath g2 = BuildPath(left, top, width, height, 1);
             Brush b2 = Diagram.Rendering2.ShapeRenderer.CreatePathBrush(ShapeData.GetLineStyle(), g2);
 
-            GraphicsPath g3 = add(left, top, width, height, 2);
+            GraphicsPath g3 = BuildPath(left, top, width, height, 2);
             Brush b3 = Diagram.Rendering2.ShapeRenderer.CreatePathGradientBrush(ShapeData.GetLineStyle(), g3, 0.8f, 0f);
 
-            GraphicsPath g4 = add(left, top, width, height, 3);
+            GraphicsPath g4 = BuildPath(left, top, width, height, 3);
             Brush b4 = Diagram.Rendering2.ShapeRenderer.CreatePathBrush(ShapeData.GetLineStyle(), g4);
 
-            GraphicsPath g5 = add(left, top, width, height, 4);
+            GraphicsPath g5 = BuildPath(left, top, width, height, 4);
             Brush b5 = Diagram.Rendering2.ShapeRenderer.CreatePathGradientBrush(ShapeData.GetLineStyle(), g5, 0.8f, 0f);
             if (ShapeData.GetLineStyle().IsEmpty() == false)
             {
@@ -74,7 +74,7 @@ namespace Drawing.RoundedFrames
         /// an empty path, which fills and strokes nothing. The roll size is recomputed on each of
         /// the five calls from the same inputs.
         /// </summary>
-        private GraphicsPath add(float left, float top, float width, float height, int i)
+        private GraphicsPath BuildPath(float left, float top, float width, float height, int i)
         {
             GraphicsPath path = new GraphicsPath();
             float f_adj = 0;   //系数
@@ -320,19 +320,19 @@ namespace Drawing.BeveledFrames
             float height = ShapeData.GetHeight();
             RectangleF tmpRec = new RectangleF(left, top, width, height);
             Pen p = Diagram.Rendering2.ShapeRenderer.CreatePen(ShapeData.GetOutlineStyle());
-            GraphicsPath g1 = add(left, top, width, height, 0);
+            GraphicsPath g1 = BuildPath(left, top, width, height, 0);
             Brush b1 = Diagram.Rendering2.ShapeRenderer.CreatePathBrush(ShapeData.GetLineStyle(), g1);
 
-            GraphicsPath g2 = add(left, top, width, height, 1);
+            GraphicsPath g2 = BuildPath(left, top, width, height, 1);
             Brush b2 = Diagram.Rendering2.ShapeRenderer.CreatePathBrush(ShapeData.GetLineStyle(), g2);
 
-            GraphicsPath g3 = add(left, top, width, height, 2);
+            GraphicsPath g3 = BuildPath(left, top, width, height, 2);
             Brush b3 = Diagram.Rendering2.ShapeRenderer.CreatePathGradientBrush(ShapeData.GetLineStyle(), g3, 0.8f, 0f);
 
-            GraphicsPath g4 = add(left, top, width, height, 3);
+            GraphicsPath g4 = BuildPath(left, top, width, height, 3);
             Brush b4 = Diagram.Rendering2.ShapeRenderer.CreatePathBrush(ShapeData.GetLineStyle(), g4);
 
-            GraphicsPath g5 = add(left, top, width, height, 4);
+            GraphicsPath g5 = BuildPath(left, top, width, height, 4);
             Brush b5 = Diagram.Rendering2.ShapeRenderer.CreatePathGradientBrush(ShapeData.GetLineStyle(), g5, 0.8f, 0f);
             // Fill order 1, 2, 4, 3, 5 puts the gradient parts over the plain ones; the outlines
             // follow so no fill covers a stroke.
@@ -356,7 +356,7 @@ namespace Drawing.BeveledFrames
             base.PaintLabel();
         }
 
-        private GraphicsPath add(float left, float top, float width, float height, int i)
+        private GraphicsPath BuildPath(float left, float top, float width, float height, int i)
         {
             GraphicsPath path = new GraphicsPath();
             float f_adj = 0;   //系数
@@ -578,13 +578,13 @@ namespace Drawing.WaveFrames
             float top = ShapeData.GetTop();
             float width = ShapeData.GetWidth();
             float height = ShapeData.GetHeight();
-            return add(left, top, width, height);
+            return BuildPath(left, top, width, height);
         }
 
         /// <summary>
         /// f_adj is the wave depth. dx is the horizontal stagger between the top and bottom waves.
         /// </summary>
-        private GraphicsPath add(float left, float top, float width, float height)
+        private GraphicsPath BuildPath(float left, float top, float width, float height)
         {
             GraphicsPath tmp_path = new GraphicsPath();
             float f_adj = 0;    //系数调整

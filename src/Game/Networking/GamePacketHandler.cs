@@ -287,10 +287,10 @@ namespace Game.Networking {
                     switch (BitConverter.ToInt16(data, offset + 74))
                     {
                         case 1:
-                            style.Properties().nfl(true);
+                            style.Properties().SetSuperscript(true);
                             break;
                         case 2:
-                            style.Properties().nfn(true);
+                            style.Properties().SetSubscript(true);
                             break;
                     }
                 }

@@ -587,7 +587,7 @@ namespace Graphics.Records
                 Pictures2.PictureItem picture = Fill.GetPictureIfPresent();
                 if (picture.Format == cdv.DataFormat.Stretch) SimplifiedBuilder.method_1(bpj.FillKind.Picture);
                 else SimplifiedBuilder.method_1(bpj.FillKind.Texture);
-                if (picture.Image != null) SimplifiedBuilder.method_19(picture.Image.method_2());
+                if (picture.Image != null) SimplifiedBuilder.method_19(picture.Image.GetExportBytes());
                 SimplifiedBuilder.wvc(picture.Quality);
                 return;
             }

@@ -332,8 +332,8 @@ namespace Grid.Filters
       criteria.MatchAll = false;
       this.payload = criteria;
       Criteria.Criterion criterion = new Criteria.Criterion();
-      criterion.pfs(blv.CriterionOperator.NotEqual);
-      criterion.pfu(null);
+      criterion.SetOperation(blv.CriterionOperator.NotEqual);
+      criterion.SetOperand(null);
       criteria.AddCriterion(criterion);
     }
 
@@ -344,16 +344,16 @@ namespace Grid.Filters
       criteria.MatchAll = joinWithAnd;
       this.payload = criteria;
       Criteria.Criterion first = new Criteria.Criterion();
-      first.pfs(firstOperator);
-      first.pfu(firstValue);
+      first.SetOperation(firstOperator);
+      first.SetOperand(firstValue);
       criteria.AddCriterion(first);
       // The second criterion is added only when its operator is not None. Otherwise secondValue is
       // ignored.
       if (secondOperator != blv.CriterionOperator.None)
       {
         Criteria.Criterion second = new Criteria.Criterion();
-        second.pfs(secondOperator);
-        second.pfu(secondValue);
+        second.SetOperation(secondOperator);
+        second.SetOperand(secondValue);
         criteria.AddCriterion(second);
       }
     }

@@ -345,7 +345,7 @@ namespace Metafile.Playback
 
 		private void SetStretchMode()
 		{
-			this.GetDrawingContext().method_21((cha.CompositingMode)this.GetReader().ReadInt32());
+			this.GetDrawingContext().SetStretchMode((cha.CompositingMode)this.GetReader().ReadInt32());
 		}
 
 		private void ModifyWorldTransform()
@@ -393,7 +393,7 @@ namespace Metafile.Playback
 
 		private void SetIcmMode()
 		{
-			this.GetDrawingContext().method_20((vd.InterpolationKind)this.GetReader().ReadInt32());
+			this.GetDrawingContext().SetIcmMode((vd.InterpolationKind)this.GetReader().ReadInt32());
 		}
 
 		private void SelectClipRegion()
@@ -416,7 +416,7 @@ namespace Metafile.Playback
 			corners[1] = clip.Location;
 			corners[1].X += clip.Width;
 			corners[1].Y += clip.Height;
-			this.GetDrawingContext().method_29().TransformPoints(corners);
+			this.GetDrawingContext().GetTransform().TransformPoints(corners);
 			RectangleF region = new RectangleF(corners[0], new SizeF(corners[1].X - corners[0].X, corners[1].Y - corners[0].Y));
 			this.GetTarget().EndRegion(region);
 		}
@@ -441,7 +441,7 @@ namespace Metafile.Playback
 
 		private void SetMapMode()
 		{
-			this.GetDrawingContext().method_17((lx.PageUnit)this.GetReader().ReadInt32());
+			this.GetDrawingContext().SetMapMode((lx.PageUnit)this.GetReader().ReadInt32());
 			this.GetDrawingContext().ComputePageTransform();
 		}
 
@@ -452,7 +452,7 @@ namespace Metafile.Playback
 
 		private void SetPolyFillMode()
 		{
-			this.GetDrawingContext().method_19((bll.FillRule)this.GetReader().ReadUInt32());
+			this.GetDrawingContext().SetPolyFillMode((bll.FillRule)this.GetReader().ReadUInt32());
 		}
 
 		private void SetWindowOrigin()
@@ -483,9 +483,9 @@ namespace Metafile.Playback
 
 		private void ScaleWindowExtent()
 		{
-			RectangleF window = this.GetDrawingContext().method_12();
+			RectangleF window = this.GetDrawingContext().GetBounds();
 			SizeF scaled = this.ReadScaledSize(window.Size);
-			this.GetDrawingContext().method_26().Scale(scaled.Width / this.GetDrawingContext().method_12().Size.Width, scaled.Height / this.GetDrawingContext().method_12().Size.Height);
+			this.GetDrawingContext().GetPageTransform().Scale(scaled.Width / this.GetDrawingContext().GetBounds().Size.Width, scaled.Height / this.GetDrawingContext().GetBounds().Size.Height);
 		}
 
 		private void ReadBrushOrigin()
@@ -515,27 +515,27 @@ namespace Metafile.Playback
 
 		private void SetTextAlign()
 		{
-			this.GetDrawingContext().method_16((AlignmentFlags)this.GetReader().ReadUInt32());
+			this.GetDrawingContext().SetTextAlign((AlignmentFlags)this.GetReader().ReadUInt32());
 		}
 
 		private void SetTextColor()
 		{
-			this.GetDrawingContext().method_14(this.GetReader().ReadColor());
+			this.GetDrawingContext().SetTextColor(this.GetReader().ReadColor());
 		}
 
 		private void SetBackgroundMode()
 		{
-			this.GetDrawingContext().afwo((SmoothingKind)this.GetReader().ReadInt32());
+			this.GetDrawingContext().SetBackgroundMode((SmoothingKind)this.GetReader().ReadInt32());
 		}
 
 		private void SetBackgroundColor()
 		{
-			this.GetDrawingContext().afwm(this.GetReader().ReadColor());
+			this.GetDrawingContext().SetBackgroundColor(this.GetReader().ReadColor());
 		}
 
 		private void SetRop2()
 		{
-			this.GetDrawingContext().method_25((PaintMode)this.GetReader().ReadInt32());
+			this.GetDrawingContext().SetRop2((PaintMode)this.GetReader().ReadInt32());
 		}
 
 		private void ProcessExtTextOutA()
@@ -553,9 +553,9 @@ namespace Metafile.Playback
 			if (options == 2)
 			{
 				int alpha = 255;
-				byte r = this.GetDrawingContext().afwl().R;
-				byte g = this.GetDrawingContext().afwl().G;
-				Color color = this.GetDrawingContext().afwl();
+				byte r = this.GetDrawingContext().GetBackgroundColor().R;
+				byte g = this.GetDrawingContext().GetBackgroundColor().G;
+				Color color = this.GetDrawingContext().GetBackgroundColor();
 				using (SolidBrush solidBrush = new SolidBrush(Color.FromArgb(alpha, (int)r, (int)g, (int)color.B)))
 				{
 					this.GetTarget().FillRectangleWithBrush(clip, solidBrush);

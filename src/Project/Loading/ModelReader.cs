@@ -1214,20 +1214,20 @@ namespace Project.Loading
                             for (int k = 0; k < sheet.EnsureOutline().Count && !found; k++)
                             {
                                 ActionKey key = sheet.EnsureOutline().GetAt(k);
-                                if (name.Equals(key.wbn()))
+                                if (name.Equals(key.GetName()))
                                 {
                                     // Rows span wal to wap and columns span wan to war, both
                                     // inclusive. For example, wal 2 and wap 6 give 5 rows.
                                     range = sheet.SheetData().CreateRange(key.FirstRow(), key.FirstColumn(), key.LastRow() - key.FirstRow() + 1, key.LastColumn() - key.FirstColumn() + 1);
-                                    range.SetNameInternal(key.wbk());
-                                    m_efSet = key.wbe().Worksheet;
+                                    range.SetNameInternal(key.GetDisplayName());
+                                    m_efSet = key.GetRange().Worksheet;
                                     found = true;
                                 }
-                                else if (name.Length >= key.wbn().Length && name.IndexOf(':') != -1 && name.EndsWith(FeatureFlags.atbh(301642)))
+                                else if (name.Length >= key.GetName().Length && name.IndexOf(':') != -1 && name.EndsWith(FeatureFlags.atbh(301642)))
                                 {
                                     string normalized = name.Replace(FeatureFlags.atbh(301648), FeatureFlags.atbh(301656)).Replace(FeatureFlags.atbh(301662), FeatureFlags.atbh(301670));
-                                    string head = normalized.Substring(0, key.wbn().Length);
-                                    if (head == key.wbn())
+                                    string head = normalized.Substring(0, key.GetName().Length);
+                                    if (head == key.GetName())
                                     {
                                         int colon = normalized.IndexOf(':');
                                         // The first name runs from two characters after the key
@@ -1244,7 +1244,7 @@ namespace Project.Loading
                                         {
                                             range = sheet.SheetData().CreateRange(key.FirstRow(), key.FirstColumn() + firstColumn, key.LastRow() - key.FirstRow() + 1, lastColumn - firstColumn + 1);
                                             range.SetNameInternal(name);
-                                            m_efSet = key.wbe().Worksheet;
+                                            m_efSet = key.GetRange().Worksheet;
                                             found = true;
                                         }
                                     }

@@ -613,7 +613,7 @@ namespace Spreadsheet.Borders
                 }
                 aitf.ogs = originY + aitw;
                 if (aitf.Rows().Count() == 0
-                    && (aitf.IsDirty() || aitf.Host.opd.BookName().kir() == (cnu.AlgorithmKind)5)
+                    && (aitf.IsDirty() || aitf.Host.opd.BookName().GetAlgorithm() == (cnu.AlgorithmKind)5)
                     && (aitf.Item() == null || aitf.Item().Kind != (awt.AxisKind)1))
                     aitf.ogq = start + 1;
                 else
@@ -638,7 +638,7 @@ namespace Spreadsheet.Borders
                         aitf.EndY = aitf.ogs + 6;
                     else
                         aitf.EndY = aitf.ogs;
-                    if (!aitf.IsDirty() && (aitf.Host.opd.BookName().kir() == (cnu.AlgorithmKind)6 || aitf.Host.opd.BookName().kir() == (cnu.AlgorithmKind)8) || aitf.Item() != null && aitf.Item().Kind == (awt.AxisKind)1)
+                    if (!aitf.IsDirty() && (aitf.Host.opd.BookName().GetAlgorithm() == (cnu.AlgorithmKind)6 || aitf.Host.opd.BookName().GetAlgorithm() == (cnu.AlgorithmKind)8) || aitf.Item() != null && aitf.Item().Kind == (awt.AxisKind)1)
                         aitf.BaseIndex = start;
                     else
                         aitf.BaseIndex = start + 1;

@@ -123,7 +123,7 @@ namespace Spreadsheet.Borders {
                             // Styles other than CONSOLIDATE and SUBTOTAL are value filters applied
                             // through the range. Those two take the top-N path below.
                             if (model.style != Types.EntryOptions.CONSOLIDATE && model.style != Types.EntryOptions.SUBTOTAL) {
-                                if (!Checks.AlignmentStyles.aike(model.style))
+                                if (!Checks.AlignmentStyles.IsNotEmpty(model.style))
                                     continue;
                                 PruneNodesByFilter(header, parent, range);
                                 continue;

@@ -170,7 +170,7 @@ namespace Spreadsheet.Borders
 			}
 			// The span drops to 0 only when it is still 1 and there are no headers, in addition to
 			// the document and host checks.
-			if (!document.IsDirty() && document.Host.opd.BookName().kir() != cnu.AlgorithmKind.xzw && columnSpan == 1 && document.Headers().GetCount() == 0)
+			if (!document.IsDirty() && document.Host.opd.BookName().GetAlgorithm() != cnu.AlgorithmKind.xzw && columnSpan == 1 && document.Headers().GetCount() == 0)
 				columnSpan = 0;
 		}
 		#endregion

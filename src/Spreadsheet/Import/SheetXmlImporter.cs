@@ -1265,7 +1265,7 @@ namespace Spreadsheet.Import
 					}
 					else if (localName.Equals(FeatureFlags.atbh(413422)))
 					{
-						cell.kzm(text);
+						cell.SetLinkedCell(text);
 					}
 					else if (localName.Equals(FeatureFlags.atbh(413442)) && EnumTextMapper.IsFlagToken(text))
 					{

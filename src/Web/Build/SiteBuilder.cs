@@ -308,7 +308,7 @@ namespace Web.Build
 		/// </summary>
 		private void Initialize()
 		{
-			project.kjl(this);
+			project.SetSiteBuilder(this);
 			resolver = new bug.ProjectResolver(project);
 			host = Spreadsheet.Export.ExportBuilder.BuildFrom(this);
 			project.Worksheets().PrepareForExport();
@@ -863,7 +863,7 @@ namespace Web.Build
 							AddFile(extension, target);
 						}
 					}
-					else if (!entry.Item.lit())
+					else if (!entry.Item.HasLinkReference())
 					{
 						AddEntry(Config2.FeatureFlags.atbh(140360) + entry.Tag, Config2.FeatureFlags.atbh(140394));
 					}
@@ -874,7 +874,7 @@ namespace Web.Build
 		private void RegisterPositionLabels()
 		{
 			bool found = ContainsPlaceholder(placeholders, "4 Project");
-			if (((project.kje() != null) && (project.kje().Count > 0)) || found)
+			if (((project.GetCustomOptions() != null) && (project.GetCustomOptions().Count > 0)) || found)
 			{
 				AddPlaceholder("LST_POSITION", "out.html#PO");
 				AddPlaceholder("PROCESS_ORGANIZATION", "out.html#PO");
@@ -885,7 +885,7 @@ namespace Web.Build
 		private void AddPositionEntries()
 		{
 			bool found = ContainsPlaceholder(placeholders, "4 Project");
-			if (((project.kje() != null) && (project.kje().Count > 0)) || found)
+			if (((project.GetCustomOptions() != null) && (project.GetCustomOptions().Count > 0)) || found)
 			{
 				AddEntry("LST_POSITION", "zmn");
 				AddEntry("LST_POSITION_MODULE", "zzn_main");

@@ -86,7 +86,7 @@ namespace Workbook.CellText
                     if (value != null)
                     {
                         this.result.SetValue(CellKind.Custom, value);
-                        this.result.SetText(parser.qkv());
+                        this.result.SetText(parser.GetDisplayFormat());
                         return this.result;
                     }
                 }

@@ -289,7 +289,7 @@ namespace App.Pages.Layout
 						// example, 10 × 0.75 = 7.5, and the 0.6 factor for either flag makes it
 						// 4.5.
 						size = System.Math.Max(0.1f, run.pqc.pqh.GetFontSizeRounded() * (float)scales[1]);
-						if (run.pqc.pqh.nfm() || run.pqc.pqh.nfk())
+						if (run.pqc.pqh.IsSubscript() || run.pqc.pqh.IsSuperscript())
 						{
 							size *= 0.6f;
 						}
@@ -297,7 +297,7 @@ namespace App.Pages.Layout
 						// Vertical runs are placed from the right edge, each later run ppy further
 						// left, with a fixed 2-unit inset.
 						left = lineWidth - (run.pqd + run.pqe) * (float)scales[1] - (float)index * line.ppy - 2f;
-						block = new bls.TextBlock(font, color, new System.Drawing.PointF(left, line.pps - line.ppw * (float)scales[1]), text, run.pqc.pqh.nfk(), run.pqc.pqh.nfm());
+						block = new bls.TextBlock(font, color, new System.Drawing.PointF(left, line.pps - line.ppw * (float)scales[1]), text, run.pqc.pqh.IsSuperscript(), run.pqc.pqh.IsSubscript());
 					}
 					else
 					{
@@ -307,12 +307,12 @@ namespace App.Pages.Layout
 						if (verticalAlignment == rv.LineStyle.Distributed || verticalAlignment == rv.LineStyle.Right)
 						{
 							size = System.Math.Max(0.1f, run.pqc.pqh.GetFontSizeRounded() * (float)scales[1]);
-							if (run.pqc.pqh.nfm() || run.pqc.pqh.nfk())
+							if (run.pqc.pqh.IsSubscript() || run.pqc.pqh.IsSuperscript())
 							{
 								size *= 0.6f;
 							}
 							font = wc.FontDescriptor.GetShared(run.pqc.pqh.GetFontName(), size, fontStyle);
-							block = new bls.TextBlock(font, color, new System.Drawing.PointF(left * (float)scales[0] + (float)index * line.ppy, line.pps - line.ppw * (float)scales[1]), text, run.pqc.pqh.nfk(), run.pqc.pqh.nfm());
+							block = new bls.TextBlock(font, color, new System.Drawing.PointF(left * (float)scales[0] + (float)index * line.ppy, line.pps - line.ppw * (float)scales[1]), text, run.pqc.pqh.IsSuperscript(), run.pqc.pqh.IsSubscript());
 							if (!(renderer is db.DocumentRenderer))
 							{
 								block.method_7((float)(run.pqe / run.pqf));
@@ -325,12 +325,12 @@ namespace App.Pages.Layout
 						else
 						{
 							size = System.Math.Max(0.1f, run.pqc.pqh.GetFontSizeRounded() * (float)scales[0]);
-							if (run.pqc.pqh.nfm() || run.pqc.pqh.nfk())
+							if (run.pqc.pqh.IsSubscript() || run.pqc.pqh.IsSuperscript())
 							{
 								size *= 0.6f;
 							}
 							font = wc.FontDescriptor.GetShared(run.pqc.pqh.GetFontName(), size, fontStyle);
-							block = new bls.TextBlock(font, color, new System.Drawing.PointF(x, line.pps - line.ppw * (float)scales[1]), text, run.pqc.pqh.nfk(), run.pqc.pqh.nfm());
+							block = new bls.TextBlock(font, color, new System.Drawing.PointF(x, line.pps - line.ppw * (float)scales[1]), text, run.pqc.pqh.IsSuperscript(), run.pqc.pqh.IsSubscript());
 							// The next run starts where this one ends. For example, width 40 at
 							// scale 0.5 moves x by 20.
 							x += run.pqe * (float)scales[0];
@@ -363,14 +363,14 @@ namespace App.Pages.Layout
 
 		private void ApplyHorizontalAlignment(cgd.LayoutContext context)
 		{
-			horizontalAlignment = context.GetStyle().kqa();
-			if (context.GetStyle().kpw() <= 0)
+			horizontalAlignment = context.GetStyle().GetEffectiveHorizontalAlignment();
+			if (context.GetStyle().GetEffectiveIndent() <= 0)
 			{
-				context.GetStyle().kpw();
+				context.GetStyle().GetEffectiveIndent();
 			}
-			if (context.GetStyle().kpw() == 0)
+			if (context.GetStyle().GetEffectiveIndent() == 0)
 			{
-				horizontalAlignment = context.GetStyle().kqa();
+				horizontalAlignment = context.GetStyle().GetEffectiveHorizontalAlignment();
 			}
 		}
 
@@ -381,9 +381,9 @@ namespace App.Pages.Layout
 		private void ApplyVerticalAlignment(cgd.LayoutContext context)
 		{
 			verticalAlignment = context.GetHorizontalAlignment();
-			if (context.GetStyle().kpw() > 0)
+			if (context.GetStyle().GetEffectiveIndent() > 0)
 			{
-				switch (context.GetStyle().kqa())
+				switch (context.GetStyle().GetEffectiveHorizontalAlignment())
 				{
 				case rv.LineStyle.Top:
 					verticalAlignment = rv.LineStyle.Left;
@@ -392,14 +392,14 @@ namespace App.Pages.Layout
 					verticalAlignment = rv.LineStyle.Right;
 					break;
 				default:
-					verticalAlignment = context.GetStyle().kqa();
+					verticalAlignment = context.GetStyle().GetEffectiveHorizontalAlignment();
 					break;
 				}
 				return;
 			}
-			if (context.GetStyle().kpw() < 0)
+			if (context.GetStyle().GetEffectiveIndent() < 0)
 			{
-				switch (context.GetStyle().kqa())
+				switch (context.GetStyle().GetEffectiveHorizontalAlignment())
 				{
 				case rv.LineStyle.Top:
 					verticalAlignment = rv.LineStyle.Right;
@@ -408,7 +408,7 @@ namespace App.Pages.Layout
 					verticalAlignment = rv.LineStyle.Left;
 					break;
 				default:
-					verticalAlignment = context.GetStyle().kqa();
+					verticalAlignment = context.GetStyle().GetEffectiveHorizontalAlignment();
 					break;
 				}
 				return;

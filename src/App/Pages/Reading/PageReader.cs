@@ -20,7 +20,7 @@ namespace App.Pages.Reading
 		internal PageReader(App.Protocol.HeaderRegistry headerRegistry)
 		{
 			registry = headerRegistry;
-			options = registry.Host.kje();
+			options = registry.Host.GetCustomOptions();
 		}
 
 		/// <summary>

@@ -32,7 +32,7 @@ namespace App.Pdf.ImageObjects
                 writer.aelb("<TransparentColorInfo>", " #525");
                 writer.aelb("<TransparentColorIndex>", imageFlags.GetOutlineReference());
             }
-            if (aeid.GetSettings().aenw() == Client.Settings2.ComplianceLevel.PdfA)
+            if (aeid.GetSettings().GetPolicy() == Client.Settings2.ComplianceLevel.PdfA)
             {
                 writer.aelb("<BlaaInfo>", aeid.method_4().GetIndirectReference());
                 writer.aekn(" #537");
@@ -46,7 +46,7 @@ namespace App.Pdf.ImageObjects
             imageFlags.WriteOutline(writer);
             // This repeats the PdfA test above, so the objects written here match the ones
             // referenced in the entry.
-            if (aeid.GetSettings().aenw() == Client.Settings2.ComplianceLevel.PdfA)
+            if (aeid.GetSettings().GetPolicy() == Client.Settings2.ComplianceLevel.PdfA)
             {
                 aeid.method_4().WriteObject(writer);
                 aeid.method_5().WriteObject(writer);

@@ -189,7 +189,7 @@ namespace App.Pdf.TrueTypeFonts
             {
                 int key = this.charMap.GetKeyAt(i);
                 int value = (int)this.charMap.GetValueAt(i);
-                map.agez(value, (object)key);
+                map.SetValue(value, (object)key);
             }
             return map;
         }

@@ -1968,7 +1968,7 @@ namespace App.Spreadsheet.Xml
                                 isMajor = false;
                             }
 
-                            string themeFont = host.kec.ubm.ajii(host.GetSettings().GetLanguageId(), isMajor);
+                            string themeFont = host.kec.ubm.GetFontForLanguage(host.GetSettings().GetLanguageId(), isMajor);
 
                             // When ajii returns null, the name already read is kept.
                             if (themeFont != null)

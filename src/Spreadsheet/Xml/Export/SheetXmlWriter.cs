@@ -357,17 +357,17 @@ namespace Spreadsheet.Xml.Export
 			if (FeatureFlags.atbg(19240))
 			{
 				writer.WriteStartElement(FeatureFlags.atbh(468420));
-				if (entry.Item.ljh() != null)
+				if (entry.Item.GetFormatName() != null)
 				{
-					writer.WriteAttributeString(FeatureFlags.atbh(468442), entry.Item.ljh());
+					writer.WriteAttributeString(FeatureFlags.atbh(468442), entry.Item.GetFormatName());
 				}
 				if (entry.Item.liv())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(468458), FeatureFlags.atbh(468478));
 				}
-				if (entry.Item.lit())
+				if (entry.Item.HasLinkReference())
 				{
-					writer.WriteAttributeString(FeatureFlags.atbh(468508), entry.Item.method_91());
+					writer.WriteAttributeString(FeatureFlags.atbh(468508), entry.Item.GetLinkReference());
 					if (entry.Item.method_95())
 					{
 						writer.WriteAttributeString(FeatureFlags.atbh(468520), FeatureFlags.atbh(468542));
@@ -743,7 +743,7 @@ namespace Spreadsheet.Xml.Export
 						}
 						for (int i = 0; i < criteria.Count; i++)
 						{
-							Criteria.Criterion criterion = criteria.pfj(i);
+							Criteria.Criterion criterion = criteria.GetItem(i);
 							writer.WriteStartElement(FeatureFlags.atbh(470548));
 							writer.WriteAttributeString(FeatureFlags.atbh(470576), EnumTextMapper.FormatStatusText(criterion.Operation));
 							if (criterion.Operand != null)
@@ -2285,13 +2285,13 @@ namespace Spreadsheet.Xml.Export
 					// The extra attribute is written only for Mode 2.
 					if (record.Mode == 2)
 					{
-						writer.WriteAttributeString(FeatureFlags.atbh(475644), record.Data.wkw());
+						writer.WriteAttributeString(FeatureFlags.atbh(475644), record.Data.GetAddress());
 					}
-					if (record.Data.wle() != null && record.Data.wle().Length > 0)
+					if (record.Data.GetScreenTip() != null && record.Data.GetScreenTip().Length > 0)
 					{
-						writer.WriteAttributeString(FeatureFlags.atbh(475664), record.Data.wle());
+						writer.WriteAttributeString(FeatureFlags.atbh(475664), record.Data.GetScreenTip());
 					}
-					string text = record.Data.wky();
+					string text = record.Data.GetTextToDisplay();
 					if (text != null && text.Length > 0)
 					{
 						writer.WriteAttributeString(FeatureFlags.atbh(475682), text);

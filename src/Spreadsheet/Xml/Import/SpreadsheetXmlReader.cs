@@ -1537,7 +1537,7 @@ namespace Spreadsheet.Xml.Import
 					}
 				}
 				int index = ranges.InsertRange(this.row, this.column, rowCount, columnCount, target);
-				ranges.GetRangeAt(index).wkz(text);
+				ranges.GetRangeAt(index).SetTextToDisplay(text);
 			}
 			cell.SetText(text);
 			if (format != null)
