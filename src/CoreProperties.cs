@@ -13,12 +13,12 @@ internal class CoreProperties
 		// Nothing at all is written unless this flag is set.
 		if (FeatureFlags.atbg(13868))
 		{
-			writer.ybq(FeatureFlags.atbh(284342));
-			writer.yby(FeatureFlags.atbh(284380), FeatureFlags.atbh(284400));
-			writer.yby(FeatureFlags.atbh(284546), FeatureFlags.atbh(284566));
-			writer.yby(FeatureFlags.atbh(284634), FeatureFlags.atbh(284664));
-			writer.yby(FeatureFlags.atbh(284718), FeatureFlags.atbh(284750));
-			writer.yby(FeatureFlags.atbh(284810), FeatureFlags.atbh(284832));
+			writer.StartDocument(FeatureFlags.atbh(284342));
+			writer.WriteAttribute(FeatureFlags.atbh(284380), FeatureFlags.atbh(284400));
+			writer.WriteAttribute(FeatureFlags.atbh(284546), FeatureFlags.atbh(284566));
+			writer.WriteAttribute(FeatureFlags.atbh(284634), FeatureFlags.atbh(284664));
+			writer.WriteAttribute(FeatureFlags.atbh(284718), FeatureFlags.atbh(284750));
+			writer.WriteAttribute(FeatureFlags.atbh(284810), FeatureFlags.atbh(284832));
 			writer.WriteElementIfPresent(FeatureFlags.atbh(284918), title);
 			writer.WriteElementIfPresent(FeatureFlags.atbh(284938), subject);
 			writer.WriteElementIfPresent(FeatureFlags.atbh(284962), creator);
@@ -31,7 +31,7 @@ internal class CoreProperties
 			CoreProperties.WriteOptionalDate(writer, FeatureFlags.atbh(285140), modified);
 			CoreProperties.WriteOptionalDate(writer, FeatureFlags.atbh(285158), lastPrinted);
 			writer.WriteElementIfPresent(FeatureFlags.atbh(285178), category);
-			writer.ybr();
+			writer.EndDocument();
 		}
 	}
 
@@ -40,10 +40,10 @@ internal class CoreProperties
 		// A year of 1 means default(DateTime), i.e. unset, so the element is left out.
 		if (value.Year > 1)
 		{
-			writer.ybs(FeatureFlags.atbh(285204) + name);
-			writer.yby(FeatureFlags.atbh(285224), FeatureFlags.atbh(285244));
-			writer.ybx(Formatting2.InvariantFormat.FormatDate(value));
-			writer.ybt();
+			writer.StartElement(FeatureFlags.atbh(285204) + name);
+			writer.WriteAttribute(FeatureFlags.atbh(285224), FeatureFlags.atbh(285244));
+			writer.WriteText(Formatting2.InvariantFormat.FormatDate(value));
+			writer.EndElement();
 		}
 	}
 }

@@ -51,22 +51,22 @@ internal class RelationshipWriter
 		string text3 = string.Format(FeatureFlags.atbh(285348), (text.StartsWith(FeatureFlags.atbh(285392)) ? "" : FeatureFlags.atbh(285398)), text, text2);
 		PackageEntry entry = new PackageEntry(text3, FeatureFlags.atbh(285404));
 		ContentStreamWriter writer = new ContentStreamWriter(entry.Buffer(), indent);
-		writer.ybq(FeatureFlags.atbh(285520));
-		writer.yby(FeatureFlags.atbh(285550), FeatureFlags.atbh(285564));
+		writer.StartDocument(FeatureFlags.atbh(285520));
+		writer.WriteAttribute(FeatureFlags.atbh(285550), FeatureFlags.atbh(285564));
 		foreach (object obj in ids)
 		{
 			MappingEntry mapping = (MappingEntry)obj;
-			writer.ybs(FeatureFlags.atbh(285688));
-			writer.yby(FeatureFlags.atbh(285716), mapping.Id());
-			writer.yby(FeatureFlags.atbh(285724), mapping.Target());
-			writer.yby(FeatureFlags.atbh(285736), mapping.Source());
+			writer.StartElement(FeatureFlags.atbh(285688));
+			writer.WriteAttribute(FeatureFlags.atbh(285716), mapping.Id());
+			writer.WriteAttribute(FeatureFlags.atbh(285724), mapping.Target());
+			writer.WriteAttribute(FeatureFlags.atbh(285736), mapping.Source());
 			if (mapping.IsExternal())
 			{
-				writer.yby(FeatureFlags.atbh(285752), FeatureFlags.atbh(285776));
+				writer.WriteAttribute(FeatureFlags.atbh(285752), FeatureFlags.atbh(285776));
 			}
-			writer.ybt();
+			writer.EndElement();
 		}
-		writer.ybr();
+		writer.EndDocument();
 		document.Entries().AddEntry(entry);
 	}
 }

@@ -73,12 +73,12 @@ namespace Arcs {
 
       PathPoint segment;
       segment = new PathPoint();
-      segment.method_1(this.PointAt(start));
-      segment.method_7(this.PointAt(start + sweep));
+      segment.SetStartPoint(this.PointAt(start));
+      segment.SetEndPoint(this.PointAt(start + sweep));
       // Offsets follow the tangent (-a·sin η, -b·cos η) of PointAt's curve, forward at the start
       // and backward at the end.
-      segment.method_3(new PointF(segment.method_0().X - (factor * this.HalfRadii().Width * (float)Math.Sin(startEta)), segment.method_0().Y - (factor * this.HalfRadii().Height * (float)Math.Cos(startEta))));
-      segment.method_5(new PointF(segment.method_6().X + (factor * this.HalfRadii().Width * (float)Math.Sin(endEta)), segment.method_6().Y + (factor * this.HalfRadii().Height * (float)Math.Cos(endEta))));
+      segment.SetControl1(new PointF(segment.GetStartPoint().X - (factor * this.HalfRadii().Width * (float)Math.Sin(startEta)), segment.GetStartPoint().Y - (factor * this.HalfRadii().Height * (float)Math.Cos(startEta))));
+      segment.SetControl2(new PointF(segment.GetEndPoint().X + (factor * this.HalfRadii().Width * (float)Math.Sin(endEta)), segment.GetEndPoint().Y + (factor * this.HalfRadii().Height * (float)Math.Cos(endEta))));
 
       return segment;
     }

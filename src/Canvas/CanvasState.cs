@@ -79,7 +79,7 @@ namespace Canvas
         {
             if (FeatureFlags.atbg(13840))
             {
-                IGraphicObject resource = m_sf.method_10().appj(id);
+                IGraphicObject resource = m_sf.method_10().GetObject(id);
 
                 // An id with no resource throws. Palette and Region are accepted without changing
                 // state.
@@ -550,11 +550,6 @@ namespace Canvas
         internal Matrix GetTransform()
         {
             return Transform;
-        }
-
-        internal void afwb(uint id)
-        {
-            ApplyResource(id);
         }
 
         internal void SetBackgroundColor(Color color)

@@ -80,12 +80,6 @@ namespace Cells
         [SpecialName]
         internal void Enabled(bool value) { this.SetFlag(value, 2); }
 
-        /// <summary>
-        /// Flag 2 (Enabled), as the painter tests it: the item's details are hidden, so it takes a
-        /// row of its own.
-        /// </summary>
-        internal bool method_0() { return this.Enabled(); }
-
         [SpecialName]
         internal bool Visible() { return this.HasFlag(8); }
 

@@ -188,7 +188,7 @@ namespace Charting
         if (brush == null)
           brush = FillHelper.CreateBrush(fill, GraphicsHelper.GetBounds(graphicsPath));
 
-        gr.iaw(brush, graphicsPath);
+        gr.FillPath(brush, graphicsPath);
         gr.imethod_15(pen, previous[0], current[0]);
         gr.imethod_15(pen, current[0], current[1]);
         gr.imethod_15(pen, current[1], previous[1]);

@@ -68,12 +68,12 @@ namespace Charting
                             {
                                 using (Pen edgePen = new Pen(b1)) { g.imethod_16(edgePen, p[1].X, p[1].Y, p[5].X, p[5].Y); }
                             }
-                            g.iaw(b1, p2);
+                            g.FillPath(b1, p2);
                         }
                         p3 = new GraphicsPath();
                         p3.AddPolygon(new PointF[] { p[1], p[2], p[6], p[5] });
                         using (Brush b1 = FillHelper.CreateFadedBrush(colevel, GraphicsHelper.GetBounds(p3), 0.5f))
-                            g.iaw(b1, p3);
+                            g.FillPath(b1, p3);
                         // Outlines are drawn after both fills so that neither fill paints over the
                         // other face's border.
                         if (pen.Color.A != 0) { g.imethod_18(pen, p2); g.imethod_18(pen, p3); }
@@ -88,12 +88,12 @@ namespace Charting
                             {
                                 using (Pen edgePen = new Pen(b1)) { g.imethod_16(edgePen, p[1].X, p[1].Y, p[5].X, p[5].Y); }
                             }
-                            g.iaw(b1, p4);
+                            g.FillPath(b1, p4);
                         }
                         p5 = new GraphicsPath();
                         p5.AddPolygon(new PointF[] { p[0], p[1], p[5], p[4] });
                         using (Brush b1 = FillHelper.CreateFadedBrush(colevel, GraphicsHelper.GetBounds(p5), 0.5f))
-                            g.iaw(b1, p5);
+                            g.FillPath(b1, p5);
                         if (pen.Color.A != 0) { g.imethod_18(pen, p4); g.imethod_18(pen, p5); }
                     }
                     else if (gwx.Rotation <= 135)
@@ -106,12 +106,12 @@ namespace Charting
                             {
                                 using (Pen edgePen = new Pen(b1)) { g.imethod_16(edgePen, p[2].X, p[2].Y, p[6].X, p[6].Y); }
                             }
-                            g.iaw(b1, p6);
+                            g.FillPath(b1, p6);
                         }
                         p7 = new GraphicsPath();
                         p7.AddPolygon(new PointF[] { p[2], p[3], p[7], p[6] });
                         using (Brush b1 = FillHelper.CreateFadedBrush(colevel, GraphicsHelper.GetBounds(p7), 0.5f))
-                            g.iaw(b1, p7);
+                            g.FillPath(b1, p7);
                         if (pen.Color.A != 0) { g.imethod_18(pen, p6); g.imethod_18(pen, p7); }
                     }
                     else if (gwx.Rotation <= 180)
@@ -124,12 +124,12 @@ namespace Charting
                             {
                                 using (Pen edgePen = new Pen(b1)) { g.imethod_16(edgePen, p[2].X, p[2].Y, p[6].X, p[6].Y); }
                             }
-                            g.iaw(b1, p8);
+                            g.FillPath(b1, p8);
                         }
                         GraphicsPath p9 = new GraphicsPath();
                         p9.AddPolygon(new PointF[] { p[1], p[2], p[6], p[5] });
                         using (Brush b1 = FillHelper.CreateFadedBrush(colevel, GraphicsHelper.GetBounds(p9), 0.5f))
-                            g.iaw(b1, p9);
+                            g.FillPath(b1, p9);
                         if (pen.Color.A != 0) { g.imethod_18(pen, p8); g.imethod_18(pen, p9); }
                     }
                     else if (gwx.Rotation <= 225)
@@ -142,12 +142,12 @@ namespace Charting
                             {
                                 using (Pen edgePen = new Pen(b1)) { g.imethod_16(edgePen, p[3].X, p[3].Y, p[7].X, p[7].Y); }
                             }
-                            g.iaw(b1, p8);
+                            g.FillPath(b1, p8);
                         }
                         GraphicsPath p9 = new GraphicsPath();
                         p9.AddPolygon(new PointF[] { p[3], p[0], p[4], p[7] });
                         using (Brush b1 = FillHelper.CreateFadedBrush(colevel, GraphicsHelper.GetBounds(p9), 0.5f))
-                            g.iaw(b1, p9);
+                            g.FillPath(b1, p9);
                         if (pen.Color.A != 0) { g.imethod_18(pen, p8); g.imethod_18(pen, p9); }
                     }
                     else if (gwx.Rotation <= 270)
@@ -160,12 +160,12 @@ namespace Charting
                             {
                                 using (Pen edgePen = new Pen(b1)) { g.imethod_16(edgePen, p[3].X, p[3].Y, p[7].X, p[7].Y); }
                             }
-                            g.iaw(b1, p8);
+                            g.FillPath(b1, p8);
                         }
                         GraphicsPath p9 = new GraphicsPath();
                         p9.AddPolygon(new PointF[] { p[2], p[3], p[7], p[6] });
                         using (Brush b1 = FillHelper.CreateFadedBrush(colevel, GraphicsHelper.GetBounds(p9), 0.5f))
-                            g.iaw(b1, p9);
+                            g.FillPath(b1, p9);
                         if (pen.Color.A != 0) { g.imethod_18(pen, p8); g.imethod_18(pen, p9); }
                     }
                     else if (gwx.Rotation <= 315)
@@ -178,12 +178,12 @@ namespace Charting
                             {
                                 using (Pen edgePen = new Pen(b1)) { g.imethod_16(edgePen, p[0].X, p[0].Y, p[4].X, p[4].Y); }
                             }
-                            g.iaw(b1, p8);
+                            g.FillPath(b1, p8);
                         }
                         GraphicsPath p9 = new GraphicsPath();
                         p9.AddPolygon(new PointF[] { p[0], p[1], p[5], p[4] });
                         using (Brush b1 = FillHelper.CreateFadedBrush(colevel, GraphicsHelper.GetBounds(p9), 0.5f))
-                            g.iaw(b1, p9);
+                            g.FillPath(b1, p9);
                         if (pen.Color.A != 0) { g.imethod_18(pen, p8); g.imethod_18(pen, p9); }
                     }
                     else if (gwx.Rotation < 360)
@@ -196,12 +196,12 @@ namespace Charting
                             {
                                 using (Pen edgePen = new Pen(b1)) { g.imethod_16(edgePen, p[0].X, p[0].Y, p[4].X, p[4].Y); }
                             }
-                            g.iaw(b1, p8);
+                            g.FillPath(b1, p8);
                         }
                         GraphicsPath p9 = new GraphicsPath();
                         p9.AddPolygon(new PointF[] { p[3], p[0], p[4], p[7] });
                         using (Brush b1 = FillHelper.CreateFadedBrush(colevel, GraphicsHelper.GetBounds(p9), 0.5f))
-                            g.iaw(b1, p9);
+                            g.FillPath(b1, p9);
                         if (pen.Color.A != 0) { g.imethod_18(pen, p8); g.imethod_18(pen, p9); }
                     }
 
@@ -217,7 +217,7 @@ namespace Charting
                             GraphicsPath p10 = new GraphicsPath();
                             p10.AddPolygon(new PointF[] { p[4], p[5], p[6], p[7] });
                             using (Brush b1 = FillHelper.CreateFadedBrush(colevel, GraphicsHelper.GetBounds(p10), 0.6666667f))
-                                g.iaw(b1, p10);
+                                g.FillPath(b1, p10);
                             // The cap outline is drawn even when the pen is transparent, unlike
                             // the side-face outlines.
                             g.imethod_18(pen, p10);
@@ -227,7 +227,7 @@ namespace Charting
                             GraphicsPath p10 = new GraphicsPath();
                             p10.AddPolygon(new PointF[] { p[0], p[1], p[2], p[3] });
                             using (Brush b1 = FillHelper.CreateFadedBrush(colevel, GraphicsHelper.GetBounds(p10), 0f))
-                                g.iaw(b1, p10);
+                                g.FillPath(b1, p10);
                             g.imethod_18(pen, p10);
                         }
                     }
@@ -238,7 +238,7 @@ namespace Charting
                             GraphicsPath p11 = new GraphicsPath();
                             p11.AddPolygon(new PointF[] { p[0], p[1], p[2], p[3] });
                             using (Brush b1 = FillHelper.CreateFadedBrush(colevel, GraphicsHelper.GetBounds(p11), 0f))
-                                g.iaw(b1, p11);
+                                g.FillPath(b1, p11);
                             g.imethod_18(pen, p11);
                         }
                         else
@@ -246,7 +246,7 @@ namespace Charting
                             GraphicsPath p11 = new GraphicsPath();
                             p11.AddPolygon(new PointF[] { p[4], p[5], p[6], p[7] });
                             using (Brush b1 = FillHelper.CreateFadedBrush(colevel, GraphicsHelper.GetBounds(p11), 0.6666667f))
-                                g.iaw(b1, p11);
+                                g.FillPath(b1, p11);
                             g.imethod_18(pen, p11);
                         }
                     }
@@ -260,7 +260,7 @@ namespace Charting
                     Brush brush;
                     if (gwx.Elevation > 0) brush = FillHelper.CreateFadedBrush(colevel, GraphicsHelper.GetBounds(p12), 0.6666667f);
                     else brush = FillHelper.CreateFadedBrush(colevel, GraphicsHelper.GetBounds(p12), 0f);
-                    g.iaw(brush, p12);
+                    g.FillPath(brush, p12);
                     // Disposed by hand because the brush is picked in two branches rather than
                     // inside a using block.
                     if (brush != null) brush.Dispose();

@@ -732,7 +732,7 @@ namespace Charting
         {
             // The saved state is restored at the end. No path returns early, so the clip does not
             // carry over to later drawing.
-            System.Drawing.Drawing2D.GraphicsState _gState = context.ibl();
+            System.Drawing.Drawing2D.GraphicsState _gState = context.SaveState();
             System.Drawing.RectangleF _actual = context.imethod_50();
 
             context.ibn(clipBounds);
@@ -898,7 +898,7 @@ namespace Charting
                 }
             }
 
-            context.ibj(_gState);
+            context.RestoreState(_gState);
         }
 
 

@@ -1232,7 +1232,7 @@ namespace Charting12
             Rectangle outArea = new Rectangle(rectangle.X, rectangle.Y + 1, rectangle.Width + 2, rectangle.Height);
             // The GraphicsState taken here is handed back to ibj at the end; nothing in between
             // returns early.
-            GraphicsState gstate = context.ibl();
+            GraphicsState gstate = context.SaveState();
             context.imethod_50();
             context.ibn(outArea);
             // When method_39() is false, every kept point with a source point gets its own label,
@@ -1303,7 +1303,7 @@ namespace Charting12
                     RectangleF frectf = ComputePointBounds(tfArray2);
                     using (Brush brush = Charting.Fills.FillHelper.CreateBrush(series.GetFill(), frectf))
                     {
-                        context.iay(brush, tfArray2);
+                        context.FillPolygon(brush, tfArray2);
                         // The pen outlines the whole polygon, the baseline return included.
                         context.imethod_20(Charting.Lines.LineHelper.CreateLinePen(series.GetLineFormat()), tfArray2);
                     }
@@ -1329,7 +1329,7 @@ namespace Charting12
                 }
             }
             series.UpdatePointFormats();
-            context.ibj(gstate);
+            context.RestoreState(gstate);
         }
 
         /// <summary>
@@ -1357,7 +1357,7 @@ namespace Charting12
         private static void DrawStackedAreaSeries(Graphics2.RenderContext context, IList seriesList, IList pointLists, float origin, bool withDropLine, cma.LineStyle markerStyle, ArrayList autoLabelPoints, bgq.Axis categoryAxis, Rectangle rectangle)
         {
             Rectangle outArea = new Rectangle(rectangle.X, rectangle.Y + 1, rectangle.Width, rectangle.Height + 1);
-            GraphicsState gstate = context.ibl();
+            GraphicsState gstate = context.SaveState();
             context.imethod_50();
             context.ibn(outArea);
             // Starting at Count - 1 runs the body once, for the last list; the earlier list is
@@ -1454,7 +1454,7 @@ namespace Charting12
                 RectangleF bounds = ComputePointBounds(polygon);
                 using (Brush brush = Charting.Fills.FillHelper.CreateBrush(currentSeries.GetFill(), bounds))
                 {
-                    context.iay(brush, polygon);
+                    context.FillPolygon(brush, polygon);
                 }
                 context.imethod_20(Charting.Lines.LineHelper.CreateLinePen(currentSeries.GetLineFormat()), polygon);
             }
@@ -1472,7 +1472,7 @@ namespace Charting12
                     }
                 }
             }
-            context.ibj(gstate);
+            context.RestoreState(gstate);
         }
 
         /// <summary>
@@ -2582,12 +2582,12 @@ namespace Charting12
                 GraphicsPath secondPath = bottomFirst ? topPath : bottomPath;
                 using (Brush brush = Charting.Fills.FillHelper.CreateFadedBrush(fill, GraphicsUtilities.GraphicsHelper.GetBounds(firstPath), 0.6666667f))
                 {
-                    context.iaw(brush, firstPath);
+                    context.FillPath(brush, firstPath);
                 }
                 context.imethod_18(pen, firstPath);
                 using (Brush brush = Charting.Fills.FillHelper.CreateFadedBrush(fill, GraphicsUtilities.GraphicsHelper.GetBounds(secondPath), 0.6666667f))
                 {
-                    context.iaw(brush, secondPath);
+                    context.FillPath(brush, secondPath);
                 }
                 context.imethod_18(pen, secondPath);
                 // True for every Rotation up to 360; a larger Rotation skips the end wall.
@@ -2597,7 +2597,7 @@ namespace Charting12
                     sidePath.AddPolygon(new PointF[] { quad[1], quad[2], quad[6], quad[5] });
                     using (Brush brush = Charting.Fills.FillHelper.CreateFadedBrush(fill, GraphicsUtilities.GraphicsHelper.GetBounds(sidePath), 0.5f))
                     {
-                        context.iaw(brush, sidePath);
+                        context.FillPath(brush, sidePath);
                     }
                     context.imethod_18(pen, sidePath);
                 }
@@ -2629,7 +2629,7 @@ namespace Charting12
                     path.AddPolygon(polygon);
                     using (Brush brush = Charting.Fills.FillHelper.CreateBrush(fill, GraphicsUtilities.GraphicsHelper.GetBounds(path)))
                     {
-                        context.iaw(brush, path);
+                        context.FillPath(brush, path);
                     }
                     context.imethod_18(pen, path);
                 }
@@ -2645,7 +2645,7 @@ namespace Charting12
                     path.AddPolygon(polygon);
                     using (Brush brush = Charting.Fills.FillHelper.CreateBrush(fill, GraphicsUtilities.GraphicsHelper.GetBounds(path)))
                     {
-                        context.iaw(brush, path);
+                        context.FillPath(brush, path);
                     }
                     context.imethod_18(pen, path);
                 }
@@ -2742,7 +2742,7 @@ namespace Charting12
                                 path.AddPolygon(face);
                                 using (Brush brush = Charting.Fills.FillHelper.CreateFadedBrush(fill, GraphicsUtilities.GraphicsHelper.GetBounds(path), 0.6666667f))
                                 {
-                                    context.iaw(brush, path);
+                                    context.FillPath(brush, path);
                                 }
                                 context.imethod_18(pen, path);
                             }
@@ -2775,7 +2775,7 @@ namespace Charting12
                         firstPath.AddPolygon(face);
                         using (Brush brush = Charting.Fills.FillHelper.CreateFadedBrush(fill, GraphicsUtilities.GraphicsHelper.GetBounds(firstPath), 0.6666667f))
                         {
-                            context.iaw(brush, firstPath);
+                            context.FillPath(brush, firstPath);
                         }
                         context.imethod_18(pen, firstPath);
                         edge = (PointF[])lastLayer[i];
@@ -2796,7 +2796,7 @@ namespace Charting12
                         secondPath.AddPolygon(face);
                         using (Brush brush = Charting.Fills.FillHelper.CreateFadedBrush(fill, GraphicsUtilities.GraphicsHelper.GetBounds(secondPath), 0.6666667f))
                         {
-                            context.iaw(brush, secondPath);
+                            context.FillPath(brush, secondPath);
                         }
                         context.imethod_18(pen, secondPath);
                     }
@@ -2833,7 +2833,7 @@ namespace Charting12
                     path.AddPolygon(new PointF[] { lowerEdge[0], lowerEdge[1], upperEdge[1], upperEdge[0] });
                     using (Brush brush = Charting.Fills.FillHelper.CreateFadedBrush(fill, GraphicsUtilities.GraphicsHelper.GetBounds(path), 0.5f))
                     {
-                        context.iaw(brush, path);
+                        context.FillPath(brush, path);
                     }
                     context.imethod_18(pen, path);
                 }
@@ -2881,7 +2881,7 @@ namespace Charting12
                     path.AddPolygon(polygon);
                     using (Brush brush = Charting.Fills.FillHelper.CreateBrush(fill, GraphicsUtilities.GraphicsHelper.GetBounds(path)))
                     {
-                        context.iaw(brush, path);
+                        context.FillPath(brush, path);
                     }
                     context.imethod_18(pen, path);
                 }

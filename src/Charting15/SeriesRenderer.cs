@@ -476,7 +476,7 @@ namespace Charting15
       // The clip begins one pixel below the plot top and reaches one pixel past its bottom. The
       // state taken from ibl() is handed back to ibj() at the end.
       var clip = new Rectangle( plotArea.X, plotArea.Y + 1, plotArea.Width, plotArea.Height + 1 );
-      var state = context.ibl();
+      var state = context.SaveState();
       context.imethod_50();
       context.ibn( clip );
 
@@ -558,7 +558,7 @@ namespace Charting15
             dropLineFormat.DrawLine( point.X, point.Y, point.X, baseline );
         }
       }
-      context.ibj( state );
+      context.RestoreState( state );
     }
 
     private static Boolean IsEmptyIndex( Int32 index, ArrayList emptyIndexes )
@@ -574,7 +574,7 @@ namespace Charting15
     private static void DrawStackedAreas( Graphics2.RenderContext context, IList seriesList, IList bands, Single baseline, Boolean hasDropLines, Canvas2.LineFormat dropLineFormat, ArrayList labels, Charting18.Axis categoryAxis, Rectangle plotArea )
     {
       var clip = new Rectangle( plotArea.X, plotArea.Y + 1, plotArea.Width, plotArea.Height + 1 );
-      var state = context.ibl();
+      var state = context.SaveState();
       context.imethod_50();
       context.ibn( clip );
 
@@ -669,7 +669,7 @@ namespace Charting15
           }
         }
       }
-      context.ibj( state );
+      context.RestoreState( state );
     }
 
     internal static void Render3DColumnSeries( Graphics2.RenderContext context, ChartModel2.ChartArea area, Single depthBase, Double crossValue, Int32 pointCount )

@@ -924,7 +924,7 @@ namespace Charting16
 				}
 
 				#region Only Front
-				graph.iaw( Fbrush, path );
+				graph.FillPath( Fbrush, path );
 				Pen lPen = value.GetBorder( ).CreatePen( path );
 				graph.imethod_15( lPen, pt1[ 0 ], pt2[ 0 ] );
 				graph.imethod_15( lPen, pt2[ 0 ], pt2[ 1 ] );

@@ -137,7 +137,7 @@ namespace Charting16
 								context.imethod_16(pen2, corners[1].X, corners[1].Y, corners[5].X, corners[5].Y);
 							}
 						}
-						context.iaw(brush, graphicsPath2);
+						context.FillPath(brush, graphicsPath2);
 						brush.Dispose();
 						GraphicsPath graphicsPath3 = new GraphicsPath();
 						graphicsPath3.AddPolygon(new PointF[]
@@ -148,7 +148,7 @@ namespace Charting16
 							corners[4]
 						});
 						Brush brush2 = fill.aaub(graphicsPath3, 0.5f);
-						context.iaw(brush2, graphicsPath3);
+						context.FillPath(brush2, graphicsPath3);
 						brush2.Dispose();
 						// The outlines are stroked after both fills so the fills cannot cover
 						// them.
@@ -176,7 +176,7 @@ namespace Charting16
 								context.imethod_16(pen3, corners[2].X, corners[2].Y, corners[6].X, corners[6].Y);
 							}
 						}
-						context.iaw(brush3, graphicsPath4);
+						context.FillPath(brush3, graphicsPath4);
 						brush3.Dispose();
 						GraphicsPath graphicsPath5 = new GraphicsPath();
 						graphicsPath5.AddPolygon(new PointF[]
@@ -187,7 +187,7 @@ namespace Charting16
 							corners[6]
 						});
 						Brush brush4 = fill.aaub(graphicsPath5, 0.5f);
-						context.iaw(brush4, graphicsPath5);
+						context.FillPath(brush4, graphicsPath5);
 						brush4.Dispose();
 						if (pen.Color.A != 0)
 						{
@@ -213,7 +213,7 @@ namespace Charting16
 								context.imethod_16(pen4, corners[2].X, corners[2].Y, corners[6].X, corners[6].Y);
 							}
 						}
-						context.iaw(brush5, graphicsPath6);
+						context.FillPath(brush5, graphicsPath6);
 						brush5.Dispose();
 						GraphicsPath graphicsPath7 = new GraphicsPath();
 						PointF[] array = new PointF[4];
@@ -223,7 +223,7 @@ namespace Charting16
 						array[3] = corners[5];
 						graphicsPath7.AddPolygon(array);
 						Brush brush6 = fill.aaub(graphicsPath7, 0.5f);
-						context.iaw(brush6, graphicsPath7);
+						context.FillPath(brush6, graphicsPath7);
 						brush6.Dispose();
 						if (pen.Color.A != 0)
 						{
@@ -248,7 +248,7 @@ namespace Charting16
 								context.imethod_16(pen5, corners[3].X, corners[3].Y, corners[7].X, corners[7].Y);
 							}
 						}
-						context.iaw(brush7, graphicsPath8);
+						context.FillPath(brush7, graphicsPath8);
 						brush7.Dispose();
 						GraphicsPath graphicsPath9 = new GraphicsPath();
 						PointF[] array3 = new PointF[4];
@@ -258,7 +258,7 @@ namespace Charting16
 						array3[3] = corners[7];
 						graphicsPath9.AddPolygon(array3);
 						Brush brush8 = fill.aaub(graphicsPath9, 0.5f);
-						context.iaw(brush8, graphicsPath9);
+						context.FillPath(brush8, graphicsPath9);
 						brush8.Dispose();
 						if (pen.Color.A != 0)
 						{
@@ -283,7 +283,7 @@ namespace Charting16
 								context.imethod_16(pen6, corners[3].X, corners[3].Y, corners[7].X, corners[7].Y);
 							}
 						}
-						context.iaw(brush9, graphicsPath10);
+						context.FillPath(brush9, graphicsPath10);
 						brush9.Dispose();
 						GraphicsPath graphicsPath11 = new GraphicsPath();
 						PointF[] array5 = new PointF[4];
@@ -293,7 +293,7 @@ namespace Charting16
 						array5[3] = corners[6];
 						graphicsPath11.AddPolygon(array5);
 						Brush brush10 = fill.aaub(graphicsPath11, 0.5f);
-						context.iaw(brush10, graphicsPath11);
+						context.FillPath(brush10, graphicsPath11);
 						brush10.Dispose();
 						if (pen.Color.A != 0)
 						{
@@ -318,7 +318,7 @@ namespace Charting16
 								context.imethod_16(pen7, corners[0].X, corners[0].Y, corners[4].X, corners[4].Y);
 							}
 						}
-						context.iaw(brush11, graphicsPath12);
+						context.FillPath(brush11, graphicsPath12);
 						brush11.Dispose();
 						GraphicsPath graphicsPath13 = new GraphicsPath();
 						PointF[] array7 = new PointF[4];
@@ -328,7 +328,7 @@ namespace Charting16
 						array7[3] = corners[4];
 						graphicsPath13.AddPolygon(array7);
 						Brush brush12 = fill.aaub(graphicsPath13, 0.5f);
-						context.iaw(brush12, graphicsPath13);
+						context.FillPath(brush12, graphicsPath13);
 						brush12.Dispose();
 						if (pen.Color.A != 0)
 						{
@@ -353,7 +353,7 @@ namespace Charting16
 								context.imethod_16(pen8, corners[0].X, corners[0].Y, corners[4].X, corners[4].Y);
 							}
 						}
-						context.iaw(brush13, graphicsPath14);
+						context.FillPath(brush13, graphicsPath14);
 						brush13.Dispose();
 						GraphicsPath graphicsPath15 = new GraphicsPath();
 						PointF[] array9 = new PointF[4];
@@ -363,7 +363,7 @@ namespace Charting16
 						array9[3] = corners[7];
 						graphicsPath15.AddPolygon(array9);
 						Brush brush14 = fill.aaub(graphicsPath15, 0.5f);
-						context.iaw(brush14, graphicsPath15);
+						context.FillPath(brush14, graphicsPath15);
 						brush14.Dispose();
 						if (pen.Color.A != 0)
 						{
@@ -390,7 +390,7 @@ namespace Charting16
 							context.imethod_16(pen9, corners[1].X, corners[1].Y, corners[5].X, corners[5].Y);
 						}
 					}
-					context.iaw(brush15, graphicsPath16);
+					context.FillPath(brush15, graphicsPath16);
 					brush15.Dispose();
 					GraphicsPath graphicsPath17 = new GraphicsPath();
 					PointF[] array11 = new PointF[4];
@@ -400,7 +400,7 @@ namespace Charting16
 					array11[3] = corners[5];
 					graphicsPath17.AddPolygon(array11);
 					Brush brush16 = fill.aaub(graphicsPath17, 0.5f);
-					context.iaw(brush16, graphicsPath17);
+					context.FillPath(brush16, graphicsPath17);
 					brush16.Dispose();
 					if (pen.Color.A != 0)
 					{

@@ -518,7 +518,7 @@ namespace Charting16
         {
             // Graphics state and smoothing are saved here and restored at the end, so the clip to
             // chartRect does not leak to later drawing.
-            GraphicsState graphicsState = context.ibl();
+            GraphicsState graphicsState = context.SaveState();
             SmoothingMode curSmoothingMode = context.imethod_54();
             context.imethod_55(SmoothingMode.HighQuality);
             RectangleF clipBounds = context.imethod_50();
@@ -623,7 +623,7 @@ namespace Charting16
                 if (segment.Count > 1) DrawPolyline(context, ToPointArray(segment), segmentPoint);
             }
             context.imethod_55(curSmoothingMode);
-            context.ibj(graphicsState);
+            context.RestoreState(graphicsState);
         }
 
         private static double AngleBetween(PointF first, PointF vertex, PointF last)

@@ -41,7 +41,7 @@ namespace Charting3
         {
             // The graphics state taken here is restored before returning, so the calls below do
             // not leak into later drawing.
-            GraphicsState state = context.ibl();
+            GraphicsState state = context.SaveState();
             context.imethod_50();
             context.ibn(bounds);
             ChartArea area = series.GetChartArea();
@@ -198,7 +198,7 @@ namespace Charting3
                 }
             }
 
-            context.ibj(state);
+            context.RestoreState(state);
             return result;
         }
 

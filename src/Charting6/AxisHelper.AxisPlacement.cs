@@ -87,7 +87,7 @@ namespace Charting6
                 }
                 if (series.method_26())
                 {
-                    series.method_7().method_2().SetAutomaticColor(markerColor);
+                    series.method_7().GetBorderLine().SetAutomaticColor(markerColor);
                     // Marker sizes follow the same style bands as the widths: 7, 9, 13 and 9.
                     // Above 48 the size is left as it is.
                     if (chart.imethod_7() <= 8)
@@ -107,10 +107,10 @@ namespace Charting6
                         case 5:
                         case 6:
                         case 8:
-                            series.method_7().method_1().aatr(System.Drawing.Color.Empty);
+                            series.method_7().GetAreaFill().aatr(System.Drawing.Color.Empty);
                             break;
                         default:
-                            series.method_7().method_1().aatr(markerColor);
+                            series.method_7().GetAreaFill().aatr(markerColor);
                             break;
                     }
                 }
@@ -187,7 +187,7 @@ namespace Charting6
                             }
                             if (series.method_26())
                             {
-                                point.GetMarker().method_2().SetAutomaticColor(pointMarkerColor);
+                                point.GetMarker().GetBorderLine().SetAutomaticColor(pointMarkerColor);
                                 if (chart.imethod_7() <= 8)
                                     point.GetMarker().SetSizeIfDefault(7);
                                 else if (chart.imethod_7() <= 24)
@@ -206,10 +206,10 @@ namespace Charting6
                                     case 5:
                                     case 6:
                                     case 8:
-                                        point.GetMarker().method_1().aatr(System.Drawing.Color.Empty);
+                                        point.GetMarker().GetAreaFill().aatr(System.Drawing.Color.Empty);
                                         break;
                                     default:
-                                        point.GetMarker().method_1().aatr(pointMarkerColor);
+                                        point.GetMarker().GetAreaFill().aatr(pointMarkerColor);
                                         break;
                                 }
                             }
@@ -262,7 +262,7 @@ namespace Charting6
                             }
                             if (series.method_26())
                             {
-                                point.GetMarker().method_2().SetAutomaticColor(markerColor);
+                                point.GetMarker().GetBorderLine().SetAutomaticColor(markerColor);
                                 if (chart.imethod_7() <= 8)
                                     point.GetMarker().SetSizeIfDefault(7);
                                 else if (chart.imethod_7() <= 24)
@@ -280,10 +280,10 @@ namespace Charting6
                                     case 5:
                                     case 6:
                                     case 8:
-                                        point.GetMarker().method_1().aatr(System.Drawing.Color.Empty);
+                                        point.GetMarker().GetAreaFill().aatr(System.Drawing.Color.Empty);
                                         break;
                                     default:
-                                        point.GetMarker().method_1().aatr(markerColor);
+                                        point.GetMarker().GetAreaFill().aatr(markerColor);
                                         break;
                                 }
                             }

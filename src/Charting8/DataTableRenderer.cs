@@ -236,7 +236,7 @@ namespace Charting8
 											X + ((j)*seriesWidth) + (seriesWidth/2) - stringSize.Width/2,
 											(topPoint + (distanceBetweenTwoCategories/2) - (stringSize.Height/2))
 											);
-										g.iap(catName, font, FontColorBrush, point, new StringFormat(StringFormat.GenericTypographic));
+										g.DrawString(catName, font, FontColorBrush, point, new StringFormat(StringFormat.GenericTypographic));
 									}
 								}
 								
@@ -420,7 +420,7 @@ namespace Charting8
 			}
 			else
 			{
-				SizeF sampleSize = g.ibc(Config2.FeatureFlags.atbh(245622), Container.Font);
+				SizeF sampleSize = g.MeasureString(Config2.FeatureFlags.atbh(245622), Container.Font);
 				Height = (int)(sampleSize.Height + 0.5) + 1 + dy.LegendItemRenderer.EntryGap;
 			}
 
@@ -447,7 +447,7 @@ namespace Charting8
 			for (int i = 0; i < S.Count; i++)
 			{
 				bna.Series2 tempSeries = S.GetSeriesAt(i);
-				SizeF stringSize = g.ibc((string) tempSeries.Name, Container.Font);
+				SizeF stringSize = g.MeasureString((string) tempSeries.Name, Container.Font);
 				if (maxSize.Width < stringSize.Width)
 				{
 					maxSize.Width = stringSize.Width;

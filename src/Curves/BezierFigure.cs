@@ -66,10 +66,10 @@ namespace Curves {
       // after the last full group of four are dropped.
       for (int index = 0; index < count - 3; index += 3) {
         Geometry7.PathPoint curve = new Geometry7.PathPoint();
-        curve.method_1(points[index]);
-        curve.method_3(points[index + 1]);
-        curve.method_5(points[index + 2]);
-        curve.method_7(points[index + 3]);
+        curve.SetStartPoint(points[index]);
+        curve.SetControl1(points[index + 1]);
+        curve.SetControl2(points[index + 2]);
+        curve.SetEndPoint(points[index + 3]);
         Paths.CurveGroup group = new Paths.CurveGroup();
         group.AddCurve(curve);
         // Each curve goes into its own CurveGroup.
@@ -91,10 +91,10 @@ namespace Curves {
       for (int index = 0; index < count - 3; index += 3) {
         Geometry7.PathPoint curve;
         curve = new Geometry7.PathPoint();
-        curve.method_1(points[index]);
-        curve.method_3(points[index + 1]);
-        curve.method_5(points[index + 2]);
-        curve.method_7(points[index + 3]);
+        curve.SetStartPoint(points[index]);
+        curve.SetControl1(points[index + 1]);
+        curve.SetControl2(points[index + 2]);
+        curve.SetEndPoint(points[index + 3]);
         Paths.CurveGroup group = new Paths.CurveGroup();
         group.AddCurve(curve);
         figure.AddChild(group);

@@ -1701,8 +1701,8 @@ namespace DataBinding
                 ChangeList changes = this.workbook.Worksheets().GetSheet(i).EnsureValidation();
                 for (int j = 0; j < changes.Count; j++)
                 {
-                    if (!changes.GetItem(j).onh())
-                        changes.GetItem(j).oni(true);
+                    if (!changes.GetItem(j).IsAutoRefresh())
+                        changes.GetItem(j).SetAutoRefresh(true);
 
                     if (!recalculated)
                     {
@@ -1711,7 +1711,7 @@ namespace DataBinding
                         this.workbook.kha();
                     }
 
-                    changes.GetItem(j).onk(true);
+                    changes.GetItem(j).SetDirty(true);
                     changes.GetItem(j).Refresh();
                 }
             }

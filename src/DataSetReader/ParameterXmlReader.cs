@@ -354,9 +354,6 @@ namespace Collections9
 		{
 			return owner;
 		}
-
-		internal SheetItem agqg(int index) { return GetItem(index); }
-		internal SheetItem agqh(string name) { return FindByName(name); }
 	}    
 }
 

@@ -57,21 +57,13 @@ namespace Designer{
 		/// <summary>The pivot cache the table reads.</summary>
 		internal Spreadsheet.DataTable2 ogh { get { return this.Model; } }
 
-		/// <summary>The fields of the table.</summary>
-		internal Rows.RowCollection ojr() { return this.Items(); }
-
 		/// <summary>True once the table has been laid out from its cache (EnsureLoaded).</summary>
 		internal bool isEvaluated { get { return this.IsLoaded; } }
 		internal void Evaluate() { this.EnsureLoaded(); }
 
 		// The data binder marks each table to refresh from its cache and repaints it.
-		internal bool onh() { return this.IsAutoRefresh(); }
-		internal void oni(bool value) { this.SetAutoRefresh(value); }
-		internal void onk(bool value) { this.SetDirty(value); }
 
 		// Flags the painter tests under other names.
-		internal bool oko() { return this.IsAutoFormat(); }
-		internal bool omu() { return this.IsHeaderShown(); }
 		internal bool IsColumnReadOnly() { return this.IsExpanded(); }
 		internal bool IsEditable() { return this.IsEditMode(); }
 		internal bool IsVisible() { return !this.IsHidden(); }

@@ -132,9 +132,9 @@ namespace Drawing5
 									PointF[] controlPoints = new PointF[3];
 									foreach (PathPoint segment in segments)
 									{
-										controlPoints[0] = segment.method_2();
-										controlPoints[1] = segment.method_4();
-										controlPoints[2] = segment.method_6();
+										controlPoints[0] = segment.GetControl1();
+										controlPoints[1] = segment.GetControl2();
+										controlPoints[2] = segment.GetEndPoint();
 										stream.WriteOperatorFormat(FeatureFlags.atbh(569784), PdfWriter.FormatPoints(controlPoints));
 									}
 								}
@@ -144,9 +144,9 @@ namespace Drawing5
 									PointF[] curvePoints = new PointF[3];
 									foreach (PathPoint curve in curveGroup.Curves())
 									{
-										curvePoints[0] = curve.method_2();
-										curvePoints[1] = curve.method_4();
-										curvePoints[2] = curve.method_6();
+										curvePoints[0] = curve.GetControl1();
+										curvePoints[1] = curve.GetControl2();
+										curvePoints[2] = curve.GetEndPoint();
 										stream.WriteOperatorFormat(FeatureFlags.atbh(569798), PdfWriter.FormatPoints(curvePoints));
 									}
 								}

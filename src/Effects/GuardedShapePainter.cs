@@ -40,11 +40,11 @@ namespace Effects
                 // otherwise it starts at Left()/Top().
                 if (shape.Stroke().Width() <= 1f)
                 {
-                    context.iam(pen, shape.GetLayoutBounds().X, shape.GetLayoutBounds().Y, shape.Width(), shape.Height());
+                    context.DrawRectangle(pen, shape.GetLayoutBounds().X, shape.GetLayoutBounds().Y, shape.Width(), shape.Height());
                 }
                 else
                 {
-                    context.iam(pen, shape.Left(), shape.Top(), shape.Width(), shape.Height());
+                    context.DrawRectangle(pen, shape.Left(), shape.Top(), shape.Width(), shape.Height());
                 }
                 shape.Stroke().SetStartHead(startKind);
                 shape.Stroke().SetEndHead(endKind);

@@ -277,7 +277,7 @@ namespace Export14
         private void writeIntervalGroup(int nrows)
         {
             this.writer.WriteStartElement(FeatureFlags.atbh(644010));
-            this.writer.WriteAttributeString(FeatureFlags.atbh(644050), FeatureFlags.atbh(644064), null, this.exportVars.arak.arab());
+            this.writer.WriteAttributeString(FeatureFlags.atbh(644050), FeatureFlags.atbh(644064), null, this.exportVars.arak.Text());
             this.writer.WriteAttributeString(FeatureFlags.atbh(644088), FeatureFlags.atbh(644102), null, FeatureFlags.atbh(644152));
 
             // A count of one is left out; the same holds in the other writers below.
@@ -1425,9 +1425,9 @@ namespace Export14
                 this.writer.WriteAttributeString(FeatureFlags.atbh(649368), FeatureFlags.atbh(649384), null, note.IsVisible() ? FeatureFlags.atbh(649416) : FeatureFlags.atbh(649402));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(649428), FeatureFlags.atbh(649440), null, empty);
                 this.writer.WriteAttributeString(FeatureFlags.atbh(649474), FeatureFlags.atbh(649484), null, ValueConverter.FormatFractionWithUnit(shape.GetWorkbook().GetDpi(), shape.GetLayout().method_7().GetBottom()));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(649498), FeatureFlags.atbh(649508), null, ValueConverter.FormatFractionWithUnit(shape.GetWorkbook().GetDpi(), shape.GetLayout().method_7().achv()));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(649498), FeatureFlags.atbh(649508), null, ValueConverter.FormatFractionWithUnit(shape.GetWorkbook().GetDpi(), shape.GetLayout().method_7().GetOffset()));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(649524), FeatureFlags.atbh(649534), null, ValueConverter.FormatFractionWithUnit(shape.GetWorkbook().GetDpi(), shape.GetLayout().method_7().GetScaleX()));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(649540), FeatureFlags.atbh(649550), null, ValueConverter.FormatFractionWithUnit(shape.GetWorkbook().GetDpi(), shape.GetLayout().method_7().achr()));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(649540), FeatureFlags.atbh(649550), null, ValueConverter.FormatFractionWithUnit(shape.GetWorkbook().GetDpi(), shape.GetLayout().method_7().GetSpacing()));
                 App.Export.Markup.ContentXmlWriter.WriteBlock(this.writer, note.TextData(), empty);
                 shape.SetPlacement(saved);
                 this.writer.WriteEndElement();

@@ -77,8 +77,8 @@ namespace Export16
 			}
 			PackageEntry contentTypesEntry = new PackageEntry(FeatureFlags.atbh(283800), "");
 			ContentStreamWriter writer = new ContentStreamWriter(contentTypesEntry.Buffer(), indent);
-			writer.ybq(FeatureFlags.atbh(283844));
-			writer.yby(FeatureFlags.atbh(283858), FeatureFlags.atbh(283872));
+			writer.StartDocument(FeatureFlags.atbh(283844));
+			writer.WriteAttribute(FeatureFlags.atbh(283858), FeatureFlags.atbh(283872));
 			foreach (object obj in defaults)
 			{
 				DictionaryEntry dictionaryEntry = (DictionaryEntry)obj;
@@ -92,7 +92,7 @@ namespace Export16
 				DictionaryEntry dictionaryEntry2 = (DictionaryEntry)obj2;
 				PackageWriter.WriteOverride((string)dictionaryEntry2.Key, (string)dictionaryEntry2.Value, writer);
 			}
-			writer.ybr();
+			writer.EndDocument();
 			// Added only after the loop over Entries() ends, because adding while enumerating the
 			// underlying Hashtable would throw.
 			document.Entries().AddEntry(contentTypesEntry);
@@ -100,18 +100,18 @@ namespace Export16
 
 		private static void WriteDefault(string extension, string contentType, ContentStreamWriter writer)
 		{
-			writer.ybs(FeatureFlags.atbh(284168));
-			writer.yby(FeatureFlags.atbh(284186), extension);
-			writer.yby(FeatureFlags.atbh(284208), contentType);
-			writer.ybt();
+			writer.StartElement(FeatureFlags.atbh(284168));
+			writer.WriteAttribute(FeatureFlags.atbh(284186), extension);
+			writer.WriteAttribute(FeatureFlags.atbh(284208), contentType);
+			writer.EndElement();
 		}
 
 		private static void WriteOverride(string partName, string contentType, ContentStreamWriter writer)
 		{
-			writer.ybs(FeatureFlags.atbh(284234));
-			writer.yby(FeatureFlags.atbh(284254), partName);
-			writer.yby(FeatureFlags.atbh(284274), contentType);
-			writer.ybt();
+			writer.StartElement(FeatureFlags.atbh(284234));
+			writer.WriteAttribute(FeatureFlags.atbh(284254), partName);
+			writer.WriteAttribute(FeatureFlags.atbh(284274), contentType);
+			writer.EndElement();
 		}
 	}
 }

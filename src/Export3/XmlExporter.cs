@@ -31,7 +31,7 @@ namespace Export3
 				// shape.
 				this.WriteShapeLayout(writer);
 				this.WriteShapeType(writer);
-				gl.ItemList list = this.exporter.akes.ActiveRows().vpt();
+				gl.ItemList list = this.exporter.akes.ActiveRows().GetDrawingObjects();
 				// Shapes follow list order, so the first picture gets index 1 and the second gets
 				// 2.
 				for (int i = 0; i < list.Count; i++)

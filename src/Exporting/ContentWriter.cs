@@ -57,32 +57,32 @@ internal class ContentWriter
 		// The flag is readonly, so both sides always agree.
 		if (extendedData)
 		{
-			writer.ybq("Map");
+			writer.StartDocument("Map");
 		}
 		else
 		{
-			writer.ybs("Map");
+			writer.StartElement("Map");
 		}
 		if (extendedData)
 		{
-			writer.yby("Version", "3.0");
-			writer.yby("MinimumVersion", "3.0");
+			writer.WriteAttribute("Version", "3.0");
+			writer.WriteAttribute("MinimumVersion", "3.0");
 		}
 		// The Id is always "m0000". The count argument appears only as PointCount.
-		writer.yby("Id", "m0000");
-		writer.yby("DpiX", SvgFormat.FormatLength(dpiX));
-		writer.yby("DpiY", SvgFormat.FormatLength(dpiY));
-		writer.yby("PointCount", $"{count}");
+		writer.WriteAttribute("Id", "m0000");
+		writer.WriteAttribute("DpiX", SvgFormat.FormatLength(dpiX));
+		writer.WriteAttribute("DpiY", SvgFormat.FormatLength(dpiY));
+		writer.WriteAttribute("PointCount", $"{count}");
 		// The comment is written only in extended mode, and only when ydg accepts the map name.
 		if (ConversionHelper.IsNonEmpty(source.ResourceTable().Title()) && extendedData)
 		{
 			writer.Writer().WriteComment($"Imported Map Name: {source.ResourceTable().Title()}");
 		}
-		writer.ybs("Nodes");
+		writer.StartElement("Nodes");
 		Matrix matrix = new Matrix();
 		// This scales both axes by 4/3, so 72 units become 96.
 		matrix.Scale(1.3333334f, 1.3333334f, MatrixOrder.Prepend);
-		writer.yby("Transform", SvgFormat.FormatMatrix(matrix));
+		writer.WriteAttribute("Transform", SvgFormat.FormatMatrix(matrix));
 	}
 
 	/// <summary>
@@ -90,14 +90,14 @@ internal class ContentWriter
 	/// </summary>
 	internal void WritePageFooter()
 	{
-		writer.ybt();
+		writer.EndElement();
 		if (extendedData)
 		{
-			writer.ybr();
+			writer.EndDocument();
 		}
 		else
 		{
-			writer.ybt();
+			writer.EndElement();
 		}
 	}
 
@@ -111,14 +111,14 @@ internal class ContentWriter
 		{
 			return;
 		}
-		writer.ybs("Node");
+		writer.StartElement("Node");
 		if (mapTreeNode.GetLink() != null)
 		{
-			writer.yby("URL", FormatHyperlink(mapTreeNode.GetLink()));
+			writer.WriteAttribute("URL", FormatHyperlink(mapTreeNode.GetLink()));
 		}
 		if (mapTreeNode.imethod_0() != null)
 		{
-			writer.yby("Arrow", SvgFormat.FormatMatrix(mapTreeNode.imethod_0()));
+			writer.WriteAttribute("Arrow", SvgFormat.FormatMatrix(mapTreeNode.imethod_0()));
 		}
 		if (ShapeQueries.HasFill(mapTreeNode))
 		{
@@ -132,13 +132,13 @@ internal class ContentWriter
 				}
 			}
 			PathDataWriter pathWriter = new PathDataWriter();
-			writer.yby("Points", pathWriter.ConvertPath(mapTreeNode.imethod_1(), true));
+			writer.WriteAttribute("Points", pathWriter.ConvertPath(mapTreeNode.imethod_1(), true));
 		}
 	}
 
 	internal void EndGroup()
 	{
-		writer.ybt();
+		writer.EndElement();
 	}
 
 	internal void BeginClipping(BoundedShape bounds)
@@ -163,19 +163,19 @@ internal class ContentWriter
 		{
 			return;
 		}
-		writer.ybs("Node");
+		writer.StartElement("Node");
 		if (areaNode.Mapping() != null)
 		{
-			writer.yby("URL", FormatHyperlink(areaNode.Mapping()));
+			writer.WriteAttribute("URL", FormatHyperlink(areaNode.Mapping()));
 		}
 		BoundedShape value = BoundedShape.CreateRectangle(new RectangleF(areaNode.Location(), areaNode.Size()));
 		PathDataWriter pathWriter = new PathDataWriter();
-		writer.yby("Rectangle", pathWriter.ConvertPath(value, false));
-		writer.ybs("Content");
+		writer.WriteAttribute("Rectangle", pathWriter.ConvertPath(value, false));
+		writer.StartElement("Content");
 		ImageDrawer.WriteImageFill(writer, source, areaNode.Data(), areaNode.Bounds(), WrapMode.Clamp, null);
 		// Closes Content and then Node, so an image needs no EndGroup.
-		writer.ybt();
-		writer.ybt();
+		writer.EndElement();
+		writer.EndElement();
 	}
 
 	internal void WriteTextRun(TextBlock textBoxObject)
@@ -194,36 +194,36 @@ internal class ContentWriter
 		}
 		// The check is case-sensitive: "PAGE 2" becomes "[.PAGE]PAGE 2".
 		text = (text.StartsWith("PAGE") ? "[.PAGE]" + text : text);
-		writer.ybs("T");
-		writer.yby("Left", InvariantFormat.FormatSingleExtended(textBoxObject.GetOrigin().X));
-		writer.yby("Top", InvariantFormat.FormatSingleExtended(textBoxObject.GetOrigin().Y));
-		writer.yby("Text", text);
+		writer.StartElement("T");
+		writer.WriteAttribute("Left", InvariantFormat.FormatSingleExtended(textBoxObject.GetOrigin().X));
+		writer.WriteAttribute("Top", InvariantFormat.FormatSingleExtended(textBoxObject.GetOrigin().Y));
+		writer.WriteAttribute("Text", text);
 		// The colour falls back from pos() to method_3() and then to black.
 		Color color = textBoxObject.GetForeColor().IsEmpty ? (textBoxObject.GetOutlineColor().IsEmpty ? Color.Black : textBoxObject.GetOutlineColor()) : textBoxObject.GetForeColor();
-		writer.yby("BackColor", SvgFormat.FormatColorValue(color));
-		writer.yby("MaxWidth", InvariantFormat.FormatSingleExtended(textBoxObject.GetFontDescriptor().GetSize()));
+		writer.WriteAttribute("BackColor", SvgFormat.FormatColorValue(color));
+		writer.WriteAttribute("MaxWidth", InvariantFormat.FormatSingleExtended(textBoxObject.GetFontDescriptor().GetSize()));
 		font = FontManager.GetFont(textBoxObject.GetFontDescriptor().GetFamilyName(), textBoxObject.GetFontDescriptor().GetStyle(), false);
 		string value = source.ResolveFontName(font);
-		writer.yby("Font", value);
+		writer.WriteAttribute("Font", value);
 		string value2 = GetFormatFlags(textBoxObject.GetFontDescriptor());
 		if (ConversionHelper.IsNonEmpty(value2))
 		{
-			writer.yby("Format", value2);
+			writer.WriteAttribute("Format", value2);
 		}
 		if (textBoxObject.imethod_0() != null)
 		{
-			writer.yby("Arrow", SvgFormat.FormatMatrix(textBoxObject.imethod_0()));
+			writer.WriteAttribute("Arrow", SvgFormat.FormatMatrix(textBoxObject.imethod_0()));
 		}
 		if (textBoxObject.imethod_1() != null)
 		{
 			PathDataWriter pathWriter = new PathDataWriter();
-			writer.yby("Points", pathWriter.ConvertPath(textBoxObject.imethod_1(), true));
+			writer.WriteAttribute("Points", pathWriter.ConvertPath(textBoxObject.imethod_1(), true));
 		}
 		if (textBoxObject.pow() != null)
 		{
-			writer.yby("IconUrl", FormatHyperlink(textBoxObject.pow()));
+			writer.WriteAttribute("IconUrl", FormatHyperlink(textBoxObject.pow()));
 		}
-		writer.ybt();
+		writer.EndElement();
 	}
 
 	/// <summary>

@@ -125,6 +125,5 @@ namespace FillProviders
 
         // The second lazy getter in declaration order; the text shape calls it only to make sure
         // the picture fill builder exists.
-        internal PictureFillStyle method_1() => GetTextureBuilder();
     }
 }

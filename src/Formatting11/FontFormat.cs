@@ -40,9 +40,6 @@ namespace Formatting11
 
 		// The pair after GetFontStore in declaration order: the note's IsLocked/SetLocked reads and
 		// writes this flag (bit 1 of property 191, the fit-shape-to-text bit).
-		internal bool adds() { return IsBold(); }
-
-		internal void addt(bool value) { SetBold(value); }
 
 		[System.Runtime.CompilerServices.SpecialName]
 		public bool IsItalic()

@@ -146,13 +146,9 @@ namespace Graphics2 {
 
 		public virtual GraphicsState SaveState() => afsu.Save();
 
-		public GraphicsState ibl() => SaveState();
-
 		public virtual void RestoreState(GraphicsState state) {
 			afsu.Restore(state);
 		}
-
-		public void ibj(GraphicsState state) => RestoreState(state);
 
 		// ---- transform and clip ----
 
@@ -180,19 +176,13 @@ namespace Graphics2 {
 			afsu.RotateTransform(angle);
 		}
 
-		public void ibk(float angle) => RotateTransform(angle);
-
 		public virtual void ScaleTransform(float sx, float sy) {
 			afsu.ScaleTransform(sx, sy);
 		}
 
-		public void ibm(float sx, float sy) => ScaleTransform(sx, sy);
-
 		public virtual void TranslateTransform(float dx, float dy) {
 			afsu.TranslateTransform(dx, dy);
 		}
-
-		public void ibp(float dx, float dy) => TranslateTransform(dx, dy);
 
 		public virtual void SetClip(RectangleF rect) {
 			afsu.SetClip(rect);
@@ -201,8 +191,6 @@ namespace Graphics2 {
 		public void SetClip(Rectangle rect) => SetClip((RectangleF)rect);
 
 		public void ibn(Rectangle rect) => SetClip((RectangleF)rect);
-
-		public void ibo(RectangleF rect) => SetClip(rect);
 
 		public virtual void ResetClip() {
 			afsu.ResetClip();
@@ -291,8 +279,6 @@ namespace Graphics2 {
 
 		public void ial(Pen pen, int x, int y, int width, int height) => DrawRectangle(pen, (float)x, (float)y, (float)width, (float)height);
 
-		public void iam(Pen pen, float x, float y, float width, float height) => DrawRectangle(pen, x, y, width, height);
-
 		// ---- images ----
 
 		public virtual void DrawImage(Image image, float x, float y, float width, float height) {
@@ -333,8 +319,6 @@ namespace Graphics2 {
 		public void DrawText(string text, Font font, Brush brush, PointF point) => DrawString(text, font, brush, point, null);
 
 		public void DrawString(string text, Font font, Brush brush, RectangleF layout) => DrawString(text, font, brush, layout, null);
-
-		public void iap(string text, Font font, Brush brush, PointF point, StringFormat format) => DrawString(text, font, brush, point, format);
 
 		public void iar(string text, Font font, Brush brush, Rectangle layout, StringFormat format) =>
 			DrawString(text, font, brush, (RectangleF)layout, format);
@@ -383,15 +367,7 @@ namespace Graphics2 {
 			return afsu.MeasureString(text, font);
 		}
 
-		public SizeF ibc(string text, Font font) => MeasureString(text, font);
-
-		public SizeF ibd(string text, Font font, SizeF layoutArea) => MeasureString(text, font, layoutArea);
-
 		public SizeF GetTextExtentPointW_Ex(string text, Font font, PointF origin, StringFormat format) => MeasureString(text, font, origin, format);
-
-		public SizeF ibf(string text, Font font, SizeF layoutArea, StringFormat format) => MeasureString(text, font, layoutArea, format);
-
-		public SizeF ibg(string text, Font font, int width, StringFormat format) => MeasureString(text, font, width, format);
 
 		// ---- fills ----
 
@@ -403,26 +379,17 @@ namespace Graphics2 {
 
 		public void iau(Brush brush, RectangleF rect) => FillEllipse(brush, rect.X, rect.Y, rect.Width, rect.Height);
 
-		public void iav(Brush brush, float x, float y, float width, float height) => FillEllipse(brush, x, y, width, height);
-
 		public virtual void FillPath(Brush brush, GraphicsPath path) {
 			afsu.FillPath(brush, path);
 		}
-
-		public void iaw(Brush brush, GraphicsPath path) => FillPath(brush, path);
 
 		public virtual void FillPie(Brush brush, float x, float y, float width, float height, float startAngle, float sweepAngle) {
 			afsu.FillPie(brush, x, y, width, height, startAngle, sweepAngle);
 		}
 
-		public void iax(Brush brush, float x, float y, float width, float height, float startAngle, float sweepAngle) =>
-			FillPie(brush, x, y, width, height, startAngle, sweepAngle);
-
 		public virtual void FillPolygon(Brush brush, PointF[] points) {
 			afsu.FillPolygon(brush, points);
 		}
-
-		public void iay(Brush brush, PointF[] points) => FillPolygon(brush, points);
 
 		public virtual void FillRectangle(Brush brush, float x, float y, float width, float height) {
 			afsu.FillRectangle(brush, x, y, width, height);
@@ -435,7 +402,5 @@ namespace Graphics2 {
 		public void iaz(Brush brush, Rectangle rect) => FillRectangle(brush, (float)rect.X, (float)rect.Y, (float)rect.Width, (float)rect.Height);
 
 		public void iba(Brush brush, RectangleF rect) => FillRectangle(brush, rect.X, rect.Y, rect.Width, rect.Height);
-
-		public void ibb(Brush brush, float x, float y, float width, float height) => FillRectangle(brush, x, y, width, height);
 	}
 }

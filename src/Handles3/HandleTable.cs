@@ -67,10 +67,6 @@ namespace Handles3
 				this[id] = null;
 			}
 		}
-		internal IGraphicObject appj(uint id)
-		{
-			return this.GetObject(id);
-		}
 		[Markup2.Flag(true)]
 		private uint FindFreeSlot()
 		{

@@ -398,7 +398,7 @@ namespace Hud
 					if (!Format.Style().GetIsNone())
 					{
 						Brush brush = DiagramRenderer.CreatePathBrush(Format.Style(), paths[i]);
-						Graphics.iaw(brush, paths[i]);
+						Graphics.FillPath(brush, paths[i]);
 					}
 					// The outline follows the fill so it lies on top of it. The same method_0
 					// check on the outline format skips the outline.

@@ -46,11 +46,6 @@ namespace ImageIO
             return (ushort)((bytes[0] << 8) | bytes[1]);
         }
 
-        internal byte afpt()
-        {
-            return ReadByte();
-        }
-
         /// <summary>
         /// count one-byte characters, such as a chunk type or a segment identifier.
         /// </summary>

@@ -494,7 +494,7 @@ namespace ImageIO
                     {
                         var pixelsPerUnitX = reader.ReadUInt32BigEndian();
                         var pixelsPerUnitY = reader.ReadUInt32BigEndian();
-                        var unit = reader.afpt();
+                        var unit = reader.ReadByte();
                         // Only unit 1 (per metre) is converted, dividing by inches per metre.
                         // Otherwise the resolution stays at CreateDefault's values.
                         if (unit == 1)
@@ -581,7 +581,7 @@ namespace ImageIO
             // Consumed so far: the 2-byte length, then these 7 bytes. With the unit byte and two
             // 16-bit densities that makes 14, which the final seek subtracts.
             reader.GetStream().Seek(7L, SeekOrigin.Current);
-            var units = reader.afpt();
+            var units = reader.ReadByte();
             var densityX = reader.ReadUInt16BigEndian();
             var densityY = reader.ReadUInt16BigEndian();
             switch (units)

@@ -66,7 +66,7 @@ namespace ImageRendering
             if (fmt != null &&
                 fmt.LineAlignment != StringAlignment.Near)
             {
-                SizeF layoutSize = ibd(s, f, new SizeF(layoutWidth, layoutHeight));
+                SizeF layoutSize = MeasureString(s, f, new SizeF(layoutWidth, layoutHeight));
                 float layoutW = layoutWidth;
                 float layoutH = layoutHeight;
                 // An unbounded width sets both box sizes to zero. Every delta below is then zero

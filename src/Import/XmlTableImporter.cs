@@ -456,7 +456,7 @@ namespace Import{
 								ImportEntry entry;
 								entry = (ImportEntry)group[k];
 								SheetItem existing;
-								existing = action.GetItems().agqh(entry.Name);
+								existing = action.GetItems().FindByName(entry.Name);
 								if (existing == null)
 								{
 									AddColumn(page, action, key, columnIndex, entry.Name);
@@ -513,7 +513,7 @@ namespace Import{
 							}
 						}
 						for (int i = 0;((i < action.GetItems().Count));i ++)
-							sheet.SheetData().GetItem(startRow, startColumn + i).SetStringValue(action.GetItems().agqg(i).Name());
+							sheet.SheetData().GetItem(startRow, startColumn + i).SetStringValue(action.GetItems().GetItem(i).Name());
 						sheet.ApplyWholeSheet();
 						action.SetFirstRow(startRow);
 						action.SetFirstColumn(startColumn);

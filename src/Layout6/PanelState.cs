@@ -222,17 +222,6 @@ namespace Layout6
             set { AlternateMode = value; }
         }
 
-        internal void method_1(bool value) { SetIsActive(value); }
-        internal void method_4(Direction value) { SetMode(value); }
-        internal void method_6(int value) { SetScale(value); }
-        internal void method_8(int value) { SetTopMargin(value); }
-        internal int achr() { return GetSpacing(); }
-        internal void achs(int value) { SetSpacing(value); }
-        internal void achu(int value) { SetLeftMargin(value); }
-        internal int achv() { return GetOffset(); }
-        internal void achw(int value) { SetOffset(value); }
-        internal void achy(int value) { SetRightMargin(value); }
-
         // The anchor of a shape inside a group or chart (xLeft, yTop, xRight, yBottom in the left,
         // top, bottom and right margins), under the names the exporters read it by.
         internal int GetScaleX() { return GetLeftMargin(); }

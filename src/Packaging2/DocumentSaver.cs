@@ -473,7 +473,7 @@ namespace Packaging2
                     // rows across all validation projects; 3 groupings and 2 footer rows give 5.
                     int groupingCount = sheet.GroupingCount();
 
-                    int pageBreakCount = sheet.PageBreaksList().method_8() ? 1 : 0;
+                    int pageBreakCount = sheet.PageBreaksList().ContainsActiveCell() ? 1 : 0;
 
                     int footerCount = 0;
 
@@ -532,13 +532,13 @@ namespace Packaging2
                             this.workbook.DrawingGroup().method_2().ExtendBlock(sheet.EnsureLinks().GetObjectBlock().Header().ShapeId, groups - 1);
                         }
 
-                        if (sheet.PageBreaksList().method_8())
+                        if (sheet.PageBreaksList().ContainsActiveCell())
                         {
                             Cells2.FormulaCell pageBreakCell = new Cells2.FormulaCell(sheet.EnsureLinks(), sheet.PageBreaksList());
 
                             sheet.EnsureLinks().Add(pageBreakCell);
 
-                            sheet.PageBreaksList().method_7(pageBreakCell.GetObjectId());
+                            sheet.PageBreaksList().SetPendingIndex(pageBreakCell.GetObjectId());
                         }
 
                         if (sheet.validation != null && sheet.validation.Count > 0)

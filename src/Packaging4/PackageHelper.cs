@@ -26,25 +26,25 @@ internal class PackageHelper
 		WriteContentTypeDefaults(xmlFile);
 		WritePageSize(xmlFile, thumbnailSize);
 		WriteDataRelationship(xmlFile, addDataSet);
-		xmlFile.ybr();
+		xmlFile.EndDocument();
 	}
 
 	public static void WriteEmptyPackage(ContentStreamWriter xmlFile)
 	{
 		WriteContentTypeDefaults(xmlFile);
-		xmlFile.ybr();
+		xmlFile.EndDocument();
 	}
 
 	private static void WriteContentTypeDefaults(ContentStreamWriter xmlFile)
 	{
-		xmlFile.ybq("Types");
-		xmlFile.yby("xmlns", "http://schemas.openxmlformats.org/package/2006/content-types");
-		xmlFile.yby("Default", "xml");
-		xmlFile.yby("ContentType", "application/xml");
-		xmlFile.yby("Default", "jpeg");
-		xmlFile.yby("ContentType", "image/jpeg");
-		xmlFile.yby("Default", "rels");
-		xmlFile.yby("ContentType", "application/vnd.openxmlformats-package.relationships+xml");
+		xmlFile.StartDocument("Types");
+		xmlFile.WriteAttribute("xmlns", "http://schemas.openxmlformats.org/package/2006/content-types");
+		xmlFile.WriteAttribute("Default", "xml");
+		xmlFile.WriteAttribute("ContentType", "application/xml");
+		xmlFile.WriteAttribute("Default", "jpeg");
+		xmlFile.WriteAttribute("ContentType", "image/jpeg");
+		xmlFile.WriteAttribute("Default", "rels");
+		xmlFile.WriteAttribute("ContentType", "application/vnd.openxmlformats-package.relationships+xml");
 	}
 
 	private static void WritePageSize(ContentStreamWriter xmlFile, SizeF relativeSize)
@@ -61,16 +61,16 @@ internal class PackageHelper
 			WriteTypeValue(xmlFile, PaperSizes.FindPaperName(relativeSize));
 			BeginRelationships(xmlFile, "ns0:Relationship");
 			WriteOverride(xmlFile, "_rels/.rels", num.ToString());
-			xmlFile.ybt();
+			xmlFile.EndElement();
 			BeginRelationships(xmlFile, "ns1:Transform");
 			WriteOverride(xmlFile, "m:scale/@m:val", num2.ToString());
-			xmlFile.ybt();
-			xmlFile.ybt();
-			xmlFile.ybt();
+			xmlFile.EndElement();
+			xmlFile.EndElement();
+			xmlFile.EndElement();
 			BeginRelationship(xmlFile, "Default");
 			WriteTypeValue(xmlFile, flag ? "er789RYL6UW3jeq9AT5fBA" : "en789RYL6UW3jeq9AT5fBA");
-			xmlFile.ybt();
-			xmlFile.ybt();
+			xmlFile.EndElement();
+			xmlFile.EndElement();
 		}
 	}
 
@@ -79,8 +79,8 @@ internal class PackageHelper
 		// Writes two levels and closes both.
 		BeginRelationship(xmlFile, addDataSet ? "ns0:Relationship" : "ns1:Relationship");
 		WriteTypeValue(xmlFile, "Content-Types");
-		xmlFile.ybt();
-		xmlFile.ybt();
+		xmlFile.EndElement();
+		xmlFile.EndElement();
 	}
 
 	/// <summary>
@@ -88,20 +88,20 @@ internal class PackageHelper
 	/// </summary>
 	private static void BeginRelationship(ContentStreamWriter xmlFile, string propertyName)
 	{
-		xmlFile.ybs("Relationship");
-		xmlFile.yby("Target", propertyName);
+		xmlFile.StartElement("Relationship");
+		xmlFile.WriteAttribute("Target", propertyName);
 	}
 
 	private static void WriteTypeValue(ContentStreamWriter xmlFile, string propertyName)
 	{
-		xmlFile.ybs("Type");
-		xmlFile.yby("Value", propertyName);
+		xmlFile.StartElement("Type");
+		xmlFile.WriteAttribute("Value", propertyName);
 	}
 
 	private static void BeginRelationships(ContentStreamWriter xmlFile, string propertyName)
 	{
-		xmlFile.ybs("Relationships");
-		xmlFile.yby("xmlns", propertyName);
+		xmlFile.StartElement("Relationships");
+		xmlFile.WriteAttribute("xmlns", propertyName);
 	}
 
 	/// <summary>
@@ -109,10 +109,10 @@ internal class PackageHelper
 	/// </summary>
 	private static void WriteOverride(ContentStreamWriter xmlFile, string propertyName, string propertyValue)
 	{
-		xmlFile.ybs("Override");
-		xmlFile.yby("PartName", propertyName);
-		xmlFile.ybx(propertyValue);
-		xmlFile.ybt();
+		xmlFile.StartElement("Override");
+		xmlFile.WriteAttribute("PartName", propertyName);
+		xmlFile.WriteText(propertyValue);
+		xmlFile.EndElement();
 	}
 }
 // ReSharper restore AccessToStaticMemberViaDerivedType

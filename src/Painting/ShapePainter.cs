@@ -42,11 +42,11 @@ namespace Painting
                 // strokes start at Left()/Top(). The size is the same in both cases.
                 if (shape.Stroke().Width() <= 1f)
                 {
-                    context.iam(pen, shape.GetLayoutBounds().X, shape.GetLayoutBounds().Y, shape.Width(), shape.Height());
+                    context.DrawRectangle(pen, shape.GetLayoutBounds().X, shape.GetLayoutBounds().Y, shape.Width(), shape.Height());
                 }
                 else
                 {
-                    context.iam(pen, shape.Left(), shape.Top(), shape.Width(), shape.Height());
+                    context.DrawRectangle(pen, shape.Left(), shape.Top(), shape.Width(), shape.Height());
                 }
                 // Restoring the saved kinds leaves the shape's stroke as it was before painting.
                 shape.Stroke().SetStartHead(startKind);

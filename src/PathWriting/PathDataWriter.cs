@@ -69,23 +69,23 @@ namespace PathWriting
                     PathPoint first = segments[0];
                     if (this.atFigureStart)
                     {
-                        this.AppendMoveTo(first.method_0());
+                        this.AppendMoveTo(first.GetStartPoint());
                         this.atFigureStart = false;
                     }
                     else
                     {
-                        this.AppendLineTo(first.method_0());
+                        this.AppendLineTo(first.GetStartPoint());
                     }
                 }
                 PointF[] points = new PointF[3];
                 for (int i = 0; i < segments.Length; i++)
                 {
                     PathPoint segment = segments[i];
-                    points[0] = segment.method_2();
-                    points[1] = segment.method_4();
-                    points[2] = segment.method_6();
+                    points[0] = segment.GetControl1();
+                    points[1] = segment.GetControl2();
+                    points[2] = segment.GetEndPoint();
                     this.AppendCurveTo(points);
-                    this.lastPoint = segment.method_6();
+                    this.lastPoint = segment.GetEndPoint();
                 }
             }
         }
@@ -130,13 +130,13 @@ namespace PathWriting
                 }
                 else
                 {
-                    this.AppendLineTo(first.method_0());
+                    this.AppendLineTo(first.GetStartPoint());
                 }
                 foreach (PathPoint segment in curves.Curves())
                 {
-                    PointF[] points = new PointF[] { segment.method_2(), segment.method_4(), segment.method_6() };
+                    PointF[] points = new PointF[] { segment.GetControl1(), segment.GetControl2(), segment.GetEndPoint() };
                     this.AppendCurveTo(points);
-                    this.lastPoint = segment.method_6();
+                    this.lastPoint = segment.GetEndPoint();
                 }
             }
         }

@@ -167,7 +167,7 @@ namespace PolarCharts
             System.Drawing.RectangleF rect = Charting12.ChartSeriesRenderer.ComputePointBounds(polygon);
             using (System.Drawing.Brush brush = Charting.Fills.FillHelper.CreateBrush(series.GetFill(), rect))
             {
-                context.iay(brush, polygon);
+                context.FillPolygon(brush, polygon);
             }
             using (System.Drawing.Pen outlinePen = Charting.Lines.LineHelper.CreateLinePen(series.GetLineFormat()))
             {

@@ -40,10 +40,6 @@ namespace Profile {
 		internal void SetKind(bhk.Alignment ot) {
 			this.ownerModelType = ot;
 		}
-		
-		internal string arab() {
-			return Text();
-		}
 
 		internal ProfilePoint() {
 				this.ownerModelType = bhk.Alignment.General;

@@ -86,8 +86,6 @@ namespace Ranges3
         internal void ShiftRows(int start, int count) { this.OffsetRows(start, count); }
         internal void ShiftColumns(int start, int count) { this.OffsetColumns(start, count); }
         internal void OnRangeShifted(Extent area, int count, acx.BoundsSource operation, Spreadsheet3.Sheet targetSheet, bool option) { this.ApplyEditOperation(area, count, operation, targetSheet, option); }
-        internal bool method_8() { return this.ContainsActiveCell(); }
-        internal void method_7(int index) { this.SetPendingIndex(index); }
 
         public void OffsetGroups(int row, int column)
         {

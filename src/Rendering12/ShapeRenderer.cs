@@ -159,9 +159,9 @@ namespace Rendering12
 				{
 					foreach (PathPoint item in curves.Curves())
 					{
-						controlPoints[0] = item.method_2();
-						controlPoints[1] = item.method_4();
-						controlPoints[2] = item.method_6();
+						controlPoints[0] = item.GetControl1();
+						controlPoints[1] = item.GetControl2();
+						controlPoints[2] = item.GetEndPoint();
 						contentStream.WriteOperatorFormat(FeatureFlags.atbh(570252), PdfWriter.FormatPoints(controlPoints));
 					}
 				}
@@ -174,9 +174,9 @@ namespace Rendering12
 			for (int i = 0; i < segments.Length; i++)
 			{
 				PointF[] controlPoints = new PointF[3];
-				controlPoints[0] = segments[i].method_2();
-				controlPoints[1] = segments[i].method_4();
-				controlPoints[2] = segments[i].method_6();
+				controlPoints[0] = segments[i].GetControl1();
+				controlPoints[1] = segments[i].GetControl2();
+				controlPoints[2] = segments[i].GetEndPoint();
 				contentStream.WriteOperatorFormat(FeatureFlags.atbh(570266), PdfWriter.FormatPoints(controlPoints));
 			}
 		}

@@ -493,7 +493,7 @@ namespace Rendering2
                     
 					foreach (Painting.PathPaint dp in fills)
 						if (dp.brush != null)    
-							gfx.iaw(dp.brush, dp.path);   
+							gfx.FillPath(dp.brush, dp.path);   
 					foreach (Painting.PathPaint dp in fills)
 						if (dp.pen != null)     
 							gfx.imethod_18(dp.pen, dp.path); 

@@ -62,7 +62,7 @@ internal class ReportBuilder
 		}
 		// The index is finished before the remaining parts are added. PackageWriter runs last so
 		// every entry and relationship is already in the document.
-		indexWriter.ybr();
+		indexWriter.EndDocument();
 		WriteMapData();
 		WriteProperties();
 		fontWriter.WriteFontFiles();
@@ -72,10 +72,10 @@ internal class ReportBuilder
 
 	public void BeginPage(float dpiX, float dpiY)
 	{
-		indexWriter.ybs("Map");
+		indexWriter.StartElement("Map");
 		// The format pads to at least four digits: page 7 gives "m0007" and page 12345 gives
 		// "m12345".
-		indexWriter.yby("Id", $"m{pageNumber:0000}");
+		indexWriter.WriteAttribute("Id", $"m{pageNumber:0000}");
 		// BeginEntry must come first because the page writer writes into CurrentEntry's buffer.
 		fontWriter.BeginEntry(pageNumber);
 		pageWriter = new ContentWriter(fontWriter, new ContentStreamWriter(fontWriter.CurrentEntry().Buffer(), true), writeExtendedData: true);
@@ -92,18 +92,18 @@ internal class ReportBuilder
 		// page's entries never carry into the next.
 		if (deletedNodes != null && deletedNodes.Count > 0)
 		{
-			indexWriter.ybs("DeletedChildNodes");
+			indexWriter.StartElement("DeletedChildNodes");
 			foreach (string deletedChild in deletedNodes)
 			{
-				indexWriter.ybs("DeletedChildNode");
-				indexWriter.yby("NodeId", deletedChild);
-				indexWriter.ybt();
+				indexWriter.StartElement("DeletedChildNode");
+				indexWriter.WriteAttribute("NodeId", deletedChild);
+				indexWriter.EndElement();
 			}
 			deletedNodes.Clear();
-			indexWriter.ybt();
+			indexWriter.EndElement();
 		}
 		// This balances the ybs("Map") from BeginPage.
-		indexWriter.ybt();
+		indexWriter.EndElement();
 		pageWriter.WritePageFooter();
 		fontWriter.CommitEntry();
 		// The number advances only after the entry is committed.
@@ -161,8 +161,8 @@ internal class ReportBuilder
 		PackageEntry entry = new PackageEntry("./index.xml", "application/xml");
 		// The content-types relation is attached to this entry before the entry is added.
 		indexWriter = new ContentStreamWriter(entry.Buffer(), false);
-		indexWriter.ybq("MapList");
-		indexWriter.yby("Version", "3.0");
+		indexWriter.StartDocument("MapList");
+		indexWriter.WriteAttribute("Version", "3.0");
 		WriteContentTypes(entry);
 		document.Entries().QueueEntry(entry);
 	}
@@ -175,12 +175,12 @@ internal class ReportBuilder
 		}
 		PackageEntry entry = new PackageEntry("maps/0000.xml", "");
 		ContentStreamWriter writer = new ContentStreamWriter(entry.Buffer(), false);
-		writer.ybq("Map");
-		writer.yby("Version", "3.0");
-		writer.ybs("Nodes");
-		writer.yby("Count", "1");
-		writer.ybt();
-		writer.ybr();
+		writer.StartDocument("Map");
+		writer.WriteAttribute("Version", "3.0");
+		writer.StartElement("Nodes");
+		writer.WriteAttribute("Count", "1");
+		writer.EndElement();
+		writer.EndDocument();
 		document.RelationIds().GetOrAddId("/map_data.xml", "maps/0000.xml", false);
 		// The document.xml relation hangs off the map-data entry, which is added afterwards.
 		WriteDocumentPart(entry);

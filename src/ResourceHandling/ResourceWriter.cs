@@ -89,7 +89,7 @@ namespace ResourceHandling
                             MarkupParser parser = new MarkupParser(entry.nkr, presentation, new ParserOptions(), Encoding.UTF8);
                             parser.SetCurrentElement(this.loadingOptions);
                             parser.GetBuilder().LoadStream(entry.nkr);
-                            foreach (DictionaryEntry item in parser.GetBuilder().GetEngine().method_73())
+                            foreach (DictionaryEntry item in parser.GetBuilder().GetEngine().GetStyleIndexes())
                             {
                                 // If an earlier part already supplied the same key, its value
                                 // is kept.
@@ -124,7 +124,7 @@ namespace ResourceHandling
                 parser.SetCurrentElement(this.loadingOptions);
                 if (this.sharedEntries != null)
                 {
-                    parser.GetBuilder().GetEngine().method_74(this.sharedEntries);
+                    parser.GetBuilder().GetEngine().SetStyleIndexes(this.sharedEntries);
                 }
                 parser.Parse();
                 parser.GetBuilder().GetEngine().FlushPendingValues();

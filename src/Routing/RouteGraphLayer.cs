@@ -93,7 +93,7 @@ namespace Routing
                 if (!Format.Style().GetIsNone())
                 {
                     Brush brush = App.Diagrams.Rendering.DiagramRenderer.CreatePathBrush(Format.Style(), paths[i]);
-                    Graphics.iaw(brush, paths[i]);
+                    Graphics.FillPath(brush, paths[i]);
                 }
                 if (!Format.Stroke().IsEmpty())
                     Graphics.imethod_18(pen, paths[i]);

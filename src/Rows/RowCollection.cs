@@ -96,7 +96,6 @@ namespace Rows
         internal Sessions.TreeItem GetAt(int index) { return this.Item(index); }
         internal Sessions.TreeItem ItemAt(int index) { return this.Item(index); }
         internal Sessions.TreeItem GetItem(int index) { return this.Item(index); }
-        internal Sessions.TreeItem owd(string name) { return this.FindByName(name); }
 
         /// <summary>
         /// Case-insensitive match on the default caption. Items with a null caption are skipped,

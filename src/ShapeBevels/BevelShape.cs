@@ -114,7 +114,7 @@ namespace ShapeBevels
 								pathTempFilla.AddLine(rectLine[3], rectLine[0]);
 								pathTempFilla.CloseFigure();
 								//  填充畫刷 
-								this.Graphics.iaw(App.Diagrams.Rendering.DiagramRenderer.CreateFillBrush(this.Format.Style(), fillRectanglee, 1f, 20f), pathTempFilla);
+								this.Graphics.FillPath(App.Diagrams.Rendering.DiagramRenderer.CreateFillBrush(this.Format.Style(), fillRectanglee, 1f, 20f), pathTempFilla);
 								System.Drawing.Drawing2D.GraphicsPath pathTempFillb = new System.Drawing.Drawing2D.GraphicsPath();
 								pathTempFillb.AddLine(rectLine[0], rectLine[3]);
 								pathTempFillb.AddLine(rectLine[3], rectLine[5]);
@@ -122,7 +122,7 @@ namespace ShapeBevels
 								pathTempFillb.AddLine(rectLine[6], rectLine[0]);
 								pathTempFillb.CloseFigure(); 
 								//  填充畫刷 
-								this.Graphics.iaw(brushFill, pathTempFillb);
+								this.Graphics.FillPath(brushFill, pathTempFillb);
 								System.Drawing.Drawing2D.GraphicsPath pathTempFillc = new System.Drawing.Drawing2D.GraphicsPath();
 								// The brush bounds for the right face are the strip of width c
 								// along the right side.
@@ -134,7 +134,7 @@ namespace ShapeBevels
 								pathTempFillc.CloseFigure(); 
 
 								//  填充畫刷  
-								this.Graphics.iaw(App.Diagrams.Rendering.DiagramRenderer.CreateFillBrush(this.Format.Style(), fillRectanglec, 0.8f, 0f), pathTempFillc);
+								this.Graphics.FillPath(App.Diagrams.Rendering.DiagramRenderer.CreateFillBrush(this.Format.Style(), fillRectanglec, 0.8f, 0f), pathTempFillc);
 
 								break;
 							}
@@ -166,7 +166,7 @@ namespace ShapeBevels
 								pathCutca.AddLine(rectLine[2], rectLine[3]);
 								pathCutca.AddLine(rectLine[3], rectLine[0]);
 								pathCutca.CloseFigure();   //  填充畫刷 
-								this.Graphics.iaw(brushFill, pathCutca);
+								this.Graphics.FillPath(brushFill, pathCutca);
 								System.Drawing.Drawing2D.GraphicsPath pathCutcb = new System.Drawing.Drawing2D.GraphicsPath();
 
 								// Right face 3-2-4-5 is a vertical side and takes the (0.8f, 0f)
@@ -178,7 +178,7 @@ namespace ShapeBevels
 								pathCutcb.AddLine(rectLine[5], rectLine[3]);
 								pathCutcb.CloseFigure();
 								//  填充畫刷  
-								this.Graphics.iaw(App.Diagrams.Rendering.DiagramRenderer.CreateFillBrush(this.Format.Style(), fillRectangleb, 0.8f, 0f), pathCutcb);
+								this.Graphics.FillPath(App.Diagrams.Rendering.DiagramRenderer.CreateFillBrush(this.Format.Style(), fillRectangleb, 0.8f, 0f), pathCutcb);
 								// Bottom face 0-3-5-6 is the horizontal band and takes the (1f,
 								// 20f) brush.
 								System.Drawing.Drawing2D.GraphicsPath pathCutcc = new System.Drawing.Drawing2D.GraphicsPath();
@@ -189,7 +189,7 @@ namespace ShapeBevels
 								pathCutcc.AddLine(rectLine[6], rectLine[0]);
 								pathCutcc.CloseFigure();
 								//  填充畫刷  
-								this.Graphics.iaw(App.Diagrams.Rendering.DiagramRenderer.CreateFillBrush(this.Format.Style(), fillRectanglec, 1f, 20f), pathCutcc);
+								this.Graphics.FillPath(App.Diagrams.Rendering.DiagramRenderer.CreateFillBrush(this.Format.Style(), fillRectanglec, 1f, 20f), pathCutcc);
 								break;
 							}
 
@@ -223,7 +223,7 @@ namespace ShapeBevels
 								pathCutda.AddLine(rectLine[4], rectLine[1]);
 								pathCutda.CloseFigure();
 								//  填充畫刷  
-								this.Graphics.iaw(brushFill, pathCutda);
+								this.Graphics.FillPath(brushFill, pathCutda);
 								// Left face 1-4-5-0 is the vertical side and takes the (0.8f, 0f)
 								// brush.
 								System.Drawing.Drawing2D.GraphicsPath pathCutdb = new System.Drawing.Drawing2D.GraphicsPath();
@@ -235,7 +235,7 @@ namespace ShapeBevels
 								pathCutdb.AddLine(rectLine[0], rectLine[1]);
 								pathCutdb.CloseFigure();
 								//  填充畫刷 
-								this.Graphics.iaw(App.Diagrams.Rendering.DiagramRenderer.CreateFillBrush(this.Format.Style(), _rectCutdb, 0.8f, 0f), pathCutdb);
+								this.Graphics.FillPath(App.Diagrams.Rendering.DiagramRenderer.CreateFillBrush(this.Format.Style(), _rectCutdb, 0.8f, 0f), pathCutdb);
 
 								// Bottom face 4-5-6-3 is the horizontal band and takes the (1f,
 								// 20f) brush.
@@ -247,7 +247,7 @@ namespace ShapeBevels
 								pathCutdc.AddLine(rectLine[3], rectLine[4]);
 								pathCutdc.CloseFigure();
 								//  填充畫刷  
-								this.Graphics.iaw(App.Diagrams.Rendering.DiagramRenderer.CreateFillBrush(this.Format.Style(), fillRectanglec, 1f, 20f), pathCutdc);
+								this.Graphics.FillPath(App.Diagrams.Rendering.DiagramRenderer.CreateFillBrush(this.Format.Style(), fillRectanglec, 1f, 20f), pathCutdc);
 								break;
 							}
 
@@ -281,7 +281,7 @@ namespace ShapeBevels
 								pathCutea.AddLine(rectLine[3], rectLine[0]);
 								pathCutea.CloseFigure();
 								//  填充畫刷  
-								this.Graphics.iaw(App.Diagrams.Rendering.DiagramRenderer.CreateFillBrush(this.Format.Style(), pathCutea_Rect, 1f, 20f), pathCutea);
+								this.Graphics.FillPath(App.Diagrams.Rendering.DiagramRenderer.CreateFillBrush(this.Format.Style(), pathCutea_Rect, 1f, 20f), pathCutea);
 								// Left face 3-0-6-5 is the vertical side and takes the (0.8f, 0f)
 								// brush.
 								System.Drawing.Drawing2D.GraphicsPath pathCuteb = new System.Drawing.Drawing2D.GraphicsPath();
@@ -292,7 +292,7 @@ namespace ShapeBevels
 								pathCuteb.AddLine(rectLine[5], rectLine[3]);
 								pathCuteb.CloseFigure();
 								//  填充畫刷 
-								this.Graphics.iaw(App.Diagrams.Rendering.DiagramRenderer.CreateFillBrush(this.Format.Style(), pathCuteb_Rect, 0.8f, 0f), pathCuteb);
+								this.Graphics.FillPath(App.Diagrams.Rendering.DiagramRenderer.CreateFillBrush(this.Format.Style(), pathCuteb_Rect, 0.8f, 0f), pathCuteb);
 								// Front face 3-2-4-5 takes the base brush.
 								System.Drawing.Drawing2D.GraphicsPath pathCutec = new System.Drawing.Drawing2D.GraphicsPath();
 								System.Drawing.RectangleF pathCutb_Rect = new System.Drawing.RectangleF(lx, ly, _width, _efficiency_angle_cutting);
@@ -302,7 +302,7 @@ namespace ShapeBevels
 								pathCutec.AddLine(rectLine[5], rectLine[3]);
 								pathCutec.CloseFigure(); 
 								//  填充畫刷 
-								this.Graphics.iaw(brushFill, pathCutec);
+								this.Graphics.FillPath(brushFill, pathCutec);
 								break;
 							}
 						}

@@ -461,7 +461,7 @@ namespace GeometryRendering
 				if (!ShapeData.GetLineStyle().IsNone())
 				{
 					fbrush = ShapeRenderer.CreatePathBrush(ShapeData.GetLineStyle(), aryGpath[i]);
-					GraphicsCanvas.iaw(fbrush, aryGpath[i]);
+					GraphicsCanvas.FillPath(fbrush, aryGpath[i]);
 				}
 				if (!ShapeData.GetOutlineStyle().IsNone())
 					GraphicsCanvas.imethod_18(p, aryGpath[i]);
@@ -514,11 +514,11 @@ namespace CornerRendering
 			// outline.
 			if (!ShapeData.GetLineStyle().IsNone())
 			{
-				GraphicsCanvas.iaw(b, path);
-				GraphicsCanvas.iaw(b1, path1);
-				GraphicsCanvas.iaw(b2, path2);
-				GraphicsCanvas.iaw(b3, path3);
-				GraphicsCanvas.iaw(b4, path4);
+				GraphicsCanvas.FillPath(b, path);
+				GraphicsCanvas.FillPath(b1, path1);
+				GraphicsCanvas.FillPath(b2, path2);
+				GraphicsCanvas.FillPath(b3, path3);
+				GraphicsCanvas.FillPath(b4, path4);
 			}
 			if (!ShapeData.GetOutlineStyle().IsNone())
 			{
@@ -671,11 +671,11 @@ namespace FrameRendering
 
 			if (!ShapeData.GetLineStyle().IsNone())
 			{
-				GraphicsCanvas.iaw(b1, path);
-				GraphicsCanvas.iaw(b2, path1);
-				GraphicsCanvas.iaw(b3, path2);
-				GraphicsCanvas.iaw(b4, path3);
-				GraphicsCanvas.iaw(b5, path4);
+				GraphicsCanvas.FillPath(b1, path);
+				GraphicsCanvas.FillPath(b2, path1);
+				GraphicsCanvas.FillPath(b3, path2);
+				GraphicsCanvas.FillPath(b4, path3);
+				GraphicsCanvas.FillPath(b5, path4);
 			}
 			if (!ShapeData.GetOutlineStyle().IsNone())
 			{

@@ -94,7 +94,7 @@ namespace ShapeRendering5
 			SmoothingMode smoothingMode = printer.imethod_54();
 			System.Drawing.Brush brush = DiagramRenderer.CreatePathBrush(this.Format.Style(), path);
 			printer.imethod_55(SmoothingMode.AntiAlias);
-			printer.iaw(brush, path);
+			printer.FillPath(brush, path);
 			printer.imethod_55(smoothingMode);
 		}
 
@@ -159,9 +159,9 @@ namespace ShapeRendering5
 		{
 			RectangleF rectangleF = new RectangleF(this.Left, this.Top, this.Format.Bounds().Width, this.Format.Bounds().Height);
 			PointF pointF = new PointF(rectangleF.X + rectangleF.Width / 2f, rectangleF.Y + rectangleF.Height / 2f);
-			this.Graphics.ibp(pointF.X, pointF.Y);
-			this.Graphics.ibk(tiltAngle);
-			this.Graphics.ibp(-pointF.X, -pointF.Y);
+			this.Graphics.TranslateTransform(pointF.X, pointF.Y);
+			this.Graphics.RotateTransform(tiltAngle);
+			this.Graphics.TranslateTransform(-pointF.X, -pointF.Y);
 		}
 
 		internal Matrix CreateFlipMatrix(DiagramShape element)

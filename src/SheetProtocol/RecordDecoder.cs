@@ -88,28 +88,28 @@ namespace SheetProtocol
 					ReadPayload();
 					if (payload != null && payload.Length != 0)
 					{
-						model.GetPageSetup().vmn(BitConverter.ToDouble(payload, 0));
+						model.GetPageSetup().SetLeftMarginInches(BitConverter.ToDouble(payload, 0));
 					}
 					break;
 				case 39:
 					ReadPayload();
 					if (payload != null && payload.Length != 0)
 					{
-						model.GetPageSetup().vmr(BitConverter.ToDouble(payload, 0));
+						model.GetPageSetup().SetRightMarginInches(BitConverter.ToDouble(payload, 0));
 					}
 					break;
 				case 40:
 					ReadPayload();
 					if (payload != null && payload.Length != 0)
 					{
-						model.GetPageSetup().vmv(BitConverter.ToDouble(payload, 0));
+						model.GetPageSetup().SetTopMarginInches(BitConverter.ToDouble(payload, 0));
 					}
 					break;
 				case 41:
 					ReadPayload();
 					if (payload != null && payload.Length != 0)
 					{
-						model.GetPageSetup().vmz(BitConverter.ToDouble(payload, 0));
+						model.GetPageSetup().SetBottomMarginInches(BitConverter.ToDouble(payload, 0));
 					}
 					break;
 				case 51:
@@ -803,7 +803,7 @@ namespace SheetProtocol
 				{
 					if (drawing.GetEditMode() != (yg.Direction)2)
 					{
-						drawing.GetLayout().method_7().method_4((yg.Direction)2);
+						drawing.GetLayout().method_7().SetMode((yg.Direction)2);
 						drawing.SetPlacement((yg.Direction)1);
 					}
 				}
@@ -2248,11 +2248,11 @@ namespace SheetProtocol
 			if (sheet.Kind() == (agc.ChunkKind)2 && (object)chart == (object)sheet.Windows().GetWindowAt(0))
 			{
 				ReadPayload();
-				chart.GetChartObject().GetLayout().method_7().method_4((yg.Direction)0);
-				chart.GetChartObject().GetLayout().method_7().achu(ReadFixedPoint(payload, 0));
-				chart.GetChartObject().GetLayout().method_7().achs(ReadFixedPoint(payload, 4));
-				chart.GetChartObject().GetLayout().method_7().achy(ReadFixedPoint(payload, 8));
-				chart.GetChartObject().GetLayout().method_7().achw(ReadFixedPoint(payload, 12));
+				chart.GetChartObject().GetLayout().method_7().SetMode((yg.Direction)0);
+				chart.GetChartObject().GetLayout().method_7().SetLeftMargin(ReadFixedPoint(payload, 0));
+				chart.GetChartObject().GetLayout().method_7().SetSpacing(ReadFixedPoint(payload, 4));
+				chart.GetChartObject().GetLayout().method_7().SetRightMargin(ReadFixedPoint(payload, 8));
+				chart.GetChartObject().GetLayout().method_7().SetOffset(ReadFixedPoint(payload, 12));
 				return;
 			}
 			ReadPayload();

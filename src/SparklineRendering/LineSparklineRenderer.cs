@@ -185,21 +185,21 @@ namespace SparklineRendering
 			switch ((int)direction)
 			{
 			case -1:
-				context.ibp(0f, 0f);
+				context.TranslateTransform(0f, 0f);
 				// Example: plotHeight 20, smallest value -2 and range 8 give 20 - 5 + 4 = 19.
 				baselineY = (float)plotHeight - (float)System.Math.Abs(plotHeight * values[(values.Length - 1)] / range) + 4f;
 				break;
 			case 0:
-				context.ibp(0f, 0f);
+				context.TranslateTransform(0f, 0f);
 				baselineY = (float)System.Math.Abs(plotHeight * values[(values.Length - 1)] / range) + 4f;
 				break;
 			case 1:
 				// Rotating 180 degrees and then mirroring x amounts to a vertical flip; the
 				// translation brings it back into view. These calls must stay in this order.
-				context.ibk(180f);
-				context.ibp(0f, 0f);
-				context.ibm(-1f, 1f);
-				context.ibp(0f, -imageHeight);
+				context.RotateTransform(180f);
+				context.TranslateTransform(0f, 0f);
+				context.ScaleTransform(-1f, 1f);
+				context.TranslateTransform(0f, -imageHeight);
 				baselineY = (float)System.Math.Abs(plotHeight * values[(values.Length - 1)] / range) + 4f;
 				break;
 			}
@@ -228,30 +228,30 @@ namespace SparklineRendering
 					context.imethod_16(pen, x1, y1, x2, y2);
 					if (worksheet.GetIsUnderlined())
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetLinkStyle().ToColor())), markerX, markerY, markerSize, markerSize);
+						context.FillEllipse(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetLinkStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsStrict() && item.Equals(points[0]))
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetNumberStyle().ToColor())), markerX, markerY, markerSize, markerSize);
+						context.FillEllipse(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetNumberStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsAutoFit() && item.Equals(points[points.Count - 1]))
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetAlignStyle().ToColor())), markerX, markerY, markerSize, markerSize);
+						context.FillEllipse(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetAlignStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					// In this direction the comparison is an exact float match. The other
 					// directions round both sides with Convert.ToInt32 (to even), so nearby values
 					// can also match.
 					if (worksheet.GetIsHidden() && System.Convert.ToSingle(values[0] - minimum) == item.anss)
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetBorderStyle().ToColor())), markerX, markerY, markerSize, markerSize);
+						context.FillEllipse(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetBorderStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsItalic() && System.Convert.ToSingle(values[(values.Length - 1)] - minimum) == item.anss)
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFillStyle().ToColor())), markerX, markerY, markerSize, markerSize);
+						context.FillEllipse(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFillStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsReadOnly() && item.anss < 0f)
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFontStyle().ToColor())), markerX, markerY, markerSize, markerSize);
+						context.FillEllipse(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFontStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					break;
 				}
@@ -267,29 +267,29 @@ namespace SparklineRendering
 					markerSize = 3f;
 					if (worksheet.GetIsUnderlined())
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetLinkStyle().ToColor())), markerX, markerY, markerSize, markerSize);
+						context.FillEllipse(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetLinkStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					// Marker order differs between directions. When several flags hit the same
 					// point, the one drawn last is the colour that shows.
 					if (worksheet.GetIsReadOnly() && item.anss < 0f)
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFontStyle().ToColor())), markerX, markerY, markerSize, markerSize);
+						context.FillEllipse(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFontStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsStrict() && item.Equals(points[0]))
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetNumberStyle().ToColor())), markerX, markerY, markerSize, markerSize);
+						context.FillEllipse(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetNumberStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsHidden() && System.Convert.ToInt32(values[(values.Length - 1)] - minimum) == System.Convert.ToInt32(item.anss))
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetBorderStyle().ToColor())), markerX, markerY, markerSize, markerSize);
+						context.FillEllipse(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetBorderStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsAutoFit() && item.Equals(points[points.Count - 1]))
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetAlignStyle().ToColor())), markerX, markerY, markerSize, markerSize);
+						context.FillEllipse(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetAlignStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsItalic() && System.Convert.ToInt32(values[0] - minimum) == System.Convert.ToInt32(item.anss))
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFillStyle().ToColor())), markerX, markerY, markerSize, markerSize);
+						context.FillEllipse(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFillStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					break;
 				}
@@ -305,27 +305,27 @@ namespace SparklineRendering
 					context.imethod_16(pen, x1, y1, x2, y2);
 					if (worksheet.GetIsUnderlined())
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetLinkStyle().ToColor())), markerX, markerY, markerSize, markerSize);
+						context.FillEllipse(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetLinkStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsStrict() && item.Equals(points[0]))
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetNumberStyle().ToColor())), markerX, markerY, markerSize, markerSize);
+						context.FillEllipse(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetNumberStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsAutoFit() && item.Equals(points[points.Count - 1]))
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetAlignStyle().ToColor())), markerX, markerY, markerSize, markerSize);
+						context.FillEllipse(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetAlignStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsHidden() && System.Convert.ToInt32(values[0] - minimum) == System.Convert.ToInt32(item.anss))
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetBorderStyle().ToColor())), markerX, markerY, markerSize, markerSize);
+						context.FillEllipse(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetBorderStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsItalic() && System.Convert.ToInt32(values[values.Length - 1] - minimum) == System.Convert.ToInt32(item.anss))
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFillStyle().ToColor())), markerX, markerY, markerSize, markerSize);
+						context.FillEllipse(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFillStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					if (worksheet.GetIsReadOnly() && item.anss < 0f)
 					{
-						context.iav(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFontStyle().ToColor())), markerX, markerY, markerSize, markerSize);
+						context.FillEllipse(new SolidBrush(System.Drawing.Color.FromArgb(255, worksheet.GetFontStyle().ToColor())), markerX, markerY, markerSize, markerSize);
 					}
 					break;
 				}

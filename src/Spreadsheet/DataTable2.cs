@@ -288,13 +288,13 @@ namespace Spreadsheet
 							{
 								// Every validation entry bound to this cache gets the new field,
 								// plus any other method_18 field it does not yet hold.
-								doh.validation.GetItem(@is).ojr().AddSourceItem(ie);
+								doh.validation.GetItem(@is).Items().AddSourceItem(ie);
 
 								for (int on = 0; on < Headers.Count; on++)
 								{
 									zj.CellData @or = (zj.CellData) Headers[on];
-									if (@or.IsCalculated() && @or != ie && doh.validation.GetItem(@is).ojr().owd(@or.fieldName) == null)
-										doh.validation.GetItem(@is).ojr().AddSourceItem(@or);
+									if (@or.IsCalculated() && @or != ie && doh.validation.GetItem(@is).Items().FindByName(@or.fieldName) == null)
+										doh.validation.GetItem(@is).Items().AddSourceItem(@or);
 								}
 							}
 						}

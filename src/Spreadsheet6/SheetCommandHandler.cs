@@ -114,12 +114,6 @@ namespace Spreadsheet6
 
         // The members below are the same steps under the names the markup and GetSecurityDescriptor archive
         // readers use.
-        internal Runtime2.Workbook2 nyn() => GetWorkbook();
-        internal Sheet method_70() => GetSheet();
-        internal void method_71(Sheet value) => SetSheet(value);
-        internal void method_72(Worksheet2 value) => SetGrid(value);
-        internal Hashtable method_73() => GetStyleIndexes();
-        internal void method_74(Hashtable value) => SetStyleIndexes(value);
         [System.Runtime.CompilerServices.SpecialName]
         public void SetFileResolver(aty.DocumentModel resolver) => fileResolver = resolver;
         public void StartRow(Hashtable info)

@@ -583,12 +583,12 @@ namespace Imaging
 			// back at the end.
 			yg.Direction value = this.GetEditMode();
 			this.SetPlacement(yg.Direction.Horizontal);
-			this.GetLayout().method_7().achs(0);
-			this.GetLayout().method_7().method_6(@as);
+			this.GetLayout().method_7().SetSpacing(0);
+			this.GetLayout().method_7().SetScale(@as);
 			int num = this.GetLayout().method_7().GetBottom();
 			int[] array = this.kyv(bg + 1, 0, num);
-			this.GetLayout().method_7().method_8(array[0]);
-			this.GetLayout().method_7().achu(array[1]);
+			this.GetLayout().method_7().SetTopMargin(array[0]);
+			this.GetLayout().method_7().SetLeftMargin(array[1]);
 			this.SetPlacement(value);
 		}
 

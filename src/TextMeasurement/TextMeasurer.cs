@@ -54,7 +54,7 @@ namespace TextMeasurement
             @in.LineAlignment = ToStringAlignment(@if);
             @in.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
 
-            SizeF @is = @as.ibf(bg, by, @do, @in);
+            SizeF @is = @as.MeasureString(bg, by, @do, @in);
 
             int on = ato.ChartMath.RoundUp(@is.Width);
             int @or = ato.ChartMath.RoundUp(@is.Height);
@@ -95,7 +95,7 @@ namespace TextMeasurement
 
         internal static Size MeasureTextBox(Graphics2.RenderContext @as, string bg, Font by)
         {
-            SizeF @do = @as.ibc(bg, by);
+            SizeF @do = @as.MeasureString(bg, by);
 
             int ie = ato.ChartMath.RoundUp(@do.Width);
             int @if = ato.ChartMath.RoundUp(@do.Height);
@@ -130,7 +130,7 @@ namespace TextMeasurement
             @in.Alignment = ToStringAlignment(ie);
             @in.LineAlignment = ToStringAlignment(@if);
 
-            SizeF @is = @as.ibf(bg, by, @do, @in);
+            SizeF @is = @as.MeasureString(bg, by, @do, @in);
 
             int on = ato.ChartMath.RoundUp(@is.Width);
             int @or = ato.ChartMath.RoundUp(@is.Height);
@@ -145,7 +145,7 @@ namespace TextMeasurement
         {
             StringFormat @do = new StringFormat(StringFormat.GenericTypographic);
 
-            SizeF ie = @as.ibg(bg, by, int.MaxValue, @do);
+            SizeF ie = @as.MeasureString(bg, by, int.MaxValue, @do);
 
             int @if = ato.ChartMath.RoundUp(ie.Width);
             int @in = ato.ChartMath.RoundUp(ie.Height);
@@ -206,7 +206,7 @@ namespace TextMeasurement
                 StringFormat @for = new StringFormat(StringFormat.GenericTypographic);
                 @for.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
 
-                SizeF @get = @as.ibf(bg, by, @do, @for);
+                SizeF @get = @as.MeasureString(bg, by, @do, @for);
 
                 bool @int = false;
 
@@ -218,7 +218,7 @@ namespace TextMeasurement
 
                     @do.Width += ie;
 
-                    @get = @as.ibf(bg, by, @do, @for);
+                    @get = @as.MeasureString(bg, by, @do, @for);
 
                     @int = true;
                 }
@@ -400,7 +400,7 @@ namespace TextMeasurement
                 return;
             }
 
-            SizeF on = @as.ibc(bg.Substring(0, 1), by);
+            SizeF on = @as.MeasureString(bg.Substring(0, 1), by);
 
             using (Brush @or = new SolidBrush(@do))
             {
@@ -408,7 +408,7 @@ namespace TextMeasurement
                 {
                     string @add = bg.Substring(qq, 1);
 
-                    SizeF @and = @as.ibc(@add, by);
+                    SizeF @and = @as.MeasureString(@add, by);
 
                     // For example, with 16 px steps and a height of 50, three characters are drawn
                     // (48) and the fourth (64) stops the loop.

@@ -144,8 +144,8 @@ namespace TextRendering
                     // The origin moves to the box centre and is rotated by the negated angle.
                     // Width and height are then swapped, so the text lays out along the rotated
                     // axis.
-                    @as.ibp(bg.Left + bg.Width / 2, bg.Top + bg.Height / 2);
-                    @as.ibk(-@do);
+                    @as.TranslateTransform(bg.Left + bg.Width / 2, bg.Top + bg.Height / 2);
+                    @as.RotateTransform(-@do);
 
                     // For example, a 100x40 box becomes (-20, -50, 40, 100), centred on the new
                     // origin.
@@ -172,10 +172,10 @@ namespace TextRendering
                     // NoWrap keeps any angle on one line, so the measured size is a single run.
                     on.FormatFlags = StringFormatFlags.NoWrap;
 
-                    SizeF @add = @as.ibg(by, ie, (int)qq, on);
+                    SizeF @add = @as.MeasureString(by, ie, (int)qq, on);
 
-                    @as.ibp(bg.Left + bg.Width / 2, bg.Top + bg.Height / 2);
-                    @as.ibk(-@do);
+                    @as.TranslateTransform(bg.Left + bg.Width / 2, bg.Top + bg.Height / 2);
+                    @as.RotateTransform(-@do);
 
                     // The measured run is centred on the rotated origin, which is the box centre.
                     RectangleF @and = new RectangleF(-@add.Width / 2, -@add.Height / 2,

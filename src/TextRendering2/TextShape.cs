@@ -35,7 +35,7 @@ namespace TextRendering2
 			// Truncated toward zero, like the shadow offset below.
 			int outlineWidth = (int)(fillFormat.GetOffsetY() - fillFormat.GetRatio());
 
-			ShapeData.GetLineStyle().GetEffect().method_1();
+			ShapeData.GetLineStyle().GetEffect().GetTextureBuilder();
 			ShapeRendering.ShapeEffects path = new ShapeRendering.ShapeEffects();
 			path.SetGradient(ShapeData.GetLineStyle().GetColor(), ShapeData.GetOutlineStyle().GetColor(), (int)ShapeData.GetOutlineStyle().GetWidth());
 

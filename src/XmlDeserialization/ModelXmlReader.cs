@@ -928,7 +928,7 @@ namespace XmlDeserialization
 							{
 								Sheet sheet = registry.GetEntry(entryIndex);
 								content = StripSheetPrefixes(content);
-								sheet.ActiveRows().vpq(content);
+								sheet.ActiveRows().SetPrintArea(content);
 							}
 							continue;
 						}

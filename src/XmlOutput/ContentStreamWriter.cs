@@ -153,17 +153,5 @@ namespace XmlOutput
 
 		// The package writers call the methods above by other names as well; each one below only
 		// forwards.
-
-		internal void ybq(string rootName) { this.StartDocument(rootName); }
-
-		internal void ybr() { this.EndDocument(); }
-
-		internal void ybs(string name) { this.StartElement(name); }
-
-		internal void ybt() { this.EndElement(); }
-
-		internal void ybx(string text) { this.WriteText(text); }
-
-		internal void yby(string name, string value) { this.WriteAttribute(name, value); }
 	}
 }

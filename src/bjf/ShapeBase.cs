@@ -191,7 +191,7 @@ namespace bjf
             if (!this.ShapeData.GetLineStyle().IsNone())
             {
                 Brush brush = Diagram.Rendering2.ShapeRenderer.CreatePathBrush(this.ShapeData.GetLineStyle(), path);
-                this.GraphicsCanvas.iaw(brush, path);
+                this.GraphicsCanvas.FillPath(brush, path);
             }
             if (!this.ShapeData.GetOutlineStyle().IsNone())
             {

@@ -177,7 +177,7 @@ namespace bpi
                             // Without '!', IndexOf gives -1 and the whole text is kept.
                             int separator = formula.IndexOf('!');
                             formula = formula.Substring(separator + 1);
-                            sheet.ActiveRows().vpq(formula);
+                            sheet.ActiveRows().SetPrintArea(formula);
                         }
                         else if (name.ToUpper().Equals(FeatureFlags.atbh(560586).ToUpper()) && m_registry.GetEntries().ContainsKey(localSheetId))
                         {

@@ -22,7 +22,7 @@ namespace cje
             for (int i = 0; i < listSeries.Count; i++)
             {
                 age.ChartSeries ser = listSeries.SeriesAt(i);
-                SizeF tempSize = context.ibc(ser.Name, legend.method_0().Font);
+                SizeF tempSize = context.MeasureString(ser.Name, legend.method_0().Font);
                 // Width and height are maxima taken separately, so they may come from different
                 // names. An empty collection gives (0, 0).
                 if (retVal.Width < tempSize.Width)
@@ -278,7 +278,7 @@ namespace cje
                             points[2].Y = y;
                             points[3].X = x;
                             points[3].Y = y + size / 2;
-                            context.iay(fillBrush, points);
+                            context.FillPolygon(fillBrush, points);
                             context.imethod_20(borderPen, points);
                             break;
                         }
@@ -291,8 +291,8 @@ namespace cje
                             float height = size;
                             x -= width / 2;
                             y -= height / 2;
-                            context.ibb(fillBrush, x, y, width, height);
-                            context.iam(borderPen, x, y, width, height);
+                            context.FillRectangle(fillBrush, x, y, width, height);
+                            context.DrawRectangle(borderPen, x, y, width, height);
                             break;
                         }
                     case nc.MarkerStyle.Triangle:
@@ -305,7 +305,7 @@ namespace cje
                             points[1].Y = y - size / 2;
                             points[2].X = x + size / 2;
                             points[2].Y = y + size / 2;
-                            context.iay(fillBrush, points);
+                            context.FillPolygon(fillBrush, points);
                             context.imethod_20(borderPen, points);
                             break;
                         }
@@ -315,7 +315,7 @@ namespace cje
                             float height = size;
                             x -= width / 2;
                             y -= height / 2;
-                            context.ibb(fillBrush, x, y, width, height);
+                            context.FillRectangle(fillBrush, x, y, width, height);
                             // Cross2 keeps the full size and insets its two diagonals by 2 pixels
                             // from each corner.
                             context.imethod_16(borderPen, x + 2, y + 2, x + size - 2, y + size - 2);
@@ -329,7 +329,7 @@ namespace cje
                             float height = size;
                             x -= width / 2;
                             y -= height / 2;
-                            context.ibb(fillBrush, x, y, width, height);
+                            context.FillRectangle(fillBrush, x, y, width, height);
                             // Two diagonals and the vertical centre line are drawn; there is no
                             // horizontal stroke.
                             context.imethod_16(borderPen, x, y, x + width, y + height);
@@ -352,7 +352,7 @@ namespace cje
                             float height = size;
                             x -= width / 2;
                             y -= height / 2;
-                            context.iav(fillBrush, x, y, width, height);
+                            context.FillEllipse(fillBrush, x, y, width, height);
                             context.imethod_10(borderPen, x, y, width, height);
                             break;
                         }
@@ -363,7 +363,7 @@ namespace cje
                             float height = size;
                             x -= width / 2;
                             y -= height / 2;
-                            context.ibb(fillBrush, x, y, width, height);
+                            context.FillRectangle(fillBrush, x, y, width, height);
                             context.imethod_16(borderPen, x, y + height / 2, x + width, y + height / 2);
                             context.imethod_16(borderPen, x + width / 2, y, x + width / 2, y + height);
                             break;
@@ -378,7 +378,7 @@ namespace cje
                             float height = (int)((size / 5)) / 2 * 2;
                             height = height < 2 ? 2 : height;
                             y -= height / 2;
-                            context.ibb(borderBrush, x, y, width, height);
+                            context.FillRectangle(borderBrush, x, y, width, height);
                             break;
                         }
                     case nc.MarkerStyle.LongDash:
@@ -392,7 +392,7 @@ namespace cje
                             height = height < 2 ? 2 : height;
                             x -= width / 2;
                             y -= height / 2;
-                            context.ibb(borderBrush, x, y, width, height);
+                            context.FillRectangle(borderBrush, x, y, width, height);
                             break;
                         }
                 }
@@ -562,17 +562,17 @@ namespace cje
 
             // The graphics state is saved before the legend rectangle clip is set. The restore at
             // the end of the method then removes the clip, so no exit may skip that restore.
-            GraphicsState state = context.ibl();
+            GraphicsState state = context.SaveState();
             context.imethod_50(); // clip
             context.ibn(legend.method_0().DrawBounds);
 
             float labelOffset = 0;
             StringFormat sf = new StringFormat(StringFormat.GenericTypographic);
 
-            labelOffset = (context.ibc(
+            labelOffset = (context.MeasureString(
                 Config2.FeatureFlags.atbh(241460),
                 legend.method_0().Font).Width
-                - context.ibg(
+                - context.MeasureString(
                 Config2.FeatureFlags.atbh(241474),
                 legend.method_0().Font, int.MaxValue, sf).Width) / 2;
 
@@ -580,7 +580,7 @@ namespace cje
 
             // The height of one line of the legend font, measured on a fixed sample text, so every
             // label centres the same way whatever its own text.
-            SizeF sampleSize = context.ibg(
+            SizeF sampleSize = context.MeasureString(
                 Config2.FeatureFlags.atbh(241488),
                 legend.method_0().Font, int.MaxValue, sf);
             float labelHeight = sampleSize.Height;
@@ -631,8 +631,8 @@ namespace cje
 
                 // Using Graphics.MeasureText always seems too small, so check for
                 // those vertical off-by-1-pixel errors in the Graphics.DrawString call
-                SizeF labelSize = context.ibd(text, legend.method_0().Font, new SizeF(maxLabelSize.Width, seriesMaxHeight));
-                SizeF actualLabelSize = context.ibf(text, legend.method_0().Font, new SizeF(rectangleWidth - labelOffset * 2, seriesMaxHeight), sf);
+                SizeF labelSize = context.MeasureString(text, legend.method_0().Font, new SizeF(maxLabelSize.Width, seriesMaxHeight));
+                SizeF actualLabelSize = context.MeasureString(text, legend.method_0().Font, new SizeF(rectangleWidth - labelOffset * 2, seriesMaxHeight), sf);
                 // The label is centred on the symbol's middle using one line height, moved up half
                 // a pixel.
                 float rectMid = r2.Y + maxMarkerSize.Height / 2;
@@ -666,7 +666,7 @@ namespace cje
             }
             // Restores the state saved before clipping, so later drawing is not confined to the
             // legend.
-            context.ibj(state);
+            context.RestoreState(state);
         }
         internal static void DrawFlowLegend(Graphics2.RenderContext context, bc.Legend legend, age.ChartSeries series)
         {
@@ -764,7 +764,7 @@ namespace cje
             if (spacingColumn > 0)
                 y += (float)spacingColumn / 2;
 
-            GraphicsState state = context.ibl();
+            GraphicsState state = context.SaveState();
             context.imethod_50(); // clip
             context.ibn(legend.method_0().DrawBounds);
 
@@ -834,7 +834,7 @@ namespace cje
                 }
             }
             // Must pair with the save above so the legend clip does not stay on the context.
-            context.ibj(state);
+            context.RestoreState(state);
         }
         internal static void DrawItemSymbol(Graphics2.RenderContext context, RectangleF bounds, age.ChartSeries series, int index)
         {
@@ -945,7 +945,7 @@ namespace cje
                             text, 0, legend.method_0().Font, maxSize, alf.TextAlignment.Near, alf.TextAlignment.Near));
                     }
                     else
-                        tempTextSize = context.ibc(Config2.FeatureFlags.atbh(241514),
+                        tempTextSize = context.MeasureString(Config2.FeatureFlags.atbh(241514),
                             legend.method_0().Font);
                     if (maxTextSize.Width < tempTextSize.Width)
                         maxTextSize.Width = tempTextSize.Width;
@@ -1017,10 +1017,10 @@ namespace cje
                     {
                         cfk.ChartLabel label = (cfk.ChartLabel)labels[j];
                         string text = FormatLabelText(owner, label, owner.vmethod_0());
-                        seriesTextSize = context.ibc(text, legend.method_0().Font);
+                        seriesTextSize = context.MeasureString(text, legend.method_0().Font);
                     }
                     else
-                        seriesTextSize = context.ibc(Config2.FeatureFlags.atbh(241520), legend.method_0().Font);
+                        seriesTextSize = context.MeasureString(Config2.FeatureFlags.atbh(241520), legend.method_0().Font);
                     totalLabelSize.Width += seriesTextSize.Width;
                     if (totalLabelSize.Height < seriesTextSize.Height)
                         totalLabelSize.Height = seriesTextSize.Height;
@@ -1031,7 +1031,7 @@ namespace cje
                 for (int j = 1; j <= points.Count; j++)
                 {
                     SizeF seriesTextSize;
-                    seriesTextSize = context.ibc(j.ToString(), legend.method_0().Font);
+                    seriesTextSize = context.MeasureString(j.ToString(), legend.method_0().Font);
                     totalLabelSize.Width += seriesTextSize.Width;
                     if (totalLabelSize.Height < seriesTextSize.Height)
                         totalLabelSize.Height = seriesTextSize.Height;
@@ -1710,7 +1710,7 @@ namespace cje
             y += (float)Math.Abs(spacingColumn) / 2;
 
             // clip legends if they're too large
-            GraphicsState state = context.ibl();
+            GraphicsState state = context.SaveState();
             context.imethod_50(); // clip
             context.ibn(legend.method_0().DrawBounds);
 
@@ -1770,7 +1770,7 @@ namespace cje
                 }
             }
             // Undoes the legend clip set after the save.
-            context.ibj(state);
+            context.RestoreState(state);
         }
         internal static void DrawLegendItem(Graphics2.RenderContext context, bc.Legend legend, RectangleF bounds, bwe.LegendItem item)
         {

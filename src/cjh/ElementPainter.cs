@@ -186,10 +186,10 @@ namespace cjh {
 			}
 
 			private void AddBezier(PathPoint segment) {
-				if (segment.method_0() != current)
-					Path.AddLine(current, segment.method_0());
-				Path.AddBezier(segment.method_0(), segment.method_2(), segment.method_4(), segment.method_6());
-				current = segment.method_6();
+				if (segment.GetStartPoint() != current)
+					Path.AddLine(current, segment.GetStartPoint());
+				Path.AddBezier(segment.GetStartPoint(), segment.GetControl1(), segment.GetControl2(), segment.GetEndPoint());
+				current = segment.GetEndPoint();
 			}
 		}
 	}

@@ -531,8 +531,8 @@ namespace App.Charting
 			switch ( Math.Abs(rotation))
 			{
 				case 90:
-					o.ibp(rect.Left + rect.Width/2,rect.Top + rect.Height/2);
-					o.ibk(-rotation);
+					o.TranslateTransform(rect.Left + rect.Width/2,rect.Top + rect.Height/2);
+					o.RotateTransform(-rotation);
 					// At ±90° the box is rebuilt about the origin with width and height swapped,
 					// because the drawing is rotated around the box centre.
 					rect =new Rectangle(-rect.Height/2,-rect.Width/2,rect.Height,rect.Width);
@@ -550,9 +550,9 @@ namespace App.Charting
 					// box gives 50, and NoWrap keeps the text on one line.
 					double r = Math.Sqrt(Math.Pow(rect.Width,2) + Math.Pow(rect.Height,2));
 					strDraw.FormatFlags = StringFormatFlags.NoWrap;
-					SizeF sz = o.ibg(data,fnt,(int)r,strDraw);
-					o.ibp(rect.Left + rect.Width/2,rect.Top + rect.Height/2);
-					o.ibk(-rotation);
+					SizeF sz = o.MeasureString(data,fnt,(int)r,strDraw);
+					o.TranslateTransform(rect.Left + rect.Width/2,rect.Top + rect.Height/2);
+					o.RotateTransform(-rotation);
 					RectangleF newrect = new RectangleF (-sz.Width/2,-sz.Height/2,sz.Width,sz.Height);
 					o.DrawStringF(data,fnt,new SolidBrush(clr),newrect,strDraw);
 					o.Reset();
@@ -583,8 +583,8 @@ namespace App.Charting
 				// Half the horizontal component of the text height; the text is shifted by this
 				// amount away from the anchor point.
 				float xTrans = (float)(strDim.Height * Math.Sin(theta)) / 2.0f;
-				oGrap.ibp(pt.X, pt.Y);
-				oGrap.ibk(-rotation);
+				oGrap.TranslateTransform(pt.X, pt.Y);
+				oGrap.RotateTransform(-rotation);
 				RectangleF newrect = RectangleF.Empty;
 				if (TickLabelPosition == adv.LabelAlignment.Bottom)
 				{
@@ -595,13 +595,13 @@ namespace App.Charting
 					{
 						newrect = new RectangleF(-smthgEqual, 0, smthgEqual, strDim.Height);
 						strDraw.Alignment = StringAlignment.Far;
-						oGrap.ibp(-xTrans,0.0f);
+						oGrap.TranslateTransform(-xTrans,0.0f);
 					}
 					else
 					{
 						newrect = new RectangleF(0, 0, smthgEqual, strDim.Height);
 						strDraw.Alignment = StringAlignment.Near;
-						oGrap.ibp(xTrans,0.0f);
+						oGrap.TranslateTransform(xTrans,0.0f);
 					}
 					newrect.Y-=strDim.Height/2;
 				}
@@ -612,13 +612,13 @@ namespace App.Charting
 					{
 						newrect = new RectangleF(-smthgEqual, 0, smthgEqual, strDim.Height);
 						strDraw.Alignment = StringAlignment.Far;
-						oGrap.ibp(-xTrans,0.0f);
+						oGrap.TranslateTransform(-xTrans,0.0f);
 					}
 					else
 					{
 						newrect = new RectangleF(0, 0, smthgEqual, strDim.Height);
 						strDraw.Alignment = StringAlignment.Near;
-						oGrap.ibp(xTrans,0.0f);
+						oGrap.TranslateTransform(xTrans,0.0f);
 					}
 					newrect.Y-=strDim.Height/2;
 				}
@@ -628,13 +628,13 @@ namespace App.Charting
 
 					newrect = new RectangleF(-smthgEqual, -strDim.Height/2, smthgEqual, strDim.Height);
 					strDraw.Alignment = StringAlignment.Far;
-					oGrap.ibp(-xTrans,0.0f);
+					oGrap.TranslateTransform(-xTrans,0.0f);
 				}
 				else
 				{
 					newrect = new RectangleF(0, -strDim.Height/2, smthgEqual, strDim.Height);
 					strDraw.Alignment = StringAlignment.Near;
-					oGrap.ibp(xTrans,0.0f);
+					oGrap.TranslateTransform(xTrans,0.0f);
 				}
 				newrect.Height+=3;
 

@@ -2066,13 +2066,13 @@ namespace App.Charting2
 					aa.AddPolygon(new PointF[4]{ps[0],ps[1],ps[5],ps[4]});
 					using (Brush bs = FillHelper.CreateBrush(ba,GraphicsHelper.GetBounds(aa)))
 					{
-						g.iaw(bs,aa);
+						g.FillPath(bs,aa);
 					}
 					GraphicsPath aaxv = new GraphicsPath();
 					aaxv.AddPolygon(new PointF[4]{ps[4],ps[5],ps[6],ps[7]});
 					using (Brush nbv = FillHelper.CreateFadedBrush(ba,GraphicsHelper.GetBounds(aaxv),0.6666667f))
 					{
-						g.iaw(nbv,aaxv);
+						g.FillPath(nbv,aaxv);
 					}
 					g.imethod_18(p,aa);
 					g.imethod_18(p,aaxv);
@@ -2085,7 +2085,7 @@ namespace App.Charting2
 					rs.AddPolygon(new PointF[4]{ps[1],ps[2],ps[6],ps[5]});
 					using (Brush wf = FillHelper.CreateFadedBrush(ba,GraphicsHelper.GetBounds(rs),0.5f))
 					{
-						g.iaw(wf,rs);
+						g.FillPath(wf,rs);
 					}
 					g.imethod_18(p,rs);
 				}
@@ -2095,7 +2095,7 @@ namespace App.Charting2
 					fpc.AddPolygon(new PointF[4]{ps[0],ps[3],ps[7],ps[4]});
 					using (Brush dxf = FillHelper.CreateFadedBrush(ba,GraphicsHelper.GetBounds(fpc),0f))
 					{
-						g.iaw(dxf,fpc);
+						g.FillPath(dxf,fpc);
 					}
 					g.imethod_18(p,fpc);
 				}
@@ -2105,7 +2105,7 @@ namespace App.Charting2
 					wz.AddPolygon(new PointF[4]{ps[0],ps[3],ps[7],ps[4]});
 					using (Brush vf = FillHelper.CreateFadedBrush(ba,GraphicsHelper.GetBounds(wz),0.5f))
 					{
-						g.iaw(vf,wz);
+						g.FillPath(vf,wz);
 					}
 					g.imethod_18(p,wz);
 				}
@@ -2231,7 +2231,7 @@ namespace App.Charting2
 					if (njcx == 1) njcx-=0.011111111f;
 					using (Brush bs = FillHelper.CreateFadedBrush(ba,GraphicsHelper.GetBounds(uhf),njcx))
 					{
-						g.iaw(bs,uhf);
+						g.FillPath(bs,uhf);
 					}
 					// Net effect: advance by xbg.
 					xpbzzb+= xbg-wks;
@@ -2265,7 +2265,7 @@ namespace App.Charting2
 					{
 						using (Brush t3zyr4 = FillHelper.CreateFadedBrush(ba,GraphicsHelper.GetBounds(aaxv),0.7f))
 						{
-							g.iaw(t3zyr4,aaxv);
+							g.FillPath(t3zyr4,aaxv);
 						}
 						g.imethod_18(p,aaxv);
 						BarChartRenderer.DrawClosedCurve(g,rw44,tbaz,fr,p);
@@ -2274,7 +2274,7 @@ namespace App.Charting2
 					{
 						using (Brush etp = FillHelper.CreateFadedBrush(ba,GraphicsHelper.GetBounds(aaxv),0f))
 						{
-							g.iaw(etp,aa);
+							g.FillPath(etp,aa);
 						}
 						g.imethod_18(p,aa);
 						BarChartRenderer.DrawClosedCurve(g,rw44,tbaz,pw,p);
@@ -2283,7 +2283,7 @@ namespace App.Charting2
 					{
 						using (Brush fill = FillHelper.CreateFadedBrush(ba,GraphicsHelper.GetBounds(aaxv),0.7f))
 						{
-							g.iaw(fill,aa);
+							g.FillPath(fill,aa);
 						}
 						g.imethod_18(p,aa);
 					}

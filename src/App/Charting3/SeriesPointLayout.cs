@@ -243,7 +243,7 @@ namespace App.Charting3
                         // The point is looked up by list index, so points must be in series order.
                         DataPoint point = series.GetPoints().GetAt(i);
                         PointF position = (PointF) value;
-                        if ((!(position.X < rect.X) && !(position.Y < rect.Y) && !(position.X > rect.Right) && !(position.Y > rect.Bottom)) && point.GetMarker().abdr())
+                        if ((!(position.X < rect.X) && !(position.Y < rect.Y) && !(position.X > rect.Right) && !(position.Y > rect.Bottom)) && point.GetMarker().IsVisible())
                         {
                             point.GetMarker().DrawMarkerAt(position.X, position.Y);
                         }

@@ -29,7 +29,7 @@ namespace App.Charting5
         {
             // The graphics state taken here is restored before returning, so the calls below do
             // not leak into later drawing.
-            GraphicsState state = context.ibl();
+            GraphicsState state = context.SaveState();
             context.imethod_50();
             context.ibn(bounds);
             ChartModel2.ChartArea area = series.GetChartArea();
@@ -186,7 +186,7 @@ namespace App.Charting5
                 }
             }
 
-            context.ibj(state);
+            context.RestoreState(state);
             return result;
         }
 

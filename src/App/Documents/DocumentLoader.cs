@@ -492,7 +492,7 @@ namespace App.Documents
                             clrupgravars = -1;
                         }
 
-                        ApplyStyleProperties(itemfile.method_0(), itempic);
+                        ApplyStyleProperties(itemfile.GetItems(), itempic);
                         if (clrupgravars < 0)
                             clrupgravars = GetEngine().GetClock().Worksheets().Styles().AddOrMerge(itempic);
                         else

@@ -130,7 +130,7 @@ namespace App.Drawing {
                 RectangleF rc = shape.Bounds();
                 if (!shape.Style().GetIsNone()) {
                     Brush brush = App.Diagrams.Rendering.DiagramRenderer.CreateBaseBrush(shape.Style(), shape.Bounds());
-                    ctx.iav(brush, rc.X, rc.Y, rc.Width, rc.Height);
+                    ctx.FillEllipse(brush, rc.X, rc.Y, rc.Width, rc.Height);
                 }
                 if (!shape.Stroke().IsEmpty()) {
                     shape.Stroke().SetStartHead(bmz.ArrowHeadKind.const_0);
@@ -175,7 +175,7 @@ namespace App.Drawing {
                 float leftGap = 8f;
                 float rightGap = 8f;
                 Pen pen = new Pen(Color.Black);
-                SizeF textSize = ctx.ibc(shape.Text(), shape.Font());
+                SizeF textSize = ctx.MeasureString(shape.Text(), shape.Font());
                 RectangleF rect = RectangleF.Empty;
                 rect = new RectangleF(shape.Left(), shape.Top(), shape.Width(), shape.Height());
                 if ((textSize.Width + leftGap) + rightGap > shape.Width()) {
@@ -203,7 +203,7 @@ namespace App.Drawing {
                 Color white = Color.White;
                 Color black = Color.Black;
                 RectangleF rc = shape.Bounds();
-                ctx.ibb(new SolidBrush(control), rc.X, rc.Y, rc.Width, rc.Height);
+                ctx.FillRectangle(new SolidBrush(control), rc.X, rc.Y, rc.Width, rc.Height);
                 GraphicsPath path = new GraphicsPath();
                 path.AddLine((rc.X + 1f), (rc.Bottom - 1f), (rc.Right - 1f), (rc.Bottom - 1f));
                 path.AddLine((rc.Right - 1f), (rc.Y + 1f), (rc.Right - 1f), (rc.Bottom - 1f));
@@ -216,11 +216,11 @@ namespace App.Drawing {
                 path3.AddLine(rc.X, rc.Bottom, rc.Right, rc.Bottom);
                 path3.AddLine(rc.Right, rc.Y, rc.Right, rc.Bottom);
                 ctx.imethod_18(new Pen(black), path3);
-                GraphicsState state = ctx.ibl();
+                GraphicsState state = ctx.SaveState();
                 ctx.imethod_50();
-                ctx.ibo(shape.Bounds());
+                ctx.SetClip(shape.Bounds());
                 App.Diagrams.Rendering.DiagramRenderer.DrawLabel(ctx, shape, shape.Bounds(), shape.Text(), shape.Shadow(), shape.Font(), shape.Color(), shape.StartArrow(), shape.EndArrow());
-                ctx.ibj(state);
+                ctx.RestoreState(state);
             }
         }
 
@@ -239,16 +239,16 @@ namespace App.Drawing {
                 }
                 else if (shape.Data() == adh.CheckState.const_2) {
                     HatchBrush brush = new HatchBrush(HatchStyle.Percent50, Color.Black, Color.White);
-                    ctx.ibb(brush, box.X, box.Y, box.Width, box.Height);
+                    ctx.FillRectangle(brush, box.X, box.Y, box.Width, box.Height);
                 }
-                ctx.iam(new Pen(Color.Black), box.X, box.Y, box.Width, box.Height);
-                SizeF textSize = ctx.ibc(shape.Text(), shape.Font());
+                ctx.DrawRectangle(new Pen(Color.Black), box.X, box.Y, box.Width, box.Height);
+                SizeF textSize = ctx.MeasureString(shape.Text(), shape.Font());
                 RectangleF textRect = new RectangleF(box.Right + 1f, rect.Y + ((rect.Height - textSize.Height) / 2f), (rect.Right - box.Right) - 1f, textSize.Height);
-                GraphicsState state = ctx.ibl();
+                GraphicsState state = ctx.SaveState();
                 ctx.imethod_50();
-                ctx.ibo(textRect);
+                ctx.SetClip(textRect);
                 ctx.DrawText(shape.Text(), shape.Font(), new SolidBrush(shape.Color()), textRect.Location);
-                ctx.ibj(state);
+                ctx.RestoreState(state);
             }
         }
 
@@ -261,18 +261,18 @@ namespace App.Drawing {
                 RectangleF circle = new RectangleF(rect.X + margin, rect.Y + ((rect.Height - circleSize) / 2f), circleSize, circleSize);
                 ctx.imethod_19(new Pen(Color.Black), circle.X, circle.Y, circle.Width, circle.Height, 0f, 360f);
                 SolidBrush brush = new SolidBrush(Color.White);
-                ctx.iax(brush, (circle.X + 1f), (circle.Y + 1f), (circle.Width - 2f), (circle.Height - 2f), -90f, 450f);
+                ctx.FillPie(brush, (circle.X + 1f), (circle.Y + 1f), (circle.Width - 2f), (circle.Height - 2f), -90f, 450f);
                 if (shape.Data() == adh.CheckState.const_1) {
                     brush = new SolidBrush(Color.Black);
-                    ctx.iax(brush, (circle.X + 2.5f), (circle.Y + 2.5f), circleSize / 2f, circleSize / 2f, 0f, 360f);
+                    ctx.FillPie(brush, (circle.X + 2.5f), (circle.Y + 2.5f), circleSize / 2f, circleSize / 2f, 0f, 360f);
                 }
-                SizeF textSize = ctx.ibc(shape.Text(), shape.Font());
+                SizeF textSize = ctx.MeasureString(shape.Text(), shape.Font());
                 RectangleF textRect = new RectangleF(circle.Right + 1f, rect.Y + ((rect.Height - textSize.Height) / 2f), (rect.Right - circle.Right) - 1f, textSize.Height);
-                GraphicsState state = ctx.ibl();
+                GraphicsState state = ctx.SaveState();
                 ctx.imethod_50();
-                ctx.ibo(textRect);
+                ctx.SetClip(textRect);
                 ctx.DrawText(shape.Text(), shape.Font(), new SolidBrush(shape.Color()), textRect.Location);
-                ctx.ibj(state);
+                ctx.RestoreState(state);
             }
         }
 
@@ -283,13 +283,13 @@ namespace App.Drawing {
                 bounds = shape.Bounds();
                 float barWidth = 14f;
                 RectangleF listRect = new RectangleF(bounds.X, bounds.Y, bounds.Width - barWidth, bounds.Height);
-                ctx.ibb(new SolidBrush(Color.White), listRect.X, listRect.Y, listRect.Width, listRect.Height);
+                ctx.FillRectangle(new SolidBrush(Color.White), listRect.X, listRect.Y, listRect.Width, listRect.Height);
                 GraphicsPath path = new GraphicsPath();
                 path.AddLine(listRect.X, listRect.Y, listRect.Right, listRect.Y);
                 path.AddLine(listRect.X, listRect.Y, listRect.X, listRect.Bottom);
                 path.AddLine(listRect.X, listRect.Bottom, listRect.Right, listRect.Bottom);
                 ctx.imethod_18(new Pen(Color.Black), path);
-                SizeF textSize = ctx.ibc(Config2.FeatureFlags.atbh(256022), shape.Font());
+                SizeF textSize = ctx.MeasureString(Config2.FeatureFlags.atbh(256022), shape.Font());
                 lineHeight = textSize.Height;
                 RectangleF itemRect = RectangleF.Empty;
                 float itemTop = bounds.Y + 1f;
@@ -301,7 +301,7 @@ namespace App.Drawing {
                     if (shape.Points() != null) {
                         foreach (object selected in shape.Points()) {
                             if (Convert.ToInt16(selected) == index) {
-                                ctx.iam(new Pen(Color.Black), itemRect.X, itemRect.Y, itemRect.Width, itemRect.Height);
+                                ctx.DrawRectangle(new Pen(Color.Black), itemRect.X, itemRect.Y, itemRect.Width, itemRect.Height);
                             }
                         }
                     }
@@ -310,10 +310,10 @@ namespace App.Drawing {
                 int lastIndex = index - 1;
                 RectangleF track = RectangleF.Empty;
                 track = new RectangleF(listRect.Right + 1f, listRect.Y, barWidth, bounds.Height);
-                ctx.ibb(new SolidBrush(Color.FromArgb(0xd4, 0xd0, 200)), track.X, track.Y, track.Width, track.Height + 1f);
+                ctx.FillRectangle(new SolidBrush(Color.FromArgb(0xd4, 0xd0, 200)), track.X, track.Y, track.Width, track.Height + 1f);
                 RectangleF upButton = RectangleF.Empty;
                 upButton = new RectangleF(track.X, track.Y, barWidth, 11f);
-                ctx.ibb(new SolidBrush(Color.FromKnownColor(KnownColor.Control)), upButton.X, upButton.Y, upButton.Width, upButton.Height);
+                ctx.FillRectangle(new SolidBrush(Color.FromKnownColor(KnownColor.Control)), upButton.X, upButton.Y, upButton.Width, upButton.Height);
                 ctx.imethod_16(new Pen(Color.White), upButton.X + 1f, upButton.Y + 1f, upButton.X + 1f, upButton.Bottom - 1f);
                 ctx.imethod_16(new Pen(Color.FromKnownColor(KnownColor.ControlDark)), upButton.X + 1f, upButton.Bottom, upButton.Right - 2f, upButton.Bottom);
                 ctx.imethod_16(new Pen(Color.FromKnownColor(KnownColor.ControlDark)), upButton.Right - 1f, upButton.Y + 1f, upButton.Right - 1f, upButton.Bottom - 1f);
@@ -321,11 +321,11 @@ namespace App.Drawing {
                 path2.AddLine(upButton.Right, upButton.Y, upButton.Right, upButton.Bottom);
                 path2.AddLine(upButton.Right - 1f, upButton.Bottom, upButton.Right, upButton.Bottom);
                 ctx.imethod_18(new Pen(Color.Black), path2);
-                ctx.ibb(new SolidBrush(Color.Black), upButton.X + 5f, upButton.Y + 5f, 2f, 2f);
+                ctx.FillRectangle(new SolidBrush(Color.Black), upButton.X + 5f, upButton.Y + 5f, 2f, 2f);
                 RectangleF downButton = RectangleF.Empty;
                 downButton = new RectangleF(track.X, track.Bottom - 11f, barWidth, 11f);
                 DrawScrollButton(ctx, downButton);
-                ctx.ibb(new SolidBrush(Color.Black), downButton.X + 5f, downButton.Y + 5f, 2f, 2f);
+                ctx.FillRectangle(new SolidBrush(Color.Black), downButton.X + 5f, downButton.Y + 5f, 2f, 2f);
                 if ((shape.Handles() != null) && ((lastIndex - shape.Index()) < (shape.Handles().Count - 1))) {
                     float thumbHeight = ((float) ((lastIndex - shape.Index()) + 1) / shape.Handles().Count) * ((bounds.Height - upButton.Height) - downButton.Height);
                     float thumbOffset = ((float) shape.Index() / shape.Handles().Count) * ((bounds.Height - upButton.Height) - downButton.Height);
@@ -340,7 +340,7 @@ namespace App.Drawing {
                 float buttonSize;
                 RectangleF bounds = RectangleF.Empty;
                 bounds = shape.Bounds();
-                ctx.ibb(new SolidBrush(Color.White), bounds.X, bounds.Y, bounds.Width, bounds.Height);
+                ctx.FillRectangle(new SolidBrush(Color.White), bounds.X, bounds.Y, bounds.Width, bounds.Height);
                 if (bounds.Width > bounds.Height) {
                     buttonSize = bounds.Height;
                 }
@@ -362,7 +362,7 @@ namespace App.Drawing {
                 }
                 RectangleF buttonRect = RectangleF.Empty;
                 buttonRect = new RectangleF(bounds.Right - buttonSize, bounds.Y, buttonSize, bounds.Height);
-                ctx.ibb(new SolidBrush(Color.FromKnownColor(KnownColor.Control)), buttonRect.X, buttonRect.Y, buttonRect.Width, buttonRect.Height);
+                ctx.FillRectangle(new SolidBrush(Color.FromKnownColor(KnownColor.Control)), buttonRect.X, buttonRect.Y, buttonRect.Width, buttonRect.Height);
                 ctx.imethod_16(new Pen(Color.White), buttonRect.X + 1f, buttonRect.Y + 1f, buttonRect.X + 1f, buttonRect.Bottom - 2f);
                 ctx.imethod_16(new Pen(Color.FromKnownColor(KnownColor.ControlDark)), buttonRect.X + 1f, buttonRect.Bottom - 1f, buttonRect.Right - 1f, buttonRect.Bottom - 1f);
                 ctx.imethod_16(new Pen(Color.FromKnownColor(KnownColor.ControlDark)), buttonRect.Right - 1f, buttonRect.Y + 1f, buttonRect.Right - 1f, buttonRect.Bottom - 2f);
@@ -376,7 +376,7 @@ namespace App.Drawing {
                 path3.AddLine(arrowOrigin, new PointF(arrowOrigin.X + (2f * arrowSize), arrowOrigin.Y));
                 path3.AddLine(new PointF(arrowOrigin.X + (2f * arrowSize), arrowOrigin.Y), new PointF(arrowOrigin.X + arrowSize, arrowOrigin.Y + arrowSize));
                 path3.AddLine(new PointF(arrowOrigin.X + arrowSize, arrowOrigin.Y + arrowSize), arrowOrigin);
-                ctx.iaw(new SolidBrush(Color.Black), path3);
+                ctx.FillPath(new SolidBrush(Color.Black), path3);
             }
         }
 
@@ -449,7 +449,7 @@ namespace App.Drawing {
                     shape.Stroke().SetEndHead(bmz.ArrowHeadKind.const_0);
                     Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());
                     rect.Inflate(shape.Stroke().Width() / 2f, shape.Stroke().Width() / 2f);
-                    ctx.iam(pen, rect.X, rect.Y, rect.Width, rect.Height);
+                    ctx.DrawRectangle(pen, rect.X, rect.Y, rect.Width, rect.Height);
                     shape.Stroke().SetStartHead(startKind);
                     shape.Stroke().SetEndHead(endKind);
                 }
@@ -481,7 +481,7 @@ namespace App.Drawing {
                     shape.Stroke().SetEndHead(bmz.ArrowHeadKind.const_0);
                     Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());
                     rect.Inflate(shape.Stroke().Width() / 2f, shape.Stroke().Width() / 2f);
-                    ctx.iam(pen, rect.X, rect.Y, rect.Width, rect.Height);
+                    ctx.DrawRectangle(pen, rect.X, rect.Y, rect.Width, rect.Height);
                     shape.Stroke().SetStartHead(startKind);
                     shape.Stroke().SetEndHead(endKind);
                 }
@@ -587,10 +587,10 @@ namespace App.Drawing {
                     shape.Stroke().SetEndHead(bmz.ArrowHeadKind.const_0);
                     Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());
                     if (shape.Stroke().Width() <= 1f) {
-                        ctx.iam(pen, shape.GetLayoutBounds().X, shape.GetLayoutBounds().Y, shape.Width(), shape.Height());
+                        ctx.DrawRectangle(pen, shape.GetLayoutBounds().X, shape.GetLayoutBounds().Y, shape.Width(), shape.Height());
                     }
                     else {
-                        ctx.iam(pen, shape.Left(), shape.Top(), shape.Width(), shape.Height());
+                        ctx.DrawRectangle(pen, shape.Left(), shape.Top(), shape.Width(), shape.Height());
                     }
                     shape.Stroke().SetStartHead(startKind);
                     shape.Stroke().SetEndHead(endKind);
@@ -600,7 +600,7 @@ namespace App.Drawing {
 
         private static void DrawScrollButton(Graphics2.RenderContext ctx, RectangleF rc) {
             if (Config2.FeatureFlags.atbg(12824)) {
-                ctx.ibb(new SolidBrush(Color.FromKnownColor(KnownColor.Control)), rc.X, rc.Y, rc.Width, rc.Height);
+                ctx.FillRectangle(new SolidBrush(Color.FromKnownColor(KnownColor.Control)), rc.X, rc.Y, rc.Width, rc.Height);
                 ctx.imethod_16(new Pen(Color.White), rc.X + 1f, rc.Y + 1f, rc.X + 1f, rc.Bottom - 1f);
                 ctx.imethod_16(new Pen(Color.FromKnownColor(KnownColor.ControlDark)), rc.X + 1f, rc.Bottom, rc.Right - 2f, rc.Bottom);
                 ctx.imethod_16(new Pen(Color.FromKnownColor(KnownColor.ControlDark)), rc.Right - 1f, rc.Y + 1f, rc.Right - 1f, rc.Bottom - 1f);

@@ -111,9 +111,9 @@ namespace App.Layout
 				{
 					Layout6.PanelState anchor = frame.GetLayout().method_7();
 					x = anchor.GetScaleX() * 72.0 / dpi;
-					y = anchor.achr() * 72.0 / dpi;
+					y = anchor.GetSpacing() * 72.0 / dpi;
 					width = anchor.GetBottom() * 72.0 / dpi;
-					height = anchor.achv() * 72.0 / dpi;
+					height = anchor.GetOffset() * 72.0 / dpi;
 				}
 				else
 				{

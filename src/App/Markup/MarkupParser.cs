@@ -100,8 +100,8 @@ namespace App.Markup
 				// the engine entry.
 				SplitKey((string)entry.Key, out name, out extra);
 
-				documentLoader.GetEngine().method_71(documentLoader.GetEngine().nyn().FindSheet(name));
-				documentLoader.GetEngine().method_72(documentLoader.GetEngine().method_70().GetActiveSheet());
+				documentLoader.GetEngine().SetSheet(documentLoader.GetEngine().GetWorkbook().FindSheet(name));
+				documentLoader.GetEngine().SetGrid(documentLoader.GetEngine().GetSheet().GetActiveSheet());
 				Stream stream = (Stream)entry.Value;
 				MarkupParser parser = new MarkupParser(stream, workbook, documentLoader, (string)entry.Key, encoding);
 				parser.Parse();

@@ -167,12 +167,6 @@ public class PageSetup
         this.colorMode = ColorMode.Portrait;
     }
 
-    /// <summary>The drawing objects of the sheet, created on first use.</summary>
-    internal ItemList vpt()
-    {
-        return GetDrawingObjects();
-    }
-
     /// <summary>Sets whether the print titles were changed since they were read.</summary>
     internal void SetTitlesDirty(bool value)
     {
@@ -193,13 +187,10 @@ public class PageSetup
     internal bool PrintTitlesChanged() { return this.GetIsDirty(); }
     internal void SetPrintTitlesChanged(bool value) { this.SetIsDirty(value); }
     internal string PrintArea() { return this.GetPrintArea(); }
-    internal void vpq(string value) { this.SetPrintArea(value); }
     internal bool PrintAreaChanged() { return this.GetPrintAreaModified(); }
     internal void SetPrintAreaChanged(bool value) { this.SetPrintAreaModified(value); }
     internal bool IsInitialized() { return this.GetIsInitialized(); }
     internal void SetInitialized(bool value) { this.SetIsInitialized(value); }
-    internal byte[] method_4() { return this.GetPreservedData(); }
-    internal void method_5(byte[] value) { this.SetPreservedData(value); }
     internal bool PrintsGridlines() { return this.GetPrintGridlines(); }
     internal void SetBlackAndWhite(bool value) { this.SetPrintBlackAndWhite(value); }
     internal void SetDraft(bool value) { this.SetPrintDraft(value); }
@@ -212,10 +203,6 @@ public class PageSetup
     internal void ShiftColumns(int position, int count) { this.AdjustColumnReferences(position, count); }
 
     // Margins in inches, as the chart sheet records hold them.
-    internal void vmn(double value) { this.SetLeftMarginInches(value); }
-    internal void vmr(double value) { this.SetRightMarginInches(value); }
-    internal void vmv(double value) { this.SetTopMarginInches(value); }
-    internal void vmz(double value) { this.SetBottomMarginInches(value); }
 
     // Margins in centimetres, as the XML readers convert them.
     internal void SetLeftMargin(double value) { this.SetLeftMarginCm(value); }
@@ -2166,11 +2153,11 @@ public class PageSetup
         picture.SetObjectRecord(null);
         memoryStream.Close();
         picture.GetLayout().GetProperties().pyh(50048, PropertyType.String, name);
-        picture.GetLayout().method_7().method_4(Direction.None);
-        picture.GetLayout().method_7().achu(0);
-        picture.GetLayout().method_7().achs(0);
-        picture.GetLayout().method_7().achy(picture.GetCurrentImage().GetHeight());
-        picture.GetLayout().method_7().achw(picture.GetCurrentImage().GetWidth());
+        picture.GetLayout().method_7().SetMode(Direction.None);
+        picture.GetLayout().method_7().SetLeftMargin(0);
+        picture.GetLayout().method_7().SetSpacing(0);
+        picture.GetLayout().method_7().SetRightMargin(picture.GetCurrentImage().GetHeight());
+        picture.GetLayout().method_7().SetOffset(picture.GetCurrentImage().GetWidth());
         return picture;
     }
 

@@ -727,7 +727,7 @@ namespace App.Project
 					ld.ArchiveEntry entry = archive.GetEntry(text2);
 					Stream stream = archive.OpenEntry(entry);
 					byte[] array = aqh.StreamHelper.ReadAllBytes(stream, false);
-					book.mxd.ActiveRows().method_5(array);
+					book.mxd.ActiveRows().SetPreservedData(array);
 				}
 			}
 			if (book.mxk.Count != 0)

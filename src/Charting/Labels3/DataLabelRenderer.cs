@@ -665,8 +665,8 @@ namespace Charting.Labels3
 			switch(System.Math.Abs(rotation))
 			{
 				case 90:
-					context.ibp(bounds.Left + bounds.Width/2, bounds.Top + bounds.Height/2);
-					context.ibk(-rotation);
+					context.TranslateTransform(bounds.Left + bounds.Width/2, bounds.Top + bounds.Height/2);
+					context.RotateTransform(-rotation);
 					// Width and height are swapped because the text is laid out across the turned
 					// box. The box is centred on (0,0) to match the centre of bounds passed two
 					// lines above.
@@ -683,9 +683,9 @@ namespace Charting.Labels3
 					// origin.
 					double diagonal = System.Math.Sqrt(System.Math.Pow(bounds.Width, 2) + System.Math.Pow(bounds.Height, 2));
 					stringFormat.FormatFlags = StringFormatFlags.NoWrap;
-					SizeF textSize = context.ibg(text, font, (int) diagonal, stringFormat);
-					context.ibp(bounds.Left + bounds.Width/2, bounds.Top + bounds.Height/2);
-					context.ibk(-rotation);
+					SizeF textSize = context.MeasureString(text, font, (int) diagonal, stringFormat);
+					context.TranslateTransform(bounds.Left + bounds.Width/2, bounds.Top + bounds.Height/2);
+					context.RotateTransform(-rotation);
 					RectangleF textBounds = new RectangleF(-textSize.Width/2, -textSize.Height/2, textSize.Width, textSize.Height);
 					context.DrawStringF(text, font, new SolidBrush(color), textBounds, stringFormat);
 					context.Reset();

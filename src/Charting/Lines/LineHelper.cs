@@ -52,7 +52,7 @@ namespace Charting.Lines
 			{
 				using (System.Drawing.Pen pen = CreateLinePen (line))
 				{
-					context.iam (pen, x, y, width, height);
+					context.DrawRectangle (pen, x, y, width, height);
 				}
 			}
 		}

@@ -218,9 +218,6 @@ namespace Charting.Markers
 
 		// The renderers call these by their short names; each does what the member named in its
 		// body does.
-		internal bool abdr() { return IsVisible(); }
-		internal Shading2.AreaFill method_1() { return GetAreaFill(); }
-		internal Canvas2.LineFormat method_2() { return GetBorderLine(); }
 
 		public void Dispose()
 		{

@@ -538,15 +538,15 @@ namespace Charting.Rendering
 				{
 					using(Brush   minbrush = FillHelper.CreateBrush(that.GetWalls().GetFill(),
 						GetBoundingRectangle(new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]})))
-						g.iay(minbrush,new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]});
+						g.FillPolygon(minbrush,new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]});
 				}
 				
 				using (Brush areabrush = FillHelper.CreateBrush(that.GetPlotLayout().GetFill(),GetBoundingRectangle(
 					new PointF[]{vertexes[0],vertexes[1],vertexes[2],vertexes[3]})))
-					g.iay(areabrush,new PointF[]{vertexes[0],vertexes[1],vertexes[2],vertexes[3]});
+					g.FillPolygon(areabrush,new PointF[]{vertexes[0],vertexes[1],vertexes[2],vertexes[3]});
 				using (Brush other = FillHelper.CreateBrush(that.GetPlotLayout().GetFill(),GetBoundingRectangle(
 					new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]})))
-					g.iay(other,new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]});
+					g.FillPolygon(other,new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]});
 
 					// A reversed axis swaps the start and end corners, so gridlines are counted
 					// from the opposite end.
@@ -613,7 +613,7 @@ namespace Charting.Rendering
 					if(that.Elevation > 0)
 					using (Brush   minbrush = FillHelper.CreateBrush(that.GetWalls().GetFill(),
 						GetBoundingRectangle(new PointF[]{vertexes[0],vertexes[1],vertexes[2],vertexes[3]})))
-						g.iay(minbrush,new PointF[]{vertexes[0],vertexes[1],vertexes[2],vertexes[3]});
+						g.FillPolygon(minbrush,new PointF[]{vertexes[0],vertexes[1],vertexes[2],vertexes[3]});
 				// One pen serves every octant below. The switch picks the two back walls that face
 				// the viewer.
 				using (Pen ibrush = LineHelper.CreateLinePen(that.GetPlotLayout().GetBorder()))
@@ -623,10 +623,10 @@ namespace Charting.Rendering
 						case 3:
 
 							using (Brush brush1 = FillHelper.CreateBrush(that.GetPlotLayout().GetFill(),GetBoundingRectangle(new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]})))
-								g.iay(brush1,new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]});
+								g.FillPolygon(brush1,new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]});
 
 							using (Brush brush2 = FillHelper.CreateBrush(that.GetPlotLayout().GetFill(),GetBoundingRectangle(new PointF[]{vertexes[0],vertexes[1],vertexes[5],vertexes[4]})))
-								g.iay(brush2,new PointF[]{vertexes[0],vertexes[1],vertexes[5],vertexes[4]});
+								g.FillPolygon(brush2,new PointF[]{vertexes[0],vertexes[1],vertexes[5],vertexes[4]});
 
 							if(!that.GetPrimaryValueAxis().IsPlotOrderReversed)
 							{
@@ -702,10 +702,10 @@ namespace Charting.Rendering
 						case 5:
 					
 							using (Brush brush1 = FillHelper.CreateBrush(that.GetPlotLayout().GetFill(),GetBoundingRectangle(new PointF[]{vertexes[0],vertexes[1],vertexes[5],vertexes[4]})))
-								g.iay(brush1,new PointF[]{vertexes[0],vertexes[1],vertexes[5],vertexes[4]});
+								g.FillPolygon(brush1,new PointF[]{vertexes[0],vertexes[1],vertexes[5],vertexes[4]});
 						
 							using (Brush brush2 = FillHelper.CreateBrush(that.GetPlotLayout().GetFill(),GetBoundingRectangle(new PointF[]{vertexes[1],vertexes[2],vertexes[6],vertexes[5]})))
-								g.iay(brush2,new PointF[]{vertexes[1],vertexes[2],vertexes[6],vertexes[5]});
+								g.FillPolygon(brush2,new PointF[]{vertexes[1],vertexes[2],vertexes[6],vertexes[5]});
 
 							if(!that.GetPrimaryValueAxis().IsPlotOrderReversed)
 							{
@@ -781,10 +781,10 @@ namespace Charting.Rendering
 						case 7:
 
 							using (Brush brush1 = FillHelper.CreateBrush(that.GetPlotLayout().GetFill(),GetBoundingRectangle(new PointF[]{vertexes[1],vertexes[2],vertexes[6],vertexes[5]})))
-								g.iay(brush1,new PointF[]{vertexes[1],vertexes[2],vertexes[6],vertexes[5]});
+								g.FillPolygon(brush1,new PointF[]{vertexes[1],vertexes[2],vertexes[6],vertexes[5]});
 
 							using (Brush brush2 = FillHelper.CreateBrush(that.GetPlotLayout().GetFill(),GetBoundingRectangle(new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]})))
-								g.iay(brush2,new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]});
+								g.FillPolygon(brush2,new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]});
 
 							if(!that.GetPrimaryValueAxis().IsPlotOrderReversed)
 							{
@@ -862,12 +862,12 @@ namespace Charting.Rendering
 							GraphicsPath path1 = new GraphicsPath();
 							path1.AddPolygon(new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]});
 							using (Brush brush1 = FillHelper.CreateBrush(that.GetPlotLayout().GetFill(),GraphicsHelper.GetBounds(path1)))
-								g.iay(brush1,new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]});
+								g.FillPolygon(brush1,new PointF[]{vertexes[0],vertexes[3],vertexes[7],vertexes[4]});
 
 							GraphicsPath path2 = new GraphicsPath();
 							path2.AddPolygon(new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]});
 							using (Brush brush2 = FillHelper.CreateBrush(that.GetPlotLayout().GetFill(),GraphicsHelper.GetBounds(path2)))
-								g.iay(brush2,new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]});
+								g.FillPolygon(brush2,new PointF[]{vertexes[2],vertexes[3],vertexes[7],vertexes[6]});
 
 							if(!that.GetPrimaryValueAxis().IsPlotOrderReversed)
 							{

@@ -205,7 +205,7 @@ internal class ChartSeriesPainter : ShapeRenderer
 			if (!Format.Style().GetIsNone())
 			{
 				Brush brush = DiagramRenderer.CreatePathBrush(Format.Style(), array3[i]);
-				Graphics.iaw(brush, array3[i]);
+				Graphics.FillPath(brush, array3[i]);
 			}
 			if (!Format.Stroke().IsEmpty())
 			{

@@ -44,17 +44,17 @@ namespace Diagram.Bookmark
                 // left. The Bezier control point at 113% pulls the curve below both ends.
                 PointF[] pp = new PointF[4]; pp[0] = new PointF(r2.X, r2.Y); pp[1] = new PointF(r2.X + r2.Width, r2.Y); pp[2] = new PointF(r2.X + r2.Width, r2.Y + (float)0.8 * r2.Height); pp[3] = new PointF(r2.X, r2.Y + (float)0.93 * r2.Height); PointF p3 = new PointF(r2.X + r2.Width / 2, r2.Y + r2.Height * (float)1.13); PointF p4 = new PointF(r2.X + r2.Width / 2, r2.Y + (float)0.8 * r2.Height);
                 gp3.AddLine(pp[0], pp[1]); gp3.AddLine(pp[1], pp[2]); gp3.AddBezier(pp[2], p4, p3, pp[3]); gp3.AddLine(pp[3], pp[0]); gp3.CloseFigure();
-                ihh.iaw(brush, gp3);
+                ihh.FillPath(brush, gp3);
                 GraphicsPath gp2 = new GraphicsPath();
                 PointF[] pp2 = new PointF[6]; pp2[0] = new PointF(ihn + insetX, iho + (float)2 * insetY); pp2[1] = new PointF(ihn + insetX, iho + insetY); pp2[2] = new PointF(ihn + ihl.GetWidth() - insetX, iho + insetY); pp2[3] = new PointF(ihn + ihl.GetWidth() - insetX, iho + insetY + (float)0.66 * ihl.GetHeight()); pp2[4] = new PointF(ihn + ihl.GetWidth() - (float)2 * insetX, iho + insetY + (float)0.66 * ihl.GetHeight()); pp2[5] = new PointF(ihn + ihl.GetWidth() - (float)2 * insetX, iho + (float)2 * insetY);
                 gp2.AddPolygon(pp2);
-                ihh.iaw(brush, gp2);
+                ihh.FillPath(brush, gp2);
                 GraphicsPath gp4 = new GraphicsPath();
                 // The rear tab reaches the top-right corner of the bounds, and its right edge
                 // stops at 66% of the height.
                 PointF[] pp4 = new PointF[6]; pp4[0] = new PointF(ihn + (float)2 * insetX, iho + insetY); pp4[1] = new PointF(ihn + (float)2 * insetX, iho); pp4[2] = new PointF(ihn + ihl.GetWidth(), iho); pp4[3] = new PointF(ihn + ihl.GetWidth(), iho + (float)0.66 * ihl.GetHeight()); pp4[4] = new PointF(ihn + ihl.GetWidth() - insetX, iho + (float)0.66 * ihl.GetHeight()); pp4[5] = new PointF(ihn + ihl.GetWidth() - insetX, iho + insetY);
                 gp4.AddPolygon(pp4);
-                ihh.iaw(brush, gp4);
+                ihh.FillPath(brush, gp4);
             }
             if (!ihl.GetOutlineStyle().IsNone())
             {

@@ -29,7 +29,7 @@ namespace Diagram.PredefinedProcess
                 ihh.iba(brush, r);
             if (!ihl.GetOutlineStyle().IsNone())
             {
-                ihh.iam(pen, x, y, width, height);
+                ihh.DrawRectangle(pen, x, y, width, height);
                 // The bars sit at 1/8 and 7/8 of the width. For example, width 160 puts them at
                 // x+20 and x+140.
                 ihh.imethod_16(pen, x + width / 8, y, x + width / 8, y + height);

@@ -225,7 +225,7 @@ namespace Diagram.Rendering {
             System.Drawing.RectangleF bounds = shape.GetBounds();
             if (!shape.GetLineStyle().IsNone()) {
                 System.Drawing.Brush brush = ShapeRenderer.CreateRectBrush(shape.GetLineStyle(), shape.GetBounds());
-                context.iav(brush, bounds.X, bounds.Y, bounds.Width, bounds.Height);
+                context.FillEllipse(brush, bounds.X, bounds.Y, bounds.Width, bounds.Height);
             }
             if (!shape.GetOutlineStyle().IsNone()) {
                 // The arrow kinds are cleared so the frame has no arrowheads. They are not saved
@@ -272,7 +272,7 @@ namespace Diagram.Rendering {
                 float leftGap = 8f;
                 float rightGap = 8f;
                 System.Drawing.Pen pen = new System.Drawing.Pen(System.Drawing.Color.Black);
-                System.Drawing.SizeF textSize = context.ibc(shape.GetText(), shape.GetFont());
+                System.Drawing.SizeF textSize = context.MeasureString(shape.GetText(), shape.GetFont());
                 System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(shape.GetLeft(), shape.GetTop(), shape.GetWidth(), shape.GetHeight());
                 // If the text is too wide, its width is clamped to the shape width minus 16 so
                 // both 8-unit top stubs remain. Otherwise rightGap grows so the right stub ends
@@ -305,7 +305,7 @@ namespace Diagram.Rendering {
             System.Drawing.Color highlightColor = System.Drawing.Color.White;
             System.Drawing.Color darkColor = System.Drawing.Color.Black;
             System.Drawing.RectangleF bounds = shape.GetBounds();
-            context.ibb(new System.Drawing.SolidBrush(faceColor), bounds.X, bounds.Y, bounds.Width, bounds.Height);
+            context.FillRectangle(new System.Drawing.SolidBrush(faceColor), bounds.X, bounds.Y, bounds.Width, bounds.Height);
             System.Drawing.Drawing2D.GraphicsPath shadowPath = new System.Drawing.Drawing2D.GraphicsPath();
             shadowPath.AddLine(bounds.X + 1f, bounds.Bottom - 1f, bounds.Right - 1f, bounds.Bottom - 1f);
             shadowPath.AddLine(bounds.Right - 1f, bounds.Y + 1f, bounds.Right - 1f, bounds.Bottom - 1f);
@@ -321,9 +321,9 @@ namespace Diagram.Rendering {
             // The clip is saved, narrowed to the shape so the label cannot paint outside it, then
             // restored.
             System.Drawing.RectangleF previousClip = context.imethod_50();
-            context.ibo(shape.GetBounds());
+            context.SetClip(shape.GetBounds());
             ShapeRenderer.DrawLabel(context, shape, shape.GetBounds(), shape.GetText(), shape.GetFillStyle(), shape.GetFont(), shape.GetColor(), shape.GetStartArrow(), shape.GetEndArrow());
-            context.ibo(previousClip);
+            context.SetClip(previousClip);
         }
         /// <summary>
         /// Draws a check box, but only when FeatureFlags.atbg(11916) is true. The box is 10 × 10, 5
@@ -346,18 +346,18 @@ namespace Diagram.Rendering {
                     context.imethod_18(new System.Drawing.Pen(System.Drawing.Color.Black), checkMark);
                 } else if (shape.GetShadow() == CheckState.Indeterminate) {
                     System.Drawing.Brush hatchBrush = new System.Drawing.Drawing2D.HatchBrush(System.Drawing.Drawing2D.HatchStyle.Percent50, System.Drawing.Color.Black, System.Drawing.Color.White);
-                    context.ibb(hatchBrush, box.X, box.Y, box.Width, box.Height);
+                    context.FillRectangle(hatchBrush, box.X, box.Y, box.Width, box.Height);
                 }
-                context.iam(new System.Drawing.Pen(System.Drawing.Color.Black), box.X, box.Y, box.Width, box.Height);
-                System.Drawing.SizeF textSize = context.ibc(shape.GetText(), shape.GetFont());
+                context.DrawRectangle(new System.Drawing.Pen(System.Drawing.Color.Black), box.X, box.Y, box.Width, box.Height);
+                System.Drawing.SizeF textSize = context.MeasureString(shape.GetText(), shape.GetFont());
                 // The text starts 1 unit right of the box, runs to the right edge and is centred
                 // on its measured height. It is drawn at a point, so it does not wrap; the clip
                 // cuts off any overflow.
                 System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(box.Right + 1f, bounds.Y + (bounds.Height - textSize.Height) / 2f, bounds.Right - box.Right - 1f, textSize.Height);
                 System.Drawing.RectangleF previousClip = context.imethod_50();
-                context.ibo(textBounds);
+                context.SetClip(textBounds);
                 context.DrawText(shape.GetText(), shape.GetFont(), new System.Drawing.SolidBrush(shape.GetColor()), textBounds.Location);
-                context.ibo(previousClip);
+                context.SetClip(previousClip);
             }
         }
         /// <summary>
@@ -373,16 +373,16 @@ namespace Diagram.Rendering {
             System.Drawing.RectangleF circle = new System.Drawing.RectangleF(bounds.X + margin, bounds.Y + (bounds.Height - circleSize) / 2f, circleSize, circleSize);
             context.imethod_19(new System.Drawing.Pen(System.Drawing.Color.Black), circle.X, circle.Y, circle.Width, circle.Height, 0f, 360f);
             System.Drawing.Brush innerBrush = new System.Drawing.SolidBrush(System.Drawing.Color.White);
-            context.iax(innerBrush, circle.X + 1f, circle.Y + 1f, circle.Width - 2f, circle.Height - 2f, -90f, 450f);
+            context.FillPie(innerBrush, circle.X + 1f, circle.Y + 1f, circle.Width - 2f, circle.Height - 2f, -90f, 450f);
             // The 2.5 offset centres the 5-unit dot only while circleSize is 10, since (10 - 5) /
             // 2 = 2.5.
-            if (shape.GetShadow() == CheckState.Checked) context.iax(new System.Drawing.SolidBrush(System.Drawing.Color.Black), circle.X + 2.5f, circle.Y + 2.5f, circleSize / 2f, circleSize / 2f, 0f, 360f);
-            System.Drawing.SizeF textSize = context.ibc(shape.GetText(), shape.GetFont());
+            if (shape.GetShadow() == CheckState.Checked) context.FillPie(new System.Drawing.SolidBrush(System.Drawing.Color.Black), circle.X + 2.5f, circle.Y + 2.5f, circleSize / 2f, circleSize / 2f, 0f, 360f);
+            System.Drawing.SizeF textSize = context.MeasureString(shape.GetText(), shape.GetFont());
             System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(circle.Right + 1f, bounds.Y + (bounds.Height - textSize.Height) / 2f, bounds.Right - circle.Right - 1f, textSize.Height);
             System.Drawing.RectangleF previousClip = context.imethod_50();
-            context.ibo(textBounds);
+            context.SetClip(textBounds);
             context.DrawText(shape.GetText(), shape.GetFont(), new System.Drawing.SolidBrush(shape.GetColor()), textBounds.Location);
-            context.ibo(previousClip);
+            context.SetClip(previousClip);
         }
         /// <summary>
         /// Draws a list box, but only when FeatureFlags.atbg(11924) is true. Rows start at item
@@ -394,7 +394,7 @@ namespace Diagram.Rendering {
                 System.Drawing.RectangleF bounds = shape.GetBounds();
                 float scrollBarWidth = 14f;
                 System.Drawing.RectangleF listArea = new System.Drawing.RectangleF(bounds.X, bounds.Y, bounds.Width - scrollBarWidth, bounds.Height);
-                context.ibb(new System.Drawing.SolidBrush(System.Drawing.Color.White), listArea.X, listArea.Y, listArea.Width, listArea.Height);
+                context.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.White), listArea.X, listArea.Y, listArea.Width, listArea.Height);
                 System.Drawing.Drawing2D.GraphicsPath listBorder = new System.Drawing.Drawing2D.GraphicsPath();
                 listBorder.AddLine(listArea.X, listArea.Y, listArea.Right, listArea.Y);
                 listBorder.AddLine(listArea.X, listArea.Y, listArea.X, listArea.Bottom);
@@ -402,7 +402,7 @@ namespace Diagram.Rendering {
                 context.imethod_18(new System.Drawing.Pen(System.Drawing.Color.Black), listBorder);
                 // The row height comes from measuring a fixed string in the item's font, so every
                 // row is the same height whatever its own text.
-                System.Drawing.SizeF sampleSize = context.ibc(FeatureFlags.atbh(249108), shape.GetFont());
+                System.Drawing.SizeF sampleSize = context.MeasureString(FeatureFlags.atbh(249108), shape.GetFont());
                 float rowHeight = sampleSize.Height;
                 float rowTop = bounds.Y + 1f;
                 int row = shape.GetZOrder();
@@ -420,7 +420,7 @@ namespace Diagram.Rendering {
                         // Convert.ToInt16. A value outside the Int16 range throws
                         // OverflowException. A matching row gets a black box, drawn once per
                         // matching entry.
-                        foreach (object selected in shape.GetAttachedShapes()) if (System.Convert.ToInt16(selected) == row) context.iam(new System.Drawing.Pen(System.Drawing.Color.Black), rowBounds.X, rowBounds.Y, rowBounds.Width, rowBounds.Height);
+                        foreach (object selected in shape.GetAttachedShapes()) if (System.Convert.ToInt16(selected) == row) context.DrawRectangle(new System.Drawing.Pen(System.Drawing.Color.Black), rowBounds.X, rowBounds.Y, rowBounds.Width, rowBounds.Height);
                     }
                     rowTop += rowHeight;
                 }
@@ -429,11 +429,11 @@ namespace Diagram.Rendering {
                 // The bar sits 1 unit right of the list area and spans the full height. Its fill
                 // is one unit taller so it covers the bottom edge.
                 System.Drawing.RectangleF scrollBar = new System.Drawing.RectangleF(listArea.Right + 1f, listArea.Y, scrollBarWidth, bounds.Height);
-                context.ibb(new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(212, 208, 200)), scrollBar.X, scrollBar.Y, scrollBar.Width, scrollBar.Height + 1f);
+                context.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(212, 208, 200)), scrollBar.X, scrollBar.Y, scrollBar.Width, scrollBar.Height + 1f);
                 // The up button uses the same bevel as DrawScrollButton but has no extra line at
                 // Bottom + 1.
                 System.Drawing.RectangleF upButton = new System.Drawing.RectangleF(scrollBar.X, scrollBar.Y, scrollBarWidth, 11f);
-                context.ibb(new System.Drawing.SolidBrush(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Control)), upButton.X, upButton.Y, upButton.Width, upButton.Height);
+                context.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Control)), upButton.X, upButton.Y, upButton.Width, upButton.Height);
                 context.imethod_16(new System.Drawing.Pen(System.Drawing.Color.White), upButton.X + 1f, upButton.Y + 1f, upButton.X + 1f, upButton.Bottom - 1f);
                 context.imethod_16(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), upButton.X + 1f, upButton.Bottom, upButton.Right - 2f, upButton.Bottom);
                 context.imethod_16(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), upButton.Right - 1f, upButton.Y + 1f, upButton.Right - 1f, upButton.Bottom - 1f);
@@ -443,10 +443,10 @@ namespace Diagram.Rendering {
                 context.imethod_18(new System.Drawing.Pen(System.Drawing.Color.Black), upEdge);
                 // A 2 × 2 black square is the button's glyph, set 5 units in from the button's
                 // corner.
-                context.ibb(new System.Drawing.SolidBrush(System.Drawing.Color.Black), upButton.X + 5f, upButton.Y + 5f, 2f, 2f);
+                context.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.Black), upButton.X + 5f, upButton.Y + 5f, 2f, 2f);
                 System.Drawing.RectangleF downButton = new System.Drawing.RectangleF(scrollBar.X, scrollBar.Bottom - 11f, scrollBarWidth, 11f);
                 DrawScrollButton(context, downButton);
-                context.ibb(new System.Drawing.SolidBrush(System.Drawing.Color.Black), downButton.X + 5f, downButton.Y + 5f, 2f, 2f);
+                context.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.Black), downButton.X + 5f, downButton.Y + 5f, 2f, 2f);
                 // The thumb is drawn only when some items are not shown, that is, when lastRow -
                 // GetZOrder() + 1 is less than the item count. The track is bounds.Height minus
                 // the two 11-unit buttons. Example: 20 items, GetZOrder() 0, 5 rows shown and
@@ -467,7 +467,7 @@ namespace Diagram.Rendering {
         /// </summary>
         private static void DrawScrollButton(RenderContext context, System.Drawing.RectangleF button) {
             if (FeatureFlags.atbg(11928)) {
-                context.ibb(new System.Drawing.SolidBrush(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Control)), button.X, button.Y, button.Width, button.Height);
+                context.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Control)), button.X, button.Y, button.Width, button.Height);
                 context.imethod_16(new System.Drawing.Pen(System.Drawing.Color.White), button.X + 1f, button.Y + 1f, button.X + 1f, button.Bottom - 1f);
                 context.imethod_16(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), button.X + 1f, button.Bottom, button.Right - 2f, button.Bottom);
                 context.imethod_16(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), button.Right - 1f, button.Y + 1f, button.Right - 1f, button.Bottom - 1f);
@@ -487,7 +487,7 @@ namespace Diagram.Rendering {
         internal static void DrawDropDown(RenderContext context, Shape shape) {
             if (FeatureFlags.atbg(11932)) return;
             System.Drawing.RectangleF bounds = shape.GetBounds();
-            context.ibb(new System.Drawing.SolidBrush(System.Drawing.Color.White), bounds.X, bounds.Y, bounds.Width, bounds.Height);
+            context.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.White), bounds.X, bounds.Y, bounds.Width, bounds.Height);
             float buttonWidth = 0f;
             if (bounds.Width > bounds.Height) buttonWidth = bounds.Height; else buttonWidth = bounds.Width;
             if (bounds.Width > bounds.Height) {
@@ -506,7 +506,7 @@ namespace Diagram.Rendering {
                 }
             }
             System.Drawing.RectangleF button = new System.Drawing.RectangleF(bounds.Right - buttonWidth, bounds.Y, buttonWidth, bounds.Height);
-            context.ibb(new System.Drawing.SolidBrush(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Control)), button.X, button.Y, button.Width, button.Height);
+            context.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.Control)), button.X, button.Y, button.Width, button.Height);
             context.imethod_16(new System.Drawing.Pen(System.Drawing.Color.White), button.X + 1f, button.Y + 1f, button.X + 1f, button.Bottom - 2f);
             context.imethod_16(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), button.X + 1f, button.Bottom - 1f, button.Right - 1f, button.Bottom - 1f);
             context.imethod_16(new System.Drawing.Pen(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark)), button.Right - 1f, button.Y + 1f, button.Right - 1f, button.Bottom - 2f);
@@ -522,7 +522,7 @@ namespace Diagram.Rendering {
             arrow.AddLine(arrowOrigin, new System.Drawing.PointF(arrowOrigin.X + 2f * arrowSize, arrowOrigin.Y));
             arrow.AddLine(new System.Drawing.PointF(arrowOrigin.X + 2f * arrowSize, arrowOrigin.Y), new System.Drawing.PointF(arrowOrigin.X + arrowSize, arrowOrigin.Y + arrowSize));
             arrow.AddLine(new System.Drawing.PointF(arrowOrigin.X + arrowSize, arrowOrigin.Y + arrowSize), arrowOrigin);
-            context.iaw(new System.Drawing.SolidBrush(System.Drawing.Color.Black), arrow);
+            context.FillPath(new System.Drawing.SolidBrush(System.Drawing.Color.Black), arrow);
         }
         /// <summary>
         /// Draws a label with a leader arrow, but only when FeatureFlags.atbg(11936) is true. The
@@ -604,7 +604,7 @@ namespace Diagram.Rendering {
                     // The frame grows by half the pen width on each side, so the stroke lies
                     // outside the picture. A width of 4 moves each edge out by 2.
                     bounds.Inflate(shape.GetOutlineStyle().GetWidth() / 2f, shape.GetOutlineStyle().GetWidth() / 2f);
-                    context.iam(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
+                    context.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
                     shape.GetOutlineStyle().SetStartArrowKind(startKind);
                     shape.GetOutlineStyle().SetEndArrowKind(endKind);
                 }
@@ -667,7 +667,7 @@ namespace Diagram.Rendering {
                     shape.GetOutlineStyle().SetEndArrowKind(ArrowKind.None);
                     System.Drawing.Pen pen = ShapeRenderer.CreatePen(shape.GetOutlineStyle());
                     bounds.Inflate(shape.GetOutlineStyle().GetWidth() / 2f, shape.GetOutlineStyle().GetWidth() / 2f);
-                    context.iam(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
+                    context.DrawRectangle(pen, bounds.X, bounds.Y, bounds.Width, bounds.Height);
                     shape.GetOutlineStyle().SetStartArrowKind(startKind);
                     shape.GetOutlineStyle().SetEndArrowKind(endKind);
                 }
@@ -783,7 +783,7 @@ namespace Diagram.Rendering {
                 shape.GetOutlineStyle().SetStartArrowKind(ArrowKind.None);
                 shape.GetOutlineStyle().SetEndArrowKind(ArrowKind.None);
                 System.Drawing.Pen pen = ShapeRenderer.CreatePen(shape.GetOutlineStyle());
-                context.iam(pen, shape.GetLeft(), shape.GetTop(), shape.GetWidth(), shape.GetHeight());
+                context.DrawRectangle(pen, shape.GetLeft(), shape.GetTop(), shape.GetWidth(), shape.GetHeight());
                 shape.GetOutlineStyle().SetStartArrowKind(startKind);
                 shape.GetOutlineStyle().SetEndArrowKind(endKind);
             }

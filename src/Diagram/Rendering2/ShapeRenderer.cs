@@ -497,9 +497,9 @@ namespace Diagram.Rendering2
                     // NoWrap keeps the text on one line, so the measured size matches the
                     // rectangle centred on the origin below.
                     lx.FormatFlags = StringFormatFlags.NoWrap;
-                    sizeF = g.ibg(ln, lt, (int)num4, lx);
-                    g.ibp(lr.Left + lr.Width / 2f, lr.Top + lr.Height / 2f);
-                    g.ibk((float)(-isz));
+                    sizeF = g.MeasureString(ln, lt, (int)num4, lx);
+                    g.TranslateTransform(lr.Left + lr.Width / 2f, lr.Top + lr.Height / 2f);
+                    g.RotateTransform((float)(-isz));
                     // The rectangle is centred on the origin, so the text sits at the centre of lr
                     // after the preceding ibp and ibk calls.
                     RectangleF rectangleF = new RectangleF(-sizeF.Width / 2f, -sizeF.Height / 2f, sizeF.Width, sizeF.Height);
@@ -510,18 +510,18 @@ namespace Diagram.Rendering2
                 {
                     // Centre of lr, truncated to whole units.
                     Point point = new Point((int)(lr.Left + lr.Width / 2f), (int)(lr.Top + lr.Height / 2f));
-                    g.ibp((float)point.X, (float)point.Y);
-                    g.ibk((float)(-isz));
+                    g.TranslateTransform((float)point.X, (float)point.Y);
+                    g.RotateTransform((float)(-isz));
                     // Top and Bottom move the text along X by the spare length plus 10, in
                     // opposite directions. Other alignments stay centred. Height 100 with text
                     // width 60 gives 50.
                     if (lw != Shapes8.TextAlignment.Bottom)
                     {
                         if (lw == Shapes8.TextAlignment.Top)
-                            g.ibp(lr.Height - lwb.Width + 10f, 0f);
+                            g.TranslateTransform(lr.Height - lwb.Width + 10f, 0f);
                     }
                     else
-                        g.ibp(-(lr.Height - lwb.Width + 10f), 0f);
+                        g.TranslateTransform(-(lr.Height - lwb.Width + 10f), 0f);
                     // Width and height swap so the line runs along the box's height once turned.
                     // The box is centred on the origin.
                     lr = new RectangleF(-(lr.Height / 2f), -(lr.Width / 2f), lr.Height, lr.Width);
@@ -594,7 +594,7 @@ namespace Diagram.Rendering2
                     // Trailing spaces count toward the width. GenericTypographic leaves out the
                     // extra padding that default formats add.
                     sf.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
-                    SizeF sizeF = graph.ibf(text, font, layoutArea, sf);
+                    SizeF sizeF = graph.MeasureString(text, font, layoutArea, sf);
                     bool flag = false;
                     // A height under 1.5 × lwq marks a single line; with lwq 14 the threshold is
                     // 21. Such text gets a suffix, the layout width grows by lwq, and the width is
@@ -603,7 +603,7 @@ namespace Diagram.Rendering2
                     {
                         text += Config2.FeatureFlags.atbh(16822);
                         layoutArea.Width += (float)lwq;
-                        sizeF = graph.ibf(text, font, layoutArea, sf);
+                        sizeF = graph.MeasureString(text, font, layoutArea, sf);
                         flag = true;
                     }
                     // The bitmap height is the measured height rounded up. Results under 1 in

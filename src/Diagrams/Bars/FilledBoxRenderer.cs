@@ -94,7 +94,7 @@ namespace Diagrams.Bars
 			if (!Format.Style().GetIsNone())
 			{
 				gp.AddRectangle(tmpr);
-				Graphics.iaw(tmpb, gp);
+				Graphics.FillPath(tmpb, gp);
 			}
 			// Lines come after the fill so it never covers them, and text is drawn last.
 			Graphics.imethod_16(p, x + x1 + widthExpanse, Y + y1 + yDisplacement, x + x2 + widthExpanse, Y + y2 + yDisplacement);

@@ -105,7 +105,7 @@ namespace Diagrams.Chevrons
 				if (!Format.Style().GetIsNone())
 				{
 					gp.AddRectangle(tmpr);
-					Graphics.iaw(tmpb, gp);
+					Graphics.FillPath(tmpb, gp);
 				}
 
 				// The segments are drawn after the fill so it cannot hide them, and DrawText runs

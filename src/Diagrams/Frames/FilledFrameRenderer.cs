@@ -119,7 +119,7 @@ namespace Diagrams.Frames
 			if (!Format.Style().GetIsNone())
 			{
 				gp.AddRectangle(tmpr);
-				Graphics.iaw(tmpb, gp);
+				Graphics.FillPath(tmpb, gp);
 			}
 
 			// Each segment starts where the previous one ended; they are drawn after the fill so

@@ -31,9 +31,9 @@ namespace Drawing.Gauges
 			Format.Style().GetFillColor();
 			// Eyes are ellipses 10% of the bounds in each direction, at 30% and 60% across and 30%
 			// down, filled then outlined.
-			Graphics.iav(brush, Format.Left() + Format.Bounds().Width * 0.3f + TextInsetLeft, Format.Top() + Format.Bounds().Height * 0.3f + TextInsetLeft, Format.Bounds().Width * 0.1f, Format.Bounds().Height * 0.1f);
+			Graphics.FillEllipse(brush, Format.Left() + Format.Bounds().Width * 0.3f + TextInsetLeft, Format.Top() + Format.Bounds().Height * 0.3f + TextInsetLeft, Format.Bounds().Width * 0.1f, Format.Bounds().Height * 0.1f);
 			Graphics.imethod_10(pen, Format.Left() + Format.Bounds().Width * 0.3f + TextInsetLeft, Format.Top() + Format.Bounds().Height * 0.3f + TextInsetLeft, Format.Bounds().Width * 0.1f, Format.Bounds().Height * 0.1f);
-			Graphics.iav(brush, Format.Left() + Format.Bounds().Width * 0.6f + TextInsetLeft, Format.Top() + Format.Bounds().Height * 0.3f + TextInsetLeft, Format.Bounds().Width * 0.1f, Format.Bounds().Height * 0.1f);
+			Graphics.FillEllipse(brush, Format.Left() + Format.Bounds().Width * 0.6f + TextInsetLeft, Format.Top() + Format.Bounds().Height * 0.3f + TextInsetLeft, Format.Bounds().Width * 0.1f, Format.Bounds().Height * 0.1f);
 			Graphics.imethod_10(pen, Format.Left() + Format.Bounds().Width * 0.6f + TextInsetLeft, Format.Top() + Format.Bounds().Height * 0.3f + TextInsetLeft, Format.Bounds().Width * 0.1f, Format.Bounds().Height * 0.1f);
 			float mouthLeft = 2f * Format.Bounds().Width / 9f;
 			float mouthTop = 7f * Format.Bounds().Height / 10f;

@@ -141,7 +141,7 @@ namespace Drawing.LabelOutlines
 				if (!Format.Style().GetIsNone())
 				{
 					Brush brush = DiagramRenderer.CreatePathBrush(Format.Style(), paths[i]);
-					Graphics.iaw(brush, paths[i]);
+					Graphics.FillPath(brush, paths[i]);
 				}
 				if (!Format.Stroke().IsEmpty())
 				{

@@ -232,7 +232,7 @@ namespace Drawing.TextOutlines
 					if (!Format.Style().GetIsNone())
 					{
 						Brush brush = DiagramRenderer.CreatePathBrush(Format.Style(), paths[i]);
-						Graphics.iaw(brush, paths[i]);
+						Graphics.FillPath(brush, paths[i]);
 					}
 					if (!Format.Stroke().IsEmpty())
 					{

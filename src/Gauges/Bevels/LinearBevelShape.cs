@@ -145,7 +145,7 @@ namespace Gauges.Bevels
             if (!Format.Style().GetIsNone())
             {
                 fillPath.AddRectangle(frame);
-                Graphics.iaw(brush, fillPath);
+                Graphics.FillPath(brush, fillPath);
             }
             // The three segments chain 1→2, 2→3 and 3→4 as separate calls that share endpoints.
             Graphics.imethod_16(pen, left + x1 + offsetX, top + y1 + offsetY, left + x2 + offsetX, top + y2 + offsetY);

@@ -867,7 +867,7 @@ namespace Metafile.Playback
 
 		private void SelectObjectByIndex()
 		{
-			this.GetDrawingContext().afwb(this.GetReader().ReadUInt32());
+			this.GetDrawingContext().ApplyResource(this.GetReader().ReadUInt32());
 		}
 
 		private void DeleteObjectByIndex()

@@ -54,7 +54,7 @@ namespace Rendering.Text
 			context = dc;
 			// Fallback advance for a line that records no label height, such as a line holding
 			// only a word.
-			lineHeight = context.ibc("X", font).Height * this.scaleY;
+			lineHeight = context.MeasureString("X", font).Height * this.scaleY;
 			if (this.labels != null && this.labels.Count > 0)
 			{
 				SplitLabels(this.labels);
@@ -137,7 +137,7 @@ namespace Rendering.Text
 					// GenericTypographic drops the extra padding of a default StringFormat, so
 					// text starts at the placed location.
 					System.Drawing.StringFormat stringFormat = new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericTypographic);
-					context.iap(row.GetText(), row.GetFont(), new System.Drawing.SolidBrush(row.GetTextColor()), row.actr.Location, stringFormat);
+					context.DrawString(row.GetText(), row.GetFont(), new System.Drawing.SolidBrush(row.GetTextColor()), row.actr.Location, stringFormat);
 				}
 			}
 		}

@@ -469,7 +469,7 @@ namespace Reporting.Export
 			{
 				return;
 			}
-			byte[] array = this.sheet.ActiveRows().method_4();
+			byte[] array = this.sheet.ActiveRows().GetPreservedData();
 			bool flag = false;
 			if (array != null && array.Length > 0)
 			{
@@ -716,7 +716,7 @@ namespace Reporting.Export
 			if (FeatureFlags.atbg(17884) && this.site.suffixes != null && this.site.suffixes.Count != 0)
 			{
 				this.imageCollector = new ImageCollector();
-				ItemList items = this.sheet.ActiveRows().vpt();
+				ItemList items = this.sheet.ActiveRows().GetDrawingObjects();
 				if (items != null && items.Count != 0)
 				{
 					foreach (DrawingObject drawingObject in items)

@@ -136,8 +136,8 @@ namespace Shapes.Arrow
                 //创建面型填充
                 Brush texture = DiagramRenderer.CreatePathBrush(Format.Style(), path);
                 // The triangle is filled after the body so that it paints over it.
-                this.Graphics.iay(texture, rectangle2);
-                this.Graphics.iay(texture, toprightP);
+                this.Graphics.FillPolygon(texture, rectangle2);
+                this.Graphics.FillPolygon(texture, toprightP);
             }
             if (this.Format.Stroke().IsEmpty() == false)
             {

@@ -30,7 +30,7 @@ namespace Shapes.Can2
 			Pen pen = Diagram.Rendering2.ShapeRenderer.CreatePen(this.ShapeData.GetOutlineStyle());
 			if (!this.ShapeData.GetLineStyle().IsNone())
 			{
-				this.GraphicsCanvas.iav(brush, x, y, width, height / 3f);
+				this.GraphicsCanvas.FillEllipse(brush, x, y, width, height / 3f);
 				GraphicsPath graphicsPath2 = new GraphicsPath();
 				graphicsPath2.AddArc(x, y, width, height / 3f, 0f, 180f);
 				graphicsPath2.AddLine(x, y + height / 6f, x, y + 5f * height / 6f);
@@ -39,7 +39,7 @@ namespace Shapes.Can2
 				graphicsPath2.AddArc(x, y + 2f * height / 3f, width, height / 3f, 180f, -180f);
 				graphicsPath2.AddLine(x + width, y + 5f * height / 6f, x + width, y + height / 6f);
 				graphicsPath2.CloseFigure();
-				this.GraphicsCanvas.iaw(brush, graphicsPath2);
+				this.GraphicsCanvas.FillPath(brush, graphicsPath2);
 			}
 			// The stroke runs only when method_0 is false for the outline style. It repeats the
 			// fill's arcs and sides with the same numbers.

@@ -83,7 +83,7 @@ namespace Shapes.Corner2
                 }
 
                 Brush brush = DiagramRenderer.CreatePathBrush(this.Format.Style(), path);
-                this.Graphics.iaw(brush, path);
+                this.Graphics.FillPath(brush, path);
             }
             //为去掉跟rect相交处的黑线
             if (this.Format.Stroke().IsEmpty() == false)

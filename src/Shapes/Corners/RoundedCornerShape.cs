@@ -40,11 +40,11 @@ namespace Shapes.Corners
             // the earlier one. Reordering changes which curl shows on top.
             if (!Format.Style().GetIsNone())
             {
-                Graphics.iaw(brush, path0);
-                Graphics.iaw(brush, path1);
-                Graphics.iaw(brush, path3);
-                Graphics.iaw(brush, path2);
-                Graphics.iaw(brush, path4);
+                Graphics.FillPath(brush, path0);
+                Graphics.FillPath(brush, path1);
+                Graphics.FillPath(brush, path3);
+                Graphics.FillPath(brush, path2);
+                Graphics.FillPath(brush, path4);
             }
             // Outlines are drawn only after every fill, so no fill can cover a stroke.
             if (!Format.Stroke().IsEmpty())

@@ -35,7 +35,7 @@ namespace Shapes.Grid
 			}
 			if (!this.ShapeData.GetOutlineStyle().IsNone())
 			{
-				this.GraphicsCanvas.iam(pen, x, y, width, height);
+				this.GraphicsCanvas.DrawRectangle(pen, x, y, width, height);
 				this.GraphicsCanvas.imethod_16(pen, x + width / 8f, y, x + width / 8f, y + height);
 				this.GraphicsCanvas.imethod_16(pen, x, y + height / 8f, x + width, y + height / 8f);
 			}

@@ -34,14 +34,14 @@ namespace Shapes.Pill
 			// gated the same way by the outline style.
 			if (!this.ShapeData.GetLineStyle().IsNone())
 			{
-				this.GraphicsCanvas.iav(brush, x + 2f * width / 3f, y, width / 3f, height);
+				this.GraphicsCanvas.FillEllipse(brush, x + 2f * width / 3f, y, width / 3f, height);
 				GraphicsPath graphicsPath2 = new GraphicsPath();
 				graphicsPath2.AddArc(x + 2f * width / 3f, y, width / 3f, height, 90f, 180f);
 				graphicsPath2.AddLine(x + 5f * width / 6f, y + height, x + width / 6f, y + height);
 				graphicsPath2.AddArc(x, y, width / 3f, height, 90f, 180f);
 				graphicsPath2.AddLine(x + width / 6f, y, x + 5f * width / 6f, y);
 				graphicsPath2.CloseFigure();
-				this.GraphicsCanvas.iaw(brush, graphicsPath2);
+				this.GraphicsCanvas.FillPath(brush, graphicsPath2);
 			}
 			if (!this.ShapeData.GetOutlineStyle().IsNone())
 			{

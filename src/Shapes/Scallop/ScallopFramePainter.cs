@@ -67,7 +67,7 @@ namespace Shapes.Scallop
                 path.CloseFigure();
 
                 Brush brush = DiagramRenderer.CreatePathBrush(this.Format.Style(), path);
-                this.Graphics.iaw(brush, path);
+                this.Graphics.FillPath(brush, path);
             }
 
             //为去掉跟rect相交处的黑线

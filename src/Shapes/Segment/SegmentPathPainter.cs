@@ -54,7 +54,7 @@ namespace Shapes.Segment
                 {
 
                     Brush brush = DiagramRenderer.CreatePathBrush(this.Format.Style(), content[i]);
-                    this.Graphics.iaw(brush, content[i]);
+                    this.Graphics.FillPath(brush, content[i]);
                 }
                 if (this.Format.Stroke().IsEmpty() == false)
                     this.Graphics.imethod_18(pen, content[i]);

@@ -596,7 +596,7 @@ namespace Spreadsheet.Borders
             int start = originX + 1;
             // start falls back to originX in three cases: layout variant 0, omu() false, or a
             // single Rows() entry with Index -2 while ohj is set and IsDirty() is false.
-            if (GetLayoutVariant() == 0 || !aitf.omu() || (aitf.Rows().Count() == 1 && aitf.Rows().GetAt(0).Index == -2 && aitf.ohj && !aitf.IsDirty()))
+            if (GetLayoutVariant() == 0 || !aitf.IsHeaderShown() || (aitf.Rows().Count() == 1 && aitf.Rows().GetAt(0).Index == -2 && aitf.ohj && !aitf.IsDirty()))
                 start = originX;
             if (aitt)
             {
@@ -627,7 +627,7 @@ namespace Spreadsheet.Borders
                         aitf.EndY = aitf.ogs + aitf.Rows().Count() - 1;
                     // BaseIndex sits either one past the Rows() label columns or right after them.
                     // With originX 2 and 3 row entries, that is 6 or 5.
-                    if (aitf.omu() && (aitf.Item() == null || (aitf.Item() != null && aitf.Item().Kind != (awt.AxisKind)2 || (aitf.Rows().Count() > 1 || !aitf.ohj && aitf.Rows().Count() == 1 && aitf.Item() != null && aitf.Item().Kind == (awt.AxisKind)2))))
+                    if (aitf.IsHeaderShown() && (aitf.Item() == null || (aitf.Item() != null && aitf.Item().Kind != (awt.AxisKind)2 || (aitf.Rows().Count() > 1 || !aitf.ohj && aitf.Rows().Count() == 1 && aitf.Item() != null && aitf.Item().Kind == (awt.AxisKind)2))))
                         aitf.BaseIndex = originX + aitf.Rows().Count() + 1;
                     else
                         aitf.BaseIndex = originX + aitf.Rows().Count();
@@ -721,7 +721,7 @@ namespace Spreadsheet.Borders
                             cellValues[aitx] = Config2.FeatureFlags.atbh(372128) + (depth + 1);
                         aitx++;
                     }
-                    else if (child.ajak.method_0())
+                    else if (child.ajak.Enabled())
                     {
                         string label = (string)cellValues[aitx];
                         if ((object)label != null && label.StartsWith(Config2.FeatureFlags.atbh(372154)))
@@ -849,7 +849,7 @@ namespace Spreadsheet.Borders
                                 columnHeaderLabels[aity] = Config2.FeatureFlags.atbh(372488) + (depth + 1);
                             aity++;
                         }
-                        else if (child.ajak.method_0())
+                        else if (child.ajak.Enabled())
                         {
                             string label = (string)columnHeaderLabels[aity];
                             if ((object)label != null && label.StartsWith(Config2.FeatureFlags.atbh(372520)))

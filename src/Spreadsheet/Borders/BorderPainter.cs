@@ -1171,7 +1171,7 @@ namespace Spreadsheet.Borders
 				RestoreBorders();
 				ApplyToAllRegions();
 				document.oic = true;
-				if (document.oko())
+				if (document.IsAutoFormat())
 				{
 					// The row loop includes EndY, so it covers OriginY..EndY across OriginX..EndX.
 					for (int l1 = document.OriginY; l1 <= document.EndY; l1++)

@@ -179,8 +179,6 @@ namespace Text.Parsing
         // The document loader reaches the source and the read properties under these names as
         // well.
 
-        internal ArrayList method_0() { return this.GetItems(); }
-
         public string GetName2()
         {
             return this.name;

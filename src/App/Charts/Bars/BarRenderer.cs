@@ -40,7 +40,7 @@ internal class BarRenderer : ShapeRendering5.ShapeRenderer {
                 GraphicsPath gp=new GraphicsPath();gp.AddRectangle(r);
                 Brush b=DiagramRenderer.CreatePathBrush(Format.Style(),gp);
                 if(!Format.Style().GetIsNone()){path.AddRectangle(r);
-                    Graphics.iaw(b,path);}
+                    Graphics.FillPath(b,path);}
                     // The line is stroked whether or not the fill is skipped.
                     Graphics.imethod_16(p,left+tx1+dx,top+tx2+dy,left+ty1+dx,top+ty2+dy);DrawText();}
                     }

@@ -137,7 +137,7 @@ internal class ZoneOverlayRenderer : ShapeRendering5.ShapeRenderer {
                 // Fill and stroke are skipped independently by their own method_0 checks. Filling
                 // comes first so the outline is painted over the fill.
                 if(!Format.Style().GetIsNone()){
-                    Brush b=DiagramRenderer.CreatePathBrush(Format.Style(),polygons[i]);Graphics.iaw(b,polygons[i]);}
+                    Brush b=DiagramRenderer.CreatePathBrush(Format.Style(),polygons[i]);Graphics.FillPath(b,polygons[i]);}
                     if(!Format.Stroke().IsEmpty())Graphics.imethod_18(p,polygons[i]);}
                     // Text is drawn on top of the paths and before smoothing is restored, so it is
                     // also drawn with antialiasing.

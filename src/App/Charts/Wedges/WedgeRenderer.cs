@@ -36,7 +36,7 @@ internal class WedgeRenderer : ShapeRendering5.ShapeRenderer {
                 Brush b=DiagramRenderer.CreatePathBrush(Format.Style(),gp);
                 Pen p=DiagramRenderer.CreateLinePen(Format.Stroke());
                 if(!Format.Style().GetIsNone()){path.AddRectangle(r);
-                    Graphics.iaw(b,path);}
+                    Graphics.FillPath(b,path);}
                     // Both segments share point 3, so the line bends there.
                     Graphics.imethod_16(p,left+X1+fx,top+Y1+fy,left+X3+fx,top+Y3+fy);Graphics.imethod_16(p,left+X3+fx,top+Y3+fy,left+X2+fx,top+Y2+fy);DrawText();}
                     internal override  void DrawText() {

@@ -668,8 +668,8 @@ namespace App.Diagrams.Rendering
             switch (Math.Abs(angle))
             {
                 case 90:
-                    g.ibp(rect.Left + rect.Width / 2f, rect.Top + rect.Height / 2f);
-                    g.ibk(-angle);
+                    g.TranslateTransform(rect.Left + rect.Width / 2f, rect.Top + rect.Height / 2f);
+                    g.RotateTransform(-angle);
                     // For ±90 the rectangle is centred on the origin with width and height
                     // swapped, so 80 by 20 becomes (−10, −40, 20, 80).
                     rect = new RectangleF(-rect.Height / 2f, -rect.Width / 2f, rect.Height, rect.Width);
@@ -684,9 +684,9 @@ namespace App.Diagrams.Rendering
             // a 30 by 40 box. NoWrap replaces every flag set above, LineLimit included.
             double diagonal = Math.Sqrt(Math.Pow(rect.Width, 2d) + Math.Pow(rect.Height, 2d));
             format.FormatFlags = StringFormatFlags.NoWrap;
-            SizeF size = g.ibg(text, textFont, (int)diagonal, format);
-            g.ibp(rect.Left + rect.Width / 2f, rect.Top + rect.Height / 2f);
-            g.ibk(-angle);
+            SizeF size = g.MeasureString(text, textFont, (int)diagonal, format);
+            g.TranslateTransform(rect.Left + rect.Width / 2f, rect.Top + rect.Height / 2f);
+            g.RotateTransform(-angle);
             // The measured size is centred on the origin, so the text sits around its own middle.
             RectangleF textRect = new RectangleF(-size.Width / 2f, -size.Height / 2f, size.Width, size.Height);
             g.DrawStringF(text, textFont, new SolidBrush(foreColor), textRect, format);
@@ -777,7 +777,7 @@ namespace App.Diagrams.Rendering
                 // limits wrapping.
                 StringFormat format = new StringFormat(StringFormat.GenericTypographic);
                 format.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
-                SizeF size = g.ibf(s, f, layout, format);
+                SizeF size = g.MeasureString(s, f, layout, format);
                 bool appended = false;
                 // For single-line text a string is appended and the layout is widened by one line
                 // height, so the appended part fits on the same line instead of wrapping. The
@@ -786,7 +786,7 @@ namespace App.Diagrams.Rendering
                 {
                     s += FeatureFlags.atbh(16886);
                     layout.Width += lineHeight;
-                    size = g.ibf(s, f, layout, format);
+                    size = g.MeasureString(s, f, layout, format);
                     appended = true;
                 }
                 int height = CeilToInt(size.Height);

@@ -86,14 +86,14 @@ namespace App.Drawing.Battery
 			{
 				Graphics.iba(bh, rt1);
 				Graphics.iba(bh, rt2);
-				Graphics.iaw(bh, gp1);
+				Graphics.FillPath(bh, gp1);
 				
 			}
 			// The brush pass runs before the pen pass, so the outline is not painted over.
 			if (!Format.Stroke().IsEmpty())
 			{
-				Graphics.iam(pe, left, top + h2, h1, h2a);
-				Graphics.iam(pe, left + 0.06444f * alllength2, top + h2, j1, h2a);
+				Graphics.DrawRectangle(pe, left, top + h2, h1, h2a);
+				Graphics.DrawRectangle(pe, left + 0.06444f * alllength2, top + h2, j1, h2a);
 				Graphics.imethod_18(pe, gp1);
 				
 			}

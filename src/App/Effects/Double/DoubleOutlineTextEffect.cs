@@ -44,11 +44,11 @@ namespace App.Effects.Double
 			if (UseSolidFill)
 			{
 				SolidBrush brush = new SolidBrush(FillColor);
-				graphics.iaw(brush, gp);
+				graphics.FillPath(brush, gp);
 			}
 			else
 			{
-				graphics.iaw(FillBrush, gp);
+				graphics.FillPath(FillBrush, gp);
 			}
 			return true;
 		}

@@ -41,11 +41,11 @@ namespace App.Effects.Multi
 			if (UseSolidFill)
 			{
 				SolidBrush brush = new SolidBrush(FillColor);
-				graphics.iaw(brush, gp);
+				graphics.FillPath(brush, gp);
 			}
 			else
 			{
-				graphics.iaw(FillBrush, gp);
+				graphics.FillPath(FillBrush, gp);
 			}
 			return true;
 		}

@@ -47,11 +47,11 @@ namespace App.Effects.Outline
 				if (UseSolidFill)
 				{
 					brush = new SolidBrush(OutlineColor);
-					graphics.iaw(brush, gp);
+					graphics.FillPath(brush, gp);
 				}
 				else
 				{
-					graphics.iaw(FillBrush, gp);
+					graphics.FillPath(FillBrush, gp);
 				}
 			}
 			else
@@ -61,11 +61,11 @@ namespace App.Effects.Outline
 					if (UseSolidFill)
 					{
 						brush = new SolidBrush(OutlineColor);
-						graphics.iaw(brush, gp);
+						graphics.FillPath(brush, gp);
 					}
 					else
 					{
-						graphics.iaw(FillBrush, gp);
+						graphics.FillPath(FillBrush, gp);
 					}
 				}
 			}

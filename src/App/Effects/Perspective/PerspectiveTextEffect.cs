@@ -68,11 +68,11 @@ namespace App.Effects.Perspective
 			if (UseSolidFill)
 			{
 				brush = new SolidBrush(cFontBackgroundColor);
-				graphics.iaw(brush, gp);
+				graphics.FillPath(brush, gp);
 			}
 			else
 			{
-				graphics.iaw(FillBrush, gp);
+				graphics.FillPath(FillBrush, gp);
 			}
 			graphics.Reset();
 			// A LineWidth of 0 skips the outline.
@@ -85,11 +85,11 @@ namespace App.Effects.Perspective
 			if (UseSolidFill)
 			{
 				SolidBrush brush2 = new SolidBrush(cFontBackgroundColor);
-				graphics.iaw(brush2, gp);
+				graphics.FillPath(brush2, gp);
 			}
 			else
 			{
-				graphics.iaw(FillBrush, gp);
+				graphics.FillPath(FillBrush, gp);
 			}
 			return true;
 		}

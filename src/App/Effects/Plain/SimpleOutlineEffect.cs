@@ -56,11 +56,11 @@ namespace App.Effects.Plain
 			if (UseSolidFill)
 			{
 				SolidBrush brush = new SolidBrush(cFontBackgroundColor);
-				graphics.iaw(brush, gp);
+				graphics.FillPath(brush, gp);
 			}
 			else
 			{
-				graphics.iaw(FillBrush, gp);
+				graphics.FillPath(FillBrush, gp);
 			}
 			return true;
 		}

@@ -68,11 +68,11 @@ namespace App.Effects.Shadow
 				if (UseSolidFill)
 				{
 					brush = new SolidBrush(cFontBackgroundColor);
-					graphics.iaw(brush, gp);
+					graphics.FillPath(brush, gp);
 				}
 				else
 				{
-					graphics.iaw(FillBrush, gp);
+					graphics.FillPath(FillBrush, gp);
 				}
 			}
 			return true;

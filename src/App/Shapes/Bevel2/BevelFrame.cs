@@ -99,11 +99,11 @@ namespace App.Shapes.Bevel2
 			// Filling comes first so that outlines land on top.
 			if (!this.Format.Style().GetIsNone())
 			{
-				Graphics.iay(brush, topFace);
-				Graphics.iay(brush, rightFace);
-				Graphics.iay(brush, bottomFace);
-				Graphics.iay(brush, leftFace);
-				Graphics.iay(brush, centerFace);
+				Graphics.FillPolygon(brush, topFace);
+				Graphics.FillPolygon(brush, rightFace);
+				Graphics.FillPolygon(brush, bottomFace);
+				Graphics.FillPolygon(brush, leftFace);
+				Graphics.FillPolygon(brush, centerFace);
 			}
 			if (!this.Format.Stroke().IsEmpty())
 			{

@@ -88,7 +88,7 @@ namespace App.Shapes.Cylinder
 						bodyPath.AddArc(capRect, 180f, -180f);
 						bodyPath.AddLine(corners[2], corners[1]);
 						bodyPath.CloseFigure();
-						Graphics.iaw(brush, bodyPath);
+						Graphics.FillPath(brush, bodyPath);
 						break;
 					}
 					case 2:
@@ -110,7 +110,7 @@ namespace App.Shapes.Cylinder
 						bodyPath.AddArc(arcRect, 180f, 180f);
 						bodyPath.AddLine(corners[2], corners[1]);
 						bodyPath.CloseFigure();
-						Graphics.iaw(brush, bodyPath);
+						Graphics.FillPath(brush, bodyPath);
 						break;
 					}
 					case 3:
@@ -129,7 +129,7 @@ namespace App.Shapes.Cylinder
 						bodyPath.AddArc(arcRect, 180f, 180f);
 						bodyPath.AddLine(corners[2], corners[1]);
 						bodyPath.CloseFigure();
-						Graphics.iaw(brush, bodyPath);
+						Graphics.FillPath(brush, bodyPath);
 						break;
 					}
 					case 4:
@@ -147,7 +147,7 @@ namespace App.Shapes.Cylinder
 						bodyPath.AddArc(capRect, 180f, -180f);
 						bodyPath.AddLine(corners[2], corners[1]);
 						bodyPath.CloseFigure();
-						Graphics.iaw(brush, bodyPath);
+						Graphics.FillPath(brush, bodyPath);
 						break;
 					}
 					}

@@ -242,13 +242,13 @@ namespace Excel.Comments.Model
 		[System.Runtime.CompilerServices.SpecialName]
 		public bool IsLocked()
 		{
-			return this.shape.GetFontFormat().adds();
+			return this.shape.GetFontFormat().IsBold();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		public void SetLocked(bool value)
 		{
-			this.shape.GetFontFormat().addt(value);
+			this.shape.GetFontFormat().SetBold(value);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
