@@ -67,10 +67,10 @@ internal class PdfDocumentWriter
 		// The value WriteCrossReferenceTable returns is passed on as the offset the trailer ends with.
 		int num = this.writer.WriteCrossReferenceTable();
 		this.WriteTrailer(num);
-		this.writer.aekn(FeatureFlags.atbh(285796));
+		this.writer.WriteRaw(FeatureFlags.atbh(285796));
 		if (this.closeWriter)
 		{
-			this.writer.aekl();
+			this.writer.Close();
 		}
 	}
 
@@ -118,12 +118,12 @@ internal class PdfDocumentWriter
 		this.fonts = new cqn.fxx();
 		this.documentInfo = new DocumentInfo(this.context);
 		this.imageObject = new ImageObject(this.context);
-		this.writer.aekw(FeatureFlags.atbh(285966));
+		this.writer.WriteLine(FeatureFlags.atbh(285966));
 		// For PDF/A only, a comment line of four bytes above 127 follows the header, ending in CR
 		// LF, so readers treat the file as binary.
 		if (this.settings.Policy == ComplianceLevel.PdfA)
 		{
-			this.writer.aekn(FeatureFlags.atbh(285986));
+			this.writer.WriteRaw(FeatureFlags.atbh(285986));
 			this.writer.aekm(200);
 			this.writer.aekm(201);
 			this.writer.aekm(202);
@@ -169,11 +169,11 @@ internal class PdfDocumentWriter
 		{
 			return;
 		}
-		this.writer.aekw(FeatureFlags.atbh(285992));
-		this.writer.aekz();
-		this.writer.aelg(FeatureFlags.atbh(286010), this.writer.GetTrailerSize());
-		this.writer.aelb(FeatureFlags.atbh(286024), this.documentInfo.GetIndirectReference());
-		this.writer.aelb(FeatureFlags.atbh(286038), this.imageObject.GetIndirectReference());
+		this.writer.WriteLine(FeatureFlags.atbh(285992));
+		this.writer.BeginDictionary();
+		this.writer.WriteNameInteger(FeatureFlags.atbh(286010), this.writer.GetTrailerSize());
+		this.writer.WriteNameValue(FeatureFlags.atbh(286024), this.documentInfo.GetIndirectReference());
+		this.writer.WriteNameValue(FeatureFlags.atbh(286038), this.imageObject.GetIndirectReference());
 		string documentHex = this.ToHex(this.DocumentId());
 		string instanceHex = this.ToHex(this.InstanceId());
 		ContentWriter contentWriter = this.writer;
@@ -183,17 +183,17 @@ internal class PdfDocumentWriter
 		array[2] = FeatureFlags.atbh(286070);
 		array[3] = instanceHex;
 		array[4] = FeatureFlags.atbh(286078);
-		contentWriter.aekw(string.Concat(array));
+		contentWriter.WriteLine(string.Concat(array));
 		// The extra trailer reference is written only when Options is set.
 		if (this.context.GetSettings().Options != null)
 		{
-			this.writer.aelb(FeatureFlags.atbh(286086), this.context.method_7().GetIndirectReference());
+			this.writer.WriteNameValue(FeatureFlags.atbh(286086), this.context.method_7().GetIndirectReference());
 		}
-		this.writer.aela();
-		this.writer.aekv();
-		this.writer.aekw(FeatureFlags.atbh(286106));
+		this.writer.EndDictionary();
+		this.writer.WriteNewLine();
+		this.writer.WriteLine(FeatureFlags.atbh(286106));
 		// The cross-reference offset is the last value written by the trailer.
-		this.writer.aekw(crossReferenceOffset.ToString());
+		this.writer.WriteLine(crossReferenceOffset.ToString());
 	}
 
 	public ConnectionSettings Settings() =>

@@ -215,7 +215,7 @@ namespace ChartDataPointRecords
 			{
 				this.Payload[24] |= 64;
 			}
-			else if (info.snz()) 
+			else if (info.IsAutoText()) 
 			{
 				this.Payload[24] |= 16;
 			}

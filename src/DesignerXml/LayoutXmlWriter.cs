@@ -2029,7 +2029,7 @@ namespace DesignerXml
                         writer.WriteStartElement(FeatureFlags.atbh(441416), null);
                         // The label position is written unless method_18() holds without
                         // method_34().
-                        if (!label.method_18() || label.method_34()) WriteLabelLayout(writer, label, 2);
+                        if (!label.IsAutoPosition() || label.method_34()) WriteLabelLayout(writer, label, 2);
                         if (label.son() != null && label.son().Length > 0)
                             WriteLabelText(writer, label);
                         else if (label.GetFontFormat() != null || label.GetRotation() != 0)
@@ -2307,12 +2307,12 @@ namespace DesignerXml
         private void WriteLabelText(XmlTextWriter writer, ConditionalRule label)
         {
             if (FeatureFlags.atbg(19016)) return;
-            if (label.son() == null && label.sop() == null) return;
+            if (label.son() == null && label.GetLinkedSource() == null) return;
             writer.WriteStartElement(FeatureFlags.atbh(442150), null);
-            if (label.sop() != null)
+            if (label.GetLinkedSource() != null)
             {
                 string cachedText = label.son();
-                WriteStringReferenceWithCache(writer, label.sop(), cachedText == null ? null : new string[] { cachedText });
+                WriteStringReferenceWithCache(writer, label.GetLinkedSource(), cachedText == null ? null : new string[] { cachedText });
             }
             else
             {
@@ -2468,7 +2468,7 @@ namespace DesignerXml
                 return;
             }
             // !(x <= 0) also lets NaN through for kwq(), but kwy() > 0 rejects NaN.
-            if (!useDefaultLayout && !(chart.GetChartObject().kwq() <= 0d) && chart.GetChartObject().kwy() > 0d)
+            if (!useDefaultLayout && !(chart.GetChartObject().GetWidthInPoints() <= 0d) && chart.GetChartObject().GetHeightInPoints() > 0d)
             {
                 writer.WriteStartElement(FeatureFlags.atbh(442844), null);
                 writer.WriteStartElement(FeatureFlags.atbh(442864), null);

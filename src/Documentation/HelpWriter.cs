@@ -71,15 +71,15 @@ namespace Documentation
         {
           // Writes an empty text line, which goes through nlm rather than the nln used for
           // BlankLine.
-          writer.nlm("");
+          writer.WriteLine("");
         }
         else if (line == ValueLine)
         {
-          writer.nlm(FeatureFlags.atbh(576940) + value + FeatureFlags.atbh(577036));
+          writer.WriteLine(FeatureFlags.atbh(576940) + value + FeatureFlags.atbh(577036));
         }
         else
         {
-          writer.nlm(FeatureFlags.atbh(line));
+          writer.WriteLine(FeatureFlags.atbh(line));
         }
       }
     }

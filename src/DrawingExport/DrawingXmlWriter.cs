@@ -312,7 +312,7 @@ namespace DrawingExport
 						this.writer.WriteAttributeString(FeatureFlags.atbh(635844), FeatureFlags.atbh(635856), null, ValueConverter.FormatDifKindLong(text.GetHorizontalAlign()));
 					}
 					CellValue cellValue = drawingObject.GetFill();
-					if (cellValue.sbq() != null)
+					if (cellValue.GetPictureIfPresent() != null)
 					{
 						FillKind kind = cellValue.GetFillKind();
 						if (kind == FillKind.Reference)

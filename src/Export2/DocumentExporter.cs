@@ -193,7 +193,7 @@ namespace Export2
                     foreach (DictionaryEntry entry in writer.method_3())
                     {
                         FontSourceContext.WriteHeaderBlock(writer, filename, (string) entry.Key, htmlImageName, frameName);
-                        writer.nlg(Convert.ToBase64String((byte[]) entry.Value));
+                        writer.Write(Convert.ToBase64String((byte[]) entry.Value));
                     }
                 }
                 // The file list and the final assembly only happen when a package exists, that is,
@@ -269,7 +269,7 @@ namespace Export2
                     foreach (DictionaryEntry entry2 in writer.method_3())
                     {
                         FontSourceContext.WriteHeaderBlock(writer, filename, (string) entry2.Key, htmlImageName, frameName);
-                        writer.nlg(Convert.ToBase64String((byte[]) entry2.Value));
+                        writer.Write(Convert.ToBase64String((byte[]) entry2.Value));
                     }
                 }
                 // Unlike the single-face path, the file list is written here even when there is no
@@ -367,7 +367,7 @@ namespace Export2
                     foreach (DictionaryEntry entry in writer.method_3())
                     {
                         FontSourceContext.WriteHeaderBlock(writer, filename, (string) entry.Key, htmlImageName, frameName);
-                        writer.nlg(Convert.ToBase64String((byte[]) entry.Value));
+                        writer.Write(Convert.ToBase64String((byte[]) entry.Value));
                     }
                 }
                 if (package != null)
@@ -434,7 +434,7 @@ namespace Export2
                     foreach (DictionaryEntry entry2 in writer.method_3())
                     {
                         FontSourceContext.WriteHeaderBlock(writer, filename, (string) entry2.Key, htmlImageName, frameName);
-                        writer.nlg(Convert.ToBase64String((byte[]) entry2.Value));
+                        writer.Write(Convert.ToBase64String((byte[]) entry2.Value));
                     }
                 }
                 FileListWriter fileListWriter2 = new FileListWriter(this.context);

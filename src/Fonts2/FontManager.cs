@@ -476,7 +476,7 @@ namespace Fonts2
 		internal Hashtable ReadNameRecords()
 		{
 			this.SeekTable("px_svg");
-			int tableStart = (int)Reader.method_0().Position;
+			int tableStart = (int)Reader.InnerStream().Position;
 			ushort format = Reader.ReadUInt16();
 			if (format != 0) throw new NotSupportedException("Font selector must contain format 0 subtable");
 			ushort recordCount = Reader.ReadUInt16();
@@ -501,14 +501,14 @@ namespace Fonts2
 							byLanguage[languageId] = records;
 						}
 						else records = (Hashtable)byLanguage[languageId];
-						int position = (int)Reader.method_0().Position;
+						int position = (int)Reader.InnerStream().Position;
 						// Each string lives at table start + stringOffset + the record offset. For
 						// example, 1000 + 54 + 10 = 1064. The position is restored afterwards so
 						// the next record header is read in sequence.
-						Reader.method_0().Position = tableStart + stringOffset + offset;
+						Reader.InnerStream().Position = tableStart + stringOffset + offset;
 						byte[] data = Reader.ReadByteArray(length);
 						if (!records.Contains((int)nameId)) records[(int)nameId] = System.Text.Encoding.BigEndianUnicode.GetString(data);
-						Reader.method_0().Position = position;
+						Reader.InnerStream().Position = position;
 					}
 				}
 			}
@@ -522,7 +522,7 @@ namespace Fonts2
 		internal void ReadNameStrings()
 		{
 			this.SeekTable("px_svg");
-			int tableStart = (int)Reader.method_0().Position;
+			int tableStart = (int)Reader.InnerStream().Position;
 			ushort format = Reader.ReadUInt16();
 			if (format != 0) throw new NotSupportedException("svg selector must contain format 0 subtable");
 			ushort recordCount = Reader.ReadUInt16();
@@ -538,11 +538,11 @@ namespace Fonts2
 				ushort offset = Reader.ReadUInt16();
 				if (platformId == 3) if ((encodingId == 1) || (encodingId == 0)) if (languageId == 1033)
 						{
-							int position = (int)Reader.method_0().Position;
-							Reader.method_0().Position = tableStart + stringOffset + offset;
+							int position = (int)Reader.InnerStream().Position;
+							Reader.InnerStream().Position = tableStart + stringOffset + offset;
 							byte[] data = Reader.ReadByteArray(length);
 							if (!nameStrings.Contains((int)nameId)) nameStrings[(int)nameId] = System.Text.Encoding.BigEndianUnicode.GetString(data);
-							Reader.method_0().Position = position;
+							Reader.InnerStream().Position = position;
 						}
 			}
 		}
@@ -610,7 +610,7 @@ namespace Fonts2
 			if (entry != null)
 			{
 				face.IsReady(true);
-				Reader.method_0().Position = entry.agds;
+				Reader.InnerStream().Position = entry.agds;
 				FontTables2.FontTableWriter tableWriter = new FontTables2.FontTableWriter(Reader);
 				face.IsCached(tableWriter.HasTopDict());
 			}
@@ -625,7 +625,7 @@ namespace Fonts2
 		internal void SeekTable(string tag)
 		{
 			Tables3.TableHeader entry = FindTable(tag);
-			Reader.method_0().Position = entry.agds;
+			Reader.InnerStream().Position = entry.agds;
 		}
 
 		internal Tables3.TableHeader FindTable(string tag)
@@ -708,7 +708,7 @@ namespace Fonts2
 			try
 			{
 				Tables3.TableHeader entry = FindTable(tag);
-				Reader.method_0().Position = entry.agds;
+				Reader.InnerStream().Position = entry.agds;
 				byte[] data = Reader.ReadByteArray(entry.length);
 				entry.agds = (int) writer.Output().Position;
 				writer.WriteBytes(data, 0, data.Length);

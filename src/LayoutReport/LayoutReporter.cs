@@ -68,7 +68,7 @@ namespace LayoutReport
             this.WriteTotals();
             this.WriteSpans();
             this.WriteRows();
-            this.writer.nlm(FeatureFlags.atbh(606486));
+            this.writer.WriteLine(FeatureFlags.atbh(606486));
         }
 
         private void WriteRows()
@@ -151,8 +151,8 @@ namespace LayoutReport
         {
             if (FeatureFlags.atbg(23120))
             {
-                this.writer.nlm(FeatureFlags.atbh(606506));
-                this.writer.nlm(FeatureFlags.atbh(606574));
+                this.writer.WriteLine(FeatureFlags.atbh(606506));
+                this.writer.WriteLine(FeatureFlags.atbh(606574));
                 // The bound includes GetLastIndex. Each line pairs the size in pixels with its
                 // conversion to points.
                 for (int i = 0; i <= this.exporter.GetLastIndex(); i++)
@@ -161,10 +161,10 @@ namespace LayoutReport
                     double dblHeight = this.fontContext.Options.PixelsToPoints(num2);
                     StringBuilder str = new StringBuilder();
                     str.Append(FeatureFlags.atbh(606648)).Append(EnumTextMapper.FormatInt(num2)).Append(FeatureFlags.atbh(606676)).Append(EnumTextMapper.FormatDouble(dblHeight)).Append(FeatureFlags.atbh(606708));
-                    this.writer.nlm(str.ToString());
+                    this.writer.WriteLine(str.ToString());
                 }
-                this.writer.nlm(FeatureFlags.atbh(606730));
-                this.writer.nlm(FeatureFlags.atbh(606746));
+                this.writer.WriteLine(FeatureFlags.atbh(606730));
+                this.writer.WriteLine(FeatureFlags.atbh(606746));
             }
         }
 
@@ -209,9 +209,9 @@ namespace LayoutReport
             for (int i = 0; i < lineSizes.Count; i++)
             {
                 string str = (string) lineSizes[i];
-                this.writer.nlm(str);
+                this.writer.WriteLine(str);
             }
-            this.writer.nlm(FeatureFlags.atbh(606772));
+            this.writer.WriteLine(FeatureFlags.atbh(606772));
         }
 
         /// <summary>
@@ -255,7 +255,7 @@ namespace LayoutReport
                     str.Append(FeatureFlags.atbh(607018)).Append(EnumTextMapper.FormatInt(pgrRow.Channel()));
                 }
                 str.Append(str2.ToString()).Append(FeatureFlags.atbh(607038));
-                this.writer.nlm(str.ToString());
+                this.writer.WriteLine(str.ToString());
             }
             return false;
         }
@@ -324,7 +324,7 @@ namespace LayoutReport
                     // Integer three quarters of Width, truncated: 64 gives 48 and 10 gives 7.
                     txtSummary.Append(FeatureFlags.atbh(607510)).Append(EnumTextMapper.FormatInt((lineObj.Width * 3) / 4)).Append(FeatureFlags.atbh(607592));
                 }
-                this.writer.nlm(txtSummary.ToString());
+                this.writer.WriteLine(txtSummary.ToString());
             }
         }
 
@@ -335,9 +335,9 @@ namespace LayoutReport
             // long.MaxValue / 3 overflow.
             long num2 = (num * 3L) / 4L;
             string msgBox = FeatureFlags.atbh(607604) + EnumTextMapper.FormatFloat(num) + FeatureFlags.atbh(607708);
-            this.writer.nlm(msgBox.ToString());
+            this.writer.WriteLine(msgBox.ToString());
             msgBox = FeatureFlags.atbh(607762) + EnumTextMapper.FormatFloat(num2) + FeatureFlags.atbh(607836);
-            this.writer.nlm(msgBox.ToString());
+            this.writer.WriteLine(msgBox.ToString());
         }
     }
 }

@@ -44,7 +44,7 @@ namespace PathConversion
 					// segments yet.
 					if (figure.GetChildren() == null || figure.GetChildren().Count == 0)
 					{
-						figure.SetAnchor(new System.Drawing.PointF(renderer.pnw(path.PathPoints[startIndex].X), renderer.pnw(path.PathPoints[startIndex].Y)));
+						figure.SetAnchor(new System.Drawing.PointF(renderer.ToDeviceX(path.PathPoints[startIndex].X), renderer.ToDeviceX(path.PathPoints[startIndex].Y)));
 					}
 					// Type 1 is PathPointType.Line and 3 is PathPointType.Bezier; any other run
 					// throws.
@@ -63,10 +63,10 @@ namespace PathConversion
 						for (int i = typeStart; i < typeEnd; i += 3)
 						{
 							Geometry7.PathPoint segment = default(Geometry7.PathPoint);
-							segment.SetStartPoint(new System.Drawing.PointF(renderer.pnw(path.PathPoints[i].X), renderer.pnw(path.PathPoints[i].Y)));
-							segment.SetControl1(new System.Drawing.PointF(renderer.pnw(path.PathPoints[i + 1].X), renderer.pnw(path.PathPoints[i + 1].Y)));
-							segment.SetControl2(new System.Drawing.PointF(renderer.pnw(path.PathPoints[i + 2].X), renderer.pnw(path.PathPoints[i + 2].Y)));
-							segment.SetEndPoint(new System.Drawing.PointF(renderer.pnw(path.PathPoints[i + 3].X), renderer.pnw(path.PathPoints[i + 3].Y)));
+							segment.SetStartPoint(new System.Drawing.PointF(renderer.ToDeviceX(path.PathPoints[i].X), renderer.ToDeviceX(path.PathPoints[i].Y)));
+							segment.SetControl1(new System.Drawing.PointF(renderer.ToDeviceX(path.PathPoints[i + 1].X), renderer.ToDeviceX(path.PathPoints[i + 1].Y)));
+							segment.SetControl2(new System.Drawing.PointF(renderer.ToDeviceX(path.PathPoints[i + 2].X), renderer.ToDeviceX(path.PathPoints[i + 2].Y)));
+							segment.SetEndPoint(new System.Drawing.PointF(renderer.ToDeviceX(path.PathPoints[i + 3].X), renderer.ToDeviceX(path.PathPoints[i + 3].Y)));
 							// Each curve goes into its own CurveGroup.
 							Paths.CurveGroup curveGroup = new Paths.CurveGroup();
 							curveGroup.AddCurve(segment);
@@ -80,8 +80,8 @@ namespace PathConversion
 						int index = 0;
 						for (int j = typeStart; j <= typeEnd; j++)
 						{
-							array[index++] = renderer.pnw(path.PathPoints[j].X);
-							array[index++] = renderer.pnw(path.PathPoints[j].Y);
+							array[index++] = renderer.ToDeviceX(path.PathPoints[j].X);
+							array[index++] = renderer.ToDeviceX(path.PathPoints[j].Y);
 						}
 						Polylines.PointList2 pointList = new Polylines.PointList2(array);
 						figure.AddChild(pointList);

@@ -28,7 +28,7 @@ namespace Records8 {
 
             this.Payload = new byte[(int) this.GetPayloadLength()];
             Array.Copy(BitConverter.GetBytes(entry.GetOptions()), 0, this.Payload, 0, 2);
-            Array.Copy(BitConverter.GetBytes(entry.method_1()), 0, this.Payload, 2, 4);
+            Array.Copy(BitConverter.GetBytes(entry.GetStorageId()), 0, this.Payload, 2, 4);
             if (entry.IsBuiltIn()) {
                 this.Payload[6] = (byte) 1;
             } else {

@@ -26,7 +26,7 @@ namespace Rendering11
 		{
 			if (workbook.GetWorkbook().IsModernLayout())
 				return richRenderer.anil(cell);
-			return plainRenderer.amqw(cell);
+			return plainRenderer.GetCellFormulaText(cell);
 		}
 
 		/// <summary>
@@ -38,7 +38,7 @@ namespace Rendering11
 		{
 			if (workbook.GetWorkbook().IsModernLayout())
 				return richRenderer.anin(id, position, data, offset, length, option);
-			return plainRenderer.amqy(id, position, data, offset, length, option);
+			return plainRenderer.FormulaBytesToText(id, position, data, offset, length, option);
 		}
 	}
 }

@@ -173,7 +173,7 @@ namespace Rendering6
 		{
 			PictureElement picture = findPicture();
 			// Picture indices are 1-based. Rate [0] scales the width and rate [1] the height.
-			layout.AddImage(getImageStream(picture.GetImageIndex() - 1), new SizeF((float)(picture.kwq() * pointToMmConversionRates[0]), (float)(picture.kwy() * pointToMmConversionRates[1])));
+			layout.AddImage(getImageStream(picture.GetImageIndex() - 1), new SizeF((float)(picture.GetWidthInPoints() * pointToMmConversionRates[0]), (float)(picture.GetHeightInPoints() * pointToMmConversionRates[1])));
 		}
 
 		public void FlushBuffer()

@@ -1555,7 +1555,7 @@ namespace ReportLayout
 		private zw.DrawingGroup CreateImageGroup(PageLayout.PageMetrics drawing, Stream data, RectangleF bounds)
 		{
 			var shape = drawing.GetPageObject();
-			Images.ImageElement image = Images.ImageElement.FromStream(new PointF(0f, 0f), new SizeF((float)shape.kwq(), (float)shape.kwy()), data);
+			Images.ImageElement image = Images.ImageElement.FromStream(new PointF(0f, 0f), new SizeF((float)shape.GetWidthInPoints(), (float)shape.GetHeightInPoints()), data);
 			SizeF naturalSize = new SizeF((float)image.GetParsed().ScaledWidth(), (float)image.GetParsed().ScaledHeight());
 			data.Position = 0L;
 			image = Images.ImageElement.FromStream(new PointF(0f, 0f), naturalSize, data);
@@ -1599,7 +1599,7 @@ namespace ReportLayout
 		private zw.DrawingGroup CreateCroppedImageGroup(PageLayout.PageMetrics drawing, Stream data, RectangleF bounds)
 		{
 			var shape = drawing.GetPageObject();
-			Images.ImageElement image = Images.ImageElement.FromStream(new PointF(0f, 0f), new SizeF((float)shape.kwq(), (float)shape.kwy()), data);
+			Images.ImageElement image = Images.ImageElement.FromStream(new PointF(0f, 0f), new SizeF((float)shape.GetWidthInPoints(), (float)shape.GetHeightInPoints()), data);
 			SizeF naturalSize = new SizeF((float)image.GetParsed().ScaledWidth(), (float)image.GetParsed().ScaledHeight());
 			data.Position = 0L;
 			image = Images.ImageElement.FromStream(new PointF(0f, 0f), naturalSize, data);
@@ -1800,8 +1800,8 @@ namespace ReportLayout
 			cellRenderer.OffsetX = 0f;
 			cellRenderer.OffsetY = 0f;
 			cellRenderer.Scales = scale;
-			float width = (float)(chart.GetChartObject().kwq() * scale[0]);
-			float height = (float)(chart.GetChartObject().kwy() * scale[1]);
+			float width = (float)(chart.GetChartObject().GetWidthInPoints() * scale[0]);
+			float height = (float)(chart.GetChartObject().GetHeightInPoints() * scale[1]);
 			// The chart is scaled by the smaller of the width and height ratios to fit inside the
 			// margins. Example: 500×700 free and a 1000×700 chart give 0.5.
 			float fit = (float)Math.Min((pageDimensions[0] - (setup.GetLeftMarginInches() + setup.GetRightMarginInches()) * 72d) / width, (pageDimensions[1] - (setup.GetTopMarginInches() + setup.GetBottomMarginInches()) * 72d) / height);

@@ -68,10 +68,10 @@ namespace Reporting2
 
 				WriteHeader( w );
 				WriteWorkbookSettings( w );
-				w.nlm( Text( 597614 ) );
+				w.WriteLine( Text( 597614 ) );
 				WriteFlags( w );
 				WriteParameters( w );
-				w.nlm( Text( 597666 ) );
+				w.WriteLine( Text( 597666 ) );
 				w.EndHead();
 				w.WriteNewLine();
 
@@ -80,7 +80,7 @@ namespace Reporting2
 				w.WriteNewLine();
 				w.WriteHtmlEnd();
 				w.WriteNewLine();
-				w.nlo();
+				w.Flush();
 			}
 			finally
 			{
@@ -115,18 +115,18 @@ namespace Reporting2
 				if ( region.ItemCount() == 0 )
 					continue;
 
-				writer.nlm( Text( 597706 ) );
+				writer.WriteLine( Text( 597706 ) );
 				// The range line is written only when the region has at least one rectangle.
 				if ( region.Rects != null && region.Rects.Count > 0 )
 				{
 					string range = Converters2.EnumTextMapper.FormatRangeListA1( region.Rects, 0, region.Rects.Count );
-					writer.nlm( Text( 597766 ) + range + Text( 597796 ) );
+					writer.WriteLine( Text( 597766 ) + range + Text( 597796 ) );
 				}
 
 				for ( int k = 0; k < region.ItemCount(); k++ )
 				{
 					App.Spreadsheet2.CellValue value = region.GetItem( k );
-					writer.nlm( Text( 597820 ) );
+					writer.WriteLine( Text( 597820 ) );
 
 					// The type label is written only for rule kind 0 with a value kind other than
 					// Custom, and only when a label is found.
@@ -134,21 +134,21 @@ namespace Reporting2
 					{
 						string label = TextFormatting.MarkupHelpers.GetTypeLabel( value );
 						if ( label != null )
-							writer.nlm( Text( 597858 ) + label + Text( 597898 ) );
+							writer.WriteLine( Text( 597858 ) + label + Text( 597898 ) );
 					}
 
-					writer.nlm( Text( 597930 ) + TextFormatting.MarkupHelpers.FormatFilterValue( value.GetFormulaText() ) + Text( 597964 ) );
+					writer.WriteLine( Text( 597930 ) + TextFormatting.MarkupHelpers.FormatFilterValue( value.GetFormulaText() ) + Text( 597964 ) );
 					// The value text is written only for value kind 0 or List.
 					if ( value.ValueKind == 0 || value.ValueKind == mt.DataType.List )
-						writer.nlm( Text( 597990 ) + TextFormatting.MarkupHelpers.FormatFilterValue( value.GetValueText() ) + Text( 598024 ) );
+						writer.WriteLine( Text( 597990 ) + TextFormatting.MarkupHelpers.FormatFilterValue( value.GetValueText() ) + Text( 598024 ) );
 
 					string description = TextFormatting.MarkupHelpers.BuildItemDescription( value );
 					string line = Text( 598050 ) + description + Text( 598068 );
-					writer.nlm( Text( 598078 ) + line );
-					writer.nlm( Text( 598112 ) );
+					writer.WriteLine( Text( 598078 ) + line );
+					writer.WriteLine( Text( 598112 ) );
 				}
 
-				writer.nlm( Text( 598152 ) );
+				writer.WriteLine( Text( 598152 ) );
 			}
 		}
 
@@ -158,18 +158,18 @@ namespace Reporting2
 			if ( !Config2.FeatureFlags.atbg( 23048 ) )
 				return;
 
-			writer.nlm( Text( 598214 ) );
+			writer.WriteLine( Text( 598214 ) );
 			writer.WriteNewLine();
 
 			// The opening and closing lines use the same fontName test, so they are always written
 			// as a pair.
 			if ( context.fontName != null )
 			{
-				writer.nlm( Text( 598276 ) );
+				writer.WriteLine( Text( 598276 ) );
 				if ( context.label != null )
 				{
 					string line = Text( 598316 ) + context.label + Text( 598506 );
-					writer.nlm( line );
+					writer.WriteLine( line );
 				}
 			}
 
@@ -187,10 +187,10 @@ namespace Reporting2
 			}
 
 			if ( context.fontName != null )
-				writer.nlm( Text( 598520 ) );
+				writer.WriteLine( Text( 598520 ) );
 
 			writer.WriteNewLine();
-			writer.nlm( Text( 598536 ) );
+			writer.WriteLine( Text( 598536 ) );
 		}
 
 		private void WriteChartImage( bnk.ReportWriter writer )
@@ -258,14 +258,14 @@ namespace Reporting2
 			}
 
 			string imageLine = Text( 598580 ) + fileName + Text( 598604 );
-			writer.nlm( imageLine );
+			writer.WriteLine( imageLine );
 		}
 
 		private void WriteHeader( bnk.ReportWriter writer )
 		{
-			writer.nlm( Text( 598624 ) + context.title + Text( 598712 ) );
-			writer.nlm( Text( 598720 ) );
-			writer.nlm( Text( 598800 ) );
+			writer.WriteLine( Text( 598624 ) + context.title + Text( 598712 ) );
+			writer.WriteLine( Text( 598720 ) );
+			writer.WriteLine( Text( 598800 ) );
 		}
 
 		private void WriteWorkbookSettings( bnk.ReportWriter writer )
@@ -273,48 +273,48 @@ namespace Reporting2
 			if ( Config2.FeatureFlags.atbg( 23056 ) )
 				return;
 
-			writer.nlm( Text( 598890 ) );
-			writer.nlm( Text( 598922 ) );
-			writer.nlm( Text( 598940 ) );
-			writer.nlm( Text( 599014 ) );
-			writer.nlm( Text( 599088 ) );
-			writer.nlm( Text( 599162 ) );
-			writer.nlm( Text( 599238 ) );
-			writer.nlm( Text( 599258 ) );
-			writer.nlm( Text( 599286 ) );
-			writer.nlm( Text( 599372 ) );
-			writer.nlm( Text( 599390 ) );
-			writer.nlm( Text( 599412 ) );
-			writer.nlm( Text( 599494 ) );
+			writer.WriteLine( Text( 598890 ) );
+			writer.WriteLine( Text( 598922 ) );
+			writer.WriteLine( Text( 598940 ) );
+			writer.WriteLine( Text( 599014 ) );
+			writer.WriteLine( Text( 599088 ) );
+			writer.WriteLine( Text( 599162 ) );
+			writer.WriteLine( Text( 599238 ) );
+			writer.WriteLine( Text( 599258 ) );
+			writer.WriteLine( Text( 599286 ) );
+			writer.WriteLine( Text( 599372 ) );
+			writer.WriteLine( Text( 599390 ) );
+			writer.WriteLine( Text( 599412 ) );
+			writer.WriteLine( Text( 599494 ) );
 
 			// The print settings sit inside this fixed sequence, so this call must stay between
 			// these two groups of lines.
 			WriteSignature( writer );
 
-			writer.nlm( Text( 599578 ) );
-			writer.nlm( Text( 599588 ) );
-			writer.nlm( Text( 599608 ) );
-			writer.nlm( Text( 599720 ) );
-			writer.nlm( Text( 599732 ) );
-			writer.nlm( Text( 599782 ) );
-			writer.nlm( Text( 599790 ) );
-			writer.nlm( Text( 599862 ) );
-			writer.nlm( Text( 599956 ) );
+			writer.WriteLine( Text( 599578 ) );
+			writer.WriteLine( Text( 599588 ) );
+			writer.WriteLine( Text( 599608 ) );
+			writer.WriteLine( Text( 599720 ) );
+			writer.WriteLine( Text( 599732 ) );
+			writer.WriteLine( Text( 599782 ) );
+			writer.WriteLine( Text( 599790 ) );
+			writer.WriteLine( Text( 599862 ) );
+			writer.WriteLine( Text( 599956 ) );
 			// This writes the zero-based index, unlike the page file name, which uses sheetIndex +
 			// 1.
-			writer.nlm( Text( 600086 ) + Converters2.EnumTextMapper.FormatInt( sheetIndex ) + Text( 600144 ) );
-			writer.nlm( Text( 600152 ) );
-			writer.nlm( Text( 600168 ) );
-			writer.nlm( Text( 600260 ) );
-			writer.nlm( Text( 600268 ) );
-			writer.nlm( "" );
-			writer.nlm( Text( 600274 ) );
-			writer.nlm( Text( 600332 ) + context.title + Text( 600394 ) );
-			writer.nlm( Text( 600404 ) );
-			writer.nlm( Text( 600416 ) );
-			writer.nlm( Text( 600452 ) );
-			writer.nlm( Text( 600466 ) );
-			writer.nlm( Text( 600488 ) );
+			writer.WriteLine( Text( 600086 ) + Converters2.EnumTextMapper.FormatInt( sheetIndex ) + Text( 600144 ) );
+			writer.WriteLine( Text( 600152 ) );
+			writer.WriteLine( Text( 600168 ) );
+			writer.WriteLine( Text( 600260 ) );
+			writer.WriteLine( Text( 600268 ) );
+			writer.WriteLine( "" );
+			writer.WriteLine( Text( 600274 ) );
+			writer.WriteLine( Text( 600332 ) + context.title + Text( 600394 ) );
+			writer.WriteLine( Text( 600404 ) );
+			writer.WriteLine( Text( 600416 ) );
+			writer.WriteLine( Text( 600452 ) );
+			writer.WriteLine( Text( 600466 ) );
+			writer.WriteLine( Text( 600488 ) );
 		}
 
 		internal void WriteSignature( bnk.ReportWriter writer )
@@ -323,8 +323,8 @@ namespace Reporting2
 				return;
 
 			App.Printing.PageSetup setup = sheet.ActiveRows();
-			writer.nlm( Text( 600512 ) );
-			writer.nlm( Text( 600526 ) );
+			writer.WriteLine( Text( 600512 ) );
+			writer.WriteLine( Text( 600526 ) );
 
 			// Sections 0 to 2 are joined and then trimmed. A header or footer made only of blanks
 			// is left out.
@@ -334,33 +334,33 @@ namespace Reporting2
 			footer = footer.Trim();
 
 			if ( header.Length > 0 )
-				writer.nlm( Text( 600534 ) + header + Text( 600572 ) );
+				writer.WriteLine( Text( 600534 ) + header + Text( 600572 ) );
 			if ( footer.Length > 0 )
-				writer.nlm( Text( 600578 ) + footer + Text( 600616 ) );
+				writer.WriteLine( Text( 600578 ) + footer + Text( 600616 ) );
 
 			// The four margins are in inches and go in the order top, right, bottom, left.
 			string margins = Converters2.EnumTextMapper.FormatDouble( setup.GetTopMarginInches() ) + Text( 600622 )
 				+ Converters2.EnumTextMapper.FormatDouble( setup.GetRightMarginInches() ) + Text( 600632 )
 				+ Converters2.EnumTextMapper.FormatDouble( setup.GetBottomMarginInches() ) + Text( 600642 )
 				+ Converters2.EnumTextMapper.FormatDouble( setup.GetLeftMarginInches() ) + Text( 600652 );
-			writer.nlm( Text( 600662 ) + margins );
+			writer.WriteLine( Text( 600662 ) + margins );
 
-			writer.nlm( Text( 600682 ) + Converters2.EnumTextMapper.FormatDouble( setup.GetHeaderMarginInches() ) + Text( 600724 ) );
-			writer.nlm( Text( 600734 ) + Converters2.EnumTextMapper.FormatDouble( setup.GetFooterMarginInches() ) + Text( 600776 ) );
+			writer.WriteLine( Text( 600682 ) + Converters2.EnumTextMapper.FormatDouble( setup.GetHeaderMarginInches() ) + Text( 600724 ) );
+			writer.WriteLine( Text( 600734 ) + Converters2.EnumTextMapper.FormatDouble( setup.GetFooterMarginInches() ) + Text( 600776 ) );
 
 			if ( !setup.GetUseFirstPageNumber() )
-				writer.nlm( Text( 600786 ) + Converters2.EnumTextMapper.FormatInt( setup.GetFirstPageNumber() ) + Text( 600838 ) );
+				writer.WriteLine( Text( 600786 ) + Converters2.EnumTextMapper.FormatInt( setup.GetFirstPageNumber() ) + Text( 600838 ) );
 
 			// Color mode 0 selects one text, and every other value selects the other.
 			string colorMode = setup.GetColorMode() == 0 ? Text( 600864 ) : Text( 600844 );
-			writer.nlm( Text( 600886 ) + colorMode + Text( 600934 ) );
+			writer.WriteLine( Text( 600886 ) + colorMode + Text( 600934 ) );
 
 			if ( setup.GetPrintBlackAndWhite() )
-				writer.nlm( Text( 600940 ) );
+				writer.WriteLine( Text( 600940 ) );
 			if ( setup.GetPrintRowColHeadings() )
-				writer.nlm( Text( 601012 ) );
+				writer.WriteLine( Text( 601012 ) );
 
-			writer.nlm( Text( 601080 ) );
+			writer.WriteLine( Text( 601080 ) );
 		}
 
 		internal void WriteFlags( bnk.ReportWriter writer )
@@ -369,29 +369,29 @@ namespace Reporting2
 				return;
 
 			long offset = TextFormatting.MarkupHelpers.GetByteOffset( sheet.SheetData().GetSheetIndex() );
-			writer.nlm( Text( 601088 ) );
-			writer.nlm( Text( 601132 ) + offset + Text( 601172 ) );
+			writer.WriteLine( Text( 601088 ) );
+			writer.WriteLine( Text( 601132 ) + offset + Text( 601172 ) );
 
 			// This line is written only when the page setup does not use a scale.
 			if ( !sheet.ActiveRows().GetUsesScale() )
-				writer.nlm( Text( 601212 ) );
+				writer.WriteLine( Text( 601212 ) );
 
 			WritePrintOptions( writer );
 			WriteZoom( writer );
 
 			if ( sheet.Bit9Set() )
-				writer.nlm( Text( 601246 ) );
+				writer.WriteLine( Text( 601246 ) );
 			if ( !sheet.IsVisible() )
-				writer.nlm( Text( 601278 ) );
+				writer.WriteLine( Text( 601278 ) );
 			if ( !sheet.Bit1Set() )
-				writer.nlm( Text( 601352 ) );
+				writer.WriteLine( Text( 601352 ) );
 			if ( !sheet.Bit2Set() )
-				writer.nlm( Text( 601410 ) );
+				writer.WriteLine( Text( 601410 ) );
 
 			if ( sheet.OffsetYValue() != 0 )
-				writer.nlm( Text( 601466 ) + Converters2.EnumTextMapper.FormatInt( sheet.OffsetYValue() ) + Text( 601514 ) );
+				writer.WriteLine( Text( 601466 ) + Converters2.EnumTextMapper.FormatInt( sheet.OffsetYValue() ) + Text( 601514 ) );
 			if ( sheet.OffsetXValue() != 0 )
-				writer.nlm( Text( 601562 ) + Converters2.EnumTextMapper.FormatInt( sheet.OffsetXValue() ) + Text( 601602 ) );
+				writer.WriteLine( Text( 601562 ) + Converters2.EnumTextMapper.FormatInt( sheet.OffsetXValue() ) + Text( 601602 ) );
 
 			WriteAdditionalOptions( writer );
 
@@ -399,7 +399,7 @@ namespace Reporting2
 			if ( sheet.ProtectionOrNull() != null )
 				WriteProtection( writer );
 
-			writer.nlm( Text( 601642 ) );
+			writer.WriteLine( Text( 601642 ) );
 		}
 
 		private void WriteProtection( bnk.ReportWriter writer )
@@ -410,52 +410,52 @@ namespace Reporting2
 			qd.ClassSettings settings = sheet.ProtectionOrNull();
 
 			if ( !settings.AllowEditingContent() )
-				writer.nlm( Text( 601688 ) );
+				writer.WriteLine( Text( 601688 ) );
 			else
-				writer.nlm( Text( 601780 ) );
+				writer.WriteLine( Text( 601780 ) );
 
 			if ( !settings.AllowEditingObjects() )
-				writer.nlm( Text( 601874 ) );
+				writer.WriteLine( Text( 601874 ) );
 			else
-				writer.nlm( Text( 601962 ) );
+				writer.WriteLine( Text( 601962 ) );
 
 			if ( !settings.AllowEditingScenarios() )
-				writer.nlm( Text( 602052 ) );
+				writer.WriteLine( Text( 602052 ) );
 			else
-				writer.nlm( Text( 602148 ) );
+				writer.WriteLine( Text( 602148 ) );
 
 			// One line is written when either of these values is false, and its text depends on
 			// whether both are false.
 			if ( !settings.AllowSelectingLockedCells() || !settings.AllowSelectingUnlockedCells() )
 			{
 				if ( !settings.AllowSelectingLockedCells() && !settings.AllowSelectingUnlockedCells() )
-					writer.nlm( Text( 602246 ) );
+					writer.WriteLine( Text( 602246 ) );
 				else
-					writer.nlm( Text( 602352 ) );
+					writer.WriteLine( Text( 602352 ) );
 			}
 
 			if ( settings.AllowFormattingCells() )
-				writer.nlm( Text( 602462 ) );
+				writer.WriteLine( Text( 602462 ) );
 			if ( settings.AllowFormattingColumns() )
-				writer.nlm( Text( 602510 ) );
+				writer.WriteLine( Text( 602510 ) );
 			if ( settings.AllowFormattingRows() )
-				writer.nlm( Text( 602552 ) );
+				writer.WriteLine( Text( 602552 ) );
 			if ( settings.AllowInsertingColumns() )
-				writer.nlm( Text( 602594 ) );
+				writer.WriteLine( Text( 602594 ) );
 			if ( settings.AllowInsertingRows() )
-				writer.nlm( Text( 602640 ) );
+				writer.WriteLine( Text( 602640 ) );
 			if ( settings.AllowInsertingHyperlinks() )
-				writer.nlm( Text( 602686 ) );
+				writer.WriteLine( Text( 602686 ) );
 			if ( settings.AllowDeletingColumns() )
-				writer.nlm( Text( 602744 ) );
+				writer.WriteLine( Text( 602744 ) );
 			if ( settings.AllowDeletingRows() )
-				writer.nlm( Text( 602790 ) );
+				writer.WriteLine( Text( 602790 ) );
 			if ( settings.AllowSorting() )
-				writer.nlm( Text( 602836 ) );
+				writer.WriteLine( Text( 602836 ) );
 			if ( settings.AllowFiltering() )
-				writer.nlm( Text( 602870 ) );
+				writer.WriteLine( Text( 602870 ) );
 			if ( settings.AllowUsingPivotTables() )
-				writer.nlm( Text( 602908 ) );
+				writer.WriteLine( Text( 602908 ) );
 		}
 
 		private void WriteAdditionalOptions( bnk.ReportWriter writer )
@@ -467,50 +467,50 @@ namespace Reporting2
 			if ( Config2.FeatureFlags.atbg( 23072 ) )
 				return;
 
-			writer.nlm( Text( 602962 ) );
+			writer.WriteLine( Text( 602962 ) );
 			App.Printing.PageSetup setup = sheet.ActiveRows();
 
 			// Fit-to-pages counts of 1 are omitted. A count of 2 is written.
 			if ( setup.GetFitToPagesWide() != 1 )
-				writer.nlm( Text( 602986 ) + Converters2.EnumTextMapper.FormatInt( setup.GetFitToPagesWide() ) + Text( 603018 ) );
+				writer.WriteLine( Text( 602986 ) + Converters2.EnumTextMapper.FormatInt( setup.GetFitToPagesWide() ) + Text( 603018 ) );
 			if ( setup.GetFitToPagesTall() != 1 )
-				writer.nlm( Text( 603048 ) + Converters2.EnumTextMapper.FormatInt( setup.GetFitToPagesTall() ) + Text( 603082 ) );
+				writer.WriteLine( Text( 603048 ) + Converters2.EnumTextMapper.FormatInt( setup.GetFitToPagesTall() ) + Text( 603082 ) );
 			if ( setup.GetOrientation() == cpu.AccessLevel.Landscape )
-				writer.nlm( Text( 603114 ) );
+				writer.WriteLine( Text( 603114 ) );
 			if ( setup.GetPrintGridlines() )
-				writer.nlm( Text( 603154 ) );
+				writer.WriteLine( Text( 603154 ) );
 			if ( setup.GetPrintDraft() )
-				writer.nlm( Text( 603198 ) );
+				writer.WriteLine( Text( 603198 ) );
 
-			writer.nlm( Text( 603240 ) + Converters2.EnumTextMapper.FormatInt( (int)setup.GetPaperSize() ) + Text( 603284 ) );
+			writer.WriteLine( Text( 603240 ) + Converters2.EnumTextMapper.FormatInt( (int)setup.GetPaperSize() ) + Text( 603284 ) );
 
 			// A scale of 100 is omitted, and any other value is written.
 			if ( setup.GetScale() != 100 )
-				writer.nlm( Text( 603326 ) + Converters2.EnumTextMapper.FormatInt( setup.GetScale() ) + Text( 603352 ) );
+				writer.WriteLine( Text( 603326 ) + Converters2.EnumTextMapper.FormatInt( setup.GetScale() ) + Text( 603352 ) );
 
-			writer.nlm( Text( 603376 ) + Converters2.EnumTextMapper.FormatInt( setup.GetHorizontalDpi() ) + Text( 603432 ) );
-			writer.nlm( Text( 603486 ) + Converters2.EnumTextMapper.FormatInt( setup.GetHorizontalDpi() ) + Text( 603538 ) );
+			writer.WriteLine( Text( 603376 ) + Converters2.EnumTextMapper.FormatInt( setup.GetHorizontalDpi() ) + Text( 603432 ) );
+			writer.WriteLine( Text( 603486 ) + Converters2.EnumTextMapper.FormatInt( setup.GetHorizontalDpi() ) + Text( 603538 ) );
 
 			if ( setup.GetCenterHorizontally() )
-				writer.nlm( Text( 603588 ) );
+				writer.WriteLine( Text( 603588 ) );
 
 			// Comment printing writes a line only for AtEnd or 0. Other values write nothing.
 			if ( setup.GetPrintComments() == qg.FontStyleKind.AtEnd )
-				writer.nlm( Text( 603634 ) );
+				writer.WriteLine( Text( 603634 ) );
 			else if ( setup.GetPrintComments() == 0 )
-				writer.nlm( Text( 603732 ) );
+				writer.WriteLine( Text( 603732 ) );
 
 			if ( setup.GetPageOrder() == rv.LineStyle.Dashed )
-				writer.nlm( Text( 603828 ) );
+				writer.WriteLine( Text( 603828 ) );
 			else if ( setup.GetPageOrder() == rv.LineStyle.Thin )
-				writer.nlm( Text( 603902 ) );
+				writer.WriteLine( Text( 603902 ) );
 			else if ( setup.GetPageOrder() == 0 )
-				writer.nlm( Text( 603980 ) );
+				writer.WriteLine( Text( 603980 ) );
 
 			if ( setup.GetCenterVertically() )
-				writer.nlm( Text( 604060 ) );
+				writer.WriteLine( Text( 604060 ) );
 
-			writer.nlm( Text( 604096 ) );
+			writer.WriteLine( Text( 604096 ) );
 		}
 
 		private void WriteZoom( bnk.ReportWriter writer )
@@ -518,10 +518,10 @@ namespace Reporting2
 			int zoom = sheet.ReferenceSize();
 
 			if ( sheet.IsLandscape() )
-				writer.nlm( Text( 604122 ) );
+				writer.WriteLine( Text( 604122 ) );
 			// A zoom of 100 is omitted.
 			if ( zoom != 100 )
-				writer.nlm( Text( 604172 ) + Converters2.EnumTextMapper.FormatInt( zoom ) + Text( 604194 ) );
+				writer.WriteLine( Text( 604172 ) + Converters2.EnumTextMapper.FormatInt( zoom ) + Text( 604194 ) );
 		}
 	}
 }
@@ -553,30 +553,30 @@ namespace Documentation2
 				return;
 
 			// The style sheet order is default style, font classes, table style, then cell styles.
-			writer.nlg( Text( 604296 ) );
-			writer.nlm( Text( 604304 ) );
-			writer.nlm( Text( 604358 ) );
-			writer.nlm( Text( 604416 ) );
-			writer.nlm( Text( 604426 ) );
-			writer.nlm( Text( 604478 ) );
-			writer.nlm( Text( 604536 ) );
-			writer.nlm( Text( 604544 ) );
-			writer.nlm( Text( 604612 ) );
-			writer.nlm( Text( 604624 ) );
+			writer.Write( Text( 604296 ) );
+			writer.WriteLine( Text( 604304 ) );
+			writer.WriteLine( Text( 604358 ) );
+			writer.WriteLine( Text( 604416 ) );
+			writer.WriteLine( Text( 604426 ) );
+			writer.WriteLine( Text( 604478 ) );
+			writer.WriteLine( Text( 604536 ) );
+			writer.WriteLine( Text( 604544 ) );
+			writer.WriteLine( Text( 604612 ) );
+			writer.WriteLine( Text( 604624 ) );
 
 			WriteDefaultStyle( writer );
 			WriteFontClasses( writer );
 			WriteTableStyle( writer );
 			WriteCellStyles( writer );
 
-			writer.nlo();
+			writer.Flush();
 		}
 
 		private void WriteDefaultStyle( bnk.ReportWriter writer )
 		{
 			Formatting3.CellStyle style = defaultStyle;
-			writer.nlm( Text( 604666 ) );
-			writer.nlm( Text( 604684 ) );
+			writer.WriteLine( Text( 604666 ) );
+			writer.WriteLine( Text( 604684 ) );
 
 			WriteNumberFormat( writer, style, true );
 			WriteAlignment( writer, style );
@@ -585,8 +585,8 @@ namespace Documentation2
 			WriteBorders( writer, style );
 			WriteProtectionInfo( writer, style );
 
-			writer.nlm( Text( 604692 ) );
-			writer.nlm( Text( 604742 ) );
+			writer.WriteLine( Text( 604692 ) );
+			writer.WriteLine( Text( 604742 ) );
 		}
 
 		private void WriteFontClasses( bnk.ReportWriter writer )
@@ -597,10 +597,10 @@ namespace Documentation2
 				App.Formatting2.CellFormat font = (App.Formatting2.CellFormat)fonts[i];
 				// The class number is the font's position in the resolver's Items list, so a font
 				// reference elsewhere must use that same position.
-				writer.nlm( Text( 604780 ) + Converters2.EnumTextMapper.FormatInt( i ) );
-				writer.nlm( Text( 604794 ) );
+				writer.WriteLine( Text( 604780 ) + Converters2.EnumTextMapper.FormatInt( i ) );
+				writer.WriteLine( Text( 604794 ) );
 				WriteFont( writer, font, true );
-				writer.nlg( Text( 604802 ) );
+				writer.Write( Text( 604802 ) );
 			}
 		}
 
@@ -609,8 +609,8 @@ namespace Documentation2
 			// This uses the same default style as WriteDefaultStyle, with the default number
 			// format and font color always written.
 			Formatting3.CellStyle style = defaultStyle;
-			writer.nlm( Text( 604810 ) );
-			writer.nlm( Text( 604818 ) );
+			writer.WriteLine( Text( 604810 ) );
+			writer.WriteLine( Text( 604818 ) );
 
 			WriteNumberFormat( writer, style, true );
 			WriteAlignment( writer, style );
@@ -619,7 +619,7 @@ namespace Documentation2
 			WriteBorders( writer, style );
 			WriteProtectionInfo( writer, style );
 
-			writer.nlm( Text( 604874 ) );
+			writer.WriteLine( Text( 604874 ) );
 		}
 
 		private void WriteCellStyles( bnk.ReportWriter writer )
@@ -640,11 +640,11 @@ namespace Documentation2
 			// Styles with and without a sheet index get different class prefixes but share the
 			// index numbering.
 			if ( !style.HasSheetIndex() )
-				writer.nlm( Text( 604920 ) + Converters2.EnumTextMapper.FormatInt( index ) );
+				writer.WriteLine( Text( 604920 ) + Converters2.EnumTextMapper.FormatInt( index ) );
 			else
-				writer.nlm( Text( 604936 ) + Converters2.EnumTextMapper.FormatInt( index ) );
+				writer.WriteLine( Text( 604936 ) + Converters2.EnumTextMapper.FormatInt( index ) );
 
-			writer.nlm( Text( 604944 ) );
+			writer.WriteLine( Text( 604944 ) );
 
 			if ( style.HasSheetIndex() )
 			{
@@ -653,7 +653,7 @@ namespace Documentation2
 				// fixed text.
 				if ( style.ParentIndex() > 0 )
 					parent = Text( 605006 ) + Converters2.EnumTextMapper.FormatInt( style.ParentIndex() ) + Text( 605056 );
-				writer.nlm( parent );
+				writer.WriteLine( parent );
 			}
 
 			WriteNumberFormat( writer, style, style.HasSheetIndex() );
@@ -674,15 +674,15 @@ namespace Documentation2
 			{
 				string name = style.StyleName();
 				if ( name != null && name.Length > 0 )
-					writer.nlm( Text( 605062 ) + name + Text( 605098 ) );
+					writer.WriteLine( Text( 605062 ) + name + Text( 605098 ) );
 			}
 
-			writer.nlm( Text( 605104 ) );
+			writer.WriteLine( Text( 605104 ) );
 		}
 
 		private void WriteProtectionInfo( bnk.ReportWriter writer, Formatting3.CellStyle style )
 		{
-			writer.nlm( Text( 605112 )
+			writer.WriteLine( Text( 605112 )
 				+ ( style.IsLocked() ? Text( 605170 ) : Text( 605148 ) )
 				+ ( style.IsHidden() ? Text( 605206 ) : Text( 605188 ) )
 				+ Text( 605222 ) );
@@ -699,12 +699,12 @@ namespace Documentation2
 			if ( format != null && format.Length > 0 )
 			{
 				format = TextFormatting.MarkupHelpers.EscapeSearchTerm( format );
-				writer.nlm( Text( 605228 ) + format + Text( 605272 ) );
+				writer.WriteLine( Text( 605228 ) + format + Text( 605272 ) );
 				return;
 			}
 
 			if ( writeDefault )
-				writer.nlm( Text( 605280 ) );
+				writer.WriteLine( Text( 605280 ) );
 		}
 
 		private void WriteAlignment( bnk.ReportWriter writer, Formatting3.CellStyle style )
@@ -712,17 +712,17 @@ namespace Documentation2
 			if ( !Config2.FeatureFlags.atbg( 23084 ) )
 				return;
 
-			writer.nlm( Text( 605338 ) + TextFormatting.MarkupHelpers.GetCategoryName( style.HorizontalAlignment() ) + Text( 605344 ) );
-			writer.nlm( Text( 605350 ) + TextFormatting.MarkupHelpers.GetExtendedCategoryName( style.TextAlignment() ) + Text( 605356 ) );
+			writer.WriteLine( Text( 605338 ) + TextFormatting.MarkupHelpers.GetCategoryName( style.HorizontalAlignment() ) + Text( 605344 ) );
+			writer.WriteLine( Text( 605350 ) + TextFormatting.MarkupHelpers.GetExtendedCategoryName( style.TextAlignment() ) + Text( 605356 ) );
 
 			if ( style.WrapText() )
-				writer.nlm( Text( 605362 ) );
+				writer.WriteLine( Text( 605362 ) );
 			else
-				writer.nlm( Text( 605406 ) );
+				writer.WriteLine( Text( 605406 ) );
 
 			if ( style.IndentLevel() > 0 )
 			{
-				writer.nlm( Text( 605450 ) + Converters2.EnumTextMapper.FormatInt( style.IndentLevel() ) + Text( 605500 ) );
+				writer.WriteLine( Text( 605450 ) + Converters2.EnumTextMapper.FormatInt( style.IndentLevel() ) + Text( 605500 ) );
 
 				int width = GetIndentWidth( style );
 				// The character at position 11 of the category name picks the indent side, so the
@@ -730,20 +730,20 @@ namespace Documentation2
 				// writes no padding.
 				char side = TextFormatting.MarkupHelpers.GetCategoryName( style.HorizontalAlignment() )[11];
 				if ( side == 'l' )
-					writer.nlm( Text( 605506 ) + Converters2.EnumTextMapper.FormatInt( width ) + Text( 605538 ) );
+					writer.WriteLine( Text( 605506 ) + Converters2.EnumTextMapper.FormatInt( width ) + Text( 605538 ) );
 				else if ( side == 'r' )
-					writer.nlm( Text( 605548 ) + Converters2.EnumTextMapper.FormatInt( width ) + Text( 605582 ) );
+					writer.WriteLine( Text( 605548 ) + Converters2.EnumTextMapper.FormatInt( width ) + Text( 605582 ) );
 			}
 
 			// An angle of 255 is handled apart: a fixed line is written and no angle follows.
 			if ( style.RotationAngle() == 255 )
 			{
-				writer.nlm( Text( 605592 ) );
+				writer.WriteLine( Text( 605592 ) );
 				return;
 			}
 
 			if ( style.RotationAngle() != 0 )
-				writer.nlm( Text( 605640 ) + Converters2.EnumTextMapper.FormatInt( style.RotationAngle() ) + Text( 605668 ) );
+				writer.WriteLine( Text( 605640 ) + Converters2.EnumTextMapper.FormatInt( style.RotationAngle() ) + Text( 605668 ) );
 		}
 
 		private int GetIndentWidth( Formatting3.CellStyle style )
@@ -782,8 +782,8 @@ namespace Documentation2
 				break;
 			}
 
-			writer.nlm( Text( 605742 ) + foreground + Text( 605770 ) );
-			writer.nlm( Text( 605776 ) + background + pattern + Text( 605806 ) );
+			writer.WriteLine( Text( 605742 ) + foreground + Text( 605770 ) );
+			writer.WriteLine( Text( 605776 ) + background + pattern + Text( 605806 ) );
 		}
 
 		private void WriteFont( bnk.ReportWriter writer, App.Formatting2.CellFormat font, bool writeColor )
@@ -793,31 +793,31 @@ namespace Documentation2
 
 			// writeColor forces the color line even when the font color reports the default.
 			if ( !font.Appearance.IsAutomatic() || writeColor )
-				writer.nlm( Text( 605812 ) + Converters2.EnumTextMapper.FormatHexColor( font.GetColor() ) + Text( 605832 ) );
+				writer.WriteLine( Text( 605812 ) + Converters2.EnumTextMapper.FormatHexColor( font.GetColor() ) + Text( 605832 ) );
 
-			writer.nlm( Text( 605838 ) + Converters2.EnumTextMapper.FormatInt( font.GetFontSizeRounded() ) + Text( 605864 ) );
-			writer.nlm( Text( 605874 ) + Converters2.EnumTextMapper.FormatInt( font.GetFontWeight() ) + Text( 605904 ) );
+			writer.WriteLine( Text( 605838 ) + Converters2.EnumTextMapper.FormatInt( font.GetFontSizeRounded() ) + Text( 605864 ) );
+			writer.WriteLine( Text( 605874 ) + Converters2.EnumTextMapper.FormatInt( font.GetFontWeight() ) + Text( 605904 ) );
 
 			if ( font.IsItalic() )
-				writer.nlm( Text( 605910 ) );
+				writer.WriteLine( Text( 605910 ) );
 			else
-				writer.nlm( Text( 605952 ) );
+				writer.WriteLine( Text( 605952 ) );
 
 			if ( font.IsDefaultWrap() )
-				writer.nlm( Text( 605994 ) );
+				writer.WriteLine( Text( 605994 ) );
 
 			if ( font.GetNumberFormat() != 0 )
-				writer.nlm( Text( 606058 ) + TextFormatting.MarkupHelpers.GetKindName( font.GetNumberFormat() ) );
+				writer.WriteLine( Text( 606058 ) + TextFormatting.MarkupHelpers.GetKindName( font.GetNumberFormat() ) );
 
 			// A non-zero pattern kind writes the font name with that value and returns, so the
 			// plain font name line is skipped.
 			if ( font.GetPatternKind() != 0 )
 			{
-				writer.nlm( Text( 606064 ) + font.GetFontName() + Text( 606096 ) + Convert.ToString( font.GetPatternKind() ) + Text( 606104 ) );
+				writer.WriteLine( Text( 606064 ) + font.GetFontName() + Text( 606096 ) + Convert.ToString( font.GetPatternKind() ) + Text( 606104 ) );
 				return;
 			}
 
-			writer.nlm( Text( 606110 ) + font.GetFontName() + Text( 606142 ) );
+			writer.WriteLine( Text( 606110 ) + font.GetFontName() + Text( 606142 ) );
 		}
 
 		private void WriteBorders( bnk.ReportWriter writer, Formatting3.CellStyle style )
@@ -829,21 +829,21 @@ namespace Documentation2
 			// A style without borders writes one fixed line instead of the edges.
 			if ( !style.HasBorders() )
 			{
-				writer.nlm( Text( 606390 ) );
+				writer.WriteLine( Text( 606390 ) );
 				return;
 			}
 
 			// FormatBorder reads the edge without a null check, so a style with borders must have
 			// all four sides. The diagonals are tested first.
-			writer.nlm( Text( 606150 ) + FormatBorder( style, atl.BorderEdge.Top ) + Text( 606178 ) );
-			writer.nlm( Text( 606184 ) + FormatBorder( style, atl.BorderEdge.Right ) + Text( 606216 ) );
-			writer.nlm( Text( 606222 ) + FormatBorder( style, atl.BorderEdge.Bottom ) + Text( 606256 ) );
-			writer.nlm( Text( 606262 ) + FormatBorder( style, atl.BorderEdge.Left ) + Text( 606292 ) );
+			writer.WriteLine( Text( 606150 ) + FormatBorder( style, atl.BorderEdge.Top ) + Text( 606178 ) );
+			writer.WriteLine( Text( 606184 ) + FormatBorder( style, atl.BorderEdge.Right ) + Text( 606216 ) );
+			writer.WriteLine( Text( 606222 ) + FormatBorder( style, atl.BorderEdge.Bottom ) + Text( 606256 ) );
+			writer.WriteLine( Text( 606262 ) + FormatBorder( style, atl.BorderEdge.Left ) + Text( 606292 ) );
 
 			if ( style.Borders().GetSlot( atl.BorderEdge.DiagonalDown ) != null )
-				writer.nlm( Text( 606298 ) + FormatBorder( style, atl.BorderEdge.DiagonalDown ) + Text( 606340 ) );
+				writer.WriteLine( Text( 606298 ) + FormatBorder( style, atl.BorderEdge.DiagonalDown ) + Text( 606340 ) );
 			if ( style.Borders().GetSlot( atl.BorderEdge.DiagonalUp ) != null )
-				writer.nlm( Text( 606346 ) + FormatBorder( style, atl.BorderEdge.DiagonalUp ) + Text( 606384 ) );
+				writer.WriteLine( Text( 606346 ) + FormatBorder( style, atl.BorderEdge.DiagonalUp ) + Text( 606384 ) );
 		}
 
 		private string FormatBorder( Formatting3.CellStyle style, atl.BorderEdge edge )

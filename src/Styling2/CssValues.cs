@@ -586,7 +586,7 @@ namespace Imaging
 			this.GetLayout().method_7().SetSpacing(0);
 			this.GetLayout().method_7().SetScale(@as);
 			int num = this.GetLayout().method_7().GetBottom();
-			int[] array = this.kyv(bg + 1, 0, num);
+			int[] array = this.AdvanceColumns(bg + 1, 0, num);
 			this.GetLayout().method_7().SetTopMargin(array[0]);
 			this.GetLayout().method_7().SetLeftMargin(array[1]);
 			this.SetPlacement(value);

@@ -290,7 +290,7 @@ namespace XmlDeserialization
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(556974))
 					{
-						registry.Host.GetSettings().qqg(EnumTextMapper.IsFlagToken(reader.Value));
+						registry.Host.GetSettings().SetIterationEnabled(EnumTextMapper.IsFlagToken(reader.Value));
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(557006))
 					{

@@ -10,15 +10,5 @@ namespace abv
 		internal PlainTextRenderer(Runtime2.Workbook2 workbook) : base(workbook)
 		{
 		}
-
-		internal string amqw(Cell cell)
-		{
-			return GetCellFormulaText(cell);
-		}
-
-		internal string amqy(int index, int length, byte[] data, int row, int column, bool withEquals)
-		{
-			return FormulaBytesToText(index, length, data, row, column, withEquals);
-		}
 	}
 }

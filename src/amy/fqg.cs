@@ -13,10 +13,10 @@ namespace amy
 		public override void WriteContent(aqw.ContentWriter writer)
 		{
 			writer.BeginObject(this);
-			writer.aekz();
-			writer.aelb("/Type", "/OutputIntent");
-			writer.aelb("/S", "/GTS_PDFA1");
-			writer.aela();
+			writer.BeginDictionary();
+			writer.WriteNameValue("/Type", "/OutputIntent");
+			writer.WriteNameValue("/S", "/GTS_PDFA1");
+			writer.EndDictionary();
 			writer.EndObject();
 		}
 	}

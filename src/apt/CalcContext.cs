@@ -294,11 +294,6 @@ namespace apt
 			this.iterationEnabled = value;
 		}
 
-		internal void qqg(bool value)
-		{
-			this.iterationEnabled = value;
-		}
-
 		internal void SetMaxIterations(int value)
 		{
 			this.maxIterations = value;

@@ -63,48 +63,8 @@ namespace aqw {
 			return (int)start;
 		}
 
-		public void aekl() {
-			Close();
-		}
-
 		public void aekm(int value) {
 			WriteByte((byte)value);
-		}
-
-		public void aekn(string text) {
-			WriteRaw(text);
-		}
-
-		public void aekv() {
-			WriteNewLine();
-		}
-
-		public void aekw(string text) {
-			WriteLine(text);
-		}
-
-		public void aekz() {
-			BeginDictionary();
-		}
-
-		public void aela() {
-			EndDictionary();
-		}
-
-		public void aelb(string name, string value) {
-			WriteNameValue(name, value);
-		}
-
-		public void aele(string name, System.Drawing.RectangleF rectangle) {
-			WriteNameRectangle(name, rectangle);
-		}
-
-		public void aelg(string name, int value) {
-			WriteNameInteger(name, value);
-		}
-
-		public void aelh(string name, float value) {
-			WriteNameNumber(name, value);
 		}
 	}
 }

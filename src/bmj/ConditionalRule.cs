@@ -194,8 +194,6 @@ namespace bmj {
 		/// </summary>
 		internal bool method_34() => !sny && position == bdb.DataKind.Moved;
 
-		internal new bool method_18() => IsAutoPosition();
-
 		internal bool HasLayout() => !IsAutoPosition();
 
 		internal bool HasExtendedLayout() => HasLayout();
@@ -303,11 +301,6 @@ namespace bmj {
 			set { linkedSource = value; }
 		}
 
-		/// <summary>
-		/// The linked reference of the label as formula text, or null.
-		/// </summary>
-		internal string sop() => GetLinkedSource();
-
 		internal bool IsLinked() => linkedSource != null;
 
 		internal void SetReference(byte[] value) {
@@ -319,8 +312,6 @@ namespace bmj {
 		internal bool IsDeleted() => IsHidden();
 
 		internal void SetDeleted(bool value) => SetHidden(value);
-
-		internal bool snz() => IsAutoText();
 
 		internal void SetEmphasized(bool value) {
 			emphasized = value;

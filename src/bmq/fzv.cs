@@ -14,16 +14,6 @@ namespace bmq
 		{
 		}
 
-		internal void angy()
-		{
-			ClearNameTexts();
-		}
-
-		internal void angz()
-		{
-			ClearAllTexts();
-		}
-
 		internal string anhb(Cell cell)
 		{
 			return GetCellFormulaText(cell);
@@ -32,11 +22,6 @@ namespace bmq
 		internal string anhd(int index, int length, byte[] data, int row, int column, bool withEquals)
 		{
 			return FormulaBytesToText(index, length, data, row, column, withEquals);
-		}
-
-		internal void anhc(StringBuilder builder, FormulaNode node, int row, int column, bool withEquals)
-		{
-			WriteFormulaTree(builder, node, row, column, withEquals);
 		}
 	}
 }

@@ -57,24 +57,12 @@ namespace bnk {
 			WriteLine("<meta http-equiv=\"Content-Type\" content=\"text/html; charset=" + charset + "\"" + (asXml ? " />" : ">"));
 		}
 
-		internal void nlm(string text) {
-			WriteLine(text);
-		}
-
 		internal void WriteNewLine() {
 			WriteLine();
 		}
 
 		internal void WriteEmptyLine() {
 			WriteNewLine();
-		}
-
-		internal void nlg(string text) {
-			Write(text);
-		}
-
-		internal void nlo() {
-			Flush();
 		}
 
 		/// <summary>

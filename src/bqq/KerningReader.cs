@@ -17,7 +17,7 @@ namespace bqq
 				return;
 			if (table.length < 8)
 				return;
-			reader.method_0().Position = table.offset;
+			reader.InnerStream().Position = table.offset;
 			int version = reader.ReadUInt16();
 			int count = reader.ReadInt16();
 			int recordSize = reader.ReadInt32();
@@ -30,7 +30,7 @@ namespace bqq
 			this.agdp = new cqp.KerningPair[count];
 			for (int i = 0; i < count; i++)
 			{
-				reader.method_0().Position = (long)table.offset + 8 + (long)i * recordSize;
+				reader.InnerStream().Position = (long)table.offset + 8 + (long)i * recordSize;
 				cqp.KerningPair pair = new cqp.KerningPair();
 				pair.agde = reader.ReadByteValue();
 				reader.ReadByteValue();

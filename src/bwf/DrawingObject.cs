@@ -756,10 +756,6 @@ namespace bwf {
 
 		internal void SetHeightInPoints(double points) => SetHeight((int)(points * Dpi() / 72.0 + 0.5));
 
-		internal double kwq() => GetWidthInPoints();
-
-		internal double kwy() => GetHeightInPoints();
-
 		/// <summary>
 		/// Pixels to points for display.
 		/// </summary>
@@ -889,8 +885,6 @@ namespace bwf {
 			ColumnAt(x, out c, out o);
 			return new int[] { c, o };
 		}
-
-		internal int[] kyv(int column, int offset, int pixels) => AdvanceColumns(column, offset, pixels);
 
 		/// <summary>
 		/// The rectangle in pixels as left, top, right and bottom, from the cell corners when

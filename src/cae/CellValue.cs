@@ -133,11 +133,6 @@ namespace cae {
 		/// </summary>
 		internal Pictures2.PictureItem GetPictureIfPresent() => picture;
 
-		/// <summary>
-		/// The reference to the fill's picture, or null when there is none.
-		/// </summary>
-		internal Pictures2.PictureItem sbq() => picture;
-
 		internal Pictures2.PictureItem GetPicture() {
 			if (picture == null)
 				picture = new Pictures2.PictureItem(parent, GetWorkbook());

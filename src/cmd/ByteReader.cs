@@ -66,11 +66,6 @@ namespace cmd
 			return array;
 		}
 
-		public System.IO.Stream method_0()
-		{
-			return this.InnerStream();
-		}
-
 		public System.IO.Stream BaseStream
 		{
 			get { return this.reader.BaseStream; }

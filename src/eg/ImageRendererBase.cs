@@ -127,13 +127,6 @@ namespace eg {
 			return AdjustX(a, imethod_51());
 		}
 
-		/// <summary>
-		/// A coordinate as the tree stores it.
-		/// </summary>
-		internal float pnw(float value) {
-			return ToDeviceX(value);
-		}
-
 		public override float GetDpiX() {
 			return acom;
 		}

@@ -131,15 +131,6 @@ namespace id
 
 		#region sheet or storage
 
-		/// <summary>
-		/// The four bytes after the options: the sheet (counted from 1, 0 for none) of a name in
-		/// another book, or the storage id of an OLE item.
-		/// </summary>
-		internal int method_1()
-		{
-			return this.sheetIndex;
-		}
-
 		internal int GetStorageId()
 		{
 			return this.sheetIndex;

@@ -24,13 +24,13 @@ namespace xp
 		public override void WriteContent(aqw.ContentWriter writer)
 		{
 			writer.BeginObject(this);
-			writer.aekz();
-			writer.aelb("/CreationDate", "(D:" + this.creationDate.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture) + "Z)");
+			writer.BeginDictionary();
+			writer.WriteNameValue("/CreationDate", "(D:" + this.creationDate.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture) + "Z)");
 			if (this.producer != null)
-				writer.aelb("/Producer", "(" + this.producer + ")");
+				writer.WriteNameValue("/Producer", "(" + this.producer + ")");
 			if (this.subject != null)
-				writer.aelb("/Subject", "(" + this.subject + ")");
-			writer.aela();
+				writer.WriteNameValue("/Subject", "(" + this.subject + ")");
+			writer.EndDictionary();
 			writer.EndObject();
 		}
 	}

@@ -51,7 +51,7 @@ namespace Text.Lookup
 		/// </summary>
 		internal LookupTrie(ByteReader stream)
 		{
-			long tableStart = stream.method_0().Position;
+			long tableStart = stream.InnerStream().Position;
 			stream.ReadUInt16();
 			int count = stream.ReadUInt16();
 			long chosenOffset = -1;
@@ -72,7 +72,7 @@ namespace Text.Lookup
 			}
 			if (chosenOffset >= 0)
 			{
-				stream.method_0().Position = tableStart + chosenOffset;
+				stream.InnerStream().Position = tableStart + chosenOffset;
 				parseS8_2Section(stream);
 			}
 		}
@@ -87,7 +87,7 @@ namespace Text.Lookup
 			{
 				return;
 			}
-			long position = stream.method_0().Position;
+			long position = stream.InnerStream().Position;
 			int num = stream.ReadUInt16();
 			if (num != 4)
 			{
@@ -111,9 +111,9 @@ namespace Text.Lookup
 			// at least 4 bytes follow. Example: start 100, length 64, two segments end reading at
 			// 132, so (164 - 132) / 2 gives 16 entries, or 18 if the stream reaches 168.
 			long num3 = position + num2;
-			long num4 = num3 - stream.method_0().Position;
+			long num4 = num3 - stream.InnerStream().Position;
 			int count2 = (int)(num4 / 2);
-			if (num3 + 4 <= stream.method_0().Length)
+			if (num3 + 4 <= stream.InnerStream().Length)
 			{
 				count2 += 2;
 			}

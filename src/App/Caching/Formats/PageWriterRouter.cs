@@ -18,7 +18,7 @@ namespace App.Caching.Formats
 		{
 			if (metadata.IsModernLayout())
 			{
-				modernWriter.angy();
+				modernWriter.ClearNameTexts();
 				return;
 			}
 			classicWriter.ClearNameTexts();
@@ -28,7 +28,7 @@ namespace App.Caching.Formats
 		{
 			if (metadata.IsModernLayout())
 			{
-				modernWriter.angz();
+				modernWriter.ClearAllTexts();
 				return;
 			}
 			classicWriter.ClearAllTexts();
@@ -98,7 +98,7 @@ namespace App.Caching.Formats
 		{
 			if (metadata.IsModernLayout())
 			{
-				modernWriter.anhc(builder, node, row, column, isFormula);
+				modernWriter.WriteFormulaTree(builder, node, row, column, isFormula);
 				return;
 			}
 			classicWriter.WriteFormulaTree(builder, node, row, column, isFormula);

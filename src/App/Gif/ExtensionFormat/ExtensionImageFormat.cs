@@ -26,10 +26,10 @@ namespace App.Gif.ExtensionFormat
             base.WriteFilterEntry(writer);
             // Adds a parameter block after the base entry, with a color value that depends on the
             // connection level.
-            writer.aekw("<CompressionInfo>");
-            writer.aelg("<NumberOfColors>", GetColorParameter());
-            writer.aelg("<BitDepth>", 173);
-            writer.aekw("</CompressionInfo>");
+            writer.WriteLine("<CompressionInfo>");
+            writer.WriteNameInteger("<NumberOfColors>", GetColorParameter());
+            writer.WriteNameInteger("<BitDepth>", 173);
+            writer.WriteLine("</CompressionInfo>");
         }
         override protected ForwardingStream CreateEncodeStream(Stream stream)
         {

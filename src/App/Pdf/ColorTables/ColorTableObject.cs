@@ -25,17 +25,17 @@ namespace App.Pdf.ColorTables
         {
             writer.BeginObject(this);
 
-            writer.aekz();
-            writer.aelb("<NumberColorsInfo>", " #564");
-            writer.aelg("<NumberColors>", entries.Count);
-            writer.aekn(" #576");
+            writer.BeginDictionary();
+            writer.WriteNameValue("<NumberColorsInfo>", " #564");
+            writer.WriteNameInteger("<NumberColors>", entries.Count);
+            writer.WriteRaw(" #576");
             entries.WriteStrings(writer);
-            writer.aekn(" #586");
-            writer.aekz();
+            writer.WriteRaw(" #586");
+            writer.BeginDictionary();
             // Resource dictionaries go inside this object's entry.
             resources.WriteResourceDictionaries(writer);
-            writer.aela();
-            writer.aela();
+            writer.EndDictionary();
+            writer.EndDictionary();
             writer.EndObject();
             // The resource objects themselves are written after the entry closes.
             resources.WriteResourceObjects(writer);

@@ -26,21 +26,21 @@ namespace App.Pdf.FontDescriptors
         {
             writer.BeginObject(this);
 
-            writer.aekz();
-            writer.aelb("<HeaderInfo>", " #596");
-            writer.aelb("<SignatureInfo>", " #610");
-            writer.aelb("<Signature>", string.Format(" #632", this.font.GetFullName()));
-            writer.aelb("<ScreenDescriptorInfo>", " #666");
-            writer.aelb("<ScreenWidth>", this.fontFile.GetIndirectReference());
+            writer.BeginDictionary();
+            writer.WriteNameValue("<HeaderInfo>", " #596");
+            writer.WriteNameValue("<SignatureInfo>", " #610");
+            writer.WriteNameValue("<Signature>", string.Format(" #632", this.font.GetFullName()));
+            writer.WriteNameValue("<ScreenDescriptorInfo>", " #666");
+            writer.WriteNameValue("<ScreenWidth>", this.fontFile.GetIndirectReference());
             // Widths from GetWidthArray are scaled by ScaleToEm to 1000 units per em, which
             // matches this value.
-            writer.aelg("<UnitsPerEm>", 1000);
-            writer.aelb("<Widths>", this.font.GetWidthArray());
-            writer.aekn(" #700");
-            writer.aekz();
-            writer.aekn(" #712");
-            writer.aela();
-            writer.aela();
+            writer.WriteNameInteger("<UnitsPerEm>", 1000);
+            writer.WriteNameValue("<Widths>", this.font.GetWidthArray());
+            writer.WriteRaw(" #700");
+            writer.BeginDictionary();
+            writer.WriteRaw(" #712");
+            writer.EndDictionary();
+            writer.EndDictionary();
             writer.EndObject();
         }
     }

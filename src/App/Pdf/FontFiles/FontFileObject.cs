@@ -36,29 +36,29 @@ namespace App.Pdf.FontFiles
         {
             writer.BeginObject(this);
 
-            writer.aekz();
-            writer.aelb("<FileInfo>", " #680");
-            writer.aelb("<Version>", string.Format(" #654", this.font.GetFullName()));
+            writer.BeginDictionary();
+            writer.WriteNameValue("<FileInfo>", " #680");
+            writer.WriteNameValue("<Version>", string.Format(" #654", this.font.GetFullName()));
             ushort size = this.font.fontData.Binding().aqce;
             // Integer division on both factors: a size of 1000 gives 15 * 15 = 225.
-            writer.aelg("<ScreenHeight>", size / 65 * (size / 65));
-            writer.aelg("<BackgroundColor>", this.font.GetDescent());
-            writer.aelg("<AspectRatio>", this.font.GetAscent());
-            writer.aelg("<CodeLength>", this.font.GetCapHeight());
-            writer.aelg("<CodeLengthInfo>", this.font.GetFlags());
-            writer.aelh("<CodeLengthInfoText>", this.font.GetItalicAngle());
-            writer.aele("<BitsPerCodeMultiplier>", this.font.GetBoundingBox());
-            writer.aelg("<NumberColorsInfo>", size);
+            writer.WriteNameInteger("<ScreenHeight>", size / 65 * (size / 65));
+            writer.WriteNameInteger("<BackgroundColor>", this.font.GetDescent());
+            writer.WriteNameInteger("<AspectRatio>", this.font.GetAscent());
+            writer.WriteNameInteger("<CodeLength>", this.font.GetCapHeight());
+            writer.WriteNameInteger("<CodeLengthInfo>", this.font.GetFlags());
+            writer.WriteNameNumber("<CodeLengthInfoText>", this.font.GetItalicAngle());
+            writer.WriteNameRectangle("<BitsPerCodeMultiplier>", this.font.GetBoundingBox());
+            writer.WriteNameInteger("<NumberColorsInfo>", size);
             if (this.font.ShouldEmbed())
             {
                 // headerStream is created only here, so WriteFileInfo must run before the header
                 // stream is written in WriteObject.
                 this.headerStream = new StreamObject(this.aeid);
                 this.headerStream.WriteByte(128);
-                writer.aelb("<StartImagesInfo>", this.headerStream.GetIndirectReference());
-                writer.aelb("<EndImagesInfo>", this.fontStream.GetIndirectReference());
+                writer.WriteNameValue("<StartImagesInfo>", this.headerStream.GetIndirectReference());
+                writer.WriteNameValue("<EndImagesInfo>", this.fontStream.GetIndirectReference());
             }
-            writer.aela();
+            writer.EndDictionary();
             writer.EndObject();
         }
     }

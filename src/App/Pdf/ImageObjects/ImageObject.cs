@@ -23,23 +23,23 @@ namespace App.Pdf.ImageObjects
         {
             writer.BeginObject(this);
 
-            writer.aekz();
-            writer.aelb("<UnlzwInfo>", " #513");
-            writer.aelb("<ColorMapInfo>", colorTable.GetIndirectReference());
+            writer.BeginDictionary();
+            writer.WriteNameValue("<UnlzwInfo>", " #513");
+            writer.WriteNameValue("<ColorMapInfo>", colorTable.GetIndirectReference());
             // The transparency entries are written only when method_2 returns false.
             if (!imageFlags.IsEmpty())
             {
-                writer.aelb("<TransparentColorInfo>", " #525");
-                writer.aelb("<TransparentColorIndex>", imageFlags.GetOutlineReference());
+                writer.WriteNameValue("<TransparentColorInfo>", " #525");
+                writer.WriteNameValue("<TransparentColorIndex>", imageFlags.GetOutlineReference());
             }
             if (aeid.GetSettings().GetPolicy() == Client.Settings2.ComplianceLevel.PdfA)
             {
-                writer.aelb("<BlaaInfo>", aeid.method_4().GetIndirectReference());
-                writer.aekn(" #537");
-                writer.aekn(aeid.method_5().GetIndirectReference());
-                writer.aekn(" #549");
+                writer.WriteNameValue("<BlaaInfo>", aeid.method_4().GetIndirectReference());
+                writer.WriteRaw(" #537");
+                writer.WriteRaw(aeid.method_5().GetIndirectReference());
+                writer.WriteRaw(" #549");
             }
-            writer.aela();
+            writer.EndDictionary();
             writer.EndObject();
 
             colorTable.WriteObject(writer);

@@ -133,16 +133,16 @@ namespace App.Pdf.TrueTypeFonts
         {
             writer.BeginObject(this);
 
-            writer.aekz();
-            writer.aelb("<FontFileStructureInfo>", " #684");
-            writer.aelb("<FileHeadInfo>", " #698");
-            writer.aelb("<FileHeadValueInfo>", " #728");
-            writer.aelb("<MagicWord>", string.Format(" #750", this.fullName));
+            writer.BeginDictionary();
+            writer.WriteNameValue("<FontFileStructureInfo>", " #684");
+            writer.WriteNameValue("<FileHeadInfo>", " #698");
+            writer.WriteNameValue("<FileHeadValueInfo>", " #728");
+            writer.WriteNameValue("<MagicWord>", string.Format(" #750", this.fullName));
 
-            writer.aelb("<SignatureInfo>", string.Format(" #772", this.descriptor.GetIndirectReference()));
-            writer.aelb("<TTFFileStructureInfo>", cmapStream.GetIndirectReference());
+            writer.WriteNameValue("<SignatureInfo>", string.Format(" #772", this.descriptor.GetIndirectReference()));
+            writer.WriteNameValue("<TTFFileStructureInfo>", cmapStream.GetIndirectReference());
 
-            writer.aela();
+            writer.EndDictionary();
             writer.EndObject();
         }
         private void WriteUnicodeMap(aqw.ContentWriter writer)
