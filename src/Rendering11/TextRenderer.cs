@@ -25,7 +25,7 @@ namespace Rendering11
 		internal string Render(Cell cell)
 		{
 			if (workbook.GetWorkbook().IsModernLayout())
-				return richRenderer.anil(cell);
+				return richRenderer.GetCellFormulaText(cell);
 			return plainRenderer.GetCellFormulaText(cell);
 		}
 
@@ -37,7 +37,7 @@ namespace Rendering11
 		internal string RenderBytesAt(int id, int position, byte[] data, int offset, int length, bool option)
 		{
 			if (workbook.GetWorkbook().IsModernLayout())
-				return richRenderer.anin(id, position, data, offset, length, option);
+				return richRenderer.FormulaBytesToText(id, position, data, offset, length, option);
 			return plainRenderer.FormulaBytesToText(id, position, data, offset, length, option);
 		}
 	}

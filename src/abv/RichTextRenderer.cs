@@ -11,15 +11,5 @@ namespace abv
 		internal RichTextRenderer(Runtime2.Workbook2 workbook) : base(workbook)
 		{
 		}
-
-		internal string anil(Cell cell)
-		{
-			return GetCellFormulaText(cell);
-		}
-
-		internal string anin(int index, int length, byte[] data, int row, int column, bool withEquals)
-		{
-			return FormulaBytesToText(index, length, data, row, column, withEquals);
-		}
 	}
 }
