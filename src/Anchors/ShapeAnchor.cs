@@ -80,7 +80,7 @@ namespace Anchors
 
 			offset += delta;
 
-			int mapped = owner.method_2().ExtendBlock(shapeId, delta);
+			int mapped = owner.GetClusters().ExtendBlock(shapeId, delta);
 
 			if (mapped != -1)
 			{

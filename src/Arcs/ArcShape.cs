@@ -19,11 +19,11 @@ namespace Arcs {
     private float sweepAngle;
 
     public PointF StartPoint() {
-      return this.PointAt((float)MathUtil.apkm(this.StartAngle()));
+      return this.PointAt((float)MathUtil.DegreesToRadians(this.StartAngle()));
     }
 
     public PointF EndPoint() {
-      return this.PointAt((float)MathUtil.apkm(this.StartAngle() + this.SweepAngle()));
+      return this.PointAt((float)MathUtil.DegreesToRadians(this.StartAngle() + this.SweepAngle()));
     }
 
     public PathPoint[] ToBeziers() {
@@ -54,8 +54,8 @@ namespace Arcs {
     }
 
     private PathPoint BuildSegment(float start, float sweep) {
-      start = (float)MathUtil.apkm(start);
-      sweep = (float)MathUtil.apkm(sweep);
+      start = (float)MathUtil.DegreesToRadians(start);
+      sweep = (float)MathUtil.DegreesToRadians(sweep);
       // Turns polar angles into the ellipse's parametric angles so the end points land on the
       // ellipse.
       float startEta = this.EllipseAngle(start);

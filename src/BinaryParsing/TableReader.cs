@@ -17,7 +17,7 @@ namespace BinaryParsing
 	{
 		internal static ChartSeriesList ParseFromSource(Series2 series, ColorModel2 source, bool reverse, bool mirror)
 		{
-			byte[] data = EmbeddedData.wxq(source);
+			byte[] data = EmbeddedData.GetGradientColorTable(source);
 			return TableReader.ParseBytes(series, data, reverse, mirror);
 		}
 
@@ -88,53 +88,53 @@ namespace BinaryParsing
 			switch (format)
 			{
 			case DataFormat.Preset0:
-				return EmbeddedData.wye();
+				return EmbeddedData.GetPresetTexture0();
 			case DataFormat.Preset1:
-				return EmbeddedData.wyh();
+				return EmbeddedData.GetPresetTexture1();
 			case DataFormat.Preset2:
-				return EmbeddedData.wyc();
+				return EmbeddedData.GetPresetTexture2();
 			case DataFormat.Preset3:
-				return EmbeddedData.wyj();
+				return EmbeddedData.GetPresetTexture3();
 			case DataFormat.Preset4:
-				return EmbeddedData.wyq();
+				return EmbeddedData.GetPresetTexture4();
 			case DataFormat.Preset5:
-				return EmbeddedData.wyk();
+				return EmbeddedData.GetPresetTexture5();
 			case DataFormat.Preset6:
-				return EmbeddedData.wyo();
+				return EmbeddedData.GetPresetTexture6();
 			case DataFormat.Preset7:
-				return EmbeddedData.wyd();
+				return EmbeddedData.GetPresetTexture7();
 			case DataFormat.Preset8:
-				return EmbeddedData.wya();
+				return EmbeddedData.GetPresetTexture8();
 			case DataFormat.Preset9:
-				return EmbeddedData.wyt();
+				return EmbeddedData.GetPresetTexture9();
 			case DataFormat.Preset10:
-				return EmbeddedData.wxw();
+				return EmbeddedData.GetPresetTexture10();
 			case DataFormat.Preset11:
-				return EmbeddedData.wys();
+				return EmbeddedData.GetPresetTexture11();
 			case DataFormat.Preset12:
-				return EmbeddedData.wyn();
+				return EmbeddedData.GetPresetTexture12();
 			case DataFormat.Preset13:
-				return EmbeddedData.wyi();
+				return EmbeddedData.GetPresetTexture13();
 			case DataFormat.Preset14:
-				return EmbeddedData.wxy();
+				return EmbeddedData.GetPresetTexture14();
 			case DataFormat.Preset15:
-				return EmbeddedData.wyf();
+				return EmbeddedData.GetPresetTexture15();
 			case DataFormat.Preset16:
-				return EmbeddedData.wyg();
+				return EmbeddedData.GetPresetTexture16();
 			case DataFormat.Preset17:
-				return EmbeddedData.wxx();
+				return EmbeddedData.GetPresetTexture17();
 			case DataFormat.Preset18:
-				return EmbeddedData.wyp();
+				return EmbeddedData.GetPresetTexture18();
 			case DataFormat.Preset19:
-				return EmbeddedData.wxz();
+				return EmbeddedData.GetPresetTexture19();
 			case DataFormat.Preset20:
-				return EmbeddedData.wyr();
+				return EmbeddedData.GetPresetTexture20();
 			case DataFormat.Preset21:
-				return EmbeddedData.wym();
+				return EmbeddedData.GetPresetTexture21();
 			case DataFormat.Preset22:
-				return EmbeddedData.wyb();
+				return EmbeddedData.GetPresetTexture22();
 			case DataFormat.Preset23:
-				return EmbeddedData.wyl();
+				return EmbeddedData.GetPresetTexture23();
 			default:
 				return null;
 			}

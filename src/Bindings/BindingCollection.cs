@@ -58,7 +58,7 @@ namespace Bindings
 				}
 			}
 			// Only new entries are registered here. A replacement skips this call.
-			workbook.ExternalLinks().tze(target);
+			workbook.ExternalLinks().Add(target);
 			return items.Add(cell);
 		}
 
@@ -93,7 +93,7 @@ namespace Bindings
 					return index;
 				}
 			}
-			workbook.ExternalLinks().tze(target);
+			workbook.ExternalLinks().Add(target);
 			return items.Add(cell);
 		}
 

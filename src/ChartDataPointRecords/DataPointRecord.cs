@@ -74,7 +74,7 @@ namespace ChartDataPointRecords
 
 			// These masks remove bits set above, e.g. 19 keeps only 1, 2 and 16 of byte 25, and
 			// 251 clears bit 4 of byte 24.
-			if (info.method_62())
+			if (info.IsForPoint())
 			{
 				if (info.ShowPercentage())
 				{
@@ -207,7 +207,7 @@ namespace ChartDataPointRecords
 
 			// Only one branch applies: non-empty text clears bit 16; otherwise sob sets 64, or
 			// else snz sets 16.
-			if (info.son() != null && info.son() != "")
+			if (info.GetStoredText() != null && info.GetStoredText() != "")
 			{
 				this.Payload[24] &= 239;
 			}
@@ -256,9 +256,9 @@ namespace ChartDataPointRecords
 			bro.FontInfo2 placement;
 			// A method_32 placement, when present, takes priority over X, Y, Width and Height.
 			// Each value fills 4 bytes at 8, 12, 16 and 20.
-			if (info.method_32() != null) 
+			if (info.GetTextBounds() != null) 
 			{
-				placement = info.method_32();
+				placement = info.GetTextBounds();
 				Array.Copy(BitConverter.GetBytes(placement.aofz), 0, this.Payload, 8, 4);
 				Array.Copy(BitConverter.GetBytes(placement.aoga), 0, this.Payload, 12, 4);
 				Array.Copy(BitConverter.GetBytes(placement.aogb), 0, this.Payload, 16, 4);
@@ -443,7 +443,7 @@ namespace ChartDataPointRecords
 		/// </summary>
 		internal int[] BuildFormatArray(bgt.FontInfo2 info)
 		{
-			WriteFillColor(info.ryz());
+			WriteFillColor(info.GetFont());
 			ApplyPlacement(info.GetBackgroundMode());
 
 			// result[0] is 525 when byte 2 is 1 and 269 otherwise. result[4] is the high nibble of

@@ -117,7 +117,7 @@ namespace ChartExport {
 			chartWidth = sheetChart.GetWidthInPoints();
 			chartHeight = sheetChart.GetHeightInPoints();
 			chartType = chart.GetChartType();
-			hasDepth = chart.rjn();
+			hasDepth = chart.HasDepth();
 			// The chart's dimensions and type are captured before the writer is created. The rin
 			// call comes before any shape is written, and Export calls rim(false) once everything
 			// has been written.
@@ -194,7 +194,7 @@ namespace ChartExport {
 			valueReference = WriteDataRanges(chart.GetValueAxis().TickLabels);
 			// The series range is only written for charts with depth. seriesReference is left
 			// unchanged otherwise.
-			if (chart.rjn()) seriesReference = WriteDataRanges(chart.GetSeriesAxis().TickLabels);
+			if (chart.HasDepth()) seriesReference = WriteDataRanges(chart.GetSeriesAxis().TickLabels);
 			WriteChartAreaShape();
 			WriteTitleShape(chart.GetTitle(), titleKey);
 			WriteLegendShape();
@@ -306,7 +306,7 @@ namespace ChartExport {
 					string modeSuffix = EnumTextMapper.GetModeSuffix(series.GetDataLabels().GetPosition(), series.GetGroup().GetKind());
 					if (modeSuffix != null) writer.WriteAttributeString(Strings.atbh(161412), Strings.atbh(161426), null, modeSuffix);
 				}
-				if (series.GetDataLabels().method_58() && series.GetDataLabels().GetSeparator() != 0)
+				if (series.GetDataLabels().HasSeparator() && series.GetDataLabels().GetSeparator() != 0)
 				{
 					string toolText = EnumTextMapper.GetToolKindText(series.GetDataLabels().GetSeparator());
 					writer.WriteStartElement(Strings.atbh(161458));
@@ -343,7 +343,7 @@ namespace ChartExport {
 					writer.WriteStartElement(Strings.atbh(161520));
 					writer.WriteAttributeString(Strings.atbh(161546), Strings.atbh(161560), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
 					writer.WriteAttributeString(Strings.atbh(161572), Strings.atbh(161586), null, Strings.atbh(161602));
-					if (point.svs() != 0) WriteMarker(point);
+					if (point.GetExplosionPercent() != 0) WriteMarker(point);
 					WriteFill(point.GetLabelStyle().GetForegroundColor(), point.GetAreaFormat(), point.GetLabelStyle().GetFill());
 					writer.WriteEndElement();
 					shapeIds.Add(string.Concat(pointKeyPrefix, seriesIndex, "_", i), string.Concat(bq.dmh.qxm, shapeCounter));
@@ -354,7 +354,7 @@ namespace ChartExport {
 		private void WriteMarker(bge.ConnectorHost point)
 		{
 			writer.WriteStartElement(Strings.atbh(161616));
-			writer.WriteAttributeString(Strings.atbh(161664), Strings.atbh(161678), null, EnumTextMapper.FormatInt(point.svs()));
+			writer.WriteAttributeString(Strings.atbh(161664), Strings.atbh(161678), null, EnumTextMapper.FormatInt(point.GetExplosionPercent()));
 			writer.WriteEndElement();
 		}
 		private string GetCategoryTypeName(cfu.CfuKind kind)
@@ -691,7 +691,7 @@ namespace ChartExport {
 			if (ValueConverter.IsCategoryCompact(chartType)) writer.WriteAttributeString(Strings.atbh(164248), Strings.atbh(164262), null, Strings.atbh(164286)); else if (ValueConverter.IsCategoryEnabled(chartType)) writer.WriteAttributeString(Strings.atbh(164298), Strings.atbh(164312), null, Strings.atbh(164330));
 			writer.WriteAttributeString(Strings.atbh(164342), Strings.atbh(164356), null, Strings.atbh(164394));
 			writer.WriteAttributeString(Strings.atbh(164416), Strings.atbh(164430), null, Strings.atbh(164474));
-			if (chart.rjn())
+			if (chart.HasDepth())
 			{
 				writer.WriteAttributeString(Strings.atbh(164488), Strings.atbh(164502), null, Strings.atbh(164540));
 				writer.WriteAttributeString(Strings.atbh(164552), Strings.atbh(164566), null, chart.GetRightAngleAxes().ToString().ToLower());

@@ -298,7 +298,7 @@ namespace Charting
 
       bgq.Axis axis = dp.GetChartArea().GetPrimaryValueAxis();
 
-      double baseline = axis.method_14();
+      double baseline = axis.GetScaledCrossAt();
       SeriesCollection collection = dp.GetChartArea().GetSeriesCollection();
 
       collection.MaxPointCount();

@@ -300,7 +300,7 @@ namespace Charting {
                 // x is passed as both x1 and x2, so the clipped line stays vertical.
                 if (series.HasHighLowLines())
                     if (hasFirst)
-                        if (hasRange && ClipValuesToRect(valueAxis.method_18(), bounds, ref x, ref maxY, ref x, ref minY)) LineHelper.DrawLine(context, x, maxY, x, minY, highLowLineStyle);
+                        if (hasRange && ClipValuesToRect(valueAxis.GetMajorTickLength(), bounds, ref x, ref maxY, ref x, ref minY)) LineHelper.DrawLine(context, x, maxY, x, minY, highLowLineStyle);
                 if (series.HasUpDownBars)
                     if (hasOpen)
                         if (hasClose) {
@@ -602,7 +602,7 @@ namespace Charting {
                 }
                 if (series.HasHighLowLines())
                     if (hasFirst)
-                        if (hasRange && ClipValuesToRect(valueAxis.method_18(), bounds, ref x, ref maxY, ref x, ref minY)) LineHelper.DrawLine(context, x, maxY, x, minY, highLowLineStyle);
+                        if (hasRange && ClipValuesToRect(valueAxis.GetMajorTickLength(), bounds, ref x, ref maxY, ref x, ref minY)) LineHelper.DrawLine(context, x, maxY, x, minY, highLowLineStyle);
                 if (series.HasUpDownBars)
                     if (hasOpen)
                         if (hasClose) {

@@ -325,7 +325,7 @@ namespace Charting
                     {
                         // The vertical line needs two points and is drawn only after clipping to
                         // the value axis range succeeds.
-                        if (hasMin && ClipValuesToRect(valueY.method_18(), chartRec, ref lineX, ref maxY, ref lineX, ref minY))
+                        if (hasMin && ClipValuesToRect(valueY.GetMajorTickLength(), chartRec, ref lineX, ref maxY, ref lineX, ref minY))
                             Lines.LineHelper.DrawLine(chart, lineX, maxY, lineX, minY, upLines);
                     }
                     if (Series.HasUpDownBars && hasFirst && hasLast)

@@ -987,7 +987,7 @@ namespace Charting
 				{
 					if(foundHigh)
 					{
-						if(foundLow && ClipValuesToRect(yAxis.method_18(),plotRect,ref cur_x,ref HeightMax,ref cur_x,ref HeightMin))
+						if(foundLow && ClipValuesToRect(yAxis.GetMajorTickLength(),plotRect,ref cur_x,ref HeightMax,ref cur_x,ref HeightMin))
 							Charting.Lines.LineHelper.DrawLine(context,cur_x,HeightMax,cur_x,HeightMin,HighLowPen);
 					}
 				}

@@ -377,20 +377,20 @@ namespace Charting11
 			ckl.LabelStyle labelStyle = axis.GetTickLabelStyle();
 			// The first value grows by one for every three whole points of font size. Example: 8
 			// pt gives 3, 10 pt gives 4, 13 pt gives 5; sizes below 1 still give 1.
-			axis.method_19(((int)labelStyle.Font.Size - 1) / 3 + 1);
+			axis.SetMajorTickLength(((int)labelStyle.Font.Size - 1) / 3 + 1);
 			// The second value is 70% of method_18, rounded half up, then kept below it where
 			// possible and never under 1. Example: 4 gives 3. 1 gives 1.2, rounded to 1; that
 			// equals it, so it drops to 0 and is raised back to 1.
-			axis.method_21((int)((float)axis.method_18() * 0.7f + 0.5f));
-			bool sameAsMajor = axis.method_20() == axis.method_18();
+			axis.SetMinorTickLength((int)((float)axis.GetMajorTickLength() * 0.7f + 0.5f));
+			bool sameAsMajor = axis.GetMinorTickLength() == axis.GetMajorTickLength();
 			if (sameAsMajor)
 			{
-				axis.method_21(axis.method_18() - 1);
+				axis.SetMinorTickLength(axis.GetMajorTickLength() - 1);
 			}
-			bool belowOne = axis.method_20() < 1;
+			bool belowOne = axis.GetMinorTickLength() < 1;
 			if (belowOne)
 			{
-				axis.method_21(1);
+				axis.SetMinorTickLength(1);
 			}
 		}
 
@@ -430,17 +430,17 @@ namespace Charting11
 			// Left and right axes run vertically, so the requested direction is flipped for them;
 			// the placement methods below repeat this flip. Rotation is set to 90 only when the
 			// label allows it.
-			bool sideAxis = axis.method_3() == aci.AxisOrientation.Left || axis.method_3() == aci.AxisOrientation.Right;
+			bool sideAxis = axis.GetAxisType() == aci.AxisOrientation.Left || axis.GetAxisType() == aci.AxisOrientation.Right;
 			if (sideAxis)
 			{
 				vertical = !vertical;
 			}
 			if (vertical)
 			{
-				bool rotatable = axis.method_10().IsRotationAuto;
+				bool rotatable = axis.GetTitle().IsRotationAuto;
 				if (rotatable)
 				{
-					axis.method_10().Rotation = 90;
+					axis.GetTitle().Rotation = 90;
 				}
 			}
 		}
@@ -448,7 +448,7 @@ namespace Charting11
 		private static void ApplyYAxisLabelRotation(bgq.Axis axis, bool vertical)
 		{
 			axis.GetChartArea();
-			bool sideAxis = axis.method_3() == aci.AxisOrientation.Left || axis.method_3() == aci.AxisOrientation.Right;
+			bool sideAxis = axis.GetAxisType() == aci.AxisOrientation.Left || axis.GetAxisType() == aci.AxisOrientation.Right;
 			if (sideAxis)
 			{
 				vertical = !vertical;
@@ -476,7 +476,7 @@ namespace Charting11
 			{
 				Size size = new Size(elementSize.Width, elementSize.Height);
 				axis.GetChartArea();
-				bool sideAxis = axis.method_3() == aci.AxisOrientation.Left || axis.method_3() == aci.AxisOrientation.Right;
+				bool sideAxis = axis.GetAxisType() == aci.AxisOrientation.Left || axis.GetAxisType() == aci.AxisOrientation.Right;
 				if (sideAxis)
 				{
 					vertical = !vertical;
@@ -486,14 +486,14 @@ namespace Charting11
 					bool nearSide = axis.ynx;
 					if (nearSide)
 					{
-						axis.method_10().GetFrameFill().yqb.X = plotRect.X;
+						axis.GetTitle().GetFrameFill().yqb.X = plotRect.X;
 						plotRect.X += size.Width + AxisScaleHelper.DefaultMinorDivisions;
 						plotRect.Width -= size.Width + AxisScaleHelper.DefaultMinorDivisions;
 					}
 					else
 					{
 						// The element X is taken from the right edge before the width is reduced.
-						axis.method_10().GetFrameFill().yqb.X = plotRect.Right - size.Width;
+						axis.GetTitle().GetFrameFill().yqb.X = plotRect.Right - size.Width;
 						plotRect.Width -= size.Width + AxisScaleHelper.DefaultMinorDivisions;
 					}
 				}
@@ -502,17 +502,17 @@ namespace Charting11
 					bool nearSide = axis.ynx;
 					if (nearSide)
 					{
-						axis.method_10().GetFrameFill().yqb.Y = plotRect.Bottom - size.Height;
+						axis.GetTitle().GetFrameFill().yqb.Y = plotRect.Bottom - size.Height;
 						plotRect.Height -= size.Height + AxisScaleHelper.DefaultMinorDivisions;
 					}
 					else
 					{
-						axis.method_10().GetFrameFill().yqb.Y = plotRect.Y;
+						axis.GetTitle().GetFrameFill().yqb.Y = plotRect.Y;
 						plotRect.Y += size.Height + AxisScaleHelper.DefaultMinorDivisions;
 						plotRect.Height -= size.Height + AxisScaleHelper.DefaultMinorDivisions;
 					}
 				}
-				axis.method_10().GetFrameFill().yqb.Size = size;
+				axis.GetTitle().GetFrameFill().yqb.Size = size;
 			}
 		}
 
@@ -528,9 +528,9 @@ namespace Charting11
 			{
 				return;
 			}
-			Size size = new Size(axis.method_10().GetFrameFill().yqb.Size.Width, axis.method_10().GetFrameFill().yqb.Size.Height);
+			Size size = new Size(axis.GetTitle().GetFrameFill().yqb.Size.Width, axis.GetTitle().GetFrameFill().yqb.Size.Height);
 			l.ChartArea area = axis.GetChartArea();
-			bool sideAxis = axis.method_3() == aci.AxisOrientation.Left || axis.method_3() == aci.AxisOrientation.Right;
+			bool sideAxis = axis.GetAxisType() == aci.AxisOrientation.Left || axis.GetAxisType() == aci.AxisOrientation.Right;
 			if (sideAxis)
 			{
 				vertical = !vertical;
@@ -542,34 +542,34 @@ namespace Charting11
 				{
 					// When imethod_0 is false the element goes a DefaultMajorDivisions gap left of
 					// the plot, with no room check.
-					bool fixedPlacement = !axis.method_10().GetFrameFill().imethod_0();
+					bool fixedPlacement = !axis.GetTitle().GetFrameFill().imethod_0();
 					if (fixedPlacement)
 					{
-						axis.method_10().GetFrameFill().yqb.X = plotRect.X - size.Width - AxisScaleHelper.DefaultMajorDivisions;
+						axis.GetTitle().GetFrameFill().yqb.X = plotRect.X - size.Width - AxisScaleHelper.DefaultMajorDivisions;
 					}
 					else
 					{
 						bool roomLeft = plotRect.X >= size.Width + AxisScaleHelper.DefaultMajorDivisions;
 						if (roomLeft)
 						{
-							axis.method_10().GetFrameFill().yqb.X = plotRect.X - size.Width;
+							axis.GetTitle().GetFrameFill().yqb.X = plotRect.X - size.Width;
 						}
 						else
 						{
-							axis.method_10().GetFrameFill().yqb.X = AxisScaleHelper.DefaultMajorDivisions;
+							axis.GetTitle().GetFrameFill().yqb.X = AxisScaleHelper.DefaultMajorDivisions;
 						}
 					}
 				}
 				else
 				{
-					bool noRoomRight = area.Width - plotRect.Right < size.Width + AxisScaleHelper.DefaultMajorDivisions && axis.method_10().GetFrameFill().imethod_0();
+					bool noRoomRight = area.Width - plotRect.Right < size.Width + AxisScaleHelper.DefaultMajorDivisions && axis.GetTitle().GetFrameFill().imethod_0();
 					if (noRoomRight)
 					{
-						axis.method_10().GetFrameFill().yqb.X = area.Width - size.Width - AxisScaleHelper.DefaultMajorDivisions;
+						axis.GetTitle().GetFrameFill().yqb.X = area.Width - size.Width - AxisScaleHelper.DefaultMajorDivisions;
 					}
 					else
 					{
-						axis.method_10().GetFrameFill().yqb.X = plotRect.Right;
+						axis.GetTitle().GetFrameFill().yqb.X = plotRect.Right;
 					}
 				}
 			}
@@ -578,26 +578,26 @@ namespace Charting11
 				bool nearSide = axis.ynx;
 				if (nearSide)
 				{
-					bool noRoomBelow = area.Height - plotRect.Bottom < size.Height + AxisScaleHelper.DefaultMajorDivisions && axis.method_10().GetFrameFill().IsOuterLayout();
+					bool noRoomBelow = area.Height - plotRect.Bottom < size.Height + AxisScaleHelper.DefaultMajorDivisions && axis.GetTitle().GetFrameFill().IsOuterLayout();
 					if (noRoomBelow)
 					{
-						axis.method_10().GetFrameFill().yqb.Y = area.Height - size.Height - AxisScaleHelper.DefaultMajorDivisions;
+						axis.GetTitle().GetFrameFill().yqb.Y = area.Height - size.Height - AxisScaleHelper.DefaultMajorDivisions;
 					}
 					else
 					{
-						axis.method_10().GetFrameFill().yqb.Y = plotRect.Bottom;
+						axis.GetTitle().GetFrameFill().yqb.Y = plotRect.Bottom;
 					}
 				}
 				else
 				{
-					bool noRoomAbove = plotRect.Y < size.Height + AxisScaleHelper.DefaultMajorDivisions && axis.method_10().GetFrameFill().IsOuterLayout();
+					bool noRoomAbove = plotRect.Y < size.Height + AxisScaleHelper.DefaultMajorDivisions && axis.GetTitle().GetFrameFill().IsOuterLayout();
 					if (noRoomAbove)
 					{
-						axis.method_10().GetFrameFill().yqb.Y = AxisScaleHelper.DefaultMajorDivisions;
+						axis.GetTitle().GetFrameFill().yqb.Y = AxisScaleHelper.DefaultMajorDivisions;
 					}
 					else
 					{
-						axis.method_10().GetFrameFill().yqb.Y = plotRect.Y - size.Height;
+						axis.GetTitle().GetFrameFill().yqb.Y = plotRect.Y - size.Height;
 					}
 				}
 			}
@@ -611,7 +611,7 @@ namespace Charting11
 				return;
 			}
 			l.ChartArea area = axis.GetChartArea();
-			bool sideAxis = axis.method_3() == aci.AxisOrientation.Left || axis.method_3() == aci.AxisOrientation.Right;
+			bool sideAxis = axis.GetAxisType() == aci.AxisOrientation.Left || axis.GetAxisType() == aci.AxisOrientation.Right;
 			if (sideAxis)
 			{
 				vertical = !vertical;
@@ -620,11 +620,11 @@ namespace Charting11
 			{
 				// Centres on the area's method_8 rectangle using integer division. Example:
 				// rectangle Y 50 and height 300 with an element 100 high gives Y 150.
-				axis.method_10().GetFrameFill().yqb.Y = area.GetPlotArea().yqb.Y + (area.GetPlotArea().yqb.Height - axis.method_10().GetFrameFill().yqb.Height) / 2;
+				axis.GetTitle().GetFrameFill().yqb.Y = area.GetPlotArea().yqb.Y + (area.GetPlotArea().yqb.Height - axis.GetTitle().GetFrameFill().yqb.Height) / 2;
 			}
 			else
 			{
-				axis.method_10().GetFrameFill().yqb.X = area.GetPlotArea().yqb.X + (area.GetPlotArea().yqb.Width - axis.method_10().GetFrameFill().yqb.Width) / 2;
+				axis.GetTitle().GetFrameFill().yqb.X = area.GetPlotArea().yqb.X + (area.GetPlotArea().yqb.Width - axis.GetTitle().GetFrameFill().yqb.Width) / 2;
 			}
 		}
 
@@ -926,12 +926,12 @@ namespace Charting11
 				}
 				else if (crossAxis.CrossType == mg.AxisCrossType.Automatic)
 				{
-					bool sideAxis = crossAxis.method_3() == aci.AxisOrientation.Left || crossAxis.method_3() == aci.AxisOrientation.Right;
+					bool sideAxis = crossAxis.GetAxisType() == aci.AxisOrientation.Left || crossAxis.GetAxisType() == aci.AxisOrientation.Right;
 					if (sideAxis)
 					{
 						crossAxis.CrossAt = 0.0;
 					}
-					else if (crossAxis.method_3() == aci.AxisOrientation.Bottom || crossAxis.method_3() == aci.AxisOrientation.Top)
+					else if (crossAxis.GetAxisType() == aci.AxisOrientation.Bottom || crossAxis.GetAxisType() == aci.AxisOrientation.Top)
 					{
 						if (AxisScaleHelper.IsCategoryType(type))
 						{
@@ -947,7 +947,7 @@ namespace Charting11
 				{
 					// This clamp matches ComputeCategoryCrossPosition but works on a local copy,
 					// so crossAxis.CrossAt is not changed here.
-					bool categoryScale = crossAxis.CategoryType != Categories.AxisCategoryType.Date && (crossAxis.method_3() == aci.AxisOrientation.Bottom || crossAxis.method_3() == aci.AxisOrientation.Top) && seriesList.SeriesAt(0).GetChartType() != Stacking.ChartType.Bubble && seriesList.SeriesAt(0).GetChartType() != Stacking.ChartType.Scatter;
+					bool categoryScale = crossAxis.CategoryType != Categories.AxisCategoryType.Date && (crossAxis.GetAxisType() == aci.AxisOrientation.Bottom || crossAxis.GetAxisType() == aci.AxisOrientation.Top) && seriesList.SeriesAt(0).GetChartType() != Stacking.ChartType.Bubble && seriesList.SeriesAt(0).GetChartType() != Stacking.ChartType.Scatter;
 					if (categoryScale)
 					{
 						int pointCount = AxisScaleHelper.GetMaxPointCount(seriesList.GetInnerList());

@@ -247,7 +247,7 @@ namespace Charting11
 				// use X values with method_5's.
 				ArrayList scaleValues = axis.ynv;
 				bool isValueAxis;
-				if (axis.method_3() != aci.AxisOrientation.Left && axis.method_3() != aci.AxisOrientation.Right)
+				if (axis.GetAxisType() != aci.AxisOrientation.Left && axis.GetAxisType() != aci.AxisOrientation.Right)
 				{
 					isValueAxis = false;
 				}
@@ -458,82 +458,82 @@ namespace Charting11
 			{
 				if (!swapped)
 				{
-					if (axis.method_2())
+					if (axis.HasCategoryScale())
 					{
-						axis.method_1(adv.LabelAlignment.Right);
+						axis.SetFormat(adv.LabelAlignment.Right);
 					}
 					else
 					{
-						axis.method_1(adv.LabelAlignment.Top);
+						axis.SetFormat(adv.LabelAlignment.Top);
 					}
 				}
-				else if (axis.method_2())
+				else if (axis.HasCategoryScale())
 				{
-					axis.method_1(adv.LabelAlignment.Top);
+					axis.SetFormat(adv.LabelAlignment.Top);
 				}
 				else
 				{
-					axis.method_1(adv.LabelAlignment.Right);
+					axis.SetFormat(adv.LabelAlignment.Right);
 				}
 			}
 			else if (crossingAxis.CrossType != mg.AxisCrossType.Maximum && crossingAxis.IsPlotOrderReversed)
 			{
 				if (!swapped)
 				{
-					if (axis.method_2())
+					if (axis.HasCategoryScale())
 					{
-						axis.method_1(adv.LabelAlignment.Right);
+						axis.SetFormat(adv.LabelAlignment.Right);
 					}
 					else
 					{
-						axis.method_1(adv.LabelAlignment.Top);
+						axis.SetFormat(adv.LabelAlignment.Top);
 					}
 				}
-				else if (axis.method_2())
+				else if (axis.HasCategoryScale())
 				{
-					axis.method_1(adv.LabelAlignment.Top);
+					axis.SetFormat(adv.LabelAlignment.Top);
 				}
 				else
 				{
-					axis.method_1(adv.LabelAlignment.Right);
+					axis.SetFormat(adv.LabelAlignment.Right);
 				}
 			}
 			else if (!swapped)
 			{
-				if (axis.method_2())
+				if (axis.HasCategoryScale())
 				{
-					axis.method_1(adv.LabelAlignment.Left);
+					axis.SetFormat(adv.LabelAlignment.Left);
 				}
 				else
 				{
-					axis.method_1(adv.LabelAlignment.Bottom);
+					axis.SetFormat(adv.LabelAlignment.Bottom);
 				}
 			}
-			else if (axis.method_2())
+			else if (axis.HasCategoryScale())
 			{
-				axis.method_1(adv.LabelAlignment.Bottom);
+				axis.SetFormat(adv.LabelAlignment.Bottom);
 			}
 			else
 			{
-				axis.method_1(adv.LabelAlignment.Left);
+				axis.SetFormat(adv.LabelAlignment.Left);
 			}
 			// High tick label position flips the chosen side once more. Any other alignment is
 			// left as it is.
 			if (axis.TickLabelPosition == boz.TickLabelPosition.High)
 			{
-				switch (axis.method_0())
+				switch (axis.GetFormat())
 				{
 				case adv.LabelAlignment.Left:
-					axis.method_1(adv.LabelAlignment.Right);
+					axis.SetFormat(adv.LabelAlignment.Right);
 					break;
 				case adv.LabelAlignment.Bottom:
-					axis.method_1(adv.LabelAlignment.Top);
+					axis.SetFormat(adv.LabelAlignment.Top);
 					break;
 				case adv.LabelAlignment.Top:
-					axis.method_1(adv.LabelAlignment.Bottom);
+					axis.SetFormat(adv.LabelAlignment.Bottom);
 					break;
 				case adv.LabelAlignment.Right:
-					axis.method_1(adv.LabelAlignment.Left);
+					axis.SetFormat(adv.LabelAlignment.Left);
 					break;
 				default:
 					return;
@@ -557,47 +557,47 @@ namespace Charting11
 		{
 			if (FeatureFlags.atbg(8180))
 			{
-				if (axis.method_0() == adv.LabelAlignment.Bottom)
+				if (axis.GetFormat() == adv.LabelAlignment.Bottom)
 				{
 					if (axis.ynx)
 					{
-						axis.method_5(biv.AxisOwner.HorizontalReversed);
+						axis.SetOwner(biv.AxisOwner.HorizontalReversed);
 					}
 					else
 					{
-						axis.method_5(biv.AxisOwner.Horizontal);
+						axis.SetOwner(biv.AxisOwner.Horizontal);
 					}
 				}
-				if (axis.method_0() == adv.LabelAlignment.Top)
+				if (axis.GetFormat() == adv.LabelAlignment.Top)
 				{
 					if (axis.ynx)
 					{
-						axis.method_5(biv.AxisOwner.HorizontalReversed);
+						axis.SetOwner(biv.AxisOwner.HorizontalReversed);
 					}
 					else
 					{
-						axis.method_5(biv.AxisOwner.Horizontal);
+						axis.SetOwner(biv.AxisOwner.Horizontal);
 					}
 				}
-				if (axis.method_0() == adv.LabelAlignment.Left)
+				if (axis.GetFormat() == adv.LabelAlignment.Left)
 				{
 					if (axis.ynx)
 					{
-						axis.method_5(biv.AxisOwner.VerticalReversed);
+						axis.SetOwner(biv.AxisOwner.VerticalReversed);
 					}
 					else
 					{
-						axis.method_5(biv.AxisOwner.Vertical);
+						axis.SetOwner(biv.AxisOwner.Vertical);
 					}
 				}
-				if (axis.method_0() == adv.LabelAlignment.Right)
+				if (axis.GetFormat() == adv.LabelAlignment.Right)
 				{
 					if (axis.ynx)
 					{
-						axis.method_5(biv.AxisOwner.VerticalReversed);
+						axis.SetOwner(biv.AxisOwner.VerticalReversed);
 						return;
 					}
-					axis.method_5(biv.AxisOwner.Vertical);
+					axis.SetOwner(biv.AxisOwner.Vertical);
 				}
 			}
 		}
@@ -626,8 +626,8 @@ namespace Charting11
 			}
 			System.Collections.IList seriesList = area.GetSeriesCollection().GetSortedSeries();
 			bc.Legend legend = area.GetLegend();
-			ank.SeriesCollection existingItems = legend.method_2();
-			ank.SeriesCollection newItems = legend.method_1();
+			ank.SeriesCollection existingItems = legend.GetEntries();
+			ank.SeriesCollection newItems = legend.GetItems();
 			bool usePrimary = true;
 			for (int i = 0; i < seriesList.Count; i++)
 			{

@@ -398,32 +398,32 @@ namespace Charting11
 
 				// Axis titles get the current plot size before drawing. Secondary titles are drawn
 				// only when secondary series exist.
-				if(chartArea.GetPrimaryCategoryAxis().method_10().HasText())
+				if(chartArea.GetPrimaryCategoryAxis().GetTitle().HasText())
 				{
-					chartArea.GetPrimaryCategoryAxis().method_10().GetFrameFill().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);//spn-0016
-					chartArea.GetPrimaryCategoryAxis().method_10().GetFrameFill().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
-					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetPrimaryCategoryAxis().method_10());
+					chartArea.GetPrimaryCategoryAxis().GetTitle().GetFrameFill().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);//spn-0016
+					chartArea.GetPrimaryCategoryAxis().GetTitle().GetFrameFill().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
+					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetPrimaryCategoryAxis().GetTitle());
 				}
 
-				if(chartArea.GetPrimaryValueAxis().method_10().HasText())
+				if(chartArea.GetPrimaryValueAxis().GetTitle().HasText())
 				{//spn-0016
-					chartArea.GetPrimaryValueAxis().method_10().GetFrameFill().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);
-					chartArea.GetPrimaryValueAxis().method_10().GetFrameFill().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
-					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetPrimaryValueAxis().method_10());
+					chartArea.GetPrimaryValueAxis().GetTitle().GetFrameFill().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);
+					chartArea.GetPrimaryValueAxis().GetTitle().GetFrameFill().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
+					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetPrimaryValueAxis().GetTitle());
 				}
 
-				if(chartArea.GetSecondaryCategoryAxis().method_10().HasText() && secondarySeries.Count > 0)
+				if(chartArea.GetSecondaryCategoryAxis().GetTitle().HasText() && secondarySeries.Count > 0)
 				{
-					chartArea.GetSecondaryCategoryAxis().method_10().GetFrameFill().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);
-					chartArea.GetSecondaryCategoryAxis().method_10().GetFrameFill().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
-					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetSecondaryCategoryAxis().method_10());
+					chartArea.GetSecondaryCategoryAxis().GetTitle().GetFrameFill().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);
+					chartArea.GetSecondaryCategoryAxis().GetTitle().GetFrameFill().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
+					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetSecondaryCategoryAxis().GetTitle());
 				}
 
-				if(chartArea.GetSecondaryValueAxis().method_10().HasText() && secondarySeries.Count > 0)
+				if(chartArea.GetSecondaryValueAxis().GetTitle().HasText() && secondarySeries.Count > 0)
 				{
-					chartArea.GetSecondaryValueAxis().method_10().GetFrameFill().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);//spn-0016
-					chartArea.GetSecondaryValueAxis().method_10().GetFrameFill().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
-					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetSecondaryValueAxis().method_10());
+					chartArea.GetSecondaryValueAxis().GetTitle().GetFrameFill().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);//spn-0016
+					chartArea.GetSecondaryValueAxis().GetTitle().GetFrameFill().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
+					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetSecondaryValueAxis().GetTitle());
 				}
 
 				// Draw data table
@@ -454,13 +454,13 @@ namespace Charting11
 				}
 
 				//legend (ops--0025)
-				bool showUserAtPlotArea = chartArea.GetLegend().ysb;
+				bool showUserAtPlotArea = chartArea.GetLegend().PerPointLegend;
 
 				if(chartArea.IsLegendShown)
 				{
 					// The legend is antialiased only when both the chart font flag and the
 					// legend's own font flag are on.
-					if(chartArea.GetDocument().GetFill().IsTransparent() && chartArea.GetLegend().method_0().GetFill().IsTransparent())
+					if(chartArea.GetDocument().GetFill().IsTransparent() && chartArea.GetLegend().GetLegendFrame().GetFill().IsTransparent())
 						chartArea.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 
 					if(secondarySeries.Count == 0)
@@ -492,7 +492,7 @@ namespace Charting11
 						cje.LegendLayout.DrawLegendItems(graphics, chartArea.GetLegend(), isPrimaryFixed, firstSeries);
 					}//spn-0016
 
-					if(chartArea.GetDocument().GetFill().IsTransparent() && chartArea.GetLegend().method_0().GetFill().IsTransparent())
+					if(chartArea.GetDocument().GetFill().IsTransparent() && chartArea.GetLegend().GetLegendFrame().GetFill().IsTransparent())
 						chartArea.imethod_0().imethod_57(textHint);
 				}
 			}
@@ -528,10 +528,10 @@ namespace Charting11
 				// Without secondary series both secondary axes are hidden and their titles
 				// cleared.
 				chartArea.GetSecondaryCategoryAxis().IsVisible = false;
-				chartArea.GetSecondaryCategoryAxis().method_10().Text = "";
+				chartArea.GetSecondaryCategoryAxis().GetTitle().Text = "";
 
 				chartArea.GetSecondaryValueAxis().IsVisible = false;
-				chartArea.GetSecondaryValueAxis().method_10().Text = "";
+				chartArea.GetSecondaryValueAxis().GetTitle().Text = "";
 			}
 			return "";
 		}
@@ -666,18 +666,18 @@ namespace Charting11
 						if(series.GetAxisGroup() == AxisGroup.XAxis)
 						{
 							chartArea.GetPrimaryCategoryAxis().CategoryType = Categories.AxisCategoryType.LabelData;
-							chartArea.GetPrimaryCategoryAxis().method_10().Text = "";
-							chartArea.GetPrimaryValueAxis().method_10().Text = "";
-							chartArea.GetPrimaryCategoryAxis().method_7().Formatting = cit.TextFormatting2.UnFormatted;
-							chartArea.GetPrimaryCategoryAxis().method_8().Formatting = cit.TextFormatting2.UnFormatted;
+							chartArea.GetPrimaryCategoryAxis().GetTitle().Text = "";
+							chartArea.GetPrimaryValueAxis().GetTitle().Text = "";
+							chartArea.GetPrimaryCategoryAxis().GetMajorGridLines().Formatting = cit.TextFormatting2.UnFormatted;
+							chartArea.GetPrimaryCategoryAxis().GetMinorGridLines().Formatting = cit.TextFormatting2.UnFormatted;
 						}
 						else
 						{
 							chartArea.GetSecondaryCategoryAxis().CategoryType = Categories.AxisCategoryType.LabelData;
-							chartArea.GetSecondaryCategoryAxis().method_10().Text = "";
-							chartArea.GetSecondaryValueAxis().method_10().Text = "";
-							chartArea.GetSecondaryCategoryAxis().method_7().Formatting = cit.TextFormatting2.UnFormatted;
-							chartArea.GetSecondaryCategoryAxis().method_8().Formatting = cit.TextFormatting2.UnFormatted;
+							chartArea.GetSecondaryCategoryAxis().GetTitle().Text = "";
+							chartArea.GetSecondaryValueAxis().GetTitle().Text = "";
+							chartArea.GetSecondaryCategoryAxis().GetMajorGridLines().Formatting = cit.TextFormatting2.UnFormatted;
+							chartArea.GetSecondaryCategoryAxis().GetMinorGridLines().Formatting = cit.TextFormatting2.UnFormatted;
 						}
 						continue;
 					// Only Pie and Doughnut reach the code after the switch; every other type
@@ -696,24 +696,24 @@ namespace Charting11
 				if(series.GetAxisGroup() == AxisGroup.XAxis)
 				{
 					chartArea.GetPrimaryCategoryAxis().IsVisible = false;
-					chartArea.GetPrimaryCategoryAxis().method_10().Text = "";
+					chartArea.GetPrimaryCategoryAxis().GetTitle().Text = "";
 					chartArea.GetPrimaryValueAxis().IsVisible = false;
-					chartArea.GetPrimaryValueAxis().method_10().Text = "";
-					chartArea.GetPrimaryCategoryAxis().method_7().Formatting = cit.TextFormatting2.UnFormatted;
-					chartArea.GetPrimaryCategoryAxis().method_8().Formatting = cit.TextFormatting2.UnFormatted;
-					chartArea.GetPrimaryValueAxis().method_7().Formatting = cit.TextFormatting2.UnFormatted;
-					chartArea.GetPrimaryValueAxis().method_8().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.GetPrimaryValueAxis().GetTitle().Text = "";
+					chartArea.GetPrimaryCategoryAxis().GetMajorGridLines().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.GetPrimaryCategoryAxis().GetMinorGridLines().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.GetPrimaryValueAxis().GetMajorGridLines().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.GetPrimaryValueAxis().GetMinorGridLines().Formatting = cit.TextFormatting2.UnFormatted;
 				}
 				else
 				{
 					chartArea.GetSecondaryCategoryAxis().IsVisible = false;
-					chartArea.GetSecondaryCategoryAxis().method_10().Text = "";
+					chartArea.GetSecondaryCategoryAxis().GetTitle().Text = "";
 					chartArea.GetSecondaryValueAxis().IsVisible = false;
-					chartArea.GetSecondaryValueAxis().method_10().Text = "";
-					chartArea.GetSecondaryCategoryAxis().method_7().Formatting = cit.TextFormatting2.UnFormatted;
-					chartArea.GetSecondaryCategoryAxis().method_8().Formatting = cit.TextFormatting2.UnFormatted;
-					chartArea.GetSecondaryValueAxis().method_7().Formatting = cit.TextFormatting2.UnFormatted;
-					chartArea.GetSecondaryValueAxis().method_8().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.GetSecondaryValueAxis().GetTitle().Text = "";
+					chartArea.GetSecondaryCategoryAxis().GetMajorGridLines().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.GetSecondaryCategoryAxis().GetMinorGridLines().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.GetSecondaryValueAxis().GetMajorGridLines().Formatting = cit.TextFormatting2.UnFormatted;
+					chartArea.GetSecondaryValueAxis().GetMinorGridLines().Formatting = cit.TextFormatting2.UnFormatted;
 				}
 			}
 

@@ -93,7 +93,7 @@ namespace Charting11
 				bool secondaryRotated = IsSpecialSeriesType(secondaryFirstSeries.GetChartType());
 				ApplyCrossingRules(area, primaryRotated, secondaryRotated);
 				bool perPointLegend = LegendLayout.RequiresPerPointLegend(area);
-				area.GetLegend().ysb = perPointLegend;
+				area.GetLegend().PerPointLegend = perPointLegend;
 				ApplySeriesColors(area);
 				// The working rectangle is inset by DefaultMajorDivisions on every side. A 400x300
 				// area with 5 gives (5, 5, 390, 290).
@@ -139,7 +139,7 @@ namespace Charting11
 						LegendLayout.PositionLegendInRect(context, area.GetLegend(), ref rectangle);
 					}
 				}
-				if (area.GetPrimaryCategoryAxis().method_10().HasText())
+				if (area.GetPrimaryCategoryAxis().GetTitle().HasText())
 				{
 					ApplyXAxisLabelRotation(area.GetPrimaryCategoryAxis(), primaryRotated);
 					SizeF categoryTitleLimit = default(SizeF);
@@ -151,7 +151,7 @@ namespace Charting11
 					{
 						categoryTitleLimit = new SizeF(rectangle.Width * 0.9f, rectangle.Height * 0.2f);
 					}
-					Size categoryTitleSize = CellTextRenderer.MeasureCellText(context, area.GetPrimaryCategoryAxis().method_10(), categoryTitleLimit);
+					Size categoryTitleSize = CellTextRenderer.MeasureCellText(context, area.GetPrimaryCategoryAxis().GetTitle(), categoryTitleLimit);
 					// ynx is cleared only when crossing at the maximum and reversed plot order do
 					// not cancel out. When both hold, or neither does, ynx keeps its value.
 					if (area.GetPrimaryValueAxis().CrossType == AxisCrossType.Maximum && !area.GetPrimaryValueAxis().IsPlotOrderReversed)
@@ -164,7 +164,7 @@ namespace Charting11
 					}
 					PlaceSideElement(area.GetPrimaryCategoryAxis(), ref rectangle, primaryRotated, categoryTitleSize);
 				}
-				if (area.GetPrimaryValueAxis().method_10().HasText())
+				if (area.GetPrimaryValueAxis().GetTitle().HasText())
 				{
 					ApplyXAxisLabelRotation(area.GetPrimaryValueAxis(), primaryRotated);
 					SizeF valueTitleLimit = default(SizeF);
@@ -176,7 +176,7 @@ namespace Charting11
 					{
 						valueTitleLimit = new SizeF(rectangle.Width * 0.9f, rectangle.Height * 0.2f);
 					}
-					Size valueTitleSize = CellTextRenderer.MeasureCellText(context, area.GetPrimaryValueAxis().method_10(), valueTitleLimit);
+					Size valueTitleSize = CellTextRenderer.MeasureCellText(context, area.GetPrimaryValueAxis().GetTitle(), valueTitleLimit);
 					if (area.GetPrimaryCategoryAxis().CrossType == AxisCrossType.Maximum && !area.GetPrimaryCategoryAxis().IsPlotOrderReversed)
 					{
 						area.GetPrimaryValueAxis().ynx = false;
@@ -187,7 +187,7 @@ namespace Charting11
 					}
 					PlaceSideElement(area.GetPrimaryValueAxis(), ref rectangle, primaryRotated, valueTitleSize);
 				}
-				if (area.GetSecondaryCategoryAxis().method_10().HasText() && secondarySeries.Count > 0)
+				if (area.GetSecondaryCategoryAxis().GetTitle().HasText() && secondarySeries.Count > 0)
 				{
 					ApplyXAxisLabelRotation(area.GetSecondaryCategoryAxis(), secondaryRotated);
 					SizeF secondaryCategoryTitleLimit = default(SizeF);
@@ -199,7 +199,7 @@ namespace Charting11
 					{
 						secondaryCategoryTitleLimit = new SizeF(rectangle.Width * 0.9f, rectangle.Height * 0.2f);
 					}
-					Size secondaryCategoryTitleSize = CellTextRenderer.MeasureCellText(context, area.GetSecondaryCategoryAxis().method_10(), secondaryCategoryTitleLimit);
+					Size secondaryCategoryTitleSize = CellTextRenderer.MeasureCellText(context, area.GetSecondaryCategoryAxis().GetTitle(), secondaryCategoryTitleLimit);
 					// When both groups share an orientation, the secondary title takes the
 					// opposite of the primary category axis. Otherwise it takes the opposite of
 					// the primary value axis, which runs in the same direction.
@@ -213,7 +213,7 @@ namespace Charting11
 					}
 					PlaceSideElement(area.GetSecondaryCategoryAxis(), ref rectangle, secondaryRotated, secondaryCategoryTitleSize);
 				}
-				if (area.GetSecondaryValueAxis().method_10().HasText() && secondarySeries.Count > 0)
+				if (area.GetSecondaryValueAxis().GetTitle().HasText() && secondarySeries.Count > 0)
 				{
 					ApplyXAxisLabelRotation(area.GetSecondaryValueAxis(), secondaryRotated);
 					SizeF secondaryValueTitleLimit = default(SizeF);
@@ -225,7 +225,7 @@ namespace Charting11
 					{
 						secondaryValueTitleLimit = new SizeF(rectangle.Width * 0.9f, rectangle.Height * 0.2f);
 					}
-					Size secondaryValueTitleSize = CellTextRenderer.MeasureCellText(context, area.GetSecondaryValueAxis().method_10(), secondaryValueTitleLimit);
+					Size secondaryValueTitleSize = CellTextRenderer.MeasureCellText(context, area.GetSecondaryValueAxis().GetTitle(), secondaryValueTitleLimit);
 					if (primaryRotated == secondaryRotated)
 					{
 						area.GetSecondaryValueAxis().ynx = !area.GetPrimaryValueAxis().ynx;
@@ -279,19 +279,19 @@ namespace Charting11
 					}
 					// The titles were measured against the earlier rectangle and are positioned
 					// here along the fixed plot rectangle.
-					if (area.GetPrimaryCategoryAxis().method_10().HasText())
+					if (area.GetPrimaryCategoryAxis().GetTitle().HasText())
 					{
 						PositionAlongAxis(area.GetPrimaryCategoryAxis(), rectangle, primaryRotated);
 					}
-					if (area.GetSecondaryCategoryAxis().method_10().HasText() && secondarySeries.Count > 0)
+					if (area.GetSecondaryCategoryAxis().GetTitle().HasText() && secondarySeries.Count > 0)
 					{
 						PositionAlongAxis(area.GetSecondaryCategoryAxis(), rectangle, secondaryRotated);
 					}
-					if (area.GetPrimaryValueAxis().method_10().HasText())
+					if (area.GetPrimaryValueAxis().GetTitle().HasText())
 					{
 						PositionAlongAxis(area.GetPrimaryValueAxis(), rectangle, primaryRotated);
 					}
-					if (area.GetSecondaryValueAxis().method_10().HasText() && secondarySeries.Count > 0)
+					if (area.GetSecondaryValueAxis().GetTitle().HasText() && secondarySeries.Count > 0)
 					{
 						PositionAlongAxis(area.GetSecondaryValueAxis(), rectangle, secondaryRotated);
 					}
@@ -448,7 +448,7 @@ namespace Charting11
 					// The gap is rounded to the nearest pixel by adding 0.5 and truncating, so 7.6
 					// becomes 8. With group lists present it is multiplied by the list count plus
 					// one, so 8 with two lists becomes 24.
-					int categoryGap = (int)(area.GetPrimaryCategoryAxis().GetTickLabelStyle().GetOffsetPixels() + area.GetPrimaryCategoryAxis().method_18() + area.GetPrimaryCategoryAxis().method_20() + 0.5);
+					int categoryGap = (int)(area.GetPrimaryCategoryAxis().GetTickLabelStyle().GetOffsetPixels() + area.GetPrimaryCategoryAxis().GetMajorTickLength() + area.GetPrimaryCategoryAxis().GetMinorTickLength() + 0.5);
 					if (area.GetSeriesCollection().GetGroupLists() != null)
 					{
 						categoryGap += categoryGap * area.GetSeriesCollection().GetGroupLists().Length;
@@ -534,7 +534,7 @@ namespace Charting11
 					{
 						ResolveTickLabelSide(area.GetSecondaryCategoryAxis(), area.GetSecondaryValueAxis(), secondarySeries, area);
 						Size secondaryCategoryLabelSize = AxisLabelLayout.MeasureLabels(context, area.GetSecondaryCategoryAxis(), rectangle, secondaryPointCount, secondaryRotated, secondaryFirstSeries);
-						int secondaryCategoryGap = (int)(area.GetSecondaryCategoryAxis().GetTickLabelStyle().GetOffsetPixels() + area.GetSecondaryCategoryAxis().method_18() + area.GetSecondaryCategoryAxis().method_20() + 0.5);
+						int secondaryCategoryGap = (int)(area.GetSecondaryCategoryAxis().GetTickLabelStyle().GetOffsetPixels() + area.GetSecondaryCategoryAxis().GetMajorTickLength() + area.GetSecondaryCategoryAxis().GetMinorTickLength() + 0.5);
 						if (secondaryFirstSeries.GetChartType() == ChartType.Scatter || secondaryFirstSeries.GetChartType() == ChartType.Bubble)
 						{
 							ApplyYAxisLabelRotation(area.GetSecondaryCategoryAxis(), secondaryRotated);
@@ -730,19 +730,19 @@ namespace Charting11
 				}
 				area.GetPlotArea().yqb = new Rectangle(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
 				LegendLayout.AlignLegendArea(area.GetLegend(), rectangle);
-				if (area.GetPrimaryCategoryAxis().method_10().HasText())
+				if (area.GetPrimaryCategoryAxis().GetTitle().HasText())
 				{
 					CenterOnAxis(area.GetPrimaryCategoryAxis(), primaryRotated);
 				}
-				if (area.GetPrimaryValueAxis().method_10().HasText())
+				if (area.GetPrimaryValueAxis().GetTitle().HasText())
 				{
 					CenterOnAxis(area.GetPrimaryValueAxis(), primaryRotated);
 				}
-				if (area.GetSecondaryCategoryAxis().method_10().HasText() && secondarySeries.Count > 0)
+				if (area.GetSecondaryCategoryAxis().GetTitle().HasText() && secondarySeries.Count > 0)
 				{
 					CenterOnAxis(area.GetSecondaryCategoryAxis(), secondaryRotated);
 				}
-				if (area.GetSecondaryValueAxis().method_10().HasText() && secondarySeries.Count > 0)
+				if (area.GetSecondaryValueAxis().GetTitle().HasText() && secondarySeries.Count > 0)
 				{
 					CenterOnAxis(area.GetSecondaryValueAxis(), secondaryRotated);
 				}
@@ -870,13 +870,13 @@ namespace Charting11
 					PointF end = new PointF(valueCrossX, (float)rectangle.Bottom);
 					if (area.GetPrimaryCategoryAxis().IsPlotOrderReversed)
 					{
-						area.GetPrimaryCategoryAxis().method_22(start);
-						area.GetPrimaryCategoryAxis().method_23(end);
+						area.GetPrimaryCategoryAxis().SetLabelOrigin(start);
+						area.GetPrimaryCategoryAxis().SetTitleOrigin(end);
 					}
 					else
 					{
-						area.GetPrimaryCategoryAxis().method_22(end);
-						area.GetPrimaryCategoryAxis().method_23(start);
+						area.GetPrimaryCategoryAxis().SetLabelOrigin(end);
+						area.GetPrimaryCategoryAxis().SetTitleOrigin(start);
 					}
 				}
 				else
@@ -885,13 +885,13 @@ namespace Charting11
 					PointF end = new PointF((float)rectangle.Right, valueCrossY);
 					if (!area.GetPrimaryCategoryAxis().IsPlotOrderReversed)
 					{
-						area.GetPrimaryCategoryAxis().method_22(start);
-						area.GetPrimaryCategoryAxis().method_23(end);
+						area.GetPrimaryCategoryAxis().SetLabelOrigin(start);
+						area.GetPrimaryCategoryAxis().SetTitleOrigin(end);
 					}
 					else
 					{
-						area.GetPrimaryCategoryAxis().method_22(end);
-						area.GetPrimaryCategoryAxis().method_23(start);
+						area.GetPrimaryCategoryAxis().SetLabelOrigin(end);
+						area.GetPrimaryCategoryAxis().SetTitleOrigin(start);
 					}
 				}
 				if (secondaryRotated)
@@ -900,13 +900,13 @@ namespace Charting11
 					PointF end = new PointF(valueCrossX, (float)rectangle.Bottom);
 					if (area.GetSecondaryCategoryAxis().IsPlotOrderReversed)
 					{
-						area.GetSecondaryCategoryAxis().method_22(start);
-						area.GetSecondaryCategoryAxis().method_23(end);
+						area.GetSecondaryCategoryAxis().SetLabelOrigin(start);
+						area.GetSecondaryCategoryAxis().SetTitleOrigin(end);
 					}
 					else
 					{
-						area.GetSecondaryCategoryAxis().method_22(end);
-						area.GetSecondaryCategoryAxis().method_23(start);
+						area.GetSecondaryCategoryAxis().SetLabelOrigin(end);
+						area.GetSecondaryCategoryAxis().SetTitleOrigin(start);
 					}
 				}
 				else
@@ -915,13 +915,13 @@ namespace Charting11
 					PointF end = new PointF((float)rectangle.Right, valueCrossY);
 					if (!area.GetSecondaryCategoryAxis().IsPlotOrderReversed)
 					{
-						area.GetSecondaryCategoryAxis().method_22(start);
-						area.GetSecondaryCategoryAxis().method_23(end);
+						area.GetSecondaryCategoryAxis().SetLabelOrigin(start);
+						area.GetSecondaryCategoryAxis().SetTitleOrigin(end);
 					}
 					else
 					{
-						area.GetSecondaryCategoryAxis().method_22(end);
-						area.GetSecondaryCategoryAxis().method_23(start);
+						area.GetSecondaryCategoryAxis().SetLabelOrigin(end);
+						area.GetSecondaryCategoryAxis().SetTitleOrigin(start);
 					}
 				}
 				// A rotated value axis runs horizontally at categoryCrossY. Otherwise it runs
@@ -932,13 +932,13 @@ namespace Charting11
 					PointF end = new PointF((float)rectangle.Right, categoryCrossY);
 					if (!area.GetPrimaryValueAxis().IsPlotOrderReversed)
 					{
-						area.GetPrimaryValueAxis().method_22(start);
-						area.GetPrimaryValueAxis().method_23(end);
+						area.GetPrimaryValueAxis().SetLabelOrigin(start);
+						area.GetPrimaryValueAxis().SetTitleOrigin(end);
 					}
 					else
 					{
-						area.GetPrimaryValueAxis().method_22(end);
-						area.GetPrimaryValueAxis().method_23(start);
+						area.GetPrimaryValueAxis().SetLabelOrigin(end);
+						area.GetPrimaryValueAxis().SetTitleOrigin(start);
 					}
 				}
 				else
@@ -947,13 +947,13 @@ namespace Charting11
 					PointF end = new PointF(categoryCrossX, (float)rectangle.Bottom);
 					if (area.GetPrimaryValueAxis().IsPlotOrderReversed)
 					{
-						area.GetPrimaryValueAxis().method_22(start);
-						area.GetPrimaryValueAxis().method_23(end);
+						area.GetPrimaryValueAxis().SetLabelOrigin(start);
+						area.GetPrimaryValueAxis().SetTitleOrigin(end);
 					}
 					else
 					{
-						area.GetPrimaryValueAxis().method_22(end);
-						area.GetPrimaryValueAxis().method_23(start);
+						area.GetPrimaryValueAxis().SetLabelOrigin(end);
+						area.GetPrimaryValueAxis().SetTitleOrigin(start);
 					}
 				}
 				if (secondaryRotated)
@@ -962,13 +962,13 @@ namespace Charting11
 					PointF end = new PointF((float)rectangle.Right, categoryCrossY);
 					if (!area.GetSecondaryValueAxis().IsPlotOrderReversed)
 					{
-						area.GetSecondaryValueAxis().method_22(start);
-						area.GetSecondaryValueAxis().method_23(end);
+						area.GetSecondaryValueAxis().SetLabelOrigin(start);
+						area.GetSecondaryValueAxis().SetTitleOrigin(end);
 					}
 					else
 					{
-						area.GetSecondaryValueAxis().method_22(end);
-						area.GetSecondaryValueAxis().method_23(start);
+						area.GetSecondaryValueAxis().SetLabelOrigin(end);
+						area.GetSecondaryValueAxis().SetTitleOrigin(start);
 					}
 				}
 				else
@@ -977,13 +977,13 @@ namespace Charting11
 					PointF end = new PointF(categoryCrossX, (float)rectangle.Bottom);
 					if (area.GetSecondaryValueAxis().IsPlotOrderReversed)
 					{
-						area.GetSecondaryValueAxis().method_22(start);
-						area.GetSecondaryValueAxis().method_23(end);
+						area.GetSecondaryValueAxis().SetLabelOrigin(start);
+						area.GetSecondaryValueAxis().SetTitleOrigin(end);
 					}
 					else
 					{
-						area.GetSecondaryValueAxis().method_22(end);
-						area.GetSecondaryValueAxis().method_23(start);
+						area.GetSecondaryValueAxis().SetLabelOrigin(end);
+						area.GetSecondaryValueAxis().SetTitleOrigin(start);
 					}
 				}
 				// ylq is set only after a full pass, so the early returns leave it unchanged.

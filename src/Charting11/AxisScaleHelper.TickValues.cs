@@ -26,7 +26,7 @@ namespace Charting11
 		{
 			double lower = min;
 			double upper = max;
-			bool isHistogram = IsHistogramType(axis.GetChartArea().Type) && axis.method_2();
+			bool isHistogram = IsHistogramType(axis.GetChartArea().Type) && axis.HasCategoryScale();
 			IsSpecialChartGroup(axis.GetChartArea());
 			double step = majorUnit;
 			int digits = ChartMath.CountDecimals(step);
@@ -547,7 +547,7 @@ namespace Charting11
 				return;
 			}
 			ArrayList arrayList = new ArrayList();
-			if ((int)axis.method_3() == 0)
+			if ((int)axis.GetAxisType() == 0)
 			{
 				arrayList = chartArea.GetSeriesCollection().GetFirstGroup();
 			}
@@ -635,7 +635,7 @@ namespace Charting11
 			ChartArea chartArea = axis.GetChartArea();
 			ArrayList arrayList = new ArrayList();
 			ArrayList[] groups;
-			if ((int)axis.method_3() == 0)
+			if ((int)axis.GetAxisType() == 0)
 			{
 				arrayList = chartArea.GetSeriesCollection().GetFirstGroup();
 				groups = chartArea.GetSeriesCollection().GetGroupLists();
@@ -714,7 +714,7 @@ namespace Charting11
 			ChartArea chartArea = axis.GetChartArea();
 			ArrayList arrayList = new ArrayList();
 			ArrayList[] groups;
-			if ((int)axis.method_3() == 0)
+			if ((int)axis.GetAxisType() == 0)
 			{
 				arrayList = chartArea.GetSeriesCollection().GetFirstGroup();
 				groups = chartArea.GetSeriesCollection().GetGroupLists();
@@ -817,7 +817,7 @@ namespace Charting11
 			ChartArea chartArea = axis.GetChartArea();
 			ArrayList arrayList = axis.ynv;
 			ArrayList arrayList2 = new ArrayList();
-			if ((int)axis.method_3() == 0)
+			if ((int)axis.GetAxisType() == 0)
 			{
 				arrayList2 = chartArea.GetSeriesCollection().GetFirstGroup();
 			}

@@ -541,7 +541,7 @@ namespace Charting11
 		private static void GenerateTickValues(Axis axis, int mode, double step, double niceMin, double niceMax, ArrayList ticks, double originalMax, double originalMin, bool autoMax, bool autoMin, bool isPercent)
 		{
 			ChartArea area = axis.GetChartArea();
-			bool isHistogram = IsHistogramType(area.Type) && axis.method_2();
+			bool isHistogram = IsHistogramType(area.Type) && axis.HasCategoryScale();
 			bool special = IsSpecialChartGroup(axis.GetChartArea());
 			ticks.Clear();
 			if (mode == 1)

@@ -66,7 +66,7 @@ namespace Charting22
 			
 			// Label distance from the axis is the base spacing plus both tick lengths when labels
 			// are shown.
-			float labelOffset = axis.GetTickLabels().method_1();
+			float labelOffset = axis.GetTickLabels().GetOffsetPixels();
             if (axis.TickLabelPosition != boz.TickLabelPosition.None)
 				labelOffset += (axis.GetMinTickIndex() + axis.GetMaxTickIndex());
 			// A data table forces the slot layout: n slots instead of n−1 gaps.
@@ -347,7 +347,7 @@ namespace Charting22
 
         System.Collections.ArrayList categoryItems = chartArea.GetSeriesCollection().GetCategoryValues(); 
         float labelOffset = 
-            axis.GetTickLabels().method_1(); // Label到分类轴的高度
+            axis.GetTickLabels().GetOffsetPixels(); // Label到分类轴的高度
         if (axis.TickLabelPosition!=boz.TickLabelPosition.None) 
             labelOffset = labelOffset + axis.GetMinTickIndex()+axis.GetMaxTickIndex();  
         //axisPoints[0], axisPoints[1]分别表示数轴的起点和终点 

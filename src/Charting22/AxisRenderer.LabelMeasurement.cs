@@ -135,7 +135,7 @@ namespace Charting22
 			int maxHeight = 0;
 			int startOverhang = 0;
 			int endOverhang = 0;
-			if (tickLabels.vmethod_1())
+			if (tickLabels.IsAutoRotation())
 			{
 				float areaRatio = 0.55f;
 				int lastWidth = 0;

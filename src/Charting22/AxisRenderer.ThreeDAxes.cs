@@ -521,7 +521,7 @@ namespace Charting22
 				array[0].X += num;
 			}
 			float num3 = 0f;
-			float num4 = axis.GetTickLabels().method_1();
+			float num4 = axis.GetTickLabels().GetOffsetPixels();
 			if (axis.TickLabelPosition != boz.TickLabelPosition.None)
 			{
 				// The gap between labels and axis grows by both tick lengths whenever labels are
@@ -644,7 +644,7 @@ namespace Charting22
 				}
 				ArrayList values = axis.gridLines;
 				float num3 = 0f;
-				float num4 = axis.GetTickLabels().method_1();
+				float num4 = axis.GetTickLabels().GetOffsetPixels();
 				float halfHeight = axis.layoutY / 2f;
 				alf.TextAlignment left = alf.TextAlignment.Right;
 				num3 = array[0].X - axis.layoutX - num4;

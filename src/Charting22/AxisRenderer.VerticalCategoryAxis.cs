@@ -201,7 +201,7 @@ namespace Charting22
                 chartArea = axis.GetScaleInfo();
                 axis.GetAxisLine().DrawLine(axisX, bounds.Y, axisX, bounds.Bottom);
                 labelX = 0f;
-                labelGap = axis.GetTickLabels().method_1();
+                labelGap = axis.GetTickLabels().GetOffsetPixels();
                 alignment = alf.TextAlignment.Right;
                 if (axis.labelOffset == 1)
                 {
@@ -414,7 +414,7 @@ namespace Charting22
                 ChartModel2.ChartArea chartArea = axis.GetScaleInfo();
                 aox.LabelLayout displayUnitLabel = axis.GetDisplayUnit();
                 float labelY = 0;
-                float labelGap = axis.GetTickLabels().method_1();
+                float labelGap = axis.GetTickLabels().GetOffsetPixels();
                 if (axis.labelOffset == 1)
                 {
                     labelY = bounds.Bottom + labelGap;
@@ -582,7 +582,7 @@ namespace Charting22
                 categoryLabels = chartArea.GetSeriesCollection().GetSecondaryCategories();
                 chartArea.GetSeriesCollection().GetSecondaryLevels();
             }
-            float labelGap = axis.GetTickLabels().method_1();
+            float labelGap = axis.GetTickLabels().GetOffsetPixels();
             int pointCount = Charting6.AxisHelper.GetMaxPointCount(seriesCollection.GetSeriesInPlotOrder());
             double angleStep = 2*Math.PI/pointCount;
             double centerX = bounds.X + bounds.Width/2d;

@@ -584,7 +584,7 @@ namespace Charting23
                     // Adding 0.5 before the cast rounds to the nearest pixel. Each entry of
                     // group.method_4() adds one more copy. Example: spacing 6 with three entries
                     // gives 24.
-                    int valueSpacing = (int)(area.GetCategoryAxis().GetTickLabels().method_1() + area.GetCategoryAxis().GetMinTickIndex() + area.GetCategoryAxis().GetMaxTickIndex() + 0.5);
+                    int valueSpacing = (int)(area.GetCategoryAxis().GetTickLabels().GetOffsetPixels() + area.GetCategoryAxis().GetMinTickIndex() + area.GetCategoryAxis().GetMaxTickIndex() + 0.5);
                     if (group.GetPrimaryLevels() != null)
                         valueSpacing += valueSpacing * group.GetPrimaryLevels().Length;
 

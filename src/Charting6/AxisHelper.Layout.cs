@@ -440,7 +440,7 @@ namespace Charting6
 				global::System.Drawing.Size categoryLabelSize = Charting22.AxisRenderer.MeasureTickLabels(context, chartArea.GetCategoryAxis(), plotRect, chartBounds, primaryPointCount, primaryHorizontal, firstPrimary);
 				// The category extent is the tick label size plus the min and max tick indexes,
 				// rounded to nearest. For example, 12.3 + 4 + 3.4 gives 20.
-				int categoryExtent = (int)(chartArea.GetCategoryAxis().GetTickLabels().method_1() + chartArea.GetCategoryAxis().GetMinTickIndex() + chartArea.GetCategoryAxis().GetMaxTickIndex() + 0.5);
+				int categoryExtent = (int)(chartArea.GetCategoryAxis().GetTickLabels().GetOffsetPixels() + chartArea.GetCategoryAxis().GetMinTickIndex() + chartArea.GetCategoryAxis().GetMaxTickIndex() + 0.5);
 				if (chartArea.GetSeriesCollection().GetPrimaryLevels() != null)
 				{
 					// The extent is multiplied by one plus the length of method_4(). An extent of
@@ -565,7 +565,7 @@ namespace Charting6
 				{
 					AxisHelper.ResolveTickLabelAlignment(chartArea.GetSecondaryCategoryAxis(), chartArea.GetSecondaryValueAxis(), secondarySeries, chartArea);
 					global::System.Drawing.Size secondCategoryLabelSize = Charting22.AxisRenderer.MeasureTickLabels(context, chartArea.GetSecondaryCategoryAxis(), plotRect, chartBounds, secondaryPointCount, secondaryHorizontal, firstSecondary);
-					int secondCategoryExtent = (int)(chartArea.GetSecondaryCategoryAxis().GetTickLabels().method_1() + chartArea.GetSecondaryCategoryAxis().GetMinTickIndex() + chartArea.GetSecondaryCategoryAxis().GetMaxTickIndex() + 0.5);
+					int secondCategoryExtent = (int)(chartArea.GetSecondaryCategoryAxis().GetTickLabels().GetOffsetPixels() + chartArea.GetSecondaryCategoryAxis().GetMinTickIndex() + chartArea.GetSecondaryCategoryAxis().GetMaxTickIndex() + 0.5);
 					if (firstSecondary.GetChartType() == Stacking.ChartType.Scatter || firstSecondary.GetChartType() == Stacking.ChartType.Bubble)
 					{
 						AxisHelper.RotateDataLabelsVertical(chartArea.GetSecondaryCategoryAxis(), secondaryHorizontal);

@@ -294,7 +294,7 @@ namespace Charting6
 								area.GetCategoryAxis().layoutY = maxLabelSize.Height;
 								Size sampleSize = ced.TextMeasurer.MeasureTextBox( context, "bar", area.GetCategoryAxis().GetTickLabels().Font );
 								area.GetCategoryAxis().GetTickLabels().SetOffset( sampleSize.Width / 2 );
-								firstOffset = area.GetCategoryAxis().GetTickLabels().method_1();
+								firstOffset = area.GetCategoryAxis().GetTickLabels().GetOffsetPixels();
 								for(int i = 0; i < area.GetCategoryAxis().gridLines.Count; i++)
 								{
 									string text = area.GetCategoryAxis().gridLines[i].ToString();
@@ -320,7 +320,7 @@ namespace Charting6
 								area.GetSecondaryCategoryAxis().layoutY = maxLabelSize.Height;
 								Size sampleSize = ced.TextMeasurer.MeasureTextBox( context, "bar", area.GetSecondaryCategoryAxis().GetTickLabels().Font );
 								area.GetSecondaryCategoryAxis().GetTickLabels().SetOffset( sampleSize.Width / 2 );
-								secondOffset = area.GetSecondaryCategoryAxis().GetTickLabels().method_1();
+								secondOffset = area.GetSecondaryCategoryAxis().GetTickLabels().GetOffsetPixels();
 								for(int i = 0; i < area.GetSecondaryCategoryAxis().gridLines.Count; i++)
 								{
 									string text = area.GetSecondaryCategoryAxis().gridLines[i].ToString();

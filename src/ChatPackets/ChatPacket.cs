@@ -30,7 +30,7 @@ namespace ChatPackets
 				flags |= 4;
 			}
 			this.Data[1] = flags;
-			this.lhw(this.Data, 3, sheet.TabColor());
+			this.WriteRgbColor(this.Data, 3, sheet.TabColor());
 			System.Array.Copy(System.BitConverter.GetBytes(-1), 0, this.Data, 11, 4);
 			System.Array.Copy(System.BitConverter.GetBytes(-1), 0, this.Data, 15, 4);
 			int offset = 19;

@@ -29,7 +29,7 @@ namespace Collections10
 		{
 			entry.Buffer().Position = 0L;
 			// The archive gets the name without a leading slash, but the lookup key keeps it.
-			this.archive.afqx(EntryCollection.TrimLeadingSlash(entry.EntryName()), entry.Buffer());
+			this.archive.AddEntry(EntryCollection.TrimLeadingSlash(entry.EntryName()), entry.Buffer());
 			entry.Buffer().Close();
 			entry.SetBuffer(null);
 			this.entriesByName.Add(entry.EntryName(), entry);
@@ -51,7 +51,7 @@ namespace Collections10
 			{
 				Packaging3.PackageEntry entry = (Packaging3.PackageEntry)obj;
 				entry.Buffer().Position = 0L;
-				this.archive.afqx(EntryCollection.TrimLeadingSlash(entry.EntryName()), entry.Buffer());
+				this.archive.AddEntry(EntryCollection.TrimLeadingSlash(entry.EntryName()), entry.Buffer());
 				entry.Buffer().Close();
 				entry.SetBuffer(null);
 			}

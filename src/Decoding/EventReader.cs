@@ -1564,7 +1564,7 @@ namespace Decoding
 						group.SetActiveRow(System.BitConverter.ToInt32(this.buffer,4));
 						group.SetActiveColumn(System.BitConverter.ToInt32(this.buffer,8));
 						group.SetActiveAreaIndex(System.BitConverter.ToInt32(this.buffer,12));
-						group.method_4(Records9.RecordSerializer.ReadRectList(this.buffer,16));
+						group.SetAreas(Records9.RecordSerializer.ReadRectList(this.buffer,16));
 						authors.Add(group);
 						break;
 					default:

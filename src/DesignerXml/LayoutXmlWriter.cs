@@ -158,15 +158,15 @@ namespace DesignerXml
             writer.WriteAttributeString(FeatureFlags.atbh(433890), FeatureFlags.atbh(433904), null, FeatureFlags.atbh(433910));
             writer.WriteAttributeString(FeatureFlags.atbh(434022), FeatureFlags.atbh(434036), null, FeatureFlags.atbh(434042));
             writer.WriteAttributeString(FeatureFlags.atbh(434152), FeatureFlags.atbh(434166), null, FeatureFlags.atbh(434172));
-            WriteValueElement(writer, FeatureFlags.atbh(434310), chart.rhz() ? FeatureFlags.atbh(434348) : FeatureFlags.atbh(434342));
+            WriteValueElement(writer, FeatureFlags.atbh(434310), chart.IsDate1904() ? FeatureFlags.atbh(434348) : FeatureFlags.atbh(434342));
             WriteHeader(writer);
             if (chart.GetLinkedSource() != null) WriteSourceReference(writer);
             WriteChart(writer);
-            WriteShapeFormat(writer, chart.GetChartArea().rzy());
+            WriteShapeFormat(writer, chart.GetChartArea().GetShapeFormat());
             // These are the chart-wide text properties. Titles, labels, axes, the legend and the
             // data table compare their own format with chart.rhi().ryz() and leave theirs out when
             // equal.
-            if (chart.GetChartArea().ryz() != null) WriteTextProperties(writer, chart.GetChartArea().ryz(), false, 0, null);
+            if (chart.GetChartArea().GetFont() != null) WriteTextProperties(writer, chart.GetChartArea().GetFont(), false, 0, null);
             WriteSourceMarker(writer);
             WriteTrailer(writer);
             writer.WriteEndElement();
@@ -189,7 +189,7 @@ namespace DesignerXml
                 writer.WriteRaw(chart.rdv.apbt);
                 return;
             }
-            if (chart.rfv() != -1)
+            if (chart.GetExplicitStyle() != -1)
             {
                 writer.WriteStartElement(FeatureFlags.atbh(434354));
                 writer.WriteAttributeString(FeatureFlags.atbh(434396), FeatureFlags.atbh(434416));
@@ -198,10 +198,10 @@ namespace DesignerXml
                 writer.WriteAttributeString(FeatureFlags.atbh(434590), FeatureFlags.atbh(434612));
                 // rfv() plus 100 goes here and rfv() itself goes below. Example: rfv() of 2 gives
                 // 102 and 2.
-                WriteValueElement(writer, FeatureFlags.atbh(434732), EnumTextMapper.FormatInt(chart.rfv() + 100));
+                WriteValueElement(writer, FeatureFlags.atbh(434732), EnumTextMapper.FormatInt(chart.GetExplicitStyle() + 100));
                 writer.WriteEndElement();
                 writer.WriteStartElement(FeatureFlags.atbh(434746));
-                WriteValueElement(writer, FeatureFlags.atbh(434772), EnumTextMapper.FormatInt(chart.rfv()));
+                WriteValueElement(writer, FeatureFlags.atbh(434772), EnumTextMapper.FormatInt(chart.GetExplicitStyle()));
                 writer.WriteEndElement();
                 writer.WriteEndElement();
             }
@@ -249,7 +249,7 @@ namespace DesignerXml
             WritePlotArea(writer);
             WriteLegend(writer);
             // chart.rgm() picks both the element name and its value.
-            if (chart.rgm())
+            if (chart.IsPlotVisibleOnly())
                 WriteValueElement(writer, FeatureFlags.atbh(434912), FeatureFlags.atbh(434938));
             else
                 WriteValueElement(writer, FeatureFlags.atbh(434944), FeatureFlags.atbh(434970));
@@ -308,7 +308,7 @@ namespace DesignerXml
                 WriteValueElement(writer, FeatureFlags.atbh(435164), FeatureFlags.atbh(435180));
             else
                 WriteValueElement(writer, FeatureFlags.atbh(435186), FeatureFlags.atbh(435202));
-            WriteValueElement(writer, FeatureFlags.atbh(435208), EnumTextMapper.FormatShort(chart.rjl()));
+            WriteValueElement(writer, FeatureFlags.atbh(435208), EnumTextMapper.FormatShort(chart.GetPerspective()));
             writer.WriteEndElement();
         }
 
@@ -356,12 +356,12 @@ namespace DesignerXml
                 else
                     WriteValueElement(writer, FeatureFlags.atbh(435358), FeatureFlags.atbh(435376));
             }
-            WriteShapeFormat(writer, title.rzy());
+            WriteShapeFormat(writer, title.GetShapeFormat());
             // Text properties are written when the title has no rich text, or when it is linked by
             // reference (rwd()). Unlinked rich text carries its formats in its runs.
             if (title.GetText() == null || title.GetLinkedSource() != null)
             {
-                if (title.ryz() != null) WriteTextProperties(writer, title.Font, false, title.GetRotationAngle(), null);
+                if (title.GetFont() != null) WriteTextProperties(writer, title.Font, false, title.GetRotationAngle(), null);
             }
             writer.WriteEndElement();
         }
@@ -385,7 +385,7 @@ namespace DesignerXml
                     chart.GetPlotArea().SetAutoTop(false);
                     chart.GetPlotArea().SetAutoSize(false);
                     chart.GetPlotArea().SetAutoPosition(false);
-                    chart.GetPlotArea().rys(false);
+                    chart.GetPlotArea().SetInnerMode(false);
                 }
                 // Default layout requires that bits 8 and 16 of method_10() are not both set.
                 // Example: 24 or 31 forces a manual layout, while 8 or 16 alone does not.
@@ -423,44 +423,44 @@ namespace DesignerXml
                         WriteSurfaceChart(writer, shape);
                     // Every group is registered whatever its kind, so the axis flags reflect all
                     // groups.
-                    axisGroups.arok(shape);
+                    axisGroups.AddGroup(shape);
                 }
                 // Axes are written only when aroi is set. The primary pair (rhj, rhk) becomes two
                 // value axes when aroe is set, or a category and a value axis when aroa is set.
                 // When arob is set, the secondary pair (rhm, rhl) follows the same split, decided
                 // by arof. Each axis takes its partner as cross axis.
-                if (axisGroups.aroi)
+                if (axisGroups.HasAxes)
                 {
-                    if (axisGroups.aroe)
+                    if (axisGroups.PrimaryValueAxes)
                     {
                         // Both axes of this pair go out as value axes with paired set, so
                         // crossBetween keeps its first value.
-                        WriteValueAxis(writer, chart.GetCategoryAxis(), chart.GetValueAxis(), axisGroups.arog, axisGroups.aroc, true);
-                        WriteValueAxis(writer, chart.GetValueAxis(), chart.GetCategoryAxis(), axisGroups.arog, axisGroups.aroc, true);
+                        WriteValueAxis(writer, chart.GetCategoryAxis(), chart.GetValueAxis(), axisGroups.PrimaryPercentStacked, axisGroups.PrimaryHorizontal, true);
+                        WriteValueAxis(writer, chart.GetValueAxis(), chart.GetCategoryAxis(), axisGroups.PrimaryPercentStacked, axisGroups.PrimaryHorizontal, true);
                     }
-                    else if (axisGroups.aroa)
+                    else if (axisGroups.PrimaryCategoryAxis)
                     {
-                        WriteCategoryAxis(writer, chart.GetCategoryAxis(), chart.GetValueAxis(), axisGroups.arog, axisGroups.aroc);
-                        WriteValueAxis(writer, chart.GetValueAxis(), chart.GetCategoryAxis(), axisGroups.arog, axisGroups.aroc, false);
+                        WriteCategoryAxis(writer, chart.GetCategoryAxis(), chart.GetValueAxis(), axisGroups.PrimaryPercentStacked, axisGroups.PrimaryHorizontal);
+                        WriteValueAxis(writer, chart.GetValueAxis(), chart.GetCategoryAxis(), axisGroups.PrimaryPercentStacked, axisGroups.PrimaryHorizontal, false);
                     }
-                    if (axisGroups.arob)
+                    if (axisGroups.HasSecondaryGroup)
                     {
-                        if (axisGroups.arof)
+                        if (axisGroups.SecondaryValueAxes)
                         {
-                            WriteValueAxis(writer, chart.GetSecondaryCategoryAxis(), chart.GetSecondaryValueAxis(), axisGroups.aroh, axisGroups.arod, true);
-                            WriteValueAxis(writer, chart.GetSecondaryValueAxis(), chart.GetSecondaryCategoryAxis(), axisGroups.aroh, axisGroups.arod, true);
+                            WriteValueAxis(writer, chart.GetSecondaryCategoryAxis(), chart.GetSecondaryValueAxis(), axisGroups.SecondaryPercentStacked, axisGroups.SecondaryHorizontal, true);
+                            WriteValueAxis(writer, chart.GetSecondaryValueAxis(), chart.GetSecondaryCategoryAxis(), axisGroups.SecondaryPercentStacked, axisGroups.SecondaryHorizontal, true);
                         }
                         else
                         {
-                            WriteCategoryAxis(writer, chart.GetSecondaryCategoryAxis(), chart.GetSecondaryValueAxis(), axisGroups.aroh, axisGroups.arod);
-                            WriteValueAxis(writer, chart.GetSecondaryValueAxis(), chart.GetSecondaryCategoryAxis(), axisGroups.aroh, axisGroups.arod, false);
+                            WriteCategoryAxis(writer, chart.GetSecondaryCategoryAxis(), chart.GetSecondaryValueAxis(), axisGroups.SecondaryPercentStacked, axisGroups.SecondaryHorizontal);
+                            WriteValueAxis(writer, chart.GetSecondaryValueAxis(), chart.GetSecondaryCategoryAxis(), axisGroups.SecondaryPercentStacked, axisGroups.SecondaryHorizontal, false);
                         }
                     }
                     // The third axis is written last, after both pairs.
-                    if (axisGroups.aroj) WriteSeriesAxis(writer);
+                    if (axisGroups.NeedsSeriesAxis) WriteSeriesAxis(writer);
                 }
                 if (chart.HasDataTable()) WriteDataTable(writer);
-                WriteShapeFormat(writer, chart.GetPlotArea().rzy());
+                WriteShapeFormat(writer, chart.GetPlotArea().GetShapeFormat());
                 writer.WriteEndElement();
             }
         }
@@ -856,12 +856,12 @@ namespace DesignerXml
                         {
                             writer.WriteStartElement(FeatureFlags.atbh(437224), null);
                             WriteValueElement(writer, FeatureFlags.atbh(437238), EnumTextMapper.FormatInt(point.svj));
-                            if (isPie && point.svs() != cell.sie()) WriteValueElement(writer, FeatureFlags.atbh(437248), EnumTextMapper.FormatInt(point.svs()));
+                            if (isPie && point.GetExplosionPercent() != cell.sie()) WriteValueElement(writer, FeatureFlags.atbh(437248), EnumTextMapper.FormatInt(point.GetExplosionPercent()));
                             if (isBar) WriteValueElement(writer, FeatureFlags.atbh(437270), point.GetLabelStyle().IsInvertIfNegative() ? FeatureFlags.atbh(437312) : FeatureFlags.atbh(437306));
-                            WriteShapeFormat(writer, point.swx());
+                            WriteShapeFormat(writer, point.GetShapeFormat());
                             if (isLine || isScatter || isRadar)
                             {
-                                if (point.GetCursor() != null) WriteMarker(writer, point.GetCellFormat(), point.svu(), point);
+                                if (point.GetCursor() != null) WriteMarker(writer, point.GetCellFormat(), point.IsMarkerFilled(), point);
                             }
                             writer.WriteEndElement();
                         }
@@ -1322,16 +1322,16 @@ namespace DesignerXml
             {
                 writer.WriteStartElement(FeatureFlags.atbh(438212), null);
                 writer.WriteStartElement(FeatureFlags.atbh(438232), null);
-                if (label.method_34())
+                if (label.IsMoved())
                 {
                     // When rzz() is false, rin(false, false) runs on the label's ryt() before the
                     // offsets are taken.
-                    if (!label.rzz()) label.GetChart().RefreshChart(false, false);
-                    label.sag(label.X - label.saa());
-                    label.sai(label.Y - label.sab());
+                    if (!label.IsDefaultPositionKnown()) label.GetChart().RefreshChart(false, false);
+                    label.SetOffsetX(label.X - label.GetDefaultX());
+                    label.SetOffsetY(label.Y - label.GetDefaultY());
                 }
-                WriteValueElement(writer, FeatureFlags.atbh(438264), EnumTextMapper.FormatDouble(label.saf() / 4000d));
-                WriteValueElement(writer, FeatureFlags.atbh(438270), EnumTextMapper.FormatDouble(label.sah() / 4000d));
+                WriteValueElement(writer, FeatureFlags.atbh(438264), EnumTextMapper.FormatDouble(label.GetOffsetX() / 4000d));
+                WriteValueElement(writer, FeatureFlags.atbh(438270), EnumTextMapper.FormatDouble(label.GetOffsetY() / 4000d));
                 writer.WriteEndElement();
                 writer.WriteEndElement();
             }
@@ -1358,7 +1358,7 @@ namespace DesignerXml
                         ConnectorHost point = points.GetAt(i);
                         // A point label is written when the series has no labels of its own, or
                         // when labels.sqr() returns false for it.
-                        if (point.GetRule() != null && labels != null && !labels.sqr(point.GetRule()) || labels == null && point.GetRule() != null)
+                        if (point.GetRule() != null && labels != null && !labels.HasSameSettings(point.GetRule()) || labels == null && point.GetRule() != null)
                         {
                             ConditionalRule pointLabel = point.GetRule();
                             writer.WriteStartElement(FeatureFlags.atbh(438294), null);
@@ -1369,23 +1369,23 @@ namespace DesignerXml
                             {
                                 // A manual position is written unless method_17() holds without
                                 // method_34().
-                                if (!pointLabel.IsAutoPosition() || pointLabel.method_34()) WriteLabelLayout(writer, pointLabel, 1);
+                                if (!pointLabel.IsAutoPosition() || pointLabel.IsMoved()) WriteLabelLayout(writer, pointLabel, 1);
                                 // Explicit text wins. Otherwise text properties are written in
                                 // three cases: the format differs from the series labels, the
                                 // rotation soj() is non-zero, or method_54() holds and method_60()
                                 // is a ConnectorHost.
-                                if (pointLabel.son() != null && pointLabel.son().Length > 0)
+                                if (pointLabel.GetStoredText() != null && pointLabel.GetStoredText().Length > 0)
                                     WriteLabelText(writer, pointLabel);
-                                else if (labels == null || !FormatsEqual(labels.GetFontFormat(), pointLabel.GetFontFormat()) || pointLabel.GetRotation() != 0 || pointLabel.method_54() && pointLabel.GetParent() is ConnectorHost)
+                                else if (labels == null || !FormatsEqual(labels.GetFontFormat(), pointLabel.GetFontFormat()) || pointLabel.GetRotation() != 0 || pointLabel.IsNumberFormatSet() && pointLabel.GetParent() is ConnectorHost)
                                 {
-                                    CellFormat font = pointLabel.ryz();
+                                    CellFormat font = pointLabel.GetFont();
                                     // A rotated label without its own format falls back to Font.
                                     // WriteTextProperties writes nothing for a null format, so
                                     // without this the rotation would be dropped.
                                     if (font == null && pointLabel.GetRotation() != 0) font = pointLabel.Font;
                                     WriteTextProperties(writer, font, false, pointLabel.GetRotation(), pointLabel);
                                 }
-                                if (pointLabel.method_54())
+                                if (pointLabel.IsNumberFormatSet())
                                 {
                                     writer.WriteStartElement(FeatureFlags.atbh(438326), null);
                                     string numberFormat = GetLabelNumberFormat(pointLabel);
@@ -1395,7 +1395,7 @@ namespace DesignerXml
                                 }
                                 // When no shape format was written but the label is rotated, an
                                 // empty element is written instead.
-                                if (!WriteShapeFormat(writer, pointLabel.rzy()) && pointLabel.GetRotation() != 0)
+                                if (!WriteShapeFormat(writer, pointLabel.GetShapeFormat()) && pointLabel.GetRotation() != 0)
                                     writer.WriteElementString(FeatureFlags.atbh(438404), null);
                                 bool hasPosition = false;
                                 // sny labels and position 9 carry no position. GetModeSuffix can
@@ -1431,13 +1431,13 @@ namespace DesignerXml
                     else
                         writer.WriteAttributeString(FeatureFlags.atbh(438548), FeatureFlags.atbh(438576));
                     writer.WriteEndElement();
-                    WriteShapeFormat(writer, labels.rzy());
+                    WriteShapeFormat(writer, labels.GetShapeFormat());
                     // Series-level text properties are written when they differ from the chart
                     // text format or when the labels are rotated. A rotation always uses the full
                     // Font.
-                    if (!FormatsEqual(chart.GetChartArea().ryz(), labels.GetFontFormat()) || labels.GetRotation() != 0)
+                    if (!FormatsEqual(chart.GetChartArea().GetFont(), labels.GetFontFormat()) || labels.GetRotation() != 0)
                     {
-                        CellFormat font = labels.ryz();
+                        CellFormat font = labels.GetFont();
                         if (labels.GetRotation() != 0) font = labels.Font;
                         WriteTextProperties(writer, font, false, labels.GetRotation(), labels);
                     }
@@ -1448,7 +1448,7 @@ namespace DesignerXml
                     }
                     WriteLabelFlags(writer, labels, false, false);
                     // This element is written only when method_65() is false.
-                    if (!labels.method_65()) WritePrefixedValueElement(writer, FeatureFlags.atbh(438606), FeatureFlags.atbh(438612), FeatureFlags.atbh(438628));
+                    if (!labels.HasNumberFormat()) WritePrefixedValueElement(writer, FeatureFlags.atbh(438606), FeatureFlags.atbh(438612), FeatureFlags.atbh(438628));
                 }
                 else
                     WritePrefixedValueElement(writer, FeatureFlags.atbh(438634), FeatureFlags.atbh(438640), FeatureFlags.atbh(438656));
@@ -1475,12 +1475,12 @@ namespace DesignerXml
                 string separator = null;
                 // A non-zero separator on a point label forces writeFlags on, so its true flags
                 // are written along with the separator.
-                if (label.method_58() && (int)label.GetSeparator() != 0)
+                if (label.HasSeparator() && (int)label.GetSeparator() != 0)
                 {
                     separator = EnumTextMapper.GetToolKindText(label.GetSeparator());
                     if (isPointLabel) writeFlags = true;
                 }
-                if (!label.snw && !label.method_34())
+                if (!label.snw && !label.IsMoved())
                 {
                     if (writeFlags)
                     {
@@ -1504,7 +1504,7 @@ namespace DesignerXml
                 }
                 // Kinds handled by the pie, of-pie, doughnut and line writers (44–49, 35–36,
                 // 37–43) take the second branch. All other kinds take the first.
-                if (!WindowCollection.IsInRange44To49(label.sou()) && !WindowCollection.IsInRange35Or36(label.sou()) && !WindowCollection.IsInRange37To43(label.sou()))
+                if (!WindowCollection.IsInRange44To49(label.GetChartType()) && !WindowCollection.IsInRange35Or36(label.GetChartType()) && !WindowCollection.IsInRange37To43(label.GetChartType()))
                 {
                     if (label.snw)
                         WriteValueElement(writer, FeatureFlags.atbh(439010), FeatureFlags.atbh(439036));
@@ -1513,7 +1513,7 @@ namespace DesignerXml
                 }
                 else
                 {
-                    if (label.method_61())
+                    if (label.IsForSeries())
                     {
                         // The value comes from the owning series. method_60() must be a Cell
                         // whenever method_61() is true, otherwise the cast throws
@@ -1639,7 +1639,7 @@ namespace DesignerXml
             // Text properties are written only when the tick label format differs from the chart's
             // or the labels are rotated. A rotated axis without its own format falls back to
             // TextFormatter().
-            if (!FormatsEqual(chart.GetChartArea().ryz(), axis.TickLabels.TextFormatterInternal()) || axis.TickLabels.RotationAngle != 0)
+            if (!FormatsEqual(chart.GetChartArea().GetFont(), axis.TickLabels.TextFormatterInternal()) || axis.TickLabels.RotationAngle != 0)
             {
                 CellFormat font = axis.TickLabels.TextFormatterInternal();
                 if (font == null && axis.TickLabels.RotationAngle != 0) font = axis.TickLabels.TextFormatter;
@@ -1843,8 +1843,8 @@ namespace DesignerXml
                 bool useDefaultLayout = label.IsAutoPosition() && label.IsAutoSize();
                 WriteLayout(writer, label, FeatureFlags.atbh(440604), skipSize, useDefaultLayout, label.IsInnerMode());
                 if (label.GetDisplayText() != null) WriteDisplayUnitsText(writer, label);
-                WriteShapeFormat(writer, label.rzy());
-                if (!FormatsEqual(chart.GetChartArea().ryz(), label.ryz()))
+                WriteShapeFormat(writer, label.GetShapeFormat());
+                if (!FormatsEqual(chart.GetChartArea().GetFont(), label.GetFont()))
                     WriteTextProperties(writer, label.Font, false, label.GetRotation(), null);
                 writer.WriteEndElement();
             }
@@ -1869,7 +1869,7 @@ namespace DesignerXml
                     writer.WriteStartElement(FeatureFlags.atbh(440628), null);
                     WriteBodyProperties(writer, label.GetAnchor(), false, label.GetRotation());
                     writer.WriteElementString(FeatureFlags.atbh(440644), null);
-                    blz.FormulaBlock block = blz.FormulaBlock.aopn(label, workbook);
+                    blz.FormulaBlock block = blz.FormulaBlock.FromDisplayUnitLabel(label, workbook);
                     WriteFormulaPart(writer, block);
                     writer.WriteEndElement();
                 }
@@ -1899,8 +1899,8 @@ namespace DesignerXml
                 else
                     WriteValueElement(writer, FeatureFlags.atbh(440746), FeatureFlags.atbh(440764));
             }
-            WriteShapeFormat(writer, legend.rzy());
-            if (!FormatsEqual(chart.GetChartArea().ryz(), legend.ryz())) WriteTextProperties(writer, legend.Font, false, 0, null);
+            WriteShapeFormat(writer, legend.GetShapeFormat());
+            if (!FormatsEqual(chart.GetChartArea().GetFont(), legend.GetFont())) WriteTextProperties(writer, legend.Font, false, 0, null);
             writer.WriteEndElement();
         }
 
@@ -1918,7 +1918,7 @@ namespace DesignerXml
                 if (table.GetShowOutline()) WriteValueElement(writer, FeatureFlags.atbh(440898), FeatureFlags.atbh(440918));
                 if (table.PeekTableSettings() != null) WriteShapeFormat(writer, table.GetTableFormat());
                 // Text properties are written only when they differ from the chart text format.
-                if (!FormatsEqual(chart.GetChartArea().ryz(), table.ResolveTextStyle())) WriteTextProperties(writer, table.GetTextStyle(), false, 0, null);
+                if (!FormatsEqual(chart.GetChartArea().GetFont(), table.ResolveTextStyle())) WriteTextProperties(writer, table.GetTextStyle(), false, 0, null);
                 writer.WriteEndElement();
             }
         }
@@ -2029,16 +2029,16 @@ namespace DesignerXml
                         writer.WriteStartElement(FeatureFlags.atbh(441416), null);
                         // The label position is written unless method_18() holds without
                         // method_34().
-                        if (!label.IsAutoPosition() || label.method_34()) WriteLabelLayout(writer, label, 2);
-                        if (label.son() != null && label.son().Length > 0)
+                        if (!label.IsAutoPosition() || label.IsMoved()) WriteLabelLayout(writer, label, 2);
+                        if (label.GetStoredText() != null && label.GetStoredText().Length > 0)
                             WriteLabelText(writer, label);
                         else if (label.GetFontFormat() != null || label.GetRotation() != 0)
                         {
-                            CellFormat font = label.ryz();
+                            CellFormat font = label.GetFont();
                             if (font == null && label.GetRotation() != 0) font = label.Font;
                             WriteTextProperties(writer, font, false, label.GetRotation(), label);
                         }
-                        if (label.method_54())
+                        if (label.IsNumberFormatSet())
                         {
                             writer.WriteStartElement(FeatureFlags.atbh(441448), null);
                             string numberFormat = GetLabelNumberFormat(label);
@@ -2046,7 +2046,7 @@ namespace DesignerXml
                             if (label.IsNumberFormatLinked()) writer.WriteAttributeString(FeatureFlags.atbh(441492), FeatureFlags.atbh(441520));
                             writer.WriteEndElement();
                         }
-                        if (!WriteShapeFormat(writer, label.rzy()) && label.GetRotation() != 0)
+                        if (!WriteShapeFormat(writer, label.GetShapeFormat()) && label.GetRotation() != 0)
                             writer.WriteElementString(FeatureFlags.atbh(441526), null);
                         writer.WriteEndElement();
                     }
@@ -2070,7 +2070,7 @@ namespace DesignerXml
             {
                 LegendEntry entry = legend.GetChildCollection().GetAt(i);
                 chart.GetSeriesCollection().Get(i);
-                bool sameFormat = FormatsEqual(legend.ryz(), entry.ResolveTextStyle());
+                bool sameFormat = FormatsEqual(legend.GetFont(), entry.ResolveTextStyle());
                 if (entry.GetEnabled() || !sameFormat)
                 {
                     writer.WriteStartElement(FeatureFlags.atbh(441542), null);
@@ -2235,7 +2235,7 @@ namespace DesignerXml
                     writer.WriteStartElement(FeatureFlags.atbh(442062), null);
                     WriteBodyProperties(writer, title.GetVerticalAlignment(), false, title.GetRotationAngle());
                     writer.WriteElementString(FeatureFlags.atbh(442078), null);
-                    blz.FormulaBlock block = blz.FormulaBlock.aopj(title, workbook);
+                    blz.FormulaBlock block = blz.FormulaBlock.FromTitle(title, workbook);
                     WriteFormulaPart(writer, block);
                     writer.WriteEndElement();
                 }
@@ -2254,32 +2254,32 @@ namespace DesignerXml
         {
             if (FeatureFlags.atbg(19012)) return;
             writer.WriteStartElement(FeatureFlags.atbh(442102), FeatureFlags.atbh(442108), null);
-            WriteParagraphProperties(writer, block.aopb, block.aopc);
-            CellFormat baseFormat = block.aopd;
-            if (block.aopf != null && block.aopf.Count != 0)
+            WriteParagraphProperties(writer, block.Alignment, block.Direction);
+            CellFormat baseFormat = block.Font;
+            if (block.Runs != null && block.Runs.Count != 0)
             {
-                int runCount = block.aopf.Count;
+                int runCount = block.Runs.Count;
                 for (int i = 0; i < runCount; i++)
                 {
-                    ColumnInfo run = (ColumnInfo)block.aopf[i];
+                    ColumnInfo run = (ColumnInfo)block.Runs[i];
                     if (i == 0 && run.GetStartIndex() != 0)
-                        WriteRun(writer, baseFormat, block.aope.Substring(0, run.GetStartIndex()), block.aopg, block.aoph);
+                        WriteRun(writer, baseFormat, block.Text.Substring(0, run.GetStartIndex()), block.Workbook, block.RunsAsFields);
                     CellFormat runFormat = run.PeekStyle();
                     // A run without its own style falls back to the base format.
                     if (runFormat == null) runFormat = baseFormat;
-                    string text = block.aope.Substring(run.GetStartIndex(), run.GetEndIndex());
-                    WriteRun(writer, runFormat, text, block.aopg, block.aoph);
-                    if (i == runCount - 1 && run.GetStartIndex() + run.GetEndIndex() < block.aope.Length)
-                        WriteRun(writer, baseFormat, block.aope.Substring(run.GetStartIndex() + run.GetEndIndex()), block.aopg, block.aoph);
+                    string text = block.Text.Substring(run.GetStartIndex(), run.GetEndIndex());
+                    WriteRun(writer, runFormat, text, block.Workbook, block.RunsAsFields);
+                    if (i == runCount - 1 && run.GetStartIndex() + run.GetEndIndex() < block.Text.Length)
+                        WriteRun(writer, baseFormat, block.Text.Substring(run.GetStartIndex() + run.GetEndIndex()), block.Workbook, block.RunsAsFields);
                 }
             }
             else
-                WriteRun(writer, baseFormat, block.aope, block.aopg, block.aoph);
+                WriteRun(writer, baseFormat, block.Text, block.Workbook, block.RunsAsFields);
             // Extra content stored under AttributeKind 1 is appended with WriteRaw, which does no
             // escaping, just before the paragraph closes.
-            if (block.aopi != null)
+            if (block.ExtraMarkup != null)
             {
-                object extra = block.aopi.GetValue((AttributeKind)1);
+                object extra = block.ExtraMarkup.GetValue((AttributeKind)1);
                 if (extra != null) writer.WriteRaw((string)extra);
             }
             writer.WriteEndElement();
@@ -2293,8 +2293,8 @@ namespace DesignerXml
         internal static void WriteFormulaLite(XmlTextWriter writer, blz.FormulaBlock block)
         {
             writer.WriteStartElement(FeatureFlags.atbh(442114), FeatureFlags.atbh(442120), null);
-            WriteParagraphProperties(writer, block.aopb, block.aopc);
-            WriteRunProperties(writer, block.aopd, FeatureFlags.atbh(442126), block.aopg);
+            WriteParagraphProperties(writer, block.Alignment, block.Direction);
+            WriteRunProperties(writer, block.Font, FeatureFlags.atbh(442126), block.Workbook);
             writer.WriteEndElement();
             writer.Flush();
         }
@@ -2307,11 +2307,11 @@ namespace DesignerXml
         private void WriteLabelText(XmlTextWriter writer, ConditionalRule label)
         {
             if (FeatureFlags.atbg(19016)) return;
-            if (label.son() == null && label.GetLinkedSource() == null) return;
+            if (label.GetStoredText() == null && label.GetLinkedSource() == null) return;
             writer.WriteStartElement(FeatureFlags.atbh(442150), null);
             if (label.GetLinkedSource() != null)
             {
-                string cachedText = label.son();
+                string cachedText = label.GetStoredText();
                 WriteStringReferenceWithCache(writer, label.GetLinkedSource(), cachedText == null ? null : new string[] { cachedText });
             }
             else
@@ -2319,7 +2319,7 @@ namespace DesignerXml
                 writer.WriteStartElement(FeatureFlags.atbh(442162), null);
                 WriteBodyProperties(writer, label.GetAnchor(), false, label.GetRotation());
                 writer.WriteElementString(FeatureFlags.atbh(442178), null);
-                blz.FormulaBlock block = blz.FormulaBlock.aopk(label, workbook);
+                blz.FormulaBlock block = blz.FormulaBlock.FromDataLabel(label, workbook);
                 WriteFormulaPart(writer, block);
                 writer.WriteEndElement();
             }

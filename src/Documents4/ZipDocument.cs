@@ -7,7 +7,7 @@ namespace Documents4
 		public ZipDocument(Stream stream)
 		{
 			this.archive = new bmo.ffi(stream);
-			this.archive.afqz(2);
+			this.archive.SetCompressionLevel(2);
 			this.SetEntries(new Collections10.EntryCollection(this.archive));
 		}
 
@@ -17,7 +17,7 @@ namespace Documents4
 		public void Finish()
 		{
 			this.Entries().FlushQueued();
-			this.archive.afqy();
+			this.archive.Finish();
 		}
 	}
 }

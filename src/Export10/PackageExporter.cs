@@ -71,7 +71,7 @@ namespace Export10
         this.WriteLinks(this.output);
         string path = Config2.FeatureFlags.atbh(0x5FEB2);
         bov.fvt moduleWriter = new bov.fvt(this, this.siteBuilder);
-        moduleWriter.alcd(path, this.output);
+        moduleWriter.Write(path, this.output);
         string fileName = Config2.FeatureFlags.atbh(0x5FED4);
         MemberWriting.MemberWriter memberWriter = new MemberWriting.MemberWriter(this, this.siteBuilder);
         memberWriter.Save(fileName, this.output);

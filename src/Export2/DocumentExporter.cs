@@ -139,8 +139,8 @@ namespace Export2
                 // The writer is opened under the bare file name. Only after that is the name
                 // prefixed, and every later call receives the prefixed form.
                 writer = package.GetWriter(filename);
-                writer.method_2(OutputKind.Mhtml);
-                writer.method_0(System.Text.Encoding.UTF8);
+                writer.SetOutputKind(OutputKind.Mhtml);
+                writer.SetDeclaredEncoding(System.Text.Encoding.UTF8);
                 filename = FeatureFlags.atbh(112602) + filename;
             }
             // Images are exported only with a base directory and no encryption. This first pass
@@ -188,9 +188,9 @@ namespace Export2
                 }
                 // Binary resources gathered by the writer are emitted after the pages. Each one is
                 // a header block followed by its bytes as Base64 text.
-                if ((writer != null) && (writer.method_3().Count > 0))
+                if ((writer != null) && (writer.GetResources().Count > 0))
                 {
-                    foreach (DictionaryEntry entry in writer.method_3())
+                    foreach (DictionaryEntry entry in writer.GetResources())
                     {
                         FontSourceContext.WriteHeaderBlock(writer, filename, (string) entry.Key, htmlImageName, frameName);
                         writer.Write(Convert.ToBase64String((byte[]) entry.Value));
@@ -264,9 +264,9 @@ namespace Export2
                         framesList.Add(sheetPage);
                     }
                 }
-                if ((writer != null) && (writer.method_3().Count > 0))
+                if ((writer != null) && (writer.GetResources().Count > 0))
                 {
-                    foreach (DictionaryEntry entry2 in writer.method_3())
+                    foreach (DictionaryEntry entry2 in writer.GetResources())
                     {
                         FontSourceContext.WriteHeaderBlock(writer, filename, (string) entry2.Key, htmlImageName, frameName);
                         writer.Write(Convert.ToBase64String((byte[]) entry2.Value));
@@ -341,8 +341,8 @@ namespace Export2
                 framesList = new ArrayList();
                 package = new PackageWriter(stream2, encoding);
                 writer = package.GetWriter(filename);
-                writer.method_2(OutputKind.Mhtml);
-                writer.method_0(System.Text.Encoding.UTF8);
+                writer.SetOutputKind(OutputKind.Mhtml);
+                writer.SetDeclaredEncoding(System.Text.Encoding.UTF8);
                 filename = FeatureFlags.atbh(113082) + filename;
             }
             if ((this.context.baseDirectory != null) && (this.context.TextSettings.GetEncryption() == null))
@@ -362,9 +362,9 @@ namespace Export2
             }
             if (this.context.selectedFaces.Count <= 1)
             {
-                if ((writer != null) && (writer.method_3().Count > 0))
+                if ((writer != null) && (writer.GetResources().Count > 0))
                 {
-                    foreach (DictionaryEntry entry in writer.method_3())
+                    foreach (DictionaryEntry entry in writer.GetResources())
                     {
                         FontSourceContext.WriteHeaderBlock(writer, filename, (string) entry.Key, htmlImageName, frameName);
                         writer.Write(Convert.ToBase64String((byte[]) entry.Value));
@@ -429,9 +429,9 @@ namespace Export2
                         framesList.Add(sheetPage);
                     }
                 }
-                if ((writer != null) && (writer.method_3().Count > 0))
+                if ((writer != null) && (writer.GetResources().Count > 0))
                 {
-                    foreach (DictionaryEntry entry2 in writer.method_3())
+                    foreach (DictionaryEntry entry2 in writer.GetResources())
                     {
                         FontSourceContext.WriteHeaderBlock(writer, filename, (string) entry2.Key, htmlImageName, frameName);
                         writer.Write(Convert.ToBase64String((byte[]) entry2.Value));

@@ -219,9 +219,9 @@ internal class ContentWriter
 			PathDataWriter pathWriter = new PathDataWriter();
 			writer.WriteAttribute("Points", pathWriter.ConvertPath(textBoxObject.imethod_1(), true));
 		}
-		if (textBoxObject.pow() != null)
+		if (textBoxObject.GetLink() != null)
 		{
-			writer.WriteAttribute("IconUrl", FormatHyperlink(textBoxObject.pow()));
+			writer.WriteAttribute("IconUrl", FormatHyperlink(textBoxObject.GetLink()));
 		}
 		writer.EndElement();
 	}

@@ -1246,7 +1246,7 @@ namespace FormulaEncoding
 
             if (IsListReference(fg.GetName()))
             {
-                int[] CXY = EntryList2.tzi(workbook, fg.GetName());
+                int[] CXY = EntryList2.ResolveDdeReference(workbook, fg.GetName());
 
                 // Bytes 5 and 6 of this 7-byte token stay zero. The first byte uses the same
                 // 0x39/0x59/0x79 as name tokens.
@@ -1271,7 +1271,7 @@ namespace FormulaEncoding
             if (workbook.GetCalculationSource() == null && IsArrayReference(fg.GetName()))
             {
                 bool ErrorFound;
-                fg.SetData(ArrayFormulaReader.amso(workbook, currentCell == null ? -1 : currentCell.GetSheet().Sheet().Position(), baseRow, baseColumn, fg.GetName(), Typ, out ErrorFound));
+                fg.SetData(ArrayFormulaReader.EncodeTableColumnReference(workbook, currentCell == null ? -1 : currentCell.GetSheet().Sheet().Position(), baseRow, baseColumn, fg.GetName(), Typ, out ErrorFound));
 
                 // A reading error does not throw. It sets the skip flag, and the returned bytes
                 // are used as they are.
@@ -2012,7 +2012,7 @@ namespace FormulaEncoding
                 idxC = 1;
 
                 // The entry is added first, so Count - 1 below is its own position.
-                workbook.ExternalLinks().tze(CRgObj);
+                workbook.ExternalLinks().Add(CRgObj);
                 refIndex = workbook.ExternalSheets().AppendSpan((ushort)(workbook.ExternalLinks().Count - 1), 0xFFFE, 0xFFFE);
             }
             else

@@ -2761,7 +2761,7 @@ namespace Formulas {
             }
             if(node.GetName().IndexOf(',') == -1) {
                 if(this.IsExternalReference(node.GetName())) {
-                    int[] indexes = EntryList2.tzi(this.workbook, node.GetName());
+                    int[] indexes = EntryList2.ResolveDdeReference(this.workbook, node.GetName());
                     node.SetData(new byte[7]);
                     switch(operandClass) {
                         case BorderStyle2.Reference:
@@ -2780,7 +2780,7 @@ namespace Formulas {
                 }
                 bool needsRecalc;
                 if(this.workbook.GetCalculationSource() == null && this.IsArrayReference(node.GetName())) {
-                    node.SetData(ArrayFormulaReader.amso(this.workbook, (this.currentCell == null) ? -1 : this.currentCell.GetSheet().Sheet().Position(), this.baseRow, this.baseColumn, node.GetName(), operandClass, out needsRecalc));
+                    node.SetData(ArrayFormulaReader.EncodeTableColumnReference(this.workbook, (this.currentCell == null) ? -1 : this.currentCell.GetSheet().Sheet().Position(), this.baseRow, this.baseColumn, node.GetName(), operandClass, out needsRecalc));
                     if(needsRecalc)
                         this.SetNeedsRecalc(true);
                     return;
@@ -2824,7 +2824,7 @@ namespace Formulas {
                     return;
                 }
                 if(this.IsExternalReference(node.GetName())) {
-                    int[] indexes = EntryList2.tzi(this.workbook, node.GetName());
+                    int[] indexes = EntryList2.ResolveDdeReference(this.workbook, node.GetName());
                     node.SetData(new byte[7]);
                     switch(operandClass) {
                         case BorderStyle2.Reference:
@@ -2843,7 +2843,7 @@ namespace Formulas {
                 }
                 bool needsRecalc2;
                 if(this.workbook.GetCalculationSource() == null && this.IsArrayReference(node.GetName())) {
-                    node.SetData(ArrayFormulaReader.amso(this.workbook, (this.currentCell == null) ? -1 : this.currentCell.GetSheet().Sheet().Position(), this.baseRow, this.baseColumn, node.GetName(), operandClass, out needsRecalc2));
+                    node.SetData(ArrayFormulaReader.EncodeTableColumnReference(this.workbook, (this.currentCell == null) ? -1 : this.currentCell.GetSheet().Sheet().Position(), this.baseRow, this.baseColumn, node.GetName(), operandClass, out needsRecalc2));
                     if(needsRecalc2)
                         this.SetNeedsRecalc(true);
                     return;
@@ -3594,7 +3594,7 @@ namespace Formulas {
                 entry.SetName(functionName, false);
                 link.Items.Add(entry);
                 nameIndex = 1;
-                this.workbook.ExternalLinks().tze(link);
+                this.workbook.ExternalLinks().Add(link);
                 referenceIndex = this.workbook.ExternalSheets().AppendSpan((ushort)(this.workbook.ExternalLinks().Count - 1), 65534, 65534);
             } else {
                 referenceIndex = this.workbook.ExternalSheets().IndexOfSpan(linkIndex, 65534, 65534);

@@ -203,7 +203,7 @@ namespace Formulas3
 							// Without a context cell the position defaults to row 0, column 0.
 							if (contextCell != null)
 								{_xrow = contextCell.GetRow(); _xcol = contextCell.GetColumn();}
-							int[] _r = bjd.ArrayFormulaReader.amsn(Context.Worksheets(), _ua, _pos, _xrow, _xcol);
+							int[] _r = bjd.ArrayFormulaReader.ResolveTableColumnReference(Context.Worksheets(), _ua, _pos, _xrow, _xcol);
 							if (_r == null)
 								return bcm.ErrorValue.Reference;
 

@@ -508,14 +508,14 @@ namespace Formulas5 {
                                     for (int c = 0; c < firstRow.Length; c++) {
                                         object item = rows[r][c];
                                         if (item is double)
-                                            buffer.aehp((double)item);
+                                            buffer.Add((double)item);
                                     }
                             // Fewer numbers than k gives error value 5, e.g. k = 4 over three
                             // numbers.
-                            if (buffer.aehm < k)
+                            if (buffer.AddedCount < k)
                                 return (ErrorValue)5;
                             // k is 1-based, while the buffer index is 0-based.
-                            return buffer.aeho(k - 1);
+                            return buffer.GetValue(k - 1);
                         } else
                             return (ErrorValue)5;
                     }

@@ -210,7 +210,7 @@ namespace Formulas5
                         _bwriter = bg.GetRow();
                         _ss = bg.GetColumn();
                     }
-                    ik = bjd.ArrayFormulaReader.amsn(Context.Worksheets(), _x21, _p, _bwriter, _ss);
+                    ik = bjd.ArrayFormulaReader.ResolveTableColumnReference(Context.Worksheets(), _x21, _p, _bwriter, _ss);
                     if (ik == null)
                         return bcm.ErrorValue.ajja;
 

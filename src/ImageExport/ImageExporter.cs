@@ -185,9 +185,9 @@ namespace ImageExport
         {
             boh.ExportOptions option = exportOptions;
             // A quality outside 0 to 100 throws before anything is written.
-            if (option.yxp() < 0 || option.yxp() > 100)
+            if (option.GetQuality() < 0 || option.GetQuality() > 100)
                 throw new ArgumentOutOfRangeException(Config2.FeatureFlags.atbh(283122));
-            EncoderParameter encoderParameter = new EncoderParameter(Encoder.Quality, (long)(option.yxp()));
+            EncoderParameter encoderParameter = new EncoderParameter(Encoder.Quality, (long)(option.GetQuality()));
             // GetEncoder returns null when no installed encoder has this MIME type.
             ImageCodecInfo ie = GetEncoder(Config2.FeatureFlags.atbh(283192));
             EncoderParameters encoderParameters = new EncoderParameters(1);

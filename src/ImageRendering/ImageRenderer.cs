@@ -141,16 +141,16 @@ namespace ImageRendering
             if(Config2.FeatureFlags.atbg(11384))return;
             var text = new TextBlock();
             
-            text.vmethod_1(acnv.Get().Clone());
+            text.SetTransform(acnv.Get().Clone());
             text.Text = str;
-            text.method_2(new FontDescriptor(fn.Name, getPtSize(fn), fn.Style));
+            text.SetFontDescriptor(new FontDescriptor(fn.Name, getPtSize(fn), fn.Style));
             // Only a solid brush keeps its color, reduced to a plain ARGB value. Every other brush
             // type renders black.
             if (brsh is SolidBrush)
-                text.pot(Color.FromArgb(((SolidBrush)brsh).Color.ToArgb()));
+                text.SetForeColor(Color.FromArgb(((SolidBrush)brsh).Color.ToArgb()));
             else
-                text.pot(Color.Black);
-            text.method_5(new PointF(ToDeviceX(x), ToDeviceX(y+text.GetFontDescriptor().GetAscent())));
+                text.SetForeColor(Color.Black);
+            text.SetOrigin(new PointF(ToDeviceX(x), ToDeviceX(y+text.GetFontDescriptor().GetAscent())));
             acnz.AddChild(text);
         }
 	

@@ -972,7 +972,7 @@ public class PictureItem : System.Object
 
 		byte[] data = file.Data;
 		if(data != null)
-			return EmbeddedData.wxo(data);
+			return EmbeddedData.FindPresetTexture(data);
 
 		return result;
 	}
@@ -1082,7 +1082,7 @@ public class PictureItem : System.Object
 		image = new ImageFile(data, workbook.Worksheets().GetDpi());
 		byte[] bytes = image.Data;
 		if(bytes != null)
-			format = EmbeddedData.wxo(bytes);
+			format = EmbeddedData.FindPresetTexture(bytes);
 		else
 			format = DataFormat.None;
 	}

@@ -75,7 +75,7 @@ namespace Legends
 				}
 				else
 				{
-					if ( _mainChart.ryz() != null )
+					if ( _mainChart.GetFont() != null )
 						_font.CopyFrom( _mainChart.Font );
 
 					// A placement tag is attached only while the entry is shown.

@@ -78,7 +78,7 @@ namespace LoginPackets
                 case aem.ItemKind.aor:
                     lhs[0] = 5;
                     lhs[4] = 5;
-                    lhs[16] = (byte)value.GetArrayFormula().afki();
+                    lhs[16] = (byte)value.GetArrayFormula().GetRank();
                     break;
                 case aem.ItemKind.aos:
                     lhs[0] = 2;
@@ -230,13 +230,13 @@ namespace LoginPackets
                 b |= 2;
             }
 
-            bool flag11 = value.GetArrayFormula() != null && value.GetArrayFormula().afkg();
+            bool flag11 = value.GetArrayFormula() != null && value.GetArrayFormula().IsPercent();
             if (flag11)
             {
                 b |= 8;
             }
 
-            bool flag12 = value.GetArrayFormula() != null && value.GetArrayFormula().afke();
+            bool flag12 = value.GetArrayFormula() != null && value.GetArrayFormula().IsBottom();
             if (flag12)
             {
                 b |= 16;

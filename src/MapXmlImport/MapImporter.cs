@@ -23,7 +23,7 @@ namespace MapXmlImport
 					switch(rdr.LocalName.ToLower())
 					{
 						case "action":
-							style.method_1 (App.Conversion.ValueConverter.StripLeadingPrefix(rdr.Value));
+							style.SetAction (App.Conversion.ValueConverter.StripLeadingPrefix(rdr.Value));
 							break;
 					}
 				}
@@ -33,7 +33,7 @@ namespace MapXmlImport
 				shape.SetUpdated (false);
 
 				//process related xml
-				System.IO.Stream strInfo = this.OpenEntry(style.method_0 () + ".xml");
+				System.IO.Stream strInfo = this.OpenEntry(style.GetAction () + ".xml");
 				System.Xml.XmlDocument xmlinfo = App.Xml.XmlHelper.LoadXmlFromStream(strInfo);
 
 				System.Xml.XmlNodeList nlstImageData = xmlinfo.GetElementsByTagName("ImageData");
@@ -60,14 +60,14 @@ namespace MapXmlImport
 			int nidx = -1;
 			if(strSouperHref == null)
 			{
-				nidx = sheet.Windows ().AddWindow(style.method_2 (), nTop, nBottom, nLeft2, nRight2);
+				nidx = sheet.Windows ().AddWindow(style.GetKind (), nTop, nBottom, nLeft2, nRight2);
 				bpr.ChartModel2 shape = sheet.Windows ().GetWindowAt(nidx);
 				shape.GetChartObject ().SetEdgesOrSize(width,nBottom,height,nTop,nRight2,nLeft2);
 				return shape;
 			}
 			
 			App.Spreadsheet3.SpreadsheetUtils.ParseCellAddress(strSouperHref,out nLeft,out nRight);
-			nidx = sheet.Windows ().AddCustomWindow(style.method_2 (), width, height,nLeft, nRight);
+			nidx = sheet.Windows ().AddCustomWindow(style.GetKind (), width, height,nLeft, nRight);
 			bpr.ChartModel2 mcShape =sheet.Windows ().GetWindowAt(nidx);
 			mcShape.GetChartObject ().SetEdgesOrSize(width,nBottom,height,nTop,nRight2,nLeft2);
 			return mcShape;
@@ -107,7 +107,7 @@ namespace MapXmlImport
 						string type = Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Type");
 						if(type == "NameRef")return;
 
-						mcShape.rha (ParseShapeType (type));//set the drawing shape
+						mcShape.SetChartType (ParseShapeType (type));//set the drawing shape
 
 						mcShape.GetChartObject ().SetLeftInPoints ((int)ParseLength(Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Left")));
 						mcShape.GetChartObject ().SetTopInPoints ((int)ParseLength(Converters2.EnumTextMapper.GetAttributeValue (xmlel,"Top")));
@@ -116,8 +116,8 @@ namespace MapXmlImport
 						if(IsBlank (strFill) == false)
 						{
 							biz.StyleDefinition res = (biz.StyleDefinition)this.styles[strFill];
-							if(res.method_3 ().IsEmpty == false)//fillcolor
-								mcShape.GetChartArea ().GetArea ().SetForegroundColor (res.method_3 ());
+							if(res.GetImageColor ().IsEmpty == false)//fillcolor
+								mcShape.GetChartArea ().GetArea ().SetForegroundColor (res.GetImageColor ());
 							else
 								mcShape.GetChartArea ().GetArea ().SetForegroundColor (System.Drawing.Color.White);
 						}
@@ -142,7 +142,7 @@ namespace MapXmlImport
 						{
 							biz.StyleDefinition textStyle = (biz.StyleDefinition)this.styles[strTextStyle];
 							if(textStyle != null)
-								mcShape.GetTitle ().Font.CopyFrom (textStyle.qxk ());
+								mcShape.GetTitle ().Font.CopyFrom (textStyle.GetFont ());
 							if((textStyle != null) && (IsBlank (textStyle.qxh ()) == false))
 								mcShape.GetTitle ().SetRotationAngle (this.NormalizeAngle (textStyle.qxh ()));
 
@@ -189,28 +189,28 @@ namespace MapXmlImport
 						if(IsBlank (arrow) == false)
 						{
 							biz.StyleDefinition line = (biz.StyleDefinition)this.styles[arrow];
-							if(line.qxl () == true)
+							if(line.IsLine () == true)
 							{
 								switch(mcShape.GetChartType ())
 								{
 									case (ckw.ActionCode)14:
-										if(line.qxf () == true)
-											mcShape.rha ((ckw.ActionCode)9);
+										if(line.IsTextShape () == true)
+											mcShape.SetChartType ((ckw.ActionCode)9);
 										else
-											mcShape.rha ((ckw.ActionCode)18);
+											mcShape.SetChartType ((ckw.ActionCode)18);
 										break;
 									case (ckw.ActionCode)0:
-										mcShape.rha ((ckw.ActionCode)3);
+										mcShape.SetChartType ((ckw.ActionCode)3);
 										break;
 									case (ckw.ActionCode)44:
-										mcShape.rha ((ckw.ActionCode)45);
+										mcShape.SetChartType ((ckw.ActionCode)45);
 										break;
 									case (ckw.ActionCode)37:
-										mcShape.rha ((ckw.ActionCode)43);
+										mcShape.SetChartType ((ckw.ActionCode)43);
 										break;
 								}
 							}
-							mcShape.rjg (line.method_24 ());
+							mcShape.SetRightAngleAxes (line.IsNotEditable ());
 							this.ParseGeometry (xmlel.ChildNodes,mcShape,line,strLeft,strTop);
 						}
 						break;
@@ -248,7 +248,7 @@ namespace MapXmlImport
 		{
 			int level = -1;
 
-			bool iLine = linestyle.qxl ();
+			bool iLine = linestyle.IsLine ();
 
 			string lp = null;
 			string ep = null;
@@ -273,34 +273,34 @@ namespace MapXmlImport
 								switch(geoType)
 								{
 									case "Middle":
-										mcShape.GetCategoryAxis ().GetGridlines ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
-										mcShape.GetCategoryAxis ().GetGridlines ().SetCapStyle (lineSty.method_18 ());
-										mcShape.GetCategoryAxis ().GetTickLabels ().GetTextFormatter ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
-										mcShape.GetCategoryAxis ().SetReference (lineSty.method_46 ());
+										mcShape.GetCategoryAxis ().GetGridlines ().SetForegroundColor (lineSty.GetLinkColor ());//fill_Stroke
+										mcShape.GetCategoryAxis ().GetGridlines ().SetCapStyle (lineSty.GetCapStyle ());
+										mcShape.GetCategoryAxis ().GetTickLabels ().GetTextFormatter ().SetFontSize (lineSty.GetFont ().GetFontSizeRounded ());
+										mcShape.GetCategoryAxis ().SetReference (lineSty.GetTextGap ());
 										if(lineSty.qxh ()!= null)
 											mcShape.GetCategoryAxis ().GetTickLabels ().SetRotationAngle (NormalizeRotation(lineSty.qxh ()));
 										break;
 									case "Ends":
-										mcShape.GetValueAxis ().GetGridlines ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
-										mcShape.GetValueAxis ().GetGridlines ().SetCapStyle (lineSty.method_18 ());
-										mcShape.GetValueAxis ().GetTickLabels ().GetTextFormatter ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
-										mcShape.GetValueAxis ().SetReference (lineSty.method_46 ());
+										mcShape.GetValueAxis ().GetGridlines ().SetForegroundColor (lineSty.GetLinkColor ());//fill_Stroke
+										mcShape.GetValueAxis ().GetGridlines ().SetCapStyle (lineSty.GetCapStyle ());
+										mcShape.GetValueAxis ().GetTickLabels ().GetTextFormatter ().SetFontSize (lineSty.GetFont ().GetFontSizeRounded ());
+										mcShape.GetValueAxis ().SetReference (lineSty.GetTextGap ());
 										if(lineSty.qxh ()!= null)
 											mcShape.GetValueAxis ().GetTickLabels ().SetRotationAngle (NormalizeRotation(lineSty.qxh ()));
 										break;
 									case "Start":
-										mcShape.GetSecondaryCategoryAxis ().GetGridlines ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
-										mcShape.GetSecondaryCategoryAxis ().GetGridlines ().SetCapStyle (lineSty.method_18 ());
-										mcShape.GetSecondaryCategoryAxis ().GetTickLabels ().GetTextFormatter ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
-										mcShape.GetSecondaryCategoryAxis ().SetReference (lineSty.method_46 ());
+										mcShape.GetSecondaryCategoryAxis ().GetGridlines ().SetForegroundColor (lineSty.GetLinkColor ());//fill_Stroke
+										mcShape.GetSecondaryCategoryAxis ().GetGridlines ().SetCapStyle (lineSty.GetCapStyle ());
+										mcShape.GetSecondaryCategoryAxis ().GetTickLabels ().GetTextFormatter ().SetFontSize (lineSty.GetFont ().GetFontSizeRounded ());
+										mcShape.GetSecondaryCategoryAxis ().SetReference (lineSty.GetTextGap ());
 										if(lineSty.qxh ()!= null)
 											mcShape.GetSecondaryCategoryAxis ().GetTickLabels ().SetRotationAngle (NormalizeRotation(lineSty.qxh ()));
 										break;
 									case "Both":
-										mcShape.GetSecondaryValueAxis ().GetGridlines ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
-										mcShape.GetSecondaryValueAxis ().GetGridlines ().SetCapStyle (lineSty.method_18 ());
-										mcShape.GetSecondaryValueAxis ().GetTickLabels ().GetTextFormatter ().SetFontSize (lineSty.qxk ().GetFontSizeRounded ());
-										mcShape.GetSecondaryValueAxis ().SetReference (lineSty.method_46 ());
+										mcShape.GetSecondaryValueAxis ().GetGridlines ().SetForegroundColor (lineSty.GetLinkColor ());//fill_Stroke
+										mcShape.GetSecondaryValueAxis ().GetGridlines ().SetCapStyle (lineSty.GetCapStyle ());
+										mcShape.GetSecondaryValueAxis ().GetTickLabels ().GetTextFormatter ().SetFontSize (lineSty.GetFont ().GetFontSizeRounded ());
+										mcShape.GetSecondaryValueAxis ().SetReference (lineSty.GetTextGap ());
 										if(lineSty.qxh ()!= null)
 											mcShape.GetSecondaryValueAxis ().GetTickLabels ().SetRotationAngle (NormalizeRotation(lineSty.qxh ()));
 										break;
@@ -344,11 +344,11 @@ namespace MapXmlImport
 						}
 						u.sfv (uType);
 
-						if((linestyle.method_20 () != null)&&("".Equals (linestyle.method_20 ()) == false) )
+						if((linestyle.GetUploadTime () != null)&&("".Equals (linestyle.GetUploadTime ()) == false) )
 						{
 							try
 							{
-								int angle = int.Parse (linestyle.method_20 ());
+								int angle = int.Parse (linestyle.GetUploadTime ());
 								int p1 = 90 - angle;
 								if(p1<0) p1 = 360 + p1;
 								u.shm ((short)p1);
@@ -371,30 +371,30 @@ namespace MapXmlImport
 
 						if(arrowStyle != null)
 						{
-							if(arrowStyle.method_3 ().IsEmpty == false)
-								u.GetArea ().SetForegroundColor (arrowStyle.method_3 ());
-							if(arrowStyle.method_5 ().IsEmpty == false)
-								u.GetLine ().SetForegroundColor (arrowStyle.method_5 ());
-							if(arrowStyle.method_18 () != (ls.CapStyle)6)
-								u.GetLine ().SetCapStyle (arrowStyle.method_18 ());
-							if(arrowStyle.method_28 () != 0)
-								u.GetLine ().SetWeightInPoints (arrowStyle.method_28 ());
-							if(arrowStyle.method_36 () != (bdb.DataKind)8)
-								u.GetDataLabels ().SetPosition (arrowStyle.method_36 ());
-							u.GetDataLabels ().SetSeparator (arrowStyle.method_44 ());
-							if(arrowStyle.method_40 ())
-								u.GetDataLabels ().spz (true);
-							if(arrowStyle.method_42 ())
-								u.GetDataLabels ().spd ((beh.dol)5, true);
-							if(arrowStyle.method_38 () == "Both")
+							if(arrowStyle.GetImageColor ().IsEmpty == false)
+								u.GetArea ().SetForegroundColor (arrowStyle.GetImageColor ());
+							if(arrowStyle.GetLinkColor ().IsEmpty == false)
+								u.GetLine ().SetForegroundColor (arrowStyle.GetLinkColor ());
+							if(arrowStyle.GetCapStyle () != (ls.CapStyle)6)
+								u.GetLine ().SetCapStyle (arrowStyle.GetCapStyle ());
+							if(arrowStyle.GetSize () != 0)
+								u.GetLine ().SetWeightInPoints (arrowStyle.GetSize ());
+							if(arrowStyle.GetDistanceFromPath () != (bdb.DataKind)8)
+								u.GetDataLabels ().SetPosition (arrowStyle.GetDistanceFromPath ());
+							u.GetDataLabels ().SetSeparator (arrowStyle.GetLegend ());
+							if(arrowStyle.IsRotatable ())
+								u.GetDataLabels ().SetWriteAllFlags (true);
+							if(arrowStyle.IsLinePath ())
+								u.GetDataLabels ().SetContent ((beh.dol)5, true);
+							if(arrowStyle.GetNameRef () == "Both")
 							{
-								u.GetDataLabels ().spd ((beh.dol)1, true);
-								u.GetDataLabels ().spd ((beh.dol)2, true);
+								u.GetDataLabels ().SetContent ((beh.dol)1, true);
+								u.GetDataLabels ().SetContent ((beh.dol)2, true);
 							}
-							else if(arrowStyle.method_38 () == "Start")
-								u.GetDataLabels ().spd ((beh.dol)1, true);
-							else if(arrowStyle.method_38 () == "Ends")
-								u.GetDataLabels ().spd ((beh.dol)2, true);
+							else if(arrowStyle.GetNameRef () == "Start")
+								u.GetDataLabels ().SetContent ((beh.dol)1, true);
+							else if(arrowStyle.GetNameRef () == "Ends")
+								u.GetDataLabels ().SetContent ((beh.dol)2, true);
 						}
 						this.ApplyPointStyles (xmlel.ChildNodes,mcShape,u,arrowStyle);
 						break;
@@ -404,26 +404,26 @@ namespace MapXmlImport
 						if(IsBlank (image) == false)
 						{
 							biz.StyleDefinition imageinfo = (biz.StyleDefinition)this.styles[image];
-							if((imageinfo.method_3 ().IsEmpty == false) && (imageinfo.qxj () != "No"))
+							if((imageinfo.GetImageColor ().IsEmpty == false) && (imageinfo.GetImageX () != "No"))
 							{
-								if(mcShape.rjn () == true)
-									mcShape.PeekYAxisArea ().SetForegroundColor (imageinfo.method_3 ());
+								if(mcShape.HasDepth () == true)
+									mcShape.PeekYAxisArea ().SetForegroundColor (imageinfo.GetImageColor ());
 								else
-									mcShape.GetPlotArea ().GetArea ().SetForegroundColor (imageinfo.method_3 ());
+									mcShape.GetPlotArea ().GetArea ().SetForegroundColor (imageinfo.GetImageColor ());
 							}
 							else
 							{
-								if(mcShape.rjn () == true)
+								if(mcShape.HasDepth () == true)
 									mcShape.PeekYAxisArea ().SetForegroundColor (System.Drawing.Color.White);
 								else
 									mcShape.GetPlotArea ().GetArea ().SetForegroundColor (System.Drawing.Color.White);
 							}
-							if(imageinfo.method_5 ().IsEmpty == false)
+							if(imageinfo.GetLinkColor ().IsEmpty == false)
 							{
-								if(mcShape.rjn () == true)
-									mcShape.PeekYAxisArea ().GetLine ().SetForegroundColor (imageinfo.method_5 ());
+								if(mcShape.HasDepth () == true)
+									mcShape.PeekYAxisArea ().GetLine ().SetForegroundColor (imageinfo.GetLinkColor ());
 								else
-									mcShape.GetPlotArea ().GetLine ().SetForegroundColor (imageinfo.method_5 ());
+									mcShape.GetPlotArea ().GetLine ().SetForegroundColor (imageinfo.GetLinkColor ());
 							}
 						}
 						break;
@@ -432,7 +432,7 @@ namespace MapXmlImport
 			}
 
 			if((IsBlank (lp)==false) && (IsColorPath (lp) == false))mcShape.GetSeriesCollection ().SetPlainValue (this.ConvertPath (lp));
-				mcShape.rgn (false);
+				mcShape.SetPlotVisibleOnly (false);
 		}
 
 		private void ParseGeometryChildren( System.Xml.XmlNodeList nlstfather, bpr.ChartModel2 mcShape, string geo, out string ep)
@@ -452,16 +452,16 @@ namespace MapXmlImport
 							switch(geo)
 							{
 								case "Middle":
-									mcShape.GetCategoryAxis ().GetMajorGridlines ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
+									mcShape.GetCategoryAxis ().GetMajorGridlines ().SetForegroundColor (lineSty.GetLinkColor ());//fill_Stroke
 									break;
 								case "Ends":
-									mcShape.GetValueAxis ().GetMajorGridlines ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
+									mcShape.GetValueAxis ().GetMajorGridlines ().SetForegroundColor (lineSty.GetLinkColor ());//fill_Stroke
 									break;
 								case "Start":
-									mcShape.GetSecondaryCategoryAxis ().GetMajorGridlines ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
+									mcShape.GetSecondaryCategoryAxis ().GetMajorGridlines ().SetForegroundColor (lineSty.GetLinkColor ());//fill_Stroke
 									break;
 								case "Both":
-									mcShape.GetSecondaryValueAxis ().GetMajorGridlines ().SetForegroundColor (lineSty.method_5 ());//fill_Stroke
+									mcShape.GetSecondaryValueAxis ().GetMajorGridlines ().SetForegroundColor (lineSty.GetLinkColor ());//fill_Stroke
 									break;
 							}
 						}
@@ -525,7 +525,7 @@ namespace MapXmlImport
 					case "Point":
 						string left = Converters2.EnumTextMapper.GetAttributeValue (loc,"X");
 						string top = Converters2.EnumTextMapper.GetAttributeValue (loc,"Y");
-						string side = res.method_15 ();
+						string side = res.GetImageY ();
 						if(side == "Left")
 							u.GetPoints ().GetItem (re).GetAreaFormat ().SetVisible (false);
 						if((IsBlank (top) == true) && (IsBlank (left) == true))
@@ -535,22 +535,22 @@ namespace MapXmlImport
 								&& (mcShape.GetChartType () != (ckw.ActionCode)38)
 								&& (mcShape.GetChartType () != (ckw.ActionCode)39))
 							{
-								if(res.method_3 ().IsEmpty == false)
-									u.GetPoints ().GetItem (re).GetLabelStyle ().SetForegroundColor (res.method_3 ());
+								if(res.GetImageColor ().IsEmpty == false)
+									u.GetPoints ().GetItem (re).GetLabelStyle ().SetForegroundColor (res.GetImageColor ());
 							}
 							else
 							{
 								
-								if(res.method_5 ().IsEmpty == false)
-									u.GetMarker ().SetTextColor (res.method_5 ());
-								if(res.method_3 ().IsEmpty == false)
-									u.GetMarker ().SetFillColor (res.method_3 ());
-								if(res.method_13 () != (fr.BorderStyle2)5)
-									u.GetMarker ().SetStyleKind (res.method_13 ());
-								if(res.method_32 () != 0.0)
-									u.GetMarker ().SetFontSize ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.method_32 ()));
-								if(res.method_34 () != 0.0)
-									u.GetMarker ().GetFillFormat ().SetTransparency (1.0 - res.method_34 ());
+								if(res.GetLinkColor ().IsEmpty == false)
+									u.GetMarker ().SetTextColor (res.GetLinkColor ());
+								if(res.GetImageColor ().IsEmpty == false)
+									u.GetMarker ().SetFillColor (res.GetImageColor ());
+								if(res.GetBorderStyle () != (fr.BorderStyle2)5)
+									u.GetMarker ().SetStyleKind (res.GetBorderStyle ());
+								if(res.GetCreateTime () != 0.0)
+									u.GetMarker ().SetFontSize ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.GetCreateTime ()));
+								if(res.GetPathLength () != 0.0)
+									u.GetMarker ().GetFillFormat ().SetTransparency (1.0 - res.GetPathLength ());
 							}
 							re++;
 							continue;
@@ -566,8 +566,8 @@ namespace MapXmlImport
 								{
 									if(res != null)
 									{
-										if(res.method_3 ().IsEmpty == false)
-											u.GetPoints ().GetItem (re).GetLabelStyle ().SetForegroundColor (res.method_3 ());
+										if(res.GetImageColor ().IsEmpty == false)
+											u.GetPoints ().GetItem (re).GetLabelStyle ().SetForegroundColor (res.GetImageColor ());
 									}
 									re++;
 								}
@@ -577,16 +577,16 @@ namespace MapXmlImport
 								int i2 = 0;
 								for(i2 = 0;i2<int.Parse (top);i2++)
 								{
-									if(res.method_5 ().IsEmpty == false)
-										u.GetMarker ().SetTextColor (res.method_5 ());
-									if(res.method_3 ().IsEmpty == false)
-										u.GetMarker ().SetFillColor (res.method_3 ());
-									if(res.method_13 () != (fr.BorderStyle2)5)
-										u.GetMarker ().SetStyleKind (res.method_13 ());
-									if(res.method_32 () != 0.0)
-										u.GetMarker ().SetFontSize ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.method_32 ()));
-									if(res.method_34 () != 0.0)
-										u.GetMarker ().GetFillFormat ().SetTransparency (1.0 - res.method_34 ());
+									if(res.GetLinkColor ().IsEmpty == false)
+										u.GetMarker ().SetTextColor (res.GetLinkColor ());
+									if(res.GetImageColor ().IsEmpty == false)
+										u.GetMarker ().SetFillColor (res.GetImageColor ());
+									if(res.GetBorderStyle () != (fr.BorderStyle2)5)
+										u.GetMarker ().SetStyleKind (res.GetBorderStyle ());
+									if(res.GetCreateTime () != 0.0)
+										u.GetMarker ().SetFontSize ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.GetCreateTime ()));
+									if(res.GetPathLength () != 0.0)
+										u.GetMarker ().GetFillFormat ().SetTransparency (1.0 - res.GetPathLength ());
 									re++;
 								}
 							}
@@ -600,29 +600,29 @@ namespace MapXmlImport
 								&& (mcShape.GetChartType () != (ckw.ActionCode)38)
 								&& (mcShape.GetChartType () != (ckw.ActionCode)39))
 							{
-								if(res.method_3 ().IsEmpty == false)
+								if(res.GetImageColor ().IsEmpty == false)
 								{
-									if(pointStyle.method_3 ().IsEmpty == true)
-										u.GetPoints ().GetItem (re).GetLabelStyle ().SetForegroundColor (res.method_3 ());
+									if(pointStyle.GetImageColor ().IsEmpty == true)
+										u.GetPoints ().GetItem (re).GetLabelStyle ().SetForegroundColor (res.GetImageColor ());
 									else
-										u.GetPoints ().GetItem (re).GetLabelStyle ().SetForegroundColor (pointStyle.method_3 ());
+										u.GetPoints ().GetItem (re).GetLabelStyle ().SetForegroundColor (pointStyle.GetImageColor ());
 								}
 							}
 							else
 							{
-								if(res.method_5 ().IsEmpty == false)
-									u.GetMarker ().SetTextColor (res.method_5 ());
-								if(res.method_3 ().IsEmpty == false)
-									u.GetMarker ().SetFillColor (res.method_3 ());
-								if(res.method_13 () != (fr.BorderStyle2)5)
-									u.GetMarker ().SetStyleKind (res.method_13 ());
-								if(res.method_32 () != 0.0)
-									u.GetMarker ().SetFontSize ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.method_32 ()));
-								if(res.method_34 () != 0.0)
-									u.GetMarker ().GetFillFormat ().SetTransparency (1.0 - res.method_34 ());
+								if(res.GetLinkColor ().IsEmpty == false)
+									u.GetMarker ().SetTextColor (res.GetLinkColor ());
+								if(res.GetImageColor ().IsEmpty == false)
+									u.GetMarker ().SetFillColor (res.GetImageColor ());
+								if(res.GetBorderStyle () != (fr.BorderStyle2)5)
+									u.GetMarker ().SetStyleKind (res.GetBorderStyle ());
+								if(res.GetCreateTime () != 0.0)
+									u.GetMarker ().SetFontSize ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.GetCreateTime ()));
+								if(res.GetPathLength () != 0.0)
+									u.GetMarker ().GetFillFormat ().SetTransparency (1.0 - res.GetPathLength ());
 							}
-							if(IsBlank (pointStyle.method_11 ()) == false)
-								u.GetPoints ().GetItem (re).svt (int.Parse (pointStyle.method_11 ()));
+							if(IsBlank (pointStyle.GetImageKey ()) == false)
+								u.GetPoints ().GetItem (re).SetExplosion (int.Parse (pointStyle.GetImageKey ()));
 							re++;
 							continue;
 						}
@@ -638,8 +638,8 @@ namespace MapXmlImport
 							{
 								for(int j =0;j<int.Parse (top);j++)
 								{
-									if(res.method_3 ().IsEmpty == false)
-										u.GetPoints ().GetItem (re).GetLabelStyle ().SetForegroundColor (pointStyle.method_3 ());
+									if(res.GetImageColor ().IsEmpty == false)
+										u.GetPoints ().GetItem (re).GetLabelStyle ().SetForegroundColor (pointStyle.GetImageColor ());
 									re++;
 								}
 							}
@@ -648,21 +648,21 @@ namespace MapXmlImport
 								int k = 0;
 								for(k = 0;k<int.Parse (top);k++)
 								{
-									if(res.method_5 ().IsEmpty == false)
-										u.GetMarker ().SetTextColor (res.method_5 ());
-									if(res.method_3 ().IsEmpty == false)
-										u.GetMarker ().SetFillColor (res.method_3 ());
-									if(res.method_13 () != (fr.BorderStyle2)5)
-										u.GetMarker ().SetStyleKind (res.method_13 ());
-									if(res.method_32 () != 0.0)
-										u.GetMarker ().SetFontSize ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.method_32 ()));
-									if(res.method_34 () != 0.0)
-										u.GetMarker ().GetFillFormat ().SetTransparency (1.0 - res.method_34 ());
+									if(res.GetLinkColor ().IsEmpty == false)
+										u.GetMarker ().SetTextColor (res.GetLinkColor ());
+									if(res.GetImageColor ().IsEmpty == false)
+										u.GetMarker ().SetFillColor (res.GetImageColor ());
+									if(res.GetBorderStyle () != (fr.BorderStyle2)5)
+										u.GetMarker ().SetStyleKind (res.GetBorderStyle ());
+									if(res.GetCreateTime () != 0.0)
+										u.GetMarker ().SetFontSize ((int)App.Conversion.ValueConverter.RoundToPixels (workbook.Context.Worksheets (),res.GetCreateTime ()));
+									if(res.GetPathLength () != 0.0)
+										u.GetMarker ().GetFillFormat ().SetTransparency (1.0 - res.GetPathLength ());
 									re++;
 								}
 							}
-							if(IsBlank (pointStyle.method_11 ()) == false)
-								u.GetPoints ().GetItem (re).svt (int.Parse (pointStyle.method_11 ()));
+							if(IsBlank (pointStyle.GetImageKey ()) == false)
+								u.GetPoints ().GetItem (re).SetExplosion (int.Parse (pointStyle.GetImageKey ()));
 						}
 						break;
 					default:
@@ -711,57 +711,57 @@ namespace MapXmlImport
 					case "Options":
 
 						string iline = Converters2.EnumTextMapper.GetAttributeValue (attri,"isLine");
-						if(IsBlank (iline) == false)res.qxg (bool.Parse (iline));
+						if(IsBlank (iline) == false)res.SetIsLine (bool.Parse (iline));
 
 						string inLineStyle = Converters2.EnumTextMapper.GetAttributeValue(attri,"isLineStyle");
-						if(IsBlank (inLineStyle) == false)res.method_8 (bool.Parse (inLineStyle));
+						if(IsBlank (inLineStyle) == false)res.SetIsLineStyle (bool.Parse (inLineStyle));
 
 						string inFillStyle = Converters2.EnumTextMapper.GetAttributeValue(attri,"isFillStyle");
-						if(IsBlank (inFillStyle) == false)res.method_10 (bool.Parse (inFillStyle));
+						if(IsBlank (inFillStyle) == false)res.SetIsFillStyle (bool.Parse (inFillStyle));
 
 						string noFill = Converters2.EnumTextMapper.GetAttributeValue(attri,"isNoFill");
-						if(IsBlank (noFill) == false)res.method_31 (bool.Parse (noFill));
+						if(IsBlank (noFill) == false)res.SetNoFill (bool.Parse (noFill));
 
 						string imgKey = Converters2.EnumTextMapper.GetAttributeValue(attri,"imgKey");
-						if(IsBlank (imgKey) == false)res.method_12 (imgKey);
+						if(IsBlank (imgKey) == false)res.SetImageKey (imgKey);
 
 						string borderCode = Converters2.EnumTextMapper.GetAttributeValue (attri,"RLNetMD5");
-						if(IsBlank (borderCode) == false)res.method_14 (this.ParseBorderStyle(borderCode));
+						if(IsBlank (borderCode) == false)res.SetBorderStyle (this.ParseBorderStyle(borderCode));
 
 						string createTimems = Converters2.EnumTextMapper.GetAttributeValue (attri,"createTime");
 						if((IsBlank (createTimems) == false)&&(createTimems.EndsWith ("ms")))
 						{
 							createTimems = createTimems.Substring (0,createTimems.Length-2);
-							res.method_33 (Converters2.EnumTextMapper.ParseDouble (createTimems));
+							res.SetCreateTime (Converters2.EnumTextMapper.ParseDouble (createTimems));
 						}
 
 						string licenseType = Converters2.EnumTextMapper.GetAttributeValue (attri,"licenseType");
 						if(IsBlank (licenseType) == false)res.qxi (licenseType);
 
 						string strUploadTime = Converters2.EnumTextMapper.GetAttributeValue (attri,"uploadTime");
-						if(IsBlank (strUploadTime) == false)res.method_21 (strUploadTime);
+						if(IsBlank (strUploadTime) == false)res.SetUploadTime (strUploadTime);
 
 						string strsk7Text = Converters2.EnumTextMapper.GetAttributeValue (attri,"isSK7TextShape");
-						if(IsBlank (strsk7Text) == false)res.method_23 (bool.Parse (strsk7Text));
+						if(IsBlank (strsk7Text) == false)res.SetIsTextShape (bool.Parse (strsk7Text));
 
 						string strEditable = Converters2.EnumTextMapper.GetAttributeValue (attri,"StructurallyNoEditable");
-						if(IsBlank (strEditable) == false)res.method_25 (bool.Parse (strEditable));
+						if(IsBlank (strEditable) == false)res.SetNotEditable (bool.Parse (strEditable));
 
 						string strLayout = Converters2.EnumTextMapper.GetAttributeValue (attri,"LayoutAlignment");
-						if(IsBlank (strLayout) == false)res.method_27 (this.ParseLayoutAlignment (strLayout));
+						if(IsBlank (strLayout) == false)res.SetLayoutAlignment (this.ParseLayoutAlignment (strLayout));
 
 						string strDistance = Converters2.EnumTextMapper.GetAttributeValue (attri,"DistanceFromPath");
-						if(IsBlank (strDistance) == false)res.method_37 (App.Conversion.ValueConverter.ParseDmeKind (strDistance));
+						if(IsBlank (strDistance) == false)res.SetDistanceFromPath (App.Conversion.ValueConverter.ParseDmeKind (strDistance));
 
 						string strGap = Converters2.EnumTextMapper.GetAttributeValue (attri,"TextGap");
-						if(IsBlank (strGap) == false)res.method_47 (App.Conversion.ValueConverter.ParseDmgKind (strGap));
+						if(IsBlank (strGap) == false)res.SetTextGap (App.Conversion.ValueConverter.ParseDmgKind (strGap));
 
 						string objname = Converters2.EnumTextMapper.GetAttributeValue (attri, "NameRef");
-						if(IsBlank (objname) == false)res.method_39 (objname);
+						if(IsBlank (objname) == false)res.SetNameRef (objname);
 						string strRotatable = Converters2.EnumTextMapper.GetAttributeValue(attri, "IsRotatable");
-						if(IsBlank (strRotatable) == false)res.method_41 (strRotatable == "true");
+						if(IsBlank (strRotatable) == false)res.SetRotatable (strRotatable == "true");
 						string strLinePath = Converters2.EnumTextMapper.GetAttributeValue(attri, "IsLinePath");
-						if(IsBlank (strLinePath) == false)res.method_43 (strLinePath == "true");
+						if(IsBlank (strLinePath) == false)res.SetLinePath (strLinePath == "true");
 
 						if(attri.ChildNodes.Count == 1)
 						{
@@ -769,51 +769,51 @@ namespace MapXmlImport
 							if((legend != null)
 								&& (legend.LocalName == "Legend")
 								&& (IsBlank (legend.InnerText) == false))
-								res.method_45 (Converters2.EnumTextMapper.DetectToolKind (legend.InnerText));
+								res.SetLegend (Converters2.EnumTextMapper.DetectToolKind (legend.InnerText));
 						}
 
 						break;
 					case "FillStyle":
-						res.method_22 (this.workbook.Context.Worksheets ());
+						res.CreateFont (this.workbook.Context.Worksheets ());
 						string fofillColor = Converters2.EnumTextMapper.GetAttributeValue (attri,"color");
-						if(IsBlank (fofillColor) == false)res.qxk ().SetFontSize ((int)this.ParseLength (fofillColor));
+						if(IsBlank (fofillColor) == false)res.GetFont ().SetFontSize ((int)this.ParseLength (fofillColor));
 
 						string fofillImageLink = Converters2.EnumTextMapper.GetAttributeValue (attri,"imageLink");
-						if(IsBlank (fofillImageLink) == false)res.qxk ().SetColor (Styling2.CssValues.ParseColor (fofillImageLink));
+						if(IsBlank (fofillImageLink) == false)res.GetFont ().SetColor (Styling2.CssValues.ParseColor (fofillImageLink));
 
 						string fofillImageMappingMode = Converters2.EnumTextMapper.GetAttributeValue (attri,"imageMappingMode");
-						if(IsBlank (fofillImageMappingMode) == false)res.qxk ().SetFontName (fofillImageMappingMode);
+						if(IsBlank (fofillImageMappingMode) == false)res.GetFont ().SetFontName (fofillImageMappingMode);
 
 						string fotranslucent = Converters2.EnumTextMapper.GetAttributeValue (attri,"translucent");
-						if(IsBlank (fotranslucent) == false)res.qxk ().SetBold(fotranslucent.ToLower () == "true");
+						if(IsBlank (fotranslucent) == false)res.GetFont ().SetBold(fotranslucent.ToLower () == "true");
 
 						break;
 					case "Image":
 						string im_cx = Converters2.EnumTextMapper.GetAttributeValue (attri,"x");
-						if(IsBlank (im_cx) == false)res.method_17 (im_cx);
+						if(IsBlank (im_cx) == false)res.SetImageX (im_cx);
 
 						string im_name = Converters2.EnumTextMapper.GetAttributeValue (attri,"name");
-						if(IsBlank (im_name) == false)res.method_4 (Styling2.CssValues.ParseColor (im_name));
+						if(IsBlank (im_name) == false)res.SetImageColor (Styling2.CssValues.ParseColor (im_name));
 
 						string im_cy = Converters2.EnumTextMapper.GetAttributeValue (attri,"y");
-						if(IsBlank (im_cy) == false)res.method_16 (im_cy);
+						if(IsBlank (im_cy) == false)res.SetImageY (im_cy);
 
 						string im_encoding = Converters2.EnumTextMapper.GetAttributeValue (attri,"hexCode");
-						if(IsBlank (im_encoding) == false)res.method_19 (this.ParseCapStyle (im_encoding));
+						if(IsBlank (im_encoding) == false)res.SetCapStyle (this.ParseCapStyle (im_encoding));
 
 						string strHref = Converters2.EnumTextMapper.GetAttributeValue (attri,"href");
-						if(IsBlank (strHref) == false)res.method_6 (Styling2.CssValues.ParseColor (strHref));
+						if(IsBlank (strHref) == false)res.SetLinkColor (Styling2.CssValues.ParseColor (strHref));
 
 						string strSize = Converters2.EnumTextMapper.GetAttributeValue (attri,"size");
 						if(IsBlank (strSize) == false)
 						{
 							double dSize = double.Parse (strSize.Substring (0,strSize.Length-2));
-							res.method_29 ((int)App.Conversion.ValueConverter.ConvertCentimetersToPoints (workbook.Context.Worksheets (),dSize));
+							res.SetSize ((int)App.Conversion.ValueConverter.ConvertCentimetersToPoints (workbook.Context.Worksheets (),dSize));
 						}
 
 						string strWidth = Converters2.EnumTextMapper.GetAttributeValue (attri,"PathLength");
 						if((IsBlank (strWidth) == false)&&(strWidth.EndsWith ("%")))
-							res.method_35 (Converters2.EnumTextMapper.ParseDouble (strWidth.Substring (0,strWidth.Length-1))/100);
+							res.SetPathLength (Converters2.EnumTextMapper.ParseDouble (strWidth.Substring (0,strWidth.Length-1))/100);
 
 						break;
 				}
@@ -873,21 +873,21 @@ namespace MapXmlImport
 					if(isLine == true)
 					{
 						result = (ckw.ActionCode)3;
-						if(lineStyle.method_7 () == true)result = (ckw.ActionCode)4;
-						if(lineStyle.method_9 () == true)result = (ckw.ActionCode)5;
+						if(lineStyle.IsLineStyle () == true)result = (ckw.ActionCode)4;
+						if(lineStyle.IsFillStyle () == true)result = (ckw.ActionCode)5;
 					}
 					else
 					{
 						result = (ckw.ActionCode)0;
-						if(lineStyle.method_7 () == true)result = (ckw.ActionCode)1;
-						if(lineStyle.method_9 () == true)result = (ckw.ActionCode)2;
+						if(lineStyle.IsLineStyle () == true)result = (ckw.ActionCode)1;
+						if(lineStyle.IsFillStyle () == true)result = (ckw.ActionCode)2;
 					}
 					break;
 				}
 				case "triangle":
 				{
-					if(lineStyle.method_7 () == true)result= (ckw.ActionCode)38;
-					else if(lineStyle.method_9 () == true)result = (ckw.ActionCode)39;
+					if(lineStyle.IsLineStyle () == true)result= (ckw.ActionCode)38;
+					else if(lineStyle.IsFillStyle () == true)result = (ckw.ActionCode)39;
 					else if(isLine == true)result = (ckw.ActionCode)43;
 					else result = (ckw.ActionCode)37;
 					break;
@@ -899,17 +899,17 @@ namespace MapXmlImport
 						result = this.ResolveZigzagType(lineStyle,arrowStyle,shape.GetChartType ());
 						break;
 					}
-					else if(lineStyle.qxf () == true)
+					else if(lineStyle.IsTextShape () == true)
 					{
 						result = (ckw.ActionCode)6;
-						if(lineStyle.method_7 () == true)result = (ckw.ActionCode)7;
-						if(lineStyle.method_9 () == true)result = (ckw.ActionCode)8;
+						if(lineStyle.IsLineStyle () == true)result = (ckw.ActionCode)7;
+						if(lineStyle.IsFillStyle () == true)result = (ckw.ActionCode)8;
 					}
 					else
 					{
 						result = (ckw.ActionCode)14;
-						if(lineStyle.method_7 () == true)result = (ckw.ActionCode)15;
-						if(lineStyle.method_9 () == true)result = (ckw.ActionCode)16;
+						if(lineStyle.IsLineStyle () == true)result = (ckw.ActionCode)15;
+						if(lineStyle.IsFillStyle () == true)result = (ckw.ActionCode)16;
 					}
 					break;
 				}
@@ -918,23 +918,23 @@ namespace MapXmlImport
 					if(shape.GetChartType () == ckw.ActionCode.Ellipse)
 					{
 						result = (ckw.ActionCode)35;
-						if(IsBlank (arrowStyle.method_11 ()) == false)result =(ckw.ActionCode)36;
+						if(IsBlank (arrowStyle.GetImageKey ()) == false)result =(ckw.ActionCode)36;
 						break;
 					}
 					else if(isLine == true)
 					{
 						result = (ckw.ActionCode)45;
-						if(IsBlank (arrowStyle.method_11 ()) == false)result =(ckw.ActionCode)48;
+						if(IsBlank (arrowStyle.GetImageKey ()) == false)result =(ckw.ActionCode)48;
 						break;
 					}
 					result = (ckw.ActionCode)44;
-					if(IsBlank (arrowStyle.method_11 ()) == false)result = (ckw.ActionCode)47;
+					if(IsBlank (arrowStyle.GetImageKey ()) == false)result = (ckw.ActionCode)47;
 					break;
 				}
 				case "star":
 				{
 					result = (ckw.ActionCode)35;
-					if(IsBlank (arrowStyle.method_11 ()) == false)result = (ckw.ActionCode)36;
+					if(IsBlank (arrowStyle.GetImageKey ()) == false)result = (ckw.ActionCode)36;
 					break;
 				}
 				case "cloudcallout":
@@ -971,73 +971,73 @@ namespace MapXmlImport
 		private ckw.ActionCode ResolveZigzagType(biz.StyleDefinition lineStyle, biz.StyleDefinition style, ckw.ActionCode current)
 		{
 			ckw.ActionCode result = current;
-			switch(style.method_26 ())
+			switch(style.GetLayoutAlignment ())
 			{
 				case (cfu.CfuKind)0:
 				{
-					if(style.qxf () == true)
+					if(style.IsTextShape () == true)
 					{
 						result = (ckw.ActionCode)9;
-						if(style.method_7 () == true)result = (ckw.ActionCode)10;
-						if(style.method_9 () == true)result = (ckw.ActionCode)11;
+						if(style.IsLineStyle () == true)result = (ckw.ActionCode)10;
+						if(style.IsFillStyle () == true)result = (ckw.ActionCode)11;
 					}
 					else
 					{
 						result = (ckw.ActionCode)18;
-						if(style.method_30 () == true)result = (ckw.ActionCode)17;
-						if(style.method_7 () == true)result = (ckw.ActionCode)19;
-						if(style.method_9 () == true)result = (ckw.ActionCode)20;
+						if(style.IsNoFill () == true)result = (ckw.ActionCode)17;
+						if(style.IsLineStyle () == true)result = (ckw.ActionCode)19;
+						if(style.IsFillStyle () == true)result = (ckw.ActionCode)20;
 					}
 					break;
 				}
 				case (cfu.CfuKind)3://Lap
 				{
-					if(style.qxf () == true)
+					if(style.IsTextShape () == true)
 					{
 						result = (ckw.ActionCode)31;
-						if(style.method_7 () == true)result = (ckw.ActionCode)32;
-						if(style.method_9 () == true)result = (ckw.ActionCode)33;
+						if(style.IsLineStyle () == true)result = (ckw.ActionCode)32;
+						if(style.IsFillStyle () == true)result = (ckw.ActionCode)33;
 					}
 					else 
 					{
 						result = (ckw.ActionCode)28;
-						if(style.method_30 () == true)result = (ckw.ActionCode)34;
-						if(style.method_7 () == true)result = (ckw.ActionCode)29;
-						if(style.method_9 () == true)result = (ckw.ActionCode)30;
+						if(style.IsNoFill () == true)result = (ckw.ActionCode)34;
+						if(style.IsLineStyle () == true)result = (ckw.ActionCode)29;
+						if(style.IsFillStyle () == true)result = (ckw.ActionCode)30;
 					}
 					break;
 				}
 				case (cfu.CfuKind)1://Again
 				{
-					if(style.qxf () == true)
+					if(style.IsTextShape () == true)
 					{
 						result = (ckw.ActionCode)53;
-						if(style.method_7 () == true)result = (ckw.ActionCode)54;
-						if(style.method_9 () == true)result = (ckw.ActionCode)55;
+						if(style.IsLineStyle () == true)result = (ckw.ActionCode)54;
+						if(style.IsFillStyle () == true)result = (ckw.ActionCode)55;
 					}
 					else
 					{
 						result = (ckw.ActionCode)50;
-						if(style.method_30 () == true)result = (ckw.ActionCode)56;
-						if(style.method_7 () == true)result = (ckw.ActionCode)51;
-						if(style.method_9 () == true)result = (ckw.ActionCode)52;
+						if(style.IsNoFill () == true)result = (ckw.ActionCode)56;
+						if(style.IsLineStyle () == true)result = (ckw.ActionCode)51;
+						if(style.IsFillStyle () == true)result = (ckw.ActionCode)52;
 					}
 					break;
 				}
 				case (cfu.CfuKind)4://Center
 				{
-					if(style.qxf () == true)
+					if(style.IsTextShape () == true)
 					{
 						result = (ckw.ActionCode)24;
-						if(style.method_7 () == true)result = (ckw.ActionCode)25;
-						if(style.method_9 () == true)result = (ckw.ActionCode)26;
+						if(style.IsLineStyle () == true)result = (ckw.ActionCode)25;
+						if(style.IsFillStyle () == true)result = (ckw.ActionCode)26;
 					}
 					else
 					{
 						result = (ckw.ActionCode)21;
-						if(style.method_30 () == true)result = (ckw.ActionCode)27;
-						if(style.method_7 () == true)result = (ckw.ActionCode)22;
-						if(style.method_9 () == true)result = (ckw.ActionCode)23;
+						if(style.IsNoFill () == true)result = (ckw.ActionCode)27;
+						if(style.IsLineStyle () == true)result = (ckw.ActionCode)22;
+						if(style.IsFillStyle () == true)result = (ckw.ActionCode)23;
 					}
 					break;
 				}

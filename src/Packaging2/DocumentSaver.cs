@@ -451,7 +451,7 @@ namespace Packaging2
                 {
                     this.savedChunkIndex = new Indexing2.ChunkIndex(this.workbook.DrawingGroup());
 
-                    this.savedChunkIndex.CopyFrom(this.workbook.DrawingGroup().method_2());
+                    this.savedChunkIndex.CopyFrom(this.workbook.DrawingGroup().GetClusters());
                 }
 
                 this.shapeRecords = new Layout3.ShapeRecord[this.sheetCount];
@@ -497,7 +497,7 @@ namespace Packaging2
 
                         if (sheet.LinksOrNull() != null)
                         {
-                            int offset = this.workbook.DrawingGroup().method_2().RegisterBlock(sheet.EnsureLinks().GetObjectBlock().Header().ShapeId, total);
+                            int offset = this.workbook.DrawingGroup().GetClusters().RegisterBlock(sheet.EnsureLinks().GetObjectBlock().Header().ShapeId, total);
 
                             // -1 means no block was registered, and the anchor offset is left
                             // unchanged.
@@ -529,7 +529,7 @@ namespace Packaging2
 
                             levelAnchor.Level = levelAnchor.Level + ((groups - 1));
 
-                            this.workbook.DrawingGroup().method_2().ExtendBlock(sheet.EnsureLinks().GetObjectBlock().Header().ShapeId, groups - 1);
+                            this.workbook.DrawingGroup().GetClusters().ExtendBlock(sheet.EnsureLinks().GetObjectBlock().Header().ShapeId, groups - 1);
                         }
 
                         if (sheet.PageBreaksList().ContainsActiveCell())
@@ -569,7 +569,7 @@ namespace Packaging2
 
                                     levelAnchor.Level = levelAnchor.Level + ((rows.Count() - 1));
 
-                                    this.workbook.DrawingGroup().method_2().ExtendBlock(sheet.EnsureLinks().GetObjectBlock().Header().ShapeId, rows.Count() - 1);
+                                    this.workbook.DrawingGroup().GetClusters().ExtendBlock(sheet.EnsureLinks().GetObjectBlock().Header().ShapeId, rows.Count() - 1);
                                 }
                             }
                         }
@@ -663,7 +663,7 @@ namespace Packaging2
 
             if (this.savedChunkIndex != null)
             {
-                this.workbook.DrawingGroup().method_2().CopyFrom(this.savedChunkIndex);
+                this.workbook.DrawingGroup().GetClusters().CopyFrom(this.savedChunkIndex);
             }
             else
             {

@@ -39,7 +39,7 @@ namespace PageStorage
 		{
 			if (Config2.FeatureFlags.atbg(5780)) return;
 			owner = page;
-			int num = (int)page.uak();
+			int num = (int)page.GetContentSize();
 			remaining = num + 8;
 			position = 0;
 			// The 8 extra bytes are the record header. For example, with num 10000 and limit 8224,
@@ -68,9 +68,9 @@ namespace PageStorage
 			position += 8;
 			// Bytes are appended in order, so the statistics must come first, then the picture
 			// entries, then the property data.
-			WriteStatsHeader(page.method_2());
+			WriteStatsHeader(page.GetClusters());
 			WriteIndexEntries();
-			System.Collections.ArrayList arraylist = owner.uaj();
+			System.Collections.ArrayList arraylist = owner.GetRecords();
 			if (arraylist != null && arraylist.Count != 0)
 			{
 				foreach (byte[] bytes in arraylist)

@@ -200,13 +200,13 @@ namespace Presets
                 case 0x08:
                     // The result is scaled by 65536, the same factor that cases 0x09 and 0x0A
                     // divide out of their angle.
-                    core[0] = bci.AngleConverter.iha(Math.Atan2(core[1], core[0]))*65536d;
+                    core[0] = bci.AngleConverter.RadiansToDegrees(Math.Atan2(core[1], core[0]))*65536d;
                     break;
                 case 0x09:
-                    core[0] *= System.Math.Sin(bci.AngleConverter.igz(core[1])/65536d);
+                    core[0] *= System.Math.Sin(bci.AngleConverter.DegreesToRadians(core[1])/65536d);
                     break;
                 case 0x0A:
-                    core[0] *= System.Math.Cos(bci.AngleConverter.igz(core[1])/65536d);
+                    core[0] *= System.Math.Cos(bci.AngleConverter.DegreesToRadians(core[1])/65536d);
                     break;
                 case 0x0B:
                     core[0] *= System.Math.Cos(System.Math.Atan2(core[2], core[1]));

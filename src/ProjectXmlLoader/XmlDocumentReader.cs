@@ -455,7 +455,7 @@ namespace ProjectXmlLoader
                     {
                         ArrayList ranges = new ArrayList();
                         this.AddRanges(rangeText, ranges);
-                        int index = this.sheet.ColumnBreaksList().wdj(name, ranges);
+                        int index = this.sheet.ColumnBreaksList().Add(name, ranges);
                         ajp.EntityListData data = this.sheet.ColumnBreaksList().GetAt(index);
                         if (flags != null && flags != "")
                         {
@@ -3686,15 +3686,15 @@ namespace ProjectXmlLoader
                 {
                     if (rankText != null)
                     {
-                        rule.GetArrayFormula().afkj(EnumTextMapper.ParseInt(rankText));
+                        rule.GetArrayFormula().SetRank(EnumTextMapper.ParseInt(rankText));
                     }
                     if (percentText == FeatureFlags.atbh(490984))
                     {
-                        rule.GetArrayFormula().afkh(true);
+                        rule.GetArrayFormula().SetPercent(true);
                     }
                     if (bottomText == FeatureFlags.atbh(490990))
                     {
-                        rule.GetArrayFormula().afkf(true);
+                        rule.GetArrayFormula().SetBottom(true);
                     }
                 }
                 else if (itemKind == (aem.ItemKind) 17)

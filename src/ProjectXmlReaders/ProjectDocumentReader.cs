@@ -628,7 +628,7 @@ namespace ProjectXmlReaders
                         }
                         else if (reader.LocalName == "BaseSheetNameOption")
                         {
-                            this.airDoc.Windows().GetWindowAt(0).rgr(Converters2.EnumTextMapper.IsFlagToken(reader.Value));
+                            this.airDoc.Windows().GetWindowAt(0).SetSelected(Converters2.EnumTextMapper.IsFlagToken(reader.Value));
                             baseSheetOptionSet = true;
                         }
                     }
@@ -638,7 +638,7 @@ namespace ProjectXmlReaders
                 // leaves window 0's option untouched.
                 if (!baseSheetOptionSet)
                 {
-                    this.airDoc.Windows().GetWindowAt(0).rgr(false);
+                    this.airDoc.Windows().GetWindowAt(0).SetSelected(false);
                 }
             }
             reader.Skip();

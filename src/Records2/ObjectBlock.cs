@@ -167,7 +167,7 @@ namespace Records2
 		/// </summary>
 		internal int GetSlotOffset()
 		{
-			ArrayList entries = owner.method_2().GetBlocks();
+			ArrayList entries = owner.GetClusters().GetBlocks();
 			for (int index = 0; index < entries.Count; index++)
 			{
 				BlockEntry entry = (BlockEntry)entries[index];

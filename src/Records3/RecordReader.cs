@@ -100,8 +100,8 @@ namespace Records3
 				{
 					int drawingId = BitConverter.ToInt16(_data, position + 8) >> 4;
 					_items = new gl.ItemList(_workbook, _sheet, _workbook.DrawingGroup(), _parent, drawingId);
-					if (drawingId > _workbook.DrawingGroup().method_2().GetNextBlockId())
-						_workbook.DrawingGroup().method_2().SetNextBlockId((ushort) drawingId);
+					if (drawingId > _workbook.DrawingGroup().GetClusters().GetNextBlockId())
+						_workbook.DrawingGroup().GetClusters().SetNextBlockId((ushort) drawingId);
 					SetItemList(_items);
 
 					position += 16;

@@ -95,9 +95,9 @@ namespace Rendering12
 			textWriter.WriteTextRun(text);
 			// Here the link is added before EndItem, so its rectangle is mapped with the text
 			// item's own transform.
-			if (text.pow() != null)
+			if (text.GetLink() != null)
 			{
-				AddLink(text.pow());
+				AddLink(text.GetLink());
 			}
 			EndItem(text);
 		}

@@ -508,7 +508,7 @@ namespace Rendering2
 
 		private static float    ComputeAngle(float dx, float dy)
 		{
-			float angle = (float)bci.AngleConverter.iha(System.Math.Atan2((double)dy, (double)dx));
+			float angle = (float)bci.AngleConverter.RadiansToDegrees(System.Math.Atan2((double)dy, (double)dx));
 			// Negative results are shifted by 360, so start angles are never negative.
 			if (angle<0)
 				angle += 360.0f;

@@ -1243,10 +1243,10 @@ namespace Rendering3
             if (sRange.EndsWith(FeatureFlags.atbh(298642)))
             {
                 bool bError = false;
-                byte[] data = bjd.ArrayFormulaReader.amso(thisAppear.Book(), thisAppear.SheetIndex(), 0, 0, sRange, cet.BorderStyle2.None, out bError);
+                byte[] data = bjd.ArrayFormulaReader.EncodeTableColumnReference(thisAppear.Book(), thisAppear.SheetIndex(), 0, 0, sRange, cet.BorderStyle2.None, out bError);
                 if (!bError)
                 {
-                    int[] numArray = bjd.ArrayFormulaReader.amsn(thisAppear.Book(), data, 0, 0, 0);
+                    int[] numArray = bjd.ArrayFormulaReader.ResolveTableColumnReference(thisAppear.Book(), data, 0, 0, 0);
                     Extent extent = new Extent();
                     extent.RowStart = numArray[1];
                     extent.ColumnStart = numArray[2];

@@ -231,7 +231,7 @@ namespace Rendering6
 				{
 					return new MemoryStream();
 				}
-				aji.ImageItem imageItem = bgx.ItemList.agjv(document.BookName().Worksheets().DrawingGroup().GetList().GetAt(metaFileIndex));
+				aji.ImageItem imageItem = bgx.ItemList.WrapPicture(document.BookName().Worksheets().DrawingGroup().GetList().GetAt(metaFileIndex));
 				stream = new MemoryStream();
 				if (imageItem.GetData() == null)
 				{

@@ -359,11 +359,11 @@ namespace Rendering8
             if (!FontManager.CanRender(font.GetFamilyName(), font.GetStyle(), text))
                 font = new FontDescriptor(DocumentDefaults.DefaultLabel, font.GetSize(), font.GetStyle());
             TextBlock block = new TextBlock(font, Context.LineColor, point, Context.Rotation, text);
-            block.vmethod_1(Context.Transform);
+            block.SetTransform(Context.Transform);
             // point is passed by ref and may be rewritten. method_5 must run after this call to
             // receive the rewritten value.
             block.imethod_0().Multiply(Context.ComputeFlipTransform(ref point, block.Size, block.GetFontDescriptor()));
-            block.method_5(new PointF(point.X, point.Y));
+            block.SetOrigin(new PointF(point.X, point.Y));
             // The background is added before the block, so it comes first in the group.
             AppendTextBackground(block);
             CurrentGroup.AddChild(block);

@@ -255,11 +255,11 @@ namespace ReportLayout
 			Shapes3.SizeElement canvas;
 			// Canvas size: under yyf it is the print area only, under yxx the area plus all four
 			// margins, and otherwise the full page.
-			if (exportOptions != null && exportOptions.yyf())
+			if (exportOptions != null && exportOptions.IsPrintAreaOnly())
 			{
 				canvas = new Shapes3.SizeElement((float)sectionLayout.aglc.Width, (float)sectionLayout.aglc.Height);
 			}
-			else if (exportOptions != null && exportOptions.yxx())
+			else if (exportOptions != null && exportOptions.HasHeadings())
 			{
 				canvas = new Shapes3.SizeElement((float)sectionLayout.aglc.Width + CentimetersToPoints(sectionLayout.agld) + CentimetersToPoints(sectionLayout.aglf), (float)sectionLayout.aglc.Height + CentimetersToPoints(sectionLayout.agle) + CentimetersToPoints(sectionLayout.aglg));
 			}
@@ -273,7 +273,7 @@ namespace ReportLayout
 			// titles first. Clearing must happen before those calls.
 			page.Records.Clear();
 			page.Commands.Clear();
-			if (exportOptions == null || !exportOptions.yyf())
+			if (exportOptions == null || !exportOptions.IsPrintAreaOnly())
 			{
 				canvas.AddChild(BuildSummary());
 			}
@@ -330,12 +330,12 @@ namespace ReportLayout
 			// page.output must be set before CollectVisibleObjects, which keeps only objects that
 			// intersect this region.
 			page.output = GetPageRegion();
-			if (exportOptions != null && exportOptions.yxz() != null)
+			if (exportOptions != null && exportOptions.GetPageDrawCallback() != null)
 			{
-				exportOptions.yxz().tlx(firstPage, pageNumber, sheetIndex);
+				exportOptions.GetPageDrawCallback().tlx(firstPage, pageNumber, sheetIndex);
 				// This is the same offset applied to the body below. It maps sheet-area
 				// coordinates to page coordinates.
-				exportOptions.yxz().tlw(-sectionLayout.aglc.X + CentimetersToPoints(sectionLayout.agld) + rowArea.Width + headingSize[0], -sectionLayout.aglc.Y + CentimetersToPoints(sectionLayout.agle) + columnArea.Height + headingSize[1]);
+				exportOptions.GetPageDrawCallback().tlw(-sectionLayout.aglc.X + CentimetersToPoints(sectionLayout.agld) + rowArea.Width + headingSize[0], -sectionLayout.aglc.Y + CentimetersToPoints(sectionLayout.agle) + columnArea.Height + headingSize[1]);
 			}
 			zw.DrawingGroup body = BuildPage();
 			CollectVisibleObjects(pageContext, body);
@@ -1325,9 +1325,9 @@ namespace ReportLayout
 			{
 				cellRenderer.Entries = cell.GetRuns();
 				cellRenderer.Series = cell;
-				if (exportOptions != null && exportOptions.yxz() != null)
+				if (exportOptions != null && exportOptions.GetPageDrawCallback() != null)
 				{
-					exportOptions.yxz().tly(cellRenderer);
+					exportOptions.GetPageDrawCallback().tly(cellRenderer);
 				}
 				cellRenderer.Refresh();
 			}
@@ -1428,10 +1428,10 @@ namespace ReportLayout
 						// the same half-point allowance.
 						group.SetRegion(new Geometry5.RectRegion(bounds.X - 0.5f, bounds.Y - 0.5f, bounds.Width + 1f, bounds.Height + 1f));
 					}
-					if (exportOptions != null && exportOptions.yxz() != null)
+					if (exportOptions != null && exportOptions.GetPageDrawCallback() != null)
 					{
 						stream.Seek(0L, SeekOrigin.Begin);
-						exportOptions.yxz().tlz(stream, bounds);
+						exportOptions.GetPageDrawCallback().tlz(stream, bounds);
 					}
 					cellRenderer.AddOverlayItem(group);
 				}
@@ -1461,7 +1461,7 @@ namespace ReportLayout
 				return stream;
 			}
 			Imaging5.ImageFile file = imageBook.DrawingGroup().GetList().GetAt(index);
-			aji.ImageItem item = bgx.ItemList.agjv(file);
+			aji.ImageItem item = bgx.ItemList.WrapPicture(file);
 			if (item.GetData() == null)
 			{
 				stream.Seek(0L, SeekOrigin.Begin);
@@ -1677,10 +1677,10 @@ namespace ReportLayout
 					{
 						group.SetRegion(null);
 					}
-					if (exportOptions != null && exportOptions.yxz() != null)
+					if (exportOptions != null && exportOptions.GetPageDrawCallback() != null)
 					{
 						stream.Seek(0L, SeekOrigin.Begin);
-						exportOptions.yxz().tlz(stream, bounds);
+						exportOptions.GetPageDrawCallback().tlz(stream, bounds);
 						stream.Seek(0L, SeekOrigin.Begin);
 					}
 					cellRenderer.AddOverlayItem(group);

@@ -35,14 +35,14 @@ namespace ResourceHandling
         public void WriteFromFile(string filename, Workbook2 presentation, ExportOptions proxy)
         {
             MhtmlReader reader = new MhtmlReader();
-            ((ResourceContainer) this.loadingOptions).method_0(reader.ReadFromFile(filename, Encoding.UTF8));
+            ((ResourceContainer) this.loadingOptions).SetParts(reader.ReadFromFile(filename, Encoding.UTF8));
             this.LoadParts(presentation, proxy);
         }
 
         public void WriteFromStream(Stream stream, Workbook2 presentation, ExportOptions proxy)
         {
             MhtmlReader reader = new MhtmlReader();
-            ((ResourceContainer) this.loadingOptions).method_0(reader.ReadFromStream(stream, Encoding.UTF8));
+            ((ResourceContainer) this.loadingOptions).SetParts(reader.ReadFromStream(stream, Encoding.UTF8));
             this.LoadParts(presentation, proxy);
         }
 
@@ -54,7 +54,7 @@ namespace ResourceHandling
         /// </summary>
         private void LoadParts(Workbook2 presentation, ExportOptions proxy)
         {
-            Hashtable hashtable = ((ResourceContainer) this.loadingOptions).method_1();
+            Hashtable hashtable = ((ResourceContainer) this.loadingOptions).GetParts();
             string key = FeatureFlags.atbh(113610);
             Stream itemStream = this.FindStream(hashtable, key);
             if ((hashtable.Count > 1) && (itemStream != null))

@@ -180,8 +180,8 @@ namespace ArrowRendering
 
 			Pen pen = ShapeRenderer.CreatePen(ShapeData.GetOutlineStyle());
 			double lineWidth = ShapeData.GetOutlineStyle().GetWidth();
-			double startInset = GetArrowInset(ShapeData.GetOutlineStyle().method_2(), lineWidth);
-			double endInset = GetArrowInset(ShapeData.GetOutlineStyle().method_8(), lineWidth);
+			double startInset = GetArrowInset(ShapeData.GetOutlineStyle().GetStartArrowKind(), lineWidth);
+			double endInset = GetArrowInset(ShapeData.GetOutlineStyle().GetEndArrowKind(), lineWidth);
 			RectangleF hitBounds = ShapeData.GetHitBounds();
 			PointF start;
 			PointF end;

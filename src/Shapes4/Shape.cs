@@ -38,7 +38,7 @@ namespace Shapes4
         {
             if (this.owner is chw.AxisLabelStyle)
             {
-                return ((chw.AxisLabelStyle)this.owner).GetChart().rgt().Owner();
+                return ((chw.AxisLabelStyle)this.owner).GetChart().GetChartContainer().Owner();
             }
             if (this.owner is bwf.DrawingObject)
             {

@@ -50,14 +50,14 @@ namespace SheetProtocol
 
 		internal void DecodeSheet(bpr.ChartModel2 model)
 		{
-			model.method_57((bex.dbi)2);
+			model.SetLinkedRecord((bex.dbi)2);
 			hasAxisFill = false;
 			seriesLinkCount = 0;
 			chart = model;
 			chart.SetUpdated(false);
 			hasPlotArea = false;
 			usesSecondaryAxes = false;
-			model.method_35().Clear();
+			model.GetPlacements().Clear();
 			while (true)
 			{
 				recordId = reader.ReadUInt16(idBuffer);
@@ -117,13 +117,13 @@ namespace SheetProtocol
 					switch (payload[0])
 					{
 					case 1:
-						model.rgy((xg.ggk)2);
+						model.SetCustomData((xg.ggk)2);
 						break;
 					case 2:
-						model.rgy((xg.ggk)1);
+						model.SetCustomData((xg.ggk)1);
 						break;
 					case 3:
-						model.rgy((xg.ggk)0);
+						model.SetCustomData((xg.ggk)0);
 						break;
 					}
 					break;
@@ -213,7 +213,7 @@ namespace SheetProtocol
 					Array.Copy(BitConverter.GetBytes(recordId), 0, record, 0, 2);
 					Array.Copy(BitConverter.GetBytes(payloadLength), 0, record, 2, 2);
 					Array.Copy(payload, 0, record, 4, payloadLength);
-					chart.method_3().Add(record);
+					chart.GetRecordList().Add(record);
 					break;
 				case 2215:
 					ReadImageData(reader);
@@ -262,7 +262,7 @@ namespace SheetProtocol
 					ReadAxesUsed();
 					break;
 				case 4192:
-					ReadPlacement(chart.method_35());
+					ReadPlacement(chart.GetPlacements());
 					break;
 				case 4195:
 					ReadDataTable();
@@ -385,7 +385,7 @@ namespace SheetProtocol
 			if (recordId == 2137)
 			{
 				ReadPayload();
-				chart.rgb(payload[4] != 0);
+				chart.SetDate1904(payload[4] != 0);
 				return;
 			}
 			reader.SeekRelative(-2);
@@ -623,7 +623,7 @@ namespace SheetProtocol
 
 		private void ReadDataTable()
 		{
-			chart.rie(true);
+			chart.SetHasDataTable(true);
 			ReadDataTableFlags();
 			int depth = 0;
 			ChartData2.ChartDataTable table = chart.GetDataTable();
@@ -868,19 +868,19 @@ namespace SheetProtocol
 						{
 							if ((pendingFlags & 1) != 0)
 							{
-								rule.spd((beh.dol)1, true);
+								rule.SetContent((beh.dol)1, true);
 							}
 							if ((pendingFlags & 2) != 0)
 							{
-								rule.spd((beh.dol)2, true);
+								rule.SetContent((beh.dol)2, true);
 							}
 							if ((pendingFlags & 16) != 0)
 							{
-								rule.spd((beh.dol)3, true);
+								rule.SetContent((beh.dol)3, true);
 							}
 							if ((pendingFlags & 32) != 0)
 							{
-								rule.spd((beh.dol)4, true);
+								rule.SetContent((beh.dol)4, true);
 							}
 						}
 					}
@@ -1103,7 +1103,7 @@ namespace SheetProtocol
 
 		private Packets.Placement.PlacementInfo FindPlacement(int index)
 		{
-			foreach (Packets.Placement.PlacementInfo placement in chart.method_35())
+			foreach (Packets.Placement.PlacementInfo placement in chart.GetPlacements())
 			{
 				if (placement.aoay == index)
 				{
@@ -1757,15 +1757,15 @@ namespace SheetProtocol
 		private void ReadChart3D(App.Shapes3.ShapeModel shape)
 		{
 			ReadPayload();
-			chart.rja(BitConverter.ToInt16(payload, 0));
-			chart.rje(BitConverter.ToInt16(payload, 2));
-			chart.rjm(BitConverter.ToInt16(payload, 4));
-			chart.rjk(BitConverter.ToInt16(payload, 6));
-			chart.rjp(BitConverter.ToInt16(payload, 8));
-			chart.rik(BitConverter.ToInt16(payload, 10));
-			chart.rji((payload[12] & 4) != 0);
-			chart.riy((payload[12] & 32) != 0);
-			chart.rjg((payload[12] & 1) == 0);
+			chart.SetRotation(BitConverter.ToInt16(payload, 0));
+			chart.SetElevation(BitConverter.ToInt16(payload, 2));
+			chart.SetPerspective(BitConverter.ToInt16(payload, 4));
+			chart.SetHeightPercent(BitConverter.ToInt16(payload, 6));
+			chart.SetDepthPercent(BitConverter.ToInt16(payload, 8));
+			chart.SetGapDepth(BitConverter.ToInt16(payload, 10));
+			chart.SetAutoScaling((payload[12] & 4) != 0);
+			chart.SetWalls2D((payload[12] & 32) != 0);
+			chart.SetRightAngleAxes((payload[12] & 1) == 0);
 			bool clustered = (payload[12] & 2) != 0;
 			switch (shape.Kind)
 			{
@@ -2216,7 +2216,7 @@ namespace SheetProtocol
 		private void ReadSheetProperties()
 		{
 			ReadPayload();
-			chart.method_11(payload[0]);
+			chart.SetLayoutFlags(payload[0]);
 			if ((payload[0] & 24) == 24)
 			{
 				chart.GetPlotArea().SetAutoLeft(false);
@@ -2226,13 +2226,13 @@ namespace SheetProtocol
 			switch (payload[2])
 			{
 			case 0:
-				chart.rgl((ble.DataSourceType)0);
+				chart.SetDisplayBlanksAs((ble.DataSourceType)0);
 				break;
 			case 1:
-				chart.rgl((ble.DataSourceType)1);
+				chart.SetDisplayBlanksAs((ble.DataSourceType)1);
 				break;
 			case 2:
-				chart.rgl((ble.DataSourceType)2);
+				chart.SetDisplayBlanksAs((ble.DataSourceType)2);
 				break;
 			}
 		}
@@ -2263,8 +2263,8 @@ namespace SheetProtocol
 		private void ReadPlotGrowth()
 		{
 			ReadPayload();
-			chart.method_50(BitConverter.ToUInt16(payload, 2) + BitConverter.ToUInt16(payload, 0) / 65536f);
-			chart.method_52(BitConverter.ToUInt16(payload, 6) + BitConverter.ToUInt16(payload, 4) / 65536f);
+			chart.SetChartX(BitConverter.ToUInt16(payload, 2) + BitConverter.ToUInt16(payload, 0) / 65536f);
+			chart.SetChartY(BitConverter.ToUInt16(payload, 6) + BitConverter.ToUInt16(payload, 4) / 65536f);
 			recordId = reader.ReadUInt16(idBuffer);
 			if (recordId != 4146)
 			{
@@ -2274,7 +2274,7 @@ namespace SheetProtocol
 				return;
 			}
 			ReadFrame(chart.GetChartArea());
-			chart.ria(!chart.GetChartArea().GetArea().IsInvertIfNegative());
+			chart.SetRectangularCornered(!chart.GetChartArea().GetArea().IsInvertIfNegative());
 		}
 
 		private void ReadFrame(bgt.FontInfo2 frame)
@@ -3031,7 +3031,7 @@ namespace SheetProtocol
 				if (pointIndex != 65535)
 				{
 					bge.ConnectorHost point = series.GetPoints().GetOrCreate(pointIndex);
-					point.method_3(state);
+					point.SetState(state);
 					target = point;
 					isPointFormat = true;
 				}
@@ -3201,19 +3201,19 @@ namespace SheetProtocol
 			ReadPayload();
 			if ((payload[0] & 1) != 0)
 			{
-				rule.spd((beh.dol)1, true);
+				rule.SetContent((beh.dol)1, true);
 			}
 			if ((payload[0] & 2) != 0)
 			{
-				rule.spd((beh.dol)2, true);
+				rule.SetContent((beh.dol)2, true);
 			}
 			if ((payload[0] & 16) != 0)
 			{
-				rule.spd((beh.dol)3, true);
+				rule.SetContent((beh.dol)3, true);
 			}
 			if ((payload[0] & 32) != 0)
 			{
-				rule.spd((beh.dol)4, true);
+				rule.SetContent((beh.dol)4, true);
 			}
 		}
 

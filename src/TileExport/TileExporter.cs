@@ -150,7 +150,7 @@ namespace TileExport
                             }
                             fileName = string.Concat(new string[] { Config2.FeatureFlags.atbh(607874), this.sheet.Name(), Config2.FeatureFlags.atbh(607888), Converters2.EnumTextMapper.FormatInt(index), Config2.FeatureFlags.atbh(607894), this.GetExtension(options.GetImageFormat()) });
                             fileName = TextFormatting.MarkupHelpers.FormEncode(fileName);
-                            if (writer.method_1() == bp.OutputKind.Html)
+                            if (writer.GetOutputKind() == bp.OutputKind.Html)
                             {
                                 // When scripts are exported no file is written, yet the picture
                                 // entry below still receives the file name.
@@ -174,7 +174,7 @@ namespace TileExport
                                 exportOptions.SetImageFormat(options.GetImageFormat());
                                 chart.ConvertToInstanceOfExcelBmpApp(stream, exportOptions);
                                 byte[] data = stream.ToArray();
-                                writer.method_3().Add(keyPrefix + basePath.Replace(Config2.FeatureFlags.atbh(607900), Config2.FeatureFlags.atbh(607906)) + fileName, data);
+                                writer.GetResources().Add(keyPrefix + basePath.Replace(Config2.FeatureFlags.atbh(607900), Config2.FeatureFlags.atbh(607906)) + fileName, data);
                             }
                             fileName = basePath + fileName;
                             break;
@@ -199,7 +199,7 @@ namespace TileExport
                             // name takes no extension from GetExtension.
                             fileName = string.Concat(new string[] { Config2.FeatureFlags.atbh(607912), this.sheet.Name(), Config2.FeatureFlags.atbh(607926), Converters2.EnumTextMapper.FormatInt(index), Config2.FeatureFlags.atbh(607932) });
                             fileName = TextFormatting.MarkupHelpers.FormEncode(fileName);
-                            if (writer.method_1() == bp.OutputKind.Html)
+                            if (writer.GetOutputKind() == bp.OutputKind.Html)
                             {
                                 if (!this.context.TextSettings.GetExportScripts())
                                 {
@@ -216,7 +216,7 @@ namespace TileExport
                                 exportOptions.SetImageFormat(ImageFormat.Jpeg);
                                 item.ToImage(stream, exportOptions);
                                 byte[] data = stream.ToArray();
-                                writer.method_3().Add(keyPrefix + basePath.Replace(Config2.FeatureFlags.atbh(607944), Config2.FeatureFlags.atbh(607950)) + fileName, data);
+                                writer.GetResources().Add(keyPrefix + basePath.Replace(Config2.FeatureFlags.atbh(607944), Config2.FeatureFlags.atbh(607950)) + fileName, data);
                             }
                             fileName = basePath + fileName;
                             break;
@@ -308,7 +308,7 @@ namespace TileExport
 
         private void SaveShapeImage(bnk.ReportWriter writer, bwf.DrawingObject shape, Options3.HtmlSaveOptions options, string basePath, string keyPrefix, string fileName)
         {
-            if (writer.method_1() == bp.OutputKind.Html)
+            if (writer.GetOutputKind() == bp.OutputKind.Html)
             {
                 // With HTML output and scripts exported, no file is written.
                 if (options.GetExportScripts())
@@ -335,7 +335,7 @@ namespace TileExport
             exportOptions.SetImageFormat(options.GetImageFormat());
             shape.ToImage(stream, exportOptions);
             byte[] data = stream.ToArray();
-            writer.method_3().Add(keyPrefix + basePath.Replace(Config2.FeatureFlags.atbh(608038), Config2.FeatureFlags.atbh(608044)) + fileName, data);
+            writer.GetResources().Add(keyPrefix + basePath.Replace(Config2.FeatureFlags.atbh(608038), Config2.FeatureFlags.atbh(608044)) + fileName, data);
         }
 
         /// <summary>
@@ -364,7 +364,7 @@ namespace TileExport
             {
                 return null;
             }
-            if (writer.method_1() == bp.OutputKind.Html)
+            if (writer.GetOutputKind() == bp.OutputKind.Html)
             {
                 if (!this.context.TextSettings.GetExportScripts())
                 {
@@ -381,7 +381,7 @@ namespace TileExport
                 exportOptions.SetImageFormat(ImageFormat.Png);
                 shape.ToImage(stream, exportOptions);
                 byte[] data = stream.ToArray();
-                writer.method_3().Add(keyPrefix + basePath.Replace(Config2.FeatureFlags.atbh(608088), Config2.FeatureFlags.atbh(608094)) + fileName, data);
+                writer.GetResources().Add(keyPrefix + basePath.Replace(Config2.FeatureFlags.atbh(608088), Config2.FeatureFlags.atbh(608094)) + fileName, data);
             }
             return fileName;
         }

@@ -54,7 +54,7 @@ namespace Transfers
         private void WriteAttribute(int offset, AttributeValues.AttributeValue value)
         {
             lhs[offset] = (byte)atu.Codec.EncodeLineStyle(value.code);
-            this.lhx(lhs, offset + 2, value.bitSet, 64);
+            this.WriteColor(lhs, offset + 2, value.bitSet, 64);
         }
     }
 }

@@ -38,7 +38,7 @@ namespace aes
 			if (string.IsNullOrEmpty(item.pqg))
 				return;
 			bls.TextBlock block = new bls.TextBlock(font, Color.FromArgb(255, item.pqh.GetColor()), new PointF(x, baseline), item.pqg.Replace('\r', ' '), item.pqh.IsSuperscript(), item.pqh.IsSubscript());
-			block.por = item.pqh.GetNumberFormat();
+			block.Underline = item.pqh.GetNumberFormat();
 			group.AddChild(block);
 		}
 	}

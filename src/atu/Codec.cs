@@ -293,9 +293,9 @@ namespace atu
 				{
 					value.SetRuleKind(ItemKind.Top10);
 					bbu.AnchorInfo top = value.GetArrayFormula();
-					top.afkj(parameter);
-					top.afkh((data[28] & 8) != 0);
-					top.afkf((data[28] & 16) != 0);
+					top.SetRank(parameter);
+					top.SetPercent((data[28] & 8) != 0);
+					top.SetBottom((data[28] & 16) != 0);
 					break;
 				}
 				case 6:

@@ -16,7 +16,7 @@ namespace bbr
 		private bool largest;
 
 		/// <summary>The number of values added so far.</summary>
-		internal int aehm;
+		internal int AddedCount;
 
 		internal SortedBuffer(int capacity, bool largest)
 		{
@@ -28,9 +28,9 @@ namespace bbr
 		/// <summary>
 		/// Adds a value; it is kept only while it ranks among the first values.
 		/// </summary>
-		internal void aehp(double value)
+		internal void Add(double value)
 		{
-			aehm++;
+			AddedCount++;
 			int position = values.Count;
 			while (position > 0 && (largest ? values[position - 1] < value : values[position - 1] > value))
 			{
@@ -50,7 +50,7 @@ namespace bbr
 		/// <summary>
 		/// The value at the given rank, 0 being the first.
 		/// </summary>
-		internal double aeho(int index)
+		internal double GetValue(int index)
 		{
 			return values[index];
 		}

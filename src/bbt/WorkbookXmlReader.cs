@@ -102,7 +102,7 @@ namespace bbt
             // either keeps no path.
             if (id != null && path != null)
                 link.JoinPathStrippingPrefix(id, path);
-            int index = m_registry.Host.Worksheets().ExternalLinks().tze(link);
+            int index = m_registry.Host.Worksheets().ExternalLinks().Add(link);
             m_registry.Host.Worksheets().ExternalSheets().AppendSpan((ushort)index, 65534, 65534);
         }
 
@@ -195,7 +195,7 @@ namespace bbt
             // Service and topic are joined only when both are present.
             if (service != null && topic != null)
                 link.JoinPathParts(service, topic);
-            int index = m_registry.Host.Worksheets().ExternalLinks().tze(link);
+            int index = m_registry.Host.Worksheets().ExternalLinks().Add(link);
             m_registry.Host.Worksheets().ExternalSheets().AppendSpan((ushort)index, 65534, 65534);
         }
 
@@ -274,7 +274,7 @@ namespace bbt
             LinkTarget link = new LinkTarget(NameScope.External);
             // This link is registered before its children are read, unlike OLE and DDE links. The
             // index is needed inside the loop for the per-sheet uff calls.
-            int index = m_registry.Host.Worksheets().ExternalLinks().tze(link);
+            int index = m_registry.Host.Worksheets().ExternalLinks().Add(link);
             if (!reader.IsEmptyElement)
             {
                 reader.Read();

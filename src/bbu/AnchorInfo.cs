@@ -12,18 +12,18 @@ namespace bbu
 		private bool bottom;
 
 		/// <summary>True when the rule marks the bottom items.</summary>
-		internal bool afke() { return this.bottom; }
-		internal void afkf(bool value) { this.bottom = value; }
+		internal bool IsBottom() { return this.bottom; }
+		internal void SetBottom(bool value) { this.bottom = value; }
 
 		/// <summary>True when the rank is a percentage of the items.</summary>
-		internal bool afkg() { return this.percent; }
-		internal void afkh(bool value) { this.percent = value; }
+		internal bool IsPercent() { return this.percent; }
+		internal void SetPercent(bool value) { this.percent = value; }
 
 		/// <summary>The rank: the number (or percentage) of items marked.</summary>
-		internal int afki() { return this.rank; }
-		internal void afkj(int value) { this.rank = value; }
+		internal int GetRank() { return this.rank; }
+		internal void SetRank(int value) { this.rank = value; }
 
-		internal void afkd(AnchorInfo source)
+		internal void CopyFrom(AnchorInfo source)
 		{
 			this.rank = source.rank;
 			this.percent = source.percent;

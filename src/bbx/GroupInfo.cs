@@ -41,7 +41,7 @@ namespace bbx
 		internal ArrayList Areas() { return this.areas; }
 		internal ArrayList Ranges() { return this.areas; }
 		internal ArrayList GetRanges() { return this.areas; }
-		internal void method_4(ArrayList areas) { this.areas = areas; }
+		internal void SetAreas(ArrayList areas) { this.areas = areas; }
 
 		/// <summary>Moves the active cell; column first, row second.</summary>
 		internal void SetActiveCell(int column, int row)
@@ -54,7 +54,7 @@ namespace bbx
 		/// Selects the single cell at row and column: it becomes the active cell and the only
 		/// selected area.
 		/// </summary>
-		internal void vxx(int row, int column)
+		internal void SelectCell(int row, int column)
 		{
 			this.activeRow = row;
 			this.activeColumn = column;

@@ -27,7 +27,7 @@ namespace bc
 		/// <summary>
 		/// True when the legend lists the points of one series instead of the series.
 		/// </summary>
-		internal bool ysb;
+		internal bool PerPointLegend;
 
 		internal Legend(l.ChartArea area)
 		{
@@ -37,12 +37,12 @@ namespace bc
 			entries = new ank.SeriesCollection(area);
 		}
 
-		internal l.ChartArea ysf()
+		internal l.ChartArea GetChartArea()
 		{
 			return area;
 		}
 
-		internal bxy.BarFill method_0()
+		internal bxy.BarFill GetLegendFrame()
 		{
 			return frame;
 		}
@@ -55,7 +55,7 @@ namespace bc
 		/// <summary>
 		/// The entries laid out for drawing.
 		/// </summary>
-		internal ank.SeriesCollection method_1()
+		internal ank.SeriesCollection GetItems()
 		{
 			return items;
 		}
@@ -63,7 +63,7 @@ namespace bc
 		/// <summary>
 		/// The entries read from the chart, with their fonts and deleted flags.
 		/// </summary>
-		internal ank.SeriesCollection method_2()
+		internal ank.SeriesCollection GetEntries()
 		{
 			return entries;
 		}
@@ -76,7 +76,7 @@ namespace bc
 			}
 		}
 
-		internal bwb.LegendDockStyle vmethod_0()
+		internal bwb.LegendDockStyle GetPosition()
 		{
 			return position;
 		}
@@ -94,12 +94,12 @@ namespace bc
 		/// <summary>
 		/// True while the entries are listed one under the other.
 		/// </summary>
-		internal bool vmethod_1()
+		internal bool IsVertical()
 		{
 			return vertical;
 		}
 
-		internal void method_6(bool value)
+		internal void SetVertical(bool value)
 		{
 			vertical = value;
 		}
@@ -107,7 +107,7 @@ namespace bc
 		/// <summary>
 		/// The entries are drawn in reverse order when the legend has been rescaled by hand.
 		/// </summary>
-		internal bool method_5()
+		internal bool IsScaleChanged()
 		{
 			return scaleChanged;
 		}
@@ -123,7 +123,7 @@ namespace bc
 		/// <summary>
 		/// Height of a legend symbol: one line of the legend font.
 		/// </summary>
-		internal float method_7()
+		internal float GetSymbolHeight()
 		{
 			return LineHeight();
 		}
@@ -131,7 +131,7 @@ namespace bc
 		/// <summary>
 		/// Width of a legend symbol.
 		/// </summary>
-		internal float method_10()
+		internal float GetSymbolWidth()
 		{
 			return LineHeight();
 		}
@@ -139,15 +139,15 @@ namespace bc
 		/// <summary>
 		/// Size of the symbol of a line entry (trendlines and line series): twice as wide.
 		/// </summary>
-		internal SizeF method_12()
+		internal SizeF GetLineSymbolSize()
 		{
-			return new SizeF(2f * method_10(), method_7());
+			return new SizeF(2f * GetSymbolWidth(), GetSymbolHeight());
 		}
 
 		/// <summary>
 		/// Space between two entries.
 		/// </summary>
-		internal int method_8()
+		internal int GetEntrySpacing()
 		{
 			return (int)(LineHeight() / 2f + 0.5f);
 		}
@@ -155,7 +155,7 @@ namespace bc
 		/// <summary>
 		/// Space between a symbol and its text.
 		/// </summary>
-		internal int method_9()
+		internal int GetLabelSpacing()
 		{
 			return (int)(LineHeight() / 3f + 0.5f);
 		}
@@ -163,26 +163,26 @@ namespace bc
 		/// <summary>
 		/// Smallest space allowed between two entries.
 		/// </summary>
-		internal float method_13()
+		internal float GetMinEntrySpacing()
 		{
-			return method_8() / 2f;
+			return GetEntrySpacing() / 2f;
 		}
 
 		/// <summary>
 		/// Smallest space allowed between a symbol and its text.
 		/// </summary>
-		internal float method_14()
+		internal float GetMinLabelSpacing()
 		{
-			return method_9() / 2f;
+			return GetLabelSpacing() / 2f;
 		}
 
 		/// <summary>
 		/// Number of entries the legend shows for the series: one per point when the legend lists
 		/// points, else one per series entry.
 		/// </summary>
-		internal int ysg(age.ChartSeries series)
+		internal int GetEntryCount(age.ChartSeries series)
 		{
-			if (ysb && series != null)
+			if (PerPointLegend && series != null)
 				return series.GetPoints().Count;
 			return items.Count;
 		}
@@ -190,7 +190,7 @@ namespace bc
 		/// <summary>
 		/// True when the entry at the index was deleted from the legend.
 		/// </summary>
-		internal bool ysh(int index)
+		internal bool IsEntryDeleted(int index)
 		{
 			bwe.LegendItem entry = entries.FindById(index);
 			return entry != null && entry.IsDeleted;

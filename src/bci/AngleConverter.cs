@@ -9,7 +9,7 @@ namespace bci
         /// <summary>
         /// Degrees to radians.
         /// </summary>
-        internal static double igz(double degrees)
+        internal static double DegreesToRadians(double degrees)
         {
             return AngleMath.AngleConverter.DegreesToRadians(degrees);
         }
@@ -17,7 +17,7 @@ namespace bci
         /// <summary>
         /// Radians to degrees.
         /// </summary>
-        internal static double iha(double radians)
+        internal static double RadiansToDegrees(double radians)
         {
             return AngleMath.AngleConverter.RadiansToDegrees(radians);
         }

@@ -9,25 +9,25 @@ namespace bct
 	internal class ContainerModel
 	{
 		/// <summary>Some group has axes (any kind but pie and doughnut).</summary>
-		internal bool aroi;
+		internal bool HasAxes;
 		/// <summary>A primary group plots on two value axes (scatter, bubble).</summary>
-		internal bool aroe;
+		internal bool PrimaryValueAxes;
 		/// <summary>A primary group plots on a category and a value axis.</summary>
-		internal bool aroa;
+		internal bool PrimaryCategoryAxis;
 		/// <summary>Some group plots on the secondary axes.</summary>
-		internal bool arob;
+		internal bool HasSecondaryGroup;
 		/// <summary>A secondary group plots on two value axes.</summary>
-		internal bool arof;
+		internal bool SecondaryValueAxes;
 		/// <summary>A primary group is 100 % stacked.</summary>
-		internal bool arog;
+		internal bool PrimaryPercentStacked;
 		/// <summary>A secondary group is 100 % stacked.</summary>
-		internal bool aroh;
+		internal bool SecondaryPercentStacked;
 		/// <summary>A primary group is horizontal (bars).</summary>
-		internal bool aroc;
+		internal bool PrimaryHorizontal;
 		/// <summary>A secondary group is horizontal (bars).</summary>
-		internal bool arod;
+		internal bool SecondaryHorizontal;
 		/// <summary>Some group has a series (depth) axis.</summary>
-		internal bool aroj;
+		internal bool NeedsSeriesAxis;
 
 		internal ContainerModel()
 		{
@@ -36,33 +36,33 @@ namespace bct
 		/// <summary>
 		/// Registers one chart group. A group on the secondary axes has Visible set.
 		/// </summary>
-		internal void arok(App.Shapes3.ShapeModel group)
+		internal void AddGroup(App.Shapes3.ShapeModel group)
 		{
 			int kind = (int)group.Kind;
 			// Pie, of-pie and doughnut kinds have no axes.
 			if ((kind >= 44 && kind <= 49) || kind == 35 || kind == 36)
 				return;
-			this.aroi = true;
+			this.HasAxes = true;
 			// Scatter (60-64) and bubble (12, 13) plot on two value axes.
 			bool valueAxes = (kind >= 60 && kind <= 64) || kind == 12 || kind == 13;
 			bool percent = IsPercentStacked(kind);
 			bool horizontal = IsHorizontal(kind);
 			if (group.Visible)
 			{
-				this.arob = true;
-				if (valueAxes) this.arof = true;
-				if (percent) this.aroh = true;
-				if (horizontal) this.arod = true;
+				this.HasSecondaryGroup = true;
+				if (valueAxes) this.SecondaryValueAxes = true;
+				if (percent) this.SecondaryPercentStacked = true;
+				if (horizontal) this.SecondaryHorizontal = true;
 			}
 			else
 			{
-				if (valueAxes) this.aroe = true;
-				else this.aroa = true;
-				if (percent) this.arog = true;
-				if (horizontal) this.aroc = true;
+				if (valueAxes) this.PrimaryValueAxes = true;
+				else this.PrimaryCategoryAxis = true;
+				if (percent) this.PrimaryPercentStacked = true;
+				if (horizontal) this.PrimaryHorizontal = true;
 			}
 			if (HasSeriesAxis(kind))
-				this.aroj = true;
+				this.NeedsSeriesAxis = true;
 		}
 
 		/// <summary>

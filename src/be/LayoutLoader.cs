@@ -31,7 +31,7 @@ namespace be
 			this.registry = registry;
 		}
 
-		internal void akqv(XmlTextReader reader)
+		internal void ReadCustomProperties(XmlTextReader reader)
 		{
 			reader.WhitespaceHandling = WhitespaceHandling.None;
 			reader.MoveToContent();

@@ -29,7 +29,7 @@ namespace bel
 		/// <summary>
 		/// Fill type (0x180).
 		/// </summary>
-		internal void method_1(bpj.FillKind kind)
+		internal void SetFillKind(bpj.FillKind kind)
 		{
 			this.Properties().SetEntry(0x180, PropertyType.Integer, (int)kind);
 		}
@@ -37,7 +37,7 @@ namespace bel
 		/// <summary>
 		/// Fill colour (0x181).
 		/// </summary>
-		internal void wva(Color color)
+		internal void SetFillColor(Color color)
 		{
 			this.Properties().SetEntry(0x181, PropertyType.Color, color);
 		}
@@ -45,7 +45,7 @@ namespace bel
 		/// <summary>
 		/// Fill opacity (0x182), 0 to 1 as 16.16 fixed point.
 		/// </summary>
-		internal void method_6(double opacity)
+		internal void SetFillOpacity(double opacity)
 		{
 			this.Properties().SetFloat(0x182, (float)opacity);
 		}
@@ -78,7 +78,7 @@ namespace bel
 		/// <summary>
 		/// Back colour as a raw colour value, such as a shade of the fill colour.
 		/// </summary>
-		internal void method_5(int value)
+		internal void SetRawBackColor(int value)
 		{
 			this.Properties().SetEntry(0x183, PropertyType.Integer, value);
 		}
@@ -95,7 +95,7 @@ namespace bel
 		/// Picture of a pattern, texture or picture fill: added to the drawing group's picture
 		/// store, and the fill refers to it by its 1-based number (0x4186).
 		/// </summary>
-		internal void method_19(byte[] data)
+		internal void SetFillPicture(byte[] data)
 		{
 			if (data == null)
 			{
@@ -113,7 +113,7 @@ namespace bel
 		/// <summary>
 		/// Gradient angle in degrees (0x18B), as 16.16 fixed point.
 		/// </summary>
-		internal void wvg(float angle)
+		internal void SetGradientAngle(float angle)
 		{
 			this.Properties().SetFloat(0x18B, angle);
 		}
@@ -122,7 +122,7 @@ namespace bel
 		/// Gradient focus (0x18C): the fraction is stored as a percentage, 1 as 100 and 0.5 as
 		/// 50; a fraction above one stands for a negative percentage kept as an unsigned number.
 		/// </summary>
-		internal void method_9(float focus)
+		internal void SetGradientFocus(float focus)
 		{
 			this.Properties().SetEntry(0x18C, PropertyType.Integer, unchecked((int)(long)Math.Round(focus * 100.0)));
 		}
@@ -130,22 +130,22 @@ namespace bel
 		/// <summary>
 		/// Edges of the gradient's focus rectangle (0x18D to 0x190), 16.16 fractions of the shape.
 		/// </summary>
-		internal void wvi(int value)
+		internal void SetFocusLeft(int value)
 		{
 			this.Properties().SetEntry(0x18D, PropertyType.Integer, value);
 		}
 
-		internal void wvj(int value)
+		internal void SetFocusTop(int value)
 		{
 			this.Properties().SetEntry(0x18E, PropertyType.Integer, value);
 		}
 
-		internal void wvk(int value)
+		internal void SetFocusRight(int value)
 		{
 			this.Properties().SetEntry(0x18F, PropertyType.Integer, value);
 		}
 
-		internal void wvl(int value)
+		internal void SetFocusBottom(int value)
 		{
 			this.Properties().SetEntry(0x190, PropertyType.Integer, value);
 		}
@@ -154,7 +154,7 @@ namespace bel
 		/// Colour stops of the gradient (0xC197): a stop count, twice, and an element size of 8,
 		/// then the stops.
 		/// </summary>
-		internal void wxs(byte[] stops)
+		internal void SetGradientStops(byte[] stops)
 		{
 			this.Properties().SetEntry(0xC197, PropertyType.Complex, stops);
 		}
@@ -162,7 +162,7 @@ namespace bel
 		/// <summary>
 		/// How the gradient is shaded (0x19C).
 		/// </summary>
-		internal void wxt(int value)
+		internal void SetShadeType(int value)
 		{
 			this.Properties().SetEntry(0x19C, PropertyType.Integer, value);
 		}
@@ -171,7 +171,7 @@ namespace bel
 		/// Colour table of a built-in gradient: the resource named after its colour set. Null
 		/// when the assembly has no such table.
 		/// </summary>
-		internal static byte[] wxq(ey.ColorModel2 model)
+		internal static byte[] GetGradientColorTable(ey.ColorModel2 model)
 		{
 			return LoadResource("Gradient" + ((int)model).ToString(System.Globalization.CultureInfo.InvariantCulture));
 		}
@@ -180,7 +180,7 @@ namespace bel
 		/// Which built-in texture the picture data is: the preset whose resource holds the same
 		/// bytes, else None.
 		/// </summary>
-		internal static cdv.DataFormat wxo(byte[] data)
+		internal static cdv.DataFormat FindPresetTexture(byte[] data)
 		{
 			if (data == null)
 			{
@@ -199,36 +199,36 @@ namespace bel
 
 		// The 24 built-in textures, Preset0 to Preset23 in the order TableReader.GetResourceBytes
 		// asks for them.
-		internal static byte[] wye() { return LoadTexture(0); }
-		internal static byte[] wyh() { return LoadTexture(1); }
-		internal static byte[] wyc() { return LoadTexture(2); }
-		internal static byte[] wyj() { return LoadTexture(3); }
-		internal static byte[] wyq() { return LoadTexture(4); }
-		internal static byte[] wyk() { return LoadTexture(5); }
-		internal static byte[] wyo() { return LoadTexture(6); }
-		internal static byte[] wyd() { return LoadTexture(7); }
-		internal static byte[] wya() { return LoadTexture(8); }
-		internal static byte[] wyt() { return LoadTexture(9); }
-		internal static byte[] wxw() { return LoadTexture(10); }
-		internal static byte[] wys() { return LoadTexture(11); }
-		internal static byte[] wyn() { return LoadTexture(12); }
-		internal static byte[] wyi() { return LoadTexture(13); }
-		internal static byte[] wxy() { return LoadTexture(14); }
-		internal static byte[] wyf() { return LoadTexture(15); }
-		internal static byte[] wyg() { return LoadTexture(16); }
-		internal static byte[] wxx() { return LoadTexture(17); }
-		internal static byte[] wyp() { return LoadTexture(18); }
-		internal static byte[] wxz() { return LoadTexture(19); }
-		internal static byte[] wyr() { return LoadTexture(20); }
-		internal static byte[] wym() { return LoadTexture(21); }
-		internal static byte[] wyb() { return LoadTexture(22); }
-		internal static byte[] wyl() { return LoadTexture(23); }
+		internal static byte[] GetPresetTexture0() { return LoadTexture(0); }
+		internal static byte[] GetPresetTexture1() { return LoadTexture(1); }
+		internal static byte[] GetPresetTexture2() { return LoadTexture(2); }
+		internal static byte[] GetPresetTexture3() { return LoadTexture(3); }
+		internal static byte[] GetPresetTexture4() { return LoadTexture(4); }
+		internal static byte[] GetPresetTexture5() { return LoadTexture(5); }
+		internal static byte[] GetPresetTexture6() { return LoadTexture(6); }
+		internal static byte[] GetPresetTexture7() { return LoadTexture(7); }
+		internal static byte[] GetPresetTexture8() { return LoadTexture(8); }
+		internal static byte[] GetPresetTexture9() { return LoadTexture(9); }
+		internal static byte[] GetPresetTexture10() { return LoadTexture(10); }
+		internal static byte[] GetPresetTexture11() { return LoadTexture(11); }
+		internal static byte[] GetPresetTexture12() { return LoadTexture(12); }
+		internal static byte[] GetPresetTexture13() { return LoadTexture(13); }
+		internal static byte[] GetPresetTexture14() { return LoadTexture(14); }
+		internal static byte[] GetPresetTexture15() { return LoadTexture(15); }
+		internal static byte[] GetPresetTexture16() { return LoadTexture(16); }
+		internal static byte[] GetPresetTexture17() { return LoadTexture(17); }
+		internal static byte[] GetPresetTexture18() { return LoadTexture(18); }
+		internal static byte[] GetPresetTexture19() { return LoadTexture(19); }
+		internal static byte[] GetPresetTexture20() { return LoadTexture(20); }
+		internal static byte[] GetPresetTexture21() { return LoadTexture(21); }
+		internal static byte[] GetPresetTexture22() { return LoadTexture(22); }
+		internal static byte[] GetPresetTexture23() { return LoadTexture(23); }
 
 		/// <summary>
 		/// The 8 by 8 picture of a fill pattern, black on white, as a bitmap file; null for a
 		/// pattern without a hatch (solid, or an unknown code).
 		/// </summary>
-		internal static byte[] wyu(tc.ChartTypeCode pattern)
+		internal static byte[] GetPatternPicture(tc.ChartTypeCode pattern)
 		{
 			if (pattern == tc.ChartTypeCode.Solid || !Enum.IsDefined(typeof(tc.ChartTypeCode), pattern))
 			{

@@ -14,7 +14,7 @@ namespace bfy
 		/// With wrap, results outside the sheet wrap round it (65536 rows, 256 columns); without
 		/// it they are clamped to the sheet.
 		/// </summary>
-		internal static byte[] myw(bool insert, byte[] data, int start, int row, int column, bool wrap)
+		internal static byte[] MoveReferences(bool insert, byte[] data, int start, int row, int column, bool wrap)
 		{
 			if (data == null)
 			{

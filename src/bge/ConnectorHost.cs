@@ -37,7 +37,7 @@ namespace bge {
 			return state;
 		}
 
-		internal void method_3(Entities.State.EntityState value) {
+		internal void SetState(Entities.State.EntityState value) {
 			state = value;
 		}
 
@@ -74,7 +74,7 @@ namespace bge {
 		/// <summary>
 		/// True when the marker is filled (its fill is not turned off).
 		/// </summary>
-		internal bool svu() => GetCellFormat().GetFillMode() != bzr.FillMode2.None;
+		internal bool IsMarkerFilled() => GetCellFormat().GetFillMode() != bzr.FillMode2.None;
 
 		/// <summary>
 		/// The pie format (explosion), or null when the point has none.
@@ -84,14 +84,14 @@ namespace bge {
 		/// <summary>
 		/// The explosion of a pie slice in percent of the radius (0 when the point has none).
 		/// </summary>
-		internal int svs() => GetCursor() == null ? 0 : GetCursor().GetDepth();
+		internal int GetExplosionPercent() => GetCursor() == null ? 0 : GetCursor().GetDepth();
 
-		internal double GetExplosion() => svs();
+		internal double GetExplosion() => GetExplosionPercent();
 
 		/// <summary>
 		/// Sets how far the point (a pie slice) is pulled out, in percent of the radius.
 		/// </summary>
-		internal void svt(int value) {
+		internal void SetExplosion(int value) {
 			GetState().GetMovement().SetDepth(value);
 		}
 
@@ -114,7 +114,7 @@ namespace bge {
 		/// <summary>
 		/// The shape format (of the xlsx chart parts), created on first use.
 		/// </summary>
-		internal Formatting7.ShapeFormat swx() {
+		internal Formatting7.ShapeFormat GetShapeFormat() {
 			if (shapeFormat == null)
 				shapeFormat = new Formatting7.ShapeFormat(series.GetChart(), this, avz.AnnotationSlot.Connector);
 			return shapeFormat;
@@ -140,7 +140,7 @@ namespace bge {
 		/// <summary>
 		/// Copies the format, the data label and the shape format of source.
 		/// </summary>
-		internal void sww(ConnectorHost source) {
+		internal void CopyFrom(ConnectorHost source) {
 			if (source.state != null) {
 				state = new Entities.State.EntityState(this);
 				state.CopyFrom(source.state);
@@ -148,7 +148,7 @@ namespace bge {
 			if (source.label != null)
 				GetOrCreateLabel().CopyFrom(source.label);
 			if (source.shapeFormat != null)
-				swx().CopyFrom(source.shapeFormat);
+				GetShapeFormat().CopyFrom(source.shapeFormat);
 		}
 	}
 }

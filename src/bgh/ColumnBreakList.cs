@@ -21,7 +21,7 @@ namespace bgh
 		}
 
 		/// <summary>Adds a range called name over the given Geometry3.Extent ranges and returns its index.</summary>
-		internal int wdj(string name, ArrayList ranges)
+		internal int Add(string name, ArrayList ranges)
 		{
 			return this.InnerList.Add(new ajp.EntityListData(name, ranges));
 		}

@@ -36,7 +36,7 @@ namespace bgk
 		/// <summary>
 		/// The shape id clusters and counters.
 		/// </summary>
-		internal Indexing2.ChunkIndex method_2()
+		internal Indexing2.ChunkIndex GetClusters()
 		{
 			return this.clusters;
 		}
@@ -44,7 +44,7 @@ namespace bgk
 		/// <summary>
 		/// The drawing group records after the picture store, as read; empty for a new workbook.
 		/// </summary>
-		internal ArrayList uaj()
+		internal ArrayList GetRecords()
 		{
 			return this.records;
 		}
@@ -54,7 +54,7 @@ namespace bgk
 		/// store with its header when there are pictures, and the other records (50 bytes of
 		/// default options when there are none).
 		/// </summary>
-		internal int uak()
+		internal int GetContentSize()
 		{
 			int size = 8 + this.clusters.GetTableSize();
 			if (this.pictures.Count != 0)

@@ -175,12 +175,12 @@ namespace bgq
 			displayUnit = new cob.ChartTextItem(area, this);
 		}
 
-		internal adv.LabelAlignment method_0()
+		internal adv.LabelAlignment GetFormat()
 		{
 			return format;
 		}
 
-		internal void method_1(adv.LabelAlignment value)
+		internal void SetFormat(adv.LabelAlignment value)
 		{
 			format = value;
 		}
@@ -188,7 +188,7 @@ namespace bgq
 		/// <summary>
 		/// True for category and series axes.
 		/// </summary>
-		internal bool method_2()
+		internal bool HasCategoryScale()
 		{
 			return axisType == aci.AxisOrientation.Category || axisType == aci.AxisOrientation.Series;
 		}
@@ -197,31 +197,31 @@ namespace bgq
 		{
 			get
 			{
-				return method_2();
+				return HasCategoryScale();
 			}
 		}
 
-		internal aci.AxisOrientation method_3()
+		internal aci.AxisOrientation GetAxisType()
 		{
 			return axisType;
 		}
 
-		internal void method_5(biv.AxisOwner value)
+		internal void SetOwner(biv.AxisOwner value)
 		{
 			owner = value;
 		}
 
-		internal cma.LineStyle method_6()
+		internal cma.LineStyle GetAxisLine()
 		{
 			return axisLine;
 		}
 
-		internal cma.LineStyle method_7()
+		internal cma.LineStyle GetMajorGridLines()
 		{
 			return majorGridLines;
 		}
 
-		internal cma.LineStyle method_8()
+		internal cma.LineStyle GetMinorGridLines()
 		{
 			return minorGridLines;
 		}
@@ -295,7 +295,7 @@ namespace bgq
 			return !isVisible;
 		}
 
-		internal api.TextCell method_10()
+		internal api.TextCell GetTitle()
 		{
 			return title;
 		}
@@ -599,7 +599,7 @@ namespace bgq
 			return tickLabelSpacingAuto;
 		}
 
-		internal bool vmethod_0()
+		internal bool IsTickLabelSpacingAuto()
 		{
 			return tickLabelSpacingAuto;
 		}
@@ -694,7 +694,7 @@ namespace bgq
 		/// <summary>
 		/// Maximum in scaled (log when logarithmic) units.
 		/// </summary>
-		internal double method_12()
+		internal double GetScaledMax()
 		{
 			return isLogarithmic ? ToLogScale(maxValue) : maxValue;
 		}
@@ -702,7 +702,7 @@ namespace bgq
 		/// <summary>
 		/// Minimum in scaled units.
 		/// </summary>
-		internal double method_13()
+		internal double GetScaledMin()
 		{
 			return isLogarithmic ? ToLogScale(minValue) : minValue;
 		}
@@ -710,7 +710,7 @@ namespace bgq
 		/// <summary>
 		/// Cross point in scaled units.
 		/// </summary>
-		internal double method_14()
+		internal double GetScaledCrossAt()
 		{
 			return isLogarithmic ? ToLogScale(crossAt) : crossAt;
 		}
@@ -718,7 +718,7 @@ namespace bgq
 		/// <summary>
 		/// Major unit in scaled units: with base 10 a unit of 10 is one decade.
 		/// </summary>
-		internal double method_15()
+		internal double GetScaledMajorUnit()
 		{
 			return isLogarithmic ? ToLogScale(majorUnit) : majorUnit;
 		}
@@ -726,7 +726,7 @@ namespace bgq
 		/// <summary>
 		/// Minor unit in scaled units.
 		/// </summary>
-		internal double method_16()
+		internal double GetScaledMinorUnit()
 		{
 			return isLogarithmic ? ToLogScale(minorUnit) : minorUnit;
 		}
@@ -746,12 +746,12 @@ namespace bgq
 		/// <summary>
 		/// Length of the major tick marks in pixels.
 		/// </summary>
-		internal int method_18()
+		internal int GetMajorTickLength()
 		{
 			return majorTickLength;
 		}
 
-		internal void method_19(int value)
+		internal void SetMajorTickLength(int value)
 		{
 			majorTickLength = value;
 		}
@@ -759,22 +759,22 @@ namespace bgq
 		/// <summary>
 		/// Length of the minor tick marks in pixels.
 		/// </summary>
-		internal int method_20()
+		internal int GetMinorTickLength()
 		{
 			return minorTickLength;
 		}
 
-		internal void method_21(int value)
+		internal void SetMinorTickLength(int value)
 		{
 			minorTickLength = value;
 		}
 
-		internal void method_22(PointF value)
+		internal void SetLabelOrigin(PointF value)
 		{
 			labelOrigin = value;
 		}
 
-		internal void method_23(PointF value)
+		internal void SetTitleOrigin(PointF value)
 		{
 			titleOrigin = value;
 		}

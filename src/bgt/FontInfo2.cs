@@ -192,7 +192,7 @@ namespace bgt {
 		/// </summary>
 		internal bool IsInnerMode() => innerMode;
 
-		internal void rys(bool value) {
+		internal void SetInnerMode(bool value) {
 			innerMode = value;
 		}
 
@@ -214,7 +214,7 @@ namespace bgt {
 		/// <summary>
 		/// The position and size as the text properties record stored them, or null.
 		/// </summary>
-		internal bro.FontInfo2 method_32() => textBounds;
+		internal bro.FontInfo2 GetTextBounds() => textBounds;
 
 		/// <summary>
 		/// The position and size as the text properties record stored them.
@@ -273,7 +273,7 @@ namespace bgt {
 		/// <summary>
 		/// The shape format (of the xlsx chart parts), created on first use.
 		/// </summary>
-		internal Formatting7.ShapeFormat rzy() {
+		internal Formatting7.ShapeFormat GetShapeFormat() {
 			if (shapeFormat == null)
 				shapeFormat = new Formatting7.ShapeFormat(chart, this, avz.AnnotationSlot.Font);
 			return shapeFormat;
@@ -348,7 +348,7 @@ namespace bgt {
 			}
 		}
 
-		internal App.Formatting2.CellFormat ryz() => Font;
+		internal App.Formatting2.CellFormat GetFont() => Font;
 
 		internal App.Formatting2.CellFormat PeekFont() => fontFormat;
 
@@ -413,7 +413,7 @@ namespace bgt {
 				area.CopyFrom(source.area);
 			}
 			if (source.shapeFormat != null)
-				rzy().CopyFrom(source.shapeFormat);
+				GetShapeFormat().CopyFrom(source.shapeFormat);
 			if (source.fontFormat != null) {
 				fontFormat = new App.Formatting2.CellFormat(chart.WorkbookContainer, null, true);
 				fontFormat.CopyFrom(source.fontFormat);

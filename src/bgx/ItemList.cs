@@ -23,7 +23,7 @@ namespace bgx
 		/// <summary>
 		/// Wraps one stored picture.
 		/// </summary>
-		internal static aji.ImageItem agjv(Imaging5.ImageFile file)
+		internal static aji.ImageItem WrapPicture(Imaging5.ImageFile file)
 		{
 			return new aji.ImageItem(file);
 		}
@@ -50,7 +50,7 @@ namespace bgx
 			ada.KeyIndex store = owner.GetList();
 			for (int i = 0; i < store.Count; i++)
 			{
-				items.Add(agjv(store.GetAt(i)));
+				items.Add(WrapPicture(store.GetAt(i)));
 			}
 		}
 	}

@@ -98,7 +98,7 @@ namespace bhf
             this.dashStyle = value;
         }
 
-        internal anx.DashStyleCode igu()
+        internal anx.DashStyleCode GetDashStyle()
         {
             return this.dashStyle;
         }
@@ -109,19 +109,19 @@ namespace bhf
         }
 
         /// <summary>The compound lines; the pen applies a dash pattern only to NotCompound.</summary>
-        internal sp.CompoundStyleCode igw()
+        internal sp.CompoundStyleCode GetCompoundStyle()
         {
             return this.compoundStyle;
         }
 
-        internal sp.CompoundStyleCode igq()
+        internal sp.CompoundStyleCode GetCompoundLines()
         {
             return this.compoundStyle;
         }
 
         // ---- line ends ----
 
-        internal cnc.ArrowKind method_2()
+        internal cnc.ArrowKind GetStartArrowKind()
         {
             return this.startArrowKind;
         }
@@ -131,7 +131,7 @@ namespace bhf
             this.startArrowKind = value;
         }
 
-        internal btz.ArrowSizeCode method_4()
+        internal btz.ArrowSizeCode GetStartArrowLength()
         {
             return this.startArrowLength;
         }
@@ -141,7 +141,7 @@ namespace bhf
             this.startArrowLength = value;
         }
 
-        internal bgd.CapSizeCode method_6()
+        internal bgd.CapSizeCode GetStartArrowWidth()
         {
             return this.startArrowWidth;
         }
@@ -151,7 +151,7 @@ namespace bhf
             this.startArrowWidth = value;
         }
 
-        internal cnc.ArrowKind method_8()
+        internal cnc.ArrowKind GetEndArrowKind()
         {
             return this.endArrowKind;
         }
@@ -161,7 +161,7 @@ namespace bhf
             this.endArrowKind = value;
         }
 
-        internal btz.ArrowSizeCode method_10()
+        internal btz.ArrowSizeCode GetEndArrowLength()
         {
             return this.endArrowLength;
         }
@@ -171,7 +171,7 @@ namespace bhf
             this.endArrowLength = value;
         }
 
-        internal bgd.CapSizeCode method_12()
+        internal bgd.CapSizeCode GetEndArrowWidth()
         {
             return this.endArrowWidth;
         }

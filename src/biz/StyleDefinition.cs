@@ -39,130 +39,130 @@ namespace biz
 		private bool isLine;
 		private string licenseType;
 
-		internal string method_0() { return this.action; }
+		internal string GetAction() { return this.action; }
 
-		internal void method_1(string value) { this.action = value; }
+		internal void SetAction(string value) { this.action = value; }
 
 		/// <summary>
 		/// The chart kind the layer's object is made with (WindowCollection.tfp/tfq); nothing in
 		/// the layer sets it, so it stays (ActionCode)0.
 		/// </summary>
-		internal ckw.ActionCode method_2() { return this.kind; }
+		internal ckw.ActionCode GetKind() { return this.kind; }
 
-		internal Color method_3() { return this.imageColor; }
+		internal Color GetImageColor() { return this.imageColor; }
 
-		internal void method_4(Color value) { this.imageColor = value; }
+		internal void SetImageColor(Color value) { this.imageColor = value; }
 
-		internal Color method_5() { return this.linkColor; }
+		internal Color GetLinkColor() { return this.linkColor; }
 
-		internal void method_6(Color value) { this.linkColor = value; }
+		internal void SetLinkColor(Color value) { this.linkColor = value; }
 
-		internal bool method_7() { return this.lineStyle; }
+		internal bool IsLineStyle() { return this.lineStyle; }
 
-		internal void method_8(bool value) { this.lineStyle = value; }
+		internal void SetIsLineStyle(bool value) { this.lineStyle = value; }
 
-		internal bool method_9() { return this.fillStyle; }
+		internal bool IsFillStyle() { return this.fillStyle; }
 
-		internal void method_10(bool value) { this.fillStyle = value; }
+		internal void SetIsFillStyle(bool value) { this.fillStyle = value; }
 
-		internal string method_11() { return this.imageKey; }
+		internal string GetImageKey() { return this.imageKey; }
 
-		internal void method_12(string value) { this.imageKey = value; }
+		internal void SetImageKey(string value) { this.imageKey = value; }
 
-		internal fr.BorderStyle2 method_13() { return this.border; }
+		internal fr.BorderStyle2 GetBorderStyle() { return this.border; }
 
-		internal void method_14(fr.BorderStyle2 value) { this.border = value; }
+		internal void SetBorderStyle(fr.BorderStyle2 value) { this.border = value; }
 
-		internal string method_15() { return this.imageY; }
+		internal string GetImageY() { return this.imageY; }
 
-		internal void method_16(string value) { this.imageY = value; }
+		internal void SetImageY(string value) { this.imageY = value; }
 
-		internal void method_17(string value) { this.imageX = value; }
+		internal void SetImageX(string value) { this.imageX = value; }
 
 		/// <summary>
 		/// The cap style; (CapStyle)6 when none was read.
 		/// </summary>
-		internal ls.CapStyle method_18() { return this.capStyle; }
+		internal ls.CapStyle GetCapStyle() { return this.capStyle; }
 
-		internal void method_19(ls.CapStyle value) { this.capStyle = value; }
+		internal void SetCapStyle(ls.CapStyle value) { this.capStyle = value; }
 
-		internal string method_20() { return this.uploadTime; }
+		internal string GetUploadTime() { return this.uploadTime; }
 
-		internal void method_21(string value) { this.uploadTime = value; }
+		internal void SetUploadTime(string value) { this.uploadTime = value; }
 
 		/// <summary>
 		/// Gives the style a font of its own in the workbook; qxk returns it.
 		/// </summary>
-		internal void method_22(Runtime2.Workbook2 workbook)
+		internal void CreateFont(Runtime2.Workbook2 workbook)
 		{
 			this.font = new App.Formatting2.CellFormat(workbook, null);
 		}
 
-		internal void method_23(bool value) { this.textShape = value; }
+		internal void SetIsTextShape(bool value) { this.textShape = value; }
 
-		internal bool method_24() { return this.notEditable; }
+		internal bool IsNotEditable() { return this.notEditable; }
 
-		internal void method_25(bool value) { this.notEditable = value; }
+		internal void SetNotEditable(bool value) { this.notEditable = value; }
 
-		internal cfu.CfuKind method_26() { return this.layout; }
+		internal cfu.CfuKind GetLayoutAlignment() { return this.layout; }
 
-		internal void method_27(cfu.CfuKind value) { this.layout = value; }
+		internal void SetLayoutAlignment(cfu.CfuKind value) { this.layout = value; }
 
-		internal int method_28() { return this.size; }
+		internal int GetSize() { return this.size; }
 
-		internal void method_29(int value) { this.size = value; }
+		internal void SetSize(int value) { this.size = value; }
 
-		internal bool method_30() { return this.noFill; }
+		internal bool IsNoFill() { return this.noFill; }
 
-		internal void method_31(bool value) { this.noFill = value; }
+		internal void SetNoFill(bool value) { this.noFill = value; }
 
-		internal double method_32() { return this.createTime; }
+		internal double GetCreateTime() { return this.createTime; }
 
-		internal void method_33(double value) { this.createTime = value; }
+		internal void SetCreateTime(double value) { this.createTime = value; }
 
-		internal double method_34() { return this.pathLength; }
+		internal double GetPathLength() { return this.pathLength; }
 
-		internal void method_35(double value) { this.pathLength = value; }
+		internal void SetPathLength(double value) { this.pathLength = value; }
 
 		/// <summary>
 		/// The distance from the path; (DataKind)8 when none was read.
 		/// </summary>
-		internal bdb.DataKind method_36() { return this.distance; }
+		internal bdb.DataKind GetDistanceFromPath() { return this.distance; }
 
-		internal void method_37(bdb.DataKind value) { this.distance = value; }
+		internal void SetDistanceFromPath(bdb.DataKind value) { this.distance = value; }
 
-		internal string method_38() { return this.nameRef; }
+		internal string GetNameRef() { return this.nameRef; }
 
-		internal void method_39(string value) { this.nameRef = value; }
+		internal void SetNameRef(string value) { this.nameRef = value; }
 
-		internal bool method_40() { return this.rotatable; }
+		internal bool IsRotatable() { return this.rotatable; }
 
-		internal void method_41(bool value) { this.rotatable = value; }
+		internal void SetRotatable(bool value) { this.rotatable = value; }
 
-		internal bool method_42() { return this.linePath; }
+		internal bool IsLinePath() { return this.linePath; }
 
-		internal void method_43(bool value) { this.linePath = value; }
+		internal void SetLinePath(bool value) { this.linePath = value; }
 
-		internal bas.DisplayKind method_44() { return this.legend; }
+		internal bas.DisplayKind GetLegend() { return this.legend; }
 
-		internal void method_45(bas.DisplayKind value) { this.legend = value; }
+		internal void SetLegend(bas.DisplayKind value) { this.legend = value; }
 
-		internal amn.AxisReference method_46() { return this.textGap; }
+		internal amn.AxisReference GetTextGap() { return this.textGap; }
 
-		internal void method_47(amn.AxisReference value) { this.textGap = value; }
+		internal void SetTextGap(amn.AxisReference value) { this.textGap = value; }
 
-		internal bool qxf() { return this.textShape; }
+		internal bool IsTextShape() { return this.textShape; }
 
-		internal void qxg(bool value) { this.isLine = value; }
+		internal void SetIsLine(bool value) { this.isLine = value; }
 
 		internal string qxh() { return this.licenseType; }
 
 		internal void qxi(string value) { this.licenseType = value; }
 
-		internal string qxj() { return this.imageX; }
+		internal string GetImageX() { return this.imageX; }
 
-		internal App.Formatting2.CellFormat qxk() { return this.font; }
+		internal App.Formatting2.CellFormat GetFont() { return this.font; }
 
-		internal bool qxl() { return this.isLine; }
+		internal bool IsLine() { return this.isLine; }
 	}
 }

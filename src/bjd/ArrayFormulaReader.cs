@@ -17,7 +17,7 @@ namespace bjd
 		/// formula's cell lies in. error is set when the table or the column does not exist; the
 		/// token then names no table and resolves to nothing.
 		/// </summary>
-		internal static byte[] amso(Runtime2.Workbook2 workbook, int sheetIndex, int baseRow, int baseColumn, string text, cet.BorderStyle2 operandClass, out bool error)
+		internal static byte[] EncodeTableColumnReference(Runtime2.Workbook2 workbook, int sheetIndex, int baseRow, int baseColumn, string text, cet.BorderStyle2 operandClass, out bool error)
 		{
 			byte[] token = new byte[14];
 			token[0] = 0x18;
@@ -92,7 +92,7 @@ namespace bjd
 		/// Resolves the token at offset to {extern sheet index, first row, column, last row,
 		/// column}, or null when its table or column no longer exists.
 		/// </summary>
-		internal static int[] amsn(Runtime2.Workbook2 workbook, byte[] data, int offset, int baseRow, int baseColumn)
+		internal static int[] ResolveTableColumnReference(Runtime2.Workbook2 workbook, byte[] data, int offset, int baseRow, int baseColumn)
 		{
 			int tableId = BitConverter.ToInt32(data, offset + 6);
 			int position = BitConverter.ToUInt16(data, offset + 10);

@@ -15,12 +15,12 @@ namespace bjl
 		/// <summary>
 		/// Keeps the parts read from the archive; null keeps none.
 		/// </summary>
-		internal void method_0(Hashtable value)
+		internal void SetParts(Hashtable value)
 		{
 			parts = value ?? new Hashtable();
 		}
 
-		internal Hashtable method_1()
+		internal Hashtable GetParts()
 		{
 			return parts;
 		}

@@ -9,7 +9,7 @@ namespace bjs
         /// <summary>
         /// Degrees to radians.
         /// </summary>
-        internal static double apkm(double degrees)
+        internal static double DegreesToRadians(double degrees)
         {
             return AngleMath.AngleConverter.DegreesToRadians(degrees);
         }
@@ -17,7 +17,7 @@ namespace bjs
         /// <summary>
         /// Radians to degrees.
         /// </summary>
-        internal static double apkn(double radians)
+        internal static double RadiansToDegrees(double radians)
         {
             return AngleMath.AngleConverter.RadiansToDegrees(radians);
         }

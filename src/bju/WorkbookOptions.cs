@@ -18,7 +18,7 @@ namespace bju
 			exportOptions = new boh.ExportOptions();
 			// The output kind is passed to ExportOptions once, here; later changes to
 			// exportSettings are not forwarded to it by this class.
-			exportOptions.yxb(exportSettings);
+			exportOptions.SetOutputKind(exportSettings);
 		}
 
 		/// <summary>
@@ -29,7 +29,7 @@ namespace bju
 		{
 			exportSettings = loadFormat;
 			exportOptions = new boh.ExportOptions();
-			exportOptions.yxb(exportSettings);
+			exportOptions.SetOutputKind(exportSettings);
 		}
 
 		/// <summary>

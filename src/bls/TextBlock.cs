@@ -39,7 +39,7 @@ namespace bls {
 		/// <summary>
 		/// The underline of the run.
 		/// </summary>
-		internal k.UnderlineStyle por;
+		internal k.UnderlineStyle Underline;
 
 		public TextBlock() {
 		}
@@ -91,7 +91,7 @@ namespace bls {
 			return font;
 		}
 
-		public void method_2(FontDescriptor value) {
+		public void SetFontDescriptor(FontDescriptor value) {
 			font = value;
 		}
 
@@ -99,7 +99,7 @@ namespace bls {
 			return foreColor;
 		}
 
-		public void pot(Color value) {
+		public void SetForeColor(Color value) {
 			foreColor = value;
 		}
 
@@ -125,11 +125,11 @@ namespace bls {
 			return origin.Y;
 		}
 
-		public void method_5(PointF value) {
+		public void SetOrigin(PointF value) {
 			origin = value;
 		}
 
-		public void method_7(float value) {
+		public void SetCharacterSpacing(float value) {
 			characterSpacing = value;
 		}
 
@@ -140,7 +140,7 @@ namespace bls {
 			return 100f;
 		}
 
-		public LabeledRect pow() {
+		public LabeledRect GetLink() {
 			return link;
 		}
 
@@ -148,7 +148,7 @@ namespace bls {
 			return transform;
 		}
 
-		public virtual void vmethod_1(Matrix value) {
+		public virtual void SetTransform(Matrix value) {
 			transform = value;
 		}
 

@@ -12,32 +12,32 @@ namespace blu
 		private bool active;
 		private bfo.LookupKind lookup;
 
-		internal void aqwp(string value)
+		internal void SetName(string value)
 		{
 			this.name = value;
 		}
 
-		internal string method_0()
+		internal string GetCaption()
 		{
 			return this.caption;
 		}
 
-		internal void method_1(string value)
+		internal void SetCaption(string value)
 		{
 			this.caption = value;
 		}
 
-		internal bool method_2()
+		internal bool IsActive()
 		{
 			return this.active;
 		}
 
-		internal void method_3(bool value)
+		internal void SetActive(bool value)
 		{
 			this.active = value;
 		}
 
-		internal void method_4(bfo.LookupKind value)
+		internal void SetLookupKind(bfo.LookupKind value)
 		{
 			this.lookup = value;
 		}

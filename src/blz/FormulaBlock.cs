@@ -11,58 +11,58 @@ namespace blz
 	internal class FormulaBlock
 	{
 		/// <summary>Paragraph alignment.</summary>
-		internal rv.LineStyle aopb;
+		internal rv.LineStyle Alignment;
 		/// <summary>Paragraph direction (reading order).</summary>
-		internal jf.AlignmentKind aopc;
+		internal jf.AlignmentKind Direction;
 		/// <summary>The base font of the text.</summary>
-		internal App.Formatting2.CellFormat aopd;
+		internal App.Formatting2.CellFormat Font;
 		/// <summary>The text; never null.</summary>
-		internal string aope;
+		internal string Text;
 		/// <summary>The character runs, each a ColumnInfo (start index, length, font); null when none.</summary>
-		internal ArrayList aopf;
+		internal ArrayList Runs;
 		/// <summary>The workbook the fonts and colours belong to.</summary>
-		internal Metadata7.Workbook2 aopg;
+		internal Metadata7.Workbook2 Workbook;
 		/// <summary>True when the runs are written as fields.</summary>
-		internal bool aoph;
+		internal bool RunsAsFields;
 		/// <summary>Stored extra markup of the text (AttributeKind 1 holds raw paragraph content); null when none.</summary>
-		internal aos.AttributeBag aopi;
+		internal aos.AttributeBag ExtraMarkup;
 
 		private FormulaBlock(Metadata7.Workbook2 workbook, string text)
 		{
-			this.aopg = workbook;
-			this.aope = text == null ? "" : text;
+			this.Workbook = workbook;
+			this.Text = text == null ? "" : text;
 		}
 
 		/// <summary>
 		/// The text of a chart or axis title, with its alignment, direction, font and runs.
 		/// </summary>
-		internal static FormulaBlock aopj(aq.AxisTitle title, Metadata7.Workbook2 workbook)
+		internal static FormulaBlock FromTitle(aq.AxisTitle title, Metadata7.Workbook2 workbook)
 		{
 			FormulaBlock block = new FormulaBlock(workbook, title.GetText());
-			block.aopb = title.GetHorizontalAlignment();
-			block.aopc = title.GetAlignmentKind();
-			block.aopd = title.Font;
-			block.aopf = title.GetCharacterRuns();
+			block.Alignment = title.GetHorizontalAlignment();
+			block.Direction = title.GetAlignmentKind();
+			block.Font = title.Font;
+			block.Runs = title.GetCharacterRuns();
 			return block;
 		}
 
 		/// <summary>
 		/// The text of a data label; a data label is a title of its point (aq.AxisTitle).
 		/// </summary>
-		internal static FormulaBlock aopk(bmj.ConditionalRule label, Metadata7.Workbook2 workbook)
+		internal static FormulaBlock FromDataLabel(bmj.ConditionalRule label, Metadata7.Workbook2 workbook)
 		{
-			return aopj(label, workbook);
+			return FromTitle(label, workbook);
 		}
 
 		/// <summary>
 		/// The text of an axis display-units label (its shown text).
 		/// </summary>
-		internal static FormulaBlock aopn(Reporting.ReportLabel label, Metadata7.Workbook2 workbook)
+		internal static FormulaBlock FromDisplayUnitLabel(Reporting.ReportLabel label, Metadata7.Workbook2 workbook)
 		{
 			FormulaBlock block = new FormulaBlock(workbook, label.GetDisplayText());
-			block.aopb = label.GetAlignment();
-			block.aopc = label.GetFormat();
-			block.aopd = label.Font;
+			block.Alignment = label.GetAlignment();
+			block.Direction = label.GetFormat();
+			block.Font = label.Font;
 			return block;
 		}
 
@@ -72,10 +72,10 @@ namespace blz
 		internal static FormulaBlock FromText(Shapes2.TextContent content, Metadata7.Workbook2 workbook)
 		{
 			FormulaBlock block = new FormulaBlock(workbook, content.GetText());
-			block.aopb = content.GetHorizontalAlign();
-			block.aopd = content.GetFontStyle();
-			block.aopf = content.GetTextRuns();
-			block.aopi = content.GetAttributeBag();
+			block.Alignment = content.GetHorizontalAlign();
+			block.Font = content.GetFontStyle();
+			block.Runs = content.GetTextRuns();
+			block.ExtraMarkup = content.GetAttributeBag();
 			return block;
 		}
 

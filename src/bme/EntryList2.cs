@@ -18,7 +18,7 @@ namespace bme {
 		/// <summary>
 		/// Adds a link; returns its index.
 		/// </summary>
-		internal int tze(Links2.LinkTarget link) {
+		internal int Add(Links2.LinkTarget link) {
 			return InnerList.Add(link);
 		}
 
@@ -48,7 +48,7 @@ namespace bme {
 		/// The reference to the whole of the workbook itself: {sheet reference index, index of
 		/// the workbook's own link, -1, -1} (no sheets).
 		/// </summary>
-		internal int[] tzd(Runtime2.Workbook2 workbook) {
+		internal int[] GetSelfReference(Runtime2.Workbook2 workbook) {
 			int externIndex = workbook.GetBookIndex();
 			int refIndex = workbook.ExternalSheets().FindOrCreateSpan(externIndex, 65534, 65534, true);
 			return new int[] { refIndex, externIndex, -1, -1 };
@@ -59,7 +59,7 @@ namespace bme {
 		/// application and topic and the item's name in it, and returns {sheet reference index,
 		/// name index (1-based)}.
 		/// </summary>
-		internal static int[] tzi(Runtime2.Workbook2 workbook, string reference) {
+		internal static int[] ResolveDdeReference(Runtime2.Workbook2 workbook, string reference) {
 			int bar = reference.IndexOf('|');
 			string application = reference.Substring(0, bar);
 			string rest = reference.Substring(bar + 1);
@@ -72,7 +72,7 @@ namespace bme {
 				workbook.SetExternalLinks(new EntryList2());
 				Links2.LinkTarget self = new Links2.LinkTarget();
 				self.Kind = bvo.NameScope.Internal;
-				workbook.ExternalLinks().tze(self);
+				workbook.ExternalLinks().Add(self);
 			}
 			EntryList2 links = workbook.ExternalLinks();
 			int linkIndex = -1;
@@ -92,7 +92,7 @@ namespace bme {
 				Links2.LinkTarget link = new Links2.LinkTarget(bvo.NameScope.Dde);
 				link.JoinPathParts(application, topic);
 				linkIndex = links.Count;
-				links.tze(link);
+				links.Add(link);
 			}
 			Links2.LinkTarget target = links.GetLink(linkIndex);
 			int nameIndex = target.FindOrAddItem(workbook, item);

@@ -56,19 +56,19 @@ namespace bmj {
 		/// <summary>
 		/// True for the labels of a whole series.
 		/// </summary>
-		internal bool method_61() => owner is ae.Cell;
+		internal bool IsForSeries() => owner is ae.Cell;
 
 		internal bool isSeriesLabel => owner is ae.Cell;
 
 		/// <summary>
 		/// True for the label of one data point.
 		/// </summary>
-		internal bool method_62() => owner is bge.ConnectorHost;
+		internal bool IsForPoint() => owner is bge.ConnectorHost;
 
 		/// <summary>
 		/// The chart type of the labelled series.
 		/// </summary>
-		internal ckw.ActionCode sou() {
+		internal ckw.ActionCode GetChartType() {
 			if (owner is ae.Cell)
 				return ((ae.Cell)owner).GetChartType();
 			if (owner is bge.ConnectorHost)
@@ -101,7 +101,7 @@ namespace bmj {
 			}
 		}
 
-		internal void spd(beh.dol content, bool value) => SetContent((beh.LabelContent)(int)content, value);
+		internal void SetContent(beh.dol content, bool value) => SetContent((beh.LabelContent)(int)content, value);
 
 		internal bool ShowValue() => showValue;
 
@@ -141,7 +141,7 @@ namespace bmj {
 
 		internal bool ShowLegendKey() => showLegendKey;
 
-		internal void spz(bool value) {
+		internal void SetWriteAllFlags(bool value) {
 			snw = value;
 		}
 
@@ -164,7 +164,7 @@ namespace bmj {
 		/// <summary>
 		/// True when a separator was given.
 		/// </summary>
-		internal bool method_58() => separatorSet;
+		internal bool HasSeparator() => separatorSet;
 
 		internal bdb.DataKind GetPosition() => position;
 
@@ -177,22 +177,22 @@ namespace bmj {
 		/// True when the chart layout has given the label its default position (else the chart is
 		/// laid out to find it).
 		/// </summary>
-		internal bool rzz() => defaultPositionKnown;
+		internal bool IsDefaultPositionKnown() => defaultPositionKnown;
 
 		/// <summary>
 		/// The default position (left, top) the chart layout computed for the label; a moved
 		/// label's offsets are measured from it.
 		/// </summary>
-		internal int saa() => defaultX;
+		internal int GetDefaultX() => defaultX;
 
-		internal int sab() => defaultY;
+		internal int GetDefaultY() => defaultY;
 
 		internal bool usesDefaultPosition => sny;
 
 		/// <summary>
 		/// True when the labels were moved by hand.
 		/// </summary>
-		internal bool method_34() => !sny && position == bdb.DataKind.Moved;
+		internal bool IsMoved() => !sny && position == bdb.DataKind.Moved;
 
 		internal bool HasLayout() => !IsAutoPosition();
 
@@ -213,15 +213,15 @@ namespace bmj {
 		/// <summary>
 		/// The offsets of moved labels from their place, in 4000ths of the chart.
 		/// </summary>
-		internal double saf() => offsetX;
+		internal double GetOffsetX() => offsetX;
 
-		internal double sah() => offsetY;
+		internal double GetOffsetY() => offsetY;
 
-		internal void sag(int value) {
+		internal void SetOffsetX(int value) {
 			offsetX = value;
 		}
 
-		internal void sai(int value) {
+		internal void SetOffsetY(int value) {
 			offsetY = value;
 		}
 
@@ -264,20 +264,20 @@ namespace bmj {
 			numberFormatSet = true;
 		}
 
-		internal void sqh(int value) {
+		internal void SetFormatIndexQuiet(int value) {
 			formatIndex = value;
 		}
 
 		/// <summary>
 		/// True when a number format was given to the labels.
 		/// </summary>
-		internal bool method_65() => numberFormatSet;
+		internal bool HasNumberFormat() => numberFormatSet;
 
-		internal bool method_54() => numberFormatSet;
+		internal bool IsNumberFormatSet() => numberFormatSet;
 
 		// ---- text ----
 
-		internal string son() => text;
+		internal string GetStoredText() => text;
 
 		internal System.Collections.ArrayList GetRuns() => GetCharacterRuns();
 
@@ -350,7 +350,7 @@ namespace bmj {
 		/// True when other shows the same parts in the same way, so that it need not be written
 		/// on its own.
 		/// </summary>
-		internal bool sqr(ConditionalRule other) {
+		internal bool HasSameSettings(ConditionalRule other) {
 			return other != null && showValue == other.showValue && showPercent == other.showPercent
 				&& showCategoryName == other.showCategoryName && showBubbleSize == other.showBubbleSize
 				&& showSeriesName == other.showSeriesName && showLegendKey == other.showLegendKey

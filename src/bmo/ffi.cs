@@ -18,7 +18,7 @@ namespace bmo
 		/// <summary>
 		/// Deflate effort of the entries added after this, 0 (store) to 9.
 		/// </summary>
-		internal void afqz(int level)
+		internal void SetCompressionLevel(int level)
 		{
 			this.zip.SetLevel((cbx.CompressionLevel)level);
 		}
@@ -26,7 +26,7 @@ namespace bmo
 		/// <summary>
 		/// Adds an entry holding the whole content of data, from its start.
 		/// </summary>
-		internal void afqx(string name, Stream data)
+		internal void AddEntry(string name, Stream data)
 		{
 			this.zip.PutNextEntry(name);
 			data.Position = 0L;
@@ -42,7 +42,7 @@ namespace bmo
 		/// <summary>
 		/// Writes the archive's directory; the output stream stays open.
 		/// </summary>
-		internal void afqy()
+		internal void Finish()
 		{
 			this.zip.Finish();
 		}

@@ -69,19 +69,19 @@ namespace bnk {
 		/// Sets the character set the pages declare, which for an archive part can differ from the
 		/// encoding of the archive itself.
 		/// </summary>
-		internal void method_0(Encoding encoding) {
+		internal void SetDeclaredEncoding(Encoding encoding) {
 			declaredEncoding = encoding;
 		}
 
-		internal bp.OutputKind method_1() {
+		internal bp.OutputKind GetOutputKind() {
 			return outputKind;
 		}
 
-		internal void method_2(bp.OutputKind kind) {
+		internal void SetOutputKind(bp.OutputKind kind) {
 			outputKind = kind;
 		}
 
-		internal Hashtable method_3() {
+		internal Hashtable GetResources() {
 			return resources;
 		}
 	}

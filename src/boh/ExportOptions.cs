@@ -50,7 +50,7 @@ namespace boh {
 		public ExportOptions() {
 		}
 
-		internal ReportLayout.IPageDrawCallback yxz() => pageDrawCallback;
+		internal ReportLayout.IPageDrawCallback GetPageDrawCallback() => pageDrawCallback;
 
 		/// <summary>
 		/// Whether the output is drawn in black and white.
@@ -76,7 +76,7 @@ namespace boh {
 
 		internal bp.OutputKind GetOutputKind() => outputKind;
 
-		internal void yxb(bp.OutputKind kind) {
+		internal void SetOutputKind(bp.OutputKind kind) {
 			outputKind = kind;
 		}
 
@@ -92,7 +92,7 @@ namespace boh {
 		/// <summary>
 		/// JPEG quality, 0 to 100.
 		/// </summary>
-		internal int yxp() => quality;
+		internal int GetQuality() => quality;
 
 		internal long GetJpegQuality() => quality;
 
@@ -125,9 +125,9 @@ namespace boh {
 
 		internal bool KeepsScale() => keepsScale;
 
-		internal bool yyf() => printAreaOnly;
+		internal bool IsPrintAreaOnly() => printAreaOnly;
 
-		internal bool yxx() => withHeadings;
+		internal bool HasHeadings() => withHeadings;
 
 		internal string GetDocumentName() => documentName;
 	}

@@ -34,7 +34,7 @@ namespace bov
 		/// <summary>
 		/// Single use: the records are collected in memory and stored under path.
 		/// </summary>
-		internal void alcd(string path, kq.WriteOptions output)
+		internal void Write(string path, kq.WriteOptions output)
 		{
 			this.stream = new MemoryStream();
 			new bpa.PacketBase(131).WriteTo(this.stream);

@@ -132,7 +132,7 @@ namespace bpa
 		/// The colour without a workbook: RGB colours keep their value, palette and theme colours
 		/// only their index.
 		/// </summary>
-		internal void lhx(byte[] data, int offset, Fills.ColorChoice color, int autoIndex)
+		internal void WriteColor(byte[] data, int offset, Fills.ColorChoice color, int autoIndex)
 		{
 			this.WriteColor(data, offset, color, autoIndex, null);
 		}
@@ -140,7 +140,7 @@ namespace bpa
 		/// <summary>
 		/// A plain RGB colour; Color.Empty is written as automatic with index 64.
 		/// </summary>
-		internal void lhw(byte[] data, int offset, Color color)
+		internal void WriteRgbColor(byte[] data, int offset, Color color)
 		{
 			if (color.IsEmpty)
 			{

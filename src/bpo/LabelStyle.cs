@@ -70,7 +70,7 @@ namespace bpo
 		/// <summary>
 		/// True while the labels may be rotated automatically to fit.
 		/// </summary>
-		internal bool vmethod_1()
+		internal bool IsAutoRotation()
 		{
 			return autoRotation;
 		}
@@ -130,7 +130,7 @@ namespace bpo
 		/// <summary>
 		/// Distance of the labels from the axis in pixels, worked out from Offset by the layout.
 		/// </summary>
-		internal int method_1()
+		internal int GetOffsetPixels()
 		{
 			return offsetPixels;
 		}

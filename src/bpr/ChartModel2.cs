@@ -709,7 +709,7 @@ namespace bpr
 			get{ return this.sheet.Windows();}
 		}
 
-		internal App.Windows.WindowCollection rgt()
+		internal App.Windows.WindowCollection GetChartContainer()
 		{
 			return this.ChartContainer;
 		}
@@ -1891,10 +1891,10 @@ namespace bpr
 			{
 				// Nothing to do when the workbook uses the default kind and the legend has no own
 				// font.
-				if( this.workbook.GetWorkbook().GetReferenceMode() == bsf.ValueKind.Default && this.legend.ryz() == null)	
+				if( this.workbook.GetWorkbook().GetReferenceMode() == bsf.ValueKind.Default && this.legend.GetFont() == null)	
 					return;
 
-				if(this.legend.ryz() != null || this.legend.FontIndex() == -1 || this.legend.GetStyleIndex() == -1)
+				if(this.legend.GetFont() != null || this.legend.FontIndex() == -1 || this.legend.GetStyleIndex() == -1)
 				{
 					if(this.legend.AutoScaleFont)
 					{
@@ -1992,14 +1992,14 @@ namespace bpr
 				return;
 			if(labels!= null)
 			{
-				if(labels.ryz() != null)
+				if(labels.GetFont() != null)
 				{
 					this.ApplyFormat(labels.Font , cpkList);
 					labels.SetColorIndex( labels.Font.GetSourceIndex());
 				}
 				if(labels.GetCharacterRuns() != null)
 				{
-					if(labels.ryz() == null && labels.FontIndex() == -1)
+					if(labels.GetFont() == null && labels.FontIndex() == -1)
 						this.ApplyFormat(labels.Font , cpkList);
 					foreach( Spreadsheet.Columns.ColumnInfo dps in labels.GetCharacterRuns())
 						if(dps.PeekStyle() != null)
@@ -2013,7 +2013,7 @@ namespace bpr
 		{
 			if(labels != null)
 			{
-				if(labels.ryz() != null)
+				if(labels.GetFont() != null)
 				{
 					this.ApplyFormat(labels.Font , cpkList);
 					labels.SetColorIndex( labels.Font.GetSourceIndex());
@@ -2030,7 +2030,7 @@ namespace bpr
 				this.ApplyFormat(chartObject.TickLabels.TextFormatter , cpkList);
 				chartObject.TickLabels.StyleIndex = chartObject.TickLabels.TextFormatter.GetSourceIndex();
 			}
-			if(chartObject.AxisLineInternal() != null && chartObject.AxisLineInternal().ryz() != null)
+			if(chartObject.AxisLineInternal() != null && chartObject.AxisLineInternal().GetFont() != null)
 			{
 				this.ApplyFormat( chartObject.AxisLine.Font , cpkList);
 				chartObject.AxisLine.SetColorIndex( chartObject.AxisLine.Font.GetSourceIndex());
@@ -2102,17 +2102,17 @@ namespace bpr
 					{
 						ArrayList xValues = series.PeekConnectors().Items;
 						foreach( bge.ConnectorHost elem in xValues)
-							if(elem.GetRule() != null && elem.GetRule().method_65())
+							if(elem.GetRule() != null && elem.GetRule().HasNumberFormat())
 							{
 								xyValues = elem.GetRule();
 								if(!xyValues.IsLinkedToSource() && xyValues.GetFormatCode() != null)
-									xyValues.sqh( this.workbook.AddNumberFormat( xyValues.GetFormatCode()));
+									xyValues.SetFormatIndexQuiet( this.workbook.AddNumberFormat( xyValues.GetFormatCode()));
 							}
 					}
 					xyValues = series.GetRule();
-					if( xyValues != null && xyValues.method_65() && !xyValues.IsLinkedToSource()
+					if( xyValues != null && xyValues.HasNumberFormat() && !xyValues.IsLinkedToSource()
 						&& xyValues.GetFormatCode() != null)
-						xyValues.sqh( this.workbook.AddNumberFormat( xyValues.GetFormatCode()));
+						xyValues.SetFormatIndexQuiet( this.workbook.AddNumberFormat( xyValues.GetFormatCode()));
 				}
 			}
 		}
@@ -2438,7 +2438,7 @@ namespace bpr
 			return this.chartType;
 		}
 
-		internal void rha(ckw.ActionCode value)
+		internal void SetChartType(ckw.ActionCode value)
 		{
 			this.ChartType = value;
 		}
@@ -2513,7 +2513,7 @@ namespace bpr
 			return this.showDataTable;
 		}
 
-		internal void rie(bool value)
+		internal void SetHasDataTable(bool value)
 		{
 			this.showDataTable = value;
 		}
@@ -2547,7 +2547,7 @@ namespace bpr
 		/// True when the chart is drawn with depth (a 3-D chart, Is3D): it then has walls, a floor
 		/// and a 3-D view.
 		/// </summary>
-		internal bool rjn()
+		internal bool HasDepth()
 		{
 			return this.Is3D;
 		}
@@ -2559,7 +2559,7 @@ namespace bpr
 		/// </summary>
 		internal void RestoreSeries()
 		{
-			if (!this.method_5())
+			if (!this.HasLinkedSource())
 				return;
 			this.seriesCells.ParseAndAdd(this.sourceReference, true);
 		}
@@ -2610,7 +2610,7 @@ namespace bpr
 			return this.items;
 		}
 
-		internal void rgy(xg.ggk value)
+		internal void SetCustomData(xg.ggk value)
 		{
 			this.customData = value;
 		}
@@ -2663,7 +2663,7 @@ namespace bpr
 			return this.dataSourceType;
 		}
 
-		internal void rgl(ble.DataSourceType value)
+		internal void SetDisplayBlanksAs(ble.DataSourceType value)
 		{
 			this.dataSourceType = value;
 		}
@@ -2671,12 +2671,12 @@ namespace bpr
 		/// <summary>
 		/// True when only visible cells are plotted (PlotVisibleOnly).
 		/// </summary>
-		internal bool rgm()
+		internal bool IsPlotVisibleOnly()
 		{
 			return this.plotVisibleOnly;
 		}
 
-		internal void rgn(bool value)
+		internal void SetPlotVisibleOnly(bool value)
 		{
 			this.plotVisibleOnly = value;
 		}
@@ -2699,7 +2699,7 @@ namespace bpr
 		/// <summary>
 		/// True when the values come from a linked source, so the cached values are plotted.
 		/// </summary>
-		internal bool method_5()
+		internal bool HasLinkedSource()
 		{
 			return this.sourceReference != null && this.sourceReference.Length > 0;
 		}
@@ -2707,7 +2707,7 @@ namespace bpr
 		/// <summary>
 		/// The name of the chart (ChartTitle).
 		/// </summary>
-		internal string rgo()
+		internal string GetChartTitle()
 		{
 			return this.chartTitle;
 		}
@@ -2717,7 +2717,7 @@ namespace bpr
 			return this.selected;
 		}
 
-		internal void rgr(bool value)
+		internal void SetSelected(bool value)
 		{
 			this.selected = value;
 		}
@@ -2725,12 +2725,12 @@ namespace bpr
 		/// <summary>
 		/// True when dates are serial numbers of the 1904 date system.
 		/// </summary>
-		internal bool rhz()
+		internal bool IsDate1904()
 		{
 			return this.dateSystem1904;
 		}
 
-		internal void rgb(bool value)
+		internal void SetDate1904(bool value)
 		{
 			this.dateSystem1904 = value;
 		}
@@ -2743,7 +2743,7 @@ namespace bpr
 			return this.rectangularCorners;
 		}
 
-		internal void ria(bool value)
+		internal void SetRectangularCornered(bool value)
 		{
 			this.rectangularCorners = value;
 		}
@@ -2751,7 +2751,7 @@ namespace bpr
 		/// <summary>
 		/// The chart style, 1 to 48 (ChartIndex), or -1 when none was set.
 		/// </summary>
-		internal int rfv()
+		internal int GetExplicitStyle()
 		{
 			return this.chartIndex == 0 ? -1 : this.chartIndex;
 		}
@@ -2766,7 +2766,7 @@ namespace bpr
 			return this.layoutFlags;
 		}
 
-		internal void method_11(byte value)
+		internal void SetLayoutFlags(byte value)
 		{
 			this.layoutFlags = value;
 		}
@@ -2774,12 +2774,12 @@ namespace bpr
 		/// <summary>
 		/// Position of the chart read from its record, in points.
 		/// </summary>
-		internal void method_50(float value)
+		internal void SetChartX(float value)
 		{
 			this.chartX = value;
 		}
 
-		internal void method_52(float value)
+		internal void SetChartY(float value)
 		{
 			this.chartY = value;
 		}
@@ -2787,12 +2787,12 @@ namespace bpr
 		/// <summary>
 		/// Which kind of file the chart was read from (LinkedRecord).
 		/// </summary>
-		internal bex.dbi method_56()
+		internal bex.dbi GetLinkedRecord()
 		{
 			return this.linkedRecord;
 		}
 
-		internal void method_57(bex.dbi value)
+		internal void SetLinkedRecord(bex.dbi value)
 		{
 			this.linkedRecord = value;
 		}
@@ -2833,7 +2833,7 @@ namespace bpr
 			set { this.recordList = value; }
 		}
 
-		internal ArrayList method_3()
+		internal ArrayList GetRecordList()
 		{
 			if (this.recordList == null)
 				this.recordList = new ArrayList();
@@ -2843,7 +2843,7 @@ namespace bpr
 		/// <summary>
 		/// The formats of the series (AllSeriesList).
 		/// </summary>
-		internal ArrayList method_35()
+		internal ArrayList GetPlacements()
 		{
 			return this.AllSeriesList;
 		}
@@ -2866,7 +2866,7 @@ namespace bpr
 			return this.rotation;
 		}
 
-		internal void rja(short value)
+		internal void SetRotation(short value)
 		{
 			this.rotation = value;
 		}
@@ -2876,7 +2876,7 @@ namespace bpr
 			return this.elevation;
 		}
 
-		internal void rje(short value)
+		internal void SetElevation(short value)
 		{
 			this.elevation = value;
 		}
@@ -2886,7 +2886,7 @@ namespace bpr
 			return this.rightAngleAxes;
 		}
 
-		internal void rjg(bool value)
+		internal void SetRightAngleAxes(bool value)
 		{
 			this.rightAngleAxes = value;
 		}
@@ -2896,7 +2896,7 @@ namespace bpr
 			return this.AutoScaling;
 		}
 
-		internal void rji(bool value)
+		internal void SetAutoScaling(bool value)
 		{
 			this.autoScaling = value;
 		}
@@ -2911,17 +2911,17 @@ namespace bpr
 			return this.heightPercent;
 		}
 
-		internal void rjk(short value)
+		internal void SetHeightPercent(short value)
 		{
 			this.heightPercent = value;
 		}
 
-		internal short rjl()
+		internal short GetPerspective()
 		{
 			return this.depth;
 		}
 
-		internal void rjm(short value)
+		internal void SetPerspective(short value)
 		{
 			this.depth = value;
 		}
@@ -2931,7 +2931,7 @@ namespace bpr
 			return this.autoRotateAngle;
 		}
 
-		internal void rjp(short value)
+		internal void SetDepthPercent(short value)
 		{
 			this.autoRotateAngle = value;
 		}
@@ -2941,7 +2941,7 @@ namespace bpr
 			return this.rotationAngle3D;
 		}
 
-		internal void rik(short value)
+		internal void SetGapDepth(short value)
 		{
 			this.rotationAngle3D = value;
 		}
@@ -2959,7 +2959,7 @@ namespace bpr
 		/// <summary>
 		/// True when the walls of a 3-D chart are drawn flat.
 		/// </summary>
-		internal void riy(bool value)
+		internal void SetWalls2D(bool value)
 		{
 			this.walls2D = value;
 		}

@@ -15,14 +15,14 @@ namespace cje
         // returns the largest of the sizes of the series names
         private static SizeF MeasureMaxSeriesNameSize(Graphics2.RenderContext context, bc.Legend legend)
         {
-            App.Charting4.SeriesCollection listSeries = legend.method_0().GetOwner().GetSeriesCollection();
+            App.Charting4.SeriesCollection listSeries = legend.GetLegendFrame().GetOwner().GetSeriesCollection();
 
             SizeF retVal = new SizeF(0, 0);
 
             for (int i = 0; i < listSeries.Count; i++)
             {
                 age.ChartSeries ser = listSeries.SeriesAt(i);
-                SizeF tempSize = context.MeasureString(ser.Name, legend.method_0().Font);
+                SizeF tempSize = context.MeasureString(ser.Name, legend.GetLegendFrame().Font);
                 // Width and height are maxima taken separately, so they may come from different
                 // names. An empty collection gives (0, 0).
                 if (retVal.Width < tempSize.Width)
@@ -55,16 +55,16 @@ namespace cje
         internal static SizeF MeasureSymbolSize(Graphics2.RenderContext context, bc.Legend legend)
         {
             SizeF retVal = MeasureMaxSeriesNameSize(context, legend);
-            bool bar = NeedsWideSymbol(legend.method_0().GetOwner().GetSeriesCollection());
+            bool bar = NeedsWideSymbol(legend.GetLegendFrame().GetOwner().GetSeriesCollection());
 
             // A zero width means no series name had measurable text. A fixed size is used then: 28
             // wide for a wide symbol, otherwise method_10(), both method_7() high.
             if (retVal.Width == 0)
             {
                 if (bar)
-                    return new SizeF(28, legend.method_7());
+                    return new SizeF(28, legend.GetSymbolHeight());
                 else
-                    return new SizeF(legend.method_10(), legend.method_7());
+                    return new SizeF(legend.GetSymbolWidth(), legend.GetSymbolHeight());
             }
 
             float height;
@@ -81,7 +81,7 @@ namespace cje
         internal static void AlignLegendArea(bc.Legend legend, Rectangle area)
         {
             Size plotSize;
-            plotSize = legend.method_0().yqb.Size;
+            plotSize = legend.GetLegendFrame().yqb.Size;
 
             int height;
             int width;
@@ -91,7 +91,7 @@ namespace cje
             // The legend is centred only along the edge it is docked to, and only when the area is
             // larger than the legend. Example: area Y 10, height 200 and a legend 120 high give Y
             // 50. TopRight and DataModel keep their position.
-            switch (legend.vmethod_0())
+            switch (legend.GetPosition())
             {
                 case bwb.LegendDockStyle.TopRight:
                 case bwb.LegendDockStyle.DataModel:
@@ -100,7 +100,7 @@ namespace cje
                 case bwb.LegendDockStyle.Right:
                     {
                         if (height > plotSize.Height)
-                            legend.method_0().yqb.Y = area.Y +
+                            legend.GetLegendFrame().yqb.Y = area.Y +
                                (height - plotSize.Height) / 2;
                         break;
                     }
@@ -108,7 +108,7 @@ namespace cje
                 case bwb.LegendDockStyle.Top:
                     {
                         if (width > plotSize.Width)
-                            legend.method_0().yqb.X = area.X +
+                            legend.GetLegendFrame().yqb.X = area.X +
                                (width - plotSize.Width) / 2;
                         break;
                     }
@@ -498,30 +498,30 @@ namespace cje
         {
             // Without imethod_3 the legend is laid out as a flowing list by DrawFlowLegend instead
             // of the fixed grid.
-            if (!legend.method_0().imethod_3())
+            if (!legend.GetLegendFrame().imethod_3())
             {
                 DrawFlowLegend(context, legend, series);
                 return;
             }
-            legend.method_0().UpdateDrawBounds();
-            int countLeg = legend.ysg(series);
-            l.ChartArea owner = legend.method_0().GetOwner();
+            legend.GetLegendFrame().UpdateDrawBounds();
+            int countLeg = legend.GetEntryCount(series);
+            l.ChartArea owner = legend.GetLegendFrame().GetOwner();
             Stacking.ChartType chartType = owner.Type;
             buw.PointCollection points = series.GetPoints();
             bool reversedPlot = owner.GetPrimaryValueAxis().IsPlotOrderReversed;
 
-            caq.ChartDrawing.DrawFrame(context, legend.method_0());
+            caq.ChartDrawing.DrawFrame(context, legend.GetLegendFrame());
             float seriesMaxHeight = owner.Height / 3f;
 
             SizeF maxMarkerSize = MeasureSymbolSize(context, legend);
-            int maxMarkerWidth = legend.method_0().DrawBounds.Width - LegendPadding - (int)maxMarkerSize.Width;
+            int maxMarkerWidth = legend.GetLegendFrame().DrawBounds.Width - LegendPadding - (int)maxMarkerSize.Width;
 
             // now find the maximum width or height of the labels
             SizeF maxLabelSize = new SizeF((float)maxMarkerWidth, seriesMaxHeight);
             SizeF maxSeriesSize = MeasureMaxItemSize(context, legend, series, maxLabelSize);
             int entryWidth = (int)(maxMarkerSize.Width + maxSeriesSize.Width);
-            int plotWidth = legend.method_0().DrawBounds.Width;
-            int plotHeight = legend.method_0().DrawBounds.Height;
+            int plotWidth = legend.GetLegendFrame().DrawBounds.Width;
+            int plotHeight = legend.GetLegendFrame().DrawBounds.Height;
 
             // count number of columns for the legend. Must be at least 1 column
             int columns = ato.ChartMath.RoundDown((plotWidth - LegendPadding) / (float)entryWidth);
@@ -554,8 +554,8 @@ namespace cje
             }
 
             // draw that danged thing.
-            float x = legend.method_0().DrawBounds.X + LegendPadding;
-            float y = legend.method_0().DrawBounds.Y;
+            float x = legend.GetLegendFrame().DrawBounds.X + LegendPadding;
+            float y = legend.GetLegendFrame().DrawBounds.Y;
 
             x += (float)spacingLine / 2;
             y += (float)spacingColumn / 2;
@@ -564,17 +564,17 @@ namespace cje
             // the end of the method then removes the clip, so no exit may skip that restore.
             GraphicsState state = context.SaveState();
             context.imethod_50(); // clip
-            context.ibn(legend.method_0().DrawBounds);
+            context.ibn(legend.GetLegendFrame().DrawBounds);
 
             float labelOffset = 0;
             StringFormat sf = new StringFormat(StringFormat.GenericTypographic);
 
             labelOffset = (context.MeasureString(
                 Config2.FeatureFlags.atbh(241460),
-                legend.method_0().Font).Width
+                legend.GetLegendFrame().Font).Width
                 - context.MeasureString(
                 Config2.FeatureFlags.atbh(241474),
-                legend.method_0().Font, int.MaxValue, sf).Width) / 2;
+                legend.GetLegendFrame().Font, int.MaxValue, sf).Width) / 2;
 
             labelOffset = LegendPadding;
 
@@ -582,7 +582,7 @@ namespace cje
             // label centres the same way whatever its own text.
             SizeF sampleSize = context.MeasureString(
                 Config2.FeatureFlags.atbh(241488),
-                legend.method_0().Font, int.MaxValue, sf);
+                legend.GetLegendFrame().Font, int.MaxValue, sf);
             float labelHeight = sampleSize.Height;
 
             ArrayList labels;
@@ -596,12 +596,12 @@ namespace cje
 
             for (int j = 1; j <= points.Count; j++)
             {
-                if (legend.ysh(j - 1))
+                if (legend.IsEntryDeleted(j - 1))
                     continue;
                 // Stops once less than 60% of an entry height (1 - SymbolScale) is left. With a
                 // height of 15, the loop ends when y + 9 passes the legend bottom.
                 if (y + maxSeriesSize.Height * (1 - SymbolScale) >
-                    legend.method_0().DrawBounds.Y + legend.method_0().DrawBounds.Height)
+                    legend.GetLegendFrame().DrawBounds.Y + legend.GetLegendFrame().DrawBounds.Height)
                 {
                     break;
                 }
@@ -619,20 +619,20 @@ namespace cje
                 else if (labels.Count != 0)
                     text = Config2.FeatureFlags.atbh(241502);
 
-                float rectangleWidth = (legend.method_0().DrawBounds.Width - LegendPadding) / columns;
+                float rectangleWidth = (legend.GetLegendFrame().DrawBounds.Width - LegendPadding) / columns;
                 float rectangleHeight = maxSeriesSize.Height;
                 // The label rectangle is shortened by however far the symbol row runs past the
                 // legend bottom.
-                if (y + maxMarkerSize.Height > legend.method_0().DrawBounds.Y +
-                    legend.method_0().DrawBounds.Height)
-                    rectangleHeight -= (y + maxMarkerSize.Height) - (legend.method_0().DrawBounds.Y + legend.method_0().DrawBounds.Height);
+                if (y + maxMarkerSize.Height > legend.GetLegendFrame().DrawBounds.Y +
+                    legend.GetLegendFrame().DrawBounds.Height)
+                    rectangleHeight -= (y + maxMarkerSize.Height) - (legend.GetLegendFrame().DrawBounds.Y + legend.GetLegendFrame().DrawBounds.Height);
                 RectangleF r2 = new RectangleF(x + maxMarkerSize.Width, y,
                     rectangleWidth, rectangleHeight);
 
                 // Using Graphics.MeasureText always seems too small, so check for
                 // those vertical off-by-1-pixel errors in the Graphics.DrawString call
-                SizeF labelSize = context.MeasureString(text, legend.method_0().Font, new SizeF(maxLabelSize.Width, seriesMaxHeight));
-                SizeF actualLabelSize = context.MeasureString(text, legend.method_0().Font, new SizeF(rectangleWidth - labelOffset * 2, seriesMaxHeight), sf);
+                SizeF labelSize = context.MeasureString(text, legend.GetLegendFrame().Font, new SizeF(maxLabelSize.Width, seriesMaxHeight));
+                SizeF actualLabelSize = context.MeasureString(text, legend.GetLegendFrame().Font, new SizeF(rectangleWidth - labelOffset * 2, seriesMaxHeight), sf);
                 // The label is centred on the symbol's middle using one line height, moved up half
                 // a pixel.
                 float rectMid = r2.Y + maxMarkerSize.Height / 2;
@@ -640,8 +640,8 @@ namespace cje
                 // used to get italics showing...
                 rectActLabel.Height += 1;
 
-                context.DrawStringF(text, legend.method_0().Font,
-                    new SolidBrush(legend.method_0().FontColor), rectActLabel, sf);
+                context.DrawStringF(text, legend.GetLegendFrame().Font,
+                    new SolidBrush(legend.GetLegendFrame().FontColor), rectActLabel, sf);
                 // The same test as above picks the advance: the measured label width in single-row
                 // mode, or the fixed entryWidth with a wrap every columns entries in grid mode.
                 if (entryWidthGeneral <= plotWidth - LegendPadding)
@@ -658,7 +658,7 @@ namespace cje
                     // x did not move for it.
                     if (j % columns == 0)
                     {
-                        x = legend.method_0().DrawBounds.X + LegendPadding + (float)spacingLine / 2;
+                        x = legend.GetLegendFrame().DrawBounds.X + LegendPadding + (float)spacingLine / 2;
                         y += maxSeriesSize.Height;
                         y += spacingColumn;
                     }
@@ -672,27 +672,27 @@ namespace cje
         {
             float maxLinesPerSeries = 1;
 
-            legend.method_0().UpdateDrawBounds();
+            legend.GetLegendFrame().UpdateDrawBounds();
 
-            int countLeg = legend.ysg(series);
-            l.ChartArea owner = legend.method_0().GetOwner();
+            int countLeg = legend.GetEntryCount(series);
+            l.ChartArea owner = legend.GetLegendFrame().GetOwner();
             Stacking.ChartType chartType = owner.Type;
             buw.PointCollection points = series.GetPoints();
             bool reversedPlot = owner.GetPrimaryValueAxis().IsPlotOrderReversed;
 
-            caq.ChartDrawing.DrawFrame(context, legend.method_0());
+            caq.ChartDrawing.DrawFrame(context, legend.GetLegendFrame());
             float seriesMaxHeight = owner.Height / 3f;
 
             SizeF maxMarkerSize = GetSymbolSize(legend);
-            int legendSpacing = legend.method_8();
-            int legendLabelSpacing = legend.method_9();
-            float minimumLegendSpacing = legend.method_13();
-            float minimumLegendLabelSpacing = legend.method_14();
+            int legendSpacing = legend.GetEntrySpacing();
+            int legendLabelSpacing = legend.GetLabelSpacing();
+            float minimumLegendSpacing = legend.GetMinEntrySpacing();
+            float minimumLegendLabelSpacing = legend.GetMinLabelSpacing();
 
             int columns = 1;
             int rows;
-            int columnWidth = legend.method_0().DrawBounds.Width;
-            int rowHeight = legend.method_0().DrawBounds.Height;
+            int columnWidth = legend.GetLegendFrame().DrawBounds.Width;
+            int rowHeight = legend.GetLegendFrame().DrawBounds.Height;
             float spacingLine = 0;
             float spacingColumn = 0;
             SizeF maxLabelSize = SizeF.Empty;
@@ -709,13 +709,13 @@ namespace cje
                 columns = countLeg;
                 rows = 1;
                 spacingLine = (float)(columnWidth - legendSpacing - entryWidthGeneral) / (float)columns;
-                spacingColumn = (float)(rowHeight - legend.method_7() * 1) / (float)1;
+                spacingColumn = (float)(rowHeight - legend.GetSymbolHeight() * 1) / (float)1;
                 bSingleLine = true;
             }
             else
             {
                 // now find the maximum width or height of the labels
-                int maxMarkerWidth = legend.method_0().DrawBounds.Width - legendSpacing - legendLabelSpacing;
+                int maxMarkerWidth = legend.GetLegendFrame().DrawBounds.Width - legendSpacing - legendLabelSpacing;
                 int entryWidth = maxMarkerWidth - (int)maxMarkerSize.Width;
                 maxLabelSize = new SizeF((float)entryWidth, seriesMaxHeight);
                 maxSeriesSize = MeasureItemText(context, legend, series, maxLabelSize);
@@ -735,7 +735,7 @@ namespace cje
                 spacingLine = (float)(maxMarkerWidth - labelSpacing * columns) / (float)columns;
                 spacingColumn = (float)(rowHeight - maxSeriesSize.Height * rows) / rows;
                 // Lines needed for the tallest label decide which minimum row gap applies below.
-                maxLinesPerSeries = ato.ChartMath.RoundUp(maxSeriesSize.Height / legend.method_0().GetFontHeight());
+                maxLinesPerSeries = ato.ChartMath.RoundUp(maxSeriesSize.Height / legend.GetLegendFrame().GetFontHeight());
             }
 
             if (spacingLine < 0)
@@ -756,8 +756,8 @@ namespace cje
             }
 
             // draw that danged thing.
-            float x = legend.method_0().DrawBounds.X;
-            float y = legend.method_0().DrawBounds.Y;
+            float x = legend.GetLegendFrame().DrawBounds.X;
+            float y = legend.GetLegendFrame().DrawBounds.Y;
 
             x += legendSpacing;
             x += (float)spacingLine / 2;
@@ -766,7 +766,7 @@ namespace cje
 
             GraphicsState state = context.SaveState();
             context.imethod_50(); // clip
-            context.ibn(legend.method_0().DrawBounds);
+            context.ibn(legend.GetLegendFrame().DrawBounds);
 
             StringFormat sf = new StringFormat(StringFormat.GenericTypographic);
 
@@ -779,12 +779,12 @@ namespace cje
 
             for (int j = 1; j <= points.Count; j++)
             {
-                if (legend.ysh(j - 1))
+                if (legend.IsEntryDeleted(j - 1))
                     continue;
 
                 // Only entries that start below the legend bottom are dropped. An entry starting
                 // inside it is still drawn and cut by the clip.
-                if (y > legend.method_0().DrawBounds.Bottom)
+                if (y > legend.GetLegendFrame().DrawBounds.Bottom)
                 {
                     break;
                 }
@@ -803,11 +803,11 @@ namespace cje
 
                 if (bSingleLine)
                 {
-                    context.DrawString(text, legend.method_0().Font,
-                       new SolidBrush(legend.method_0().FontColor), p.X, p.Y, sf);
+                    context.DrawString(text, legend.GetLegendFrame().Font,
+                       new SolidBrush(legend.GetLegendFrame().FontColor), p.X, p.Y, sf);
 
                     SizeF szLabel = TextMeasurement.TextMeasurer.MeasureWrappedWithSize(context, text,
-                        legend.method_0().Font, legend.method_0().DrawBounds.Size);
+                        legend.GetLegendFrame().Font, legend.GetLegendFrame().DrawBounds.Size);
                     // Advances by the symbol, the measured label and legendLabelSpacing on both
                     // sides. This matches the 2 * method_9() that MeasureItemsWidth adds to each
                     // label.
@@ -819,15 +819,15 @@ namespace cje
                     float width = ato.ChartMath.RoundUp(maxLabelSize.Width);
                     float height = ato.ChartMath.RoundUp(maxLabelSize.Height);
                     RectangleF r = new RectangleF(p.X, p.Y, width, height);
-                    context.DrawStringF(text, legend.method_0().Font,
-                        new SolidBrush(legend.method_0().FontColor), r, sf);
+                    context.DrawStringF(text, legend.GetLegendFrame().Font,
+                        new SolidBrush(legend.GetLegendFrame().FontColor), r, sf);
                     x += labelSpacing;
                     x += spacingLine;
                     // The wrap uses j, which includes entries skipped by ysh above. A skipped
                     // entry still counts toward the row being full.
                     if ((j) % columns == 0)
                     {
-                        x = legend.method_0().DrawBounds.X + legendSpacing + (float)spacingLine / 2;
+                        x = legend.GetLegendFrame().DrawBounds.X + legendSpacing + (float)spacingLine / 2;
                         y += maxSeriesSize.Height;
                         y += spacingColumn;
                     }
@@ -851,7 +851,7 @@ namespace cje
             // left-aligned and centred vertically.
             if (series.IsBubbleType())
             {
-                float size = series.GetChartArea().GetLegend().method_10();
+                float size = series.GetChartArea().GetLegend().GetSymbolWidth();
                 RectangleF cookieRect = new RectangleF(bounds.X, bounds.Y + (bounds.Height - size) / 2f, size, size);
                 using (Brush cookieBrush = Charting.Fills.FillHelper.CreateBrush(labelPoint.GetFill(), cookieRect))
                 {
@@ -918,7 +918,7 @@ namespace cje
         {
             buw.PointCollection points = series.GetPoints();
             SizeF maxTextSize = new SizeF(0, 0);
-            l.ChartArea owner = legend.method_0().GetOwner();
+            l.ChartArea owner = legend.GetLegendFrame().GetOwner();
 
             ArrayList labels;
 
@@ -942,11 +942,11 @@ namespace cje
 
 
                         tempTextSize = GraphicsUtilities.GraphicsHelper.ToSizeF(TextMeasurement.TextMeasurer.MeasureRotatedText(context,
-                            text, 0, legend.method_0().Font, maxSize, alf.TextAlignment.Near, alf.TextAlignment.Near));
+                            text, 0, legend.GetLegendFrame().Font, maxSize, alf.TextAlignment.Near, alf.TextAlignment.Near));
                     }
                     else
                         tempTextSize = context.MeasureString(Config2.FeatureFlags.atbh(241514),
-                            legend.method_0().Font);
+                            legend.GetLegendFrame().Font);
                     if (maxTextSize.Width < tempTextSize.Width)
                         maxTextSize.Width = tempTextSize.Width;
                     if (maxTextSize.Height < tempTextSize.Height)
@@ -960,7 +960,7 @@ namespace cje
                     SizeF tempTextSize;
 
                     tempTextSize = GraphicsUtilities.GraphicsHelper.ToSizeF(TextMeasurement.TextMeasurer.MeasureRotatedText(context,
-                        j.ToString(), 0, legend.method_0().Font, maxSize, alf.TextAlignment.Near, alf.TextAlignment.Near));
+                        j.ToString(), 0, legend.GetLegendFrame().Font, maxSize, alf.TextAlignment.Near, alf.TextAlignment.Near));
 
                     if (maxTextSize.Width < tempTextSize.Width)
                         maxTextSize.Width = tempTextSize.Width;
@@ -973,7 +973,7 @@ namespace cje
             // With no points or only empty text, the width is 0. The returned height is method_7()
             // so rows still get a height.
             if (maxTextSize.Width == 0)
-                return new SizeF(0, legend.method_7());
+                return new SizeF(0, legend.GetSymbolHeight());
 
             return maxTextSize;
         }
@@ -995,7 +995,7 @@ namespace cje
         // returns the total width and max height (combined labels), not including marker length
         internal static SizeF MeasureRowWidth(Graphics2.RenderContext context, bc.Legend legend, age.ChartSeries series)
         {
-            l.ChartArea owner = legend.method_0().GetOwner();
+            l.ChartArea owner = legend.GetLegendFrame().GetOwner();
             buw.PointCollection points = series.GetPoints();
             SizeF totalLabelSize = new SizeF(0, 0);
             ArrayList labels;
@@ -1017,10 +1017,10 @@ namespace cje
                     {
                         cfk.ChartLabel label = (cfk.ChartLabel)labels[j];
                         string text = FormatLabelText(owner, label, owner.vmethod_0());
-                        seriesTextSize = context.MeasureString(text, legend.method_0().Font);
+                        seriesTextSize = context.MeasureString(text, legend.GetLegendFrame().Font);
                     }
                     else
-                        seriesTextSize = context.MeasureString(Config2.FeatureFlags.atbh(241520), legend.method_0().Font);
+                        seriesTextSize = context.MeasureString(Config2.FeatureFlags.atbh(241520), legend.GetLegendFrame().Font);
                     totalLabelSize.Width += seriesTextSize.Width;
                     if (totalLabelSize.Height < seriesTextSize.Height)
                         totalLabelSize.Height = seriesTextSize.Height;
@@ -1031,7 +1031,7 @@ namespace cje
                 for (int j = 1; j <= points.Count; j++)
                 {
                     SizeF seriesTextSize;
-                    seriesTextSize = context.MeasureString(j.ToString(), legend.method_0().Font);
+                    seriesTextSize = context.MeasureString(j.ToString(), legend.GetLegendFrame().Font);
                     totalLabelSize.Width += seriesTextSize.Width;
                     if (totalLabelSize.Height < seriesTextSize.Height)
                         totalLabelSize.Height = seriesTextSize.Height;
@@ -1054,19 +1054,19 @@ namespace cje
             int columns;
             // Without imethod_3 the legend keeps the stored size from GetSize() and nothing is
             // measured.
-            if (!legend.method_0().imethod_3())
-                return legend.method_0().GetSize();
+            if (!legend.GetLegendFrame().imethod_3())
+                return legend.GetLegendFrame().GetSize();
 
             series.GetPoints();
 
-            int countLeg = legend.ysg(series);
+            int countLeg = legend.GetEntryCount(series);
             // Anything not docked Top or Bottom is measured as a vertical list. This includes
             // DataModel when vmethod_1() is true.
-            if (!(legend.vmethod_0() == bwb.LegendDockStyle.Top || legend.vmethod_0() == bwb.LegendDockStyle.Bottom) &&
-                (legend.vmethod_0() != bwb.LegendDockStyle.DataModel || legend.vmethod_1()))
+            if (!(legend.GetPosition() == bwb.LegendDockStyle.Top || legend.GetPosition() == bwb.LegendDockStyle.Bottom) &&
+                (legend.GetPosition() != bwb.LegendDockStyle.DataModel || legend.IsVertical()))
             {
-                plotHeight = legend.ysf().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions;
-                maxMarkerWidth = legend.ysf().Width / 3;
+                plotHeight = legend.GetChartArea().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions;
+                maxMarkerWidth = legend.GetChartArea().Width / 3;
 
                 maxLabelSize = new SizeF(maxMarkerWidth, plotHeight);
                 maxMarkerSize = MeasureSymbolSize(context, legend);
@@ -1085,11 +1085,11 @@ namespace cje
                 return new Size(width, height);
             }
 
-            maxLabelSize = new SizeF((float)(legend.ysf().Width - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions), (float)(legend.ysf().Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions));
+            maxLabelSize = new SizeF((float)(legend.GetChartArea().Width - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions), (float)(legend.GetChartArea().Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions));
             maxMarkerSize = MeasureSymbolSize(context, legend);
             maxSeriesSize = MeasureMaxItemSize(context, legend, series, maxLabelSize);
             data = (int)(maxMarkerSize.Width + maxSeriesSize.Width) + 1;
-            plotWidth = legend.ysf().Width - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions - LegendPadding;
+            plotWidth = legend.GetChartArea().Width - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions - LegendPadding;
             // Integer division, so a partial entry does not count as a column. It is raised to 1
             // so a single over-wide entry still gets a column.
             columns = plotWidth / data;
@@ -1111,7 +1111,7 @@ namespace cje
                 // Otherwise the height is rows times the label height plus padding on top and
                 // bottom. The check below limits this to half the chart area height.
                 height = ato.ChartMath.RoundUp((float)countLeg / (float)columns) * (int)maxSeriesSize.Height + 2 * LegendPadding;
-                int maxHeight = legend.ysf().Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions;
+                int maxHeight = legend.GetChartArea().Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions;
                 if (height > maxHeight)
                 {
                     // find the next highest matching value if more than one line to determine height
@@ -1146,8 +1146,8 @@ namespace cje
             }
             // Whatever branch ran, the height never exceeds the chart area height minus twice
             // DefaultMajorDivisions.
-            if (height > legend.ysf().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions)
-                height = legend.ysf().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions;
+            if (height > legend.GetChartArea().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions)
+                height = legend.GetChartArea().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions;
             return new Size(width, height);
         }
         internal static Point PositionLegend(Graphics2.RenderContext context, bc.Legend legend, age.ChartSeries series, ref Rectangle plotArea)
@@ -1158,12 +1158,12 @@ namespace cje
             legY = 0;
             // The legend size is computed first because every docking case below needs it.
             Size legendSize = ComputeLegendSize(context, legend, series);
-            int chartHeight = legend.ysf().Height;
-            int chartWidth = legend.ysf().Width;
+            int chartHeight = legend.GetChartArea().Height;
+            int chartWidth = legend.GetChartArea().Width;
             int borderX = Charting11.AxisScaleHelper.DefaultMajorDivisions;
             int borderY = Charting11.AxisScaleHelper.DefaultMinorDivisions;
-            legend.method_0().yqb.Size = legendSize;
-            switch (legend.vmethod_0())
+            legend.GetLegendFrame().yqb.Size = legendSize;
+            switch (legend.GetPosition())
             {
                 case bwb.LegendDockStyle.Bottom:
                     // Bottom docking centres the legend horizontally, borderX above the chart
@@ -1176,8 +1176,8 @@ namespace cje
                     legX = chartWidth - borderX - legendSize.Width;
                     // The legend only drops below the method_12() element when HasText() is true.
                     // Otherwise it sits borderX from the top.
-                    if (legend.ysf().GetTitle().HasText() == true)
-                        legY = borderX + legend.ysf().GetTitle().GetFrameFill().yqb.Height + borderY;
+                    if (legend.GetChartArea().GetTitle().HasText() == true)
+                        legY = borderX + legend.GetChartArea().GetTitle().GetFrameFill().yqb.Height + borderY;
                     else
                         legY = borderX;
 
@@ -1204,7 +1204,7 @@ namespace cje
                     legX = (chartWidth - legendSize.Width) / 2;
                     // For Top docking the legend is always placed below the method_12() element's
                     // height, without checking HasText().
-                    legY = borderX + legend.ysf().GetTitle().GetFrameFill().yqb.Height + borderY;
+                    legY = borderX + legend.GetChartArea().GetTitle().GetFrameFill().yqb.Height + borderY;
                     plotArea.Y += legendSize.Height + borderY;
                     plotArea.Height -= legendSize.Height + borderY;
                     break;
@@ -1212,24 +1212,24 @@ namespace cje
                     // In DataModel mode the stored X and Y are read on a 0..4000 scale of the
                     // chart size. Example: X 2000 on a 600-wide chart puts the legend at 300. The
                     // plot area is left as it is in this mode.
-                    legX = legend.method_0().X * legend.ysf().Width / 4000;
-                    legY = legend.method_0().Y * legend.ysf().Height / 4000;
-                    legend.method_0().yqb.X = (int)legX;
-                    legend.method_0().yqb.Y = (int)legY;
-                    legend.method_0().yqb.Size = legendSize;
-                    return new Point(legend.method_0().yqb.X, legend.method_0().yqb.Y);
+                    legX = legend.GetLegendFrame().X * legend.GetChartArea().Width / 4000;
+                    legY = legend.GetLegendFrame().Y * legend.GetChartArea().Height / 4000;
+                    legend.GetLegendFrame().yqb.X = (int)legX;
+                    legend.GetLegendFrame().yqb.Y = (int)legY;
+                    legend.GetLegendFrame().yqb.Size = legendSize;
+                    return new Point(legend.GetLegendFrame().yqb.X, legend.GetLegendFrame().yqb.Y);
             }
-            legend.method_0().yqb.X = (int)legX;
-            legend.method_0().yqb.Y = (int)legY;
-            legend.method_0().yqb.Size = legendSize;
-            return new Point(legend.method_0().yqb.X, legend.method_0().yqb.Y);
+            legend.GetLegendFrame().yqb.X = (int)legX;
+            legend.GetLegendFrame().yqb.Y = (int)legY;
+            legend.GetLegendFrame().yqb.Size = legendSize;
+            return new Point(legend.GetLegendFrame().yqb.X, legend.GetLegendFrame().yqb.Y);
         }
         internal static SizeF MeasureItemText(Graphics2.RenderContext context, bc.Legend legend, age.ChartSeries series, SizeF maxSize)
         {
             buw.PointCollection points = series.GetPoints();
 
             SizeF maxTextSize = new SizeF(0, 0);
-            l.ChartArea owner = legend.method_0().GetOwner();
+            l.ChartArea owner = legend.GetLegendFrame().GetOwner();
 
             ArrayList labels;
             if (series.GetAxisGroup() == AxisRoles.AxisGroup.Point)
@@ -1251,7 +1251,7 @@ namespace cje
                         text = Config2.FeatureFlags.atbh(241526);
 
                     SizeF tempTextSize = TextMeasurement.TextMeasurer.MeasureWrappedText(context,
-                        text, legend.method_0().Font, maxSize);
+                        text, legend.GetLegendFrame().Font, maxSize);
 
                     if (tempTextSize.Width > maxTextSize.Width)
                         maxTextSize.Width = tempTextSize.Width;
@@ -1266,7 +1266,7 @@ namespace cje
                     SizeF tempTextSize;
                     string text = j.ToString();
                     tempTextSize = TextMeasurement.TextMeasurer.MeasureWrappedText(context,
-                        text, legend.method_0().Font, maxSize);
+                        text, legend.GetLegendFrame().Font, maxSize);
 
                     if (tempTextSize.Width > maxTextSize.Width)
                         maxTextSize.Width = tempTextSize.Width;
@@ -1286,8 +1286,8 @@ namespace cje
             ArrayList labels;
             SizeF itemLabelSize;
             int j;
-            data = legend.method_9();
-            owner = legend.method_0().GetOwner();
+            data = legend.GetLabelSpacing();
+            owner = legend.GetLegendFrame().GetOwner();
             points = series.GetPoints();
             totalLabelSize = new SizeF(0, 0);
             if (series.GetAxisGroup() == AxisRoles.AxisGroup.Point)
@@ -1310,7 +1310,7 @@ namespace cje
                         text = Config2.FeatureFlags.atbh(241532);
 
                     itemLabelSize = TextMeasurement.TextMeasurer.MeasureWrappedWithSize(context,
-                        text, legend.method_0().Font, legend.method_0().DrawBounds.Size);
+                        text, legend.GetLegendFrame().Font, legend.GetLegendFrame().DrawBounds.Size);
 
                     // real marker size is actual size + two data spaces,
                     // one on each side of marker
@@ -1327,8 +1327,8 @@ namespace cje
                 {
                     string text = j.ToString();
                     itemLabelSize = TextMeasurement.TextMeasurer.MeasureWrappedWithSize(
-                        context, text, legend.method_0().Font,
-                        legend.method_0().DrawBounds.Size);
+                        context, text, legend.GetLegendFrame().Font,
+                        legend.GetLegendFrame().DrawBounds.Size);
 
                     // real marker size is actual size + two data spaces,
                     // one on each side of marker
@@ -1344,7 +1344,7 @@ namespace cje
         internal static SizeF GetSymbolSize(bc.Legend legend)
         {
             // The flow layout symbol is one pixel narrower than method_10() and method_7() high.
-            return new SizeF((float)legend.method_10() - 1, (float)legend.method_7());
+            return new SizeF((float)legend.GetSymbolWidth() - 1, (float)legend.GetSymbolHeight());
         }
         internal static Point PositionLegendInRect(Graphics2.RenderContext context, bc.Legend legend, ref Rectangle plotArea)
         {
@@ -1355,12 +1355,12 @@ namespace cje
             Size legendSize = new Size();
 
             legendSize = ComputeLegendDimensions(context, legend);
-            int chartHeight = legend.method_0().GetOwner().Height;
-            int chartWidth = legend.method_0().GetOwner().Width;
+            int chartHeight = legend.GetLegendFrame().GetOwner().Height;
+            int chartWidth = legend.GetLegendFrame().GetOwner().Width;
             int borderX = Charting11.AxisScaleHelper.DefaultMajorDivisions;
             int borderY = Charting11.AxisScaleHelper.DefaultMinorDivisions;
 
-            switch (legend.vmethod_0())
+            switch (legend.GetPosition())
             {
                 case bwb.LegendDockStyle.Bottom:
                     newX = (chartWidth - legendSize.Width) / 2;
@@ -1369,8 +1369,8 @@ namespace cje
                     break;
                 case bwb.LegendDockStyle.TopRight:
                     newX = chartWidth - borderX - legendSize.Width;
-                    if (legend.method_0().GetOwner().GetTitle().HasText() == true)
-                        newY = borderX + legend.method_0().GetOwner().GetTitle().GetFrameFill().yqb.Height + borderY;
+                    if (legend.GetLegendFrame().GetOwner().GetTitle().HasText() == true)
+                        newY = borderX + legend.GetLegendFrame().GetOwner().GetTitle().GetFrameFill().yqb.Height + borderY;
                     else
                         newY = borderX;
 
@@ -1397,24 +1397,24 @@ namespace cje
                     break;
                 case bwb.LegendDockStyle.Top:
                     newX = (chartWidth - legendSize.Width) / 2;
-                    newY = borderX + legend.method_0().GetOwner().GetTitle().GetFrameFill().yqb.Height + borderY;
+                    newY = borderX + legend.GetLegendFrame().GetOwner().GetTitle().GetFrameFill().yqb.Height + borderY;
                     plotArea.Y += legendSize.Height + borderY;
                     plotArea.Height -= legendSize.Height + borderY;
                     break;
                 case bwb.LegendDockStyle.DataModel:
                     // Unlike PositionLegend, GetX() and GetY() are used directly as pixel positions,
                     // with no 4000 scaling. The plot area is not changed.
-                    newX = legend.method_0().GetX();
-                    newY = legend.method_0().GetY();
-                    legend.method_0().yqb.X = (int)newX;
-                    legend.method_0().yqb.Y = (int)newY;
-                    legend.method_0().yqb.Size = legendSize;
-                    return new Point(legend.method_0().yqb.X, legend.method_0().yqb.Y);
+                    newX = legend.GetLegendFrame().GetX();
+                    newY = legend.GetLegendFrame().GetY();
+                    legend.GetLegendFrame().yqb.X = (int)newX;
+                    legend.GetLegendFrame().yqb.Y = (int)newY;
+                    legend.GetLegendFrame().yqb.Size = legendSize;
+                    return new Point(legend.GetLegendFrame().yqb.X, legend.GetLegendFrame().yqb.Y);
             }
-            legend.method_0().yqb.X = (int)newX;
-            legend.method_0().yqb.Y = (int)newY;
-            legend.method_0().yqb.Size = legendSize;
-            return new Point(legend.method_0().yqb.X, legend.method_0().yqb.Y);
+            legend.GetLegendFrame().yqb.X = (int)newX;
+            legend.GetLegendFrame().yqb.Y = (int)newY;
+            legend.GetLegendFrame().yqb.Size = legendSize;
+            return new Point(legend.GetLegendFrame().yqb.X, legend.GetLegendFrame().yqb.Y);
         }
         internal static Size ComputeLegendDimensions(Graphics2.RenderContext context, bc.Legend legend)
         {
@@ -1425,35 +1425,35 @@ namespace cje
             int entryHeight;
             szMaxMarker = GetLegendCellSize(context, legend);
 
-            if (!legend.method_0().imethod_3())
+            if (!legend.GetLegendFrame().imethod_3())
             {
-                Size size = legend.method_0().GetSize();
-                SizeF szItems = MeasureLegendItemSizes(context, legend, new SizeF((float)legend.method_0().GetOwner().Width, (float)legend.method_0().GetOwner().Height));
+                Size size = legend.GetLegendFrame().GetSize();
+                SizeF szItems = MeasureLegendItemSizes(context, legend, new SizeF((float)legend.GetLegendFrame().GetOwner().Width, (float)legend.GetLegendFrame().GetOwner().Height));
                 int itemWidth = ato.ChartMath.RoundUp(szMaxMarker.Width + szItems.Width);
                 // Flags method_6 false when at least two fixed-size items fit across the legend.
                 // size.Width / itemWidth is integer division, so 130 / 60 gives 2.
                 if (ato.ChartMath.RoundDown(size.Width / itemWidth) >= 2)
-                    legend.method_6(false);
+                    legend.SetVertical(false);
                 else
-                    legend.method_6(true);
+                    legend.SetVertical(true);
                 return size;
             }
 
-            legendSpacing = legend.method_8();
-            legendLabelSpacing = legend.method_9();
+            legendSpacing = legend.GetEntrySpacing();
+            legendLabelSpacing = legend.GetLabelSpacing();
 
-            legend.method_0().GetOwner().GetSeriesCollection();
-            int seriesCount = legend.method_1().CountActive;
+            legend.GetLegendFrame().GetOwner().GetSeriesCollection();
+            int seriesCount = legend.GetItems().CountActive;
 
-            if (!(legend.vmethod_0() == bwb.LegendDockStyle.Top || legend.vmethod_0() == bwb.LegendDockStyle.Bottom) &&
-                (legend.vmethod_0() != bwb.LegendDockStyle.DataModel || legend.vmethod_1()))
+            if (!(legend.GetPosition() == bwb.LegendDockStyle.Top || legend.GetPosition() == bwb.LegendDockStyle.Bottom) &&
+                (legend.GetPosition() != bwb.LegendDockStyle.DataModel || legend.IsVertical()))
             {
                 // Side-docked legends always set method_6 true. The horizontal branch below sets
                 // it false for single-line or multi-column layouts and leaves it unchanged
                 // otherwise.
-                legend.method_6(true);
-                int plotHeight = legend.method_0().GetOwner().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions;
-                int maxMarkerWidth = legend.method_0().GetOwner().Width / 3;
+                legend.SetVertical(true);
+                int plotHeight = legend.GetLegendFrame().GetOwner().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions;
+                int maxMarkerWidth = legend.GetLegendFrame().GetOwner().Width / 3;
 
                 SizeF szMaxLabel = new SizeF(maxMarkerWidth, plotHeight);
                 SizeF szMaxSeries = MeasureLegendItemSizes(context, legend, szMaxLabel);
@@ -1472,7 +1472,7 @@ namespace cje
             }
             else
             {
-                SizeF szMaxLabel = new SizeF((float)(legend.method_0().GetOwner().Width - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions), (float)(legend.method_0().GetOwner().Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions));
+                SizeF szMaxLabel = new SizeF((float)(legend.GetLegendFrame().GetOwner().Width - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions), (float)(legend.GetLegendFrame().GetOwner().Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions));
                 SizeF szMaxSeries = MeasureLegendItemSizes(context, legend, szMaxLabel);
                 int labelSpacing = ato.ChartMath.RoundUp(szMaxMarker.Width + szMaxSeries.Width);
                 int columnWidth = ato.ChartMath.RoundToInt(szMaxLabel.Width) - legendSpacing;
@@ -1486,7 +1486,7 @@ namespace cje
                 int totalWidth = ato.ChartMath.RoundUp(szMaxMarker.Width * seriesCount + totalLabelSize.Width);
                 if (totalWidth <= columnWidth)
                 {
-                    legend.method_6(false);
+                    legend.SetVertical(false);
 
                     entryWidth = legendSpacing + totalWidth + legendLabelSpacing;
                     entryHeight = ato.ChartMath.RoundUp(totalLabelSize.Height + 2 * legendSpacing);
@@ -1495,14 +1495,14 @@ namespace cje
                 {
                     // With a single column the flag keeps whatever value it had before.
                     if (columns > 1)
-                        legend.method_6(false);
+                        legend.SetVertical(false);
                     entryWidth = legendSpacing + columns * labelSpacing + legendLabelSpacing;
 
                     // find out how many rows if only one entry is taking up more than 1 row...
                     entryHeight = ato.ChartMath.RoundUp((float)seriesCount / (float)columns) *
                         (ato.ChartMath.RoundUp(szMaxSeries.Height) + legendLabelSpacing) + 2 * legendSpacing;
 
-                    int maxHeight = legend.method_0().GetOwner().Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions;
+                    int maxHeight = legend.GetLegendFrame().GetOwner().Height / 2 - Charting11.AxisScaleHelper.DefaultMajorDivisions;
                     if (entryHeight > maxHeight)
                     {
                         // find the next highest matching value if more than one line to determine height
@@ -1535,8 +1535,8 @@ namespace cje
             }
             // Same final cap as ComputeLegendSize: never taller than the chart area less two
             // DefaultMajorDivisions.
-            if (entryHeight > legend.method_0().GetOwner().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions)
-                entryHeight = legend.method_0().GetOwner().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions;
+            if (entryHeight > legend.GetLegendFrame().GetOwner().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions)
+                entryHeight = legend.GetLegendFrame().GetOwner().Height - 2 * Charting11.AxisScaleHelper.DefaultMajorDivisions;
             return new Size(entryWidth, entryHeight);
         }
         internal static SizeF MeasureLegendItems(Graphics2.RenderContext context, bc.Legend legend, SizeF maxSize)
@@ -1544,10 +1544,10 @@ namespace cje
             ank.SeriesCollection items;
             SizeF totalSize;
 
-            legend.method_0().GetOwner();
-            items = legend.method_1();
+            legend.GetLegendFrame().GetOwner();
+            items = legend.GetItems();
             totalSize = new SizeF(0, 0);
-            int labelSpacing = legend.method_9();
+            int labelSpacing = legend.GetLabelSpacing();
             for (int j = 0; j < items.Count; j++)
             {
                 string text = (items.Item(j)).GetText();
@@ -1555,7 +1555,7 @@ namespace cje
                     continue;
 
                 SizeF itemLabelSize = TextMeasurement.TextMeasurer.MeasureWrappedText(context, text,
-                    legend.method_0().Font, maxSize);
+                    legend.GetLegendFrame().Font, maxSize);
 
                 // real marker size is actual size + two data spaces,
                 // one on each side of marker
@@ -1573,20 +1573,20 @@ namespace cje
         {
             // If there is an alternate series, method_12() gives the cell size. Otherwise the cell
             // is method_10() wide and one text line (GetFontHeight()) high.
-            if (legend.method_1().HasAlternateSeries)
-                return legend.method_12();
+            if (legend.GetItems().HasAlternateSeries)
+                return legend.GetLineSymbolSize();
 
-            float height = legend.method_0().GetFontHeight();
-            return new SizeF((float)legend.method_10(), height);
+            float height = legend.GetLegendFrame().GetFontHeight();
+            return new SizeF((float)legend.GetSymbolWidth(), height);
         }
         internal static SizeF MeasureLegendItemSizes(Graphics2.RenderContext context, bc.Legend legend, SizeF maxSize)
         {
             ank.SeriesCollection items;
             SizeF totalSize;
 
-            items = legend.method_1();
+            items = legend.GetItems();
             totalSize = new SizeF(0, 0);
-            int labelSpacing = legend.method_9();
+            int labelSpacing = legend.GetLabelSpacing();
             for (int j = 0; j < items.Count; j++)
             {
                 bwe.LegendItem item = items.Item(j);
@@ -1595,7 +1595,7 @@ namespace cje
 
                 string text = item.GetText();
                 SizeF itemLabelSize = TextMeasurement.TextMeasurer.MeasureWrappedText(context, text,
-                    legend.method_0().Font, maxSize);
+                    legend.GetLegendFrame().Font, maxSize);
 
                 // real marker size is actual size + two data spaces,
                 // one on each side of marker
@@ -1612,28 +1612,28 @@ namespace cje
         }
         internal static void DrawLegendItems(Graphics2.RenderContext context, bc.Legend legend, bool reversed, age.ChartSeries series)
         {
-            legend.method_0().UpdateDrawBounds();
+            legend.GetLegendFrame().UpdateDrawBounds();
 
             // The entries come in plot order, reversed when reversed is true, so the legend order
             // follows the plot.
-            ArrayList listPoints = legend.method_1().GetPlotOrder(legend.method_5(), reversed);
+            ArrayList listPoints = legend.GetItems().GetPlotOrder(legend.IsScaleChanged(), reversed);
             int countLeg = listPoints.Count;
-            l.ChartArea owner = legend.ysf();
+            l.ChartArea owner = legend.GetChartArea();
 
-            caq.ChartDrawing.DrawFrame(context, legend.method_0());
+            caq.ChartDrawing.DrawFrame(context, legend.GetLegendFrame());
             float seriesMaxHeight = owner.Height / 3f;
 
             SizeF maxMarkerSize = GetLegendCellSize(context, legend);
-            int legendSpacing = legend.method_8();
-            int legendLabelSpacing = legend.method_9();
-            float minimumLegendSpacing = legend.method_13();
-            float minimumLegendLabelSpacing = legend.method_14();
+            int legendSpacing = legend.GetEntrySpacing();
+            int legendLabelSpacing = legend.GetLabelSpacing();
+            float minimumLegendSpacing = legend.GetMinEntrySpacing();
+            float minimumLegendLabelSpacing = legend.GetMinLabelSpacing();
 
             float maxLinesPerItem = 1;
             int columns = 1;
             int rows;
-            int columnWidth = legend.method_0().DrawBounds.Width;
-            int rowHeight = legend.method_0().DrawBounds.Height;
+            int columnWidth = legend.GetLegendFrame().DrawBounds.Width;
+            int rowHeight = legend.GetLegendFrame().DrawBounds.Height;
             float spacingLine = 0;
             float spacingColumn = 0;
             SizeF szLabel = SizeF.Empty;
@@ -1647,13 +1647,13 @@ namespace cje
                 columns = countLeg;
                 rows = 1;
                 spacingLine = (float)(columnWidth - legendSpacing - entryWidthGeneral) / (float)columns;
-                spacingColumn = (float)(rowHeight - legend.method_7() * 1) / (float)1;
+                spacingColumn = (float)(rowHeight - legend.GetSymbolHeight() * 1) / (float)1;
                 bSingleLine = true;
             }
             else
             {
                 // now find the maximum width or height of the labels
-                int maxMarkerWidth = legend.method_0().DrawBounds.Width - legendSpacing;
+                int maxMarkerWidth = legend.GetLegendFrame().DrawBounds.Width - legendSpacing;
                 int entryWidth = maxMarkerWidth - (int)maxMarkerSize.Width;
                 szLabel = new SizeF((float)entryWidth, seriesMaxHeight);
                 szSeries = MeasureLegendItemSizes(context, legend, szLabel);
@@ -1682,7 +1682,7 @@ namespace cje
                 // legend entries - this way our legend will be centered
                 spacingLine = (float)(maxMarkerWidth - labelSpacing * columns) / (float)columns;
                 spacingColumn = (float)(rowHeight - szSeries.Height * rows) / rows;
-                maxLinesPerItem = ato.ChartMath.RoundUp(szSeries.Height / legend.method_0().GetFontHeight());
+                maxLinesPerItem = ato.ChartMath.RoundUp(szSeries.Height / legend.GetLegendFrame().GetFontHeight());
             }
 
             if (spacingLine < 0)
@@ -1702,8 +1702,8 @@ namespace cje
             }
 
             // draw that danged thing.
-            float x = legend.method_0().DrawBounds.X;
-            float y = legend.method_0().DrawBounds.Y;
+            float x = legend.GetLegendFrame().DrawBounds.X;
+            float y = legend.GetLegendFrame().DrawBounds.Y;
 
             x += legendSpacing;
             x += (float)spacingLine / 2;
@@ -1712,7 +1712,7 @@ namespace cje
             // clip legends if they're too large
             GraphicsState state = context.SaveState();
             context.imethod_50(); // clip
-            context.ibn(legend.method_0().DrawBounds);
+            context.ibn(legend.GetLegendFrame().DrawBounds);
 
             StringFormat sf = new StringFormat(StringFormat.GenericTypographic);
 
@@ -1722,7 +1722,7 @@ namespace cje
 
                 // Entries starting below the legend bottom end the loop. A partly visible entry is
                 // drawn and clipped.
-                if (y > legend.method_0().DrawBounds.Bottom)
+                if (y > legend.GetLegendFrame().DrawBounds.Bottom)
                 {
                     break;
                 }
@@ -1736,15 +1736,15 @@ namespace cje
 
                 if (bSingleLine)
                 {
-                    context.DrawString(text, legend.method_0().Font,
-                       new SolidBrush(legend.method_0().FontColor), p.X, p.Y, sf);
-                    Size tempSize = legend.method_0().DrawBounds.Size;
+                    context.DrawString(text, legend.GetLegendFrame().Font,
+                       new SolidBrush(legend.GetLegendFrame().FontColor), p.X, p.Y, sf);
+                    Size tempSize = legend.GetLegendFrame().DrawBounds.Size;
                     // If the legend is shorter than one text line, the label is measured in a box
                     // one line plus a pixel tall, so the measured width does not collapse.
-                    if (tempSize.Height < legend.method_0().GetFontHeight())
-                        tempSize.Height = ato.ChartMath.RoundToInt(legend.method_0().GetFontHeight() + 1);
+                    if (tempSize.Height < legend.GetLegendFrame().GetFontHeight())
+                        tempSize.Height = ato.ChartMath.RoundToInt(legend.GetLegendFrame().GetFontHeight() + 1);
                     SizeF labelSize = TextMeasurement.TextMeasurer.MeasureWrappedWithSize(context, text,
-                        legend.method_0().Font, tempSize);
+                        legend.GetLegendFrame().Font, tempSize);
                     // Advances by symbol, label and two label spacings, the same amounts
                     // MeasureLegendItems adds to each label width.
                     x += maxMarkerSize.Width + labelSize.Width + 2 * legendLabelSpacing;
@@ -1755,15 +1755,15 @@ namespace cje
                     float width = ato.ChartMath.RoundUp(szLabel.Width);
                     float height = ato.ChartMath.RoundUp(szLabel.Height);
                     RectangleF r = new RectangleF(p.X, p.Y, width, height);
-                    context.DrawStringF(text, legend.method_0().Font,
-                        new SolidBrush(legend.method_0().FontColor), r, sf);
+                    context.DrawStringF(text, legend.GetLegendFrame().Font,
+                        new SolidBrush(legend.GetLegendFrame().FontColor), r, sf);
                     x += labelSpacing;
                     x += spacingLine;
                     // listPoints holds only the entries to draw, so i + 1 counts the visible
                     // entries and every row fills completely.
                     if ((i + 1) % columns == 0)
                     {
-                        x = legend.method_0().DrawBounds.X + legendSpacing + (float)spacingLine / 2;
+                        x = legend.GetLegendFrame().DrawBounds.X + legendSpacing + (float)spacingLine / 2;
                         y += szSeries.Height;
                         y += spacingColumn;
                     }
@@ -1791,7 +1791,7 @@ namespace cje
                 age.ChartSeries ser = item.GetSeries();
                 if (ser.IsBubbleType())
                 {
-                    float size = legend.method_10();
+                    float size = legend.GetSymbolWidth();
                     RectangleF cookieRect = new RectangleF(bounds.X, bounds.Y + (bounds.Height - size) / 2f, size, size);
                     using (Brush cookieBrush = Charting.Fills.FillHelper.CreateBrush(ser.GetFill(), cookieRect))
                     {
@@ -1844,7 +1844,7 @@ namespace cje
                     // The remaining marker items draw a rectangle the full cell width and
                     // method_10() high, centred vertically.
                     float width = bounds.Width;
-                    float height = legend.method_10();
+                    float height = legend.GetSymbolWidth();
                     RectangleF rect = new RectangleF(bounds.X,
                         bounds.Y + bounds.Height / 2 - height / 2,
                         width, height);

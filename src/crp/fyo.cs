@@ -320,7 +320,7 @@ namespace crp
 				builder.Append(name != null ? name : EnumConverter.ByteErrorText(0x17));
 				return;
 			}
-			int[] area = data[1] == 0x19 ? bjd.ArrayFormulaReader.amsn(workbook, data, 0, row, column) : null;
+			int[] area = data[1] == 0x19 ? bjd.ArrayFormulaReader.ResolveTableColumnReference(workbook, data, 0, row, column) : null;
 			if (area == null)
 			{
 				builder.Append(EnumConverter.ByteErrorText(0x17));

@@ -42,7 +42,7 @@ namespace App.Charting
 			PointF[] points;
 			// When method_3() is not 0, the floor edge is used and values.Count sets the divisions
 			// instead of the category rules.
-			if ((int)axis.method_3() == 0)
+			if ((int)axis.GetAxisType() == 0)
 			{
 				points = ChartLayoutHelper.GetWallCorners(area);
 			}
@@ -61,9 +61,9 @@ namespace App.Charting
 				axis.TickLabelSpacing = 1;
 			}
 			Axis valueAxis = area.GetPrimaryValueAxis();
-			double maxValue = valueAxis.method_12();
-			double minValue = valueAxis.method_13();
-			double crossAt = valueAxis.method_14();
+			double maxValue = valueAxis.GetScaledMax();
+			double minValue = valueAxis.GetScaledMin();
+			double crossAt = valueAxis.GetScaledCrossAt();
 			bool crossesAtMinimum = false;
 			if (valueAxis.MinValue == valueAxis.CrossAt)
 			{
@@ -351,7 +351,7 @@ namespace App.Charting
 				ChartType chartType = area.Type;
 				Extent extent = area.GetPlotLayout();
 				PointF anchor = ChartLayoutHelper.GetLabelAnchor(area);
-				LineHelper.DrawLine(context, anchor.X, anchor.Y, anchor.X, anchor.Y - extent.GetPlotHeight(), axis.method_6());
+				LineHelper.DrawLine(context, anchor.X, anchor.Y, anchor.X, anchor.Y - extent.GetPlotHeight(), axis.GetAxisLine());
 				LabelStyle style = axis.GetTickLabelStyle();
 				// The number format comes from the first point of the first series.
 				ChartSeries series = area.GetSeriesCollection().SeriesAt(0);
@@ -372,12 +372,12 @@ namespace App.Charting
 				{
 					horizontalAlignment = TextAlignment.Left;
 					labelX = anchor.X;
-					labelX += axis.method_18();
+					labelX += axis.GetMajorTickLength();
 				}
 				else
 				{
 					labelX = anchor.X - axis.ynp;
-					labelX -= axis.method_18();
+					labelX -= axis.GetMajorTickLength();
 				}
 				ArrayList values = axis.ynv;
 				// Logarithmic bounds and unit are converted through zcw so the linear position
@@ -458,7 +458,7 @@ namespace App.Charting
 			{
 				return;
 			}
-			if (axis.MajorTickMark != TickMarkType.None && axis.method_6().IsVisible())
+			if (axis.MajorTickMark != TickMarkType.None && axis.GetAxisLine().IsVisible())
 			{
 				ChartArea area = axis.GetChartArea();
 				area.GetPlotLayout();
@@ -489,11 +489,11 @@ namespace App.Charting
 				}
 				if (drawRight)
 				{
-					LineHelper.DrawLine(context, x, y, x + axis.method_18(), y, axis.method_6());
+					LineHelper.DrawLine(context, x, y, x + axis.GetMajorTickLength(), y, axis.GetAxisLine());
 				}
 				if (drawLeft)
 				{
-					LineHelper.DrawLine(context, x - axis.method_18(), y, x, y, axis.method_6());
+					LineHelper.DrawLine(context, x - axis.GetMajorTickLength(), y, x, y, axis.GetAxisLine());
 				}
 			}
 		}
@@ -503,7 +503,7 @@ namespace App.Charting
 		/// </summary>
 		private static void DrawMinorTicks(RenderContext context, Axis axis, float x, float top, float bottom)
 		{
-			if (FeatureFlags.atbg(8656) && axis.MinorTickMark != TickMarkType.None && axis.method_6().IsVisible())
+			if (FeatureFlags.atbg(8656) && axis.MinorTickMark != TickMarkType.None && axis.GetAxisLine().IsVisible())
 			{
 				ChartArea area = axis.GetChartArea();
 				area.GetPlotLayout();
@@ -553,11 +553,11 @@ namespace App.Charting
 				{
 					if (drawRight)
 					{
-						LineHelper.DrawLine(context, x, y, x + axis.method_20(), y, axis.method_6());
+						LineHelper.DrawLine(context, x, y, x + axis.GetMinorTickLength(), y, axis.GetAxisLine());
 					}
 					if (drawLeft)
 					{
-						LineHelper.DrawLine(context, x - axis.method_20(), y, x, y, axis.method_6());
+						LineHelper.DrawLine(context, x - axis.GetMinorTickLength(), y, x, y, axis.GetAxisLine());
 					}
 					y += step;
 				}
@@ -586,9 +586,9 @@ namespace App.Charting
 				area.GetPlotLayout();
 				PointF[] points = ChartLayoutHelper.GetWallCorners(area);
 				Axis valueAxis = area.GetPrimaryValueAxis();
-				double maxValue = valueAxis.method_12();
-				double minValue = valueAxis.method_13();
-				double crossAt = valueAxis.method_14();
+				double maxValue = valueAxis.GetScaledMax();
+				double minValue = valueAxis.GetScaledMin();
+				double crossAt = valueAxis.GetScaledCrossAt();
 				bool crossesAtMinimum = false;
 				if (valueAxis.MinValue == valueAxis.CrossAt)
 				{
@@ -607,11 +607,11 @@ namespace App.Charting
 				// base edge.
 				if (crossOffset != 0)
 				{
-					LineHelper.DrawLine(context, points[0].X, points[0].Y - (float)crossOffset, points[1].X, points[1].Y - (float)crossOffset, axis.method_6());
+					LineHelper.DrawLine(context, points[0].X, points[0].Y - (float)crossOffset, points[1].X, points[1].Y - (float)crossOffset, axis.GetAxisLine());
 				}
 				if (area.Elevation >= 0)
 				{
-					LineHelper.DrawLine(context, points[0].X, points[0].Y, points[1].X, points[1].Y, axis.method_6());
+					LineHelper.DrawLine(context, points[0].X, points[0].Y, points[1].X, points[1].Y, axis.GetAxisLine());
 				}
 				if (axis.TickLabelPosition == TickLabelPosition.Low)
 				{
@@ -870,11 +870,11 @@ namespace App.Charting
 				int crossOffset = (int)(crossDistance / (area.GetPrimaryValueAxis().MaxValue - area.GetPrimaryValueAxis().MinValue) * area.GetPlotLayout().GetPlotHeight());
 				if (crossOffset != 0)
 				{
-					LineHelper.DrawLine(context, points[0].X, points[0].Y - (float)crossOffset, points[1].X, points[1].Y - (float)crossOffset, axis.method_6());
+					LineHelper.DrawLine(context, points[0].X, points[0].Y - (float)crossOffset, points[1].X, points[1].Y - (float)crossOffset, axis.GetAxisLine());
 				}
 				if (area.Elevation >= 0)
 				{
-					LineHelper.DrawLine(context, points[0].X, points[0].Y, points[1].X, points[1].Y, axis.method_6());
+					LineHelper.DrawLine(context, points[0].X, points[0].Y, points[1].X, points[1].Y, axis.GetAxisLine());
 				}
 				if (axis.TickLabelPosition == TickLabelPosition.Low)
 				{

@@ -25,14 +25,14 @@ namespace App.Charting
 				return;
 			}
 
-			global::Charting.Lines.LineHelper.DrawLine(context, plotArea.X, axisY, plotArea.Right, axisY, axis.method_6());
+			global::Charting.Lines.LineHelper.DrawLine(context, plotArea.X, axisY, plotArea.Right, axisY, axis.GetAxisLine());
 			float labelTop = 0;
 			alf.TextAlignment alignment = alf.TextAlignment.om;
 			float labelOffset = axis.GetTickLabelStyle().GetOffsetPixels();
 			// Major and minor tick lengths are added so category labels start beyond both tick
 			// marks.
 			if (axis.ynw != 0)
-				labelOffset += axis.method_18() + axis.method_20();
+				labelOffset += axis.GetMajorTickLength() + axis.GetMinorTickLength();
 			float anchorY = 0;
 			if (axis.ynw == 1) {
 				labelTop = plotArea.Bottom + labelOffset;
@@ -58,7 +58,7 @@ namespace App.Charting
 			ckl.LabelStyle style = axis.GetTickLabelStyle();
 			ArrayList labels;
 			ArrayList[] groups;
-			if (axis.method_3() == aci.AxisOrientation.Category) {
+			if (axis.GetAxisType() == aci.AxisOrientation.Category) {
 				labels = area.GetSeriesCollection().GetFirstGroup();
 				groups = area.GetSeriesCollection().GetGroupLists();
 			} else {
@@ -161,7 +161,7 @@ namespace App.Charting
 					} else if (style.Rotation == 255) {
 						TextMeasurement.TextMeasurer.DrawVerticalText(context, text, style.Font, color, (float)(cellLeft + step / 2), labelTop, axis.yns, axis.ynr);
 					} else {
-						DrawTrimmedText(context, text, new PointF((float)(cellLeft + step / 2), anchorY), new SizeF(axis.yns, height), style.Rotation, style.Font, color, axis.method_0());
+						DrawTrimmedText(context, text, new PointF((float)(cellLeft + step / 2), anchorY), new SizeF(axis.yns, height), style.Rotation, style.Font, color, axis.GetFormat());
 					}
 				}
 				// Loop ticks fall at slot ends, so the tick at the starting edge is drawn here
@@ -188,7 +188,7 @@ namespace App.Charting
 					// A tick within half the axis line width of the previous loop tick is not
 					// drawn again. lastMajorX starts at -1, so the first loop tick is not held
 					// back by it.
-					if (tickX >= plotArea.X && tickX <= plotArea.X + plotArea.Width && Math.Abs(lastMajorX - tickX) > axis.method_6().Settings.Width / 2f) {
+					if (tickX >= plotArea.X && tickX <= plotArea.X + plotArea.Width && Math.Abs(lastMajorX - tickX) > axis.GetAxisLine().Settings.Width / 2f) {
 						DrawMajorTickMarks(context, axis, isFlipped, tickX, axisY, plotArea);
 						lastMajorX = tickX;
 					}
@@ -199,7 +199,7 @@ namespace App.Charting
 						minorX -= (float)(step * axis.TickMarkSpacing / 2);
 					else
 						minorX += (float)(step * axis.TickMarkSpacing / 2);
-					if (minorX > plotArea.X && minorX < plotArea.X + plotArea.Width && Math.Abs(lastMinorX - minorX) > axis.method_6().Settings.Width / 2f) {
+					if (minorX > plotArea.X && minorX < plotArea.X + plotArea.Width && Math.Abs(lastMinorX - minorX) > axis.GetAxisLine().Settings.Width / 2f) {
 						DrawMinorTickMarks(context, axis, isFlipped, minorX, axisY, plotArea);
 						lastMinorX = minorX;
 					}
@@ -295,9 +295,9 @@ namespace App.Charting
 					break;
 			}
 			if (drawUp)
-				global::Charting.Lines.LineHelper.DrawLine(context, x, y - axis.method_18(), x, y, axis.method_6());
+				global::Charting.Lines.LineHelper.DrawLine(context, x, y - axis.GetMajorTickLength(), x, y, axis.GetAxisLine());
 			if (drawDown)
-				global::Charting.Lines.LineHelper.DrawLine(context, x, y, x, y + axis.method_18(), axis.method_6());
+				global::Charting.Lines.LineHelper.DrawLine(context, x, y, x, y + axis.GetMajorTickLength(), axis.GetAxisLine());
 		}
 		private static void DrawMinorTickMarks(Graphics2.RenderContext context, bgq.Axis axis, bool isFlipped, float x, float y, System.Drawing.Rectangle plotArea)
 		{
@@ -344,9 +344,9 @@ namespace App.Charting
 						break;
 				}
 				if (drawUp)
-					global::Charting.Lines.LineHelper.DrawLine(context, x, y - axis.method_20(), x, y, axis.method_6());
+					global::Charting.Lines.LineHelper.DrawLine(context, x, y - axis.GetMinorTickLength(), x, y, axis.GetAxisLine());
 				if (drawDown)
-					global::Charting.Lines.LineHelper.DrawLine(context, x, y, x, y + axis.method_20(), axis.method_6());
+					global::Charting.Lines.LineHelper.DrawLine(context, x, y, x, y + axis.GetMinorTickLength(), axis.GetAxisLine());
 			}
 		}
 		/// <summary>
@@ -360,12 +360,12 @@ namespace App.Charting
 
 			IList values = axis.ynv;
 			l.ChartArea area = axis.GetChartArea();
-			global::Charting.Lines.LineHelper.DrawLine(context, plotArea.X, axisY, plotArea.Right, axisY, axis.method_6());
+			global::Charting.Lines.LineHelper.DrawLine(context, plotArea.X, axisY, plotArea.Right, axisY, axis.GetAxisLine());
 			float labelTop = 0;
 			float labelOffset = axis.GetTickLabelStyle().GetOffsetPixels();
 			// Only the major tick length is added here.
 			if (axis.ynw != 0)
-				labelOffset += axis.method_18();
+				labelOffset += axis.GetMajorTickLength();
 			float anchorY = 0;
 			if (axis.ynw == 1) {
 				labelTop = plotArea.Bottom + labelOffset;
@@ -386,7 +386,7 @@ namespace App.Charting
 			bool useLabelList = false;
 			ArrayList labels;
 			ArrayList[] groups;
-			if (axis.method_3() == aci.AxisOrientation.Category) {
+			if (axis.GetAxisType() == aci.AxisOrientation.Category) {
 				labels = area.GetSeriesCollection().GetFirstGroup();
 				groups = area.GetSeriesCollection().GetGroupLists();
 				useLabelList = area.GetSeriesCollection().yoy;
@@ -480,7 +480,7 @@ namespace App.Charting
 					if (style.Rotation == 0 || style.Rotation == 90 || style.Rotation == -90) {
 						DrawRotatedText(context, Rectangle.Round(cell), text, style.Rotation, style.Font, color, alf.TextAlignment.byy, alf.TextAlignment.byy);
 					} else {
-						DrawTrimmedText(context, text, new PointF(centerX, anchorY), new SizeF(axis.ynp, height), style.Rotation, style.Font, color, axis.method_0());
+						DrawTrimmedText(context, text, new PointF(centerX, anchorY), new SizeF(axis.ynp, height), style.Rotation, style.Font, color, axis.GetFormat());
 					}
 				}
 				if (i % axis.TickMarkSpacing == 0 && tickX >= plotArea.X && tickX <= plotArea.X + plotArea.Width)
@@ -537,11 +537,11 @@ namespace App.Charting
 			bool useLinked = false;
 			if (style.LinkedSource && firstPoint != null)
 				useLinked = true;
-			global::Charting.Lines.LineHelper.DrawLine(context, plotArea.X, axisY, plotArea.Right, axisY, axis.method_6());
+			global::Charting.Lines.LineHelper.DrawLine(context, plotArea.X, axisY, plotArea.Right, axisY, axis.GetAxisLine());
 			cob.ChartTextItem unitsLabel = axis.GetDisplayUnit();
 			float labelTop = 0;
 			// Room for two major tick lengths is kept between the axis and the labels.
-			float tickSpace = 2 * axis.method_18();
+			float tickSpace = 2 * axis.GetMajorTickLength();
 			float halfWidth = axis.ynp / 2f;
 			if (axis.ynw == 1) {
 				labelTop = plotArea.Bottom;
@@ -563,10 +563,10 @@ namespace App.Charting
 			// The units label is right-aligned with the plot.
 			unitsLabel.GetFrame().yqb.X = plotArea.Right - unitsLabel.GetFrame().yqb.Width;
 			IList values = axis.ynv;
-			axis.method_12();
-			axis.method_13();
-			double majorUnit = axis.method_15();
-			axis.method_16();
+			axis.GetScaledMax();
+			axis.GetScaledMin();
+			double majorUnit = axis.GetScaledMajorUnit();
+			axis.GetScaledMinorUnit();
 			double tolerance = 0.0000000001;
 			if (! (axis.IsPlotOrderReversed)) {
 				for (int i = 0; i < axis.ynv.Count; i++) {
@@ -711,9 +711,9 @@ namespace App.Charting
 				float x = start;
 				do {
 					if (drawUp)
-						global::Charting.Lines.LineHelper.DrawLine(context, x, y, x, y - axis.method_20(), axis.method_6());
+						global::Charting.Lines.LineHelper.DrawLine(context, x, y, x, y - axis.GetMinorTickLength(), axis.GetAxisLine());
 					if (drawDown)
-						global::Charting.Lines.LineHelper.DrawLine(context, x, y, x, y + axis.method_20(), axis.method_6());
+						global::Charting.Lines.LineHelper.DrawLine(context, x, y, x, y + axis.GetMinorTickLength(), axis.GetAxisLine());
 					x += step;
 				} while (step != 0f && left <= x && x <= right);
 			}

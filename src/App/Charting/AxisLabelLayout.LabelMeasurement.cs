@@ -36,7 +36,7 @@ namespace App.Charting {
                 bool legendDataTableMode = false;
                 ArrayList labels = null;
                 ArrayList[] labelLevels = null;
-                if ((int) axis.method_3() == 0)
+                if ((int) axis.GetAxisType() == 0)
                 {
                     labels = area.GetSeriesCollection().GetFirstGroup();
                     labelLevels = area.GetSeriesCollection().GetGroupLists();
@@ -171,7 +171,7 @@ namespace App.Charting {
                                 // gives 40.
                                 cellSize.Height = (((float) plotRect.Height) / ((float) slotCount)) * axis.TickLabelSpacing;
                                 cellSize.Width = plotRect.Width * sizeFactor;
-                                if (axis.vmethod_0())
+                                if (axis.IsTickLabelSpacingAuto())
                                 {
                                     // When vmethod_0 is true, spacing grows before anything is
                                     // measured, until one cell is larger than a sample line (or a
@@ -202,7 +202,7 @@ namespace App.Charting {
                                     cellSize.Width = (((float) plotRect.Width) / ((float) slotCount)) * axis.TickLabelSpacing;
                                 }
                                 cellSize.Height = plotRect.Height * sizeFactor;
-                                if (axis.vmethod_0())
+                                if (axis.IsTickLabelSpacingAuto())
                                 {
                                     // The same early growth for a horizontal axis, compared with
                                     // the sample width when labels are level and with its height
@@ -483,7 +483,7 @@ namespace App.Charting {
                         }
                         // The loop ends when spacing is not automatic, or once spacing has been
                         // stepped back. After one step back, the current spacing is kept.
-                        if (!axis.vmethod_0() || spacingReduced)
+                        if (!axis.IsTickLabelSpacingAuto() || spacingReduced)
                         {
                             break;
                         }
@@ -703,7 +703,7 @@ namespace App.Charting {
                         bool measureStart;
                         // The alignment and the sign of the rotation decide which end a label can
                         // spill past. Other alignments skip the overflow check for that label.
-                        switch (axis.method_0())
+                        switch (axis.GetFormat())
                         {
                             case adv.LabelAlignment.Left:
                             case adv.LabelAlignment.Center:
@@ -816,7 +816,7 @@ namespace App.Charting {
                             {
                                 cellSize.Height = (((float) plotRect.Height) / ((float) slotCount)) * axis.TickLabelSpacing;
                                 cellSize.Width = plotRect.Width * sizeFactor;
-                                if (axis.vmethod_0())
+                                if (axis.IsTickLabelSpacingAuto())
                                 {
                                     if ((Math.Abs(labelStyle.Rotation) == 0) && (axis.TickLabelSpacing < slotCount) && (cellSize.Height < sampleSize.Height))
                                     {
@@ -841,7 +841,7 @@ namespace App.Charting {
                                     cellSize.Width = (((float) plotRect.Width) / ((float) slotCount)) * axis.TickLabelSpacing;
                                 }
                                 cellSize.Height = plotRect.Height * sizeFactor;
-                                if (axis.vmethod_0())
+                                if (axis.IsTickLabelSpacingAuto())
                                 {
                                     if ((Math.Abs(labelStyle.Rotation) == 0) && (cellSize.Width < sampleSize.Width))
                                     {
@@ -856,7 +856,7 @@ namespace App.Charting {
                                 }
                                 // Once spacing is settled, a level label's cell is widened to the
                                 // widest line, so measuring does not wrap it.
-                                if ((Math.Abs(labelStyle.Rotation) == 0) && (!axis.vmethod_0() || spacingReduced) && (cellSize.Width < widestLine))
+                                if ((Math.Abs(labelStyle.Rotation) == 0) && (!axis.IsTickLabelSpacingAuto() || spacingReduced) && (cellSize.Width < widestLine))
                                 {
                                     cellSize.Width = widestLine;
                                 }
@@ -966,7 +966,7 @@ namespace App.Charting {
                             sizeFactor = (sizeFactor * 4f) / 5f;
                             continue;
                         }
-                        if (!axis.vmethod_0() || spacingReduced)
+                        if (!axis.IsTickLabelSpacingAuto() || spacingReduced)
                         {
                             break;
                         }

@@ -43,7 +43,7 @@ namespace App.Charting
                 bool isCategoryAxis = true;
                 PointF[] axisLine;
                 // Only the first two points are used, as the two ends of the axis line.
-                if (axis.method_3() == aci.AxisOrientation.Category) axisLine = ChartLayoutHelper.GetWallCorners(area); else
+                if (axis.GetAxisType() == aci.AxisOrientation.Category) axisLine = ChartLayoutHelper.GetWallCorners(area); else
                 {
                     axisLine = ChartLayoutHelper.GetFloorEdge(area);
                     isCategoryAxis = false;
@@ -205,7 +205,7 @@ namespace App.Charting
 
                             // The fit checks run only when axis.vmethod_0() is true. Otherwise the
                             // first box is measured as it is, with no retry.
-                            if (axis.vmethod_0())
+                            if (axis.IsTickLabelSpacingAuto())
                             {
                                 if (Math.Abs(labelStyle.Rotation) == 0)
                                 {
@@ -269,7 +269,7 @@ namespace App.Charting
                         {
                             labelBounds.Height = stepY * axis.TickLabelSpacing;
                             labelBounds.Width = bounds.Width * heightFraction;
-                            if (axis.vmethod_0())
+                            if (axis.IsTickLabelSpacingAuto())
                             {
                                 if (Math.Abs(labelStyle.Rotation) == 0)
                                 {
@@ -502,7 +502,7 @@ namespace App.Charting
                             if (isVertical) extent = maxHeight;
 
                             // Determine the offset.
-                            switch (axis.method_0())
+                            switch (axis.GetFormat())
                             {
                                 // For Start and End alignment, positive rotation overhangs the
                                 // start side and negative rotation overhangs the end side.
@@ -797,7 +797,7 @@ namespace App.Charting
                                     labelBounds.Height = stepY * axis.TickLabelSpacing;
                                 }
 
-                                if (axis.vmethod_0())
+                                if (axis.IsTickLabelSpacingAuto())
                                 {
                                     if (Math.Abs(labelStyle.Rotation) == 0)
                                     {
@@ -856,7 +856,7 @@ namespace App.Charting
                             {
                                 labelBounds.Height = stepY * axis.TickLabelSpacing;
                                 labelBounds.Width = bounds.Width * heightFraction;
-                                if (axis.vmethod_0())
+                                if (axis.IsTickLabelSpacingAuto())
                                 {
                                     if (Math.Abs(labelStyle.Rotation) == 0)
                                     {
@@ -1026,7 +1026,7 @@ namespace App.Charting
             for (var i = 0; i < ticks.Count; i++)
             {
                 var text = "";
-                if (axis.method_3() == aci.AxisOrientation.Category)
+                if (axis.GetAxisType() == aci.AxisOrientation.Category)
                     if (useCustomLabels)
                     {
                         labelText = i < labels.Count ? ((cfk.ChartLabel)labels[i]).Text() : "";

@@ -15,7 +15,7 @@ namespace App.Charting
 			ArrayList arrCollection ;
 			l.ChartArea bg = (l.ChartArea) axis.GetChartArea();
 			bool isStaggered = false;
-			if (axis.method_3() == aci.AxisOrientation.Category)
+			if (axis.GetAxisType() == aci.AxisOrientation.Category)
 			{
 				arrCollection = bg.GetSeriesCollection().GetFirstGroup();
 				bg.GetSeriesCollection().GetGroupLists();
@@ -106,7 +106,7 @@ namespace App.Charting
 			{
 				if(axis.TickLabelPosition == boz.TickLabelPosition.None)
 					return false;
-				if(axis.method_3() == aci.AxisOrientation.Value || axis.method_3() == aci.AxisOrientation.SecondaryValue || bg.GetChartType() == Stacking.ChartType.Scatter )
+				if(axis.GetAxisType() == aci.AxisOrientation.Value || axis.GetAxisType() == aci.AxisOrientation.SecondaryValue || bg.GetChartType() == Stacking.ChartType.Scatter )
 				{
 					return true;
 				}
@@ -134,7 +134,7 @@ namespace App.Charting
 				if(IsLabelVisible(axis,bg))
 					return false;
 
-				if (axis.method_3() == aci.AxisOrientation.Category || axis.method_3() == aci.AxisOrientation.SecondaryCategory)
+				if (axis.GetAxisType() == aci.AxisOrientation.Category || axis.GetAxisType() == aci.AxisOrientation.SecondaryCategory)
 					if (axis.AxisBetweenCategories && bg.GetChartType()!= Stacking.ChartType.Gantt && bg.GetChartType()!= Stacking.ChartType.KagiLine && Math.Abs(axis.GetTickLabelStyle().Rotation) != 90  && axis.GetTickLabelStyle().Rotation != 0)
 						return true;
 				return false;
@@ -246,7 +246,7 @@ namespace App.Charting
 			string strData = "";
 			// On a time-scale category axis the value's text must parse as an integer serial date;
 			// a fractional serial throws here.
-			if((axisInfo.method_3() == aci.AxisOrientation.Category || axisInfo.method_3() == aci.AxisOrientation.SecondaryCategory) && axisInfo.CategoryType == Categories.AxisCategoryType.TimeScale )
+			if((axisInfo.GetAxisType() == aci.AxisOrientation.Category || axisInfo.GetAxisType() == aci.AxisOrientation.SecondaryCategory) && axisInfo.CategoryType == Categories.AxisCategoryType.TimeScale )
 			{
 				DateTime dt = ToDate(int.Parse(value.ToString()),axisInfo.GetChartArea().vmethod_0());
 				if(format !="")
@@ -447,7 +447,7 @@ namespace App.Charting
 					RectangleF r1 = new RectangleF(xpos,ypos,toBeUsed.Width ,toBeUsed.Height);
 					DrawRotatedText(o,Rectangle.Round(r1),data,staggerrow,prop.Font,prop.FontColor,alf.TextAlignment.Center,alignment); 
 
-					global::Charting.Lines.LineHelper.DrawLine(o,pt1,angle,pt1,pt,axisInfo.method_6());
+					global::Charting.Lines.LineHelper.DrawLine(o,pt1,angle,pt1,pt,axisInfo.GetAxisLine());
 
 					if (axisInfo.MajorTickMark != bpl.TickMarkType.None)
 					{
@@ -460,7 +460,7 @@ namespace App.Charting
 						pt1 -= unitWidthForCategory;
 				}
 				// Draws the closing separator after the last label of this level.
-				global::Charting.Lines.LineHelper.DrawLine(o,pt1,angle,pt1,pt,axisInfo.method_6());
+				global::Charting.Lines.LineHelper.DrawLine(o,pt1,angle,pt1,pt,axisInfo.GetAxisLine());
 
 				// Moves the next level further from the axis by the separation plus the tallest
 				// label.
@@ -489,7 +489,7 @@ namespace App.Charting
 				else
 					pt1 = pt1 - unitWidthForCategory;
 
-				global::Charting.Lines.LineHelper.DrawLine(oGrap,pt1,y,pt1,thickness,axisInfo.method_6());
+				global::Charting.Lines.LineHelper.DrawLine(oGrap,pt1,y,pt1,thickness,axisInfo.GetAxisLine());
 			}
 		}
 
@@ -499,13 +499,13 @@ namespace App.Charting
 		internal static bgq.Axis GetAxisOfKind(bgq.Axis axisInfo)
 		{
 			bgq.Axis axisInfoClone = null;
-			if(axisInfo.method_3() == aci.AxisOrientation.Category)
+			if(axisInfo.GetAxisType() == aci.AxisOrientation.Category)
 				axisInfoClone = axisInfo.GetChartArea().GetPrimaryValueAxis() ;
-			else if(axisInfo.method_3() == aci.AxisOrientation.SecondaryCategory)
+			else if(axisInfo.GetAxisType() == aci.AxisOrientation.SecondaryCategory)
 				axisInfoClone = axisInfo.GetChartArea().GetSecondaryValueAxis() ;
-			else if(axisInfo.method_3() == aci.AxisOrientation.Value)
+			else if(axisInfo.GetAxisType() == aci.AxisOrientation.Value)
 				axisInfoClone = axisInfo.GetChartArea().GetPrimaryCategoryAxis() ;
-			else if(axisInfo.method_3() == aci.AxisOrientation.SecondaryValue)
+			else if(axisInfo.GetAxisType() == aci.AxisOrientation.SecondaryValue)
 				axisInfoClone = axisInfo.GetChartArea().GetSecondaryCategoryAxis() ;
 
 			return axisInfoClone;

@@ -46,17 +46,17 @@ namespace App.Charting {
                     // Y is subtracted because screen Y grows downward, so positive angles go up.
                     double y = centerY - radius * Math.Sin(angle);
                     PointF edge = new PointF((float)x, (float)y);
-                    global::Charting.Lines.LineHelper.DrawLinePoints(context, edge, center, axis.method_6());
+                    global::Charting.Lines.LineHelper.DrawLinePoints(context, edge, center, axis.GetAxisLine());
                 }
 
                 double distance = 0.0;
                 // Sorted in place first, because the filter below compares neighbours in list
                 // order.
                 axis.ynv.Sort();
-                double maxValue = axis.method_12();
-                double minValue = axis.method_13();
-                double majorUnit = axis.method_15();
-                double minorUnit = axis.method_16();
+                double maxValue = axis.GetScaledMax();
+                double minValue = axis.GetScaledMin();
+                double majorUnit = axis.GetScaledMajorUnit();
+                double minorUnit = axis.GetScaledMinorUnit();
                 ArrayList values = axis.ynv;
                 if (axis.IsVisible && axis.TickLabelPosition != boz.TickLabelPosition.None) {
                     for (int index = 0; index < axis.ynv.Count; index++) {
@@ -130,21 +130,21 @@ namespace App.Charting {
                             for (int spoke = 0; spoke < pointCount; spoke++) {
                                 // Major ticks need both method_7().ytv() and method_8().ytv()
                                 // false; minor ticks check only method_8().ytv().
-                                if (!scaleAxis.method_7().IsVisible() && scaleAxis.MajorTickMark != bpl.TickMarkType.None && !scaleAxis.method_8().IsVisible() && scaleAxis.IsVisible) {
+                                if (!scaleAxis.GetMajorGridLines().IsVisible() && scaleAxis.MajorTickMark != bpl.TickMarkType.None && !scaleAxis.GetMinorGridLines().IsVisible() && scaleAxis.IsVisible) {
                                     // Each tick is a short segment perpendicular to the spoke,
                                     // centred on it. Its ends sit at reach = √(r² + len²) and
                                     // ±atan(len / r) either side of the spoke, so each end is len
                                     // from the spoke. For example, r = 100 and len = 3 give about
                                     // ±0.03 rad at a reach of about 100.045, a 6-pixel tick.
-                                    double halfAngle = Math.Atan((double)scaleAxis.method_18() / tickRadius);
-                                    double reach = Math.Sqrt(Math.Pow(tickRadius, 2.0) + Math.Pow((double)scaleAxis.method_18(), 2.0));
+                                    double halfAngle = Math.Atan((double)scaleAxis.GetMajorTickLength() / tickRadius);
+                                    double reach = Math.Sqrt(Math.Pow(tickRadius, 2.0) + Math.Pow((double)scaleAxis.GetMajorTickLength(), 2.0));
                                     double x1 = centerX + reach * Math.Cos(angle + halfAngle);
                                     double y1 = centerY - reach * Math.Sin(angle + halfAngle);
                                     PointF start = new PointF((float)x1, (float)y1);
                                     double x2 = centerX + reach * Math.Cos(angle - halfAngle);
                                     double y2 = centerY - reach * Math.Sin(angle - halfAngle);
                                     PointF end = new PointF((float)x2, (float)y2);
-                                    global::Charting.Lines.LineHelper.DrawLinePoints(context, start, end, scaleAxis.method_6());
+                                    global::Charting.Lines.LineHelper.DrawLinePoints(context, start, end, scaleAxis.GetAxisLine());
                                 }
 
                                 angle -= angleStep;
@@ -166,16 +166,16 @@ namespace App.Charting {
                         double tickRadius = radius * distance / (maxValue - minValue);
                         angle = 1.5707963267948966;
                         for (int spoke = 0; spoke < pointCount; spoke++) {
-                            if (!scaleAxis.method_8().IsVisible() && scaleAxis.MinorTickMark != bpl.TickMarkType.None && scaleAxis.IsVisible) {
-                                double halfAngle = Math.Atan((double)scaleAxis.method_20() / tickRadius);
-                                double reach = Math.Sqrt(Math.Pow(tickRadius, 2.0) + Math.Pow((double)scaleAxis.method_20(), 2.0));
+                            if (!scaleAxis.GetMinorGridLines().IsVisible() && scaleAxis.MinorTickMark != bpl.TickMarkType.None && scaleAxis.IsVisible) {
+                                double halfAngle = Math.Atan((double)scaleAxis.GetMinorTickLength() / tickRadius);
+                                double reach = Math.Sqrt(Math.Pow(tickRadius, 2.0) + Math.Pow((double)scaleAxis.GetMinorTickLength(), 2.0));
                                 double x1 = centerX + reach * Math.Cos(angle + halfAngle);
                                 double y1 = centerY - reach * Math.Sin(angle + halfAngle);
                                 PointF start = new PointF((float)x1, (float)y1);
                                 double x2 = centerX + reach * Math.Cos(angle - halfAngle);
                                 double y2 = centerY - reach * Math.Sin(angle - halfAngle);
                                 PointF end = new PointF((float)x2, (float)y2);
-                                global::Charting.Lines.LineHelper.DrawLinePoints(context, start, end, scaleAxis.method_6());
+                                global::Charting.Lines.LineHelper.DrawLinePoints(context, start, end, scaleAxis.GetAxisLine());
                             }
 
                             angle -= angleStep;
@@ -189,10 +189,10 @@ namespace App.Charting {
 
                 // Same scale getters the labels used above, unconverted.
                 distance = 0.0;
-                maxValue = scaleAxis.method_12();
-                minValue = scaleAxis.method_13();
-                majorUnit = scaleAxis.method_15();
-                minorUnit = scaleAxis.method_16();
+                maxValue = scaleAxis.GetScaledMax();
+                minValue = scaleAxis.GetScaledMin();
+                majorUnit = scaleAxis.GetScaledMajorUnit();
+                minorUnit = scaleAxis.GetScaledMinorUnit();
                 if (majorUnit > 0.0) {
                     double majorTick = minValue + majorUnit;
                     while (majorTick <= maxValue) {
@@ -200,16 +200,16 @@ namespace App.Charting {
                         double tickRadius = radius * distance / (maxValue - minValue);
                         angle = 1.5707963267948966;
                         for (int spoke = 0; spoke < pointCount; spoke++) {
-                            if (!scaleAxis.method_7().IsVisible() && scaleAxis.MajorTickMark != bpl.TickMarkType.None && !scaleAxis.method_8().IsVisible() && scaleAxis.IsVisible) {
-                                double halfAngle = Math.Atan((double)scaleAxis.method_18() / tickRadius);
-                                double reach = Math.Sqrt(Math.Pow(tickRadius, 2.0) + Math.Pow((double)scaleAxis.method_18(), 2.0));
+                            if (!scaleAxis.GetMajorGridLines().IsVisible() && scaleAxis.MajorTickMark != bpl.TickMarkType.None && !scaleAxis.GetMinorGridLines().IsVisible() && scaleAxis.IsVisible) {
+                                double halfAngle = Math.Atan((double)scaleAxis.GetMajorTickLength() / tickRadius);
+                                double reach = Math.Sqrt(Math.Pow(tickRadius, 2.0) + Math.Pow((double)scaleAxis.GetMajorTickLength(), 2.0));
                                 double x1 = centerX + reach * Math.Cos(angle + halfAngle);
                                 double y1 = centerY - reach * Math.Sin(angle + halfAngle);
                                 PointF start = new PointF((float)x1, (float)y1);
                                 double x2 = centerX + reach * Math.Cos(angle - halfAngle);
                                 double y2 = centerY - reach * Math.Sin(angle - halfAngle);
                                 PointF end = new PointF((float)x2, (float)y2);
-                                global::Charting.Lines.LineHelper.DrawLinePoints(context, start, end, scaleAxis.method_6());
+                                global::Charting.Lines.LineHelper.DrawLinePoints(context, start, end, scaleAxis.GetAxisLine());
                             }
 
                             angle -= angleStep;
@@ -229,16 +229,16 @@ namespace App.Charting {
                     double tickRadius = radius * distance / (maxValue - minValue);
                     angle = 1.5707963267948966;
                     for (int spoke = 0; spoke < pointCount; spoke++) {
-                        if (!scaleAxis.method_8().IsVisible() && scaleAxis.MinorTickMark != bpl.TickMarkType.None && scaleAxis.IsVisible) {
-                            double halfAngle = Math.Atan((double)scaleAxis.method_20() / tickRadius);
-                            double reach = Math.Sqrt(Math.Pow(tickRadius, 2.0) + Math.Pow((double)scaleAxis.method_20(), 2.0));
+                        if (!scaleAxis.GetMinorGridLines().IsVisible() && scaleAxis.MinorTickMark != bpl.TickMarkType.None && scaleAxis.IsVisible) {
+                            double halfAngle = Math.Atan((double)scaleAxis.GetMinorTickLength() / tickRadius);
+                            double reach = Math.Sqrt(Math.Pow(tickRadius, 2.0) + Math.Pow((double)scaleAxis.GetMinorTickLength(), 2.0));
                             double x1 = centerX + reach * Math.Cos(angle + halfAngle);
                             double y1 = centerY - reach * Math.Sin(angle + halfAngle);
                             PointF start = new PointF((float)x1, (float)y1);
                             double x2 = centerX + reach * Math.Cos(angle - halfAngle);
                             double y2 = centerY - reach * Math.Sin(angle - halfAngle);
                             PointF end = new PointF((float)x2, (float)y2);
-                            global::Charting.Lines.LineHelper.DrawLinePoints(context, start, end, scaleAxis.method_6());
+                            global::Charting.Lines.LineHelper.DrawLinePoints(context, start, end, scaleAxis.GetAxisLine());
                         }
 
                         angle -= angleStep;
@@ -344,9 +344,9 @@ namespace App.Charting {
                     // Adds both tick halves, rounded to nearest: length 2.8 gives 5.6 + 0.5, which
                     // truncates to 6. The allowance goes on height or width according to
                     // addToHeight.
-                    maxHeight += (int)(2.0 * axis.method_18() + 0.5);
+                    maxHeight += (int)(2.0 * axis.GetMajorTickLength() + 0.5);
                 } else {
-                    maxWidth += (int)(2.0 * axis.method_18() + 0.5);
+                    maxWidth += (int)(2.0 * axis.GetMajorTickLength() + 0.5);
                 }
 
                 // Cached on the axis for later layout passes.

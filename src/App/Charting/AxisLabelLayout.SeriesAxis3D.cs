@@ -39,7 +39,7 @@ namespace App.Charting
 					corners [0].Y, 
 					corners [0].X, 
 					corners [0].Y - area.GetPlotLayout ().GetPlotHeight (), 
-					axis.method_6 ()
+					axis.GetAxisLine ()
 				);
 
 			// Draw value axis crossing, if any
@@ -51,7 +51,7 @@ namespace App.Charting
 					corners [0].Y,
 					corners [0].X + crossPosition,
 					corners [0].Y - area.GetPlotLayout ().GetPlotHeight (), 
-					axis.method_6 ()
+					axis.GetAxisLine ()
 				);
 
 			// Only the labels move to the crossing; both axis lines above were drawn before this
@@ -159,7 +159,7 @@ namespace App.Charting
 					axis.MajorTickMark == bpl.TickMarkType.None &&
 					axis.MinorTickMark == bpl.TickMarkType.None
 				) || 
-				!axis.method_6 ().IsVisible ()
+				!axis.GetAxisLine ().IsVisible ()
 			)
 				return;
 
@@ -236,9 +236,9 @@ namespace App.Charting
 				)
 				{
 					if (majorInside)
-						LineHelper.DrawLine (context, x, y, x + axis.method_18 (), y, axis.method_6 ());
+						LineHelper.DrawLine (context, x, y, x + axis.GetMajorTickLength (), y, axis.GetAxisLine ());
 					if (majorOutside)
-						LineHelper.DrawLine (context, x - axis.method_18 (), y, x, y, axis.method_6 ());
+						LineHelper.DrawLine (context, x - axis.GetMajorTickLength (), y, x, y, axis.GetAxisLine ());
 
 					// A minor tick sits half a spacing before each major tick. It uses the major
 					// tick length method_18.
@@ -252,9 +252,9 @@ namespace App.Charting
 					)
 					{
 						if (minorInside)
-							LineHelper.DrawLine (context, x, minorY, x + axis.method_18 (), minorY, axis.method_6 ());
+							LineHelper.DrawLine (context, x, minorY, x + axis.GetMajorTickLength (), minorY, axis.GetAxisLine ());
 						if (minorOutside)
-							LineHelper.DrawLine (context, x - axis.method_18 (), minorY, x, minorY, axis.method_6 ());
+							LineHelper.DrawLine (context, x - axis.GetMajorTickLength (), minorY, x, minorY, axis.GetAxisLine ());
 					}
 
 					// TickMarkSpacing must be nonzero. A zero step leaves y inside the range and
@@ -278,9 +278,9 @@ namespace App.Charting
 					)
 					{
 						if (minorInside)
-							LineHelper.DrawLine (context, x, lastMinorY, x + axis.method_18 (), lastMinorY, axis.method_6 ());
+							LineHelper.DrawLine (context, x, lastMinorY, x + axis.GetMajorTickLength (), lastMinorY, axis.GetAxisLine ());
 						if (minorOutside)
-							LineHelper.DrawLine (context, x - axis.method_18 (), lastMinorY, x, lastMinorY, axis.method_6 ());
+							LineHelper.DrawLine (context, x - axis.GetMajorTickLength (), lastMinorY, x, lastMinorY, axis.GetAxisLine ());
 					}
 				}
 
@@ -304,7 +304,7 @@ namespace App.Charting
 					axis.MajorTickMark == bpl.TickMarkType.None &&
 					axis.MinorTickMark == bpl.TickMarkType.None
 				) || 
-				!axis.method_6 ().IsVisible ()
+				!axis.GetAxisLine ().IsVisible ()
 			)
 				return;
 
@@ -347,7 +347,7 @@ namespace App.Charting
 				double range;
 				// Under automatic date scaling the range is counted in base units with both
 				// endpoints, matching the label slots. Otherwise it is the raw numeric span.
-				if ((int) axis.method_3 () == 0 && axis.CategoryType == AxisCategoryType.AutomaticScale)
+				if ((int) axis.GetAxisType () == 0 && axis.CategoryType == AxisCategoryType.AutomaticScale)
 					range = GetUnitDifference (baseUnit, (int) axis.MaxValue, (int) axis.MinValue, axis.GetChartArea ().vmethod_0 ()) + 1;
 				else
 					range = axis.MaxValue - axis.MinValue;
@@ -370,9 +370,9 @@ namespace App.Charting
 				)
 				{
 					if (majorInside)
-						LineHelper.DrawLine (context, x, y, x + axis.method_18 (), y, axis.method_6 ());
+						LineHelper.DrawLine (context, x, y, x + axis.GetMajorTickLength (), y, axis.GetAxisLine ());
 					if (majorOutside)
-						LineHelper.DrawLine (context, x - axis.method_18 (), y, x, y, axis.method_6 ());
+						LineHelper.DrawLine (context, x - axis.GetMajorTickLength (), y, x, y, axis.GetAxisLine ());
 
 					// Advances by the base-unit distance from MinValue to MinValue plus one major
 					// unit. That distance must be nonzero or the loop does not end.
@@ -411,9 +411,9 @@ namespace App.Charting
 				)
 				{
 					if (minorInside)
-						LineHelper.DrawLine (context, x, y, x + axis.method_20 (), y, axis.method_6 ());
+						LineHelper.DrawLine (context, x, y, x + axis.GetMinorTickLength (), y, axis.GetAxisLine ());
 					if (minorOutside)
-						LineHelper.DrawLine (context, x - axis.method_20 (), y, x, y, axis.method_6 ());
+						LineHelper.DrawLine (context, x - axis.GetMinorTickLength (), y, x, y, axis.GetAxisLine ());
 
 					// Same advance rule for minor ticks; their length comes from method_20.
 					y += step * GetUnitDifference (baseUnit, AddDateUnits (axis.BaseUnitScale, axis.MinorUnitScale, (int) axis.MinorUnit, (int) axis.MinValue, axis.GetChartArea ().vmethod_0 ()), (int) axis.MinValue, axis.GetChartArea ().vmethod_0 ());
@@ -438,9 +438,9 @@ namespace App.Charting
 
 			bgq.Axis valueAxis = area.GetPrimaryValueAxis ();
 
-			double maxValue = valueAxis.method_12 ();
-			double minValue = valueAxis.method_13 ();
-			double crossAt = valueAxis.method_14 ();
+			double maxValue = valueAxis.GetScaledMax ();
+			double minValue = valueAxis.GetScaledMin ();
+			double crossAt = valueAxis.GetScaledCrossAt ();
 			bool crossesAtMinimum = false;
 
 			if (valueAxis.MinValue == valueAxis.CrossAt) 
@@ -464,7 +464,7 @@ namespace App.Charting
 						edge [0].Y - crossPosition, 
 						edge [1].X, 
 						edge [1].Y - crossPosition, 
-						axis.method_6 ()
+						axis.GetAxisLine ()
 					);
 
 			// The base edge line is drawn only at non-negative elevation.
@@ -476,7 +476,7 @@ namespace App.Charting
 						edge [0].Y, 
 						edge [1].X, 
 						edge [1].Y, 
-						axis.method_6 ()
+						axis.GetAxisLine ()
 					);
 
 			if (axis.TickLabelPosition == boz.TickLabelPosition.NextToAxis)

@@ -36,7 +36,7 @@ namespace App.Charting
             cg.GetPlotLayout();
 
             //exit conditions
-            if ((axis.MajorTickMark == TickMarkType.None && axis.MinorTickMark == TickMarkType.None) || (axis.method_6().IsVisible() == false))
+            if ((axis.MajorTickMark == TickMarkType.None && axis.MinorTickMark == TickMarkType.None) || (axis.GetAxisLine().IsVisible() == false))
                 return;
 
             bool DataTableShown = false;
@@ -44,7 +44,7 @@ namespace App.Charting
                 DataTableShown = true;
 
             PointF[] r;
-            if (axis.method_3() == AxisOrientation.Horizontal)
+            if (axis.GetAxisType() == AxisOrientation.Horizontal)
             {
                 r = ChartLayoutHelper.GetFloorEdge(cg);
                 DataTableShown = true;
@@ -148,9 +148,9 @@ namespace App.Charting
                     while ((pMin.Y <= y && y <= pMax.Y) || (pMin.Y >= y && y >= pMax.Y) || Math.Round(y) == Math.Round(pMin.Y) || Math.Round(y) == Math.Round(pMax.Y))
                     {
                         if (major == true)
-                            LineHelper.DrawLine(xl, x, y, x + axis.method_18(), y, axis.method_6());
+                            LineHelper.DrawLine(xl, x, y, x + axis.GetMajorTickLength(), y, axis.GetAxisLine());
                         if (minor == true)
-                            LineHelper.DrawLine(xl, x - axis.method_18(), y, x, y, axis.method_6());
+                            LineHelper.DrawLine(xl, x - axis.GetMajorTickLength(), y, x, y, axis.GetAxisLine());
 
                         x += (float)axis.TickMarkSpacing * width;
                         y += (float)axis.TickMarkSpacing * slope;
@@ -188,9 +188,9 @@ namespace App.Charting
                     while ((pMin.Y <= y && y <= pMax.Y) || (pMin.Y >= y && y >= pMax.Y) || Math.Round(y) == Math.Round(pMin.Y) || Math.Round(y) == Math.Round(pMax.Y))
                     {
                         if (tinor == true)
-                            LineHelper.DrawLine(xl, x, y, x + axis.method_20(), y, axis.method_6());
+                            LineHelper.DrawLine(xl, x, y, x + axis.GetMinorTickLength(), y, axis.GetAxisLine());
                         if (tajor == true)
-                            LineHelper.DrawLine(xl, x - axis.method_20(), y, x, y, axis.method_6());
+                            LineHelper.DrawLine(xl, x - axis.GetMinorTickLength(), y, x, y, axis.GetAxisLine());
 
                         // With no major marks, each midpoint is followed by a mark half a step
                         // further on, at the major position. The step back keeps the stride on the
@@ -203,9 +203,9 @@ namespace App.Charting
                             if ((pMin.Y <= y && y <= pMax.Y) || (pMin.Y >= y && y >= pMax.Y) || Math.Round(y) == Math.Round(pMin.Y) || Math.Round(y) == Math.Round(pMax.Y))
                             {
                                 if (tinor == true)
-                                    LineHelper.DrawLine(xl, x, y, x + axis.method_20(), y, axis.method_6());
+                                    LineHelper.DrawLine(xl, x, y, x + axis.GetMinorTickLength(), y, axis.GetAxisLine());
                                 if (tajor == true)
-                                    LineHelper.DrawLine(xl, x - axis.method_20(), y, x, y, axis.method_6());
+                                    LineHelper.DrawLine(xl, x - axis.GetMinorTickLength(), y, x, y, axis.GetAxisLine());
                             }
 
                             x -= (float)axis.TickMarkSpacing * width / 2;
@@ -267,9 +267,9 @@ namespace App.Charting
                     while ((pMin1.X <= x1 && x1 <= pMax1.X) || (pMin1.X >= x1 && x1 >= pMax1.X) || Math.Round(x1) == Math.Round(pMin1.X) || Math.Round(x1) == Math.Round(pMax1.X))
                     {
                         if (major1 == true)
-                            LineHelper.DrawLine(xl, x1, y1 - axis.method_18(), x1, y1, axis.method_6());
+                            LineHelper.DrawLine(xl, x1, y1 - axis.GetMajorTickLength(), x1, y1, axis.GetAxisLine());
                         if (minor1 == true)
-                            LineHelper.DrawLine(xl, x1, y1, x1, y1 + axis.method_18(), axis.method_6());
+                            LineHelper.DrawLine(xl, x1, y1, x1, y1 + axis.GetMajorTickLength(), axis.GetAxisLine());
 
                         x1 += (float)axis.TickMarkSpacing * width1;
                         y1 += (float)axis.TickMarkSpacing * slope1;
@@ -304,9 +304,9 @@ namespace App.Charting
                     while ((pMin1.X <= x1 && x1 <= pMax1.X) || (pMin1.X >= x1 && x1 >= pMax1.X) || Math.Round(x1) == Math.Round(pMin1.X) || Math.Round(x1) == Math.Round(pMax1.X))
                     {
                         if (tajor1 == true)
-                            LineHelper.DrawLine(xl, x1, y1 - axis.method_20(), x1, y1, axis.method_6());
+                            LineHelper.DrawLine(xl, x1, y1 - axis.GetMinorTickLength(), x1, y1, axis.GetAxisLine());
                         if (tinor1 == true)
-                            LineHelper.DrawLine(xl, x1, y1, x1, y1 + axis.method_20(), axis.method_6());
+                            LineHelper.DrawLine(xl, x1, y1, x1, y1 + axis.GetMinorTickLength(), axis.GetAxisLine());
 
                         if (axis.MajorTickMark == TickMarkType.None)
                         {
@@ -316,9 +316,9 @@ namespace App.Charting
                             if ((pMin1.X <= x1 && x1 <= pMax1.X) || (pMin1.X >= x1 && x1 >= pMax1.X) || Math.Round(x1) == Math.Round(pMin1.X) || Math.Round(x1) == Math.Round(pMax1.X))
                             {
                                 if (tajor1 == true)
-                                    LineHelper.DrawLine(xl, x1, y1 - axis.method_20(), x1, y1, axis.method_6());
+                                    LineHelper.DrawLine(xl, x1, y1 - axis.GetMinorTickLength(), x1, y1, axis.GetAxisLine());
                                 if (tinor1 == true)
-                                    LineHelper.DrawLine(xl, x1, y1, x1, y1 + axis.method_20(), axis.method_6());
+                                    LineHelper.DrawLine(xl, x1, y1, x1, y1 + axis.GetMinorTickLength(), axis.GetAxisLine());
                             }
 
                             x1 -= (float)axis.TickMarkSpacing * width1 / 2;
@@ -355,7 +355,7 @@ namespace App.Charting
             cg.GetPlotLayout();
 
             //exit conditions
-            if ((axis.MajorTickMark == TickMarkType.None && axis.MinorTickMark == TickMarkType.None) || (axis.method_6().IsVisible() == false))
+            if ((axis.MajorTickMark == TickMarkType.None && axis.MinorTickMark == TickMarkType.None) || (axis.GetAxisLine().IsVisible() == false))
                 return;
 
             PointF[] r = ChartLayoutHelper.GetWallCorners(cg);
@@ -447,9 +447,9 @@ namespace App.Charting
                     while ((pMin.Y <= y && y <= pMax.Y) || (pMin.Y >= y && y >= pMax.Y) || Math.Round(y) == Math.Round(pMin.Y) || Math.Round(y) == Math.Round(pMax.Y))
                     {
                         if (major == true)
-                            LineHelper.DrawLine(xl, x, y, x + axis.method_18(), y, axis.method_6());
+                            LineHelper.DrawLine(xl, x, y, x + axis.GetMajorTickLength(), y, axis.GetAxisLine());
                         if (minor == true)
-                            LineHelper.DrawLine(xl, x - axis.method_18(), y, x, y, axis.method_6());
+                            LineHelper.DrawLine(xl, x - axis.GetMajorTickLength(), y, x, y, axis.GetAxisLine());
 
                         // The step is the width times the base units spanned by one MajorUnit of
                         // MajorUnitScale counted from MinValue. It is measured from MinValue every
@@ -492,9 +492,9 @@ namespace App.Charting
                     while ((tajor || tinor) && ((pMin.Y <= y && y <= pMax.Y) || (pMin.Y >= y && y >= pMax.Y) || Math.Round(y) == Math.Round(pMin.Y) || Math.Round(y) == Math.Round(pMax.Y)))
                     {
                         if (tajor == true)
-                            LineHelper.DrawLine(xl, x, y, x + axis.method_20(), y, axis.method_6());
+                            LineHelper.DrawLine(xl, x, y, x + axis.GetMinorTickLength(), y, axis.GetAxisLine());
                         if (tinor == true)
-                            LineHelper.DrawLine(xl, x - axis.method_20(), y, x, y, axis.method_6());
+                            LineHelper.DrawLine(xl, x - axis.GetMinorTickLength(), y, x, y, axis.GetAxisLine());
 
                         bool b = axis.GetChartArea().vmethod_0();
                         x += width * GetUnitDifference(unit, AddDateUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, (int)axis.MinValue, b), (int)axis.MinValue, b);
@@ -548,9 +548,9 @@ namespace App.Charting
                     while ((pMin1.X <= x1 && x1 <= pMax1.X) || (pMin1.X >= x1 && x1 >= pMax1.X) || Math.Round(x1) == Math.Round(pMin1.X) || Math.Round(x1) == Math.Round(pMax1.X))
                     {
                         if (major1 == true)
-                            LineHelper.DrawLine(xl, x1, y1 - axis.method_18(), x1, y1, axis.method_6());
+                            LineHelper.DrawLine(xl, x1, y1 - axis.GetMajorTickLength(), x1, y1, axis.GetAxisLine());
                         if (minor1 == true)
-                            LineHelper.DrawLine(xl, x1, y1, x1, y1 + axis.method_18(), axis.method_6());
+                            LineHelper.DrawLine(xl, x1, y1, x1, y1 + axis.GetMajorTickLength(), axis.GetAxisLine());
 
                         x1 += width1 * GetUnitDifference(unit, AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.GetChartArea().vmethod_0()), (int)axis.MinValue, axis.GetChartArea().vmethod_0());
                         y1 += slope2 * GetUnitDifference(unit, AddDateUnits(axis.BaseUnitScale, axis.MajorUnitScale, (int)axis.MajorUnit, (int)axis.MinValue, axis.GetChartArea().vmethod_0()), (int)axis.MinValue, axis.GetChartArea().vmethod_0());
@@ -584,9 +584,9 @@ namespace App.Charting
                     while ((tajor1 || tinor1) && ((pMin1.X <= x1 && x1 <= pMax1.X) || (pMin1.X >= x1 && x1 >= pMax1.X) || Math.Round(x1) == Math.Round(pMin1.X) || Math.Round(x1) == Math.Round(pMax1.X)))
                     {
                         if (tajor1 == true)
-                            LineHelper.DrawLine(xl, x1, y1 - axis.method_20(), x1, y1, axis.method_6());
+                            LineHelper.DrawLine(xl, x1, y1 - axis.GetMinorTickLength(), x1, y1, axis.GetAxisLine());
                         if (tinor1 == true)
-                            LineHelper.DrawLine(xl, x1, y1, x1, y1 + axis.method_20(), axis.method_6());
+                            LineHelper.DrawLine(xl, x1, y1, x1, y1 + axis.GetMinorTickLength(), axis.GetAxisLine());
 
                         x1 += width1 * GetUnitDifference(unit, AddDateUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, (int)axis.MinValue, axis.GetChartArea().vmethod_0()), (int)axis.MinValue, axis.GetChartArea().vmethod_0());
                         y1 += slope2 * GetUnitDifference(unit, AddDateUnits(axis.BaseUnitScale, axis.MinorUnitScale, (int)axis.MinorUnit, (int)axis.MinValue, axis.GetChartArea().vmethod_0()), (int)axis.MinValue, axis.GetChartArea().vmethod_0());
@@ -619,7 +619,7 @@ namespace App.Charting
             Stacking.ChartType type = cg.Type;
             cg.GetPlotLayout();
             PointF[] r = ChartLayoutHelper.GetWallCorners(cg);
-            LineHelper.DrawLinePoints(xl, r[0], r[1], axis.method_6());
+            LineHelper.DrawLinePoints(xl, r[0], r[1], axis.GetAxisLine());
 
             LabelStyle fd = axis.GetTickLabelStyle();
             ChartSeries series = cg.GetSeriesCollection().SeriesAt(0);
@@ -633,7 +633,7 @@ namespace App.Charting
 
             float y = 0;
 
-            y = r[0].Y + axis.method_18();
+            y = r[0].Y + axis.GetMajorTickLength();
             float unit = (float)(cg.GetPlotLayout().GetPlotWidth() / (axis.MaxValue - axis.MinValue));
             ArrayList arr = axis.ynv;
 
@@ -725,7 +725,7 @@ namespace App.Charting
             cg.GetPlotLayout();
 
             //exit conditions
-            if ((axis.MajorTickMark == TickMarkType.None && axis.MinorTickMark == TickMarkType.None) || (axis.method_6().IsVisible() == false))
+            if ((axis.MajorTickMark == TickMarkType.None && axis.MinorTickMark == TickMarkType.None) || (axis.GetAxisLine().IsVisible() == false))
                 return;
 
             PointF[] r = ChartLayoutHelper.GetWallCorners(cg);
@@ -773,9 +773,9 @@ namespace App.Charting
             while ((pMin.X <= x && x <= pMax.X) || (pMin.X >= x && x >= pMax.X) || Math.Round(x) == Math.Round(pMin.X) || Math.Round(x) == Math.Round(pMax.X))
             {
                 if (IsMajorDisplay == true)
-                    LineHelper.DrawLine(xl, x, y - axis.method_18(), x, y, axis.method_6());
+                    LineHelper.DrawLine(xl, x, y - axis.GetMajorTickLength(), x, y, axis.GetAxisLine());
                 if (IsMinorDisplay == true)
-                    LineHelper.DrawLine(xl, x, y, x, y + axis.method_18(), axis.method_6());
+                    LineHelper.DrawLine(xl, x, y, x, y + axis.GetMajorTickLength(), axis.GetAxisLine());
 
                 x = x + slope * (float)axis.MajorUnit;
             }
@@ -804,9 +804,9 @@ namespace App.Charting
             while ((pMin.X <= x && x <= pMax.X) || (pMin.X >= x && x >= pMax.X) || Math.Round(x) == Math.Round(pMin.X) || Math.Round(x) == Math.Round(pMax.X))
             {
                 if (IsMajorDisplay == true)
-                    LineHelper.DrawLine(xl, x, y - axis.method_20(), x, y, axis.method_6());
+                    LineHelper.DrawLine(xl, x, y - axis.GetMinorTickLength(), x, y, axis.GetAxisLine());
                 if (IsMinorDisplay == true)
-                    LineHelper.DrawLine(xl, x, y, x, y + axis.method_20(), axis.method_6());
+                    LineHelper.DrawLine(xl, x, y, x, y + axis.GetMinorTickLength(), axis.GetAxisLine());
 
                 x = x + slope * (float)axis.MinorUnit;
             }
@@ -844,11 +844,11 @@ namespace App.Charting
             else
                 distance = cg.GetPrimaryValueAxis().CrossAt - cg.GetPrimaryValueAxis().MinValue;
             int pos = (int)(distance / (cg.GetPrimaryValueAxis().MaxValue - cg.GetPrimaryValueAxis().MinValue) * cg.GetPlotLayout().GetPlotWidth());
-            LineHelper.DrawLine(xl, r2[0].X, r2[0].Y, r2[0].X, r2[0].Y - cg.GetPlotLayout().GetPlotHeight(), axis.method_6());
+            LineHelper.DrawLine(xl, r2[0].X, r2[0].Y, r2[0].X, r2[0].Y - cg.GetPlotLayout().GetPlotHeight(), axis.GetAxisLine());
             // A second vertical line marks the crossing point. It is drawn only when the crossing
             // is away from the left edge, so the edge line is not drawn twice.
             if (pos > 0)
-                LineHelper.DrawLine(xl, r2[0].X + pos, r2[0].Y, r2[0].X + pos, r2[0].Y - cg.GetPlotLayout().GetPlotHeight(), axis.method_6());
+                LineHelper.DrawLine(xl, r2[0].X + pos, r2[0].Y, r2[0].X + pos, r2[0].Y - cg.GetPlotLayout().GetPlotHeight(), axis.GetAxisLine());
 
             // NextTo places the labels beside the crossing line instead of the wall edge.
             if (axis.TickLabelPosition == TickLabelPosition.NextTo)

@@ -27,12 +27,12 @@ namespace App.Charting
 				DrawValueAxis(context, axis, reverseCross, axisPosition , bounds);
 				return;
 			}
-			LineHelper.DrawLine(context , axisPosition , bounds.Y , axisPosition , bounds.Bottom, axis.method_6());
+			LineHelper.DrawLine(context , axisPosition , bounds.Y , axisPosition , bounds.Bottom, axis.GetAxisLine());
 			
 			l.ChartArea area = axis.GetChartArea();
 			float labelX=0;
 			float textX=0;
-			float offset=axis.method_18() + axis.method_20() + axis.GetTickLabelStyle().GetOffsetPixels();
+			float offset=axis.GetMajorTickLength() + axis.GetMinorTickLength() + axis.GetTickLabelStyle().GetOffsetPixels();
 			float halfHeight=axis.ynq/2f;
 			alf.TextAlignment alignment=alf.TextAlignment.Right;
 			float labelExtent=0;
@@ -88,7 +88,7 @@ namespace App.Charting
 			System.Collections.ArrayList[] groupLists;
 			// Primary axes read the first label group and the group lists; other axes read the
 			// second group and the sorted groups.
-			if((int)axis.method_3()==(int)aci.AxisOrientation.Category)
+			if((int)axis.GetAxisType()==(int)aci.AxisOrientation.Category)
 			{
 				labels=area.GetSeriesCollection().GetFirstGroup();
 				groupLists=area.GetSeriesCollection().GetGroupLists();
@@ -155,7 +155,7 @@ namespace App.Charting
 					// Slanted text is anchored at a point and trimmed to ynp by ynq. Rotations of
 					// 0 and ±90 fit the text into the label rectangle instead.
 					if(style.Rotation!=0 && style.Rotation!=90 && style.Rotation!=-90)
-						DrawTrimmedText(context, text, new PointF(textX, anchorY), new SizeF(axis.ynp, axis.ynq), style.Rotation, style.Font, color, axis.method_0());
+						DrawTrimmedText(context, text, new PointF(textX, anchorY), new SizeF(axis.ynp, axis.ynq), style.Rotation, style.Font, color, axis.GetFormat());
 					else
 						DrawRotatedText(context, System.Drawing.Rectangle.Round(labelRect), text, style.Rotation , style.Font , color , alignment , alf.TextAlignment.Center);
 				}
@@ -273,7 +273,7 @@ namespace App.Charting
 					DrawRotatedText(context , System.Drawing.Rectangle.Round(rect), text , 90 , style.Font , style.FontColor , alf.TextAlignment.Center , alf.TextAlignment.Top);
 					// Separator at the start edge of each item; the closing line is drawn once
 					// after the group's loop.
-					LineHelper.DrawLine(context , lineX , position , labelX, position , axis.method_6());
+					LineHelper.DrawLine(context , lineX , position , labelX, position , axis.GetAxisLine());
 
 					//画刻度线，刻度文字与画坐标轴刻度文字是一样的，没有再做梳理。
 					if(axis.MajorTickMark != bpl.TickMarkType.zff)//None==2
@@ -287,7 +287,7 @@ namespace App.Charting
 					else
 						position -= span;
 				}
-				LineHelper.DrawLine(context , lineX , position , labelX, position , axis.method_6());//下border
+				LineHelper.DrawLine(context , lineX , position , labelX, position , axis.GetAxisLine());//下border
 				// Every group level restarts at the axis start.
 				position=initialY;
 				// The next column moves outward by the width of the group's last measured item
@@ -312,7 +312,7 @@ namespace App.Charting
 					y-=span;
 				else
 					y+=span;
-				LineHelper.DrawLine(context , startX , y , endX , y , axis.method_6());
+				LineHelper.DrawLine(context , startX , y , endX , y , axis.GetAxisLine());
 			}
 		}
 		#endregion
@@ -381,10 +381,10 @@ namespace App.Charting
 				}
 
 				if(drawRight)
-					LineHelper.DrawLine(context , axisPosition , y , axisPosition + axis.method_20() , y , axis.method_6());
+					LineHelper.DrawLine(context , axisPosition , y , axisPosition + axis.GetMinorTickLength() , y , axis.GetAxisLine());
 
 				if(drawLeft)
-					LineHelper.DrawLine(context , axisPosition - axis.method_20() , y , axisPosition , y , axis.method_6()); 
+					LineHelper.DrawLine(context , axisPosition - axis.GetMinorTickLength() , y , axisPosition , y , axis.GetAxisLine()); 
 			}
 		}
 		#endregion
@@ -395,7 +395,7 @@ namespace App.Charting
 			if(Config2.FeatureFlags.atbg(8584)) return;
 			System.Collections.ArrayList values=axis.ynv;
 			l.ChartArea area=axis.GetChartArea();
-			LineHelper.DrawLine(context , axisPosition , bounds.Y , axisPosition , bounds.Bottom, axis.method_6());
+			LineHelper.DrawLine(context , axisPosition , bounds.Y , axisPosition , bounds.Bottom, axis.GetAxisLine());
 			float labelX=0;
 			float offset=axis.GetTickLabelStyle().GetOffsetPixels();
 			alf.TextAlignment alignment=alf.TextAlignment.Right;
@@ -421,7 +421,7 @@ namespace App.Charting
 			bool groupEnabled=false;
 			System.Collections.ArrayList labels;
 			System.Collections.ArrayList[] groupLists;
-			if((int)axis.method_3()==(int)aci.AxisOrientation.Category)
+			if((int)axis.GetAxisType()==(int)aci.AxisOrientation.Category)
 			{
 				labels=area.GetSeriesCollection().GetFirstGroup();
 				groupLists=area.GetSeriesCollection().GetGroupLists();
@@ -590,7 +590,7 @@ namespace App.Charting
 			if(Config2.FeatureFlags.atbg(8588))
 			{
 				if(ato.ChartMath.IsEmptyRectangle(bounds)) return;
-				LineHelper.DrawLine(context , bounds.X , axisPosition , bounds.Right , axisPosition, axis.method_6());
+				LineHelper.DrawLine(context , bounds.X , axisPosition , bounds.Right , axisPosition, axis.GetAxisLine());
 				cob.ChartTextItem textItem=axis.GetDisplayUnit();
 				float labelY=0;
 				float offset=axis.GetTickLabelStyle().GetOffsetPixels();
@@ -728,7 +728,7 @@ namespace App.Charting
 				ckl.LabelStyle style=axis.GetTickLabelStyle();
 				seriesCollection.SeriesAt(0);
 				System.Collections.ArrayList labels;
-				if((int)axis.method_3()==(int)aci.AxisOrientation.Category)
+				if((int)axis.GetAxisType()==(int)aci.AxisOrientation.Category)
 				{
 					labels=area.GetSeriesCollection().GetFirstGroup();
 					area.GetSeriesCollection().GetGroupLists();

@@ -27,12 +27,12 @@ namespace App.Charting
                 return;
             }
 
-            if (!axis.method_7().IsVisible() && !axis.method_8().IsVisible())
+            if (!axis.GetMajorGridLines().IsVisible() && !axis.GetMinorGridLines().IsVisible())
             {
                 return;
             }
 
-            bool horizontalAxis = axis.method_3() == aci.AxisOrientation.Bottom || axis.method_3() == aci.AxisOrientation.Top;
+            bool horizontalAxis = axis.GetAxisType() == aci.AxisOrientation.Bottom || axis.GetAxisType() == aci.AxisOrientation.Top;
             // length is the extent along which values advance, and the grid lines run across it.
             // For example, when vertical equals horizontalAxis, values advance down the height and
             // the lines are horizontal.
@@ -99,7 +99,7 @@ namespace App.Charting
 
             // The majorUnit > 0 guard matters because a zero or negative step would never advance
             // value past maxValue.
-            if (axis.method_7().IsVisible() && majorUnit > 0.0)
+            if (axis.GetMajorGridLines().IsVisible() && majorUnit > 0.0)
             {
                 double value = rangeMin;
                 while (value <= maxValue)
@@ -129,22 +129,22 @@ namespace App.Charting
                             // instead of upward from the bottom.
                             if (axis.IsPlotOrderReversed)
                             {
-                                LineHelper.DrawLine(context, (float)(bounds.Right - offset), bounds.Y, (float)(bounds.Right - offset), bounds.Bottom, axis.method_7());
+                                LineHelper.DrawLine(context, (float)(bounds.Right - offset), bounds.Y, (float)(bounds.Right - offset), bounds.Bottom, axis.GetMajorGridLines());
                             }
                             else
                             {
-                                LineHelper.DrawLine(context, (float)(bounds.X + offset), bounds.Y, (float)(bounds.X + offset), bounds.Bottom, axis.method_7());
+                                LineHelper.DrawLine(context, (float)(bounds.X + offset), bounds.Y, (float)(bounds.X + offset), bounds.Bottom, axis.GetMajorGridLines());
                             }
                         }
                         else
                         {
                             if (axis.IsPlotOrderReversed)
                             {
-                                LineHelper.DrawLine(context, bounds.X, (float)(bounds.Y + offset), bounds.Right, (float)(bounds.Y + offset), axis.method_7());
+                                LineHelper.DrawLine(context, bounds.X, (float)(bounds.Y + offset), bounds.Right, (float)(bounds.Y + offset), axis.GetMajorGridLines());
                             }
                             else
                             {
-                                LineHelper.DrawLine(context, bounds.X, (float)(bounds.Bottom - offset), bounds.Right, (float)(bounds.Bottom - offset), axis.method_7());
+                                LineHelper.DrawLine(context, bounds.X, (float)(bounds.Bottom - offset), bounds.Right, (float)(bounds.Bottom - offset), axis.GetMajorGridLines());
                             }
                         }
                     }
@@ -169,7 +169,7 @@ namespace App.Charting
             if (!axis.IsLogarithmic)
             {
                 double minorUnit = axis.MinorUnit;
-                if (!axis.method_8().IsVisible() || !(minorUnit > 0.0))
+                if (!axis.GetMinorGridLines().IsVisible() || !(minorUnit > 0.0))
                 {
                     return;
                 }
@@ -194,7 +194,7 @@ namespace App.Charting
                         offset = pixelsPerUnit * categoryNumber;
                         // A minor position that falls on a major line is skipped, but only when
                         // major lines are drawn, so no line is drawn twice.
-                        if (majorStep != 0 && categoryNumber % majorStep == 0 && axis.method_7().IsVisible())
+                        if (majorStep != 0 && categoryNumber % majorStep == 0 && axis.GetMajorGridLines().IsVisible())
                         {
                             onMajorLine = true;
                         }
@@ -202,7 +202,7 @@ namespace App.Charting
                     else
                     {
                         offset = pixelsPerUnit * (position - rangeMin);
-                        if (ato.ChartMath.SubtractDecimal(position, rangeMin) % majorUnit == 0.0 && axis.method_7().IsVisible())
+                        if (ato.ChartMath.SubtractDecimal(position, rangeMin) % majorUnit == 0.0 && axis.GetMajorGridLines().IsVisible())
                         {
                             onMajorLine = true;
                         }
@@ -214,22 +214,22 @@ namespace App.Charting
                         {
                             if (axis.IsPlotOrderReversed)
                             {
-                                LineHelper.DrawLine(context, (float)(bounds.Right - offset), bounds.Y, (float)(bounds.Right - offset), bounds.Bottom, axis.method_8());
+                                LineHelper.DrawLine(context, (float)(bounds.Right - offset), bounds.Y, (float)(bounds.Right - offset), bounds.Bottom, axis.GetMinorGridLines());
                             }
                             else
                             {
-                                LineHelper.DrawLine(context, (float)(bounds.X + offset), bounds.Y, (float)(bounds.X + offset), bounds.Bottom, axis.method_8());
+                                LineHelper.DrawLine(context, (float)(bounds.X + offset), bounds.Y, (float)(bounds.X + offset), bounds.Bottom, axis.GetMinorGridLines());
                             }
                         }
                         else
                         {
                             if (axis.IsPlotOrderReversed)
                             {
-                                LineHelper.DrawLine(context, bounds.X, (float)(bounds.Y + offset), bounds.Right, (float)(bounds.Y + offset), axis.method_8());
+                                LineHelper.DrawLine(context, bounds.X, (float)(bounds.Y + offset), bounds.Right, (float)(bounds.Y + offset), axis.GetMinorGridLines());
                             }
                             else
                             {
-                                LineHelper.DrawLine(context, bounds.X, (float)(bounds.Bottom - offset), bounds.Right, (float)(bounds.Bottom - offset), axis.method_8());
+                                LineHelper.DrawLine(context, bounds.X, (float)(bounds.Bottom - offset), bounds.Right, (float)(bounds.Bottom - offset), axis.GetMinorGridLines());
                             }
                         }
                     }
@@ -258,7 +258,7 @@ namespace App.Charting
             double logMinorUnit = axis.MinorUnit;
             int digit = ato.ChartMath.GetPowerOfTen(logMinorUnit);
             double minorStep = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(logMinorUnit) : logMinorUnit;
-            if (axis.method_8().IsVisible() && logMinorUnit > 0.0)
+            if (axis.GetMinorGridLines().IsVisible() && logMinorUnit > 0.0)
             {
                 // The bound runs one minorStep past maxValue so the last, partial decade is still
                 // visited. Values beyond maxValue are dropped by the check below.
@@ -277,22 +277,22 @@ namespace App.Charting
                             {
                                 if (axis.IsPlotOrderReversed)
                                 {
-                                    LineHelper.DrawLine(context, (float)(bounds.Right - offset), bounds.Y, (float)(bounds.Right - offset), bounds.Bottom, axis.method_8());
+                                    LineHelper.DrawLine(context, (float)(bounds.Right - offset), bounds.Y, (float)(bounds.Right - offset), bounds.Bottom, axis.GetMinorGridLines());
                                 }
                                 else
                                 {
-                                    LineHelper.DrawLine(context, (float)(bounds.X + offset), bounds.Y, (float)(bounds.X + offset), bounds.Bottom, axis.method_8());
+                                    LineHelper.DrawLine(context, (float)(bounds.X + offset), bounds.Y, (float)(bounds.X + offset), bounds.Bottom, axis.GetMinorGridLines());
                                 }
                             }
                             else
                             {
                                 if (axis.IsPlotOrderReversed)
                                 {
-                                    LineHelper.DrawLine(context, bounds.X, (float)(bounds.Y + offset), bounds.Right, (float)(bounds.Y + offset), axis.method_8());
+                                    LineHelper.DrawLine(context, bounds.X, (float)(bounds.Y + offset), bounds.Right, (float)(bounds.Y + offset), axis.GetMinorGridLines());
                                 }
                                 else
                                 {
-                                    LineHelper.DrawLine(context, bounds.X, (float)(bounds.Bottom - offset), bounds.Right, (float)(bounds.Bottom - offset), axis.method_8());
+                                    LineHelper.DrawLine(context, bounds.X, (float)(bounds.Bottom - offset), bounds.Right, (float)(bounds.Bottom - offset), axis.GetMinorGridLines());
                                 }
                             }
                         }
@@ -339,10 +339,10 @@ namespace App.Charting
             }
             else
             {
-                max = axis.method_12();
-                min = axis.method_13();
-                major = axis.method_15();
-                minor = axis.method_16();
+                max = axis.GetScaledMax();
+                min = axis.GetScaledMin();
+                major = axis.GetScaledMajorUnit();
+                minor = axis.GetScaledMinorUnit();
             }
 
             if (major > 0.0)
@@ -360,7 +360,7 @@ namespace App.Charting
                     PointF previous = PointF.Empty;
                     for (int side = 0; side < sides; side++)
                     {
-                        if (axis.method_7().IsVisible())
+                        if (axis.GetMajorGridLines().IsVisible())
                         {
                             PointF current = new PointF((float)(centerX + ringRadius * Math.Cos(angle)), (float)(centerY - ringRadius * Math.Sin(angle)));
                             if (side == 0)
@@ -376,7 +376,7 @@ namespace App.Charting
                             // the next segment and a very small ring draws nothing.
                             if (Math.Abs(current.X - previous.X) > 1f || Math.Abs(current.Y - previous.Y) > 1f)
                             {
-                                LineHelper.DrawLinePoints(context, current, previous, axis.method_7());
+                                LineHelper.DrawLinePoints(context, current, previous, axis.GetMajorGridLines());
                                 previous = current;
                             }
                         }
@@ -402,7 +402,7 @@ namespace App.Charting
                 PointF previous = PointF.Empty;
                 for (int side = 0; side < sides; side++)
                 {
-                    if (axis.method_8().IsVisible())
+                    if (axis.GetMinorGridLines().IsVisible())
                     {
                         PointF current = new PointF((float)(centerX + ringRadius * Math.Cos(angle)), (float)(centerY - ringRadius * Math.Sin(angle)));
                         if (side == 0)
@@ -412,7 +412,7 @@ namespace App.Charting
 
                         if (Math.Abs(current.X - previous.X) > 1f || Math.Abs(current.Y - previous.Y) > 1f)
                         {
-                            LineHelper.DrawLinePoints(context, current, previous, axis.method_8());
+                            LineHelper.DrawLinePoints(context, current, previous, axis.GetMinorGridLines());
                             previous = current;
                         }
                     }
@@ -456,13 +456,13 @@ namespace App.Charting
                 useSourceFormat = true;
             }
 
-            LineHelper.DrawLine(context, locationX, bounds.Y, locationX, bounds.Bottom, axis.method_6());
+            LineHelper.DrawLine(context, locationX, bounds.Y, locationX, bounds.Bottom, axis.GetAxisLine());
             cob.ChartTextItem textItem = axis.GetDisplayUnit();
             alf.TextAlignment alignment = alf.TextAlignment.Far;
             float labelX = 0f;
             // The gap is twice the major tick length (method_18), leaving room for ticks that
             // stick out toward the labels.
-            float tickGap = 2 * axis.method_18();
+            float tickGap = 2 * axis.GetMajorTickLength();
             float halfHeight = axis.ynq / 2f;
             if (axis.ynw == 1)
             {
@@ -496,10 +496,10 @@ namespace App.Charting
 
             textItem.GetFrame().yqb.Y = bounds.Y;
             ArrayList tickValues = axis.ynv;
-            double maxValue = axis.method_12();
-            double minValue = axis.method_13();
-            double majorUnit = axis.method_15();
-            axis.method_16();
+            double maxValue = axis.GetScaledMax();
+            double minValue = axis.GetScaledMin();
+            double majorUnit = axis.GetScaledMajorUnit();
+            axis.GetScaledMinorUnit();
             double tolerance = 1E-10;
             // Normal order puts maxValue at bounds.Y, and ticks are visited from the last entry
             // down. Reversed order puts MinValue at the top and visits ticks from the first entry.
@@ -692,12 +692,12 @@ namespace App.Charting
 
             if (drawRight)
             {
-                LineHelper.DrawLine(context, locationX, y, locationX + axis.method_18(), y, axis.method_6());
+                LineHelper.DrawLine(context, locationX, y, locationX + axis.GetMajorTickLength(), y, axis.GetAxisLine());
             }
 
             if (drawLeft)
             {
-                LineHelper.DrawLine(context, locationX - axis.method_18(), y, locationX, y, axis.method_6());
+                LineHelper.DrawLine(context, locationX - axis.GetMajorTickLength(), y, locationX, y, axis.GetAxisLine());
             }
         }
 
@@ -792,12 +792,12 @@ namespace App.Charting
             {
                 if (drawRight)
                 {
-                    LineHelper.DrawLine(context, locationX, position, locationX + axis.method_20(), position, axis.method_6());
+                    LineHelper.DrawLine(context, locationX, position, locationX + axis.GetMinorTickLength(), position, axis.GetAxisLine());
                 }
 
                 if (drawLeft)
                 {
-                    LineHelper.DrawLine(context, locationX - axis.method_20(), position, locationX, position, axis.method_6());
+                    LineHelper.DrawLine(context, locationX - axis.GetMinorTickLength(), position, locationX, position, axis.GetAxisLine());
                 }
 
                 position += step;

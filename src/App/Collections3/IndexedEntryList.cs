@@ -67,9 +67,9 @@ namespace App.Collections3
 					return count;
 				}
 				bool found = false;
-				ArrayList values = cell.GetValues().imethod_8(true, cell.sen().GetWorksheet().method_5(), ref found);
+				ArrayList values = cell.GetValues().imethod_8(true, cell.sen().GetWorksheet().HasLinkedSource(), ref found);
 				count += values.Count;
-				if (cell.sen().GetWorksheet().rgm())
+				if (cell.sen().GetWorksheet().IsPlotVisibleOnly())
 				{
 					for (int index = 0; index < values.Count; index++)
 					{
@@ -98,7 +98,7 @@ namespace App.Collections3
 			ConnectorHost entry = GetOrCreateCore(key, out created);
 			if (created && cell.sip() != null)
 			{
-				entry.swx().CopyFrom(cell.sio());
+				entry.GetShapeFormat().CopyFrom(cell.sio());
 			}
 			return entry;
 		}
@@ -407,7 +407,7 @@ namespace App.Collections3
 				ConnectorHost original = (ConnectorHost)source.Items[index];
 				ConnectorHost copy = new ConnectorHost(cell, original.svj);
 				Items.Add(copy);
-				copy.sww(original);
+				copy.CopyFrom(original);
 			}
 		}
 	}

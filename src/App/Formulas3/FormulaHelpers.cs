@@ -147,7 +147,7 @@ namespace App.Formulas3
 		{
 			if (reference.Length == 0)
 			{
-				return workbook.ExternalLinks().tzd(workbook);
+				return workbook.ExternalLinks().GetSelfReference(workbook);
 			}
 			reference = FormulaHelpers.UnquoteName(reference);
 			int firstSheet = -1;
@@ -343,7 +343,7 @@ namespace App.Formulas3
 					workbook.SetExternalLinks(new EntryList2());
 					LinkTarget selfLink = new LinkTarget();
 					selfLink.Kind = NameScope.Internal;
-					workbook.ExternalLinks().tze(selfLink);
+					workbook.ExternalLinks().Add(selfLink);
 				}
 				LinkTarget newLink = new LinkTarget();
 				newLink.Kind = NameScope.External;
@@ -351,7 +351,7 @@ namespace App.Formulas3
 				// Read before the add, so the value equals the new entry's position, the same as
 				// the Count - 1 used below.
 				externIndex = workbook.ExternalLinks().Count;
-				workbook.ExternalLinks().tze(newLink);
+				workbook.ExternalLinks().Add(newLink);
 				if (sheetRange != null && !(sheetRange == ""))
 				{
 					newLink.Names = new string[]

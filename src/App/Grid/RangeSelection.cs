@@ -407,37 +407,37 @@ namespace App.Grid {
 				if (firstColumn == 0)
 				{
 					val = new bbx.GroupInfo(3);
-					val.vxx(sheet.OffsetXValue(), sheet.OffsetYValue());
+					val.SelectCell(sheet.OffsetXValue(), sheet.OffsetYValue());
 					dur2.Add((object)val);
 					val = new bbx.GroupInfo(1);
 					edgeMode = 1;
-					val.vxx(firstColumn, firstRow);
+					val.SelectCell(firstColumn, firstRow);
 					dur2.Add((object)val);
 				}
 				else if (firstRow == 0)
 				{
 					val = new bbx.GroupInfo(3);
-					val.vxx(sheet.OffsetXValue(), sheet.OffsetYValue());
+					val.SelectCell(sheet.OffsetXValue(), sheet.OffsetYValue());
 					dur2.Add((object)val);
 					val = new bbx.GroupInfo(2);
 					edgeMode = 2;
-					val.vxx(firstColumn, firstRow);
+					val.SelectCell(firstColumn, firstRow);
 					dur2.Add((object)val);
 				}
 				else
 				{
 					val = new bbx.GroupInfo(3);
-					val.vxx(sheet.OffsetXValue(), sheet.OffsetYValue());
+					val.SelectCell(sheet.OffsetXValue(), sheet.OffsetYValue());
 					dur2.Add((object)val);
 					val = new bbx.GroupInfo(2);
-					val.vxx(firstColumn, sheet.OffsetYValue());
+					val.SelectCell(firstColumn, sheet.OffsetYValue());
 					dur2.Add((object)val);
 					val = new bbx.GroupInfo(1);
-					val.vxx(sheet.OffsetXValue(), firstRow);
+					val.SelectCell(sheet.OffsetXValue(), firstRow);
 					dur2.Add((object)val);
 					val = new bbx.GroupInfo(0);
 					edgeMode = 0;
-					val.vxx(firstColumn, firstRow);
+					val.SelectCell(firstColumn, firstRow);
 					dur2.Add((object)val);
 				}
 			}

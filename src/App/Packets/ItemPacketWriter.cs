@@ -211,8 +211,8 @@ namespace App.Packets
 				case ItemKind.Top10:
 					{
 						global::bbu.AnchorInfo filter = source.GetArrayFormula();
-						first = (filter.afke() ? 0 : 1) | (filter.afkg() ? 2 : 0);
-						second = filter.afki();
+						first = (filter.IsBottom() ? 0 : 1) | (filter.IsPercent() ? 2 : 0);
+						second = filter.GetRank();
 						break;
 					}
 				case ItemKind.NotContainsText:
@@ -348,8 +348,8 @@ namespace App.Packets
 			global::bbu.AnchorInfo filter = source.GetArrayFormula();
 			byte[] data = new byte[6];
 			data[0] = 4;
-			data[3] = (byte)((filter.afke() ? 0 : 1) | (filter.afkg() ? 2 : 0));
-			Array.Copy(BitConverter.GetBytes((ushort)filter.afki()), 0, data, 4, 2);
+			data[3] = (byte)((filter.IsBottom() ? 0 : 1) | (filter.IsPercent() ? 2 : 0));
+			Array.Copy(BitConverter.GetBytes((ushort)filter.GetRank()), 0, data, 4, 2);
 			return data;
 		}
 

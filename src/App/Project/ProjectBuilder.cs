@@ -568,7 +568,7 @@ namespace App.Project
 			{
 				be.LayoutLoader layoutLoader = new be.LayoutLoader(registry);
 				XmlTextReader xmlTextReader = OpenXml(archive, text);
-				layoutLoader.akqv(xmlTextReader);
+				layoutLoader.ReadCustomProperties(xmlTextReader);
 				xmlTextReader.Close();
 			}
 		}

@@ -215,7 +215,7 @@ namespace App.Spreadsheet2
 			if (source.arrayFormula != null)
 			{
 				arrayFormula = new AnchorInfo();
-				arrayFormula.afkd(source.arrayFormula);
+				arrayFormula.CopyFrom(source.arrayFormula);
 			}
 		}
 
@@ -757,37 +757,37 @@ namespace App.Spreadsheet2
 					break;
 				}
 				string range = BuildRangeList(Location.Rects);
-				if (anchor.afke())
+				if (anchor.IsBottom())
 				{
 					stringBuilder.Append(FeatureFlags.atbh(207024)).Append(range).Append(')')
 						.Append('*')
-						.Append(anchor.afki())
+						.Append(anchor.GetRank())
 						.Append(FeatureFlags.atbh(207056))
-						.Append(anchor.afkg() ? FeatureFlags.atbh(207086) : FeatureFlags.atbh(207070))
+						.Append(anchor.IsPercent() ? FeatureFlags.atbh(207086) : FeatureFlags.atbh(207070))
 						.Append(range)
 						.Append(',')
 						.Append(FeatureFlags.atbh(207102))
 						.Append(range)
 						.Append(')')
 						.Append('*')
-						.Append(anchor.afki())
+						.Append(anchor.GetRank())
 						.Append(FeatureFlags.atbh(207126))
-						.Append(anchor.afkg() ? FeatureFlags.atbh(207150) : FeatureFlags.atbh(207138))
+						.Append(anchor.IsPercent() ? FeatureFlags.atbh(207150) : FeatureFlags.atbh(207138))
 						.Append(range)
 						.Append(FeatureFlags.atbh(207162))
-						.Append(anchor.afkg() ? FeatureFlags.atbh(207178) : FeatureFlags.atbh(207170))
+						.Append(anchor.IsPercent() ? FeatureFlags.atbh(207178) : FeatureFlags.atbh(207170))
 						.Append(address);
 				}
 				else
 				{
-					stringBuilder.Append(FeatureFlags.atbh(207186)).Append(anchor.afkg() ? FeatureFlags.atbh(207210) : FeatureFlags.atbh(207192))
+					stringBuilder.Append(FeatureFlags.atbh(207186)).Append(anchor.IsPercent() ? FeatureFlags.atbh(207210) : FeatureFlags.atbh(207192))
 						.Append(range)
 						.Append(FeatureFlags.atbh(207228))
-						.Append(anchor.afki())
+						.Append(anchor.GetRank())
 						.Append(FeatureFlags.atbh(207244))
 						.Append(range)
 						.Append(FeatureFlags.atbh(207262))
-						.Append(anchor.afkg() ? FeatureFlags.atbh(207280) : FeatureFlags.atbh(207272))
+						.Append(anchor.IsPercent() ? FeatureFlags.atbh(207280) : FeatureFlags.atbh(207272))
 						.Append(address);
 				}
 				break;
@@ -1080,11 +1080,11 @@ namespace App.Spreadsheet2
 			rule.EnsureEncoded();
 			if (rule.GetFormulaBytes() != null)
 			{
-				rule.SetFormulaBytes(ByteTransform.myw(insert, rule.GetFormulaBytes(), -1, row, column, true));
+				rule.SetFormulaBytes(ByteTransform.MoveReferences(insert, rule.GetFormulaBytes(), -1, row, column, true));
 			}
 			if (rule.GetValueBytes() != null)
 			{
-				rule.SetValueBytes(ByteTransform.myw(insert, rule.GetValueBytes(), -1, row, column, true));
+				rule.SetValueBytes(ByteTransform.MoveReferences(insert, rule.GetValueBytes(), -1, row, column, true));
 			}
 			// References held outside the two token arrays belong to colour scale, data bar and
 			// icon set settings. Other kinds have none.

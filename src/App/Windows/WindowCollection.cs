@@ -119,7 +119,7 @@ namespace App.Windows
 			while (num < Count)
 			{
 				bpr.ChartModel2 window = GetWindowAt(num);
-				string windowName = window.rgo();
+				string windowName = window.GetChartTitle();
 				if (windowName != null && windowName == name)
 				{
 					return window;

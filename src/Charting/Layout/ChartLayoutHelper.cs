@@ -105,7 +105,7 @@ namespace Charting.Layout
 					// layout, positioning and drawing all test these and do nothing.
 					if (!hasSeriesAxis)
 					{
-						area.GetSeriesAxis().method_10().Text = "";
+						area.GetSeriesAxis().GetTitle().Text = "";
 						area.GetSeriesAxis().IsVisible = false;
 					}
 					int spacing = AxisScaleHelper.DefaultMinorDivisions;
@@ -133,7 +133,7 @@ namespace Charting.Layout
 					bool perPointLegend = LegendLayout.RequiresPerPointLegend(area);
 					// Stored on the legend so that RenderChart chooses DrawGridLegend or
 					// DrawLegendItems by the same rule that picks the positioning call below.
-					area.GetLegend().ysb = perPointLegend;
+					area.GetLegend().PerPointLegend = perPointLegend;
 					AxisScaleHelper.ApplySeriesColors(area);
 					if (area.IsLegendShown)
 					{
@@ -229,15 +229,15 @@ namespace Charting.Layout
 					// Kept before the axis titles take room. LayoutAxisTitle measures left room
 					// from it and can place a vertical-axis title against its bottom.
 					Rectangle outerBounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
-					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryCategoryAxis().method_10().HasText() && area.GetPrimaryCategoryAxis().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryCategoryAxis().GetTitle().HasText() && area.GetPrimaryCategoryAxis().IsVisible)
 					{
 						LayoutAxisTitle(context, area.GetPrimaryCategoryAxis(), outerBounds, ref bounds, isHorizontal);
 					}
-					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryValueAxis().method_10().HasText() && area.GetPrimaryValueAxis().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryValueAxis().GetTitle().HasText() && area.GetPrimaryValueAxis().IsVisible)
 					{
 						LayoutAxisTitle(context, area.GetPrimaryValueAxis(), outerBounds, ref bounds, isHorizontal);
 					}
-					if (!ChartMath.IsEmptyRectangle(bounds) && hasSeriesAxis && area.GetSeriesAxis().method_10().HasText() && area.GetSeriesAxis().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && hasSeriesAxis && area.GetSeriesAxis().GetTitle().HasText() && area.GetSeriesAxis().IsVisible)
 					{
 						LayoutSeriesAxisTitle(context, area.GetSeriesAxis(), ref bounds);
 					}
@@ -351,7 +351,7 @@ namespace Charting.Layout
 								int leftRoom = (int)(anchor.X - (float)bounds.X);
 								if (!labelsInside)
 								{
-									leftRoom -= area.GetPrimaryValueAxis().method_10().GetFrameFill().yqb.Size.Width;
+									leftRoom -= area.GetPrimaryValueAxis().GetTitle().GetFrameFill().yqb.Size.Width;
 								}
 								if (leftRoom < valueLabelSize.Width)
 								{
@@ -528,15 +528,15 @@ namespace Charting.Layout
 							AxisScaleHelper.ApplyAxisLayout(context, area.GetPrimaryValueAxis(), dataMin, dataMax, hasRange, area.GetPrimaryValueAxis().ynv, area.GetSeriesCollection().SeriesAt(0).GetChartType(), bounds, isHorizontal, area.GetSeriesCollection().SeriesAt(0));
 						}
 					}
-					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryCategoryAxis().method_10().HasText() && area.GetPrimaryCategoryAxis().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryCategoryAxis().GetTitle().HasText() && area.GetPrimaryCategoryAxis().IsVisible)
 					{
 						PositionAxisTitle(area.GetPrimaryCategoryAxis(), bounds, isHorizontal, valueLabelSize, categoryLabelSize, categoryTickLength);
 					}
-					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryValueAxis().method_10().HasText() && area.GetPrimaryValueAxis().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetPrimaryValueAxis().GetTitle().HasText() && area.GetPrimaryValueAxis().IsVisible)
 					{
 						PositionAxisTitle(area.GetPrimaryValueAxis(), bounds, isHorizontal, valueLabelSize, categoryLabelSize, categoryTickLength);
 					}
-					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetSeriesAxis().method_10().HasText() && area.GetSeriesAxis().IsVisible)
+					if (!ChartMath.IsEmptyRectangle(bounds) && area.GetSeriesAxis().GetTitle().HasText() && area.GetSeriesAxis().IsVisible)
 					{
 						// The series tick length counts toward the title's offset only when the
 						// series axis shows tick labels.
@@ -554,7 +554,7 @@ namespace Charting.Layout
 						{
 							if (area.Elevation >= 0)
 							{
-								area.GetSeriesAxis().method_10().GetFrameFill().yqb.X = (int)((floorEdge[0].X + floorEdge[1].X) / 2f - (float)(area.GetSeriesAxis().method_10().GetFrameFill().yqb.Width / 2));
+								area.GetSeriesAxis().GetTitle().GetFrameFill().yqb.X = (int)((floorEdge[0].X + floorEdge[1].X) / 2f - (float)(area.GetSeriesAxis().GetTitle().GetFrameFill().yqb.Width / 2));
 							}
 						}
 						else
@@ -564,7 +564,7 @@ namespace Charting.Layout
 							case 0:
 							case 4:
 							case 8:
-								area.GetSeriesAxis().method_10().GetFrameFill().yqb.X = (int)((float)Math.Abs(floorEdge[0].X + floorEdge[1].X) / 2f + (float)GetRotatedExtent(area, seriesTitleLabelSize));
+								area.GetSeriesAxis().GetTitle().GetFrameFill().yqb.X = (int)((float)Math.Abs(floorEdge[0].X + floorEdge[1].X) / 2f + (float)GetRotatedExtent(area, seriesTitleLabelSize));
 								break;
 							case 1:
 							case 2:
@@ -573,10 +573,10 @@ namespace Charting.Layout
 								break;
 							case 3:
 							case 7:
-								area.GetSeriesAxis().method_10().GetFrameFill().yqb.X = (int)((float)Math.Abs(floorEdge[0].X + floorEdge[1].X) / 2f - (float)area.GetSeriesAxis().method_10().GetFrameFill().yqb.Width - (float)GetRotatedExtent(area, seriesTitleLabelSize));
+								area.GetSeriesAxis().GetTitle().GetFrameFill().yqb.X = (int)((float)Math.Abs(floorEdge[0].X + floorEdge[1].X) / 2f - (float)area.GetSeriesAxis().GetTitle().GetFrameFill().yqb.Width - (float)GetRotatedExtent(area, seriesTitleLabelSize));
 								break;
 							}
-							area.GetSeriesAxis().method_10().GetFrameFill().yqb.Y = (int)((float)Math.Abs(floorEdge[0].Y + floorEdge[1].Y) / 2f);
+							area.GetSeriesAxis().GetTitle().GetFrameFill().yqb.Y = (int)((float)Math.Abs(floorEdge[0].Y + floorEdge[1].Y) / 2f);
 						}
 					}
 					// Final table placement for the elevated quadrants 0, 3, 4, 7 and 8. It starts
@@ -771,15 +771,15 @@ namespace Charting.Layout
 				{
 					area.imethod_0().imethod_57(originalHint);
 				}
-				if (area.GetPrimaryValueAxis().method_10().HasText() && area.GetPrimaryValueAxis().IsVisible)
+				if (area.GetPrimaryValueAxis().GetTitle().HasText() && area.GetPrimaryValueAxis().IsVisible)
 				{
 					DrawAxisTitle(area, context, area.GetPrimaryValueAxis());
 				}
-				if (area.GetPrimaryCategoryAxis().method_10().HasText() && area.GetPrimaryCategoryAxis().IsVisible)
+				if (area.GetPrimaryCategoryAxis().GetTitle().HasText() && area.GetPrimaryCategoryAxis().IsVisible)
 				{
 					DrawAxisTitle(area, context, area.GetPrimaryCategoryAxis());
 				}
-				if (area.GetSeriesAxis().method_10().HasText() && area.GetSeriesAxis().IsVisible)
+				if (area.GetSeriesAxis().GetTitle().HasText() && area.GetSeriesAxis().IsVisible)
 				{
 					DrawAxisTitle(area, context, area.GetSeriesAxis());
 				}
@@ -801,13 +801,13 @@ namespace Charting.Layout
 				}
 				if (area.IsLegendShown)
 				{
-					if (area.GetDocument().GetFill().IsTransparent() && area.GetLegend().method_0().GetFill().IsTransparent())
+					if (area.GetDocument().GetFill().IsTransparent() && area.GetLegend().GetLegendFrame().GetFill().IsTransparent())
 					{
 						area.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 					}
 					// Uses the ysb flag that LayoutChart stored from RequiresPerPointLegend. The
 					// legend is therefore drawn with the same style it was measured with.
-					if (area.Type != ChartType.Pie3D && area.Type != ChartType.Pie && !area.GetLegend().ysb)
+					if (area.Type != ChartType.Pie3D && area.Type != ChartType.Pie && !area.GetLegend().PerPointLegend)
 					{
 						LegendLayout.DrawLegendItems(context, area.GetLegend(), isHorizontal, firstSeries);
 					}
@@ -815,7 +815,7 @@ namespace Charting.Layout
 					{
 						LegendLayout.DrawGridLegend(context, area.GetLegend(), firstSeries);
 					}
-					if (area.GetDocument().GetFill().IsTransparent() && area.GetLegend().method_0().GetFill().IsTransparent())
+					if (area.GetDocument().GetFill().IsTransparent() && area.GetLegend().GetLegendFrame().GetFill().IsTransparent())
 					{
 						area.imethod_0().imethod_57(originalHint);
 					}
@@ -845,13 +845,13 @@ namespace Charting.Layout
 						// no series the axes are left alone, but Elevation is still clamped.
 						area.IsDataTableShown = false;
 						area.GetPrimaryCategoryAxis().IsVisible = false;
-						area.GetPrimaryCategoryAxis().method_10().Text = "";
+						area.GetPrimaryCategoryAxis().GetTitle().Text = "";
 						area.GetPrimaryValueAxis().IsVisible = false;
-						area.GetPrimaryValueAxis().method_10().Text = "";
-						area.GetPrimaryCategoryAxis().method_7().Formatting = TextFormatting2.None;
-						area.GetPrimaryCategoryAxis().method_8().Formatting = TextFormatting2.None;
-						area.GetPrimaryValueAxis().method_7().Formatting = TextFormatting2.None;
-						area.GetPrimaryValueAxis().method_8().Formatting = TextFormatting2.None;
+						area.GetPrimaryValueAxis().GetTitle().Text = "";
+						area.GetPrimaryCategoryAxis().GetMajorGridLines().Formatting = TextFormatting2.None;
+						area.GetPrimaryCategoryAxis().GetMinorGridLines().Formatting = TextFormatting2.None;
+						area.GetPrimaryValueAxis().GetMajorGridLines().Formatting = TextFormatting2.None;
+						area.GetPrimaryValueAxis().GetMinorGridLines().Formatting = TextFormatting2.None;
 					}
 					if (area.Elevation < 1)
 					{
@@ -1308,7 +1308,7 @@ namespace Charting.Layout
 			{
 				return;
 			}
-			CellTextRenderer.DrawCellText(area, axis.method_10());
+			CellTextRenderer.DrawCellText(area, axis.GetTitle());
 		}
 
 		/// <summary>
@@ -1356,15 +1356,15 @@ namespace Charting.Layout
 			bool wasHorizontal = isHorizontal;
 			Size titleSize = Size.Empty;
 			ChartArea area = axis.GetChartArea();
-			if (axis.method_3() == AxisOrientation.Vertical)
+			if (axis.GetAxisType() == AxisOrientation.Vertical)
 			{
 				isHorizontal = !isHorizontal;
 			}
 			if (isHorizontal)
 			{
 				SizeF maxSize = new SizeF((float)bounds.Width * 0.8f, (float)bounds.Height * 0.8f);
-				titleSize = CellTextRenderer.MeasureCellText(area.imethod_0(), axis.method_10(), maxSize);
-				axis.method_10().GetFrameFill().yqb.Size = titleSize;
+				titleSize = CellTextRenderer.MeasureCellText(area.imethod_0(), axis.GetTitle(), maxSize);
+				axis.GetTitle().GetFrameFill().yqb.Size = titleSize;
 				PointF anchor = GetLabelAnchor(area);
 				if (anchor.X < area.GetPlotLayout().GetRight())
 				{
@@ -1380,8 +1380,8 @@ namespace Charting.Layout
 					int rightRoom = (int)((float)bounds.Right - anchor.X);
 					if (rightRoom < titleSize.Width)
 					{
-						axis.method_10().GetFrameFill().yqb.X = bounds.Right - titleSize.Width;
-						axis.method_10().GetFrameFill().yqb.Y = bounds.Y + (bounds.Height - titleSize.Height) / 2;
+						axis.GetTitle().GetFrameFill().yqb.X = bounds.Right - titleSize.Width;
+						axis.GetTitle().GetFrameFill().yqb.Y = bounds.Y + (bounds.Height - titleSize.Height) / 2;
 						bounds.Width -= titleSize.Width;
 					}
 				}
@@ -1392,9 +1392,9 @@ namespace Charting.Layout
 			if (area.Elevation == 0)
 			{
 				SizeF maxSize = new SizeF((float)bounds.Width * 0.8f, (float)bounds.Height * 0.7f);
-				titleSize = CellTextRenderer.MeasureCellText(context, axis.method_10(), maxSize);
-				axis.method_10().GetFrameFill().yqb.Size = titleSize;
-				axis.method_10().GetFrameFill().yqb.Y = bounds.Bottom - titleSize.Height - titlePadding;
+				titleSize = CellTextRenderer.MeasureCellText(context, axis.GetTitle(), maxSize);
+				axis.GetTitle().GetFrameFill().yqb.Size = titleSize;
+				axis.GetTitle().GetFrameFill().yqb.Y = bounds.Bottom - titleSize.Height - titlePadding;
 				int bottomRoom = bounds.Bottom - (int)wallCorners[0].Y;
 				if (bottomRoom < titleSize.Height + titlePadding)
 				{
@@ -1409,18 +1409,18 @@ namespace Charting.Layout
 					if (wallCorners[0].Y == wallCorners[1].Y)
 					{
 						SizeF maxSize = new SizeF((float)bounds.Width * 0.8f, (float)bounds.Height * 0.7f);
-						titleSize = CellTextRenderer.MeasureCellText(context, axis.method_10(), maxSize);
-						axis.method_10().GetFrameFill().yqb.Size = titleSize;
+						titleSize = CellTextRenderer.MeasureCellText(context, axis.GetTitle(), maxSize);
+						axis.GetTitle().GetFrameFill().yqb.Size = titleSize;
 						int bottomRoom = 0;
 						if (wasHorizontal)
 						{
-							axis.method_10().GetFrameFill().yqb.Y = bounds.Bottom - titleSize.Height - titlePadding;
+							axis.GetTitle().GetFrameFill().yqb.Y = bounds.Bottom - titleSize.Height - titlePadding;
 						}
 						else
 						{
 							// For a non-horizontal chart, the title sits against outerBounds,
 							// raised by 4 × titlePadding (8).
-							axis.method_10().GetFrameFill().yqb.Y = outerBounds.Bottom - titleSize.Height - titlePadding * 4;
+							axis.GetTitle().GetFrameFill().yqb.Y = outerBounds.Bottom - titleSize.Height - titlePadding * 4;
 						}
 						bottomRoom = bounds.Bottom - (int)wallCorners[0].Y;
 						if (bottomRoom < titleSize.Height + titlePadding)
@@ -1434,8 +1434,8 @@ namespace Charting.Layout
 						// is checked against the edge midpoint; for example, corner X values 75
 						// and 275 give 175.
 						SizeF maxSize = new SizeF((float)bounds.Width * 0.3f, (float)bounds.Height * 0.3f);
-						titleSize = CellTextRenderer.MeasureCellText(context, axis.method_10(), maxSize);
-						axis.method_10().GetFrameFill().yqb.Size = titleSize;
+						titleSize = CellTextRenderer.MeasureCellText(context, axis.GetTitle(), maxSize);
+						axis.GetTitle().GetFrameFill().yqb.Size = titleSize;
 						switch (area.Rotation / 45)
 						{
 						case 1:
@@ -1464,7 +1464,7 @@ namespace Charting.Layout
 					Chart3DRenderer.ArrangeSeries3D(area, bounds, isHorizontal);
 					return;
 				}
-				axis.method_10().Text = "";
+				axis.GetTitle().Text = "";
 			}
 		}
 
@@ -1485,9 +1485,9 @@ namespace Charting.Layout
 			if (area.Elevation == 0)
 			{
 				SizeF maxSize = new SizeF((float)bounds.Width * 0.8f, (float)bounds.Height * 0.7f);
-				titleSize = CellTextRenderer.MeasureCellText(context, axis.method_10(), maxSize);
-				axis.method_10().GetFrameFill().yqb.Size = titleSize;
-				axis.method_10().GetFrameFill().yqb.Y = bounds.Bottom - titleSize.Height - titlePadding;
+				titleSize = CellTextRenderer.MeasureCellText(context, axis.GetTitle(), maxSize);
+				axis.GetTitle().GetFrameFill().yqb.Size = titleSize;
+				axis.GetTitle().GetFrameFill().yqb.Y = bounds.Bottom - titleSize.Height - titlePadding;
 				int bottomRoom = bounds.Bottom - (int)floorEdge[0].Y;
 				if (bottomRoom < titleSize.Height + titlePadding)
 				{
@@ -1500,10 +1500,10 @@ namespace Charting.Layout
 				if (floorEdge[0].Y == floorEdge[1].Y)
 				{
 					SizeF maxSize = new SizeF((float)bounds.Width * 0.8f, (float)bounds.Height * 0.7f);
-					titleSize = CellTextRenderer.MeasureCellText(context, axis.method_10(), maxSize);
-					axis.method_10().GetFrameFill().yqb.Size = titleSize;
+					titleSize = CellTextRenderer.MeasureCellText(context, axis.GetTitle(), maxSize);
+					axis.GetTitle().GetFrameFill().yqb.Size = titleSize;
 					int bottomRoom = 0;
-					axis.method_10().GetFrameFill().yqb.Y = bounds.Bottom - titleSize.Height - titlePadding;
+					axis.GetTitle().GetFrameFill().yqb.Y = bounds.Bottom - titleSize.Height - titlePadding;
 					bottomRoom = bounds.Bottom - (int)floorEdge[0].Y;
 					if (bottomRoom < titleSize.Height + titlePadding)
 					{
@@ -1513,8 +1513,8 @@ namespace Charting.Layout
 				else
 				{
 					SizeF maxSize = new SizeF((float)bounds.Width * 0.3f, (float)bounds.Height * 0.3f);
-					titleSize = CellTextRenderer.MeasureCellText(context, axis.method_10(), maxSize);
-					axis.method_10().GetFrameFill().yqb.Size = titleSize;
+					titleSize = CellTextRenderer.MeasureCellText(context, axis.GetTitle(), maxSize);
+					axis.GetTitle().GetFrameFill().yqb.Size = titleSize;
 					switch (area.Rotation / 45)
 					{
 					case 0:
@@ -1544,7 +1544,7 @@ namespace Charting.Layout
 				Chart3DRenderer.ArrangeSeries3D(area, bounds, false);
 				return;
 			}
-			axis.method_10().Text = "";
+			axis.GetTitle().Text = "";
 		}
 
 		/// <summary>
@@ -1559,7 +1559,7 @@ namespace Charting.Layout
 				bool horizontal = isHorizontal;
 				Size labelSize = Size.Empty;
 				ChartArea area = axis.GetChartArea();
-				if (axis.method_3() == AxisOrientation.Vertical)
+				if (axis.GetAxisType() == AxisOrientation.Vertical)
 				{
 					labelSize = valueLabelSize;
 					horizontal = !isHorizontal;
@@ -1574,22 +1574,22 @@ namespace Charting.Layout
 				}
 				if (horizontal)
 				{
-					Size titleSize = axis.method_10().GetFrameFill().yqb.Size;
+					Size titleSize = axis.GetTitle().GetFrameFill().yqb.Size;
 					PointF anchor = GetLabelAnchor(area);
 					if (anchor.X < area.GetPlotLayout().GetRight())
 					{
 						// With tick labels, the title sits left of them. For example, anchor X 75
 						// with labels 40 and title 30 gives X 5. Vertically it is centred half of
 						// ytf above the anchor.
-						axis.method_10().GetFrameFill().yqb.X = ((axis.TickLabelPosition != TickLabelPosition.None) ? ((int)(anchor.X - (float)labelSize.Width - (float)titleSize.Width)) : ((int)(anchor.X - (float)titleSize.Width)));
-						axis.method_10().GetFrameFill().yqb.Y = (int)(anchor.Y - area.GetPlotLayout().GetPlotHeight() / 2f - (float)(titleSize.Height / 2));
+						axis.GetTitle().GetFrameFill().yqb.X = ((axis.TickLabelPosition != TickLabelPosition.None) ? ((int)(anchor.X - (float)labelSize.Width - (float)titleSize.Width)) : ((int)(anchor.X - (float)titleSize.Width)));
+						axis.GetTitle().GetFrameFill().yqb.Y = (int)(anchor.Y - area.GetPlotLayout().GetPlotHeight() / 2f - (float)(titleSize.Height / 2));
 						return;
 					}
 					int rightRoom = (int)((float)bounds.Right - anchor.X);
 					if (rightRoom >= titleSize.Width)
 					{
-						axis.method_10().GetFrameFill().yqb.X = ((axis.TickLabelPosition != TickLabelPosition.None) ? ((int)(anchor.X + (float)labelSize.Width)) : ((int)anchor.X));
-						axis.method_10().GetFrameFill().yqb.Y = (int)(anchor.Y - area.GetPlotLayout().GetPlotHeight() / 2f - (float)(titleSize.Height / 2));
+						axis.GetTitle().GetFrameFill().yqb.X = ((axis.TickLabelPosition != TickLabelPosition.None) ? ((int)(anchor.X + (float)labelSize.Width)) : ((int)anchor.X));
+						axis.GetTitle().GetFrameFill().yqb.Y = (int)(anchor.Y - area.GetPlotLayout().GetPlotHeight() / 2f - (float)(titleSize.Height / 2));
 						return;
 					}
 				}
@@ -1600,7 +1600,7 @@ namespace Charting.Layout
 					{
 						if (area.Elevation >= 0)
 						{
-							axis.method_10().GetFrameFill().yqb.X = (int)((wallCorners[0].X + wallCorners[1].X) / 2f - (float)(axis.method_10().GetFrameFill().yqb.Width / 2));
+							axis.GetTitle().GetFrameFill().yqb.X = (int)((wallCorners[0].X + wallCorners[1].X) / 2f - (float)(axis.GetTitle().GetFrameFill().yqb.Width / 2));
 							return;
 						}
 					}
@@ -1611,13 +1611,13 @@ namespace Charting.Layout
 						// puts it to the right.
 						if (area.Rotation >= 45 && area.Rotation < 90 || (area.Rotation >= 225 && area.Rotation < 270))
 						{
-							axis.method_10().GetFrameFill().yqb.X = (int)((float)Math.Abs(wallCorners[0].X + wallCorners[1].X) / 2f - (float)axis.method_10().GetFrameFill().yqb.Width - (float)GetRotatedExtent(area, labelSize));
+							axis.GetTitle().GetFrameFill().yqb.X = (int)((float)Math.Abs(wallCorners[0].X + wallCorners[1].X) / 2f - (float)axis.GetTitle().GetFrameFill().yqb.Width - (float)GetRotatedExtent(area, labelSize));
 						}
 						else
 						{
-							axis.method_10().GetFrameFill().yqb.X = (int)((float)Math.Abs(wallCorners[0].X + wallCorners[1].X) / 2f + (float)GetRotatedExtent(area, labelSize));
+							axis.GetTitle().GetFrameFill().yqb.X = (int)((float)Math.Abs(wallCorners[0].X + wallCorners[1].X) / 2f + (float)GetRotatedExtent(area, labelSize));
 						}
-						axis.method_10().GetFrameFill().yqb.Y = (int)((float)Math.Abs(wallCorners[0].Y + wallCorners[1].Y) / 2f);
+						axis.GetTitle().GetFrameFill().yqb.Y = (int)((float)Math.Abs(wallCorners[0].Y + wallCorners[1].Y) / 2f);
 					}
 				}
 			}

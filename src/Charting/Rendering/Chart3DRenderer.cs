@@ -953,9 +953,9 @@ namespace Charting.Rendering
 					// In normal offset mode the crossing line is vertical and box-high. Otherwise
 					// it is horizontal, raised by the offset between wall corners 2 and 3.
 					if(normaloffset)
-						LineHelper.DrawLine(g,points[2].X + lDrawValue , points[2].Y, points[2].X + lDrawValue, points[2].Y - that.GetPlotLayout().GetPlotHeight(),that.GetPrimaryCategoryAxis().method_6());
+						LineHelper.DrawLine(g,points[2].X + lDrawValue , points[2].Y, points[2].X + lDrawValue, points[2].Y - that.GetPlotLayout().GetPlotHeight(),that.GetPrimaryCategoryAxis().GetAxisLine());
 					else
-						LineHelper.DrawLine(g,points[2].X ,points[2].Y - lDrawValue, points[3].X, points[3].Y - lDrawValue,that.GetPrimaryCategoryAxis().method_6());
+						LineHelper.DrawLine(g,points[2].X ,points[2].Y - lDrawValue, points[3].X, points[3].Y - lDrawValue,that.GetPrimaryCategoryAxis().GetAxisLine());
 				}
 		}
 
@@ -1002,7 +1002,7 @@ namespace Charting.Rendering
 			double length;
 			// A date category axis counts whole base units, inclusive of both ends. Other axes use
 			// max minus min, which is expected to be above zero.
-			if(that.method_3() != AxisType.Category || that.CategoryType != Categories.AxisCategoryType.DateCategoryAxis)
+			if(that.GetAxisType() != AxisType.Category || that.CategoryType != Categories.AxisCategoryType.DateCategoryAxis)
 				length = max - min;
 			else
 				length = AxisLabelLayout.GetUnitDifference(nax,(int)max,(int)min,area.vmethod_0()) + 1;
@@ -1015,10 +1015,10 @@ namespace Charting.Rendering
 
 			// Requiring a positive step keeps the loop finite. The first line is one step past min
 			// because the edge at min is already drawn.
-			if(that.method_7().IsVisible() && step > 0)
+			if(that.GetMajorGridLines().IsVisible() && step > 0)
 			{
 				double fromstep ;
-				if(that.method_3() != AxisType.Category || that.CategoryType != Categories.AxisCategoryType.DateCategoryAxis)
+				if(that.GetAxisType() != AxisType.Category || that.CategoryType != Categories.AxisCategoryType.DateCategoryAxis)
 					fromstep = min + step;
 				else
 					fromstep = AxisLabelLayout.AddDateUnits(that.BaseUnitScale,that.MajorUnitScale,(int)step,(int)min,area.vmethod_0());
@@ -1030,7 +1030,7 @@ namespace Charting.Rendering
 				while(fromstep <= max)
 				{
 					double currentPoint;
-					if(that.method_3() != AxisType.Category || that.CategoryType != Categories.AxisCategoryType.DateCategoryAxis)
+					if(that.GetAxisType() != AxisType.Category || that.CategoryType != Categories.AxisCategoryType.DateCategoryAxis)
 						currentPoint = fromstep - min;
 					else
 						currentPoint =AxisLabelLayout.GetUnitDifference(nax , (int)fromstep , (int)min,area.vmethod_0());
@@ -1045,11 +1045,11 @@ namespace Charting.Rendering
 					point2.Y = vertexes[4].Y + (float)(ycrease * currentPoint);
 
 					
-					LineHelper.DrawLinePoints(g,point0,point1,that.method_7());
-					LineHelper.DrawLinePoints(g,point1,point2,that.method_7());
+					LineHelper.DrawLinePoints(g,point0,point1,that.GetMajorGridLines());
+					LineHelper.DrawLinePoints(g,point1,point2,that.GetMajorGridLines());
 					// Date axes advance by calendar units, whose length varies, rather than adding
 					// a fixed step.
-					if(that.method_3() == AxisType.Category && that.CategoryType == Categories.AxisCategoryType.DateCategoryAxis)
+					if(that.GetAxisType() == AxisType.Category && that.CategoryType == Categories.AxisCategoryType.DateCategoryAxis)
 						fromstep = AxisLabelLayout.AddDateUnits(that.BaseUnitScale,that.MajorUnitScale,(int)step,(int)fromstep,area.vmethod_0());
 
 					else
@@ -1060,10 +1060,10 @@ namespace Charting.Rendering
 
 			// The guard tests the transformed minorstep, and the loop below advances by the same
 			// minorstep.
-			if(that.method_8().IsVisible() && minorstep > 0)
+			if(that.GetMinorGridLines().IsVisible() && minorstep > 0)
 			{
 				double fromstep ;
-				if(that.method_3() != AxisType.Category || that.CategoryType != Categories.AxisCategoryType.DateCategoryAxis)
+				if(that.GetAxisType() != AxisType.Category || that.CategoryType != Categories.AxisCategoryType.DateCategoryAxis)
 					fromstep = min + minorstep;
 				else
 					fromstep = AxisLabelLayout.AddDateUnits(that.BaseUnitScale,that.MinorUnitScale,(int)that.MinorUnit,(int)min,area.vmethod_0());
@@ -1074,7 +1074,7 @@ namespace Charting.Rendering
 				while(fromstep <= max)
 				{
 					double currentPoint;
-					if(that.method_3() != AxisType.Category)
+					if(that.GetAxisType() != AxisType.Category)
 					{
 						currentPoint = fromstep - min;
 					}
@@ -1092,9 +1092,9 @@ namespace Charting.Rendering
 					point1.Y = vertexes[2].Y + (float)(ycrease * currentPoint);
 					point2.X = vertexes[4].X + (float)(xcrease * currentPoint);
 					point2.Y = vertexes[4].Y + (float)(ycrease * currentPoint);
-					LineHelper.DrawLinePoints(g,point0,point1,that.method_8());
-					LineHelper.DrawLinePoints(g,point1,point2,that.method_8());	
-					if(that.method_3() == AxisType.Category && that.CategoryType == Categories.AxisCategoryType.DateCategoryAxis)
+					LineHelper.DrawLinePoints(g,point0,point1,that.GetMinorGridLines());
+					LineHelper.DrawLinePoints(g,point1,point2,that.GetMinorGridLines());	
+					if(that.GetAxisType() == AxisType.Category && that.CategoryType == Categories.AxisCategoryType.DateCategoryAxis)
 						fromstep = AxisLabelLayout.AddDateUnits(that.BaseUnitScale,that.MinorUnitScale,(int)that.MinorUnit,(int)fromstep,that.GetChartArea().vmethod_0());
 					else
 						fromstep += minorstep;

@@ -61,7 +61,7 @@ namespace Diagram.Rendering {
                 // Only a Triangle start gets an inset. Oval, Diamond, Open, Stealth and any kind
                 // not listed leave it at 0. The literal is 0.6f widened to double, so a 5-unit
                 // line gives an inset of about 3.
-                switch (shape.GetOutlineStyle().method_2()) {
+                switch (shape.GetOutlineStyle().GetStartArrowKind()) {
                 case ArrowKind.Oval:
                 case ArrowKind.Diamond:
                     startInset = 0d;
@@ -79,7 +79,7 @@ namespace Diagram.Rendering {
                 // The same rule applies to the end kind from method_8(). The two ends are decided
                 // separately, so one end can be pulled in while the other is not.
                 double endInset = 0d;
-                switch (shape.GetOutlineStyle().method_8()) {
+                switch (shape.GetOutlineStyle().GetEndArrowKind()) {
                 case ArrowKind.Oval:
                 case ArrowKind.Diamond:
                     endInset = 0d;
@@ -596,8 +596,8 @@ namespace Diagram.Rendering {
                     // The arrow kinds are saved, cleared while the pen is created so the frame
                     // gets no arrowheads, then put back. The shape's outline style ends as it
                     // started.
-                    ArrowKind startKind = shape.GetOutlineStyle().method_2();
-                    ArrowKind endKind = shape.GetOutlineStyle().method_8();
+                    ArrowKind startKind = shape.GetOutlineStyle().GetStartArrowKind();
+                    ArrowKind endKind = shape.GetOutlineStyle().GetEndArrowKind();
                     shape.GetOutlineStyle().SetStartArrowKind(ArrowKind.None);
                     shape.GetOutlineStyle().SetEndArrowKind(ArrowKind.None);
                     System.Drawing.Pen pen = ShapeRenderer.CreatePen(shape.GetOutlineStyle());
@@ -661,8 +661,8 @@ namespace Diagram.Rendering {
                     if (stream != null) stream.Close();
                 }
                 if (!shape.GetOutlineStyle().IsNone()) {
-                    ArrowKind startKind = shape.GetOutlineStyle().method_2();
-                    ArrowKind endKind = shape.GetOutlineStyle().method_8();
+                    ArrowKind startKind = shape.GetOutlineStyle().GetStartArrowKind();
+                    ArrowKind endKind = shape.GetOutlineStyle().GetEndArrowKind();
                     shape.GetOutlineStyle().SetStartArrowKind(ArrowKind.None);
                     shape.GetOutlineStyle().SetEndArrowKind(ArrowKind.None);
                     System.Drawing.Pen pen = ShapeRenderer.CreatePen(shape.GetOutlineStyle());
@@ -778,8 +778,8 @@ namespace Diagram.Rendering {
                 context.iba(brush, shape.GetBounds());
             }
             if (!shape.GetOutlineStyle().IsNone()) {
-                ArrowKind startKind = shape.GetOutlineStyle().method_2();
-                ArrowKind endKind = shape.GetOutlineStyle().method_8();
+                ArrowKind startKind = shape.GetOutlineStyle().GetStartArrowKind();
+                ArrowKind endKind = shape.GetOutlineStyle().GetEndArrowKind();
                 shape.GetOutlineStyle().SetStartArrowKind(ArrowKind.None);
                 shape.GetOutlineStyle().SetEndArrowKind(ArrowKind.None);
                 System.Drawing.Pen pen = ShapeRenderer.CreatePen(shape.GetOutlineStyle());

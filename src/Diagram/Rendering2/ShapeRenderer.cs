@@ -132,9 +132,9 @@ namespace Diagram.Rendering2
             pen = new Pen(LooK.GetColor(), (float)LooK.GetWidth());
             // Dash styles are set only when igw() reports NotCompound. The compound stripes below
             // come from igq() either way.
-            if (LooK.igw() == sp.CompoundStyleCode.NotCompound)
+            if (LooK.GetCompoundStyle() == sp.CompoundStyleCode.NotCompound)
             {
-                switch (LooK.igu())
+                switch (LooK.GetDashStyle())
                 {
                     case anx.DashStyleCode.LongDash:
                         pen.DashStyle = DashStyle.Dot;
@@ -181,7 +181,7 @@ namespace Diagram.Rendering2
             }
             // CompoundArray holds the start and end fraction of the pen width for each stripe,
             // rising within 0..1.
-            switch (LooK.igq())
+            switch (LooK.GetCompoundLines())
             {
                 // Stripes run 0–1/6, 1/3–2/3 and 5/6–1: a thick middle band between two thin ones.
                 // At width 6 that is bands of 1, 2 and 1 with gaps of 1.
@@ -240,13 +240,13 @@ namespace Diagram.Rendering2
         /// </summary>
         private static void ApplyArrowCaps(Pen pen, bhf.LineStyle LooK)
         {
-            if (LooK.method_2() != cnc.ArrowKind.SNone)
+            if (LooK.GetStartArrowKind() != cnc.ArrowKind.SNone)
             {
-                SetArrowCap(pen, LooK.method_2(), LooK.method_4(), LooK.method_6(), true, LooK);
+                SetArrowCap(pen, LooK.GetStartArrowKind(), LooK.GetStartArrowLength(), LooK.GetStartArrowWidth(), true, LooK);
             }
-            if (LooK.method_8() != cnc.ArrowKind.SNone)
+            if (LooK.GetEndArrowKind() != cnc.ArrowKind.SNone)
             {
-                SetArrowCap(pen, LooK.method_8(), LooK.method_10(), LooK.method_12(), false, LooK);
+                SetArrowCap(pen, LooK.GetEndArrowKind(), LooK.GetEndArrowLength(), LooK.GetEndArrowWidth(), false, LooK);
             }
         }
 
@@ -746,7 +746,7 @@ namespace Diagram.Rendering2
                 // bsR, the length along the line, comes from method_6, and asw, the span across
                 // it, from method_4. Line adds 2 widths to both: width 2 with Medm_End gives bsR
                 // 6, then 10.
-                switch (LooK.method_6())
+                switch (LooK.GetStartArrowWidth())
                 {
                     case bgd.CapSizeCode.Shor_End:
                         bsR = 2f * widt;
@@ -758,7 +758,7 @@ namespace Diagram.Rendering2
                         bsR = 5f * widt;
                         break;
                 }
-                switch (LooK.method_4())
+                switch (LooK.GetStartArrowLength())
                 {
                     case btz.ArrowSizeCode.Sq_End:
                         asw = 2f * widt;
@@ -770,7 +770,7 @@ namespace Diagram.Rendering2
                         asw = 5f * widt;
                         break;
                 }
-                if (LooK.method_2() == cnc.ArrowKind.Line)
+                if (LooK.GetStartArrowKind() == cnc.ArrowKind.Line)
                 {
                     asw += 2f * widt;
                     bsR += 2f * widt;
@@ -782,7 +782,7 @@ namespace Diagram.Rendering2
                 double hwp = 0.0;
                 // Only OutArrow, InArrow and Line step back from the corner. Diamond and Circle
                 // keep hwo and hwp at zero here.
-                switch (LooK.method_2())
+                switch (LooK.GetStartArrowKind())
                 {
                     case cnc.ArrowKind.OutArrow:
                     case cnc.ArrowKind.InArrow:
@@ -852,14 +852,14 @@ namespace Diagram.Rendering2
                 PointF[] maP;
                 // Without a start arrow, the span is the line width at the start corner itself.
                 // With one, it is asw at the stepped-back point.
-                if (LooK.method_2() == cnc.ArrowKind.SNone)
+                if (LooK.GetStartArrowKind() == cnc.ArrowKind.SNone)
                     maP = GetPerpendicularPoints(ltu, ltb, ltu, ltb, (double)widt, ilv, ilz);
                 else
                     maP = GetPerpendicularPoints(ltu, ltb, lws, lwt, startArrowWidth, ilv, ilz);
                 points.AddRange(maP);
                 // Diamond and Circle also reach past the corner by half of bsR along the line,
                 // away from the end. bsR 10 on a 30 × 40 shape gives 3 and 4.
-                if (LooK.method_2() == cnc.ArrowKind.Diamond)
+                if (LooK.GetStartArrowKind() == cnc.ArrowKind.Diamond)
                 {
                     double halfLength = (double)bsR / 2.0;
                     hwo = tZs.GetWidth() * halfLength / asz;
@@ -884,7 +884,7 @@ namespace Diagram.Rendering2
                 }
                 else
                 {
-                    if (LooK.method_2() == cnc.ArrowKind.Circle)
+                    if (LooK.GetStartArrowKind() == cnc.ArrowKind.Circle)
                     {
                         double halfLength = (double)bsR / 2.0;
                         hwo = tZs.GetWidth() * halfLength / asz;
@@ -913,7 +913,7 @@ namespace Diagram.Rendering2
                 // (iby), method_10 for the span (exz) and method_8 for the kind.
                 float exz = 0f;
                 float iby = 0f;
-                switch (LooK.method_12())
+                switch (LooK.GetEndArrowWidth())
                 {
                     case bgd.CapSizeCode.Shor_End:
                         iby = 2f * widt;
@@ -925,7 +925,7 @@ namespace Diagram.Rendering2
                         iby = 5f * widt;
                         break;
                 }
-                switch (LooK.method_10())
+                switch (LooK.GetEndArrowLength())
                 {
                     case btz.ArrowSizeCode.Sq_End:
                         exz = 2f * widt;
@@ -937,7 +937,7 @@ namespace Diagram.Rendering2
                         exz = 5f * widt;
                         break;
                 }
-                if (LooK.method_8() == cnc.ArrowKind.Line)
+                if (LooK.GetEndArrowKind() == cnc.ArrowKind.Line)
                 {
                     exz += 2f * widt;
                     iby += 2f * widt;
@@ -945,7 +945,7 @@ namespace Diagram.Rendering2
                 double xrange = Math.Sqrt(Math.Pow((double)tZs.GetWidth(), 2.0) + Math.Pow((double)tZs.GetHeight(), 2.0));
                 double hwo_2 = 0.0;
                 double hwp_2 = 0.0;
-                switch (LooK.method_8())
+                switch (LooK.GetEndArrowKind())
                 {
                     case cnc.ArrowKind.OutArrow:
                     case cnc.ArrowKind.InArrow:
@@ -1012,12 +1012,12 @@ namespace Diagram.Rendering2
                 }
                 double endArrowWidth = exz;
                 PointF[] texArr;
-                if (LooK.method_8() == cnc.ArrowKind.SNone)
+                if (LooK.GetEndArrowKind() == cnc.ArrowKind.SNone)
                     texArr = GetPerpendicularPoints(ltu_2, ltb_2, ltu_2, ltb_2, (double)widt, ilv_2, ilz_2);
                 else
                     texArr = GetPerpendicularPoints(ltu_2, ltb_2, ltv, ltc, endArrowWidth, ilv_2, ilz_2);
                 points.AddRange(texArr);
-                if (LooK.method_8() == cnc.ArrowKind.Diamond)
+                if (LooK.GetEndArrowKind() == cnc.ArrowKind.Diamond)
                 {
                     double halfLength = (double)iby / 2.0;
                     hwo_2 = tZs.GetWidth() * halfLength / xrange;
@@ -1040,7 +1040,7 @@ namespace Diagram.Rendering2
                         tipY = (double)tZs.GetTop() - hwp_2;
                     points.Add(new PointF((float)tipX, (float)tipY));
                 }
-                else if (LooK.method_8() == cnc.ArrowKind.Circle)
+                else if (LooK.GetEndArrowKind() == cnc.ArrowKind.Circle)
                 {
                     double halfLength = (double)iby / 2.0;
                     hwo_2 = tZs.GetWidth() * halfLength / xrange;
@@ -1569,14 +1569,14 @@ namespace Diagram.Rendering2
             // The kind is OutArrow when neither end has an arrow. The end arrow's kind wins when
             // both ends have one.
             cnc.ArrowKind arrowStyle = cnc.ArrowKind.OutArrow;
-            if (tZs.GetOutlineStyle().method_2() != cnc.ArrowKind.SNone)
+            if (tZs.GetOutlineStyle().GetStartArrowKind() != cnc.ArrowKind.SNone)
             {
-                arrowStyle = tZs.GetOutlineStyle().method_2();
+                arrowStyle = tZs.GetOutlineStyle().GetStartArrowKind();
                 isbegin = true;
             }
-            if (tZs.GetOutlineStyle().method_8() != cnc.ArrowKind.SNone)
+            if (tZs.GetOutlineStyle().GetEndArrowKind() != cnc.ArrowKind.SNone)
             {
-                arrowStyle = tZs.GetOutlineStyle().method_8();
+                arrowStyle = tZs.GetOutlineStyle().GetEndArrowKind();
                 isend = true;
             }
             switch (arrowStyle)
@@ -1861,10 +1861,10 @@ namespace Diagram.Rendering2
             }
             else
                 deltaW = 0f;
-            if (tZs.GetOutlineStyle().method_2() != cnc.ArrowKind.SNone)
-                GetArrowSize(tZs.GetOutlineStyle().method_2(), tZs.GetOutlineStyle().method_4(), tZs.GetOutlineStyle().method_6(), tZs.GetOutlineStyle(), ref wV, ref exz);
-            if (tZs.GetOutlineStyle().method_8() != cnc.ArrowKind.SNone)
-                GetArrowSize(tZs.GetOutlineStyle().method_8(), tZs.GetOutlineStyle().method_10(), tZs.GetOutlineStyle().method_12(), tZs.GetOutlineStyle(), ref wV, ref deltaL);
+            if (tZs.GetOutlineStyle().GetStartArrowKind() != cnc.ArrowKind.SNone)
+                GetArrowSize(tZs.GetOutlineStyle().GetStartArrowKind(), tZs.GetOutlineStyle().GetStartArrowLength(), tZs.GetOutlineStyle().GetStartArrowWidth(), tZs.GetOutlineStyle(), ref wV, ref exz);
+            if (tZs.GetOutlineStyle().GetEndArrowKind() != cnc.ArrowKind.SNone)
+                GetArrowSize(tZs.GetOutlineStyle().GetEndArrowKind(), tZs.GetOutlineStyle().GetEndArrowLength(), tZs.GetOutlineStyle().GetEndArrowWidth(), tZs.GetOutlineStyle(), ref wV, ref deltaL);
             if (tZs.GetWidth() > tZs.GetHeight())
             {
                 float exw = (float)tZs.GetOutlineStyle().GetWidth();
@@ -1943,10 +1943,10 @@ namespace Diagram.Rendering2
                 deltaW = (((tZs.GetWidth() > tZs.GetHeight()) ? tZs.GetWidth() : tZs.GetHeight()) * (Convert.ToSingle(((ayg.ShapeOption)tZs.selection.iil[0]).GetValue()) - 10800f) / 21600f);
             else
                 deltaW = (((tZs.GetWidth() > tZs.GetHeight()) ? tZs.GetWidth() : tZs.GetHeight()) * 10800f / 21600f);
-            if (tZs.GetOutlineStyle().method_2() != cnc.ArrowKind.SNone)
-                GetArrowSize(tZs.GetOutlineStyle().method_2(), tZs.GetOutlineStyle().method_4(), tZs.GetOutlineStyle().method_6(), tZs.GetOutlineStyle(), ref wV, ref exz);
-            if (tZs.GetOutlineStyle().method_8() != cnc.ArrowKind.SNone)
-                GetArrowSize(tZs.GetOutlineStyle().method_8(), tZs.GetOutlineStyle().method_10(), tZs.GetOutlineStyle().method_12(), tZs.GetOutlineStyle(), ref wV, ref deltaL);
+            if (tZs.GetOutlineStyle().GetStartArrowKind() != cnc.ArrowKind.SNone)
+                GetArrowSize(tZs.GetOutlineStyle().GetStartArrowKind(), tZs.GetOutlineStyle().GetStartArrowLength(), tZs.GetOutlineStyle().GetStartArrowWidth(), tZs.GetOutlineStyle(), ref wV, ref exz);
+            if (tZs.GetOutlineStyle().GetEndArrowKind() != cnc.ArrowKind.SNone)
+                GetArrowSize(tZs.GetOutlineStyle().GetEndArrowKind(), tZs.GetOutlineStyle().GetEndArrowLength(), tZs.GetOutlineStyle().GetEndArrowWidth(), tZs.GetOutlineStyle(), ref wV, ref deltaL);
             if (tZs.GetWidth() > tZs.GetHeight())
             {
                 // For wider shapes the height grows by the line width plus both arrow heights,

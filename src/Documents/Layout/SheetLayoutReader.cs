@@ -168,13 +168,13 @@ namespace Documents.Layout
             ItemPara.Rows.Add(ActSheetProp);
 
             PageSetupInfo setupInfo = (PageSetupInfo)ItemPara.Shapes[stShapeKey];
-            if (!setupInfo.method_2())
+            if (!setupInfo.IsActive())
             {
                 ActSheet.SetVisibilityMode(false, false);
             }
-            if (setupInfo.method_0() != null)
+            if (setupInfo.GetCaption() != null)
             {
-                ExtensionHandler handler = (ExtensionHandler)ItemPara.Ranges[setupInfo.method_0()];
+                ExtensionHandler handler = (ExtensionHandler)ItemPara.Ranges[setupInfo.GetCaption()];
                 if (handler != null)
                 {
                     handler.ApplyTo(ActSheet.ActiveRows(), ItemPara);

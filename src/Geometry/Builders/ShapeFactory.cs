@@ -129,7 +129,7 @@ namespace Geometry.Builders
 			ArcShape arc = new ArcShape();
 			arc.SetCenter(bounds.Location);
 			arc.SetRadii(bounds.Size);
-			arc.SetStartAngle((float)MathUtil.apkn((double)startAngle));
+			arc.SetStartAngle((float)MathUtil.RadiansToDegrees((double)startAngle));
 			if (endAngle < startAngle)
 			{
 				endAngle += 6.2831855f;
@@ -141,7 +141,7 @@ namespace Geometry.Builders
 			}
 			else
 			{
-				arc.SetSweepAngle((float)MathUtil.apkn((double)sweep));
+				arc.SetSweepAngle((float)MathUtil.RadiansToDegrees((double)sweep));
 			}
 			return arc;
 		}

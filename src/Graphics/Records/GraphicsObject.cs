@@ -552,8 +552,8 @@ namespace Graphics.Records
                 {
                     return;
                 }
-                SimplifiedBuilder.method_1(bpj.FillKind.Solid);
-                SimplifiedBuilder.wva(drawingObject.GetOutlineSettings().adzo.adzt.ToColor(drawingObject.GetWorkbook().GetWorkbook()));
+                SimplifiedBuilder.SetFillKind(bpj.FillKind.Solid);
+                SimplifiedBuilder.SetFillColor(drawingObject.GetOutlineSettings().adzo.adzt.ToColor(drawingObject.GetWorkbook().GetWorkbook()));
                 return;
             }
             if (Fill.GetFillKind() == cox.FillKind.NoFill)
@@ -563,31 +563,31 @@ namespace Graphics.Records
             }
             if (Fill.GetFillKind() == cox.FillKind.Automatic)
             {
-                SimplifiedBuilder.method_1(bpj.FillKind.Solid);
-                SimplifiedBuilder.wva(Fill.GetSolidFill().GetColor());
+                SimplifiedBuilder.SetFillKind(bpj.FillKind.Solid);
+                SimplifiedBuilder.SetFillColor(Fill.GetSolidFill().GetColor());
                 SimplifiedBuilder.wvc(Fill.GetSolidFill().kcp());
                 return;
             }
             if (Fill.GetFillKind() == cox.FillKind.Pattern)
             {
-                byte[] pattern = bel.EmbeddedData.wyu(Fill.GetPatternFill().FormatInfo());
+                byte[] pattern = bel.EmbeddedData.GetPatternPicture(Fill.GetPatternFill().FormatInfo());
                 // An unknown pattern returns after the reset, with no pattern fill set.
                 if (pattern == null) return;
-                SimplifiedBuilder.method_1(bpj.FillKind.Pattern);
-                SimplifiedBuilder.method_19(pattern);
-                SimplifiedBuilder.wva(Fill.GetPatternFill().ForegroundColor());
+                SimplifiedBuilder.SetFillKind(bpj.FillKind.Pattern);
+                SimplifiedBuilder.SetFillPicture(pattern);
+                SimplifiedBuilder.SetFillColor(Fill.GetPatternFill().ForegroundColor());
                 SimplifiedBuilder.wvc(Fill.GetPatternFill().BackgroundColor());
                 SimplifiedBuilder.wve(Fill.GetPatternFill().BackgroundTransparency());
                 // The stored value is the complement of method_6: 0.25 is written as 0.75.
-                SimplifiedBuilder.method_6(1.0 - Fill.GetPatternFill().ForegroundTransparency());
+                SimplifiedBuilder.SetFillOpacity(1.0 - Fill.GetPatternFill().ForegroundTransparency());
                 return;
             }
             if (Fill.GetFillKind() == cox.FillKind.Picture)
             {
                 Pictures2.PictureItem picture = Fill.GetPictureIfPresent();
-                if (picture.Format == cdv.DataFormat.Stretch) SimplifiedBuilder.method_1(bpj.FillKind.Picture);
-                else SimplifiedBuilder.method_1(bpj.FillKind.Texture);
-                if (picture.Image != null) SimplifiedBuilder.method_19(picture.Image.GetExportBytes());
+                if (picture.Format == cdv.DataFormat.Stretch) SimplifiedBuilder.SetFillKind(bpj.FillKind.Picture);
+                else SimplifiedBuilder.SetFillKind(bpj.FillKind.Texture);
+                if (picture.Image != null) SimplifiedBuilder.SetFillPicture(picture.Image.GetExportBytes());
                 SimplifiedBuilder.wvc(picture.Quality);
                 return;
             }
@@ -625,21 +625,21 @@ namespace Graphics.Records
                     }
                     else
                     {
-                        colorStops = bel.EmbeddedData.wxq(gradient.GetGroupKind());
+                        colorStops = bel.EmbeddedData.GetGradientColorTable(gradient.GetGroupKind());
                     }
                 }
-                if (colorStops != null) SimplifiedBuilder.wxs(colorStops);
+                if (colorStops != null) SimplifiedBuilder.SetGradientStops(colorStops);
 
                 switch (gradient.GetGradientKind())
                 {
                     default:
-                        SimplifiedBuilder.method_1(bpj.FillKind.ShadeScale);
+                        SimplifiedBuilder.SetFillKind(bpj.FillKind.ShadeScale);
                         break;
                     case kp.GradientKind.FromCenter:
-                        SimplifiedBuilder.method_1(bpj.FillKind.ShadeShape);
+                        SimplifiedBuilder.SetFillKind(bpj.FillKind.ShadeShape);
                         break;
                     case kp.GradientKind.FromCorner:
-                        SimplifiedBuilder.method_1(bpj.FillKind.ShadeCenter);
+                        SimplifiedBuilder.SetFillKind(bpj.FillKind.ShadeCenter);
                         break;
                 }
 
@@ -647,7 +647,7 @@ namespace Graphics.Records
                 {
                     case aao.FillMode2.OneColor:
                     case aao.FillMode2.TwoColors:
-                        SimplifiedBuilder.wva(gradient.GetStartColor());
+                        SimplifiedBuilder.SetFillColor(gradient.GetStartColor());
                         break;
                 }
 
@@ -658,7 +658,7 @@ namespace Graphics.Records
                         // Example: amount 0.25 gives bytes [1, 128], so FillType is 0x10000000 +
                         // 0x800000 + 0x100 + 0xF0 = 0x108001F0.
                         int FillType = 0x10000000 + (ColorBlock[1] << 16) + (ColorBlock[0] << 8) + 0xF0;
-                        SimplifiedBuilder.method_5(FillType);
+                        SimplifiedBuilder.SetRawBackColor(FillType);
                         break;
                     case aao.FillMode2.TwoColors:
                         SimplifiedBuilder.wve(gradient.GetEndColor());
@@ -669,13 +669,13 @@ namespace Graphics.Records
                 switch (gradient.GetGradientKind())
                 {
                     case kp.GradientKind.DiagonalUp:
-                        SimplifiedBuilder.wvg(-45f);
+                        SimplifiedBuilder.SetGradientAngle(-45f);
                         break;
                     case kp.GradientKind.DiagonalDown:
-                        SimplifiedBuilder.wvg(-135f);
+                        SimplifiedBuilder.SetGradientAngle(-135f);
                         break;
                     case kp.GradientKind.Vertical:
-                        SimplifiedBuilder.wvg(90f);
+                        SimplifiedBuilder.SetGradientAngle(90f);
                         break;
                 }
 
@@ -688,13 +688,13 @@ namespace Graphics.Records
                         switch (gradient.GetVariant())
                         {
                             case 2:
-                                SimplifiedBuilder.method_9(1f);
+                                SimplifiedBuilder.SetGradientFocus(1f);
                                 break;
                             case 3:
-                                SimplifiedBuilder.method_9(4.294967E+07f);
+                                SimplifiedBuilder.SetGradientFocus(4.294967E+07f);
                                 break;
                             case 4:
-                                SimplifiedBuilder.method_9(0.5f);
+                                SimplifiedBuilder.SetGradientFocus(0.5f);
                                 break;
                         }
                         break;
@@ -702,18 +702,18 @@ namespace Graphics.Records
                         switch (gradient.GetVariant())
                         {
                             case 1:
-                                SimplifiedBuilder.method_9(1f);
+                                SimplifiedBuilder.SetGradientFocus(1f);
                                 break;
                             case 3:
-                                SimplifiedBuilder.method_9(4.294967E+07f);
+                                SimplifiedBuilder.SetGradientFocus(4.294967E+07f);
                                 break;
                             case 4:
-                                SimplifiedBuilder.method_9(0.5f);
+                                SimplifiedBuilder.SetGradientFocus(0.5f);
                                 break;
                         }
                         break;
                     case kp.GradientKind.FromCorner:
-                        SimplifiedBuilder.method_9(1f);
+                        SimplifiedBuilder.SetGradientFocus(1f);
                         break;
                     case kp.GradientKind.Horizontal:
                         if (gradient.GetFillMode() == aao.FillMode2.Preset)
@@ -721,13 +721,13 @@ namespace Graphics.Records
                             switch (gradient.GetVariant())
                             {
                                 case 1:
-                                    SimplifiedBuilder.method_9(1f);
+                                    SimplifiedBuilder.SetGradientFocus(1f);
                                     break;
                                 case 3:
-                                    SimplifiedBuilder.method_9(0.5f);
+                                    SimplifiedBuilder.SetGradientFocus(0.5f);
                                     break;
                                 case 4:
-                                    SimplifiedBuilder.method_9(4.294967E+07f);
+                                    SimplifiedBuilder.SetGradientFocus(4.294967E+07f);
                                     break;
                             }
                         }
@@ -736,13 +736,13 @@ namespace Graphics.Records
                             switch (gradient.GetVariant())
                             {
                                 case 1:
-                                    SimplifiedBuilder.method_9(1f);
+                                    SimplifiedBuilder.SetGradientFocus(1f);
                                     break;
                                 case 3:
-                                    SimplifiedBuilder.method_9(4.294967E+07f);
+                                    SimplifiedBuilder.SetGradientFocus(4.294967E+07f);
                                     break;
                                 case 4:
-                                    SimplifiedBuilder.method_9(0.5f);
+                                    SimplifiedBuilder.SetGradientFocus(0.5f);
                                     break;
                             }
                         }
@@ -752,37 +752,37 @@ namespace Graphics.Records
                 // FromCenter sets all four of wvi–wvl to 32768, half of the 65536 that FromCorner
                 // uses. For FromCorner, variants 2 and 4 set wvi and wvk, and variants 3 and 4 set
                 // wvj and wvl, so variant 4 sets all four and variant 1 sets none.
-                if (gradient.GetGradientKind() == kp.GradientKind.FromCenter) SimplifiedBuilder.wvi(32768);
+                if (gradient.GetGradientKind() == kp.GradientKind.FromCenter) SimplifiedBuilder.SetFocusLeft(32768);
                 else if (gradient.GetGradientKind() == kp.GradientKind.FromCorner)
                 {
-                    if (gradient.GetVariant() == 2 || gradient.GetVariant() == 4) SimplifiedBuilder.wvi(65536);
+                    if (gradient.GetVariant() == 2 || gradient.GetVariant() == 4) SimplifiedBuilder.SetFocusLeft(65536);
                 }
-                if (gradient.GetGradientKind() == kp.GradientKind.FromCenter) SimplifiedBuilder.wvj(32768);
+                if (gradient.GetGradientKind() == kp.GradientKind.FromCenter) SimplifiedBuilder.SetFocusTop(32768);
                 else if (gradient.GetGradientKind() == kp.GradientKind.FromCorner)
                 {
-                    if (gradient.GetVariant() == 3 || gradient.GetVariant() == 4) SimplifiedBuilder.wvj(65536);
+                    if (gradient.GetVariant() == 3 || gradient.GetVariant() == 4) SimplifiedBuilder.SetFocusTop(65536);
                 }
-                if (gradient.GetGradientKind() == kp.GradientKind.FromCenter) SimplifiedBuilder.wvk(32768);
+                if (gradient.GetGradientKind() == kp.GradientKind.FromCenter) SimplifiedBuilder.SetFocusRight(32768);
                 else if (gradient.GetGradientKind() == kp.GradientKind.FromCorner)
                 {
-                    if (gradient.GetVariant() == 2 || gradient.GetVariant() == 4) SimplifiedBuilder.wvk(65536);
+                    if (gradient.GetVariant() == 2 || gradient.GetVariant() == 4) SimplifiedBuilder.SetFocusRight(65536);
                 }
-                if (gradient.GetGradientKind() == kp.GradientKind.FromCenter) SimplifiedBuilder.wvl(32768);
+                if (gradient.GetGradientKind() == kp.GradientKind.FromCenter) SimplifiedBuilder.SetFocusBottom(32768);
                 else if (gradient.GetGradientKind() == kp.GradientKind.FromCorner)
                 {
-                    if (gradient.GetVariant() == 3 || gradient.GetVariant() == 4) SimplifiedBuilder.wvl(65536);
+                    if (gradient.GetVariant() == 3 || gradient.GetVariant() == 4) SimplifiedBuilder.SetFocusBottom(65536);
                 }
 
                 switch (gradient.GetFillMode())
                 {
                     case aao.FillMode2.OneColor:
-                        SimplifiedBuilder.wxt(1073741835);
+                        SimplifiedBuilder.SetShadeType(1073741835);
                         break;
                     case aao.FillMode2.Preset:
-                        SimplifiedBuilder.wxt(0);
+                        SimplifiedBuilder.SetShadeType(0);
                         break;
                     case aao.FillMode2.TwoColors:
-                        SimplifiedBuilder.wxt(1073741827);
+                        SimplifiedBuilder.SetShadeType(1073741827);
                         break;
                 }
             }

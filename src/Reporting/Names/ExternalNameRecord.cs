@@ -22,7 +22,7 @@ namespace Reporting.Names
 				num += codeName.Length * 2;
 			}
 			this.lhs = new byte[num];
-			this.lhw(this.lhs, 2, sheet.TabColor());
+			this.WriteRgbColor(this.lhs, 2, sheet.TabColor());
 			int num2 = 10;
 			RecordSerializer.WritePrefixedString(this.lhs, ref num2, codeName);
 		}

@@ -71,7 +71,7 @@ namespace Spreadsheet.Formulas3
                 case 24:
                     if (data[offset + 1] != 25 || length != 14)
                         return null;
-                    return bjd.ArrayFormulaReader.amsn(workbook, data, offset, baseRow, baseColumn);
+                    return bjd.ArrayFormulaReader.ResolveTableColumnReference(workbook, data, offset, baseRow, baseColumn);
                 case 58:
                 case 90:
                 case 122:

@@ -30,7 +30,7 @@ namespace Spreadsheet.TiffExport {
                     options.CopyFrom(imageOptions);
                     // CopyFrom shares the image settings object, so setting kind 22 here also
                     // changes it on the source options.
-                    options.GetImageSaveSettings().yxb((bp.OutputKind)22);
+                    options.GetImageSaveSettings().SetOutputKind((bp.OutputKind)22);
                 }
                 
                 return options;

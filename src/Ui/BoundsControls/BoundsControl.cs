@@ -47,7 +47,7 @@ namespace Ui.BoundsControls
                 SetXValue(value);
                 SetAutoPosition(false);
                 rxl = false;
-                rys(false);
+                SetInnerMode(false);
             }
         }
 
@@ -59,7 +59,7 @@ namespace Ui.BoundsControls
                 SetYValue(value);
                 SetAutoPosition(false);
                 rxm = false;
-                rys(false);
+                SetInnerMode(false);
             }
         }
 
@@ -72,7 +72,7 @@ namespace Ui.BoundsControls
                 SetAutoPosition(false);
                 // Height and Width both clear ryl, so either change resets the same flag.
                 ryl = false;
-                rys(false);
+                SetInnerMode(false);
             }
         }
 
@@ -84,7 +84,7 @@ namespace Ui.BoundsControls
                 SetWidthValue(value);
                 SetAutoPosition(false);
                 ryl = false;
-                rys(false);
+                SetInnerMode(false);
             }
         }
 
@@ -99,7 +99,7 @@ namespace Ui.BoundsControls
             boundsX = @as;
             SetAutoPosition(false);
             rxl = false;
-            rys(true);
+            SetInnerMode(true);
         }
 
         public int GetBoundsY()
@@ -112,7 +112,7 @@ namespace Ui.BoundsControls
             boundsY = @as;
             SetAutoPosition(false);
             rxm = false;
-            rys(true);
+            SetInnerMode(true);
         }
 
         public int GetBoundsHeight()
@@ -125,7 +125,7 @@ namespace Ui.BoundsControls
             boundsHeight = @as;
             SetAutoPosition(false);
             ryl = false;
-            rys(true);
+            SetInnerMode(true);
         }
 
         public int GetBoundsWidth()
@@ -138,7 +138,7 @@ namespace Ui.BoundsControls
             boundsWidth = @as;
             SetAutoPosition(false);
             ryl = false;
-            rys(true);
+            SetInnerMode(true);
         }
 
         /// <summary>

@@ -676,8 +676,8 @@ namespace Xml.Reading
             // The setup is registered under _entryName before its children are read. Empty
             // elements therefore still produce an entry.
             PageSetupInfo setup = new PageSetupInfo();
-            setup.aqwp(_entryName);
-            setup.method_1(_entryCaption);
+            setup.SetName(_entryName);
+            setup.SetCaption(_entryCaption);
             _doc.Shapes.Add(_entryName, setup);
             if (reader.IsEmptyElement)
             {
@@ -696,11 +696,11 @@ namespace Xml.Reading
                             string name = reader.LocalName.ToLower();
                             if (name == FeatureFlags.atbh(625720))
                             {
-                                setup.method_3(reader.Value == FeatureFlags.atbh(625766));
+                                setup.SetActive(reader.Value == FeatureFlags.atbh(625766));
                             }
                             else if (name == FeatureFlags.atbh(625738))
                             {
-                                setup.method_4(EnumParsers.ParseLookupKind(reader.Value));
+                                setup.SetLookupKind(EnumParsers.ParseLookupKind(reader.Value));
                             }
                         }
                     }

@@ -299,13 +299,13 @@ namespace ok.Records {
                     case 358:
                         reader.Skip(1);
                         target = new LinkTarget(NameScope.Hidden);
-                        targets.tze(target);
+                        targets.Add(target);
                         break;
                     case 357:
                         reader.Skip(1);
                         hasWorkbookTarget = true;
                         target = new LinkTarget(NameScope.Workbook);
-                        targets.tze(target);
+                        targets.Add(target);
                         book.SetSelfLinkIndex(targets.Count - 1);
                         break;
                     case 355:
@@ -328,14 +328,14 @@ namespace ok.Records {
                         SheetImporter importer = new SheetImporter(loader, target);
                         importer.Read(
                             PackageLoader.ReadEntryBytes(archive, dataEntryName), idMap);
-                        targets.tze(target);
+                        targets.Add(target);
                         break;
 
                     case 667:
                         reader.Skip(1);
 
                         target = new LinkTarget(NameScope.Local);
-                        targets.tze(target);
+                        targets.Add(target);
                         break;
 
                     case 354:
@@ -343,7 +343,7 @@ namespace ok.Records {
                         if (!hasWorkbookTarget)
                         {
                             target = new LinkTarget(NameScope.Workbook);
-                            targets.tze(target);
+                            targets.Add(target);
                             book.SetSelfLinkIndex(targets.Count - 1);
                         }
                         return;

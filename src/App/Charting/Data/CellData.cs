@@ -259,7 +259,7 @@ namespace App.Charting.Data
             if (this.valueBytes != null)
             {
                 // Only encoded bytes are shifted; a plain value is left as it is.
-                this.valueBytes = bfy.ByteTransform.myw(flag, this.valueBytes, (int)-1, rowOffset, columnOffset, true);
+                this.valueBytes = bfy.ByteTransform.MoveReferences(flag, this.valueBytes, (int)-1, rowOffset, columnOffset, true);
             }
         }
         [System.Runtime.CompilerServices.SpecialName]

@@ -315,11 +315,11 @@ namespace App.Pages.Layout
 							block = new bls.TextBlock(font, color, new System.Drawing.PointF(left * (float)scales[0] + (float)index * line.ppy, line.pps - line.ppw * (float)scales[1]), text, run.pqc.pqh.IsSuperscript(), run.pqc.pqh.IsSubscript());
 							if (!(renderer is db.DocumentRenderer))
 							{
-								block.method_7((float)(run.pqe / run.pqf));
+								block.SetCharacterSpacing((float)(run.pqe / run.pqf));
 							}
 							else
 							{
-								block.method_7(run.pqe * (float)(scales[0] - scales[1]) / (text.Length + 1));
+								block.SetCharacterSpacing(run.pqe * (float)(scales[0] - scales[1]) / (text.Length + 1));
 							}
 						}
 						else
@@ -340,16 +340,16 @@ namespace App.Pages.Layout
 								{
 									// The width difference is spread over text length plus one.
 									// For example, (50 − 40) × 1.0 / (4 + 1) = 2.
-									block.method_7((float)((run.pqe - run.pqf) * scales[0] / ((double)run.pqc.pqg.Length + 1.0)));
+									block.SetCharacterSpacing((float)((run.pqe - run.pqf) * scales[0] / ((double)run.pqc.pqg.Length + 1.0)));
 								}
 								else
 								{
-									block.method_7((float)(run.pqe / run.pqf));
+									block.SetCharacterSpacing((float)(run.pqe / run.pqf));
 								}
 							}
 						}
 					}
-					block.por = run.pqc.pqh.GetNumberFormat();
+					block.Underline = run.pqc.pqh.GetNumberFormat();
 					// Hidden runs create no block but still count in index, so they keep their
 					// spacing slot.
 					if (run.pqc.pqj != civ.dip.Hidden)

@@ -64,7 +64,7 @@ namespace Excel.Comments.Authors
 				if (count == 0)
 				{
 					bbx.GroupInfo info = new bbx.GroupInfo(size);
-					info.vxx(row, column);
+					info.SelectCell(row, column);
 					this.Add(info);
 				}
 				else
@@ -75,7 +75,7 @@ namespace Excel.Comments.Authors
 						if (existing.PaneKind() == size)
 						{
 							bbx.GroupInfo replacement = new bbx.GroupInfo(size);
-							replacement.vxx(row, column);
+							replacement.SelectCell(row, column);
 							this[i] = replacement;
 							return;
 						}

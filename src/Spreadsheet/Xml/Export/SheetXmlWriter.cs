@@ -2654,15 +2654,15 @@ namespace Spreadsheet.Xml.Export
 				case aem.ItemKind.Top10:
 				{
 					bbu.AnchorInfo top = rule.GetArrayFormula();
-					if (top.afki() != 0)
+					if (top.GetRank() != 0)
 					{
-						writer.WriteAttributeString(FeatureFlags.atbh(476870), EnumTextMapper.FormatInt(top.afki()));
+						writer.WriteAttributeString(FeatureFlags.atbh(476870), EnumTextMapper.FormatInt(top.GetRank()));
 					}
-					if (top.afkg())
+					if (top.IsPercent())
 					{
 						writer.WriteAttributeString(FeatureFlags.atbh(476882), FeatureFlags.atbh(476898));
 					}
-					if (top.afke())
+					if (top.IsBottom())
 					{
 						writer.WriteAttributeString(FeatureFlags.atbh(476904), FeatureFlags.atbh(476922));
 					}
