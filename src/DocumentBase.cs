@@ -7,7 +7,7 @@ internal abstract class DocumentBase
 
 	protected EntryCollection entries;
 
-	protected bmo.ffi archive;
+	protected bmo.ZipArchiveWriter archive;
 
 	public EntryCollection Entries() =>
 		this.entries;

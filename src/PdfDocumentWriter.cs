@@ -34,11 +34,11 @@ internal class PdfDocumentWriter
 
 	private IDocumentContext context;
 
-	private cqn.fxx fonts;
+	private cqn.LinkTable fonts;
 
-	private xp.fqj securityHandler;
+	private xp.PdfADocumentInfo securityHandler;
 
-	private amy.fqg annotations;
+	private amy.OutputIntent annotations;
 
 	private byte[] documentId;
 
@@ -115,7 +115,7 @@ internal class PdfDocumentWriter
 		this.settings = settings;
 		this.context = new IDocumentContext(this);
 		this.writer = new ContentWriter(stream);
-		this.fonts = new cqn.fxx();
+		this.fonts = new cqn.LinkTable();
 		this.documentInfo = new DocumentInfo(this.context);
 		this.imageObject = new ImageObject(this.context);
 		this.writer.WriteLine(FeatureFlags.atbh(285966));
@@ -141,8 +141,8 @@ internal class PdfDocumentWriter
 		// null.
 		if (this.context.GetSettings().Policy == ComplianceLevel.PdfA)
 		{
-			this.securityHandler = new xp.fqj(this.context, this.documentInfo.CreationDate(), this.documentInfo.Producer(), this.documentInfo.GetSubject());
-			this.annotations = new amy.fqg(this.context);
+			this.securityHandler = new xp.PdfADocumentInfo(this.context, this.documentInfo.CreationDate(), this.documentInfo.Producer(), this.documentInfo.GetSubject());
+			this.annotations = new amy.OutputIntent(this.context);
 		}
 		// Two fresh GUIDs per document, 16 bytes each, written as the trailer's ID pair.
 		this.documentId = Guid.NewGuid().ToByteArray();
@@ -205,25 +205,25 @@ internal class PdfDocumentWriter
 	internal ResourceCache FontSet() =>
 		this.GetPageStream().GetDataObject();
 
-	internal cqn.fxx Fonts() =>
+	internal cqn.LinkTable Fonts() =>
 		this.fonts;
 
-	internal aho.fxz GetContentStream() =>
+	internal aho.DocumentOutline GetContentStream() =>
 		this.imageObject.GetImageFlags();
 
-	internal aho.fxz GetOutline() =>
+	internal aho.DocumentOutline GetOutline() =>
 		this.GetContentStream();
 
-	internal cqn.fxx GetLinkTable() =>
+	internal cqn.LinkTable GetLinkTable() =>
 		this.fonts;
 
 	internal ColorTableObject GetPageStream() =>
 		this.imageObject.GetColorTable();
 
-	internal xp.fqj SecurityHandler() =>
+	internal xp.PdfADocumentInfo SecurityHandler() =>
 		this.securityHandler;
 
-	internal amy.fqg Annotations() =>
+	internal amy.OutputIntent Annotations() =>
 		this.annotations;
 
 	internal IDocumentContext Objects() =>

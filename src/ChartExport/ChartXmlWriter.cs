@@ -214,11 +214,11 @@ namespace ChartExport {
 			// Ids are the shared prefix plus a pre-incremented counter, so every shape gets a new
 			// number. The same expression without the increment is registered below. Hashtable.Add
 			// throws on a duplicate key, so each key can be registered only once per export.
-			writer.WriteAttributeString(Strings.atbh(160218), Strings.atbh(160232), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
+			writer.WriteAttributeString(Strings.atbh(160218), Strings.atbh(160232), null, string.Concat(bq.ChartXmlWriterText.qxm, ++shapeCounter));
 			writer.WriteAttributeString(Strings.atbh(160244), Strings.atbh(160258), null, Strings.atbh(160274));
 			WriteFill(color, border, chart.GetChartArea().GetArea().GetFill());
 			writer.WriteEndElement();
-			shapeIds.Add(chartAreaKey, string.Concat(bq.dmh.qxm, shapeCounter));
+			shapeIds.Add(chartAreaKey, string.Concat(bq.ChartXmlWriterText.qxm, shapeCounter));
 		}
 		private void WriteTitleShape(aq.AxisTitle title, string key)
 		{
@@ -230,12 +230,12 @@ namespace ChartExport {
 				pi.AreaFormatSource border = title.GetLine();
 				System.Drawing.Color color = title.GetArea().GetForegroundColor();
 				writer.WriteStartElement(Strings.atbh(160288));
-				writer.WriteAttributeString(Strings.atbh(160314), Strings.atbh(160328), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
+				writer.WriteAttributeString(Strings.atbh(160314), Strings.atbh(160328), null, string.Concat(bq.ChartXmlWriterText.qxm, ++shapeCounter));
 				writer.WriteAttributeString(Strings.atbh(160340), Strings.atbh(160354), null, Strings.atbh(160370));
 				WriteFill(color, border, title.GetArea().GetFill());
 				WriteFont(font);
 				writer.WriteEndElement();
-				shapeIds.Add(key, string.Concat(bq.dmh.qxm, shapeCounter));
+				shapeIds.Add(key, string.Concat(bq.ChartXmlWriterText.qxm, shapeCounter));
 			}
 		}
 		private void WriteLegendShape()
@@ -248,7 +248,7 @@ namespace ChartExport {
 			pi.AreaFormatSource border = legend.GetLine();
 			CellFormat font = legend.Font;
 			writer.WriteStartElement(Strings.atbh(160384));
-			writer.WriteAttributeString(Strings.atbh(160410), Strings.atbh(160424), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
+			writer.WriteAttributeString(Strings.atbh(160410), Strings.atbh(160424), null, string.Concat(bq.ChartXmlWriterText.qxm, ++shapeCounter));
 			writer.WriteAttributeString(Strings.atbh(160436), Strings.atbh(160450), null, Strings.atbh(160466));
 			if (chart.GetLegend().IsAutoPosition())
 			{
@@ -259,18 +259,18 @@ namespace ChartExport {
 			WriteFill(color, border, legend.GetArea().GetFill());
 			WriteFont(font);
 			writer.WriteEndElement();
-			shapeIds.Add(legendKey, string.Concat(bq.dmh.qxm, shapeCounter));
+			shapeIds.Add(legendKey, string.Concat(bq.ChartXmlWriterText.qxm, shapeCounter));
 		}
 		private void WritePlotAreaShape()
 		{
 			bgt.FontInfo2 plotArea = chart.GetPlotArea();
 			writer.WriteStartElement(Strings.atbh(160584));
-			writer.WriteAttributeString(Strings.atbh(160610), Strings.atbh(160624), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
+			writer.WriteAttributeString(Strings.atbh(160610), Strings.atbh(160624), null, string.Concat(bq.ChartXmlWriterText.qxm, ++shapeCounter));
 			writer.WriteAttributeString(Strings.atbh(160636), Strings.atbh(160650), null, Strings.atbh(160666));
 			WritePlotOptions();
 			WriteFill(chart.GetPlotArea().GetArea().GetForegroundColor(), chart.GetPlotArea().GetLine(), plotArea.GetArea().GetFill());
 			writer.WriteEndElement();
-			shapeIds.Add(plotAreaKey, string.Concat(bq.dmh.qxm, shapeCounter));
+			shapeIds.Add(plotAreaKey, string.Concat(bq.ChartXmlWriterText.qxm, shapeCounter));
 		}
 		private void WriteSeriesShapes()
 		{
@@ -283,7 +283,7 @@ namespace ChartExport {
 			{
 				ae.Cell series = chart.GetSeriesCollection().Get(seriesIndex);
 				writer.WriteStartElement(Strings.atbh(160680));
-				writer.WriteAttributeString(Strings.atbh(160706), Strings.atbh(160720), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
+				writer.WriteAttributeString(Strings.atbh(160706), Strings.atbh(160720), null, string.Concat(bq.ChartXmlWriterText.qxm, ++shapeCounter));
 				writer.WriteAttributeString(Strings.atbh(160732), Strings.atbh(160746), null, Strings.atbh(160762));
 				writer.WriteStartElement(Strings.atbh(160776));
 				if (series.shl() != 0) writer.WriteAttributeString(Strings.atbh(160824), Strings.atbh(160838), null, series.shl().ToString());
@@ -323,7 +323,7 @@ namespace ChartExport {
 				if (canvasSeries == null) WriteFill(series.GetArea().GetForegroundColor(), series.GetLine(), series.GetArea().GetFill()); else WriteFill(canvasSeries.Area.ForegroundColor, series.GetLine(), series.GetArea().GetFill());
 				writer.WriteEndElement();
 				// This key must match the one WriteSeries builds from its loop index.
-				shapeIds.Add(string.Concat(seriesKeyPrefix, seriesIndex), string.Concat(bq.dmh.qxm, shapeCounter));
+				shapeIds.Add(string.Concat(seriesKeyPrefix, seriesIndex), string.Concat(bq.ChartXmlWriterText.qxm, shapeCounter));
 				WritePointShapes(series, seriesIndex);
 			}
 		}
@@ -341,12 +341,12 @@ namespace ChartExport {
 				if (IsNewPointFormat(previous, point))
 				{
 					writer.WriteStartElement(Strings.atbh(161520));
-					writer.WriteAttributeString(Strings.atbh(161546), Strings.atbh(161560), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
+					writer.WriteAttributeString(Strings.atbh(161546), Strings.atbh(161560), null, string.Concat(bq.ChartXmlWriterText.qxm, ++shapeCounter));
 					writer.WriteAttributeString(Strings.atbh(161572), Strings.atbh(161586), null, Strings.atbh(161602));
 					if (point.GetExplosionPercent() != 0) WriteMarker(point);
 					WriteFill(point.GetLabelStyle().GetForegroundColor(), point.GetAreaFormat(), point.GetLabelStyle().GetFill());
 					writer.WriteEndElement();
-					shapeIds.Add(string.Concat(pointKeyPrefix, seriesIndex, "_", i), string.Concat(bq.dmh.qxm, shapeCounter));
+					shapeIds.Add(string.Concat(pointKeyPrefix, seriesIndex, "_", i), string.Concat(bq.ChartXmlWriterText.qxm, shapeCounter));
 				}
 				previous = point;
 			}
@@ -377,21 +377,21 @@ namespace ChartExport {
 		{
 			if (chart.PeekYAxisArea() == null) return;
 			writer.WriteStartElement(Strings.atbh(161752));
-			writer.WriteAttributeString(Strings.atbh(161778), Strings.atbh(161792), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
+			writer.WriteAttributeString(Strings.atbh(161778), Strings.atbh(161792), null, string.Concat(bq.ChartXmlWriterText.qxm, ++shapeCounter));
 			writer.WriteAttributeString(Strings.atbh(161804), Strings.atbh(161818), null, Strings.atbh(161834));
 			WriteFill(chart.PeekYAxisArea().GetForegroundColor(), chart.PeekYAxisArea().GetLine(), chart.PeekYAxisArea().GetFill());
 			writer.WriteEndElement();
-			shapeIds.Add(wallsKey, string.Concat(bq.dmh.qxm, shapeCounter));
+			shapeIds.Add(wallsKey, string.Concat(bq.ChartXmlWriterText.qxm, shapeCounter));
 		}
 		private void WriteFloorShape()
 		{
 			if (chart.PeekFloor() == null) return;
 			writer.WriteStartElement(Strings.atbh(161848));
-			writer.WriteAttributeString(Strings.atbh(161874), Strings.atbh(161888), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
+			writer.WriteAttributeString(Strings.atbh(161874), Strings.atbh(161888), null, string.Concat(bq.ChartXmlWriterText.qxm, ++shapeCounter));
 			writer.WriteAttributeString(Strings.atbh(161900), Strings.atbh(161914), null, Strings.atbh(161930));
 			WriteFill(chart.PeekFloor().GetForegroundColor(), chart.PeekFloor().GetLine(), chart.PeekFloor().GetFill());
 			writer.WriteEndElement();
-			shapeIds.Add(floorKey, string.Concat(bq.dmh.qxm, shapeCounter));
+			shapeIds.Add(floorKey, string.Concat(bq.ChartXmlWriterText.qxm, shapeCounter));
 		}
 		private void WriteAxisShapes()
 		{
@@ -441,35 +441,35 @@ namespace ChartExport {
 		private void WriteCategoryAxisShape(Axis axis, string key)
 		{
 			writer.WriteStartElement(Strings.atbh(161944));
-			writer.WriteAttributeString(Strings.atbh(161970), Strings.atbh(161984), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
+			writer.WriteAttributeString(Strings.atbh(161970), Strings.atbh(161984), null, string.Concat(bq.ChartXmlWriterText.qxm, ++shapeCounter));
 			writer.WriteAttributeString(Strings.atbh(161996), Strings.atbh(162010), null, Strings.atbh(162026));
 			writer.WriteAttributeString(Strings.atbh(162040), Strings.atbh(162054), null, categoryReference);
 			WriteCategoryScaling(axis);
 			WriteFill(axis.LabelStyle.GetForegroundColor(), axis.Gridlines, axis.LabelStyle.GetFill());
 			WriteFont(axis.TickLabels.TextFormatter);
 			writer.WriteEndElement();
-			shapeIds.Add(key, string.Concat(bq.dmh.qxm, shapeCounter));
+			shapeIds.Add(key, string.Concat(bq.ChartXmlWriterText.qxm, shapeCounter));
 		}
 		private void WriteValueAxisShape(Axis axis, string key)
 		{
 			writer.WriteStartElement(Strings.atbh(162088));
-			writer.WriteAttributeString(Strings.atbh(162114), Strings.atbh(162128), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
+			writer.WriteAttributeString(Strings.atbh(162114), Strings.atbh(162128), null, string.Concat(bq.ChartXmlWriterText.qxm, ++shapeCounter));
 			writer.WriteAttributeString(Strings.atbh(162140), Strings.atbh(162154), null, Strings.atbh(162170));
 			writer.WriteAttributeString(Strings.atbh(162184), Strings.atbh(162198), null, valueReference);
 			WriteValueScaling(axis);
 			WriteFill(axis.LabelStyle.GetForegroundColor(), axis.Gridlines, axis.LabelStyle.GetFill());
 			WriteFont(axis.TickLabels.TextFormatter);
 			writer.WriteEndElement();
-			shapeIds.Add(key, string.Concat(bq.dmh.qxm, shapeCounter));
+			shapeIds.Add(key, string.Concat(bq.ChartXmlWriterText.qxm, shapeCounter));
 		}
 		private void WriteGridlinesShape(pi.AreaFormatSource gridlines, string key, bool forceFill)
 		{
 			writer.WriteStartElement(Strings.atbh(162232));
-			writer.WriteAttributeString(Strings.atbh(162258), Strings.atbh(162272), null, string.Concat(bq.dmh.qxm, ++shapeCounter));
+			writer.WriteAttributeString(Strings.atbh(162258), Strings.atbh(162272), null, string.Concat(bq.ChartXmlWriterText.qxm, ++shapeCounter));
 			writer.WriteAttributeString(Strings.atbh(162284), Strings.atbh(162298), null, Strings.atbh(162314));
 			WriteLineFill(gridlines.GetForegroundColor(), gridlines, null, forceFill);
 			writer.WriteEndElement();
-			shapeIds.Add(key, string.Concat(bq.dmh.qxm, shapeCounter));
+			shapeIds.Add(key, string.Concat(bq.ChartXmlWriterText.qxm, shapeCounter));
 		}
 		private string WriteDataRanges(TickLabels labels)
 		{

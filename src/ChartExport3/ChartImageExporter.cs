@@ -2114,7 +2114,7 @@ namespace ChartExport3
          ApplyLine(source.GetBorder(), floor.Border);
       }
 
-      private void ApplyWall(cjl.dnl source, cai.IWall wall)
+      private void ApplyWall(cjl.ChartWall source, cai.IWall wall)
       {
          ApplyArea(source, wall.Area);
          ApplyLine(source.GetBorder(), wall.Border);

@@ -69,7 +69,7 @@ namespace ChartModel
 
 				private void InitializeDefaults (Cell sheet)
 				{
-						if(sheet.sen ().GetWorksheet ().GetLinkedRecord () == bex.dbi.rwn)
+						if(sheet.sen ().GetWorksheet ().GetLinkedRecord () == bex.ChartSourceFormat.rwn)
 								SetWeight (ajo.AutomaticColorIndex.rqz);
 						else
 								SetWeightInPoints (0.75);

@@ -33,7 +33,7 @@ namespace ChartModel2
 
 		private gf.ChartTitle title;
 
-		private of.ehh legend;
+		private of.Legend legend;
 
 		private aky.ChartPanel dataTable;
 
@@ -149,7 +149,7 @@ namespace ChartModel2
 			secondaryValueAxis.IsVisible = false;
 			title = new gf.ChartTitle(this, this);
 			title.GetFrameStyle().Font = new Font(this.font.FontFamily, this.font.Size * 1.2f, FontStyle.Bold);
-			legend = new of.ehh(this);
+			legend = new of.Legend(this);
 			dataTable = new aky.ChartPanel(this);
 			chartStyle = new ChartStyle(this);
 			shapes = new ShapeList();
@@ -292,7 +292,7 @@ namespace ChartModel2
 			return title;
 		}
 
-		internal of.ehh GetLegend()
+		internal of.Legend GetLegend()
 		{
 			return legend;
 		}

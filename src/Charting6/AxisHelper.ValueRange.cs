@@ -802,7 +802,7 @@ namespace Charting6
 		internal static void AddLegendEntriesWithTrendlines( ChartModel2.ChartArea area )
 		{
 			IList list = area.GetSeriesCollection().GetInnerList();
-			of.ehh legend = area.GetLegend();
+			of.Legend legend = area.GetLegend();
 			Charting.Series.SeriesCollection existingEntries = legend.GetModelEntries();
 			Charting.Series.SeriesCollection entries = legend.GetEntries();
 			bool usePrimary = true;		
@@ -1077,7 +1077,7 @@ namespace Charting6
 		private static bool GetSeriesValueRange( ArrayList list, out double min, out double max )
 		{
 			bool result = false;
-			abu.eim comparer = new abu.eim();
+			abu.SeriesPlotOrderComparer comparer = new abu.SeriesPlotOrderComparer();
 			// The sort happens in place, so the caller's group list is reordered.
 			list.Sort(comparer);
 			min = 0.0;

@@ -31,9 +31,9 @@ namespace Checks
 
 		internal static string GetKindName(bko.CellKind kind) => kind.ToString();
 
-		internal static string GetVisibilityName(ami.foh kind) => kind.ToString();
+		internal static string GetVisibilityName(ami.PivotStyleKind kind) => kind.ToString();
 
-		internal static ami.foh ParseVisibility(string text) => ParseMemberName<ami.foh>(text);
+		internal static ami.PivotStyleKind ParseVisibility(string text) => ParseMemberName<ami.PivotStyleKind>(text);
 
 		/// <summary>
 		/// Reads a record string of length characters at offset and moves offset past it. The

@@ -8,13 +8,13 @@ namespace Collections10
 	/// </summary>
 	internal class EntryCollection : System.Collections.IEnumerable
 	{
-		private bmo.ffi archive;
+		private bmo.ZipArchiveWriter archive;
 
 		private System.Collections.ArrayList queued;
 
 		private readonly System.Collections.IDictionary entriesByName;
 
-		public EntryCollection(bmo.ffi archive)
+		public EntryCollection(bmo.ZipArchiveWriter archive)
 		{
 			this.queued = new System.Collections.ArrayList();
 			this.archive = archive;

@@ -25,7 +25,7 @@ namespace Collections5
 		{
 			// A non-negative result means the key exists. Otherwise its complement is the index
 			// that keeps keys sorted.
-			int num = fx.ghb.BinarySearch(keys, 0, nbEntries, key);
+			int num = fx.SortedArraySearch.BinarySearch(keys, 0, nbEntries, key);
 			if (num >= 0)
 			{
 				// Add rejects a duplicate key, while the indexer setter overwrites it.
@@ -121,7 +121,7 @@ namespace Collections5
 			}
 			set
 			{
-				int num = fx.ghb.BinarySearch(keys, 0, nbEntries, key);
+				int num = fx.SortedArraySearch.BinarySearch(keys, 0, nbEntries, key);
 				if (num >= 0)
 				{
 					values[num] = value;
@@ -139,7 +139,7 @@ namespace Collections5
 
 		public int IndexOfKey(int key)
 		{
-			int num = fx.ghb.BinarySearch(keys, 0, nbEntries, key);
+			int num = fx.SortedArraySearch.BinarySearch(keys, 0, nbEntries, key);
 			if (num < 0)
 			{
 				return -1;

@@ -645,7 +645,7 @@ namespace Decoding
 		private void ReadSeriesFormat(App.Spreadsheet2.CellValue value)
 		{
 			App.Charting.Styles.SeriesFormat format=new App.Charting.Styles.SeriesFormat(this.workbook,value);
-			ti.fdj items=new ti.fdj(value);
+			ti.ThresholdList items=new ti.ThresholdList(value);
 			System.Collections.ArrayList colors=new System.Collections.ArrayList(3);
 			this.buffer=this.loader.ReadLengthPrefixedBytes(this.reader);
 			while(true)

@@ -395,16 +395,16 @@ namespace Designer{
 		[System.Runtime.CompilerServices.SpecialName]
 		internal Groups2.Group ValueItem() {
 			if( this.valueSource == null)
-				return this.Host.opd.Book().GetOwner().GetBuiltInGroup(ami.foh.DEFAULT); 
+				return this.Host.opd.Book().GetOwner().GetBuiltInGroup(ami.PivotStyleKind.DEFAULT); 
 			if( this.valueSource is string)
 				return this.Host.opd.Book().GetOwner().FindGroup((string) this.valueSource); 
-			if(this.valueSource is ami.foh)
+			if(this.valueSource is ami.PivotStyleKind)
 			{
-				return this.Host.opd.Book().GetOwner().GetBuiltInGroup((ami.foh) this.valueSource); 
+				return this.Host.opd.Book().GetOwner().GetBuiltInGroup((ami.PivotStyleKind) this.valueSource); 
 			}
 			else if (this.valueSource is Groups2.Group)
 				return (Groups2.Group) this.valueSource; 
-			return this.Host.opd.Book().GetOwner().GetBuiltInGroup(ami.foh.xlSheetHidden); 
+			return this.Host.opd.Book().GetOwner().GetBuiltInGroup(ami.PivotStyleKind.xlSheetHidden); 
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -415,16 +415,16 @@ namespace Designer{
 				return (string) this.valueSource; 
 			else if (this.valueSource is Groups2.Group)
 				return ((Groups2.Group)this.valueSource).GetName(); 
-			return Checks.AlignmentStyles.GetVisibilityName((ami.foh) this.valueSource); 
+			return Checks.AlignmentStyles.GetVisibilityName((ami.PivotStyleKind) this.valueSource); 
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		public void SetText(string text){
 			this.HasValue = true; 
-			ami.foh kind = Checks.AlignmentStyles.ParseVisibility(text); 
+			ami.PivotStyleKind kind = Checks.AlignmentStyles.ParseVisibility(text); 
 			switch(kind) {
-				case ami.foh.xlSheetVeryHidden:
-				case ami.foh.DEFAULT:
+				case ami.PivotStyleKind.xlSheetVeryHidden:
+				case ami.PivotStyleKind.DEFAULT:
 					valueSource = text; break; 
 				default :
 					valueSource = kind; break;
@@ -432,16 +432,16 @@ namespace Designer{
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		public ami.foh GetValueKind() { 
+		public ami.PivotStyleKind GetValueKind() { 
 			if (this.valueSource == null) 
-				return ami.foh.DEFAULT; 
+				return ami.PivotStyleKind.DEFAULT; 
 			if(this.valueSource is string) 
-				return ami.foh.xlSheetVeryHidden;  
-			return (ami.foh) this.valueSource; 
+				return ami.PivotStyleKind.xlSheetVeryHidden;  
+			return (ami.PivotStyleKind) this.valueSource; 
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		public void SetValueKind(ami.foh kind){
+		public void SetValueKind(ami.PivotStyleKind kind){
 			this.HasValue = true; 
 			this.valueSource = kind; 
 		}
@@ -957,23 +957,23 @@ namespace Designer{
 		/// or -1, which read back as the same modes.
 		/// </summary>
 		[System.Runtime.CompilerServices.SpecialName]
-			public adj.fco GetSizeMode() { 
+			public adj.PivotCacheSizeMode GetSizeMode() { 
 			if(this.Model != null){ 
 				if(this.Model.Cursor > 32500) 
-					return adj.fco.IntegerType; 
+					return adj.PivotCacheSizeMode.IntegerType; 
 				else if(this.Model.Cursor == 0) 
-					return adj.fco.FixedType; 
-				return adj.fco.Default; 
+					return adj.PivotCacheSizeMode.FixedType; 
+				return adj.PivotCacheSizeMode.Default; 
 			}
-			return adj.fco.Default; 
+			return adj.PivotCacheSizeMode.Default; 
 		}
 		[System.Runtime.CompilerServices.SpecialName]
-			public void SetSizeMode(adj.fco mode) { 
+			public void SetSizeMode(adj.PivotCacheSizeMode mode) { 
 			if(this.Model != null)
 				switch(mode) { 
 					default: this.Model.Cursor = (-1); break;
-					case adj.fco.IntegerType: this.Model.Cursor = 0x100000; break;
-					case adj.fco.FixedType: this.Model.Cursor = 0; break;
+					case adj.PivotCacheSizeMode.IntegerType: this.Model.Cursor = 0x100000; break;
+					case adj.PivotCacheSizeMode.FixedType: this.Model.Cursor = 0; break;
 				}
 		}
 

@@ -270,7 +270,7 @@ namespace DesignerXml
 
         private void WriteSideWall(XmlTextWriter writer)
         {
-            cjl.dnl wall = chart.PeekSideWall();
+            cjl.ChartWall wall = chart.PeekSideWall();
             if (wall == null) return;
             writer.WriteStartElement(FeatureFlags.atbh(435004), null);
             WriteShapeFormat(writer, wall.GetShapeFormat());
@@ -279,7 +279,7 @@ namespace DesignerXml
 
         private void WriteBackWall(XmlTextWriter writer)
         {
-            cjl.dnl wall = chart.PeekWalls();
+            cjl.ChartWall wall = chart.PeekWalls();
             if (wall == null) return;
             writer.WriteStartElement(FeatureFlags.atbh(435028), null);
             WriteShapeFormat(writer, wall.GetShapeFormat());

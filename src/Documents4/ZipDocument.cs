@@ -6,7 +6,7 @@ namespace Documents4
 	{
 		public ZipDocument(Stream stream)
 		{
-			this.archive = new bmo.ffi(stream);
+			this.archive = new bmo.ZipArchiveWriter(stream);
 			this.archive.SetCompressionLevel(2);
 			this.SetEntries(new Collections10.EntryCollection(this.archive));
 		}

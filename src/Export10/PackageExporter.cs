@@ -70,7 +70,7 @@ namespace Export10
         this.WriteStringTable();
         this.WriteLinks(this.output);
         string path = Config2.FeatureFlags.atbh(0x5FEB2);
-        bov.fvt moduleWriter = new bov.fvt(this, this.siteBuilder);
+        bov.WorkbookPartWriter moduleWriter = new bov.WorkbookPartWriter(this, this.siteBuilder);
         moduleWriter.Write(path, this.output);
         string fileName = Config2.FeatureFlags.atbh(0x5FED4);
         MemberWriting.MemberWriter memberWriter = new MemberWriting.MemberWriter(this, this.siteBuilder);
@@ -290,7 +290,7 @@ namespace Export10
                 this.WriteTypedRecord(str3, url, pk, Config2.FeatureFlags.atbh(0x60470));
               }
             }
-            akt.fqq linkWriter = new akt.fqq(this, item);
+            akt.ExternalLinkWriter linkWriter = new akt.ExternalLinkWriter(this, item);
             linkWriter.WritePart(str2, options);
           }
         }

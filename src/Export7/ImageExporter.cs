@@ -83,12 +83,12 @@ using Tables;
 using Text.Layout;
 using TextureFills;
 using Zones;
-using GradientKind = cdq.daj;
-using GradientShape = cdq.dai;
+using GradientKind = cdq.GradientFillType;
+using GradientShape = cdq.GradientFocus;
 using LineFormat = Options4.LineFormat;
-using TextureAlignment = bby.dah;
-using TextureKind = bby.daf;
-using TextureWrapMode = bby.dag;
+using TextureAlignment = bby.TextureAlignment;
+using TextureKind = bby.TextureKind;
+using TextureWrapMode = bby.TextureWrapMode;
 
 namespace Export7
 {

@@ -311,7 +311,7 @@ namespace FormulaEvaluation
 		{
 			if (writer == null)
 			{
-				writer = workbook.GetWorkbook().IsModernLayout() ? new bmq.fzv(workbook) : new crp.fyo(workbook);
+				writer = workbook.GetWorkbook().IsModernLayout() ? new bmq.ModernFormulaWriter(workbook) : new crp.FormulaTextWriter(workbook);
 			}
 			return writer.FormulaBytesToText(index, -1, data, row, column, withEquals);
 		}
@@ -492,6 +492,6 @@ namespace FormulaEvaluation
 		private FormulaTokenParser tokenParser;
 
 
-		private crp.fyo writer;
+		private crp.FormulaTextWriter writer;
 	}
 }

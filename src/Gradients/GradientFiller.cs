@@ -12,8 +12,8 @@ namespace Gradients
     /// </summary>
     class GradientFiller
     {
-        public daj GetGradientKind() => this.gradientKind;
-        public void SetGradientKind(daj kind)
+        public GradientFillType GetGradientKind() => this.gradientKind;
+        public void SetGradientKind(GradientFillType kind)
         {
             this.gradientKind = kind;
         }
@@ -25,18 +25,18 @@ namespace Gradients
         }
 
         public GradientStopCollection GetStops() => this.stops;
-        public dai GetShapeKind() => this.shapeKind;
-        public void SetShapeKind(dai kind)
+        public GradientFocus GetShapeKind() => this.shapeKind;
+        public void SetShapeKind(GradientFocus kind)
         {
             this.shapeKind = kind;
         }
 
         internal GradientFiller()
         {
-            this.gradientKind = daj.Linear;
+            this.gradientKind = GradientFillType.Linear;
             this.angle = 0f;
             this.stops = new GradientStopCollection();
-            this.shapeKind = dai.Center;
+            this.shapeKind = GradientFocus.Center;
         }
 
         /// <summary>
@@ -63,14 +63,14 @@ namespace Gradients
             System.Drawing.Drawing2D.ColorBlend interpolationColors = this.CreateColorBlend(brightness);
             switch (this.GetGradientKind())
             {
-                case daj.Linear:
+                case GradientFillType.Linear:
                     // The InterpolationColors set next decide the colours, so the two end colours
                     // passed here never show.
                     System.Drawing.Drawing2D.LinearGradientBrush linearGradientBrush = new System.Drawing.Drawing2D.LinearGradientBrush(rect, Color.Red, Color.Green, this.GetAngle());
                     linearGradientBrush.InterpolationColors = interpolationColors;
                     return linearGradientBrush;
-                case daj.Rectangular:
-                case daj.Radial:
+                case GradientFillType.Rectangular:
+                case GradientFillType.Radial:
                     // Rectangular and radial kinds grade across a shape made around the bounds.
                     // Other kinds grade across the path itself.
                     System.Drawing.Drawing2D.GraphicsPath shapePath = this.CreateShapePath(rect);
@@ -131,7 +131,7 @@ namespace Gradients
             float[] positionArray = new float[positions.Count];
             // A path gradient runs from the boundary (0) to the centre (1). Reversing and
             // mirroring keeps offset 0 at the centre, so a stop at 0.2 becomes 0.8.
-            bool reversed = this.GetGradientKind() != daj.Linear;
+            bool reversed = this.GetGradientKind() != GradientFillType.Linear;
             for (int k = 0; k < colors.Count; k++)
             {
                 int index = k;
@@ -159,9 +159,9 @@ namespace Gradients
         private System.Drawing.Drawing2D.GraphicsPath CreateShapePath(RectangleF bounds)
         {
             System.Drawing.Drawing2D.GraphicsPath graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();
-            if (this.GetShapeKind() == dai.Center)
+            if (this.GetShapeKind() == GradientFocus.Center)
             {
-                if (this.GetGradientKind() == daj.Rectangular)
+                if (this.GetGradientKind() == GradientFillType.Rectangular)
                 {
                     graphicsPath.AddRectangle(bounds);
                 }
@@ -177,20 +177,20 @@ namespace Gradients
             PointF pointF = PointF.Empty;
             switch (this.GetShapeKind())
             {
-                case dai.BottomLeft:
+                case GradientFocus.BottomLeft:
                     pointF = new PointF(bounds.Left, bounds.Bottom);
                     break;
-                case dai.BottomRight:
+                case GradientFocus.BottomRight:
                     pointF = new PointF(bounds.Right, bounds.Bottom);
                     break;
-                case dai.TopLeft:
+                case GradientFocus.TopLeft:
                     pointF = new PointF(bounds.Left, bounds.Top);
                     break;
                 default:
                     pointF = new PointF(bounds.Right, bounds.Top);
                     break;
             }
-            if (this.GetGradientKind() == daj.Rectangular)
+            if (this.GetGradientKind() == GradientFillType.Rectangular)
             {
                 // A rectangle twice the size, centred on the corner, so the bounds fill one
                 // quadrant of it.
@@ -211,9 +211,9 @@ namespace Gradients
             return graphicsPath;
         }
 
-        private daj gradientKind;
+        private GradientFillType gradientKind;
         private float angle;
         private GradientStopCollection stops;
-        private dai shapeKind;
+        private GradientFocus shapeKind;
     }
 }

@@ -37,7 +37,7 @@ namespace Images {
       this.location = location;
       this.size = size;
       this.data = data;
-      ezy checksum = new ezy();
+      Crc32 checksum = new Crc32();
       checksum.Update(data);
       this.contentId = checksum.GetValue();
     }

@@ -78,13 +78,13 @@ namespace Layout5
 
 		public void AddLine()
 		{
-			blocks.Add(new cbn.fjj());
+			blocks.Add(new cbn.HeaderFooterLine());
 		}
 
 		private SizeF getBlocksSize()
 		{
 			SizeF result = SizeF.Empty;
-			foreach (cbn.fjj item in blocks)
+			foreach (cbn.HeaderFooterLine item in blocks)
 			{
 				if (result.Width < item.Width)
 				{
@@ -102,7 +102,7 @@ namespace Layout5
 				return;
 			}
 			// Runs go into the last line, so AddLine must have been called first.
-			cbn.fjj obj = (cbn.fjj)blocks[blocks.Count - 1];
+			cbn.HeaderFooterLine obj = (cbn.HeaderFooterLine)blocks[blocks.Count - 1];
 			// Arabic text is split into runs, each forced to one fixed font name.
 			if (crf.ArabicShaper.HasArabic(entryItem.pqg))
 			{
@@ -111,21 +111,21 @@ namespace Layout5
 				foreach (EntryItem item in arrayList)
 				{
 					item.pqh.SetFontName(FeatureFlags.atbh(298296));
-					obj.Add(new aes.fjl(item));
+					obj.Add(new aes.HeaderFooterTextRun(item));
 				}
 				// The size is recomputed after every addition so PositionLines sees current
 				// totals.
 				size = getBlocksSize();
 				return;
 			}
-			obj.Add(new aes.fjl(entryItem));
+			obj.Add(new aes.HeaderFooterTextRun(entryItem));
 			size = getBlocksSize();
 		}
 
 		public void AddImage(MemoryStream imageStream, SizeF imageSize)
 		{
-			cbn.fjj obj = (cbn.fjj)blocks[blocks.Count - 1];
-			obj.Add(new bys.fji(imageStream, imageSize));
+			cbn.HeaderFooterLine obj = (cbn.HeaderFooterLine)blocks[blocks.Count - 1];
+			obj.Add(new bys.HeaderFooterPicture(imageStream, imageSize));
 			size = getBlocksSize();
 		}
 
@@ -151,7 +151,7 @@ namespace Layout5
 			{
 				num2 = bounds.Bottom - size.Height;
 			}
-			foreach (cbn.fjj block in blocks)
+			foreach (cbn.HeaderFooterLine block in blocks)
 			{
 				// Left and right keep a 2-unit inset. For center with left 10, width 100 and a
 				// 40-wide line, x = 10 + 50 - 20 = 40.

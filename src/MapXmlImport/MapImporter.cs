@@ -385,16 +385,16 @@ namespace MapXmlImport
 							if(arrowStyle.IsRotatable ())
 								u.GetDataLabels ().SetWriteAllFlags (true);
 							if(arrowStyle.IsLinePath ())
-								u.GetDataLabels ().SetContent ((beh.dol)5, true);
+								u.GetDataLabels ().SetContent ((beh.LabelContentCode)5, true);
 							if(arrowStyle.GetNameRef () == "Both")
 							{
-								u.GetDataLabels ().SetContent ((beh.dol)1, true);
-								u.GetDataLabels ().SetContent ((beh.dol)2, true);
+								u.GetDataLabels ().SetContent ((beh.LabelContentCode)1, true);
+								u.GetDataLabels ().SetContent ((beh.LabelContentCode)2, true);
 							}
 							else if(arrowStyle.GetNameRef () == "Start")
-								u.GetDataLabels ().SetContent ((beh.dol)1, true);
+								u.GetDataLabels ().SetContent ((beh.LabelContentCode)1, true);
 							else if(arrowStyle.GetNameRef () == "Ends")
-								u.GetDataLabels ().SetContent ((beh.dol)2, true);
+								u.GetDataLabels ().SetContent ((beh.LabelContentCode)2, true);
 						}
 						this.ApplyPointStyles (xmlel.ChildNodes,mcShape,u,arrowStyle);
 						break;

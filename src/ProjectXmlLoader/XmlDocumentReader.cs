@@ -253,39 +253,39 @@ namespace ProjectXmlLoader
                             }
                             else if (name == FeatureFlags.atbh(483372))
                             {
-                                list.SetFlag((alu.ezu) 4, !EnumTextMapper.IsFlagToken(reader.Value));
+                                list.SetFlag((alu.FormulaListOption) 4, !EnumTextMapper.IsFlagToken(reader.Value));
                             }
                             else if (name == FeatureFlags.atbh(483412))
                             {
-                                list.SetFlag((alu.ezu) 2, !EnumTextMapper.IsFlagToken(reader.Value));
+                                list.SetFlag((alu.FormulaListOption) 2, !EnumTextMapper.IsFlagToken(reader.Value));
                             }
                             else if (name == FeatureFlags.atbh(483452))
                             {
-                                list.SetFlag((alu.ezu) 128, !EnumTextMapper.IsFlagToken(reader.Value));
+                                list.SetFlag((alu.FormulaListOption) 128, !EnumTextMapper.IsFlagToken(reader.Value));
                             }
                             else if (name == FeatureFlags.atbh(483492))
                             {
-                                list.SetFlag((alu.ezu) 1, !EnumTextMapper.IsFlagToken(reader.Value));
+                                list.SetFlag((alu.FormulaListOption) 1, !EnumTextMapper.IsFlagToken(reader.Value));
                             }
                             else if (name == FeatureFlags.atbh(483514))
                             {
-                                list.SetFlag((alu.ezu) 32, !EnumTextMapper.IsFlagToken(reader.Value));
+                                list.SetFlag((alu.FormulaListOption) 32, !EnumTextMapper.IsFlagToken(reader.Value));
                             }
                             else if (name == FeatureFlags.atbh(483550))
                             {
-                                list.SetFlag((alu.ezu) 8, !EnumTextMapper.IsFlagToken(reader.Value));
+                                list.SetFlag((alu.FormulaListOption) 8, !EnumTextMapper.IsFlagToken(reader.Value));
                             }
                             else if (name == FeatureFlags.atbh(483578))
                             {
-                                list.SetFlag((alu.ezu) 64, !EnumTextMapper.IsFlagToken(reader.Value));
+                                list.SetFlag((alu.FormulaListOption) 64, !EnumTextMapper.IsFlagToken(reader.Value));
                             }
                             else if (name == FeatureFlags.atbh(483612))
                             {
-                                list.SetFlag((alu.ezu) 16, !EnumTextMapper.IsFlagToken(reader.Value));
+                                list.SetFlag((alu.FormulaListOption) 16, !EnumTextMapper.IsFlagToken(reader.Value));
                             }
                             else if (name == FeatureFlags.atbh(483630))
                             {
-                                list.SetFlag((alu.ezu) 129, !EnumTextMapper.IsFlagToken(reader.Value));
+                                list.SetFlag((alu.FormulaListOption) 129, !EnumTextMapper.IsFlagToken(reader.Value));
                             }
                         }
                         reader.MoveToElement();
@@ -3141,7 +3141,7 @@ namespace ProjectXmlLoader
                 reader.Skip();
                 return;
             }
-            aog.gmi attrsInfo = new aog.gmi();
+            aog.SheetViewState attrsInfo = new aog.SheetViewState();
             reader.Read();
             while (reader.NodeType != XmlNodeType.EndElement)
             {
@@ -3156,7 +3156,7 @@ namespace ProjectXmlLoader
                     {
                         if (reader.HasAttributes)
                         {
-                            ats.gmk item = new ats.gmk();
+                            ats.SheetViewSelection item = new ats.SheetViewSelection();
                             item.arpv = reader.GetAttribute(FeatureFlags.atbh(489998));
                             item.arpx = reader.GetAttribute(FeatureFlags.atbh(490022));
                             item.arpu = reader.GetAttribute(FeatureFlags.atbh(490036));
@@ -3184,14 +3184,14 @@ namespace ProjectXmlLoader
         }
 
         [FlagAttribute(true)]
-        private m.gmj ReadPane(XmlTextReader reader)
+        private m.SheetViewPane ReadPane(XmlTextReader reader)
         {
             if (!reader.HasAttributes)
             {
                 reader.Skip();
                 return null;
             }
-            m.gmj pane = new m.gmj();
+            m.SheetViewPane pane = new m.SheetViewPane();
             while (reader.MoveToNextAttribute())
             {
                 if (reader.NamespaceURI != "")
@@ -3751,7 +3751,7 @@ namespace ProjectXmlLoader
             return true;
         }
 
-        private void ReadThresholdValue(XmlTextReader reader, dw.dbr threshold)
+        private void ReadThresholdValue(XmlTextReader reader, dw.ConditionalFormatIcon threshold)
         {
             string attribute = reader.GetAttribute(FeatureFlags.atbh(491008));
             string str2 = reader.GetAttribute(FeatureFlags.atbh(491026));
@@ -3851,7 +3851,7 @@ namespace ProjectXmlLoader
                 }
                 else if (reader.LocalName == FeatureFlags.atbh(491212))
                 {
-                    dw.dbr threshold = filterCriteria.GetCustomIcons().GetIcon(index);
+                    dw.ConditionalFormatIcon threshold = filterCriteria.GetCustomIcons().GetIcon(index);
                     this.ReadThresholdValue(reader, threshold);
                     index++;
                 }
@@ -3872,7 +3872,7 @@ namespace ProjectXmlLoader
                 reader.Skip();
                 return null;
             }
-            ti.fdj cells = new ti.fdj(item);
+            ti.ThresholdList cells = new ti.ThresholdList(item);
             ArrayList colors = new ArrayList(3);
             reader.Read();
             while (reader.NodeType != XmlNodeType.EndElement)
@@ -3944,19 +3944,19 @@ namespace ProjectXmlLoader
             string num9 = reader.GetAttribute(FeatureFlags.atbh(491524));
             if (num == null)
             {
-                dxf.SetGradient(bnc.dby.Close);
+                dxf.SetGradient(bnc.DataBarGradient.Close);
             }
             else
             {
-                dxf.SetGradient(bnc.dby.Open);
+                dxf.SetGradient(bnc.DataBarGradient.Open);
             }
             if (num2 != null)
             {
-                dxf.GetBorder().SetMode(zx.dbw.Close);
+                dxf.GetBorder().SetMode(zx.DataBarBorderMode.Close);
             }
             else
             {
-                dxf.GetBorder().SetMode(zx.dbw.Open);
+                dxf.GetBorder().SetMode(zx.DataBarBorderMode.Open);
             }
             if (num3 != null)
             {
@@ -3968,19 +3968,19 @@ namespace ProjectXmlLoader
             }
             if (num4 != null)
             {
-                dxf.GetNegativeFormat().SetFillMode(bno.dbz.Close);
+                dxf.GetNegativeFormat().SetFillMode(bno.NegativeBarColorMode.Close);
             }
             else
             {
-                dxf.GetNegativeFormat().SetFillMode(bno.dbz.Open);
+                dxf.GetNegativeFormat().SetFillMode(bno.NegativeBarColorMode.Open);
             }
             if (num5 != null)
             {
-                dxf.GetNegativeFormat().SetBorderMode(bno.dbz.Open);
+                dxf.GetNegativeFormat().SetBorderMode(bno.NegativeBarColorMode.Open);
             }
             else
             {
-                dxf.GetNegativeFormat().SetBorderMode(bno.dbz.Close);
+                dxf.GetNegativeFormat().SetBorderMode(bno.NegativeBarColorMode.Close);
             }
             if (num7 != null)
             {

@@ -246,7 +246,7 @@ namespace Rendering12
 		/// The fill path is then written under its own transform, and that transform's inverse is
 		/// applied afterwards, so later drawing sees only the item's transform.
 		/// </summary>
-		private void BeginItem(eak item)
+		private void BeginItem(ITransformClipNode item)
 		{
 			if (FeatureFlags.atbg(22828))
 			{
@@ -278,7 +278,7 @@ namespace Rendering12
 			}
 		}
 
-		private void EndItem(eak item)
+		private void EndItem(ITransformClipNode item)
 		{
 			if (ShapeQueries.NeedsWrapper(item))
 			{

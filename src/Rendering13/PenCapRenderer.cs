@@ -9,7 +9,7 @@ namespace Rendering13
 	/// <summary>
 	/// Forwards each drawing call to the render context with the pen and geometry unchanged.
 	/// </summary>
-	internal class PenCapRenderer : kb.ffk
+	internal class PenCapRenderer : kb.IPenCapRenderer
 	{
 		/// <summary>
 		/// The six coordinates are three points, passed on in the order received.

@@ -229,7 +229,7 @@ namespace Rendering3
             aya.EntryItem entry = new aya.EntryItem();
             entry.pqh = clAppFmt;
             entry.pqg = builder.ToString();
-            entry.pqj = civ.dip.Padding;
+            entry.pqj = civ.RunVisibility.Padding;
             return entry;
         }
 
@@ -337,7 +337,7 @@ namespace Rendering3
                 aya.EntryItem entry = new aya.EntryItem();
                 entry.pqh = clAppFmt;
                 entry.pqg = builder.ToString();
-                entry.pqj = civ.dip.Padding;
+                entry.pqj = civ.RunVisibility.Padding;
                 return entry;
             }
             return null;

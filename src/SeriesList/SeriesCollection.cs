@@ -287,7 +287,7 @@ namespace SeriesList
 		internal ArrayList GetSeriesInPlotOrder()
 		{
 			ArrayList sorted = new ArrayList(InnerList);
-			sorted.Sort(new abu.eim());
+			sorted.Sort(new abu.SeriesPlotOrderComparer());
 			return sorted;
 		}
 

@@ -50,7 +50,7 @@ namespace SheetProtocol
 
 		internal void DecodeSheet(bpr.ChartModel2 model)
 		{
-			model.SetLinkedRecord((bex.dbi)2);
+			model.SetLinkedRecord((bex.ChartSourceFormat)2);
 			hasAxisFill = false;
 			seriesLinkCount = 0;
 			chart = model;
@@ -117,13 +117,13 @@ namespace SheetProtocol
 					switch (payload[0])
 					{
 					case 1:
-						model.SetCustomData((xg.ggk)2);
+						model.SetCustomData((xg.ChartPrintSize)2);
 						break;
 					case 2:
-						model.SetCustomData((xg.ggk)1);
+						model.SetCustomData((xg.ChartPrintSize)1);
 						break;
 					case 3:
-						model.SetCustomData((xg.ggk)0);
+						model.SetCustomData((xg.ChartPrintSize)0);
 						break;
 					}
 					break;
@@ -868,19 +868,19 @@ namespace SheetProtocol
 						{
 							if ((pendingFlags & 1) != 0)
 							{
-								rule.SetContent((beh.dol)1, true);
+								rule.SetContent((beh.LabelContentCode)1, true);
 							}
 							if ((pendingFlags & 2) != 0)
 							{
-								rule.SetContent((beh.dol)2, true);
+								rule.SetContent((beh.LabelContentCode)2, true);
 							}
 							if ((pendingFlags & 16) != 0)
 							{
-								rule.SetContent((beh.dol)3, true);
+								rule.SetContent((beh.LabelContentCode)3, true);
 							}
 							if ((pendingFlags & 32) != 0)
 							{
-								rule.SetContent((beh.dol)4, true);
+								rule.SetContent((beh.LabelContentCode)4, true);
 							}
 						}
 					}
@@ -3201,19 +3201,19 @@ namespace SheetProtocol
 			ReadPayload();
 			if ((payload[0] & 1) != 0)
 			{
-				rule.SetContent((beh.dol)1, true);
+				rule.SetContent((beh.LabelContentCode)1, true);
 			}
 			if ((payload[0] & 2) != 0)
 			{
-				rule.SetContent((beh.dol)2, true);
+				rule.SetContent((beh.LabelContentCode)2, true);
 			}
 			if ((payload[0] & 16) != 0)
 			{
-				rule.SetContent((beh.dol)3, true);
+				rule.SetContent((beh.LabelContentCode)3, true);
 			}
 			if ((payload[0] & 32) != 0)
 			{
-				rule.SetContent((beh.dol)4, true);
+				rule.SetContent((beh.LabelContentCode)4, true);
 			}
 		}
 

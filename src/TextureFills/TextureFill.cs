@@ -16,9 +16,9 @@ namespace TextureFills
         {
             this.reserved = 0;
             this.tile = false;
-            this.wrapMode = dag.None;
-            this.alignment = dah.TopLeft;
-            this.textureKind = daf.Stretch;
+            this.wrapMode = TextureWrapMode.None;
+            this.alignment = TextureAlignment.TopLeft;
+            this.textureKind = TextureKind.Stretch;
             this.scale = 1.0;
         }
 
@@ -50,17 +50,17 @@ namespace TextureFills
             this.contrast = this.Clamp(value, 0.0, 100.0);
         }
 
-        public void SetWrapMode(dag mode)
+        public void SetWrapMode(TextureWrapMode mode)
         {
             this.wrapMode = mode;
         }
 
-        public void SetAlignment(dah alignment)
+        public void SetAlignment(TextureAlignment alignment)
         {
             this.alignment = alignment;
         }
 
-        public void SetTextureKind(daf kind)
+        public void SetTextureKind(TextureKind kind)
         {
             this.textureKind = kind;
         }
@@ -135,7 +135,7 @@ namespace TextureFills
             }
             // The picture is resampled into a bitmap the size of the bounds, truncated to whole
             // pixels. A bound under 1 pixel gives a zero size, which Bitmap rejects.
-            if (this.textureKind == daf.Stretch)
+            if (this.textureKind == TextureKind.Stretch)
             {
                 RectangleF rectangleF2 = GraphicsUtilities.GraphicsHelper.GetBounds(path);
                 Bitmap bitmap = new Bitmap((int)rectangleF2.Width, (int)rectangleF2.Height);
@@ -146,7 +146,7 @@ namespace TextureFills
                 TextureBrush textureBrush2 = new TextureBrush(bitmap);
                 return textureBrush2;
             }
-            if (this.textureKind == daf.FitWidth)
+            if (this.textureKind == TextureKind.FitWidth)
             {
                 RectangleF rectangleF4 = GraphicsUtilities.GraphicsHelper.GetBounds(path);
                 // The width matches the bounds and the height keeps the aspect ratio. A 200×100
@@ -187,9 +187,9 @@ namespace TextureFills
         private double offsetY;
         private double brightness;
         private double contrast;
-        private dag wrapMode;
-        private dah alignment;
-        private daf textureKind;
+        private TextureWrapMode wrapMode;
+        private TextureAlignment alignment;
+        private TextureKind textureKind;
         private double hue;
         private double saturation;
         private double lightnessShift;

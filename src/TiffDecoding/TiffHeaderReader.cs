@@ -12,11 +12,11 @@ namespace TiffDecoding
 		private uint height;
 		private double xResolution;
 		private double yResolution;
-		private jw.ffa photometric;
-		private btv.ffb resolutionUnit;
+		private jw.TiffPhotometricInterpretation photometric;
+		private btv.TiffResolutionUnit resolutionUnit;
 		private bcw.ImageCodec compression;
-		private bj.ffc planarConfiguration;
-		private sf.ffd inkSet;
+		private bj.TiffPlanarConfiguration planarConfiguration;
+		private sf.TiffInkSet inkSet;
 		private ushort samplesPerPixel;
 		private ushort numberOfInks;
 		private ushort[] bitsPerSample;
@@ -31,11 +31,11 @@ namespace TiffDecoding
 			// Defaults come first because a tag absent from the directory leaves its field
 			// untouched; the one-element sample array keeps bitsPerSample[0] readable when tag 258
 			// is missing.
-			photometric = jw.ffa.Unknown;
-			resolutionUnit = btv.ffb.Inch;
+			photometric = jw.TiffPhotometricInterpretation.Unknown;
+			resolutionUnit = btv.TiffResolutionUnit.Inch;
 			compression = bcw.ImageCodec.None;
-			planarConfiguration = bj.ffc.Chunky;
-			inkSet = sf.ffd.Cmyk;
+			planarConfiguration = bj.TiffPlanarConfiguration.Chunky;
+			inkSet = sf.TiffInkSet.Cmyk;
 			samplesPerPixel = 1;
 			numberOfInks = 4;
 			bitsPerSample = new ushort[1];
@@ -111,7 +111,7 @@ namespace TiffDecoding
 						}
 						if (tagId == 262u)
 						{
-							this.photometric = (jw.ffa)TiffHeaderReader.ReadShort(reader, bigEndian);
+							this.photometric = (jw.TiffPhotometricInterpretation)TiffHeaderReader.ReadShort(reader, bigEndian);
 							continue;
 						}
 						if (tagId == 277u)
@@ -135,12 +135,12 @@ namespace TiffDecoding
 					}
 					if (tagId == 284u)
 					{
-						this.planarConfiguration = (bj.ffc)TiffHeaderReader.ReadShort(reader, bigEndian);
+						this.planarConfiguration = (bj.TiffPlanarConfiguration)TiffHeaderReader.ReadShort(reader, bigEndian);
 						continue;
 					}
 					if (tagId == 296u)
 					{
-						this.resolutionUnit = (btv.ffb)TiffHeaderReader.ReadShort(reader, bigEndian);
+						this.resolutionUnit = (btv.TiffResolutionUnit)TiffHeaderReader.ReadShort(reader, bigEndian);
 						continue;
 					}
 				}
@@ -148,7 +148,7 @@ namespace TiffDecoding
 				{
 					if (tagId == 332u)
 					{
-						this.inkSet = (sf.ffd)TiffHeaderReader.ReadShort(reader, bigEndian);
+						this.inkSet = (sf.TiffInkSet)TiffHeaderReader.ReadShort(reader, bigEndian);
 						continue;
 					}
 					if (tagId == 333u)
@@ -213,22 +213,22 @@ namespace TiffDecoding
 		[System.Runtime.CompilerServices.SpecialName]
 	public bool IsSupportedLayout()
 		{
-			return (this.resolutionUnit == btv.ffb.None || this.resolutionUnit == btv.ffb.Inch || this.resolutionUnit == btv.ffb.Centimeter) && (this.IsBilevel() || this.IsGrayscale() || this.IsPalette() || this.IsRgb() || this.IsCmyk());
+			return (this.resolutionUnit == btv.TiffResolutionUnit.None || this.resolutionUnit == btv.TiffResolutionUnit.Inch || this.resolutionUnit == btv.TiffResolutionUnit.Centimeter) && (this.IsBilevel() || this.IsGrayscale() || this.IsPalette() || this.IsRgb() || this.IsCmyk());
 		}
 		[System.Runtime.CompilerServices.SpecialName]
         private bool IsBilevel()
 		{
-			return (this.photometric == jw.ffa.WhiteIsZero || this.photometric == jw.ffa.BlackIsZero) && (this.bitsPerSample[0] == 0 || this.bitsPerSample[0] == 1) && (this.compression == bcw.ImageCodec.None || this.compression == bcw.ImageCodec.Rle || this.compression == bcw.ImageCodec.Ccitt3 || this.compression == bcw.ImageCodec.Ccitt4 || this.compression == bcw.ImageCodec.Lzw || this.compression == bcw.ImageCodec.PackBits);
+			return (this.photometric == jw.TiffPhotometricInterpretation.WhiteIsZero || this.photometric == jw.TiffPhotometricInterpretation.BlackIsZero) && (this.bitsPerSample[0] == 0 || this.bitsPerSample[0] == 1) && (this.compression == bcw.ImageCodec.None || this.compression == bcw.ImageCodec.Rle || this.compression == bcw.ImageCodec.Ccitt3 || this.compression == bcw.ImageCodec.Ccitt4 || this.compression == bcw.ImageCodec.Lzw || this.compression == bcw.ImageCodec.PackBits);
 		}
 		[System.Runtime.CompilerServices.SpecialName]
 		private bool IsGrayscale()
 		{
-			return (this.photometric == jw.ffa.WhiteIsZero || this.photometric == jw.ffa.BlackIsZero) && (this.bitsPerSample[0] == 4 || this.bitsPerSample[0] == 8 || this.bitsPerSample[0] == 16) && (this.compression == bcw.ImageCodec.None || this.compression == bcw.ImageCodec.Rle || this.compression == bcw.ImageCodec.PackBits);
+			return (this.photometric == jw.TiffPhotometricInterpretation.WhiteIsZero || this.photometric == jw.TiffPhotometricInterpretation.BlackIsZero) && (this.bitsPerSample[0] == 4 || this.bitsPerSample[0] == 8 || this.bitsPerSample[0] == 16) && (this.compression == bcw.ImageCodec.None || this.compression == bcw.ImageCodec.Rle || this.compression == bcw.ImageCodec.PackBits);
 		}
 		[System.Runtime.CompilerServices.SpecialName]
 		private bool IsPalette()
 		{
-			return this.photometric == jw.ffa.Palette && (this.bitsPerSample[0] == 1 || this.bitsPerSample[0] == 4 || this.bitsPerSample[0] == 8) && (this.compression == bcw.ImageCodec.None || this.compression == bcw.ImageCodec.Lzw || this.compression == bcw.ImageCodec.PackBits);
+			return this.photometric == jw.TiffPhotometricInterpretation.Palette && (this.bitsPerSample[0] == 1 || this.bitsPerSample[0] == 4 || this.bitsPerSample[0] == 8) && (this.compression == bcw.ImageCodec.None || this.compression == bcw.ImageCodec.Lzw || this.compression == bcw.ImageCodec.PackBits);
 		}
 		/// <summary>
 		/// RGB needs chunky planes and one bits-per-sample entry per sample, e.g. 3 entries for 3
@@ -237,7 +237,7 @@ namespace TiffDecoding
 		[System.Runtime.CompilerServices.SpecialName]
 		private bool IsRgb()
 		{
-			return this.photometric == jw.ffa.Rgb && this.planarConfiguration == bj.ffc.Chunky && (int)this.bitsPerSample.Length == this.samplesPerPixel && this.HasUniformSampleDepth() && (this.compression == bcw.ImageCodec.None || this.compression == bcw.ImageCodec.Lzw || this.compression == bcw.ImageCodec.Jpeg || this.compression == bcw.ImageCodec.PackBits);
+			return this.photometric == jw.TiffPhotometricInterpretation.Rgb && this.planarConfiguration == bj.TiffPlanarConfiguration.Chunky && (int)this.bitsPerSample.Length == this.samplesPerPixel && this.HasUniformSampleDepth() && (this.compression == bcw.ImageCodec.None || this.compression == bcw.ImageCodec.Lzw || this.compression == bcw.ImageCodec.Jpeg || this.compression == bcw.ImageCodec.PackBits);
 		}
 		/// <summary>
 		/// CMYK also needs the Cmyk ink set and exactly four inks; the constructor defaults satisfy
@@ -246,7 +246,7 @@ namespace TiffDecoding
 		[System.Runtime.CompilerServices.SpecialName]
 		private bool IsCmyk()
 		{
-			return this.photometric == jw.ffa.Separated && this.planarConfiguration == bj.ffc.Chunky && this.inkSet == sf.ffd.Cmyk && this.numberOfInks == 4 && (int)this.bitsPerSample.Length == this.samplesPerPixel && this.HasUniformSampleDepth() && (this.compression == bcw.ImageCodec.None || this.compression == bcw.ImageCodec.Lzw || this.compression == bcw.ImageCodec.Jpeg || this.compression == bcw.ImageCodec.PackBits);
+			return this.photometric == jw.TiffPhotometricInterpretation.Separated && this.planarConfiguration == bj.TiffPlanarConfiguration.Chunky && this.inkSet == sf.TiffInkSet.Cmyk && this.numberOfInks == 4 && (int)this.bitsPerSample.Length == this.samplesPerPixel && this.HasUniformSampleDepth() && (this.compression == bcw.ImageCodec.None || this.compression == bcw.ImageCodec.Lzw || this.compression == bcw.ImageCodec.Jpeg || this.compression == bcw.ImageCodec.PackBits);
 		}
 		/// <summary>
 		/// True when the first sample is 8 or 16 bits and every other sample matches it: {8,8,8}

@@ -5,7 +5,7 @@ namespace abv
 	/// <summary>
 	/// Writes formulas of the older token layout as text, in A1 form (see crp.fyo).
 	/// </summary>
-	internal class PlainTextRenderer : crp.fyo
+	internal class PlainTextRenderer : crp.FormulaTextWriter
 	{
 		internal PlainTextRenderer(Runtime2.Workbook2 workbook) : base(workbook)
 		{

@@ -6,7 +6,7 @@ namespace abv
 	/// Writes formulas of the newer token layout (the package formats) as text, in A1 form (see
 	/// crp.fyo).
 	/// </summary>
-	internal class RichTextRenderer : bmq.fzv
+	internal class RichTextRenderer : bmq.ModernFormulaWriter
 	{
 		internal RichTextRenderer(Runtime2.Workbook2 workbook) : base(workbook)
 		{

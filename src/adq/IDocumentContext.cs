@@ -38,15 +38,15 @@ namespace adq {
 			return document.FontSet();
 		}
 
-		internal cqn.fxx method_3() {
+		internal cqn.LinkTable method_3() {
 			return document.Fonts();
 		}
 
-		internal xp.fqj method_4() {
+		internal xp.PdfADocumentInfo method_4() {
 			return document.SecurityHandler();
 		}
 
-		internal amy.fqg method_5() {
+		internal amy.OutputIntent method_5() {
 			return document.Annotations();
 		}
 

@@ -24,7 +24,7 @@ namespace aqt
 	/// <summary>
 	/// The same record under the name the chart sheet writer uses.
 	/// </summary>
-	internal class dty : PreservedDataRecord
+	internal class ChartPreservedDataRecord : PreservedDataRecord
 	{
 	}
 }

@@ -3,7 +3,7 @@ namespace awh {
 	/// The border of the bars of a data bar rule: whether there is one, and its colour.
 	/// </summary>
 	public class BarBorder {
-		private zx.dbw mode = zx.dbw.Open;
+		private zx.DataBarBorderMode mode = zx.DataBarBorderMode.Open;
 		private Fills.ColorChoice color = new Fills.ColorChoice(true);
 
 		internal BarBorder() {
@@ -12,9 +12,9 @@ namespace awh {
 		/// <summary>
 		/// Custom when the bars have a border.
 		/// </summary>
-		internal zx.dbw GetMode() => mode;
+		internal zx.DataBarBorderMode GetMode() => mode;
 
-		internal void SetMode(zx.dbw value) {
+		internal void SetMode(zx.DataBarBorderMode value) {
 			mode = value;
 		}
 

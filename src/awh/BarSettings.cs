@@ -10,7 +10,7 @@ namespace awh {
 		private int minLength = 10;
 		private int maxLength = 90;
 		private bool showValue = true;
-		private bnc.dby gradient = bnc.dby.Open;
+		private bnc.DataBarGradient gradient = bnc.DataBarGradient.Open;
 		private jf.AlignmentKind direction;
 		private axv.AxvKind axisPosition;
 		private Fills.ColorChoice fillColor = new Fills.ColorChoice(true);
@@ -78,9 +78,9 @@ namespace awh {
 			showValue = value;
 		}
 
-		internal bnc.dby GetGradient() => gradient;
+		internal bnc.DataBarGradient GetGradient() => gradient;
 
-		internal void SetGradient(bnc.dby value) {
+		internal void SetGradient(bnc.DataBarGradient value) {
 			gradient = value;
 		}
 

@@ -4,23 +4,23 @@ namespace awh {
 	/// each either the positive bars' own (Automatic) or given (Custom).
 	/// </summary>
 	public class NegativeBarFormat {
-		private bno.dbz fillMode = bno.dbz.Automatic;
-		private bno.dbz borderMode = bno.dbz.Automatic;
+		private bno.NegativeBarColorMode fillMode = bno.NegativeBarColorMode.Automatic;
+		private bno.NegativeBarColorMode borderMode = bno.NegativeBarColorMode.Automatic;
 		private Fills.ColorChoice fillColor = new Fills.ColorChoice(true);
 		private Fills.ColorChoice borderColor = new Fills.ColorChoice(true);
 
 		internal NegativeBarFormat() {
 		}
 
-		internal bno.dbz GetFillMode() => fillMode;
+		internal bno.NegativeBarColorMode GetFillMode() => fillMode;
 
-		internal void SetFillMode(bno.dbz value) {
+		internal void SetFillMode(bno.NegativeBarColorMode value) {
 			fillMode = value;
 		}
 
-		internal bno.dbz GetBorderMode() => borderMode;
+		internal bno.NegativeBarColorMode GetBorderMode() => borderMode;
 
-		internal void SetBorderMode(bno.dbz value) {
+		internal void SetBorderMode(bno.NegativeBarColorMode value) {
 			borderMode = value;
 		}
 

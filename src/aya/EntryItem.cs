@@ -24,7 +24,7 @@ namespace aya {
 		/// <summary>
 		/// Whether the run is drawn.
 		/// </summary>
-		internal civ.dip pqj;
+		internal civ.RunVisibility pqj;
 
 		internal EntryItem() {
 		}

@@ -26,7 +26,7 @@ namespace aye
 		/// </summary>
 		internal int GetIconIndex()
 		{
-			ti.fdj thresholds = this.icons.GetEntries();
+			ti.ThresholdList thresholds = this.icons.GetEntries();
 			double value = this.cell.GetDoubleValue();
 			int index = 0;
 			// The first threshold is the lower bound of the lowest icon; each later one that the

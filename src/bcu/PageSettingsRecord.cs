@@ -23,7 +23,7 @@ namespace bcu
 	/// <summary>
 	/// The same record under the name the chart sheet writer uses.
 	/// </summary>
-	internal class dtz : PageSettingsRecord
+	internal class ChartPageSettingsRecord : PageSettingsRecord
 	{
 	}
 }

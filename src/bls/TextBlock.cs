@@ -10,7 +10,7 @@ namespace bls {
 	/// One run of text of a drawing tree: the text, its font and colours, the baseline origin, and
 	/// optional transform, clip and link.
 	/// </summary>
-	internal class TextBlock : ll.DrawItem, eak {
+	internal class TextBlock : ll.DrawItem, ITransformClipNode {
 		private FontDescriptor font;
 
 		private Color foreColor;

@@ -101,7 +101,7 @@ namespace bmj {
 			}
 		}
 
-		internal void SetContent(beh.dol content, bool value) => SetContent((beh.LabelContent)(int)content, value);
+		internal void SetContent(beh.LabelContentCode content, bool value) => SetContent((beh.LabelContent)(int)content, value);
 
 		internal bool ShowValue() => showValue;
 

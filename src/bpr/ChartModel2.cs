@@ -33,7 +33,7 @@ namespace bpr
 		private afe.Workbook2 workbook;
 		private Spreadsheet3.Sheet sheet;
 		private gl.ItemList items;
-		private xg.ggk customData;
+		private xg.ChartPrintSize customData;
 		private ckw.ActionCode chartType;
 		internal Collections7.ItemList chartGroups;
 		private Spreadsheet7.CellCollection seriesCells;
@@ -53,8 +53,8 @@ namespace bpr
 		private int rotationAngle3D;
 		private bool isUpdated;
 		private bvx.LineInfo chartLine;
-		private cjl.dnl axisArea;
-		private cjl.dnl zAxisArea;
+		private cjl.ChartWall axisArea;
+		private cjl.ChartWall zAxisArea;
 
 		private bool autoScaling;
 		private int rotation;
@@ -74,7 +74,7 @@ namespace bpr
 		private double maxValue;
 
 		internal int chartNumber;
-		private bex.dbi linkedRecord;
+		private bex.ChartSourceFormat linkedRecord;
 		private global::App.Packets.Flags.FlagsPacket flagsPacket;
 		private string sourceReference;
 		private bool selected;
@@ -626,7 +626,7 @@ namespace bpr
 			}
 			else if( App.Windows.WindowCollection.IsSpecialKind(this.chartType) &&
 				!App.Windows.WindowCollection.IsInRange69To72(this.chartType))
-				this.axisArea = new cjl.dnl(this);
+				this.axisArea = new cjl.ChartWall(this);
 
 			switch(this.chartType)
 			{
@@ -734,7 +734,7 @@ namespace bpr
 			this.items = value;
 		}
 
-		public xg.ggk CustomData
+		public xg.ChartPrintSize CustomData
 		{
 			get{ return this.customData;}
 			set{ this.customData = value;}
@@ -1295,7 +1295,7 @@ namespace bpr
 			this.heightPercent	= sourceChart.heightPercent;
 			if(sourceChart.axisArea != null)
 			{
-				this.axisArea = new cjl.dnl(this);
+				this.axisArea = new cjl.ChartWall(this);
 				this.axisArea.CopyWallFrom( sourceChart.axisArea);	
 			}	
 			else
@@ -1366,7 +1366,7 @@ namespace bpr
 		/// <summary>
 		/// <para>Gets the  values indicating whether the chart has X axis elements.</para>
 		/// </summary>
-		public cjl.dnl XAxisArea
+		public cjl.ChartWall XAxisArea
 		{
 			get
 			{
@@ -1375,7 +1375,7 @@ namespace bpr
 				if(App.Windows.WindowCollection.IsSpecialKind(chartType))
 				{
 					if( this.axisArea == null)
-						this.axisArea = new cjl.dnl(this);
+						this.axisArea = new cjl.ChartWall(this);
 				}
 				return axisArea;
 			}
@@ -1383,14 +1383,14 @@ namespace bpr
 		/// <summary>
 		/// <para>Gets the  values indicating whether the chart has Y axis elements.</para>
 		/// </summary>
-		public cjl.dnl YAxisArea
+		public cjl.ChartWall YAxisArea
 		{
 			get
 			{
 				if(App.Windows.WindowCollection.IsSpecialKind(chartType))
 				{
 					if( this.axisArea == null)
-						this.axisArea = new cjl.dnl(this);
+						this.axisArea = new cjl.ChartWall(this);
 				}
 				return axisArea;
 			}
@@ -1398,59 +1398,59 @@ namespace bpr
 		/// <summary>
 		/// <para>Gets the  values indicating whether the chart has Z axis elements.</para>
 		/// </summary>
-		public cjl.dnl ZAxisArea
+		public cjl.ChartWall ZAxisArea
 		{
 			get
 			{
 				if(App.Windows.WindowCollection.IsSpecialKind(chartType))
 				{
 					if( this.zAxisArea == null)
-						this.zAxisArea = new cjl.dnl(this);
+						this.zAxisArea = new cjl.ChartWall(this);
 				}
 				return zAxisArea;
 			}
 		}
-		internal cjl.dnl PeekXAxisArea()
+		internal cjl.ChartWall PeekXAxisArea()
 		{
 			return axisArea;
 		}
-		internal cjl.dnl PeekYAxisArea()
+		internal cjl.ChartWall PeekYAxisArea()
 		{
 			return this.axisArea;
 		}
 		/// <summary>
 		/// Unlike XAxisArea, this creates the area for any chart type.
 		/// </summary>
-		internal cjl.dnl XAxisAreaInternal
+		internal cjl.ChartWall XAxisAreaInternal
 		{
 			get
 			{
 				if(this.axisArea == null)
-					this.axisArea = new cjl.dnl(this);
+					this.axisArea = new cjl.ChartWall(this);
 				return this.axisArea;
 			}
 		}
 
-		internal cjl.dnl PeekZAxisArea()
+		internal cjl.ChartWall PeekZAxisArea()
 		{
 			return zAxisArea;
 		}
-		internal cjl.dnl ZAxisAreaInternal
+		internal cjl.ChartWall ZAxisAreaInternal
 		{
 			get
 			{
 				if(this.zAxisArea == null)
-					this.zAxisArea = new cjl.dnl(this);
+					this.zAxisArea = new cjl.ChartWall(this);
 				return this.zAxisArea;
 			}
 		}
 
-		internal cjl.dnl YAxisAreaInternal
+		internal cjl.ChartWall YAxisAreaInternal
 		{
 			get
 			{
 				if(this.axisArea == null)
-					this.axisArea = new cjl.dnl(this);
+					this.axisArea = new cjl.ChartWall(this);
 				return this.axisArea;
 			}
 		}
@@ -2311,11 +2311,11 @@ namespace bpr
 				expectedData.LoadBlob( this.pageSetup.GetDrawingObjectsIfCreated());
 				expectedData.WriteBlob(oStream);
 			}
-			bvk.dtx minInternal = new bvk.dtx(true);
+			bvk.ChartHeaderFooterRecord minInternal = new bvk.ChartHeaderFooterRecord(true);
 			minInternal.SetSections( this.pageSetup.HeaderSections);
 			minInternal.WriteTo(oStream);
 			
-			bvk.dtx maxInternal = new bvk.dtx(false);
+			bvk.ChartHeaderFooterRecord maxInternal = new bvk.ChartHeaderFooterRecord(false);
 			maxInternal.SetSections( this.pageSetup.FooterSections);
 			maxInternal.WriteTo(oStream);
 			
@@ -2361,17 +2361,17 @@ namespace bpr
 			}
 			if( this.pageSetup.GetPreservedData() != null)
 			{
-				aqt.dty dst = new aqt.dty();
+				aqt.ChartPreservedDataRecord dst = new aqt.ChartPreservedDataRecord();
 				dst.SetData(this.pageSetup.GetPreservedData());
 				dst.WriteTo(oStream);
 			}
-			bcu.dtz  dt = new bcu.dtz();
+			bcu.ChartPageSettingsRecord  dt = new bcu.ChartPageSettingsRecord();
 			dt.SetPayload( this.pageSetup.SerializeToBytes());
 			dt.WriteTo( oStream);
 			}
 		}
 
-		internal bex.dbi LinkedRecord
+		internal bex.ChartSourceFormat LinkedRecord
 		{
 			get{ return linkedRecord;}
 			set{ linkedRecord = value;}
@@ -2610,7 +2610,7 @@ namespace bpr
 			return this.items;
 		}
 
-		internal void SetCustomData(xg.ggk value)
+		internal void SetCustomData(xg.ChartPrintSize value)
 		{
 			this.customData = value;
 		}
@@ -2625,7 +2625,7 @@ namespace bpr
 			return this.EnsuredChartLine;
 		}
 
-		internal cjl.dnl GetWalls()
+		internal cjl.ChartWall GetWalls()
 		{
 			return this.XAxisAreaInternal;
 		}
@@ -2633,27 +2633,27 @@ namespace bpr
 		/// <summary>
 		/// The back wall, or null; it shares the walls' field (YAxisArea).
 		/// </summary>
-		internal cjl.dnl PeekWalls()
+		internal cjl.ChartWall PeekWalls()
 		{
 			return this.axisArea;
 		}
 
-		internal cjl.dnl PeekBackWall()
+		internal cjl.ChartWall PeekBackWall()
 		{
 			return this.axisArea;
 		}
 
-		internal cjl.dnl GetBackWall()
+		internal cjl.ChartWall GetBackWall()
 		{
 			return this.YAxisAreaInternal;
 		}
 
-		internal cjl.dnl PeekSideWall()
+		internal cjl.ChartWall PeekSideWall()
 		{
 			return this.zAxisArea;
 		}
 
-		internal cjl.dnl GetSideWall()
+		internal cjl.ChartWall GetSideWall()
 		{
 			return this.ZAxisAreaInternal;
 		}
@@ -2787,12 +2787,12 @@ namespace bpr
 		/// <summary>
 		/// Which kind of file the chart was read from (LinkedRecord).
 		/// </summary>
-		internal bex.dbi GetLinkedRecord()
+		internal bex.ChartSourceFormat GetLinkedRecord()
 		{
 			return this.linkedRecord;
 		}
 
-		internal void SetLinkedRecord(bex.dbi value)
+		internal void SetLinkedRecord(bex.ChartSourceFormat value)
 		{
 			this.linkedRecord = value;
 		}
@@ -2802,7 +2802,7 @@ namespace bpr
 		/// </summary>
 		internal bex.LayoutVersion GetLayoutVersion()
 		{
-			return this.linkedRecord == bex.dbi.rwn ? bex.LayoutVersion.Legacy : bex.LayoutVersion.Modern;
+			return this.linkedRecord == bex.ChartSourceFormat.rwn ? bex.LayoutVersion.Legacy : bex.LayoutVersion.Modern;
 		}
 
 		internal void SetFlagsPacket(global::App.Packets.Flags.FlagsPacket value)

@@ -13,9 +13,9 @@ namespace btd {
 		/// Flags are stored inverted: a set bit means the option is off. A new list, with flags at
 		/// 0, therefore reports every option as on.
 		/// </summary>
-		public bool HasFlag(alu.ezu option) => (flags & (int)option) == 0;
+		public bool HasFlag(alu.FormulaListOption option) => (flags & (int)option) == 0;
 
-		public void SetFlag(alu.ezu option, bool value) {
+		public void SetFlag(alu.FormulaListOption option, bool value) {
 			if (value) {
 				flags &= ~(int)option;
 			} else {

@@ -68,9 +68,9 @@ namespace bvk
 	/// <summary>
 	/// The same record under the name the chart sheet writer uses.
 	/// </summary>
-	internal class dtx : HeaderFooterRecord
+	internal class ChartHeaderFooterRecord : HeaderFooterRecord
 	{
-		internal dtx(bool isHeader)
+		internal ChartHeaderFooterRecord(bool isHeader)
 			: base(isHeader)
 		{
 		}

@@ -11,7 +11,7 @@ namespace cfn
 
 		private bdj.BdjKind kind = bdj.BdjKind.ThreeTrafficLights1;
 
-		private ti.fdj thresholds;
+		private ti.ThresholdList thresholds;
 
 		private bool showValue = true;
 
@@ -25,7 +25,7 @@ namespace cfn
 		internal EntryList2(App.Spreadsheet2.CellValue owner)
 		{
 			this.owner = owner;
-			this.thresholds = new ti.fdj(owner);
+			this.thresholds = new ti.ThresholdList(owner);
 		}
 
 		/// <summary>
@@ -41,7 +41,7 @@ namespace cfn
 			return icons;
 		}
 
-		internal ti.fdj GetEntries()
+		internal ti.ThresholdList GetEntries()
 		{
 			return this.thresholds;
 		}
@@ -109,7 +109,7 @@ namespace cfn
 		{
 			Runtime2.Workbook2 sourceBook = source.owner.GetFormulaContext();
 			Runtime2.Workbook2 targetBook = this.owner.GetFormulaContext();
-			this.thresholds = new ti.fdj(this.owner);
+			this.thresholds = new ti.ThresholdList(this.owner);
 			for (int i = 0; i < source.thresholds.Count; i++)
 			{
 				App.Charting.Data.CellData copy = new App.Charting.Data.CellData(this.owner);

@@ -18,13 +18,13 @@ namespace cfn
 		/// <summary>
 		/// The icon at index; the list grows with new icons up to it.
 		/// </summary>
-		internal dw.dbr GetIcon(int index)
+		internal dw.ConditionalFormatIcon GetIcon(int index)
 		{
 			while (this.icons.Count <= index)
 			{
-				this.icons.Add(new dw.dbr());
+				this.icons.Add(new dw.ConditionalFormatIcon());
 			}
-			return (dw.dbr)this.icons[index];
+			return (dw.ConditionalFormatIcon)this.icons[index];
 		}
 
 		internal void CopyFrom(IconCollection source)
@@ -32,7 +32,7 @@ namespace cfn
 			this.icons.Clear();
 			for (int i = 0; i < source.Count; i++)
 			{
-				dw.dbr icon = new dw.dbr();
+				dw.ConditionalFormatIcon icon = new dw.ConditionalFormatIcon();
 				icon.SetKind(source.GetIcon(i).GetKind());
 				icon.SetIconIndex(source.GetIcon(i).GetIconIndex());
 				this.icons.Add(icon);

@@ -56,7 +56,7 @@ namespace dy
 		/// <summary>
 		/// Size of a legend key: as high as a line of the legend's font and somewhat wider.
 		/// </summary>
-		internal static SizeF GetKeySize(Graphics2.RenderContext context, of.ehh legend)
+		internal static SizeF GetKeySize(Graphics2.RenderContext context, of.Legend legend)
 		{
 			Font font = legend.GetFrame().Font;
 			float dpi = context == null ? 96f : context.GetDpiY();
@@ -67,7 +67,7 @@ namespace dy
 		/// <summary>
 		/// Lays out a legend of the series and trendlines and takes its room from rect.
 		/// </summary>
-		internal static void LayoutSeriesEntries(Graphics2.RenderContext context, of.ehh legend, ref Rectangle rect)
+		internal static void LayoutSeriesEntries(Graphics2.RenderContext context, of.Legend legend, ref Rectangle rect)
 		{
 			Layout(context, legend, GetSeriesEntries(legend), ref rect);
 		}
@@ -75,7 +75,7 @@ namespace dy
 		/// <summary>
 		/// Lays out a legend of the points of the series and takes its room from rect.
 		/// </summary>
-		internal static void LayoutPointEntries(Graphics2.RenderContext context, of.ehh legend, SeriesModel.Series2 series, ref Rectangle rect)
+		internal static void LayoutPointEntries(Graphics2.RenderContext context, of.Legend legend, SeriesModel.Series2 series, ref Rectangle rect)
 		{
 			Layout(context, legend, GetPointEntries(legend, series), ref rect);
 		}
@@ -84,7 +84,7 @@ namespace dy
 		/// Centres the legend along the side of the final plot rectangle it is docked to. A legend
 		/// placed by hand stays where it is.
 		/// </summary>
-		internal static void CenterLegend(of.ehh legend, Rectangle plotRect)
+		internal static void CenterLegend(of.Legend legend, Rectangle plotRect)
 		{
 			nf.BarFillStyle frame = legend.GetFrame();
 			if (!frame.imethod_0() || frame.layoutBounds.IsEmpty)
@@ -106,7 +106,7 @@ namespace dy
 		/// <summary>
 		/// Draws a legend of the series and trendlines in the rectangle it was laid out in.
 		/// </summary>
-		internal static void DrawSeriesEntries(Graphics2.RenderContext context, of.ehh legend, bool is3D, SeriesModel.Series2 series)
+		internal static void DrawSeriesEntries(Graphics2.RenderContext context, of.Legend legend, bool is3D, SeriesModel.Series2 series)
 		{
 			Draw(context, legend, GetSeriesEntries(legend));
 		}
@@ -114,7 +114,7 @@ namespace dy
 		/// <summary>
 		/// Draws a legend of the points of the series.
 		/// </summary>
-		internal static void DrawPointEntries(Graphics2.RenderContext context, of.ehh legend, SeriesModel.Series2 series)
+		internal static void DrawPointEntries(Graphics2.RenderContext context, of.Legend legend, SeriesModel.Series2 series)
 		{
 			Draw(context, legend, GetPointEntries(legend, series));
 		}
@@ -157,7 +157,7 @@ namespace dy
 		/// Draws the key of a legend or data table entry: the key of its series, or a line in the
 		/// format of its trendline.
 		/// </summary>
-		internal static void DrawEntryKey(Graphics2.RenderContext context, of.ehh legend, RectangleF rect, r.Series2 entry)
+		internal static void DrawEntryKey(Graphics2.RenderContext context, of.Legend legend, RectangleF rect, r.Series2 entry)
 		{
 			if (entry.GetSeries() != null)
 			{
@@ -175,7 +175,7 @@ namespace dy
 		/// The entries the legend lists for the series: text, font, colour, and what the key is
 		/// drawn from. Deleted entries are left out.
 		/// </summary>
-		private static ArrayList GetSeriesEntries(of.ehh legend)
+		private static ArrayList GetSeriesEntries(of.Legend legend)
 		{
 			ArrayList result = new ArrayList();
 			Charting.Series.SeriesCollection entries = legend.GetEntries();
@@ -196,7 +196,7 @@ namespace dy
 		/// The entries the legend lists for the points of a series: one per point, named by its
 		/// category label (or its position when there is none).
 		/// </summary>
-		private static ArrayList GetPointEntries(of.ehh legend, SeriesModel.Series2 series)
+		private static ArrayList GetPointEntries(of.Legend legend, SeriesModel.Series2 series)
 		{
 			ArrayList result = new ArrayList();
 			if (series == null)
@@ -225,7 +225,7 @@ namespace dy
 		/// Places the legend frame at the docked side of rect (a corner legend at the top right)
 		/// and, unless it overlays the plot, takes its room from rect.
 		/// </summary>
-		private static void Layout(Graphics2.RenderContext context, of.ehh legend, ArrayList entries, ref Rectangle rect)
+		private static void Layout(Graphics2.RenderContext context, of.Legend legend, ArrayList entries, ref Rectangle rect)
 		{
 			nf.BarFillStyle frame = legend.GetFrame();
 			if (entries.Count == 0 || context == null)
@@ -293,7 +293,7 @@ namespace dy
 		/// <summary>
 		/// Size of the legend: a column of entries, or rows that wrap at the given length.
 		/// </summary>
-		private static Size Measure(Graphics2.RenderContext context, of.ehh legend, ArrayList entries, SizeF key, bool horizontal, int length)
+		private static Size Measure(Graphics2.RenderContext context, of.Legend legend, ArrayList entries, SizeF key, bool horizontal, int length)
 		{
 			float width = 0f;
 			float height = 0f;
@@ -337,7 +337,7 @@ namespace dy
 		/// Draws the frame and the entries inside the laid-out rectangle, in the same order and
 		/// rows as Measure placed them.
 		/// </summary>
-		private static void Draw(Graphics2.RenderContext context, of.ehh legend, ArrayList entries)
+		private static void Draw(Graphics2.RenderContext context, of.Legend legend, ArrayList entries)
 		{
 			nf.BarFillStyle frame = legend.GetFrame();
 			Rectangle bounds = frame.drawBounds;

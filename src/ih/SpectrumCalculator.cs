@@ -3,7 +3,7 @@ namespace ih
 	/// <summary>
 	/// Writes formulas as text in R1C1 form, in the token layout of the workbook (see crp.fyo).
 	/// </summary>
-	internal class SpectrumCalculator : crp.fyo
+	internal class SpectrumCalculator : crp.FormulaTextWriter
 	{
 		internal SpectrumCalculator(Runtime2.Workbook2 workbook) : base(workbook, workbook.GetWorkbook().IsModernLayout(), true)
 		{

@@ -3,7 +3,7 @@ namespace jr
 	/// <summary>
 	/// Writes formulas as text in A1 form, in the token layout of the workbook (see crp.fyo).
 	/// </summary>
-	internal class AreaCalculator : crp.fyo
+	internal class AreaCalculator : crp.FormulaTextWriter
 	{
 		internal AreaCalculator(Runtime2.Workbook2 workbook) : base(workbook, workbook.GetWorkbook().IsModernLayout(), false)
 		{

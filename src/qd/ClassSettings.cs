@@ -14,12 +14,12 @@ namespace qd {
 		/// <summary>
 		/// The password as stored by the package reader (algorithm, salt and hash).
 		/// </summary>
-		internal ajt.ddz storedPassword;
+		internal ajt.ProtectionPassword storedPassword;
 
 		public ClassSettings() {
 		}
 
-		internal ajt.ddz EnsureStoredPassword() => storedPassword ?? (storedPassword = new ajt.ddz());
+		internal ajt.ProtectionPassword EnsureStoredPassword() => storedPassword ?? (storedPassword = new ajt.ProtectionPassword());
 
 		internal ushort GetPasswordHash() => passwordHash;
 

@@ -9,7 +9,7 @@ namespace xe {
 	/// A path node of a page's drawing tree: its figures (Curves.BezierFigure children) drawn with
 	/// an optional pen and brush under its own transform, fill rule and clip path.
 	/// </summary>
-	internal class BoundedShape : LayoutElement, eak {
+	internal class BoundedShape : LayoutElement, ITransformClipNode {
 		/// <summary>
 		/// The pen the outline is stroked with, or null for no outline.
 		/// </summary>

@@ -70,9 +70,9 @@ namespace zp
 		/// is set and in the list; otherwise each kind has one group of its own, named by the kind's
 		/// text, made on first use and kept apart from the groups the workbook defines.
 		/// </summary>
-		internal Groups2.Group GetBuiltInGroup(ami.foh kind)
+		internal Groups2.Group GetBuiltInGroup(ami.PivotStyleKind kind)
 		{
-			if (kind == ami.foh.DEFAULT && this.defaultPivotStyle != null)
+			if (kind == ami.PivotStyleKind.DEFAULT && this.defaultPivotStyle != null)
 			{
 				Groups2.Group named = this.FindGroup(this.defaultPivotStyle);
 				if (named != null)

@@ -10,7 +10,7 @@ namespace zw {
 	/// A group of drawing nodes drawn under one transform and clip path, with the area it covers
 	/// and an optional link over it.
 	/// </summary>
-	internal class DrawingGroup : LayoutElement, eak {
+	internal class DrawingGroup : LayoutElement, ITransformClipNode {
 		private Matrix transform;
 
 		private BoundedShape clip;

@@ -196,27 +196,27 @@ namespace App.Formatting2
         /// <summary>
         /// Gets the direction of the text.
         /// </summary>
-        public cnr.dkx GetDirection()
+        public cnr.ReadingOrder GetDirection()
         {
             // Bits 5-6 hold 1 for right-to-left and 2 for left-to-right. Both 0 and the unused 3
             // read as Context.
             switch ((this.flags & 0x0060) >> 5)
             {
                 case 0:
-                    return cnr.dkx.Context;
+                    return cnr.ReadingOrder.Context;
                 case 1:
-                    return cnr.dkx.RightToLeft;
+                    return cnr.ReadingOrder.RightToLeft;
                 case 2:
-                    return cnr.dkx.LeftToRight;
+                    return cnr.ReadingOrder.LeftToRight;
                 default:
-                    return cnr.dkx.Context;
+                    return cnr.ReadingOrder.Context;
             }
         }
 
         /// <summary>
         /// Sets the direction of the text.
         /// </summary>
-        public void SetDirection(cnr.dkx value)
+        public void SetDirection(cnr.ReadingOrder value)
         {
             // clear all bits
             this.flags &= ~0x0060;
@@ -225,12 +225,12 @@ namespace App.Formatting2
             // tag.
             switch (value)
             {
-                case cnr.dkx.Context:
+                case cnr.ReadingOrder.Context:
                     break;
-                case cnr.dkx.RightToLeft:
+                case cnr.ReadingOrder.RightToLeft:
                     this.flags |= 0x0020;
                     break;
-                case cnr.dkx.LeftToRight:
+                case cnr.ReadingOrder.LeftToRight:
                     this.flags |= 0x0040;
                     break;
             }
@@ -239,39 +239,39 @@ namespace App.Formatting2
         /// <summary>
         /// Gets the wrap setting.
         /// </summary>
-        public abr.dky GetWrap()
+        public abr.TextFitMode GetWrap()
         {
             // Bits 3-4 hold 1 for Wrap and 2 for Shrink; the unused 3 reads as None.
             switch ((this.flags & 0x0018) >> 3)
             {
                 case 0:
-                    return abr.dky.None;
+                    return abr.TextFitMode.None;
                 case 1:
-                    return abr.dky.Wrap;
+                    return abr.TextFitMode.Wrap;
                 case 2:
-                    return abr.dky.Shrink;
+                    return abr.TextFitMode.Shrink;
                 default:
-                    return abr.dky.None;
+                    return abr.TextFitMode.None;
             }
         }
 
         /// <summary>
         /// Sets the wrap setting.
         /// </summary>
-        public void SetWrap(abr.dky value)
+        public void SetWrap(abr.TextFitMode value)
         {
             // clear all bits
             this.flags &= ~0x0018;
 
             switch (value)
             {
-                case abr.dky.Wrap:
+                case abr.TextFitMode.Wrap:
                     this.flags |= 0x0008;
                     break;
-                case abr.dky.Shrink:
+                case abr.TextFitMode.Shrink:
                     this.flags |= 0x0010;
                     break;
-                case abr.dky.None:
+                case abr.TextFitMode.None:
                     break;
             }
 
@@ -284,7 +284,7 @@ namespace App.Formatting2
         public bool IsDefaultWrap()
         {
             // Only Wrap counts; Shrink reads as false.
-            return (this.GetWrap() == abr.dky.Wrap);
+            return (this.GetWrap() == abr.TextFitMode.Wrap);
         }
 
         /// <summary>
@@ -296,13 +296,13 @@ namespace App.Formatting2
             // untouched, and still records a Wrap change.
             if (value)
             {
-                this.SetWrap(abr.dky.Wrap);
+                this.SetWrap(abr.TextFitMode.Wrap);
                 return;
             }
 
-            if (this.GetWrap() == abr.dky.Wrap)
+            if (this.GetWrap() == abr.TextFitMode.Wrap)
             {
-                this.SetWrap(abr.dky.None);
+                this.SetWrap(abr.TextFitMode.None);
                 return;
             }
 

@@ -90,7 +90,7 @@ namespace App.Formulas
 				return this.sourceText;
 			}
 			Runtime2.Workbook2 book = this.table.Host.Owner;
-			crp.fyo writer = book.GetWorkbook().IsModernLayout() ? new bmq.fzv(book) : new crp.fyo(book);
+			crp.FormulaTextWriter writer = book.GetWorkbook().IsModernLayout() ? new bmq.ModernFormulaWriter(book) : new crp.FormulaTextWriter(book);
 			object previous = book.GetCalculationSource();
 			book.SetCalculationSource(this);
 			try

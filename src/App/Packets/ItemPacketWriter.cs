@@ -360,7 +360,7 @@ namespace App.Packets
 		private static byte[] IconSetData(global::App.Spreadsheet2.CellValue source)
 		{
 			global::cfn.EntryList2 icons = source.GetValidations();
-			global::ti.fdj entries = icons.GetEntries();
+			global::ti.ThresholdList entries = icons.GetEntries();
 			System.IO.MemoryStream data = new System.IO.MemoryStream();
 			System.IO.BinaryWriter writer = new System.IO.BinaryWriter(data);
 			writer.Write((ushort)0);

@@ -1071,7 +1071,7 @@ namespace App.Resources
 					if ( !jobApply.ContainsKey( filePath ) )
 						throw new bap.FormulaException( hn.ErrorCode.InvalidReference, Config2.FeatureFlags.atbh( 84104 ) + dataLength + Config2.FeatureFlags.atbh( 84150 ) ) ;
 					ConnectionSettings crewmembers = (ConnectionSettings)jobApply[ filePath ] ;
-					cqy.ddu ensureString = new cqy.ddu( loader, config, document, crewmembers.Location, 
+					cqy.PivotCacheRecordsReader ensureString = new cqy.PivotCacheRecordsReader( loader, config, document, crewmembers.Location, 
 						env ) ;
 					string paths = Config2.FeatureFlags.atbh( 84222 ) + System.IO.Path.GetFileName( crewmembers.Location ) ;
 					ensureString.ReadRecords( PackageLoader.ReadEntryBytes( env, paths ) ) ;

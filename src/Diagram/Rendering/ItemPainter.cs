@@ -1041,7 +1041,7 @@ namespace Diagram.Rendering {
             renderer.vmethod_3();
         }
         internal static void RenderItemKind060(RenderContext context, Shape shape) {
-            mu.cye renderer = new mu.cye(context, shape.GetLeft(), shape.GetTop(), shape);
+            mu.PolylineShape renderer = new mu.PolylineShape(context, shape.GetLeft(), shape.GetTop(), shape);
             renderer.vmethod_3();
         }
         internal static void RenderItemKind061(RenderContext context, Shape shape) {
@@ -1181,7 +1181,7 @@ namespace Diagram.Rendering {
             renderer.RenderShape();
         }
         internal static void RenderItemKind095(RenderContext context, Shape shape) {
-            ceq.cyh renderer = new ceq.cyh(context, shape.GetLeft(), shape.GetTop(), shape);
+            ceq.FourWayArrowShape renderer = new ceq.FourWayArrowShape(context, shape.GetLeft(), shape.GetTop(), shape);
             renderer.vmethod_3();
         }
         internal static void RenderItemKind096(RenderContext context, Shape shape) {
@@ -1189,11 +1189,11 @@ namespace Diagram.Rendering {
             renderer.DrawShape();
         }
         internal static void RenderItemKind097(RenderContext context, Shape shape) {
-            oy.cum renderer = new oy.cum(context, shape.GetLeft(), shape.GetTop(), shape);
+            oy.FourPointStarShape renderer = new oy.FourPointStarShape(context, shape.GetLeft(), shape.GetTop(), shape);
             renderer.vmethod_3();
         }
         internal static void RenderItemKind098(RenderContext context, Shape shape) {
-            cgk.cyg renderer = new cgk.cyg(context, shape.GetLeft(), shape.GetTop(), shape);
+            cgk.FivePointStarShape renderer = new cgk.FivePointStarShape(context, shape.GetLeft(), shape.GetTop(), shape);
             renderer.vmethod_3();
         }
         internal static void RenderItemKind099(RenderContext context, Shape shape) {

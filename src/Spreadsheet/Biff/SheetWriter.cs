@@ -333,7 +333,7 @@ namespace Spreadsheet.Biff
                                         }
                                         else if (entry.GetNameDefinition() != null)
                                         {
-                                            bzj.dsr nameRecord = new bzj.dsr(entry.GetNameDefinition());
+                                            bzj.DataTableRecord nameRecord = new bzj.DataTableRecord(entry.GetNameDefinition());
                                             nameRecord.WriteTo(cellWriter);
                                         }
 

@@ -8,9 +8,9 @@ namespace App.Caching.Formats
 	/// </summary>
 	internal class PageWriterRouter
 	{
-		private crp.fyo classicWriter;
+		private crp.FormulaTextWriter classicWriter;
 
-		private bmq.fzv modernWriter;
+		private bmq.ModernFormulaWriter modernWriter;
 
 		private Metadata7.Workbook2 metadata;
 
@@ -37,8 +37,8 @@ namespace App.Caching.Formats
 		internal PageWriterRouter(Runtime2.Workbook2 workbook)
 		{
 			metadata = workbook.GetWorkbook();
-			classicWriter = new crp.fyo(workbook);
-			modernWriter = new bmq.fzv(workbook);
+			classicWriter = new crp.FormulaTextWriter(workbook);
+			modernWriter = new bmq.ModernFormulaWriter(workbook);
 		}
 
 		internal string GetText(Evaluation2.Cell cell)

@@ -124,12 +124,12 @@ namespace App.Pages.Layout
 			}
 			lineWidth = 0f;
 			margin = 0f;
-			foreach (ain.dik line in Lines)
+			foreach (ain.CellTextLine line in Lines)
 			{
 				lineWidth = System.Math.Max(lineWidth, line.ppt);
 				margin += line.ppu;
 			}
-			foreach (ain.dik line in Lines)
+			foreach (ain.CellTextLine line in Lines)
 			{
 				line.pps = margin;
 			}
@@ -157,7 +157,7 @@ namespace App.Pages.Layout
 				}
 				string word = text.Substring(position, end - position);
 				position = end;
-				float visible = mw.dil.Measure(word.TrimEnd(' '), entry.pqh);
+				float visible = mw.LayoutRun.Measure(word.TrimEnd(' '), entry.pqh);
 				if (x > 0f && x + visible > limit)
 				{
 					FinishLine(pieces, format);
@@ -167,7 +167,7 @@ namespace App.Pages.Layout
 				{
 					foreach (char c in word)
 					{
-						float advance = mw.dil.Measure(c.ToString(), entry.pqh);
+						float advance = mw.LayoutRun.Measure(c.ToString(), entry.pqh);
 						if (x > 0f && x + advance > limit && c != ' ')
 						{
 							FinishLine(pieces, format);
@@ -179,7 +179,7 @@ namespace App.Pages.Layout
 					continue;
 				}
 				AddPiece(pieces, entry, word);
-				x += mw.dil.Measure(word, entry.pqh);
+				x += mw.LayoutRun.Measure(word, entry.pqh);
 			}
 			return x;
 		}
@@ -217,23 +217,23 @@ namespace App.Pages.Layout
 		/// </summary>
 		private void FinishLine(ArrayList pieces, App.Formatting2.CellFormat format)
 		{
-			ain.dik line = new ain.dik();
+			ain.CellTextLine line = new ain.CellTextLine();
 			float offset = 0f;
 			float ascent = 0f;
 			float descent = 0f;
 			foreach (object[] piece in pieces)
 			{
 				aya.EntryItem item = (aya.EntryItem)piece[1];
-				mw.dil run = new mw.dil(item, offset);
+				mw.LayoutRun run = new mw.LayoutRun(item, offset);
 				line.ppr.Add(run);
 				offset += run.pqe;
-				wc.FontDescriptor font = mw.dil.Font(item.pqh);
+				wc.FontDescriptor font = mw.LayoutRun.Font(item.pqh);
 				ascent = System.Math.Max(ascent, font.GetAscent());
 				descent = System.Math.Max(descent, font.GetDescent());
 			}
 			if (pieces.Count == 0 && format != null)
 			{
-				wc.FontDescriptor font = mw.dil.Font(format);
+				wc.FontDescriptor font = mw.LayoutRun.Font(format);
 				ascent = font.GetAscent();
 				descent = font.GetDescent();
 			}
@@ -258,10 +258,10 @@ namespace App.Pages.Layout
 		{
 			for (int i = 0; i < Lines.Count; i++)
 			{
-				ain.dik line = (ain.dik)Lines[i];
+				ain.CellTextLine line = (ain.CellTextLine)Lines[i];
 				int index = 0;
 				float x = line.ppv;
-				foreach (mw.dil run in line.ppr)
+				foreach (mw.LayoutRun run in line.ppr)
 				{
 					if (run == null)
 					{
@@ -352,7 +352,7 @@ namespace App.Pages.Layout
 					block.Underline = run.pqc.pqh.GetNumberFormat();
 					// Hidden runs create no block but still count in index, so they keep their
 					// spacing slot.
-					if (run.pqc.pqj != civ.dip.Hidden)
+					if (run.pqc.pqj != civ.RunVisibility.Hidden)
 					{
 						group.AddChild(block);
 					}
@@ -436,7 +436,7 @@ namespace App.Pages.Layout
 			lineWidth += context.GetIndent();
 			for (int i = Lines.Count - 1; i >= 0; i--)
 			{
-				ain.dik line = (ain.dik)Lines[i];
+				ain.CellTextLine line = (ain.CellTextLine)Lines[i];
 				line.pps -= offset;
 				offset += line.ppu;
 				switch (verticalAlignment)

@@ -9,14 +9,14 @@ namespace App.Pdf.ImageObjects
     class ImageObject : awn.NodeBase
     {
         private ColorTableObject colorTable;
-        private aho.fxz imageFlags;
+        private aho.DocumentOutline imageFlags;
 
         internal ImageObject(adq.IDocumentContext source)
             : base(source)
         {
             aeid = source;
             colorTable = new ColorTableObject(source);
-            imageFlags = new aho.fxz(source);
+            imageFlags = new aho.DocumentOutline(source);
         }
 
         override public void WriteObject(aqw.ContentWriter writer)
@@ -56,7 +56,7 @@ namespace App.Pdf.ImageObjects
         {
             return colorTable;
         }
-        internal aho.fxz GetImageFlags()
+        internal aho.DocumentOutline GetImageFlags()
         {
             return imageFlags;
         }

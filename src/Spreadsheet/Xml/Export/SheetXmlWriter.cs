@@ -148,39 +148,39 @@ namespace Spreadsheet.Xml.Export
 					writer.WriteAttributeString(FeatureFlags.atbh(467510), EnumTextMapper.FormatRangeListA1(formulaList2.tokens, 0, formulaList2.tokens.Count));
 					// Each attribute is written when its flag is absent. A list with every flag
 					// set writes only its range.
-					if (!formulaList2.HasFlag(alu.ezu.Flag4))
+					if (!formulaList2.HasFlag(alu.FormulaListOption.Flag4))
 					{
 						writer.WriteAttributeString(FeatureFlags.atbh(467524), FeatureFlags.atbh(467564));
 					}
-					if (!formulaList2.HasFlag(alu.ezu.Flag2))
+					if (!formulaList2.HasFlag(alu.FormulaListOption.Flag2))
 					{
 						writer.WriteAttributeString(FeatureFlags.atbh(467570), FeatureFlags.atbh(467610));
 					}
-					if (!formulaList2.HasFlag(alu.ezu.Flag128))
+					if (!formulaList2.HasFlag(alu.FormulaListOption.Flag128))
 					{
 						writer.WriteAttributeString(FeatureFlags.atbh(467616), FeatureFlags.atbh(467656));
 					}
-					if (!formulaList2.HasFlag(alu.ezu.Flag1))
+					if (!formulaList2.HasFlag(alu.FormulaListOption.Flag1))
 					{
 						writer.WriteAttributeString(FeatureFlags.atbh(467662), FeatureFlags.atbh(467684));
 					}
-					if (!formulaList2.HasFlag(alu.ezu.Flag32))
+					if (!formulaList2.HasFlag(alu.FormulaListOption.Flag32))
 					{
 						writer.WriteAttributeString(FeatureFlags.atbh(467690), FeatureFlags.atbh(467726));
 					}
-					if (!formulaList2.HasFlag(alu.ezu.Flag16))
+					if (!formulaList2.HasFlag(alu.FormulaListOption.Flag16))
 					{
 						writer.WriteAttributeString(FeatureFlags.atbh(467732), FeatureFlags.atbh(467750));
 					}
-					if (!formulaList2.HasFlag(alu.ezu.Flag8))
+					if (!formulaList2.HasFlag(alu.FormulaListOption.Flag8))
 					{
 						writer.WriteAttributeString(FeatureFlags.atbh(467756), FeatureFlags.atbh(467784));
 					}
-					if (!formulaList2.HasFlag(alu.ezu.Flag64))
+					if (!formulaList2.HasFlag(alu.FormulaListOption.Flag64))
 					{
 						writer.WriteAttributeString(FeatureFlags.atbh(467790), FeatureFlags.atbh(467824));
 					}
-					if (!formulaList2.HasFlag(alu.ezu.Flag129))
+					if (!formulaList2.HasFlag(alu.FormulaListOption.Flag129))
 					{
 						writer.WriteAttributeString(FeatureFlags.atbh(467830), FeatureFlags.atbh(467866));
 					}
@@ -492,7 +492,7 @@ namespace Spreadsheet.Xml.Export
 				// nonzero.
 				if (protection.storedPassword != null)
 				{
-					ajt.ddz password = protection.storedPassword;
+					ajt.ProtectionPassword password = protection.storedPassword;
 					if (password.hashAlgorithm == null)
 					{
 						if (password.GetLegacyHash() != 0)
@@ -1580,10 +1580,10 @@ namespace Spreadsheet.Xml.Export
 			// example, 2 and 9 give the letters for column 2 followed by "10".
 			string value = SpreadsheetUtils.ToColumnLetters(this.sheet.OffsetYValue()) + EnumTextMapper.FormatInt(this.sheet.OffsetXValue() + 1);
 			writer.WriteAttributeString(FeatureFlags.atbh(474136), value);
-			aog.gmi view = aog.gmi.GetKept(this.sheet);
+			aog.SheetViewState view = aog.SheetViewState.GetKept(this.sheet);
 			if (view.Pane != null)
 			{
-				m.gmj pane = view.Pane;
+				m.SheetViewPane pane = view.Pane;
 				writer.WriteStartElement(FeatureFlags.atbh(474162));
 				// Pane split values of 0.0 and null pane references are left out. The last pane
 				// attribute is always written.
@@ -1609,7 +1609,7 @@ namespace Spreadsheet.Xml.Export
 			ArrayList arrayList = view.Selections;
 			for (int i = 0; i < arrayList.Count; i++)
 			{
-				ats.gmk selection = (ats.gmk)arrayList[i];
+				ats.SheetViewSelection selection = (ats.SheetViewSelection)arrayList[i];
 				writer.WriteStartElement(FeatureFlags.atbh(474270));
 				if (selection.arpu != null)
 				{
@@ -2822,7 +2822,7 @@ namespace Spreadsheet.Xml.Export
 					{
 						for (int j = 0; j < icons.CustomIcons.Count; j++)
 						{
-							dw.dbr icon = icons.CustomIcons.GetIcon(j);
+							dw.ConditionalFormatIcon icon = icons.CustomIcons.GetIcon(j);
 							this.WriteIcon(writer, icon);
 						}
 					}
@@ -2830,7 +2830,7 @@ namespace Spreadsheet.Xml.Export
 				writer.WriteEndElement();
 			}
 		}
-		private void WriteIcon(XmlTextWriter writer, dw.dbr icon)
+		private void WriteIcon(XmlTextWriter writer, dw.ConditionalFormatIcon icon)
 		{
 			writer.WriteStartElement(FeatureFlags.atbh(477212));
 			writer.WriteAttributeString(FeatureFlags.atbh(477236), EnumTextMapper.FormatBdjKind(icon.GetKind()));
@@ -2929,7 +2929,7 @@ namespace Spreadsheet.Xml.Export
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(477466), FeatureFlags.atbh(477486));
 				}
-				if (bar.GetBorder().GetMode() == zx.dbw.Custom)
+				if (bar.GetBorder().GetMode() == zx.DataBarBorderMode.Custom)
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(477492), FeatureFlags.atbh(477508));
 				}
@@ -2937,11 +2937,11 @@ namespace Spreadsheet.Xml.Export
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(477514), EnumTextMapper.FormatJfKind(bar.GetDirection()));
 				}
-				if (bar.GetNegativeFormat().GetBorderMode() != bno.dbz.Custom)
+				if (bar.GetNegativeFormat().GetBorderMode() != bno.NegativeBarColorMode.Custom)
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(477536), FeatureFlags.atbh(477612));
 				}
-				if (bar.GetNegativeFormat().GetFillMode() == bno.dbz.Custom)
+				if (bar.GetNegativeFormat().GetFillMode() == bno.NegativeBarColorMode.Custom)
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(477618), FeatureFlags.atbh(477682));
 				}
@@ -2974,15 +2974,15 @@ namespace Spreadsheet.Xml.Export
 			}
 			else
 			{
-				if (bar.GetBorder().GetMode() == zx.dbw.Custom)
+				if (bar.GetBorder().GetMode() == zx.DataBarBorderMode.Custom)
 				{
 					Export11.DocumentXmlWriter.WriteColorValue(writer, bar.GetBorder().GetColor(), FeatureFlags.atbh(477802));
 				}
-				if (bar.GetNegativeFormat().GetFillMode() == bno.dbz.Automatic)
+				if (bar.GetNegativeFormat().GetFillMode() == bno.NegativeBarColorMode.Automatic)
 				{
 					Export11.DocumentXmlWriter.WriteColorValue(writer, bar.GetNegativeFormat().GetBorderColor(), FeatureFlags.atbh(477836));
 				}
-				if (bar.GetBorder().GetMode() == zx.dbw.Custom && bar.GetNegativeFormat().GetBorderMode() != bno.dbz.Custom)
+				if (bar.GetBorder().GetMode() == zx.DataBarBorderMode.Custom && bar.GetNegativeFormat().GetBorderMode() != bno.NegativeBarColorMode.Custom)
 				{
 					Export11.DocumentXmlWriter.WriteColorValue(writer, bar.GetNegativeFormat().GetFillColor(), FeatureFlags.atbh(477882));
 				}

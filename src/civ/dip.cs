@@ -1,9 +1,0 @@
-namespace civ {
-	/// <summary>
-	/// How a text run is laid out: drawn (Padding) or left out (Hidden).
-	/// </summary>
-	internal enum dip {
-		Padding,
-		Hidden
-	}
-}
