@@ -16,7 +16,7 @@ internal class MappingEntry
 
 	public MappingEntry(string id, string target, string source, bool isExternal)
 	{
-		// Each of id, target and source goes through ConversionHelper.ydh before being stored.
+		// Each of id, target and source goes through ConversionHelper.RequireNonEmpty before being stored.
 		ConversionHelper.RequireNonEmpty(id, FeatureFlags.atbh(285312));
 		ConversionHelper.RequireNonEmpty(target, FeatureFlags.atbh(285320));
 		ConversionHelper.RequireNonEmpty(source, FeatureFlags.atbh(285332));

@@ -241,7 +241,7 @@ namespace Adjustments
             return null;
         }
 
-        // The colour writer's names: aguf adds an adjustment (AddOperation), agul finds the
+        // The colour writer's names: AddOperation adds an adjustment (AddOperation), FindItem finds the
         // first of a kind (FindItem).
     }
 }

@@ -72,7 +72,7 @@ namespace Anchors
 
 		/// <summary>
 		/// Moves level and offset by delta, then lets the owner's mapping replace the offset. A
-		/// result of -1 from usl keeps the shifted value.
+		/// result of -1 from ExtendBlock keeps the shifted value.
 		/// </summary>
 		internal void Shift(BlockOwner owner, int delta)
 		{

@@ -508,7 +508,7 @@ namespace Arrays
 					else
 					{
 						// Only Double and DateTime pairs are kept, with dates turned into serial
-						// numbers through book.kep().qqa(); strings, booleans and other types are
+						// numbers through book.GetSettings().Is1904DateSystem(); strings, booleans and other types are
 						// dropped silently. Null is returned when no error is met.
 						switch (System.Type.GetTypeCode(o1.GetType()))
 						{

@@ -384,7 +384,7 @@ namespace AssemblyWriting
 		}
 
 		/// <summary>
-		/// Writes nothing unless lhm has entries and method_56 is non-empty.
+		/// Writes nothing unless GetAttributes has entries and method_56 is non-empty.
 		/// </summary>
 		private void writeCStyles(BinaryIo.ByteStreamWriter stream)
 		{
@@ -440,7 +440,7 @@ namespace AssemblyWriting
 		}
 
 		/// <summary>
-		/// Raises lgn to ldt − 10 when it trails by more than 10, e.g. ldt 25 and lgn 12 give 15.
+		/// Raises FirstVisibleIndex to ActiveIndex − 10 when it trails by more than 10, e.g. ActiveIndex 25 and FirstVisibleIndex 12 give 15.
 		/// Every record after that has a 2-byte payload.
 		/// </summary>
 		private void writeExtendedFormats(BinaryIo.ByteStreamWriter stream)

@@ -257,7 +257,7 @@ namespace Borders
 
         internal void CopyFrom(BorderEdge source)
         {
-            // An indexed colour resolves through its own sheet's ldg(). When copying between
+            // An indexed colour resolves through its own sheet's GetWorkbook(). When copying between
             // different sheets it is turned into RGB using the source sheet, so the edge keeps the
             // same visible colour. The side is not copied and no flags are set.
             if (source.borderModel.ColorKind() == ValueKind.Indexed && (object)source.owner.GetOwner().OwnerSheet() != (object)this.owner.GetOwner().OwnerSheet()) this.borderModel.SetColor(ValueKind.Rgb, source.borderModel.ToRgb(source.owner.GetOwner().OwnerSheet().GetWorkbook())); else this.borderModel.CopyFrom(source.borderModel);

@@ -44,7 +44,7 @@ namespace Canvas2
 		}
 
 		/// <summary>
-		/// Setting a colour makes it the line's own; aass gives the automatic one.
+		/// Setting a colour makes it the line's own; SetAutomaticColor gives the automatic one.
 		/// </summary>
 		public Color Color
 		{

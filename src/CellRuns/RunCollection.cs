@@ -974,7 +974,7 @@ namespace CellRuns
             if (source != this)
             {
                 // This step runs only between different sheets. For each styled column whose
-                // format differs from the target sheet's same column, hni is called on every
+                // format differs from the target sheet's same column, ResolveCell is called on every
                 // copied source row before the copy.
                 for (int i = 0; i < sourceSheet.GetCellStore().Count; i++)
                 {
@@ -1180,14 +1180,14 @@ namespace CellRuns
                         buu.CellFormatBuilder format = columns.GetAt(i);
                         if (format.Index() >= range.ColumnStart)
                         {
-                            // The column that will shift into this one, qvm - count, lies inside
+                            // The column that will shift into this one, Index - count, lies inside
                             // the shifted area. If it has no column format, the range cells of
                             // that column are given style 15 so they do not pick up this column's
                             // format after the shift.
                             if (format.HasStyle() && range.ColumnStart + count <= format.Index())
                             {
                                 int sourceColumn = format.Index() - count;
-                                // Column formats are sorted with unique columns, so column qvm -
+                                // Column formats are sorted with unique columns, so column Index -
                                 // count can be at most count indices before i. The search is
                                 // limited to that window.
                                 index = columns.SearchColumn(sourceColumn, (i - count < 0) ? 0 : (i - count), i - 1);
@@ -1197,8 +1197,8 @@ namespace CellRuns
                                 }
                             }
                             // Cells created here carry this column's style before
-                            // InsertColumnsInRange moves them to qvm + count. This is done only
-                            // when that column's format differs and qvm + count does not pass 255.
+                            // InsertColumnsInRange moves them to Index + count. This is done only
+                            // when that column's format differs and Index + count does not pass 255.
                             if (format.Index() + count <= 255)
                             {
                                 index = columns.SearchColumn(format.Index() + count, i + 1, (i + count >= columns.Count) ? (columns.Count - 1) : (i + count));
@@ -1395,7 +1395,7 @@ namespace CellRuns
                                     if (format.Index() > lastColumn)
                                     {
                                         // A styled column right of the range will receive cells
-                                        // from qvm - shift. If that column's format differs or is
+                                        // from Index - shift. If that column's format differs or is
                                         // missing, this column's cells in the range first get this
                                         // column's style.
                                         int sourceColumn = format.Index() - shift;
@@ -1413,7 +1413,7 @@ namespace CellRuns
                                             this.FillColumnStyles(range, format, format.Index());
                                         }
                                     }
-                                    // Cells from qvm + shift will move into this column. If that
+                                    // Cells from Index + shift will move into this column. If that
                                     // column has no format, they get style 15 first so they do not
                                     // take this column's format. The search window [i, i + shift]
                                     // is capped at the last index.

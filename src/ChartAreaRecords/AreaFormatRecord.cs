@@ -12,7 +12,7 @@ namespace ChartAreaRecords
 		private pi.AreaFormatSource _info;
 
 		/// <summary>
-		/// Body layout: RGB in bytes 0-2, rwu in byte 4, weight in bytes 6-7 (0xFFFF for a
+		/// Body layout: RGB in bytes 0-2, GetGradientSourceKind in byte 4, weight in bytes 6-7 (0xFFFF for a
 		/// hairline), flags in byte 8 and palette index in byte 10. Defaults are flags 9 and index
 		/// 77.
 		/// </summary>
@@ -47,7 +47,7 @@ namespace ChartAreaRecords
 		{
 			this._info = info;
 
-			// When rxc is false the record falls back to the automatic default and returns before
+			// When IsVisible is false the record falls back to the automatic default and returns before
 			// any color is read.
 			if (!_info.IsVisible())
 			{
@@ -96,7 +96,7 @@ namespace ChartAreaRecords
 				
 					this.Payload[8] = 9;
 				} else {
-					// With no color and rxe false, the index cycles through the palette from 32,
+					// With no color and IsAutomatic false, the index cycles through the palette from 32,
 					// e.g. 30 existing columns gives (32 + 30) % 56 = 6.
 					int index = (32 + number_existing_columns) % 56;
 					this.Payload[10] = (byte)index ;
@@ -116,7 +116,7 @@ namespace ChartAreaRecords
 				this.Payload[7] = 0;
 			}
 
-			// Bit 0 of byte 8 always ends up mirroring rxe, whatever the color branches set.
+			// Bit 0 of byte 8 always ends up mirroring IsAutomatic, whatever the color branches set.
 			if (_info.IsAutomatic())
 				this.Payload[8] |= 1;
 			else 
@@ -124,8 +124,8 @@ namespace ChartAreaRecords
 		}
 
 		/// <summary>
-		/// Unlike WriteAreaFormat, this does not stop when rxc is false. When flag is true, byte 8
-		/// is forced to 4 in several branches. Bit 0 is still set from rxe at the end.
+		/// Unlike WriteAreaFormat, this does not stop when IsVisible is false. When flag is true, byte 8
+		/// is forced to 4 in several branches. Bit 0 is still set from IsAutomatic at the end.
 		/// </summary>
 		internal void WriteInvertedAreaFormat(pi.AreaFormatSource info, bool flag)
 		{

@@ -57,7 +57,7 @@ namespace ChartDataPointRecords
 			if (info.ShowValue())
 				this.Payload[24] |= 4;
 
-			// Bit 64 follows spt when rgz passes IsInRange0To5, and spn otherwise.
+			// Bit 64 follows ShowSeriesName when GetChartType passes IsInRange0To5, and ShowCategoryName otherwise.
 			if (App.Windows.WindowCollection.IsInRange0To5(info.GetChart().GetChartType()))
 			{
 				if (info.ShowSeriesName())

@@ -118,7 +118,7 @@ namespace ChartExport {
 			chartHeight = sheetChart.GetHeightInPoints();
 			chartType = chart.GetChartType();
 			hasDepth = chart.HasDepth();
-			// The chart's dimensions and type are captured before the writer is created. The rin
+			// The chart's dimensions and type are captured before the writer is created. The RefreshChart
 			// call comes before any shape is written, and Export calls rim(false) once everything
 			// has been written.
 			chart.RefreshChart(false, false);
@@ -590,7 +590,7 @@ namespace ChartExport {
 			// A zero line width writes no width attribute. Other widths are converted using
 			// chart.method_14() before the suffix is added.
 			if (lineWidth != 0d) writer.WriteAttributeString(Strings.atbh(162640), Strings.atbh(162650), null, ValueConverter.PointsToCentimeters(chart.GetWorkbook(), lineWidth).ToString() + Strings.atbh(162678));
-			// The border color is only written when rxc() holds and the color is named and not
+			// The border color is only written when IsVisible() holds and the color is named and not
 			// empty.
 			if (format.IsVisible() && format.GetForegroundColor().Name != null && !format.GetForegroundColor().IsEmpty) writer.WriteAttributeString(Strings.atbh(162686), Strings.atbh(162696), null, ToHexColor(format.GetForegroundColor()));
 			if (!color.IsEmpty) writer.WriteAttributeString(Strings.atbh(162724), Strings.atbh(162736), null, ToHexColor(color));
@@ -845,7 +845,7 @@ namespace ChartExport {
 		}
 		private bool HasTitleText(aq.AxisTitle title)
 		{
-			// A title counts only when it is non-null, has non-empty text, and rvy() is false.
+			// A title counts only when it is non-null, has non-empty text, and IsHidden() is false.
 			return title != null && title.GetText() != null && !title.IsHidden() && !(title.GetText() == "");
 		}
 		private void WriteLegend()
@@ -865,7 +865,7 @@ namespace ChartExport {
 						writer.WriteAttributeString(Strings.atbh(166574), Strings.atbh(166584), null, ValueConverter.FormatRoundedTwoDecimals(ScaleX(chart.GetLegend().X)) + Strings.atbh(166590));
 						writer.WriteAttributeString(Strings.atbh(166598), Strings.atbh(166608), null, ValueConverter.FormatRoundedTwoDecimals(ScaleY(chart.GetLegend().Y)) + Strings.atbh(166614));
 						writer.WriteAttributeString(Strings.atbh(166622), Strings.atbh(166636), null, (string)shapeIds[legendKey]);
-						// The legend size is scaled from chart.rfy() rather than the captured
+						// The legend size is scaled from chart.GetChartObject() rather than the captured
 						// chartWidth/chartHeight. A zero or negative size writes no attribute.
 						if (chart.GetLegend().Width > 0) writer.WriteAttributeString(Strings.atbh(166660), Strings.atbh(166680), null, ValueConverter.FormatRoundedTwoDecimals(chart.GetChartObject().GetTopInPoints() * chart.GetLegend().Width / 4000d) + Strings.atbh(166694));
 						if (chart.GetLegend().Height > 0) writer.WriteAttributeString(Strings.atbh(166702), Strings.atbh(166722), null, ValueConverter.FormatRoundedTwoDecimals(chart.GetChartObject().GetLeftInPoints() * chart.GetLegend().Height / 4000d) + Strings.atbh(166738));
@@ -1122,7 +1122,7 @@ namespace ChartExport {
 			}
 			// Only the first data-label entry is used.
 			if (series.GetSeries() != null && series.GetSeries().Count > 0) WriteDataLabelOptions(series.GetSeries().tad(0));
-			// The trendline from sgq() is only written when sgs() has no direction.
+			// The trendline from GetSecondarySource() is only written when GetPrimarySource() has no direction.
 			if (series.GetPrimarySource().GetAxis() != ccb.Direction.None) WriteTrendline(series.GetPrimarySource()); else if (series.GetSecondarySource().GetAxis() != ccb.Direction.None) WriteTrendline(series.GetSecondarySource());
 			WritePointRuns(series);
 			writer.WriteEndElement();
@@ -1200,7 +1200,7 @@ namespace ChartExport {
 					}
 					writer.WriteStartElement(Strings.atbh(169206));
 					// This key must be built exactly as in WritePointShapes. The lookup only finds
-					// the shape when sim() equals the loop index that WritePointShapes was given
+					// the shape when GetPlotOrder() equals the loop index that WritePointShapes was given
 					// for this series. A missing key makes the Hashtable indexer return null.
 					writer.WriteAttributeString(Strings.atbh(169242), Strings.atbh(169256), null, (string)shapeIds[string.Concat(pointKeyPrefix, series.GetPlotOrder(), "_", i)]);
 				}
@@ -1284,7 +1284,7 @@ namespace ChartExport {
 			return ValueConverter.GetCategoryLabel(kind);
 		}
 		/// <summary>
-		/// Formats without rxc() get a fixed type unless forceFill is set, as it is for gridlines.
+		/// Formats without IsVisible() get a fixed type unless forceFill is set, as it is for gridlines.
 		/// Any kind not listed falls through to a third value.
 		/// </summary>
 		private string GetFillType(pi.AreaFormatSource format, bool forceFill)

@@ -216,7 +216,7 @@ namespace ChartExport2
         }
 
         /// <summary>
-        /// Same grouping for columns, keyed by column.qvm() and matched on the column width ratio.
+        /// Same grouping for columns, keyed by column.Index() and matched on the column width ratio.
         /// hasFlaggedColumns becomes true once any column reports method_10 and is never cleared
         /// here.
         /// </summary>
@@ -297,7 +297,7 @@ namespace ChartExport2
                         CellStyle lastStyle = this.builder.document.Worksheets().GetStyle(lastIndex);
                         // When both corners have borders, a new style copies the top-left cell and
                         // then takes its right and bottom edges from the bottom-right cell. A
-                        // merge of B2:D4 therefore shows D4's right and bottom borders. lga
+                        // merge of B2:D4 therefore shows D4's right and bottom borders. AddStyle
                         // registers the style and returns its index.
                         if (firstStyle.HasBorders() && lastStyle.HasBorders())
                         {

@@ -60,7 +60,7 @@ namespace ChartFormulaRecords
 			this.Payload = new byte[GetPayloadLength()];
 			this.Payload[1] = 1;
 
-			// The name id is written only when sqi is false or sph is true. Byte 2 = 1 marks that
+			// The name id is written only when IsLinkedToSource is false or ShowPercentage is true. Byte 2 = 1 marks that
 			// bytes 4-5 hold it.
 			if (!info.IsLinkedToSource() || info.ShowPercentage())
 			{
@@ -76,7 +76,7 @@ namespace ChartFormulaRecords
 					Array.Copy(BitConverter.GetBytes(info.sqe()), 0, this.Payload, 4, 2);
 				}
 
-				// With sph set but no id found, byte 4 falls back to 9.
+				// With ShowPercentage set but no id found, byte 4 falls back to 9.
 				if (info.ShowPercentage() && this.Payload[2] != 1)
 				{
 					this.Payload[2] = 1;
@@ -237,7 +237,7 @@ namespace ChartFormulaRecords
 		internal void WriteSeriesFormulas(bpr.ChartModel2 chart, ae.Cell cell, afe.Workbook2 book, int sheetIndex, BinaryIo.ByteStreamWriter os)
 		{
 			// Order is fixed: name, then values (kind 1), categories (kind 2) and kind 3. Kind 3
-			// carries tokens only when sfu passes IsInRange12Or13.
+			// carries tokens only when GetChartType passes IsInRange12Or13.
 			WriteSeriesNameRecord(chart, cell, book, sheetIndex, os);
 			WriteFormulaTokens(1, cell.GetValues(), sheetIndex, os, cell.sdr);
 			WriteFormulaTokens(2, cell.GetCategories(), sheetIndex, os, 0);

@@ -199,7 +199,7 @@ namespace ChartModel
 						if(lbl < 0)
 								throw new ArgumentException(Config2.FeatureFlags.atbh(187202));
 
-						// A value above 0.5 is accepted only when cell.sfu() passes
+						// A value above 0.5 is accepted only when cell.GetChartType() passes
 						// IsInRange60To64 or IsInRange12Or13. Otherwise 0.6, for example, throws.
 						if(!WindowCollection.IsInRange60To64 (cell.GetChartType ()) && !WindowCollection.IsInRange12Or13 (cell.GetChartType ()) && lbl > 0.5)
 								throw new ArgumentException(Config2.FeatureFlags.atbh(187314));

@@ -70,7 +70,7 @@ namespace ChartModel2
 		private bool disposed;
 
 		/// <summary>
-		/// Left edge of the inner plot rectangle, set by aahu and moved by the layout.
+		/// Left edge of the inner plot rectangle, set by SetInnerPlotRectangle and moved by the layout.
 		/// </summary>
 		internal int aahi;
 

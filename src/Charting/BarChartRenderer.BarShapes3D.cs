@@ -100,7 +100,7 @@ namespace Charting
                             int category = int.Parse(categories[categoryPosition].ToString());
                             category = AxisLabelLayout.GetPeriodStart(unit, category, area.vmethod_0());
                             int steps = AxisLabelLayout.GetUnitDifference(unit, category, (int)categoryAxis.MinValue, area.vmethod_0());
-                            // With 3 steps of 40 the bar starts 120 past ysx(); centring adds
+                            // With 3 steps of 40 the bar starts 120 past GetLeft(); centring adds
                             // another 20.
                             float offset = (float)(categoryWidth * steps);
                             float x = area.GetPlotLayout().GetLeft() + offset;
@@ -123,7 +123,7 @@ namespace Charting
                                 double value = valueAxis.TransformValue(point.YValue);
                                 // Screen height, negative when the value is above origin because
                                 // screen y grows downward. Origin 0, value 50, an axis from 0 to
-                                // 100 and ytf() of 200 give −100. An axis with MaxValue equal to
+                                // 100 and GetPlotHeight() of 200 give −100. An axis with MaxValue equal to
                                 // MinValue makes this float division give infinity or NaN.
                                 float height = (float)(origin - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue) * area.GetPlotLayout().GetPlotHeight();
                                 if (valueAxis.IsPlotOrderReversed)
@@ -487,7 +487,7 @@ namespace Charting
                 PointF anchor = (PointF)entry[2];
                 DataLabel label = seriesCollection.SeriesAt(seriesIndex).GetPoints().GetPoint(pointIndex)
                     .GetDataLabel();
-                // The width passed for measuring is ytb() truncated to int.
+                // The width passed for measuring is GetPlotWidth() truncated to int.
                 SizeF size = DataLabelLayout.MeasureLabel(context, area.GetPrimaryCategoryAxis(), seriesCollection, seriesIndex, pointIndex, (int)area.GetPlotLayout().GetPlotWidth());
                 // An anchor at (120, 80) with a 40 × 16 label gives a box starting at (100, 72).
                 float left = anchor.X - size.Width / 2f;
@@ -696,8 +696,8 @@ namespace Charting
         }
 
         /// <summary>
-        /// Projects one corner of a parallelogram centred horizontally on the plot (ysx() plus half
-        /// of ytb()) at height y, for the current Rotation and Elevation. Callers pass twice their
+        /// Projects one corner of a parallelogram centred horizontally on the plot (GetLeft() plus half
+        /// of GetPlotWidth()) at height y, for the current Rotation and Elevation. Callers pass twice their
         /// distance from method_2() as length, and twice their depth, so that with no skew corner 0
         /// or 1 lands on their own x. corner must be 0 to 3 or the array index throws.
         /// </summary>

@@ -28,7 +28,7 @@ namespace Charting
 			int max = (int)xAxis.MaxValue;
 			int min = (int)xAxis.MinValue;
 			Units.DateUnit scale = xAxis.BaseUnitScale;
-			// The + 1 counts both end periods, so a difference of 0 still gives one slot; ytb() is
+			// The + 1 counts both end periods, so a difference of 0 still gives one slot; GetPlotWidth() is
 			// divided by this count.
 			int totalBars = App.Charting.AxisLabelLayout.GetUnitDifference(scale, max, min, odpvChartArea.vmethod_0()) + 1;
 
@@ -120,7 +120,7 @@ namespace Charting
 
 
 							// Value and base are scaled by the axis span. Example: yValue 25 on a
-							// 0..100 axis with ytf() 400 gives 100 px. MaxValue equal to MinValue
+							// 0..100 axis with GetPlotHeight() 400 gives 100 px. MaxValue equal to MinValue
 							// makes the span zero and the pixel sizes non-finite.
 							float valPixels = (float)yValue / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.GetPlotLayout().GetPlotHeight();
 							float origPixels = (float)(base2 - baseValue) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.GetPlotLayout().GetPlotHeight();
@@ -158,9 +158,9 @@ namespace Charting
 							{
 								pixelY2 = odpvChartArea.GetPlotLayout().GetBottom() - odpvChartArea.GetPlotLayout().GetPlotHeight();
 							}
-							// Both ends are clamped to the band from ysz() - ytf() to ysz(), and
-							// the length is taken again from the clamped ends. Example: ysz() 500
-							// and ytf() 400 give 100..500; ends 520 and 60 become 500 and 100,
+							// Both ends are clamped to the band from GetBottom() - GetPlotHeight() to GetBottom(), and
+							// the length is taken again from the clamped ends. Example: GetBottom() 500
+							// and GetPlotHeight() 400 give 100..500; ends 520 and 60 become 500 and 100,
 							// length -400.
 							valPixels = (pixelY2 - pixelY);
 
@@ -211,8 +211,8 @@ namespace Charting
 
 		/// <summary>
 		/// Drawing happens only when atbg(8844) is true. originPixel lies max / (max - min) of
-		/// ytf() from the ysz() - ytf() edge, or from ysz() when the axis is reversed. Example:
-		/// axis -50..50, ysz() 500 and ytf() 400 give 300 in both cases.
+		/// GetPlotHeight() from the GetBottom() - GetPlotHeight() edge, or from GetBottom() when the axis is reversed. Example:
+		/// axis -50..50, GetBottom() 500 and GetPlotHeight() 400 give 300 in both cases.
 		/// </summary>
 		internal static void DrawPercentStackedColumns(Graphics2.RenderContext context, l.ChartArea odpvChartArea, double originValue, int stackMode)
 		{
@@ -315,7 +315,7 @@ namespace Charting
 								{
 									// Each value becomes a percentage of the category total before
 									// axis scaling. Example: 30 of a total of 120 is 25, which on
-									// a 0..100 axis with ytf() 400 is 100 px.
+									// a 0..100 axis with GetPlotHeight() 400 is 100 px.
 									valPixels = (float)minValue2 * 100 / (float)yValue / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.GetPlotLayout().GetPlotHeight();
 									origPixels = (float)base1 * 100 / (float)yValue / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.GetPlotLayout().GetPlotHeight();
            
@@ -620,7 +620,7 @@ namespace Charting
 
 						if (point != null && !point.imethod_0() && !point.method_10())
 						{
-							// The value goes through yoj before scaling against the axis span; the
+							// The value goes through TransformValue before scaling against the axis span; the
 							// sign is flipped on a reversed axis.
 							double pointOffsetY = yAxis.TransformValue(point.YValue);
 							float pixelOffsetY = (float)(originValue - pointOffsetY) / (float)(yAxis.MaxValue - yAxis.MinValue) * odpvChartArea.GetPlotLayout().GetPlotHeight();
@@ -859,7 +859,7 @@ namespace Charting
 			bgq.Axis xAxis = odpvChartArea.GetPrimaryCategoryAxis();
 			if (xAxis.CategoryType == Categories.AxisCategoryType.Time)
 			{
-				// CollectLabelPositions receives originValue before any zcw transform.
+				// CollectLabelPositions receives originValue before any ToLogValue transform.
 				CollectLabelPositions(context, odpvChartArea, originPixel, originValue);
 				return;
 			}
@@ -867,7 +867,7 @@ namespace Charting
 			float gapDepth = (float)odpvChartArea.GapDepth / 100;
 			ArrayList metaVertices = new ArrayList();
 			
-			// On logarithmic axes the bounds and origin pass through zcw, so the pixel scale uses
+			// On logarithmic axes the bounds and origin pass through ToLogValue, so the pixel scale uses
 			// the transformed range; originValue is reassigned here for all later uses.
 			double maxValue = yAxis.IsLogarithmic? ato.ChartMath.ToLogValue(yAxis.MaxValue): yAxis.MaxValue;
 			double minValue = yAxis.IsLogarithmic? ato.ChartMath.ToLogValue( yAxis.MinValue): yAxis.MinValue;
@@ -875,7 +875,7 @@ namespace Charting
 
 			int chartRowCount = 0;
 			// fLast gives one slot per point with the point at the slot centre, otherwise
-			// stackMode - 1 intervals with points on the edges. Example: ytb() 400 and 5 points:
+			// stackMode - 1 intervals with points on the edges. Example: GetPlotWidth() 400 and 5 points:
 			// fLast gives 80 px slots with points at 40, 120 and so on; otherwise 100 px intervals
 			// with points at 0, 100 up to 400.
 			bool fLast = xAxis.AxisBetweenCategories || odpvChartArea.IsDataTableShown;

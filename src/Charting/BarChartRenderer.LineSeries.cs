@@ -122,7 +122,7 @@ namespace Charting {
             if (categoryAxis.CategoryType == AxisCategoryType.Date) return PlotValueAxisSeries(context, series, bounds, baseline, (float)baseValue);
             SeriesCollection collection = area.GetSeriesCollection();
             float gap = series.GapWidth / 100f;
-            // Max, min and base all go through zcw together on a logarithmic axis, so the
+            // Max, min and base all go through ToLogValue together on a logarithmic axis, so the
             // subtractions below compare values on one scale.
             double maxValue = valueAxis.IsLogarithmic ? ChartMath.ToLogValue(valueAxis.MaxValue) : valueAxis.MaxValue;
             double minValue = valueAxis.IsLogarithmic ? ChartMath.ToLogValue(valueAxis.MinValue) : valueAxis.MinValue;
@@ -188,7 +188,7 @@ namespace Charting {
                         // point sits 50 px above the baseline.
                         double delta = ((valueAxis.IsLogarithmic ? ChartMath.ToLogValue(value) : value) - baseValue) / (maxValue - minValue) * bounds.Height;
                         ErrorBar errorBar = series.GetYErrorBar();
-                        // The error bar settings always come from this series, but zkp runs only
+                        // The error bar settings always come from this series, but SetPosition runs only
                         // for this series; the other series just reach this code.
                         if (errorBar != null && errorBar.DisplayType != DisplayMode.None) {
                             PointF origin = new PointF(x, baseline);

@@ -575,7 +575,7 @@ namespace Charting
                                 recY = axisCross + recY - topY;
                         }
                         // Together with the +1 below, the height is topY + 1, or exactly topY when
-                        // ytv() holds on the point's format.
+                        // IsVisible() holds on the point's format.
                         if (pVal.GetBorder().IsVisible())
                             topY--;
                         var draw = new RectangleF(recX, recY, gapWidthTemp, topY + 1);

@@ -32,7 +32,7 @@ namespace Charting
 			if(xAxis.CategoryType == Categories.AxisCategoryType.TimeScale)
 				return ComputeDateAxisLayout(context, chartSeries, plotRect);
 
-			// On a logarithmic axis the bounds pass through ato.ChartMath.zcw, so every pixel span
+			// On a logarithmic axis the bounds pass through ato.ChartMath.ToLogValue, so every pixel span
 			// below divides by the transformed range.
 			double yAxisMaxValue = yAxis.IsLogarithmic ? ato.ChartMath.ToLogValue(yAxis.MaxValue) : yAxis.MaxValue;
 			double yAxisMinValue = yAxis.IsLogarithmic ? ato.ChartMath.ToLogValue(yAxis.MinValue) : yAxis.MinValue;
@@ -238,7 +238,7 @@ namespace Charting
 					valuePixel--;
 				}
 				// The height gets one extra pixel so the bar also covers the zero-line row. When
-				// method_4().ytv() is true, the pixel is removed first.
+				// method_4().IsVisible() is true, the pixel is removed first.
 				RectangleF recBar = new RectangleF(point_x , lastValuePixel, barWidth, valuePixel + 1);
 				
 				//修剪柱子的高度,使其顶端不会越过顶端

@@ -246,7 +246,7 @@ namespace Charting
                         //Draw the bar.
                         if (!isupExtend)
                             DrawBar(context, series, _bar, chart.GetPalette(chartSeries.UsesStylePalette()).GetColor(index), baseLine, yAxis);
-                        // Entry layout read back by DrawLabels: [0] the ywb index, [1] point
+                        // Entry layout read back by DrawLabels: [0] the GetIndex index, [1] point
                         // index, [2] bar rectangle, [3] category axis, [4] whether the label goes
                         // above. [4] is true when the bar top is above the baseline. For a zero
                         // value it follows the axis direction and is true only when the axis is

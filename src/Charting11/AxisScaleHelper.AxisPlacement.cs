@@ -675,7 +675,7 @@ namespace Charting11
 						fromMinimum = false;
 					}
 				}
-				// Logarithmic axes are clamped and interpolated in zcw space and go back through
+				// Logarithmic axes are clamped and interpolated in ToLogValue space and go back through
 				// Pow10 only when stored in CrossAt.
 				cross = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.CrossAt) : axis.CrossAt;
 				maximum = axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MaxValue) : axis.MaxValue;
@@ -1171,7 +1171,7 @@ namespace Charting11
 		/// Pulls the plot edge in so that labels sitting at the crossing point stay inside it. The
 		/// crossing lies at offset = (cross - min) / (max - min) * extent, measured from the
 		/// minimum end. Any part of label size plus gap that reaches past that offset is trimmed.
-		/// Logarithmic axes go through zcw first, so the fraction is taken in that space.
+		/// Logarithmic axes go through ToLogValue first, so the fraction is taken in that space.
 		/// </summary>
 		internal static void ShrinkRectForCrossOffset(bgq.Axis axis, ref Rectangle plotRect, bool horizontal, Size labelSize, int gap)
 		{

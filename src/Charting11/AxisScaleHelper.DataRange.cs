@@ -807,7 +807,7 @@ namespace Charting11
 				}
 			}
 			// When imethod_3 or imethod_5 is false, the axis's own bound replaces the computed
-			// one, passing through zcw on logarithmic axes.
+			// one, passing through ToLogValue on logarithmic axes.
 			if (!axis.imethod_3())
 			{
 				min = (axis.IsLogarithmic ? ato.ChartMath.ToLogValue(axis.MinValue) : axis.MinValue);
@@ -1215,7 +1215,7 @@ namespace Charting11
 		private static bool ComputeRangeWithMargins(System.Collections.IList seriesList, out double min, out double max, bgq.Axis axis)
 		{
 			// Each series' X range, skipping imethod_2 points, is widened by the largest Forward
-			// and Backward of error bars passing ytv. A series with no points counts as 0..0.
+			// and Backward of error bars passing IsVisible. A series with no points counts as 0..0.
 			min = 2147483647.0;
 			max = -2147483648.0;
 			for (int i = 0; i < seriesList.Count; i++)

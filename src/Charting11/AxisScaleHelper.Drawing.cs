@@ -400,13 +400,13 @@ namespace Charting11
 				// only when secondary series exist.
 				if(chartArea.GetPrimaryCategoryAxis().GetTitle().HasText())
 				{
-					chartArea.GetPrimaryCategoryAxis().GetTitle().GetFrameFill().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);//spn-0016
+					chartArea.GetPrimaryCategoryAxis().GetTitle().GetFrameFill().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);//ShowCategoryName-0016
 					chartArea.GetPrimaryCategoryAxis().GetTitle().GetFrameFill().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
 					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetPrimaryCategoryAxis().GetTitle());
 				}
 
 				if(chartArea.GetPrimaryValueAxis().GetTitle().HasText())
-				{//spn-0016
+				{//ShowCategoryName-0016
 					chartArea.GetPrimaryValueAxis().GetTitle().GetFrameFill().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);
 					chartArea.GetPrimaryValueAxis().GetTitle().GetFrameFill().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
 					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetPrimaryValueAxis().GetTitle());
@@ -421,7 +421,7 @@ namespace Charting11
 
 				if(chartArea.GetSecondaryValueAxis().GetTitle().HasText() && secondarySeries.Count > 0)
 				{
-					chartArea.GetSecondaryValueAxis().GetTitle().GetFrameFill().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);//spn-0016
+					chartArea.GetSecondaryValueAxis().GetTitle().GetFrameFill().SetMaxHeight(chartArea.GetPlotArea().DrawBounds.Height);//ShowCategoryName-0016
 					chartArea.GetSecondaryValueAxis().GetTitle().GetFrameFill().SetMaxWidth(chartArea.GetPlotArea().DrawBounds.Width);
 					TextRendering.CellTextRenderer.DrawCellText(chartArea, chartArea.GetSecondaryValueAxis().GetTitle());
 				}
@@ -465,7 +465,7 @@ namespace Charting11
 
 					if(secondarySeries.Count == 0)
 					{
-						// With a single axis group, pie, doughnut or ysb charts use the grid
+						// With a single axis group, pie, doughnut or PerPointLegend charts use the grid
 						// legend and all others use item legends.
 						if(firstSeries.GetChartType() == ChartType.Pie || firstSeries.GetChartType() == ChartType.Doughnut || showUserAtPlotArea)
 						{
@@ -490,7 +490,7 @@ namespace Charting11
 					else
 					{
 						cje.LegendLayout.DrawLegendItems(graphics, chartArea.GetLegend(), isPrimaryFixed, firstSeries);
-					}//spn-0016
+					}//ShowCategoryName-0016
 
 					if(chartArea.GetDocument().GetFill().IsTransparent() && chartArea.GetLegend().GetLegendFrame().GetFill().IsTransparent())
 						chartArea.imethod_0().imethod_57(textHint);

@@ -410,7 +410,7 @@ namespace Charting11
 				// With yoc set, the category labels are built from every series rather than from
 				// the primary group only.
 				if (area.GetPrimaryCategoryAxis().yoc) PrepareAxisLabels(context, area.GetPrimaryCategoryAxis(), area.GetPrimaryCategoryAxis().ynv, rectangle, firstSeries.GetChartType(), allSeries, primaryRotated); else PrepareAxisLabels(context, area.GetPrimaryCategoryAxis(), area.GetPrimaryCategoryAxis().ynv, rectangle, firstSeries.GetChartType(), primarySeries, primaryRotated);
-				// Every shrink step below runs only while ChartMath.zdi(rectangle) is false.
+				// Every shrink step below runs only while ChartMath.IsEmptyRectangle(rectangle) is false.
 				if (!ChartMath.IsEmptyRectangle(rectangle) && area.GetPrimaryValueAxis().IsVisible && !firstSeries.IsRadarType())
 				{
 					ResolveTickLabelSide(area.GetPrimaryValueAxis(), area.GetPrimaryCategoryAxis(), primarySeries, area);

@@ -37,7 +37,7 @@ namespace Charting11
 
 		/// <summary>
 		/// Merges both lists' extents. A side with imethod_3 or imethod_5 false uses the axis's own
-		/// value instead, passed through zcw on log axes. Returns true only if every series in both
+		/// value instead, passed through ToLogValue on log axes. Returns true only if every series in both
 		/// lists passes method_20. Empty lists count as passing.
 		/// </summary>
 		internal static bool ComputeAxisRange(ArrayList valueList1, ArrayList valueList2, out double dMinValue, out double dMaxValue, Axis axis)
@@ -153,7 +153,7 @@ namespace Charting11
 			ChartArea area = axis.GetChartArea();
 			bool isPercent = IsTimeScaleType(chartType);
 			// All-zero data gets a 0..1.2 axis, or 0..1 for stacked, Stacked100 or pie-like types,
-			// ylv areas, or when no headroom is asked for.
+			// IsSeriesIsolated areas, or when no headroom is asked for.
 			if (maxValue == minValue && maxValue == 0)
 			{
 				double upper = 1.2;
@@ -521,7 +521,7 @@ namespace Charting11
 		}
 
 		/// <summary>
-		/// Column3DStacked and Column3DStacked100 return false even when ylv holds.
+		/// Column3DStacked and Column3DStacked100 return false even when IsSeriesIsolated holds.
 		/// </summary>
 		private static bool IsSpecialChartGroup(ChartArea area)
 		{

@@ -43,7 +43,7 @@ namespace Charting12
                 return BuildDateLineSeriesPoints(context, chartLayout, series, rectangle, origin, (float)actualAxisMinimum);
             }
             // On a logarithmic value axis, the range ends and actualAxisMinimum go through
-            // ChartMath.zcw before the ratios below.
+            // ChartMath.ToLogValue before the ratios below.
             double num2 = axis2.IsLogarithmic ? ato.ChartMath.ToLogValue(axis2.MaxValue) : axis2.MaxValue;
             double num3 = axis2.IsLogarithmic ? ato.ChartMath.ToLogValue(axis2.MinValue) : axis2.MinValue;
             actualAxisMinimum = axis2.IsLogarithmic ? ato.ChartMath.ToLogValue(actualAxisMinimum) : actualAxisMinimum;
@@ -130,7 +130,7 @@ namespace Charting12
                     num9 += num7;
                 }
                 PointF value = new PointF((float)x, (float)num9);
-                // When series.method_6().ytv() is false, a last point within 1 px of the right
+                // When series.method_6().IsVisible() is false, a last point within 1 px of the right
                 // edge is moved 1 px right.
                 if (!series.GetLineFormat().IsVisible() && (num6 == (num5 - 1)) && ((rectangle.Right - value.X) <= 1f))
                 {
@@ -1217,7 +1217,7 @@ namespace Charting12
         /// Fills the area under a plain line series. points must be sorted by X, and nonePoints
         /// holds indexes to leave out. Consecutive kept points form a run; each run of two or more
         /// is filled and outlined as a polygon closed down to origin, and a lone point is not
-        /// drawn. Label anchors go into autoLabelPoints as object[] { series.ywb(), index, anchor,
+        /// drawn. Label anchors go into autoLabelPoints as object[] { series.GetIndex(), index, anchor,
         /// categoryAxis }. Fewer than two points draws and labels nothing.
         /// </summary>
         private static void DrawAreaSeries(Graphics2.RenderContext context, age.ChartSeries series, IList points, ArrayList nonePoints, float origin, bool withDropLine, cma.LineStyle markerStyle, ArrayList autoLabelPoints, bgq.Axis categoryAxis, Rectangle rectangle, int positiveLine)
@@ -1230,7 +1230,7 @@ namespace Charting12
             // rectangle. A last point moved 1 px past the right edge in BuildLineSeriesPoints
             // therefore still falls inside it.
             Rectangle outArea = new Rectangle(rectangle.X, rectangle.Y + 1, rectangle.Width + 2, rectangle.Height);
-            // The GraphicsState taken here is handed back to ibj at the end; nothing in between
+            // The GraphicsState taken here is handed back to RestoreState at the end; nothing in between
             // returns early.
             GraphicsState gstate = context.SaveState();
             context.imethod_50();
@@ -1494,7 +1494,7 @@ namespace Charting12
                 Draw3DDateColumns(context, chartLayout, origin, actualAxisMinimum);
                 return;
             }
-            // Example: method_13().ytb() 600 with 6 categories between gives step 100.
+            // Example: method_13().GetPlotWidth() 600 with 6 categories between gives step 100.
             // DepthPercent 100 and GapDepth 150 then give width 100 * 1 / 2.5 = 40.
             float depth = chartLayout.DepthPercent / 100f;
             float gapDepth = chartLayout.GapDepth / 100f;
@@ -1572,7 +1572,7 @@ namespace Charting12
                             lastPoint = point;
                         }
                         // Measured from actualAxisMinimum, so a value above the minimum gives a
-                        // negative height. Example: minimum 0, value 50, range 100 and ytf 200
+                        // negative height. Example: minimum 0, value 50, range 100 and GetPlotHeight 200
                         // give -100.
                         float height = ((float)(actualAxisMinimum - value) / (float)(valueAxis.MaxValue - valueAxis.MinValue)) * chartLayout.GetPlotLayout().GetPlotHeight();
                         if (valueAxis.IsPlotOrderReversed)
@@ -1608,7 +1608,7 @@ namespace Charting12
                             else if (pointIndex == 0)
                             {
                                 // With method_39() true, a single label is made when point 0 is
-                                // visited. It sits at the plot's horizontal centre (ysx + ytb / 2)
+                                // visited. It sits at the plot's horizontal centre (GetLeft + GetPlotWidth / 2)
                                 // at the height of the middle value: the mean of the two central
                                 // points for an even count, or the central point for an odd one.
                                 float center = chartLayout.GetPlotLayout().GetPlotWidth() / 2f;
@@ -2066,7 +2066,7 @@ namespace Charting12
             float depth = chartLayout.DepthPercent / 100f;
             float gapDepth = chartLayout.GapDepth / 100f;
             float baseLine = 0f;
-            // baseLine is the pixel row of value zero. Example: ysz 500, ytf 400 and axis
+            // baseLine is the pixel row of value zero. Example: GetBottom 500, GetPlotHeight 400 and axis
             // -100..300 give 100 + 300 / 400 * 400 = 400.
             if (!valueAxis.IsPlotOrderReversed)
             {

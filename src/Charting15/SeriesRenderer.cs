@@ -474,7 +474,7 @@ namespace Charting15
       if ( points.Count < 2 ) return;
 
       // The clip begins one pixel below the plot top and reaches one pixel past its bottom. The
-      // state taken from ibl() is handed back to ibj() at the end.
+      // state taken from SaveState() is handed back to RestoreState() at the end.
       var clip = new Rectangle( plotArea.X, plotArea.Y + 1, plotArea.Width, plotArea.Height + 1 );
       var state = context.SaveState();
       context.imethod_50();
@@ -782,7 +782,7 @@ namespace Charting15
             lastPoint = dataPoint;
           }
           // The sign is cross minus value, so a value above the crossing gives a negative, upward
-          // height. Example: cross 0, value 50, range 100, aapa() 200 gives -100.
+          // height. Example: cross 0, value 50, range 100, GetHeight() 200 gives -100.
           Single height = ( Single )( crossValue - value ) / ( Single )( valueAxis.MaxValue - valueAxis.MinValue ) * area.GetAxisLayout().GetHeight();
           if ( valueAxis.IsPlotOrderReversed )
             height = -height;

@@ -1099,7 +1099,7 @@ namespace Charting16
 		} 
 
 		/// <summary>
-		/// Returns the largest positive and most negative per-index sum over the aalk() count.
+		/// Returns the largest positive and most negative per-index sum over the GetMaxPointCount() count.
 		/// Example: sums (8, -2) and (5, -6) give 8 and -6. Both start at 0, so a side with no
 		/// values stays 0.
 		/// </summary>

@@ -492,7 +492,7 @@ namespace Charting16
 				}
 				point.GetBorder().DrawPath(graphicsPath22);
 			}
-			// pen was made by aasz above and is released here. The brushes made inside the
+			// pen was made by CreatePen above and is released here. The brushes made inside the
 			// branches are disposed right after their fills.
 			if (pen != null)
 			{

@@ -471,7 +471,7 @@ namespace Charting16
 					int seriesIndex = series.GetIndexInCollection();
 					float barOffset = seriesPosition * barWidth;
 					// Example: slotHeight 100, category 2, clusterGap 30, seriesPosition 1 and
-					// barWidth 20 give 200 + 15 + 20 = 235 before the aaos() offset.
+					// barWidth 20 give 200 + 15 + 20 = 235 before the GetLeft() offset.
 					float barPosition = slotHeight * category + clusterGap/2+ barOffset;
 
 					barPosition = area.GetAxisLayout().GetLeft()+barPosition;
@@ -622,8 +622,8 @@ namespace Charting16
 				baseline =valueAxis.MaxValue;
 			// Position of the base value
 			float basePosition = 0;
-			// Pixel position of the baseline. Example: Min -50, Max 50 and baseline 0 give aaou()
-			// minus half of aapa(); with Min 0 and baseline 0 it is aaou() itself.
+			// Pixel position of the baseline. Example: Min -50, Max 50 and baseline 0 give GetBottom()
+			// minus half of GetHeight(); with Min 0 and baseline 0 it is GetBottom() itself.
 			if(area.GetValueAxis().IsPlotOrderReversed)
 				basePosition = ((area.GetAxisLayout().GetBottom()) - (float) Math.Abs((valueAxis.MaxValue-baseline)/(float)(valueAxis.MaxValue - valueAxis.MinValue))*area.GetAxisLayout().GetHeight());
 			else
@@ -700,7 +700,7 @@ namespace Charting16
 							}
 							segmentEnd = segmentStart +segmentHeight;
 				
-							// Both ends are clamped to the band from aaou() - aapa() to aaou(); a
+							// Both ends are clamped to the band from GetBottom() - GetHeight() to GetBottom(); a
 							// segment wholly outside collapses to zero height.
 							if(segmentStart > area.GetAxisLayout().GetBottom())
 								segmentStart = area.GetAxisLayout().GetBottom();
@@ -871,7 +871,7 @@ namespace Charting16
 
 			// Position of the base value
 			float basePosition = 0;
-			// The baseline is zero here. Example: Min -100, Max 100, aapa() 200 and aaou() 300
+			// The baseline is zero here. Example: Min -100, Max 100, GetHeight() 200 and GetBottom() 300
 			// give 200 in both branches.
 			if(area.GetValueAxis().IsPlotOrderReversed)
 				basePosition = ((area.GetAxisLayout().GetBottom()) - (float) Math.Abs(valueAxis.MaxValue/(float)(valueAxis.MaxValue - valueAxis.MinValue))*area.GetAxisLayout().GetHeight());
@@ -925,7 +925,7 @@ namespace Charting16
 							if(cok.MathHelper.StackPercentValue(ref segmentValue,out stackedValue,seriesOrder,stackIndex,pointIndex,valueAxis,categoryTotal))
 							{
 								// Segment share in percent, scaled to the value range. Example: 25
-								// of a total of 200 is 12.5%; on an axis from 0 to 100 with aapa()
+								// of a total of 200 is 12.5%; on an axis from 0 to 100 with GetHeight()
 								// 400 that is 50 pixels.
 								float segmentHeight = (float) segmentValue*100f/(float)categoryTotal/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.GetAxisLayout().GetHeight();
 								float stackHeight = (float)stackedValue*100f/(float)categoryTotal/(float)(valueAxis.MaxValue-valueAxis.MinValue)*area.GetAxisLayout().GetHeight();	

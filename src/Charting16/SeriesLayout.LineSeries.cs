@@ -1005,7 +1005,7 @@ namespace Charting16
                     {
                         top = (value < 0.0) ? (zeroY - stackHeight) : (zeroY + stackHeight - columnHeight);
                     }
-                    // When point.method_4().aasp() holds, this cancels the extra pixel added
+                    // When point.method_4().IsVisible() holds, this cancels the extra pixel added
                     // below, so the rectangle keeps the exact column height.
                     if (point.GetBorder().IsVisible())
                     {

@@ -125,7 +125,7 @@ namespace Charting16
 						else
 							shade = 1.375f - 0.5f*((angle - startAngle - 270)/180);
 					// An exact 1 is nudged to about 0.989, so this loop never passes exactly 1 to
-					// fill.aatx.
+					// fill.FillPathShaded.
 					if(shade == 1)
                         shade -= 0.011111111f;
 					fill.FillPathShaded(path, shade);

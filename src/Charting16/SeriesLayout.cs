@@ -401,7 +401,7 @@ namespace Charting16
                     rect.Height -= rect.Bottom - bounds.Bottom;
                 point.GetFill().FillRectangle(rect);
             }
-            // The border rectangle is inset by half of aasq() on width and height.
+            // The border rectangle is inset by half of GetWidthF() on width and height.
             rect.Width -= point.GetBorder().GetWidthF() / 2f;
             rect.Height -= point.GetBorder().GetWidthF() / 2f;
             point.GetBorder().DrawRectangle(rect);

@@ -248,7 +248,7 @@ namespace Charting17
         private static void DrawBar(Graphics2.RenderContext context, DataPoints2.DataPoint point, RectangleF rect,
             float baseline, Charting18.Axis axis)
         {
-            // The point records its bounds only when it has non-default fill formatting or aasp
+            // The point records its bounds only when it has non-default fill formatting or IsVisible
             // returns true.
             if (point.GetFill().Formatting != 0 || point.GetBorder().IsVisible())
                 point.SetBounds(new RectangleF(rect.X, rect.Y, rect.Width, rect.Height));
@@ -259,7 +259,7 @@ namespace Charting17
 
             if (point.GetFill().Formatting != 0) point.GetFill().FillRectangle(rect);
 
-            // Only the outline rectangle is narrowed by half of aasq. The fill above used the
+            // Only the outline rectangle is narrowed by half of GetWidthF. The fill above used the
             // unreduced rectangle.
             rect.Width -= point.GetBorder().GetWidthF() / 2f;
             rect.Height -= point.GetBorder().GetWidthF() / 2f;
@@ -274,7 +274,7 @@ namespace Charting17
         internal static void DrawLabels(Graphics2.RenderContext context, ChartModel2.ChartArea area, Rectangle bounds,
             ArrayList bars)
         {
-            // No labels at all are drawn when aazg rejects the plot bounds.
+            // No labels at all are drawn when IsEmpty rejects the plot bounds.
             if (cok.MathHelper.IsEmpty(bounds)) return;
 
             SeriesList.SeriesCollection allSeries = area.GetSeriesCollection();
@@ -1635,7 +1635,7 @@ namespace Charting17
 
         /// <summary>
         /// Lays out and draws 3D clustered bars for every series on the primary axes. Labels are
-        /// drawn after all shapes, so they sit on top. Positions are measured from aaou downward.
+        /// drawn after all shapes, so they sit on top. Positions are measured from GetBottom downward.
         /// </summary>
         internal static void LayoutPointsOnCategoryAxis(Graphics2.RenderContext context, ChartModel2.ChartArea area,
             float baseline, double origin, int categoryCount)
@@ -1763,7 +1763,7 @@ namespace Charting17
 
                 float position = slotStart + gap / 2;
                 // Starts one bar width past the slot edge because each series subtracts a bar
-                // width before it is drawn. The first series lands at aaou - slotStart - gap / 2,
+                // width before it is drawn. The first series lands at GetBottom - slotStart - gap / 2,
                 // as on the category axis.
                 position = area.GetAxisLayout().GetBottom() - position + barWidth;
 
@@ -1823,8 +1823,8 @@ namespace Charting17
 
             Charting18.Axis categoryAxis = area.GetCategoryAxis();
 
-            // baseline is the pixel x of value 0, measured from aaos. Example: min -20, max 80,
-            // aaow 500 give 20 / 100 * 500 = 100 px unreversed, and 80 / 100 * 500 = 400 px
+            // baseline is the pixel x of value 0, measured from GetLeft. Example: min -20, max 80,
+            // GetWidth 500 give 20 / 100 * 500 = 100 px unreversed, and 80 / 100 * 500 = 400 px
             // reversed.
             float baseline = 0;
             if (area.GetValueAxis().IsPlotOrderReversed)
@@ -1901,8 +1901,8 @@ namespace Charting17
                             else
                                 start = baseline + (end - length);
 
-                            // start and finish are clamped separately to the plot span aaos to
-                            // aaos + aaow. A segment partly outside is shortened, and one wholly
+                            // start and finish are clamped separately to the plot span GetLeft to
+                            // GetLeft + GetWidth. A segment partly outside is shortened, and one wholly
                             // outside collapses to zero length at the edge.
                             float finish = start + length;
                             if (start < area.GetAxisLayout().GetLeft())
@@ -2082,7 +2082,7 @@ namespace Charting17
 
         /// <summary>
         /// Lays out and draws 3D 100% stacked bars for every primary series. Each segment is its
-        /// share of the total aazd returns for that point.
+        /// share of the total SumAtCategory returns for that point.
         /// </summary>
         internal static void LayoutPercentAreaPoints(Graphics2.RenderContext context, ChartModel2.ChartArea area,
             double origin, int categoryCount)
@@ -2093,8 +2093,8 @@ namespace Charting17
 
             Charting18.Axis categoryAxis = area.GetCategoryAxis();
 
-            // On an unreversed axis, baseline is aaos + aaow less the max's share of the width.
-            // With an axis of 0 to 100 that is aaos.
+            // On an unreversed axis, baseline is GetLeft + GetWidth less the max's share of the width.
+            // With an axis of 0 to 100 that is GetLeft.
             float baseline = 0;
             if (area.GetValueAxis().IsPlotOrderReversed)
                 baseline = area.GetAxisLayout().GetLeft() +
@@ -2156,7 +2156,7 @@ namespace Charting17
                             if (cok.MathHelper.StackPercentValue(ref value, out stackedEnd, ordered, orderIndex, pointIndex,
                                 valueAxis, total))
                             {
-                                // Example: value 25 of total 50, axis 0 to 100 and aaow 400 give
+                                // Example: value 25 of total 50, axis 0 to 100 and GetWidth 400 give
                                 // 25 * 100 / 50 = 50 units, or 200 px.
                                 float length = (float) value * 100 / (float) total /
                                                (float) (valueAxis.MaxValue - valueAxis.MinValue) *
@@ -2478,7 +2478,7 @@ namespace Charting17
         }
 
         /// <summary>
-        /// Draws each queued 3D label centred on its anchor, no wider than the plot span aaow.
+        /// Draws each queued 3D label centred on its anchor, no wider than the plot span GetWidth.
         /// </summary>
         private static void DrawPointLabels(Graphics2.RenderContext context, ChartModel2.ChartArea area,
             ArrayList labels)
@@ -3061,7 +3061,7 @@ namespace Charting17
                     else
                         shade = 1.3333334f - 0.5f * ((angle - startAngle) / 180);
 
-                    // The shade passed to aatx here is never exactly 1.
+                    // The shade passed to FillPathShaded here is never exactly 1.
                     if (shade == 1) shade -= 0.011111111f;
                     fill.FillPathShaded(facet, shade);
 

@@ -40,7 +40,7 @@ namespace Charting21
                         if (series.GetDataLabel().GetPosition() == cie.LabelPosition.NoRotationZoom4Points || series.GetDataLabel().GetPosition() == cie.LabelPosition.NoRotationZoom8Points)
                         {
                             // This extra inset is 6% of the chart area's size per side, not of the
-                            // bounds. An area 500 wide gives 30f before aayr, so the width loses
+                            // bounds. An area 500 wide gives 30f before Ceiling, so the width loses
                             // about 60 more.
                             int marginX = cok.MathHelper.Ceiling(area.Width / 100f * 6f);
                             int marginY = cok.MathHelper.Ceiling(area.Height / 100f * 6f);
@@ -65,7 +65,7 @@ namespace Charting21
             // untouched.
             if (Config2.FeatureFlags.atbg(11004)) return;
 
-            // Inset by 3/400 of the size per side. A 400-wide rectangle gives 3f before aayr, so
+            // Inset by 3/400 of the size per side. A 400-wide rectangle gives 3f before Ceiling, so
             // it loses about 6 in width.
             int marginX = cok.MathHelper.Ceiling(bounds.Width / 400f * 3f);
             int marginY = cok.MathHelper.Ceiling(bounds.Height / 400f * 3f);

@@ -46,12 +46,12 @@ namespace Charting22
 			// 使分类轴在值轴交点处			
 			int crossOffset=(int)(crossAt/(valueMax-valueMin)*chartArea.GetAxisLayout().GetHeight());
 			// crossOffset is the crossing's distance from the low end, or from the high end when
-			// reversed, in aapa() units. With min 0, max 100, cross 25 and aapa() 200 it is 50, or
+			// reversed, in GetHeight() units. With min 0, max 100, cross 25 and GetHeight() 200 it is 50, or
 			// 150 when reversed. The int cast truncates toward zero.
 			if (crossOffset != 0)
 				axis.GetAxisLine().DrawLine(axisPoints[0].X, axisPoints[0].Y - crossOffset, axisPoints[1].X, axisPoints[1].Y - crossOffset);
             // With elevation ≥ 0 the unshifted corners are passed as well, so both the shifted and
-            // base lines may be given to aasu.
+            // base lines may be given to DrawLine.
             if (chartArea.Elevation >= 0)
 				axis.GetAxisLine().DrawLine(axisPoints[0].X, axisPoints[0].Y, axisPoints[1].X, axisPoints[1].Y);
             // Only NextToAxis labels follow the crossing; other positions keep the base corners.
@@ -572,7 +572,7 @@ namespace Charting22
     {
 		ChartModel2.ChartArea chartArea = axis.GetScaleInfo(); 
 		chartArea.GetAxisLayout();
-		// Nothing is drawn when both tick types are None or aasp() is false.
+		// Nothing is drawn when both tick types are None or IsVisible() is false.
 		if( axis.MajorTickMark == bpl.TickMarkType.None && axis.MinorTickMark== bpl.TickMarkType.None 
 			||!axis.GetAxisLine().IsVisible())
 			return;

@@ -7,7 +7,7 @@ namespace Charting22
 	{
 		/// <summary>
 		/// Draws major and minor ticks along a category or date axis in a tilted 3-D view. Nothing
-		/// is drawn unless atbg(10344) is true, at least one tick type is set, and aasp() holds.
+		/// is drawn unless atbg(10344) is true, at least one tick type is set, and IsVisible() holds.
 		/// The outer loop makes at most two passes.
 		/// </summary>
 		private static void DrawAxisTicksRotated(Graphics2.RenderContext context, Charting18.Axis axis, int offset)
@@ -288,7 +288,7 @@ namespace Charting22
 		}
 		/// <summary>
 		/// Draws the value labels along the horizontal base edge, then the ticks. It returns early
-		/// when atbg(10348) is true or aang() holds.
+		/// when atbg(10348) is true or IsHidden() holds.
 		/// </summary>
 		internal static void DrawValueAxisLabels(Graphics2.RenderContext context, Charting18.Axis axis)
 		{
@@ -327,7 +327,7 @@ namespace Charting22
 			{
 				double num3 = (double)axis.gridLines[i3];
 				double num4 = (axis.IsLogarithmic ? axis.FromLogScale(num3) : num3);
-				// Only entries whose |aayx| with a neighbour equals majorUnit exactly get a label.
+				// Only entries whose |Subtract| with a neighbour equals majorUnit exactly get a label.
 				// Entries 0 and 1 are checked against the next entry, later ones against the
 				// previous entry. The comparison is exact on doubles.
 				if (i3 - 1 > 0)

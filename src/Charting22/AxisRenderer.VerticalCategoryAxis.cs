@@ -784,7 +784,7 @@ namespace Charting22
                     minValue = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.plotTop) : valueAxis.plotTop;
                     majorUnit = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.plotWidth) : valueAxis.plotWidth;
                     minorUnit = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.plotHeight) : valueAxis.plotHeight;
-                    // The unit must be positive, because the loop ends only once aayz takes the
+                    // The unit must be positive, because the loop ends only once Add takes the
                     // value past maxValue. Ticks start one unit above min, so no tick is drawn at
                     // the centre.
                     if (majorUnit > 0)
@@ -797,7 +797,7 @@ namespace Charting22
                             angle = Math.PI/2;
                             for (int spoke = 0; spoke < pointCount; spoke++)
                             {
-                                // Major ticks are drawn only when aasp() is false for both the
+                                // Major ticks are drawn only when IsVisible() is false for both the
                                 // major and the minor grid lines.
                                 if (!valueAxis.GetMajorGridLines().IsVisible() && (valueAxis.MajorTickMark != bpl.TickMarkType.None) && !valueAxis.GetMinorGridLines().IsVisible() && valueAxis.IsVisible)
                                 {
@@ -918,7 +918,7 @@ namespace Charting22
         /// <summary>
         /// Measures the largest tick label across all kept ticks and stores the result in layoutX
         /// and layoutY. The drawing methods size their label boxes from these fields. It returns
-        /// 0×0 when the axis is hidden, labels are off, or method_8().aang() is true.
+        /// 0×0 when the axis is hidden, labels are off, or method_8().IsHidden() is true.
         /// </summary>
         internal static Size MeasureLabelSize(Graphics2.RenderContext context, Charting18.Axis axis, SeriesModel.Series2 series, bool isHorizontal)
         {

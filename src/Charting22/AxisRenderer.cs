@@ -144,7 +144,7 @@ namespace Charting22
 							offset = unitLength * (position - minValue);
 						}
 
-						// When the aate check on method_8().method_2() holds, positions exactly at
+						// When the IsAutomatic check on method_8().method_2() holds, positions exactly at
 						// minValue or maxValue get no gridline.
 						if (!axis.GetScaleInfo().GetLayout().GetBorder().IsAutomatic() || (position != minValue && position != maxValue))
 						{

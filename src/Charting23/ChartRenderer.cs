@@ -918,7 +918,7 @@ namespace Charting23
 
                     SeriesModel.Series2 scd = (SeriesModel.Series2)area.GetSeriesCollection().GetInnerList()[0];
 
-                    // When area.method_8().aang() is true no series are drawn. DrawAxisTitle also
+                    // When area.method_8().IsHidden() is true no series are drawn. DrawAxisTitle also
                     // returns early under the same condition.
                     if (!isLineScatter)
                     {
@@ -1106,7 +1106,7 @@ namespace Charting23
 
         /// <summary>
         /// Computes the four base corners of the plot box around the point (method_13().method_2(),
-        /// method_13().aaou()), given rotation and elevation. Callers read entries 0 and 1 as one
+        /// method_13().GetBottom()), given rotation and elevation. Callers read entries 0 and 1 as one
         /// edge: equal Y values mean the edge is flat on screen, otherwise it slants.
         /// GetAxisEndpoints and GetAxisAnchorPoint repeat the same corner math, so any change here
         /// must be mirrored there. The method returns null when the flag is set, and every caller
@@ -1129,7 +1129,7 @@ namespace Charting23
                 float width;
                 float depth;
                 // In octants 1, 2, 5 and 6 the box is seen mostly from the side, so width and
-                // depth swap sources (aaoy instead of aaow). The default case also takes the
+                // depth swap sources (GetDepth instead of GetWidth). The default case also takes the
                 // swapped values.
                 switch (rotation)
                 {
@@ -1827,7 +1827,7 @@ namespace Charting23
             if (Config2.FeatureFlags.atbg(9792))
                 return;
 
-            // A rectangle for which aazg holds is left alone, and the title keeps its text.
+            // A rectangle for which IsEmpty holds is left alone, and the title keeps its text.
             if (cok.MathHelper.IsEmpty(iR))
                 return;
 
@@ -1989,7 +1989,7 @@ namespace Charting23
                 ptZ = ChartRenderer.GetAxisAnchorPoint(area);
 
                 // On the left the title sits past the labels, or right at the anchor when there
-                // are none, and is centred on half the aapa height. On the right it stays unmoved
+                // are none, and is centred on half the GetHeight height. On the right it stays unmoved
                 // when r has no room for it.
                 if (ptZ.X < area.GetAxisLayout().GetRight())
                 {

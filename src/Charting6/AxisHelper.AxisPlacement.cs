@@ -19,7 +19,7 @@ namespace Charting6
                 SeriesModel.Series2 series = seriesCollection.GetSeriesAt(i);
                 int colorIndex = series.vmethod_4();
                 // The colour is picked by vmethod_4, not by loop position, so colorIndex must be
-                // below the length of the array aary returned.
+                // below the length of the array GetColors returned.
                 System.Drawing.Color foreColor = seriesColors[colorIndex];
                 series.method_6().aatr(foreColor);
                 System.Drawing.Color lineColor = seriesColors[colorIndex];
@@ -76,7 +76,7 @@ namespace Charting6
                     {
                         // Styles 35–40 map to styleIndex 1–6 (style 37 gives 3). That index is
                         // combined with the looked-up key, and the colour it picks is passed to
-                        // aasb with 0.5.
+                        // GetDarkerColor with 0.5.
                         styleIndex = chart.imethod_7() - 34;
                         styleColor = chart.GetStyle().GetPalette().GetNamedColor(Config2.FeatureFlags.atbh(243966) + styleIndex);
                         styleColor = chart.GetStyle().GetPalette().GetDarkerColor(styleColor, 0.5);
@@ -316,7 +316,7 @@ namespace Charting6
                 int rankSum = lowest.GetRank() + middle.GetRank() + highest.GetRank();
                 int scoreSum = lowest.GetScore() + middle.GetScore() + highest.GetScore();
                 // steps is roughly one step per 42 units of the three channels' total, passed
-                // through cok.MathHelper.aayt. For example, channels 200, 100 and 50 sum to 350,
+                // through cok.MathHelper.Round. For example, channels 200, 100 and 50 sum to 350,
                 // and 350 / 42 ≈ 8.33 before that call.
                 int steps = cok.MathHelper.Round(rankSum / (float)42);
                 // Only colours whose channel total is above 30 are reduced; darker colours pass
@@ -325,7 +325,7 @@ namespace Charting6
                 {
                     // A highest score of 0 means the highest rank equals the lowest one, so each
                     // channel loses the same share. That share is steps / 3 in integer division
-                    // before aayr, so steps 8 gives 2.
+                    // before Ceiling, so steps 8 gives 2.
                     if (highest.GetScore() == 0)
                     {
                         int share = cok.MathHelper.Ceiling(steps / 3);
@@ -354,7 +354,7 @@ namespace Charting6
                             // The middle channel takes a share of steps in proportion to its score
                             // against the score total. Both values are negative under an ascending
                             // sort, so the ratio is positive. For example, -50 / -200 * 8 = 2
-                            // before aayr.
+                            // before Ceiling.
                             int share = cok.MathHelper.Ceiling(middle.GetScore() / (float)scoreSum * steps);
                             middle.SetRank(middle.GetRank() - share);
                             steps -= share;
@@ -850,7 +850,7 @@ namespace Charting6
 
         private static void ResolveTickLabelAlignment(Charting18.Axis axis, Charting18.Axis crossAxis, SeriesList.SeriesCollection series, ChartModel2.ChartArea chart)
         {
-            // This runs only when the flag is set, and it reads series.aali(0), so at least one
+            // This runs only when the flag is set, and it reads series.GetSeriesAt(0), so at least one
             // series must exist. The labelOffset it sets is read by ReserveAxisLabelSpace: 1 and 2
             // reserve space on opposite sides, 0 reserves nothing, and 3 reserves only 5 px on an
             // x axis with a data table.

@@ -84,8 +84,8 @@ namespace Charting6
 			bool legendByPoints = dy.LegendItemRenderer.ListsPoints(chartArea);
 			chartArea.GetLegend().aaoe = legendByPoints;
 			AxisHelper.ApplySeriesColors(chartArea);
-			// The plot rectangle starts as aahv inset by FirstValue on every side. With FirstValue
-			// 5 and aahv (0, 0, 400, 300), it becomes (5, 5, 390, 290).
+			// The plot rectangle starts as GetChartBounds inset by FirstValue on every side. With FirstValue
+			// 5 and GetChartBounds (0, 0, 400, 300), it becomes (5, 5, 390, 290).
 			global::System.Drawing.Rectangle plotRect = new global::System.Drawing.Rectangle(AxisHelper.FirstValue + chartArea.GetChartBounds().X, AxisHelper.FirstValue + chartArea.GetChartBounds().Y, chartArea.GetChartBounds().Width - AxisHelper.FirstValue * 2, chartArea.GetChartBounds().Height - AxisHelper.FirstValue * 2);
 			if (chartArea.GetTitle().IsShown())
 			{
@@ -805,7 +805,7 @@ namespace Charting6
 			if (!cok.MathHelper.IsEmpty(plotRect))
 			{
 				// The plot is clamped before it is stored and before bar groups are laid out. When
-				// aazg holds for plotRect, the rectangle is stored without clamping.
+				// IsEmpty holds for plotRect, the rectangle is stored without clamping.
 				AxisHelper.ClampPlotAreaToBounds(chartArea, ref plotRect);
 				chartArea.SetPlotRectangle(new global::System.Drawing.RectangleF((float)plotRect.X, (float)plotRect.Y, (float)plotRect.Width, (float)plotRect.Height));
 				AxisHelper.LayoutBarGroups(context, chartArea, firstPrimary, firstSecondary, ref plotRect);

@@ -111,7 +111,7 @@ namespace Checkboxes
 		//copy over the distinctive properties in this derived class
 		internal void CopyFrom(CheckBoxField cb, Display2.DisplayState rt)
 		{
-			// Both fields are copied before kut runs.
+			// Both fields are copied before CopyBaseFrom runs.
 			_checkBoxState = cb._checkBoxState;
 			_checkValue = cb._checkValue;
 			CopyBaseFrom(cb, rt);

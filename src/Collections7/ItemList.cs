@@ -115,7 +115,7 @@ namespace Collections7
             base.InnerList.Remove(item);
         }
 
-        // The names the chart readers and writers use: GetAt as the indexer, szk as AddSorted.
+        // The names the chart readers and writers use: GetAt as the indexer, AddSorted as AddSorted.
         internal ShapeModel GetAt(int index)
         {
             return this[index];

@@ -7,7 +7,7 @@ namespace Configuration
 		/// <summary>
 		/// Number parsing runs first, so text that both parsers accept comes back as a number.
 		/// Returns null when neither parses, or when the date converts to a negative serial under
-		/// cprov.qqa().
+		/// cprov.Is1904DateSystem().
 		/// </summary>
 		public static Results.ParseResult TryGetCachedValue(string format, apt.CalcContext cprov)
 		{

@@ -407,7 +407,7 @@ namespace Converters2
 		internal static bool IsExecutableMember(bwf.DrawingObject item)
 		{
 			// Only the item kinds listed below qualify. Kinds 7, 11, 12, 14 and 16 to 19 pass with
-			// no further test, and any other kind returns false. item must not be null, since kvo
+			// no further test, and any other kind returns false. item must not be null, since GetKind
 			// is called on it straight away.
 			switch (item.GetKind())
 			{

@@ -179,8 +179,8 @@ namespace Converters2
 		}
 
 		/// <summary>
-		/// Decides from kvo and kvp of xstore, which must not be null. The canBuilt test runs first
-		/// and wins, so such an item returns false whatever kvp holds.
+		/// Decides from GetKind and GetShapeType of xstore, which must not be null. The canBuilt test runs first
+		/// and wins, so such an item returns false whatever GetShapeType holds.
 		/// </summary>
 		internal static bool ShouldRetry(bwf.DrawingObject xstore)
 		{
@@ -188,7 +188,7 @@ namespace Converters2
 			{
 				return false;
 			}
-			// Both sentinel checks are needed. kvp must not be ControlSize.max, and lsv must map
+			// Both sentinel checks are needed. GetShapeType must not be ControlSize.max, and ConvertCodeToFlag must map
 			// it to something other than ErrorKind.max.
 			if (xstore.GetShapeType() != xm.ControlSize.max && ConvertCodeToFlag(xstore.GetShapeType()) != po.ErrorKind.max)
 			{

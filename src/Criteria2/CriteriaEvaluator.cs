@@ -53,7 +53,7 @@ namespace Criteria2
 
       /// <summary>
       /// Case-insensitive, culture-sensitive text test returning 1 or 0. right is the criterion.
-      /// For "=", a criterion holding * or ? is first passed to TextComparer.aecj, where a 0 result
+      /// For "=", a criterion holding * or ? is first passed to TextComparer.CompareLike, where a 0 result
       /// counts as a match; plain equality is tried after that.
       /// </summary>
       internal static int CompareStrings(System.String left, System.String right, System.String op)

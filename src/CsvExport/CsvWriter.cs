@@ -48,7 +48,7 @@ namespace CsvExport
 				emptyField = delimiter;
 			}
 			Worksheet2 worksheet;
-			// In evaluation mode the first sheet is always exported, whatever ldt() returns.
+			// In evaluation mode the first sheet is always exported, whatever ActiveIndex() returns.
 			if (LicenseLoader.GetStatus() == LicenseStatus.Evaluation)
 			{
 				worksheet = workbook.GetSheet(0).SheetData();

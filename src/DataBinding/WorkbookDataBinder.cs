@@ -2167,7 +2167,7 @@ namespace DataBinding
                 for (int l = 0; l < conditions.Count; l++)
                 {
                     ActionKey condition = conditions.GetAt(l);
-                    // Only entries whose wap() equals row itself move down by count.
+                    // Only entries whose LastRow() equals row itself move down by count.
                     if (condition.LastRow() == row)
                         condition.SetLastRow(condition.LastRow() + count);
                 }

@@ -70,7 +70,7 @@ namespace DesignerXml
         private Workbook2 workbook;
         private ImageRegistry registry;
         /// <summary>
-        /// Keys are series positions in chart.rhd(), or trendline indices offset by the series
+        /// Keys are series positions in chart.GetSeriesCollection(), or trendline indices offset by the series
         /// count. Values are the indices written for legend entries. Null means indices are written
         /// unchanged.
         /// </summary>
@@ -164,7 +164,7 @@ namespace DesignerXml
             WriteChart(writer);
             WriteShapeFormat(writer, chart.GetChartArea().GetShapeFormat());
             // These are the chart-wide text properties. Titles, labels, axes, the legend and the
-            // data table compare their own format with chart.rhi().ryz() and leave theirs out when
+            // data table compare their own format with chart.rhi().GetFont() and leave theirs out when
             // equal.
             if (chart.GetChartArea().GetFont() != null) WriteTextProperties(writer, chart.GetChartArea().GetFont(), false, 0, null);
             WriteSourceMarker(writer);
@@ -178,7 +178,7 @@ namespace DesignerXml
 
         /// <summary>
         /// A stored raw header (rdv.apbt) is copied verbatim and nothing else is generated.
-        /// Otherwise an element is written only when rfv() is not -1.
+        /// Otherwise an element is written only when GetExplicitStyle() is not -1.
         /// </summary>
         [FlagAttribute(true)]
         private void WriteHeader(XmlTextWriter writer)
@@ -196,7 +196,7 @@ namespace DesignerXml
                 writer.WriteStartElement(FeatureFlags.atbh(434538));
                 writer.WriteAttributeString(FeatureFlags.atbh(434560), FeatureFlags.atbh(434580));
                 writer.WriteAttributeString(FeatureFlags.atbh(434590), FeatureFlags.atbh(434612));
-                // rfv() plus 100 goes here and rfv() itself goes below. Example: rfv() of 2 gives
+                // GetExplicitStyle() plus 100 goes here and GetExplicitStyle() itself goes below. Example: GetExplicitStyle() of 2 gives
                 // 102 and 2.
                 WriteValueElement(writer, FeatureFlags.atbh(434732), EnumTextMapper.FormatInt(chart.GetExplicitStyle() + 100));
                 writer.WriteEndElement();
@@ -222,7 +222,7 @@ namespace DesignerXml
         {
             writer.WriteStartElement(FeatureFlags.atbh(434786), null);
             writer.WriteStartElement(FeatureFlags.atbh(434816), null);
-            // The text is a fixed prefix followed by chart.rgc().
+            // The text is a fixed prefix followed by chart.GetLinkedSource().
             writer.WriteString(FeatureFlags.atbh(434832) + chart.GetLinkedSource());
             writer.WriteEndElement();
             writer.WriteEndElement();
@@ -248,7 +248,7 @@ namespace DesignerXml
             WriteThreeDimensionalSettings(writer);
             WritePlotArea(writer);
             WriteLegend(writer);
-            // chart.rgm() picks both the element name and its value.
+            // chart.IsPlotVisibleOnly() picks both the element name and its value.
             if (chart.IsPlotVisibleOnly())
                 WriteValueElement(writer, FeatureFlags.atbh(434912), FeatureFlags.atbh(434938));
             else
@@ -300,7 +300,7 @@ namespace DesignerXml
             if (FeatureFlags.atbg(18840)) return;
             writer.WriteStartElement(FeatureFlags.atbh(435070), null);
             WriteValueElement(writer, FeatureFlags.atbh(435090), EnumTextMapper.FormatInt(chart.GetElevation()));
-            // The rjj() value is left out when rjh() is true.
+            // The rjj() value is left out when GetAutoScaling() is true.
             if (!chart.GetAutoScaling()) WriteValueElement(writer, FeatureFlags.atbh(435102), EnumTextMapper.FormatShort(chart.rjj()));
             WriteValueElement(writer, FeatureFlags.atbh(435122), EnumTextMapper.FormatInt(chart.GetRotation()));
             WriteValueElement(writer, FeatureFlags.atbh(435136), EnumTextMapper.FormatInt(chart.GetDepthPercent()));
@@ -342,7 +342,7 @@ namespace DesignerXml
             if (title.IsHidden()) return;
             writer.WriteStartElement(FeatureFlags.atbh(435288), null);
             if (title.GetText() != null) WriteTitleText(writer, title);
-            // Default layout needs both method_17() and rzg(). WriteLayout then writes an empty
+            // Default layout needs both method_17() and IsAutoSize(). WriteLayout then writes an empty
             // element.
             bool useDefaultLayout = title.IsAutoPosition() && title.IsAutoSize();
             string target = FeatureFlags.atbh(435306);
@@ -358,7 +358,7 @@ namespace DesignerXml
             }
             WriteShapeFormat(writer, title.GetShapeFormat());
             // Text properties are written when the title has no rich text, or when it is linked by
-            // reference (rwd()). Unlinked rich text carries its formats in its runs.
+            // reference (GetLinkedSource()). Unlinked rich text carries its formats in its runs.
             if (title.GetText() == null || title.GetLinkedSource() != null)
             {
                 if (title.GetFont() != null) WriteTextProperties(writer, title.Font, false, title.GetRotationAngle(), null);
@@ -425,10 +425,10 @@ namespace DesignerXml
                     // groups.
                     axisGroups.AddGroup(shape);
                 }
-                // Axes are written only when aroi is set. The primary pair (rhj, rhk) becomes two
-                // value axes when aroe is set, or a category and a value axis when aroa is set.
-                // When arob is set, the secondary pair (rhm, rhl) follows the same split, decided
-                // by arof. Each axis takes its partner as cross axis.
+                // Axes are written only when HasAxes is set. The primary pair (GetCategoryAxis, GetValueAxis) becomes two
+                // value axes when PrimaryValueAxes is set, or a category and a value axis when PrimaryCategoryAxis is set.
+                // When HasSecondaryGroup is set, the secondary pair (GetSecondaryCategoryAxis, GetSecondaryValueAxis) follows the same split, decided
+                // by SecondaryValueAxes. Each axis takes its partner as cross axis.
                 if (axisGroups.HasAxes)
                 {
                     if (axisGroups.PrimaryValueAxes)
@@ -472,7 +472,7 @@ namespace DesignerXml
                 writer.WriteStartElement(FeatureFlags.atbh(435418), null);
                 CellCollection cells = chart.GetSeriesCollection();
                 // Series are matched to this group by reference, and each one's position in
-                // chart.rhd() becomes its order value. The same pattern repeats in every group
+                // chart.GetSeriesCollection() becomes its order value. The same pattern repeats in every group
                 // writer.
                 for (int i = 0; i < cells.Count; i++)
                 {
@@ -597,7 +597,7 @@ namespace DesignerXml
             if (FeatureFlags.atbg(18872))
             {
                 bool isThreeDimensional;
-                // isThreeDimensional picks the element name here and decides whether rij() is
+                // isThreeDimensional picks the element name here and decides whether GetGapDepth() is
                 // written at the end.
                 if (isThreeDimensional = WindowCollection.IsSpecialKind(shape.Kind))
                     writer.WriteStartElement(FeatureFlags.atbh(435978), null);
@@ -619,7 +619,7 @@ namespace DesignerXml
                     WriteShapeFormat(writer, shape.Comment2);
                     writer.WriteEndElement();
                 }
-                // rij() is left out when it is 150, and always for flat area groups.
+                // GetGapDepth() is left out when it is 150, and always for flat area groups.
                 if (isThreeDimensional && chart.GetGapDepth() != 150) WriteValueElement(writer, FeatureFlags.atbh(436116), EnumTextMapper.FormatInt(chart.GetGapDepth()));
                 WriteAxisIds(writer, shape);
                 writer.WriteEndElement();
@@ -705,7 +705,7 @@ namespace DesignerXml
         private void WriteLineChart(XmlTextWriter writer, ShapeModel shape)
         {
             if (FeatureFlags.atbg(18888)) return;
-            // Only kind 43 uses the other element name, and only kind 43 may write rij() below.
+            // Only kind 43 uses the other element name, and only kind 43 may write GetGapDepth() below.
             if (shape.Kind == (ActionCode)43)
                 writer.WriteStartElement(FeatureFlags.atbh(436596), null);
             else
@@ -801,7 +801,7 @@ namespace DesignerXml
         /// <summary>
         /// Writes one series in a fixed child order: index, order, name, format, kind-specific
         /// parts, points, labels, trendlines, error bars, data ranges and trailing flags. order is
-        /// the series' position in chart.rhd(), and the index comes from cell.method_0(). Nothing
+        /// the series' position in chart.GetSeriesCollection(), and the index comes from cell.method_0(). Nothing
         /// is written unless the check on 18896 is true.
         /// </summary>
         private void WriteSeries(XmlTextWriter writer, Cell cell, int order)
@@ -834,7 +834,7 @@ namespace DesignerXml
                 if (isBar || isBubble)
                 {
                     WriteValueElement(writer, FeatureFlags.atbh(437176), cell.GetArea().IsInvertIfNegative() ? FeatureFlags.atbh(437218) : FeatureFlags.atbh(437212));
-                    // The stored fragment sdh.RawXml is appended with WriteRaw only when kjz()
+                    // The stored fragment sdh.RawXml is appended with WriteRaw only when IsInvertIfNegative()
                     // holds.
                     if (cell.GetArea().IsInvertIfNegative() && cell.sdh.RawXml != null) writer.WriteRaw(cell.sdh.RawXml);
                 }
@@ -842,7 +842,7 @@ namespace DesignerXml
                 if (isLine || isScatter || isRadar)
                 {
                     // Markers are written only for line, scatter and radar kinds, and only when
-                    // the series has marker data (sgb()).
+                    // the series has marker data (PeekMarker()).
                     if (cell.PeekMarker() != null) WriteMarker(writer, cell.GetMarker(), cell.sfi(), cell);
                 }
                 if (cell.PeekConnectors() != null)
@@ -851,7 +851,7 @@ namespace DesignerXml
                     for (int i = 0; i < points.Count; i++)
                     {
                         ConnectorHost point = points.GetAt(i);
-                        // Points for which svw() is true are skipped entirely.
+                        // Points for which IsDeleted() is true are skipped entirely.
                         if (!point.IsDeleted())
                         {
                             writer.WriteStartElement(FeatureFlags.atbh(437224), null);
@@ -869,7 +869,7 @@ namespace DesignerXml
                 }
                 WriteDataLabels(writer, cell);
                 // Pie and radar series get no trendlines or error bars. Scatter series get a
-                // second error bar set from sgq() after the first. Either set is skipped when its
+                // second error bar set from GetSecondarySource() after the first. Either set is skipped when its
                 // axis is Direction 2.
                 if (!isPie && !isRadar && cell.GetTrendlines() != null && cell.GetSeries().Count > 0) WriteTrendlines(writer, cell.GetSeries());
                 if (!isPie && !isRadar && cell.PeekYErrorBar() != null && cell.GetPrimarySource().GetAxis() != (Direction)2) WriteErrorBars(writer, cell.GetPrimarySource());
@@ -909,7 +909,7 @@ namespace DesignerXml
                 if (isLine || isScatter)
                 {
                     // Line and scatter series always write this flag, with one of two values
-                    // depending on sfg().
+                    // depending on IsStacked().
                     if (cell.IsStacked())
                         WriteValueElement(writer, FeatureFlags.atbh(437404), FeatureFlags.atbh(437420));
                     else
@@ -1188,7 +1188,7 @@ namespace DesignerXml
                     return;
                 }
                 // && binds tighter than ||. With no values to write, an empty cache element still
-                // appears in two cases: when the value list is non-null and chart.rgc() is set, or
+                // appears in two cases: when the value list is non-null and chart.GetLinkedSource() is set, or
                 // when imethod_11() is positive and the entry is visible.
                 if (entry.imethod_2() != null && chart.GetLinkedSource() != null || entry.imethod_11() > 0 && entry.IsVisible)
                 {
@@ -1313,7 +1313,7 @@ namespace DesignerXml
 
         /// <summary>
         /// Writes a manual label position. When method_34() is set, the stored offset is first
-        /// recomputed as X minus saa() and Y minus sab(). Values are divided by 4000, so an offset
+        /// recomputed as X minus GetDefaultX() and Y minus GetDefaultY(). Values are divided by 4000, so an offset
         /// of 1000 is written as 0.25 and -2000 as -0.5.
         /// </summary>
         private void WriteLabelLayout(XmlTextWriter writer, ConditionalRule label, int level)
@@ -1324,7 +1324,7 @@ namespace DesignerXml
                 writer.WriteStartElement(FeatureFlags.atbh(438232), null);
                 if (label.IsMoved())
                 {
-                    // When rzz() is false, rin(false, false) runs on the label's ryt() before the
+                    // When IsDefaultPositionKnown() is false, RefreshChart(false, false) runs on the label's GetChart() before the
                     // offsets are taken.
                     if (!label.IsDefaultPositionKnown()) label.GetChart().RefreshChart(false, false);
                     label.SetOffsetX(label.X - label.GetDefaultX());
@@ -1357,13 +1357,13 @@ namespace DesignerXml
                     {
                         ConnectorHost point = points.GetAt(i);
                         // A point label is written when the series has no labels of its own, or
-                        // when labels.sqr() returns false for it.
+                        // when labels.HasSameSettings() returns false for it.
                         if (point.GetRule() != null && labels != null && !labels.HasSameSettings(point.GetRule()) || labels == null && point.GetRule() != null)
                         {
                             ConditionalRule pointLabel = point.GetRule();
                             writer.WriteStartElement(FeatureFlags.atbh(438294), null);
                             WritePrefixedValueElement(writer, FeatureFlags.atbh(438310), FeatureFlags.atbh(438316), EnumTextMapper.FormatInt(point.svj));
-                            // A label with sob() set, or with SetMacro() false, is written as a
+                            // A label with IsDeleted() set, or with SetMacro() false, is written as a
                             // single fixed element and nothing else.
                             if (!pointLabel.IsDeleted() && pointLabel.IsVisible())
                             {
@@ -1372,7 +1372,7 @@ namespace DesignerXml
                                 if (!pointLabel.IsAutoPosition() || pointLabel.IsMoved()) WriteLabelLayout(writer, pointLabel, 1);
                                 // Explicit text wins. Otherwise text properties are written in
                                 // three cases: the format differs from the series labels, the
-                                // rotation soj() is non-zero, or method_54() holds and method_60()
+                                // rotation GetRotation() is non-zero, or IsNumberFormatSet() holds and GetParent()
                                 // is a ConnectorHost.
                                 if (pointLabel.GetStoredText() != null && pointLabel.GetStoredText().Length > 0)
                                     WriteLabelText(writer, pointLabel);
@@ -1464,7 +1464,7 @@ namespace DesignerXml
 
         /// <summary>
         /// Writes the flags of a label in one of two modes. When neither snw nor method_34() is
-        /// set, only true flags are written, and only if writeFlags is set. Otherwise spx() and all
+        /// set, only true flags are written, and only if writeFlags is set. Otherwise ShowLegendKey() and all
         /// four flags are written, each with one of two values.
         /// </summary>
         [FlagAttribute(true)]
@@ -1515,8 +1515,8 @@ namespace DesignerXml
                 {
                     if (label.IsForSeries())
                     {
-                        // The value comes from the owning series. method_60() must be a Cell
-                        // whenever method_61() is true, otherwise the cast throws
+                        // The value comes from the owning series. GetParent() must be a Cell
+                        // whenever IsForSeries() is true, otherwise the cast throws
                         // InvalidCastException.
                         string value = ((Cell)label.GetParent()).HasLeaderLines() ? FeatureFlags.atbh(439080) : FeatureFlags.atbh(439074);
                         WriteValueElement(writer, FeatureFlags.atbh(439086), value);
@@ -1588,7 +1588,7 @@ namespace DesignerXml
         {
             if (FeatureFlags.atbg(18948)) return;
             if (axis.TitleInternal() != null) WriteTitle(writer, axis.TitleInternal(), false);
-            // Major gridlines are always written when the chart's rgz() kind is one handled by
+            // Major gridlines are always written when the chart's GetChartType() kind is one handled by
             // WriteRadarChart, even without a gridline object.
             if (axis.MajorGridlinesInternal() != null && axis.MajorGridlines.IsVisible() || EnumTextMapper.IsBaseDma(chart.GetChartType()))
             {
@@ -1837,7 +1837,7 @@ namespace DesignerXml
             if (FeatureFlags.atbg(18968))
             {
                 writer.WriteStartElement(FeatureFlags.atbh(440572), null);
-                // skipSize comes from rzg(), so a label with rzg() set never writes a width or
+                // skipSize comes from IsAutoSize(), so a label with IsAutoSize() set never writes a width or
                 // height.
                 bool skipSize = label.IsAutoSize();
                 bool useDefaultLayout = label.IsAutoPosition() && label.IsAutoSize();
@@ -1880,7 +1880,7 @@ namespace DesignerXml
         private void WriteLegend(XmlTextWriter writer)
         {
             if (FeatureFlags.atbg(18976)) return;
-            // No legend element at all when rhx() is false.
+            // No legend element at all when HasLegend() is false.
             if (!chart.HasLegend()) return;
             ScalableForm legend = chart.GetLegend();
             writer.WriteStartElement(FeatureFlags.atbh(440668), null);
@@ -1924,8 +1924,8 @@ namespace DesignerXml
         }
 
         /// <summary>
-        /// Visible() false selects the primary pair (rhj, rhk), and true selects the secondary pair
-        /// (rhm, rhl). Kinds that pass IsLeafKind also get the rhn() axis id. These ids must match
+        /// Visible() false selects the primary pair (GetCategoryAxis, GetValueAxis), and true selects the secondary pair
+        /// (GetSecondaryCategoryAxis, GetSecondaryValueAxis). Kinds that pass IsLeafKind also get the GetSeriesAxis() axis id. These ids must match
         /// those written by the axis writers.
         /// </summary>
         private void WriteAxisIds(XmlTextWriter writer, ShapeModel shape)
@@ -2226,8 +2226,8 @@ namespace DesignerXml
                 string reference = title.GetLinkedSource();
                 if (reference == null && title.GetText() == null) return;
                 writer.WriteStartElement(FeatureFlags.atbh(442050), null);
-                // A linked title (rwd() non-null) writes the reference only. Otherwise rich text
-                // is built from the title through FormulaBlock.aopj.
+                // A linked title (GetLinkedSource() non-null) writes the reference only. Otherwise rich text
+                // is built from the title through FormulaBlock.FromTitle.
                 if (reference != null)
                     WriteStringReference(writer, reference);
                 else
@@ -2244,7 +2244,7 @@ namespace DesignerXml
         }
 
         /// <summary>
-        /// Writes one paragraph of runs over block.aope. Each run takes Substring(start, length),
+        /// Writes one paragraph of runs over block.Text. Each run takes Substring(start, length),
         /// with GetEndIndex() used as the length. Text before the first run and after the last run
         /// uses the base format. Example: for "abcdef" with one run at start 2 and length 2, "ab"
         /// uses the base format, "cd" the run format and "ef" the base format.
@@ -2301,7 +2301,7 @@ namespace DesignerXml
 
         /// <summary>
         /// A reference (sop()) wins, with son() as its single cached point when present. Otherwise
-        /// rich text is built through FormulaBlock.aopk.
+        /// rich text is built through FormulaBlock.FromDataLabel.
         /// </summary>
         [FlagAttribute(true)]
         private void WriteLabelText(XmlTextWriter writer, ConditionalRule label)
@@ -2452,8 +2452,8 @@ namespace DesignerXml
 
         /// <summary>
         /// Writes a layout, choosing in this order. A stored layout (rxk) always wins. A manual
-        /// layout is written only when useDefaultLayout is false and the chart's rfy() reports
-        /// kwq() and kwy() above 0. Anything else gives an empty element. Positions and sizes are
+        /// layout is written only when useDefaultLayout is false and the chart's GetChartObject() reports
+        /// GetWidthInPoints() and GetHeightInPoints() above 0. Anything else gives an empty element. Positions and sizes are
         /// divided by 4000, so x = 1000 gives 0.25 and a width of 4000 gives 1.
         /// </summary>
         [FlagAttribute(true)]
@@ -2467,7 +2467,7 @@ namespace DesignerXml
                 WriteStoredLayout(writer, element.rxk);
                 return;
             }
-            // !(x <= 0) also lets NaN through for kwq(), but kwy() > 0 rejects NaN.
+            // !(x <= 0) also lets NaN through for GetWidthInPoints(), but GetHeightInPoints() > 0 rejects NaN.
             if (!useDefaultLayout && !(chart.GetChartObject().GetWidthInPoints() <= 0d) && chart.GetChartObject().GetHeightInPoints() > 0d)
             {
                 writer.WriteStartElement(FeatureFlags.atbh(442844), null);
@@ -2552,7 +2552,7 @@ namespace DesignerXml
 
         private string GetLabelNumberFormat(ConditionalRule label)
         {
-            // A linked format (sql()) always gives a fixed code and ignores sqc().
+            // A linked format (sql()) always gives a fixed code and ignores GetNumberFormat().
             if (label.IsNumberFormatLinked()) return FeatureFlags.atbh(443092);
             if (label.GetNumberFormat() != null) return label.GetNumberFormat();
             return EnumTextMapper.FormatStatusCode(label.GetFormatIndex());

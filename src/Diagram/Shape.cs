@@ -1383,16 +1383,16 @@ namespace Diagram
                             case xm.ControlSize.TraceVertical:
                             case xm.ControlSize.CurrentHeading:
                             case xm.ControlSize.TraceHeading:
-                                // Adds igx() to width and height without moving the origin, so the
+                                // Adds GetWidth() to width and height without moving the origin, so the
                                 // padding lies only on the right and bottom. Example: (10, 20,
-                                // 100, 50) with igx() 4 becomes (10, 20, 104, 54).
+                                // 100, 50) with GetWidth() 4 becomes (10, 20, 104, 54).
                                 bounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().GetWidth(), GetBounds().Height + GetOutlineStyle().GetWidth());
                                 break;
                             #endregion
 
                             #region Single Arrow
                             case xm.ControlSize.SingleArrow:
-                                // An outline with igx() of 1 or less uses GetPaddedBounds; a
+                                // An outline with GetWidth() of 1 or less uses GetPaddedBounds; a
                                 // thicker one is measured like a connector.
                                 if (GetOutlineStyle().GetWidth() <= 1f)
                                     bounds = Rendering2.ShapeRenderer.GetPaddedBounds(this);
@@ -1472,7 +1472,7 @@ namespace Diagram
                             #region Image Blue
                             case xm.ControlSize.ImageBlue:
                                 // Padded only on the right and bottom, with 25 more units of
-                                // width. Example: width 100 with igx() 2 gives 127. ImageBlueAlt
+                                // width. Example: width 100 with GetWidth() 2 gives 127. ImageBlueAlt
                                 // is not listed, so it takes the default padding.
                                 bounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().GetWidth() + 25f, GetBounds().Height + GetOutlineStyle().GetWidth());
                                 break;
@@ -1480,9 +1480,9 @@ namespace Diagram
 
                             #region Default
                             default:
-                                // Pads by igx() on every side: width and height grow by igx(),
-                                // then Inflate adds igx()/2 on each side. Example: (10, 20, 100,
-                                // 50) with igx() 4 gives (8, 18, 108, 58). Straight and every
+                                // Pads by GetWidth() on every side: width and height grow by GetWidth(),
+                                // then Inflate adds GetWidth()/2 on each side. Example: (10, 20, 100,
+                                // 50) with GetWidth() 4 gives (8, 18, 108, 58). Straight and every
                                 // unlisted style land here.
                                 this.hitBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().GetWidth(), GetBounds().Height + GetOutlineStyle().GetWidth());
                                 this.hitBounds.Inflate(GetOutlineStyle().GetWidth() / 2f, GetOutlineStyle().GetWidth() / 2f);
@@ -1513,8 +1513,8 @@ namespace Diagram
                         break;
                     #endregion
 
-                    // hitBounds still equals GetBounds() here. It is padded by igx()/2 on each
-                    // side only when method_0() is false. Example: width 100 with igx() 4 gives
+                    // hitBounds still equals GetBounds() here. It is padded by GetWidth()/2 on each
+                    // side only when method_0() is false. Example: width 100 with GetWidth() 4 gives
                     // 104.
                     case cmo.ShapeKind.RoundedRectangle:
                     case cmo.ShapeKind.Ellipse:
@@ -1530,7 +1530,7 @@ namespace Diagram
                         float accumulator = 0f;
                         if (GetText() != null && GetText() != "") accumulator = 12f;
 
-                        // Example: (10, 20, 100, 50) with igx() 2 and text gives (10, 20, 102,
+                        // Example: (10, 20, 100, 50) with GetWidth() 2 and text gives (10, 20, 102,
                         // 52). Inflate turns that into (9.5, 19.5, 103, 53), then Y becomes 13.5
                         // and height 59, and the bottom stays at 72.5.
                         this.hitBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().GetWidth(), GetBounds().Height + GetOutlineStyle().GetWidth());
@@ -1542,8 +1542,8 @@ namespace Diagram
                     case cmo.ShapeKind.ThreeDimensional:
                     case cmo.ShapeKind.Callout:
                     case cmo.ShapeKind.Octagon:
-                        // Width and height grow by igx(), then by a fixed half unit on each side
-                        // whatever igx() is. Example: (10, 20, 100, 50) with igx() 2 gives (9.5,
+                        // Width and height grow by GetWidth(), then by a fixed half unit on each side
+                        // whatever GetWidth() is. Example: (10, 20, 100, 50) with GetWidth() 2 gives (9.5,
                         // 19.5, 103, 53).
                         this.hitBounds = new RectangleF(GetBounds().X, GetBounds().Y, GetBounds().Width + GetOutlineStyle().GetWidth(), GetBounds().Height + GetOutlineStyle().GetWidth());
                         this.hitBounds.Inflate(.5f, .5f);
@@ -1551,8 +1551,8 @@ namespace Diagram
 
                     case cmo.ShapeKind.Picture:
                     case cmo.ShapeKind.EmbeddedPicture:
-                        // Pictures pad by the full igx() on each side, twice as much as the
-                        // rounded kinds. Example: width 100 with igx() 3 gives 106, starting 3
+                        // Pictures pad by the full GetWidth() on each side, twice as much as the
+                        // rounded kinds. Example: width 100 with GetWidth() 3 gives 106, starting 3
                         // units further left.
                         if (!GetOutlineStyle().IsNone())
                             this.hitBounds.Inflate(GetOutlineStyle().GetWidth(), GetOutlineStyle().GetWidth());
@@ -1803,10 +1803,10 @@ namespace Diagram
 
                     #region Straight
                     // Straight has no case in the switch above, so it arrives here with the
-                    // default padding. A line 1 unit high or less, with igx() of 1 or less, is
+                    // default padding. A line 1 unit high or less, with GetWidth() of 1 or less, is
                     // moved up by half the padded height so the rectangle is centred on the line.
                     // Thicker outlines keep bounds as is. Example: Straight at (10, 20, 100, 0)
-                    // with igx() 1 first gets (9.5, 19.5, 102, 2), then Y becomes 18.5.
+                    // with GetWidth() 1 first gets (9.5, 19.5, 102, 2), then Y becomes 18.5.
                     if (GetDrawStyle() == xm.ControlSize.Straight || GetDrawStyle() == xm.ControlSize.SingleArrow)
                     {
                         if (this.height <= 1f)

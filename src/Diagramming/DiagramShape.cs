@@ -297,8 +297,8 @@ namespace Diagramming
 			switch (ShapeKind()) {
 				case (caw.ShapeType)30: 
 					// Sub-kinds with an empty case, and values not listed, draw nothing. Some
-					// painters serve several sub-kinds: adrp for 20 and 32, adth for 1 and 109,
-					// adrf for 4 and 110, adrh for 9 and 117, adrb for 5 and 127, adqz for 2 and
+					// painters serve several sub-kinds: DrawArrowCap for 20 and 32, DrawRectangleShape for 1 and 109,
+					// DrawDiamondShape for 4 and 110, DrawNotchedBannerShape for 9 and 117, DrawTriangleShape for 5 and 127, DrawRoundedRectangleShape for 2 and
 					// 176. Sub-kind 120 uses the same frame painter as kind 3.
 					switch (SubKind()) {
 						case (xm.ControlSize)2049: 
@@ -1003,8 +1003,8 @@ namespace Diagramming
 								width++;
 							if (this.Height () == 0f)
 								height++;
-							// Inflating by half of jwl() on each side grows the rectangle by jwl()
-							// in total: (10,10,100,40) with jwl() 2 becomes (9,9,102,42).
+							// Inflating by half of Width() on each side grows the rectangle by Width()
+							// in total: (10,10,100,40) with Width() 2 becomes (9,9,102,42).
 							layoutBounds.Inflate(stroke.Width () / 2f, stroke.Width () / 2f);
 							bounds = layoutBounds;
 							break;
@@ -1016,7 +1016,7 @@ namespace Diagramming
 							bounds = DiagramRenderer.ComputeTopBounds (this);
 							break;
 						default:
-							// Same half-jwl() growth as sub-kind 0, without the zero-size bump.
+							// Same half-Width() growth as sub-kind 0, without the zero-size bump.
 							layoutBounds.Inflate(stroke.Width () / 2f, stroke.Width () / 2f);
 							bounds = layoutBounds;
 							break;
@@ -1024,8 +1024,8 @@ namespace Diagramming
 					layoutBounds = bounds;
 					break;
 				case (caw.ShapeType)0: 
-					// Groups grow twice by jwl(): first by adding it to width and height, then by
-					// inflating half of it on each side. With jwl() 2, (0,0,100,50) becomes
+					// Groups grow twice by Width(): first by adding it to width and height, then by
+					// inflating half of it on each side. With Width() 2, (0,0,100,50) becomes
 					// (-1,-1,104,54).
 					layoutBounds = new RectangleF(this.Bounds ().X, this.Bounds ().Y, this.Bounds ().Width + this.stroke.Width (), this.Bounds ().Height + this.stroke.Width ());
 					layoutBounds.Inflate(stroke.Width () / 2f, stroke.Width () / 2f);
@@ -1039,7 +1039,7 @@ namespace Diagramming
 				case (caw.ShapeType)11: 
 				case (caw.ShapeType)12: 
 					// Stroke padding is skipped when Stroke().method_0() is true; otherwise half
-					// of jwl() is added on each side.
+					// of Width() is added on each side.
 					if (!this.Stroke ().IsEmpty ())
 						layoutBounds.Inflate(stroke.Width () / 2f, stroke.Width () / 2f);
 					break;
@@ -1065,7 +1065,7 @@ namespace Diagramming
 					break;
 				case (caw.ShapeType)8: 
 				case (caw.ShapeType)24: 
-					// A full jwl() per side, twice the padding of kinds 2, 3, 6, 11 and 12: jwl()
+					// A full Width() per side, twice the padding of kinds 2, 3, 6, 11 and 12: Width()
 					// 2 adds 4 to width and height.
 					if (!this.Stroke ().IsEmpty ())
 						layoutBounds.Inflate(stroke.Width (), stroke.Width ());
@@ -1257,7 +1257,7 @@ namespace Diagramming
 								break;
 						}
 						drawBounds = bounds;
-						// For thin sub-kind 20/32 lines with jwl() at most 1, the rectangle is
+						// For thin sub-kind 20/32 lines with Width() at most 1, the rectangle is
 						// centred on the line. Height at most 1 moves it up by half its height, so
 						// (10,20,50,4) becomes (10,18,50,4); width at most 1 moves it left by half
 						// its width. Both branches start from the unshifted bounds, so when both
@@ -1282,7 +1282,7 @@ namespace Diagramming
 						}
 						break;
 					case (caw.ShapeType)0: 
-						// Same doubled jwl() growth as the group layout rectangle.
+						// Same doubled Width() growth as the group layout rectangle.
 						drawBounds = new RectangleF(this.Bounds ().X, this.Bounds ().Y, this.Bounds ().Width + this.stroke.Width (), this.Bounds ().Height + this.stroke.Width ());
 						drawBounds.Inflate(stroke.Width () / 2f, stroke.Width () / 2f);
 						break;

@@ -69,7 +69,7 @@ namespace Documentation
         }
         else if (line == EmptyTextLine)
         {
-          // Writes an empty text line, which goes through nlm rather than the nln used for
+          // Writes an empty text line, which goes through nlm rather than the WriteNewLine used for
           // BlankLine.
           writer.WriteLine("");
         }

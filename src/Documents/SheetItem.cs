@@ -119,8 +119,8 @@ namespace Documents
         }
 
         /// <summary>
-        /// Besides storing the name, writes it into the worksheet cell at key.wal() and
-        /// AbsoluteIndex(), but only while key.waw() is true.
+        /// Besides storing the name, writes it into the worksheet cell at key.FirstRow() and
+        /// AbsoluteIndex(), but only while key.HasHeaderRow() is true.
         /// </summary>
         public void Name(string value)
         {
@@ -155,7 +155,7 @@ namespace Documents
         }
 
         /// <summary>
-        /// The item index is relative to the owner. Adding the owner's wan() gives the sheet
+        /// The item index is relative to the owner. Adding the owner's FirstColumn() gives the sheet
         /// position; for example, 5 + 2 = 7.
         /// </summary>
         internal int AbsoluteIndex()

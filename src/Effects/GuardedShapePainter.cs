@@ -36,7 +36,7 @@ namespace Effects
                 shape.Stroke().SetStartHead(bmz.ArrowHeadKind.None);
                 shape.Stroke().SetEndHead(bmz.ArrowHeadKind.None);
                 Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());
-                // When jwl() is at most 1 the outline starts at the layout bounds' origin;
+                // When Width() is at most 1 the outline starts at the layout bounds' origin;
                 // otherwise it starts at Left()/Top().
                 if (shape.Stroke().Width() <= 1f)
                 {
@@ -54,7 +54,7 @@ namespace Effects
         internal override void Draw()
         {
             GuardedShapePainter.DrawBackground(this.Graphics, this.Format);
-            // ibi() runs after the background is painted and before any label geometry, only for
+            // Reset() runs after the background is painted and before any label geometry, only for
             // layer 1.
             if (this.Format.Layer() == 1)
             {

@@ -52,7 +52,7 @@ namespace Export10
 
       /// <summary>
       /// Prepare must run first because it creates siteBuilder, archive and output, which every
-      /// later step uses. output.rdq is called only after every entry has been written.
+      /// later step uses. output.Finish is called only after every entry has been written.
       /// </summary>
       private void Export()
       {
@@ -115,7 +115,7 @@ namespace Export10
 
       /// <summary>
       /// When the project has a main file, the project files are copied instead. Otherwise the
-      /// whole stream from lcz is stored as a single entry.
+      /// whole stream from GetStream is stored as a single entry.
       /// </summary>
       private void WriteSource()
       {
@@ -146,8 +146,8 @@ namespace Export10
       }
 
       /// <summary>
-      /// Copies fixed groups of entries from the project archive. The groups behind kep().method_7
-      /// and kht are optional. Nothing is copied without a project, because Prepare sets archive
+      /// Copies fixed groups of entries from the project archive. The groups behind GetSettings().method_7
+      /// and HasPackageParts are optional. Nothing is copied without a project, because Prepare sets archive
       /// only from kdy.
       /// </summary>
       private void CopyTemplateEntries()
@@ -230,7 +230,7 @@ namespace Export10
       }
 
       /// <summary>
-      /// Acts only when lzh finds the source entry; -1 means it is absent. The list goes to kdy.AddLinks
+      /// Acts only when FindEntry finds the source entry; -1 means it is absent. The list goes to kdy.AddLinks
       /// before being written under targetName, and the reader is closed before the writer opens.
       /// </summary>
       private void CopyLinkedItems(string sourceName, string targetName)
@@ -781,7 +781,7 @@ namespace Export10
 
       /// <summary>
       /// Runs only when the licence status is 0. It clears bits 9 and 10 on every sheet, then
-      /// builds a summary on the sheet at index led().
+      /// builds a summary on the sheet at index GetActiveSheetIndex().
       /// </summary>
       private static void PrepareSheets(afe.Workbook2 book)
       {

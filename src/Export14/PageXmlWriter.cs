@@ -207,7 +207,7 @@ namespace Export14
 
                 // print this entry and the following equal ones in one run.
                 int endrow = j + 1;
-                // The run grows while the next entry sits exactly one column further on and qvv
+                // The run grows while the next entry sits exactly one column further on and HasSameFormat
                 // reports it equal. For example, equal entries at 4, 5 and 6 with the next at 8
                 // make a run of 3. Entry 8 breaks it because 8 - 4 != 3.
                 for (; endrow < rowsList.Count; endrow++)
@@ -1152,7 +1152,7 @@ namespace Export14
             if (FeatureFlags.atbg(23816))
             {
                 this.writer.WriteStartElement(FeatureFlags.atbh(647334) + kind);
-                // id is the sheet index plus kto(). The attribute holds id + 1.
+                // id is the sheet index plus GetOffset(). The attribute holds id + 1.
                 int id = this.dest.SheetIndex() + chart.GetOffset();
                 int next = id + 1;
                 this.writer.WriteAttributeString(FeatureFlags.atbh(647348), FeatureFlags.atbh(647362), null, chart.GetSheet().Name() + FeatureFlags.atbh(647398) + App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(chart.GetToRow(), chart.GetToColumn()));

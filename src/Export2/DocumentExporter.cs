@@ -67,7 +67,7 @@ namespace Export2
 
         /// <summary>
         /// Acts only in evaluation status. It clears two bits on every sheet, then builds summary
-        /// content on the sheet at index led() and calls hqi with fixed argument sets that do not
+        /// content on the sheet at index GetActiveSheetIndex() and calls Merge with fixed argument sets that do not
         /// depend on the sheet's contents.
         /// </summary>
         private static void ApplyEvaluationNotice(Runtime2.Workbook2 workbook)

@@ -53,7 +53,7 @@ internal class ContentWriter
 		{
 			return;
 		}
-		// The header uses ybq or ybs, and WritePageFooter must close with the matching ybr or ybt.
+		// The header uses StartDocument or StartElement, and WritePageFooter must close with the matching EndDocument or EndElement.
 		// The flag is readonly, so both sides always agree.
 		if (extendedData)
 		{
@@ -73,7 +73,7 @@ internal class ContentWriter
 		writer.WriteAttribute("DpiX", SvgFormat.FormatLength(dpiX));
 		writer.WriteAttribute("DpiY", SvgFormat.FormatLength(dpiY));
 		writer.WriteAttribute("PointCount", $"{count}");
-		// The comment is written only in extended mode, and only when ydg accepts the map name.
+		// The comment is written only in extended mode, and only when IsNonEmpty accepts the map name.
 		if (ConversionHelper.IsNonEmpty(source.ResourceTable().Title()) && extendedData)
 		{
 			writer.Writer().WriteComment($"Imported Map Name: {source.ResourceTable().Title()}");
@@ -187,7 +187,7 @@ internal class ContentWriter
 		string text = writer.SanitizeText(textBoxObject.Text);
 		TextMetrics2 font = FontManager.GetFont(textBoxObject.GetFontDescriptor().GetFamilyName(), textBoxObject.GetFontDescriptor().GetStyle(), false);
 		text = source.FilterCharacters(font, text);
-		// If ydg rejects the converted text, no T element is written.
+		// If IsNonEmpty rejects the converted text, no T element is written.
 		if (!ConversionHelper.IsNonEmpty(text))
 		{
 			return;
@@ -227,7 +227,7 @@ internal class ContentWriter
 	}
 
 	/// <summary>
-	/// Returns "" unless method_4().Style differs from ppk(). Each non-empty result ends with a
+	/// Returns "" unless method_4().Style differs from GetStyle(). Each non-empty result ends with a
 	/// comma, e.g. "UH,".
 	/// </summary>
 	private static string GetFormatFlags(FontDescriptor placeholderStyle)
@@ -253,7 +253,7 @@ internal class ContentWriter
 
 	private string FormatHyperlink(LabeledRect hyperlink)
 	{
-		// A label without a prefix is returned unchanged. A prefixed label is passed through ycm
+		// A label without a prefix is returned unchanged. A prefixed label is passed through GetNamedId
 		// and tagged according to extendedData.
 		if (!hyperlink.HasPrefix())
 		{

@@ -587,7 +587,7 @@ namespace Fills
 
 		internal void Set(ahc.ValueKind type, int nColor) { SetColor(type, nColor); }
 
-		// kdf follows kde (SetColor) as IsEquivalentTo follows SetColor in this class.
+		// IsEquivalentTo follows SetColor (SetColor) as IsEquivalentTo follows SetColor in this class.
 
 		internal ahc.ValueKind Kind() { return ColorKind(); }
 

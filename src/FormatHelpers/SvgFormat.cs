@@ -15,7 +15,7 @@ namespace FormatHelpers
 
         internal static double ToPixels(double value)
         {
-            // Multiplies by 96 before calling afrr, so 1.5 becomes 144 before that call.
+            // Multiplies by 96 before calling PointsToInches, so 1.5 becomes 144 before that call.
             return UnitConverter.PointsToInches(value * 96.0);
         }
 

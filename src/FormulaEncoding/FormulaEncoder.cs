@@ -110,7 +110,7 @@ namespace FormulaEncoding
         /// <summary>
         /// baseRow and baseColumn are the origin passed to every offset write for references.
         /// </summary>
-        int baseRow; // Kompilált cella sor
+        int baseRow; // Kompilált cella GetReadingOrder
         int baseColumn; // Kompilált cella oszlop
         Workbook2 workbook = null; // Munkafüzet
         /// <summary>
@@ -2394,7 +2394,7 @@ namespace FormulaEncoding
         }
 
         /// <summary>
-        /// For the workbook's own book the index comes from lcx().mpl. For another book its name
+        /// For the workbook's own book the index comes from GetNamedItems().AddOrFindItemExact. For another book its name
         /// list is searched ignoring case, and the upper-cased name is added if it is missing. The
         /// 7-byte token holds SheetIndex at 1-2 and the 1-based name index at 3-4.
         /// </summary>

@@ -304,7 +304,7 @@ namespace FormulaEvaluation
 
 
 		/// <summary>
-		/// Formula bytes as text (see crp.fyo.FormulaBytesToText): from index, or after the token length when index
+		/// Formula bytes as text (see crp.FormulaTextWriter.FormulaBytesToText): from index, or after the token length when index
 		/// is -1, with relative references resolved against row and column.
 		/// </summary>
 		internal string FormulaToText(int index, byte[] data, int row, int column, bool withEquals)

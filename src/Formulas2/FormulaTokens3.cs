@@ -275,7 +275,7 @@ namespace Formulas2
 								break;
 							}
 							sheetIndex = sourceBook.ExternalSheets().GetFirstAt(refIndex);
-							// Sheet indexes outside targetBook are skipped, so ldh is only given
+							// Sheet indexes outside targetBook are skipped, so GetSheet is only given
 							// positions the book has.
 							if (sheetIndex < 0 || sheetIndex >= targetBook.Count)
 							{
@@ -566,11 +566,11 @@ namespace Formulas2
 								result[outPos] = 91;
 							else
 								result[outPos] = 59;
-							// Both column ends get the same column, the item index added to wan().
-							// Example: wan() 3 and item 2 give column 5 at both ends.
+							// Both column ends get the same column, the item index added to FirstColumn().
+							// Example: FirstColumn() 3 and item 2 give column 5 at both ends.
 							int column = key.FirstColumn() + itemIndex;
 							int firstRow = key.FirstRow();
-							// The first row moves down by one when method_48() is positive, and
+							// The first row moves down by one when GetHeaderRowCount() is positive, and
 							// the last row moves up by one when method_19() is true.
 							if (key.GetHeaderRowCount() > 0)
 								firstRow++;
@@ -1340,7 +1340,7 @@ namespace Formulas2
 							if (record.GetPosition() != -1)
 								return false;
 							int sheetIndex = targetSheet.SheetIndex();
-							// When mqa finds no name with this species name in targetBook, the
+							// When FindIndex finds no name with this species name in targetBook, the
 							// copy is added with sheet index -1 instead of the target sheet's
 							// index.
 							if (targetBook.GetNamedItems().FindIndex(record.GetSpeciesName(), -1, false) == -1)
@@ -1388,7 +1388,7 @@ namespace Formulas2
 							if (otherBook)
 							{
 								int bookRef = sourceBook.ExternalSheets().GetSheetAt(index);
-								// A name token whose reference gives ufo equal to the source
+								// A name token whose reference gives GetSheetAt equal to the source
 								// book's method_36() fails the rebind. Otherwise
 								// ResolveSheetReference is tried, and -1 from it also fails.
 								if (sourceBook.GetBookIndex() == bookRef)
@@ -1841,7 +1841,7 @@ namespace Formulas2
 		/// Column counterpart of OffsetTokenCoordinates. Columns at or after firstColumn move by
 		/// offset, with the same marking of removed references. Ranges spanning columns 0..16383
 		/// are left alone. It also adjusts 24/25 tokens, whose columns are stored as item indexes
-		/// counted from key.wan() of the row's key.
+		/// counted from key.FirstColumn() of the row's key.
 		/// </summary>
 		internal static void OffsetColumnReferences(Spreadsheet3.Sheet sheet, bool enabled, int firstColumn, int offset, int formulaColumn, int targetColumn, int pos, int end, byte[] data)
 		{
@@ -1921,8 +1921,8 @@ namespace Formulas2
 									first += key.FirstColumn();
 									last += key.FirstColumn();
 									// The item indexes become absolute columns for the shift and
-									// are made relative to wan() again before being stored.
-									// Example: wan() 4, items 1..2, firstColumn 5 and offset 2
+									// are made relative to FirstColumn() again before being stored.
+									// Example: FirstColumn() 4, items 1..2, firstColumn 5 and offset 2
 									// turn columns 5..6 into 7..8, stored as items 3..4.
 									if (TryShiftRange(firstColumn, offset, ref first, ref last, 16383))
 									{
@@ -2517,7 +2517,7 @@ namespace Formulas2
 		}
 
 		/// <summary>
-		/// True as soon as a 57 to 61 family token has a reference whose ufo value differs from the
+		/// True as soon as a 57 to 61 family token has a reference whose GetSheetAt value differs from the
 		/// book's method_36(). Other tokens are not examined, and an unknown code ends the scan
 		/// with false.
 		/// </summary>
@@ -3035,7 +3035,7 @@ namespace Formulas2
 
 		/// <summary>
 		/// Builds a Range2 for each plain cell and area on worksheet, and for each 3D cell and area
-		/// whose reference ufr resolves to a sheet; -1 skips the token. Relative forms and names
+		/// whose reference FindSingleCellIndex resolves to a sheet; -1 skips the token. Relative forms and names
 		/// are not included. Sizes are end minus start plus one, so rows 2..5 and columns 1..3 give
 		/// a 4 by 3 range.
 		/// </summary>

@@ -115,7 +115,7 @@ namespace Formulas3
 				case 0x79:
 					{
 						Int32 restreamExternSheetIndex = BitConverter.ToUInt16(tokenArray.GetData(), 1);
-						// Bytes 3-4 hold a 1-based position in lcx(), so mpo is called with the
+						// Bytes 3-4 hold a 1-based position in GetNamedItems(), so GetAt is called with the
 						// value minus one.
 						UInt16 iCppArgumentCount = BitConverter.ToUInt16(tokenArray.GetData(), 3);
 						int iRefTabIndex = Context.Worksheets().ExternalSheets().GetSheetAt(restreamExternSheetIndex);		
@@ -282,7 +282,7 @@ namespace Formulas3
 					// An empty list gives null, not an error.
 					if (Context.Worksheets().GetNamedItems().Count == 0)
 						return null;
-					// Bytes 1-2 hold a 1-based position in lcx().
+					// Bytes 1-2 hold a 1-based position in GetNamedItems().
 					UInt16 cppArgumentNumber = BitConverter.ToUInt16(tokenArray.GetData(), 1);
 					App.Records2.PokemonRecord cppArray = Context.Worksheets().GetNamedItems().GetAt(cppArgumentNumber-1);
 					int iRefTabIndex = 0;

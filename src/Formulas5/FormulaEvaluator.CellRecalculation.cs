@@ -414,7 +414,7 @@ namespace Formulas5
 					// Now Get the formula for this Cell and evaluate it
 
 					FormulaNode formula = Context.Worksheets().GetFormulaService().GetCellFormula( dependent );
-					// In scoped mode, when lfl().HasValue() holds, the formula is skipped and the
+					// In scoped mode, when GetFormulaService().HasValue() holds, the formula is skipped and the
 					// cell is only marked done.
 					if (isScoped && Context.Worksheets().GetFormulaService().HasValue())
 						formula = null;
@@ -443,7 +443,7 @@ namespace Formulas5
 		}
 
 		/// <summary>
-		/// Re-evaluates every pending circular cell up to Context.kep().qqp() times, storing each
+		/// Re-evaluates every pending circular cell up to Context.GetSettings().GetMaxIterations() times, storing each
 		/// result. It stops early once a whole pass leaves every value equal to the previous one
 		/// under CriteriaEvaluator's comparison. A limit of 0 runs no pass.
 		/// </summary>
@@ -508,7 +508,7 @@ namespace Formulas5
 				case 0:
 					break;
 				case 1:
-					// With qqn set, the first revisit registers the cell with its current value as
+					// With IsIterationEnabled set, the first revisit registers the cell with its current value as
 					// the starting value, marks it dirty and evaluates once. A later revisit runs
 					// ResolveCircularRefs unless one is already running, then returns the last
 					// computed value.
@@ -547,7 +547,7 @@ namespace Formulas5
 					}
 					else
 					{
-						// Without qqn, the cycle is cut by marking the cell done. Scoped
+						// Without IsIterationEnabled, the cycle is cut by marking the cell done. Scoped
 						// evaluation keeps the previous value and marks the cell dirty; otherwise
 						// the result is ErrorValue.CircularReference.
 						cell.SetFlags( 2 );

@@ -71,7 +71,7 @@ namespace Formulas5
                             return false;
                         }
                         // Bytes 1 and 2 hold a record number that counts from 1, so it is shifted
-                        // down to a zero-based index for mpo. BitConverter reads them in the
+                        // down to a zero-based index for GetAt. BitConverter reads them in the
                         // machine's byte order.
                         ushort recordNumber = BitConverter.ToUInt16(data, 1);
                         PokemonRecord record = Context.Worksheets().GetNamedItems().GetAt(recordNumber - 1);

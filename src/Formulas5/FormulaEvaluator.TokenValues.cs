@@ -57,7 +57,7 @@ namespace Formulas5
                 clmn = System.BitConverter.ToInt32(@as.GetData(), 3);
                 rw = Debugging.DebugHelpers.ReadUInt14Value(@as.GetData(), 7);  
                 // A range whose aehh differs from method_36() is resolved through RangeEvaluator.
-                // Only the matching case reads sheets from Context.kgg() directly.
+                // Only the matching case reads sheets from Context.Worksheets() directly.
                 if (ss != Context.Worksheets().GetBookIndex())
                     return Spreadsheet.Formulas.RangeEvaluator.GetCellValue(Context.Worksheets(), ss, ee, clmn, rw);
                 else
@@ -123,7 +123,7 @@ namespace Formulas5
             case 0x59:
             case 0x79:
                 idx = System.BitConverter.ToUInt16(@as.GetData(), 1);
-                // ei is one-based, so it is decremented before indexing lcx(). endd of -1 gives
+                // ei is one-based, so it is decremented before indexing GetNamedItems(). endd of -1 gives
                 // ajja.
                 ei = System.BitConverter.ToUInt16(@as.GetData(), 3);
                 srbb = Context.Worksheets().ExternalSheets().GetSheetAt(idx);
@@ -203,7 +203,7 @@ namespace Formulas5
                     _x21 = @as.GetData();
                     _bwriter = 0;
                     _ss = 0;
-                    // With no cell, position 0,0 is passed to amsn. A null result from amsn means
+                    // With no cell, position 0,0 is passed to ResolveTableColumnReference. A null result from ResolveTableColumnReference means
                     // the position could not be resolved.
                     if (bg != null)
                     {
@@ -282,7 +282,7 @@ namespace Formulas5
             case 0x23:
             case 0x43:
             case 0x63:
-                // With no entries in lcx(), this evaluates to null rather than an error.
+                // With no entries in GetNamedItems(), this evaluates to null rather than an error.
                 if (Context.Worksheets().GetNamedItems().Count == 0)
                     return null;
                 ms = System.BitConverter.ToUInt16(@as.GetData(), 1);
@@ -311,7 +311,7 @@ namespace Formulas5
                     // Only endd in 0..65534 is accepted. Anything else, including -1, gives ajja.
                     if (endd >= 0 && endd < 65535)
                     {
-                    // Local range: it is read through ldh(endd). Otherwise it is delegated to
+                    // Local range: it is read through GetSheet(endd). Otherwise it is delegated to
                     // RangeEvaluator with tot.
                     if (tot == Context.Worksheets().GetBookIndex())
                     {

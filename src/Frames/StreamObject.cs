@@ -249,7 +249,7 @@ namespace Frames
 
 		private ColorMode GetColorMode()
 		{
-			// A subclass returning true takes the mode from aent instead of aens.
+			// A subclass returning true takes the mode from GetImageFilter instead of GetStreamFilter.
 			if (UseEncryption())
 			{
 				return aeid.GetSettings().GetImageFilter();

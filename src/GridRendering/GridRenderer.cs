@@ -132,7 +132,7 @@ namespace GridRendering
 			Hashtable skippedColumns=new Hashtable();
 			if (flags != null)
 			{
-				// With WrapText set, columns whose format reports qvr() are left out. Null flags
+				// With WrapText set, columns whose format reports IsHidden() are left out. Null flags
 				// skip none.
 				for (int i=0; i<sheet.GetCellStore().Count; i++)
 				{

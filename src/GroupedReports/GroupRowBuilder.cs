@@ -125,7 +125,7 @@ namespace GroupedReports
                 valueColumns[length] += extent.ColumnStart;
             }
             this.currentRow = extent.RowStart;
-            // Clears any entry keyed by row + 1 inside the range. This is the same key that wft
+            // Clears any entry keyed by row + 1 inside the range. This is the same key that AddBreak
             // sets later for each summary.
             for (this.currentRow = extent.RowStart; this.currentRow <= extent.RowEnd; this.currentRow++)
             {

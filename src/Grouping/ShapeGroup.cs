@@ -47,7 +47,7 @@ namespace Grouping
 		internal int GetTotalSize()
 		{
 			int length = GetContainerSize() - 8;
-			// When kve() is false, the children are not counted.
+			// When IsGroup() is false, the children are not counted.
 			if (!IsGroup())
 				return length;
 

@@ -279,7 +279,7 @@ namespace ImageExport
 
                 System.Drawing.Image img_tem = System.Drawing.Image.FromStream(stream);
 
-                // Example: an 800 px metafile, yxh() of 300 and DpiX of 96 give 2500 px.
+                // Example: an 800 px metafile, GetHorizontalDpi() of 300 and DpiX of 96 give 2500 px.
                 int dest_width = (int) (img_tem.Width*option.GetHorizontalDpi()/afsu.DpiX + 0.5f);
                 int dest_height = (int) (img_tem.Height*option.GetVerticalDpi()/afsu.DpiY + 0.5f);
                 Bitmap img_dest = new Bitmap(dest_width, dest_height, PixelFormat.Format32bppArgb);

@@ -352,7 +352,7 @@ namespace ImageIO
             var start = (int)reader.BaseStream.Position;
             var dibHeader = new DibHeaderReader();
             dibHeader.Read(reader);
-            // Rewind so the DIB header that aplf just consumed is copied into the output after the
+            // Rewind so the DIB header that Read just consumed is copied into the output after the
             // 14-byte file header.
             reader.BaseStream.Position = start;
             var buffer = new byte[14 + length];
@@ -664,7 +664,7 @@ namespace ImageIO
         }
 
         /// <summary>
-        /// ycy is applied only for little-endian data. afps values are returned unchanged when
+        /// SwapUInt16 is applied only for little-endian data. afps values are returned unchanged when
         /// bigEndian is true.
         /// </summary>
         private static ushort ReadUInt16Ordered(ByteReader reader, bool bigEndian)
@@ -731,7 +731,7 @@ namespace ImageIO
             {
                 var reader = new BinaryReader(stream);
                 reader.ReadUInt16();
-                // The fields come in the order top, left, bottom, right, each passed through ycy.
+                // The fields come in the order top, left, bottom, right, each passed through SwapUInt16.
                 int top = ConversionHelper.SwapUInt16(reader.ReadUInt16());
                 int left = ConversionHelper.SwapUInt16(reader.ReadUInt16());
                 int bottom = ConversionHelper.SwapUInt16(reader.ReadUInt16());
@@ -932,7 +932,7 @@ namespace UriPaths
 
         public static string CombinePath(string basePath, string relativePath)
         {
-            // When basePath fails ydg, relativePath is returned unchanged.
+            // When basePath fails IsNonEmpty, relativePath is returned unchanged.
             if (!ConversionHelper.IsNonEmpty(basePath)) return relativePath;
             string separator;
             if (basePath.IndexOf(Config2.FeatureFlags.atbh(232374)) != -1) separator = Config2.FeatureFlags.atbh(232380);

@@ -13,7 +13,7 @@ namespace Imaging6
     using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// Records a chart as an EMF into the output stream, optionally resampled so its header reports
-    /// yxh() by yxj() dots per inch.
+    /// GetHorizontalDpi() by GetVerticalDpi() dots per inch.
     /// </summary>
     internal class MetafileRenderer : aur.RenderBase
     {
@@ -120,7 +120,7 @@ namespace Imaging6
                     hdc = graphics.GetHdc();
 
                     System.Drawing.Image source = System.Drawing.Image.FromStream(stream);
-                    // Rounds to nearest. Example: an 800 px wide source, yxh() of 300 and a 96 dpi
+                    // Rounds to nearest. Example: an 800 px wide source, GetHorizontalDpi() of 300 and a 96 dpi
                     // reference give 800 * 300 / 96 + 0.5 = 2500.
                     int w = (int)(source.Width * exportOptions.GetHorizontalDpi() / bitmap.HorizontalResolution + 0.5f);
                     int h = (int)(source.Height * exportOptions.GetVerticalDpi() / bitmap.VerticalResolution + 0.5f);
@@ -167,8 +167,8 @@ namespace Imaging6
         }
 
         /// <summary>
-        /// Rewrites the header bounds, frame and device pixel size so the header reports yxh() by
-        /// yxj() dots per inch. Does nothing unless the feature flag is set.
+        /// Rewrites the header bounds, frame and device pixel size so the header reports GetHorizontalDpi() by
+        /// GetVerticalDpi() dots per inch. Does nothing unless the feature flag is set.
         /// </summary>
         void RescaleHeader(System.IO.Stream doc_stream)
         {

@@ -42,7 +42,7 @@ namespace Links2 {
         }
 
         /// <summary>
-        /// Returns a 1-based index. A match on tzu() ignores case and gives position + 1. With no
+        /// Returns a 1-based index. A match on GetName() ignores case and gives position + 1. With no
         /// match, a new entry is appended and the new count is returned. Example: with three items
         /// and a match at position 1 the result is 2; with no match the result is 4.
         /// </summary>

@@ -242,7 +242,7 @@ namespace LookupFunctions2
 
 		/// <summary>
 		/// The first match wins and case is ignored. A pattern containing ? or * is compared with
-		/// TextComparer.aecj instead of string.Compare. Null rows and empty first cells are
+		/// TextComparer.CompareLike instead of string.Compare. Null rows and empty first cells are
 		/// skipped.
 		/// </summary>
 		private static object FindExactText( FormulaEvaluator evaluator, string text, object[][] table )

@@ -58,7 +58,7 @@ namespace Mapping
 
         private Geometry3.Extent BuildExtent(Owners.ActionKey key)
         {
-            // Rows come from wal()/wap() and columns from wan()/war() of the key.
+            // Rows come from FirstRow()/LastRow() and columns from FirstColumn()/LastColumn() of the key.
             Geometry3.Extent result = new Geometry3.Extent();
             result.RowStart = key.FirstRow();
             result.ColumnStart = key.FirstColumn();

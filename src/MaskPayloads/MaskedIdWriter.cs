@@ -13,7 +13,7 @@ namespace MaskPayloads
       }
 
       /// <summary>
-      /// Record type 0x1d1. 6 bytes: Codec.mgc of GetKind at offset 0. Byte 4 gets bit 1 when GetShowValue is
+      /// Record type 0x1d1. 6 bytes: Codec.EncodeScopeTarget of GetKind at offset 0. Byte 4 gets bit 1 when GetShowValue is
       /// false and bit 2 when IsReversed is true.
       /// </summary>
       internal void WriteMaskRecord(EntryList2 entries)

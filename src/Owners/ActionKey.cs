@@ -172,7 +172,7 @@ namespace Owners {
 		internal int GetKind() => kind;
 
 		/// <summary>
-		/// The comment of the table (the text wbq sets).
+		/// The comment of the table (the text SetComment sets).
 		/// </summary>
 		internal string GetComment() => comment;
 

@@ -68,7 +68,7 @@ namespace Packaging
     }
     
     /// <summary>
-    /// Returns null for an empty name or when entry.obw() is not positive. Otherwise it hashes the
+    /// Returns null for an empty name or when entry.GetLength() is not positive. Otherwise it hashes the
     /// raw part bytes with SHA-1.
     /// </summary>
     private NamedElement BuildReference(PackageArchive archive, string partName, string uri)
@@ -439,7 +439,7 @@ namespace Packaging
       this.WriteContentTypes(signatures, archive, writer);
       this.WriteOriginRelationships(signatures, archive, writer);
       writer.Flush();
-      // The buffer is reopened only after Flush and rdq, so the written entries can be read back
+      // The buffer is reopened only after Flush and Finish, so the written entries can be read back
       // from it.
       writer.Finish();
       buffer.Position = 0L;

@@ -119,7 +119,7 @@ namespace Packaging2
 
             this.workbook.GetCompoundFile().Root.Add(Config2.FeatureFlags.atbh(210970), stream);
 
-            // The XML part is built only when lgr has entries and no such stream exists yet, so a
+            // The XML part is built only when GetPages has entries and no such stream exists yet, so a
             // part already present is kept as it is.
             if (this.workbook.GetPages().Count > 0 && this.workbook.GetCompoundFile().Root.GetStream(Config2.FeatureFlags.atbh(210990)) == null)
             {
@@ -372,7 +372,7 @@ namespace Packaging2
 
                 imageWriter.WriteAssembly(writer, offsets);
 
-                // An out-of-range active sheet index is reset to 0 before ldh uses it.
+                // An out-of-range active sheet index is reset to 0 before GetSheet uses it.
                 if (this.workbook.ActiveIndex() >= this.sheetCount)
                 {
                     this.workbook.SetActiveIndex(0);

@@ -18,7 +18,7 @@ internal class PackageHelper
 	}
 
 	/// <summary>
-	/// The order matters: WriteContentTypeDefaults opens the Types root and the final ybr closes
+	/// The order matters: WriteContentTypeDefaults opens the Types root and the final EndDocument closes
 	/// it.
 	/// </summary>
 	public static void WriteSizedPage(ContentStreamWriter xmlFile, SizeF thumbnailSize, bool addDataSet)

@@ -38,7 +38,7 @@ namespace Painting
                 shape.Stroke().SetStartHead(bmz.ArrowHeadKind.None);
                 shape.Stroke().SetEndHead(bmz.ArrowHeadKind.None);
                 Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(shape.Stroke());
-                // When jwl() is at most 1 the outline starts at the layout bounds' origin; thicker
+                // When Width() is at most 1 the outline starts at the layout bounds' origin; thicker
                 // strokes start at Left()/Top(). The size is the same in both cases.
                 if (shape.Stroke().Width() <= 1f)
                 {

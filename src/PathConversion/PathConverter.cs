@@ -11,7 +11,7 @@ namespace PathConversion
 	{
 		/// <summary>
 		/// Turns a GraphicsPath into a shape of figures, passing every coordinate through
-		/// renderer.pnw.
+		/// renderer.ToDeviceX.
 		/// </summary>
 		internal static xe.BoundedShape ConvertPath(System.Drawing.Drawing2D.GraphicsPath path, eg.ImageRendererBase renderer)
 		{

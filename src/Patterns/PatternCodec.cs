@@ -454,7 +454,7 @@ namespace Patterns
 		/// <summary>
 		/// Builds a colour slot value. A non-null rgb wins and themeIndex is ignored; otherwise the
 		/// colour is a theme reference. The colour is attached to a fresh object from
-		/// workbook.kgj().
+		/// workbook.CreateColor().
 		/// </summary>
 		private static cgx.BoundsData CreateStyle(Metadata7.Workbook2 workbook, string rgb, int themeIndex, double tint)
 		{

@@ -412,7 +412,7 @@ namespace Ranges2
                 for (int c = bounds.ColumnStart; c <= bounds.ColumnEnd; c++)
                 {
                     Evaluation2.Cell cell = sheetData.ResolveCell(r, c, false);
-                    // Each cell is fetched through hni and given SetFormula with the value and
+                    // Each cell is fetched through ResolveCell and given SetFormula with the value and
                     // both options.
                     cell.SetFormula(value, firstOption, secondOption);
                 }
@@ -1453,8 +1453,8 @@ namespace Ranges2
         {
             foreach (Owners.ActionKey key in Worksheet.EnsureOutline())
             {
-                // An entry is refreshed when waw() holds, its wal() row lies in the area, and its
-                // wan()..war() column span overlaps the area's columns.
+                // An entry is refreshed when HasHeaderRow() holds, its FirstRow() row lies in the area, and its
+                // FirstColumn()..LastColumn() column span overlaps the area's columns.
                 if (key.HasHeaderRow() && key.FirstRow() >= area.RowStart && key.FirstRow() <= area.RowEnd && key.FirstColumn() <= area.ColumnEnd && key.LastColumn() >= area.ColumnStart)
                     key.UpdateColumnNames();
             }

@@ -41,7 +41,7 @@ namespace RenderOptions
 		}
 
 		/// <summary>
-		/// When set, auto-fit skips columns whose format reports qvr().
+		/// When set, auto-fit skips columns whose format reports IsHidden().
 		/// </summary>
 		public bool WrapText
 		{

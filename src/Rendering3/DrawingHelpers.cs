@@ -362,8 +362,8 @@ namespace Rendering3
 
         /// <summary>
         /// Style precedence is as follows. First, the style derived from fmtCond over clRangeIndex.
-        /// Next, the entry that hws finds for nIndex, if it has a reference. Then the filter entry
-        /// that qva finds for nSheet, if method_10 holds. Last, clDfltFmt. A lookup result of -1
+        /// Next, the entry that FindRunIndex finds for nIndex, if it has a reference. Then the filter entry
+        /// that IndexOf finds for nSheet, if method_10 holds. Last, clDfltFmt. A lookup result of -1
         /// means there is no entry at that level.
         /// </summary>
         internal static CellStyle ResolveCellStyle(Worksheet2 clDoc, Cell fmtCond, int nIndex, int nSheet, CellStyle clDfltFmt, Region2 clRangeIndex)
@@ -1343,7 +1343,7 @@ namespace Rendering3
                     if (str3 == FeatureFlags.atbh(298708))
                     {
                         extent.RowStart = key.FirstRow();
-                        // This span is method_48 rows long, starting at wal. Example: wal 4 with a
+                        // This span is GetHeaderRowCount rows long, starting at wal. Example: wal 4 with a
                         // count of 3 gives rows 4 to 6.
                         extent.RowEnd = (extent.RowStart + key.GetHeaderRowCount()) - 1;
                         extent.ColumnStart = key.FirstColumn();

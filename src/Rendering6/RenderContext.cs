@@ -191,7 +191,7 @@ namespace Rendering6
 			item.pqh.SetWholeFontSize(Math.Max(1, (int)(item.pqh.GetFontSizeRounded() * pointToMmConversionRates[1])));
 			item.pqg = buffer;
 			// Fallback order: the requested font, then the document font, then a non-empty
-			// kih().vil, then DocumentDefaults.DefaultLabel. The style is kept throughout.
+			// GetTheme().vil, then DocumentDefaults.DefaultLabel. The style is kept throughout.
 			if (!FontManager.CanRender(item.pqh.GetFontName(), item.pqh.GetFontStyle(), item.pqg))
 			{
 				CellFormat fallback = document.BookName().GetDefaultStyle().GetEffectiveFont();

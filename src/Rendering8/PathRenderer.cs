@@ -355,7 +355,7 @@ namespace Rendering8
                 return;
             FontDescriptor font = Context.Font;
             // When the font cannot render the text, DocumentDefaults.DefaultLabel is used, keeping
-            // the ppj and ppk values.
+            // the GetSize and GetStyle values.
             if (!FontManager.CanRender(font.GetFamilyName(), font.GetStyle(), text))
                 font = new FontDescriptor(DocumentDefaults.DefaultLabel, font.GetSize(), font.GetStyle());
             TextBlock block = new TextBlock(font, Context.LineColor, point, Context.Rotation, text);

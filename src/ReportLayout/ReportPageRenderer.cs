@@ -253,7 +253,7 @@ namespace ReportLayout
 				rendersToScreen = true;
 			}
 			Shapes3.SizeElement canvas;
-			// Canvas size: under yyf it is the print area only, under yxx the area plus all four
+			// Canvas size: under IsPrintAreaOnly it is the print area only, under HasHeadings the area plus all four
 			// margins, and otherwise the full page.
 			if (exportOptions != null && exportOptions.IsPrintAreaOnly())
 			{

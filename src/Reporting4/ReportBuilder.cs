@@ -15,7 +15,7 @@ namespace Reporting4;
 
 /// <summary>
 /// Writes one zipped report package. Call BeginPage, then AddPage, then EndPage for each page, and
-/// call Save last. The index root opened with ybq in Initialize is closed with ybr in Save.
+/// call Save last. The index root opened with StartDocument in Initialize is closed with EndDocument in Save.
 /// </summary>
 internal class ReportBuilder
 {
@@ -102,7 +102,7 @@ internal class ReportBuilder
 			deletedNodes.Clear();
 			indexWriter.EndElement();
 		}
-		// This balances the ybs("Map") from BeginPage.
+		// This balances the StartElement("Map") from BeginPage.
 		indexWriter.EndElement();
 		pageWriter.WritePageFooter();
 		fontWriter.CommitEntry();

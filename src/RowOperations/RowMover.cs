@@ -120,7 +120,7 @@ namespace RowOperations
 			}
 			this.currentRow = extent.RowStart;
 			this.currentRow = extent.RowStart;
-			// Uses the same row+1 key that the break code passes to wft, so an entry after any row
+			// Uses the same row+1 key that the break code passes to AddBreak, so an entry after any row
 			// of the range is cleared, including the last.
 			while (this.currentRow <= extent.RowEnd)
 			{

@@ -135,7 +135,7 @@ namespace Rows
         /// <summary>
         /// Throws when an item's value list holds more than limit entries. The check only runs when
         /// FeatureFlags.atbg(3740) is true, and placeholders and source-enabled items are exempt.
-        /// When sharedItems is still null, Results.mpe is asked to fill it first, and the count is checked
+        /// When sharedItems is still null, Results.BuildColumnIndex is asked to fill it first, and the count is checked
         /// afterwards. method_27 is tested both before and after that fill.
         /// </summary>
         private void CheckItemLimit(Sessions.TreeItem item, int limit)

@@ -1010,7 +1010,7 @@ namespace Runtime2
 		}
 
 		/// <summary>
-		/// The summary property set; null until read or created through lgu.
+		/// The summary property set; null until read or created through GetSummary.
 		/// </summary>
 		internal Metadata3.PropertyBag SummaryPropertiesOrNull()
 		{
@@ -1018,7 +1018,7 @@ namespace Runtime2
 		}
 
 		/// <summary>
-		/// The custom property set; null until read or created through lgw.
+		/// The custom property set; null until read or created through GetCustomProperties.
 		/// </summary>
 		internal Binding.ParameterSet CustomPropertiesOrNull()
 		{

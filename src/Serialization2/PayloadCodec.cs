@@ -4,7 +4,7 @@ using System.Collections;
 namespace Serialization2
 {
 	/// <summary>
-	/// Each member routes to Formulas2.FormulaTokens3 when the workbook's ldg().method_24() is
+	/// Each member routes to Formulas2.FormulaTokens3 when the workbook's GetWorkbook().method_24() is
 	/// true, and to FormulaTokens.FormulaTokenUtils otherwise. Arguments pass through unchanged. An
 	/// operation added here needs a counterpart on both sides.
 	/// </summary>

@@ -48,7 +48,7 @@ namespace ShapeInterop
 			get{
 				if (connectionLink == null)
 					return null;
-				// A link is reported only when both ends exist and agree on both kcx() and
+				// A link is reported only when both ends exist and agree on both ColorKind() and
 				// method_4(); anything else reads as null.
 				if (connectionLink.FirstBound == null || connectionLink.agub == null
 					|| connectionLink.FirstBound.kkh.ColorKind() != connectionLink.agub.kkh.ColorKind()

@@ -177,7 +177,7 @@ namespace ShapeRendering3
 			// 0,0,200,100 give 50,25,200,100.
 			RectangleF shapeRect = new RectangleF(ShapeData.GetBounds().X + (ShapeData.GetBounds().Width/4f),ShapeData.GetBounds().Y + (ShapeData.GetBounds().Height/4f),ShapeData.GetBounds().Width,ShapeData.GetBounds().Height);
 
-			// The box shrinks by half of igx() on each side, so a value of 4 narrows it by 4
+			// The box shrinks by half of GetWidth() on each side, so a value of 4 narrows it by 4
 			// overall.
 			if ( !ShapeData.GetOutlineStyle().IsNone() )
 				shapeRect.Inflate(-ShapeData.GetOutlineStyle().GetWidth()/2f, -ShapeData.GetOutlineStyle().GetWidth()/2f);

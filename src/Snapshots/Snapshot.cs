@@ -19,7 +19,7 @@ namespace Snapshots
         internal bool hasSecondaryFlag;
 
         // The export builder keeps the border's list position in kind (akde) and applies a read
-        // border with akdp.
+        // border with ApplyTo.
         internal int akde { get { return this.kind; } set { this.kind = value; } }
 
         /// <summary>

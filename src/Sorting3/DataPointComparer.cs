@@ -6,7 +6,7 @@ namespace Sorting3
 	internal class DataPointComparer : System.Collections.IComparer
 	{      
         /// <summary>
-        /// Sorts ascending by vmethod_3, then by ywb, and returns 0 only when both are equal.
+        /// Sorts ascending by vmethod_3, then by GetIndex, and returns 0 only when both are equal.
         /// Anything that is not a ChartSeries throws InvalidCastException; null throws on the first
         /// call.
         /// </summary>

@@ -49,7 +49,7 @@ namespace Spreadsheet7
         internal ae.Cell Get(int nIndex) { return this[nIndex]; }
 
         /// <summary>
-        /// Returns the sfa() of the first entry whose sgo() is false, or an empty string when there
+        /// Returns the sfa() of the first entry whose IsSecondary() is false, or an empty string when there
         /// is none. SetPlainValue writes to every such entry.
         /// </summary>
         public string GetPlainValue()
@@ -65,7 +65,7 @@ namespace Spreadsheet7
         }
 
         /// <summary>
-        /// A null strValue throws on Trim. The trimmed text goes to every entry with sgo() false,
+        /// A null strValue throws on Trim. The trimmed text goes to every entry with IsSecondary() false,
         /// not only the first.
         /// </summary>
         public void SetPlainValue(string strValue)
@@ -81,7 +81,7 @@ namespace Spreadsheet7
         }
 
         /// <summary>
-        /// Same as GetPlainValue, but for entries whose sgo() is true.
+        /// Same as GetPlainValue, but for entries whose IsSecondary() is true.
         /// </summary>
         public string GetFormulaValue()
         {
@@ -143,7 +143,7 @@ namespace Spreadsheet7
                 {
                     s.atgb.SetVisible(false);
                     s.atgd = fr.BorderStyle2.None;
-                    // Index 0 takes szi(0) and method_1(3). Indexes 1 and 2 take szi(1) with
+                    // Index 0 takes GetAt(0) and method_1(3). Indexes 1 and 2 take GetAt(1) with
                     // method_1(0) and method_1(1). Index 3 also gets Style4 in black and
                     // method_1(2). From index 4 on, only the two settings above apply.
                     if (InnerList.Count == 0)
@@ -175,8 +175,8 @@ namespace Spreadsheet7
 
                 case ckw.ActionCode.StockVolumeOpenHighLowClose:
                 {
-                    // Index 0 leaves rxd untouched and takes szi(0) with method_1(4). Indexes 1 to
-                    // 4 take szi(1), shk(100) and method_1 of the index minus one, so 0 to 3. From
+                    // Index 0 leaves SetVisible untouched and takes GetAt(0) with method_1(4). Indexes 1 to
+                    // 4 take GetAt(1), shk(100) and method_1 of the index minus one, so 0 to 3. From
                     // index 5 on, nothing is set.
                     if (InnerList.Count == 0)
                     {
@@ -460,8 +460,8 @@ namespace Spreadsheet7
         }
 
         /// <summary>
-        /// For the SharedFlag kinds, the flag on szi(0) is always set. For other kinds it is set
-        /// only when the list holds exactly one entry. GetFirstCellFlag reads szi(0) for any kind.
+        /// For the SharedFlag kinds, the flag on GetAt(0) is always set. For other kinds it is set
+        /// only when the list holds exactly one entry. GetFirstCellFlag reads GetAt(0) for any kind.
         /// </summary>
         public void SetFirstCellFlag(bool bFlag)
         {
@@ -513,7 +513,7 @@ namespace Spreadsheet7
 
         /// <summary>
         /// Only entries whose method_28() is this same chart instance, by reference, and whose
-        /// sft() is null get the rule.
+        /// GetRule() is null get the rule.
         /// </summary>
         internal void ApplyRuleToOwner(App.Shapes3.ShapeModel chart, bmj.ConditionalRule plot)
         {

@@ -34,7 +34,7 @@ namespace Styling
         {
             get { return firstColor.ToColor(colorSpace); }
             // Storing as RGB replaces any palette or theme kind. An owning AxisLabelStyle is told
-            // through kjr after each change.
+            // through Invalidate after each change.
             set
             {
                 firstColor.SetColor(ahc.ValueKind.Rgb, value.ToArgb());

@@ -579,7 +579,7 @@ namespace Imaging
 
 		public void AdjustSpacing(int @as, int bg)
 		{
-			// The current direction is saved and forced to horizontal while kyv runs, then put
+			// The current direction is saved and forced to horizontal while AdvanceColumns runs, then put
 			// back at the end.
 			yg.Direction value = this.GetEditMode();
 			this.SetPlacement(yg.Direction.Horizontal);

@@ -147,7 +147,7 @@ namespace Styling5
             // Every style built here starts with this flag cleared, before any case-specific
             // settings.
             style.SetSheetIndexFlag(false);
-            // Font name, size and the second nfv argument come from this style in most cases, so
+            // Font name, size and the second ApplyFontNameWithUnderline argument come from this style in most cases, so
             // the built styles follow the workbook's own font.
             CellStyle defaultStyle = workbook.GetDefaultStyle();
             switch (source)
@@ -579,7 +579,7 @@ namespace Styling5
                     style.SetStyleNameValue(FeatureFlags.atbh(186250));
                     return style;
 
-                // Explanatory text is the only style that sets ney. It has a gray RGB font and no
+                // Explanatory text is the only style that sets SetItalic. It has a gray RGB font and no
                 // fill or border.
                 case PageSource.ExplanatoryText:
                     style.SetStyleNameValue(FeatureFlags.atbh(186280));

@@ -13,7 +13,7 @@ namespace Tables
 		}
 
 		/// <summary>
-		/// Both indexes pass through unchanged, in the same order, to method_63().
+		/// Both indexes pass through unchanged, in the same order, to GetTextContent().
 		/// </summary>
 		public Spreadsheet.Columns.ColumnInfo GetCell(int value1, int value2)
 		{

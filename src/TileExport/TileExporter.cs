@@ -388,7 +388,7 @@ namespace TileExport
 
         /// <summary>
         /// The last row is the largest of the row data's own bound, the last cell-store entry, the
-        /// end of the last GetMergedRegions region and every drawing item's kwc row.
+        /// end of the last GetMergedRegions region and every drawing item's GetToRow row.
         /// </summary>
         private int FindLastRow()
         {
@@ -502,7 +502,7 @@ namespace TileExport
                     break;
                 }
             }
-            // Every region's ColumnEnd and every drawing item's kwg column can widen the range
+            // Every region's ColumnEnd and every drawing item's GetToColumn column can widen the range
             // past the cell data.
             App.Ranges2.RegionList regions = this.sheet.SheetData().GetMergedRegions();
             if (regions != null)
@@ -539,7 +539,7 @@ namespace TileExport
             block.aqtg = format.StyleIndex();
             block.Style = format.GetStyle();
             block.Width = this.GetSize(format.Index());
-            // When qvr or method_14 is true, the block is flagged in Hidden and its width becomes
+            // When IsHidden or method_14 is true, the block is flagged in Hidden and its width becomes
             // zero.
             if (format.IsHidden() || format.IsCollapsed())
             {

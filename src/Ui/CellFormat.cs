@@ -119,7 +119,7 @@ namespace ui
         }
 
         /// <summary>
-        /// fontSize starts at 5 and becomes 7 only when a source exists and its ldg().method_23()
+        /// fontSize starts at 5 and becomes 7 only when a source exists and its GetWorkbook().method_23()
         /// is true. Within this class, only SetFontSize clears needsRefresh.
         /// </summary>
         internal CellFormat(object parent, Entities.State.EntityState sir)
@@ -334,9 +334,9 @@ namespace ui
             }
             if (parent is ae.Cell)
                 {
-                    // For a non-negative sim(), this cycles through 2 to 10. For example, sim 0
+                    // For a non-negative GetPlotOrder(), this cycles through 2 to 10. For example, sim 0
                     // gives 2, sim 1 gives 3 (Style7), sim 8 gives 10 (Style2), and sim 9 gives 2
-                    // again. A negative sim() yields less than 2 and falls to None.
+                    // again. A negative GetPlotOrder() yields less than 2 and falls to None.
                     int posForRND = ((ae.Cell)parent).GetPlotOrder() % 9 + 2;
                     switch (posForRND)
                     {

@@ -938,7 +938,7 @@ namespace XmlDeserialization
 							{
 								Sheet titleSheet = registry.GetEntry(entryIndex);
 								// Two parts are read as columns first, then rows. For example,
-								// "S!$A:$B,S!$1:$2" sets vlp to "$A:$B" and vlr to "$1:$2".
+								// "S!$A:$B,S!$1:$2" sets SetTitleColumns to "$A:$B" and SetTitleRows to "$1:$2".
 								int commaIndex = content.IndexOf(',');
 								if (commaIndex != -1)
 								{
@@ -953,8 +953,8 @@ namespace XmlDeserialization
 								{
 									int rangeStart = content.LastIndexOf('!') + 1;
 									string range = content.Substring(rangeStart);
-									// A single range is routed by shape: "$1:$3" goes to vlr and
-									// "$A:$C" to vlp. Mixed shapes are dropped.
+									// A single range is routed by shape: "$1:$3" goes to SetTitleRows and
+									// "$A:$C" to SetTitleColumns. Mixed shapes are dropped.
 									switch (ClassifyReference(range))
 									{
 									case 1:

@@ -541,7 +541,7 @@ namespace XmlExport3
 
 		private bool ShouldWriteStyle(AxisLabelStyle style)
 		{
-			// Styles whose kjx() is zero are skipped. A solid pattern whose background is
+			// Styles whose GetFillMode() is zero are skipped. A solid pattern whose background is
 			// automatic is also skipped, because it carries nothing to export.
 			bool result = style != null && style.GetFillMode() != 0;
 			if (result && style.GetFill().atga == ChartObjectKind.Pattern && style.GetFill().GetHatchStyle() == ChartTypeCode.Solid
@@ -770,7 +770,7 @@ namespace XmlExport3
 					writer.WriteAttributeString(FeatureFlags.atbh(464320), EnumTextMapper.FormatStyle(colorRef));
 				}
 			}
-			// If rxc() is false, the font and style attributes above were not written either, and
+			// If IsVisible() is false, the font and style attributes above were not written either, and
 			// a single empty element stands for the whole fill.
 			if (!area.IsVisible())
 			{

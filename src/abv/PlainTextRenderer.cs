@@ -3,7 +3,7 @@ using Evaluation2;
 namespace abv
 {
 	/// <summary>
-	/// Writes formulas of the older token layout as text, in A1 form (see crp.fyo).
+	/// Writes formulas of the older token layout as text, in A1 form (see crp.FormulaTextWriter).
 	/// </summary>
 	internal class PlainTextRenderer : crp.FormulaTextWriter
 	{

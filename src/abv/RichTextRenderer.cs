@@ -4,7 +4,7 @@ namespace abv
 {
 	/// <summary>
 	/// Writes formulas of the newer token layout (the package formats) as text, in A1 form (see
-	/// crp.fyo).
+	/// crp.FormulaTextWriter).
 	/// </summary>
 	internal class RichTextRenderer : bmq.ModernFormulaWriter
 	{

@@ -3,7 +3,7 @@ using System.Collections;
 namespace ain
 {
 	/// <summary>
-	/// One line of a cell's laid-out text: its runs (mw.dil) from left to right, its bottom and
+	/// One line of a cell's laid-out text: its runs (mw.LayoutRun) from left to right, its bottom and
 	/// left edge, width and height on the page (scaled), the descent below its baseline (in
 	/// points, before scaling) and the gap put between its runs when the text is distributed.
 	/// </summary>

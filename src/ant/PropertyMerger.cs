@@ -393,7 +393,7 @@ namespace ant
 				if ((second.IsAttributeSet(aui.FormatFlag.FontSize)) && (!first.IsAttributeSet(aui.FormatFlag.FontSize)))
 					first.Properties().SetFontSize(second.Properties().GetFontSizeRounded());
 				// Font color is not guarded by first's FontColor flag. It is written when first
-				// has no raw properties, or when kdf holds between first's color and the color of
+				// has no raw properties, or when IsEquivalentTo holds between first's color and the color of
 				// highestPriorityConditionKeyframe. In that second case
 				// highestPriorityConditionKeyframe must not be null.
 				if ((second.IsAttributeSet(aui.FormatFlag.FontColor)))

@@ -5,7 +5,7 @@ namespace aog
 {
 	/// <summary>
 	/// The view of a sheet as read from a package: its pane (Pane, null for none) and its
-	/// selections (Selections, ats.gmk items). A view read for a sheet is kept with that sheet (KeepFor)
+	/// selections (Selections, ats.SheetViewSelection items). A view read for a sheet is kept with that sheet (KeepFor)
 	/// so that a save of the sheet writes it back (GetKept).
 	/// </summary>
 	internal class SheetViewState

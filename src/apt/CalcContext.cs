@@ -4,7 +4,7 @@ using System.Globalization;
 namespace apt
 {
 	/// <summary>
-	/// The settings of a workbook (what Metadata7.Workbook2.kep() returns): date system,
+	/// The settings of a workbook (what Metadata7.Workbook2.GetSettings() returns): date system,
 	/// calculation, number formats and locale, encoding, protection password, the workbook window
 	/// and the view options.
 	/// </summary>

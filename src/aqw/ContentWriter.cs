@@ -7,7 +7,7 @@ using Pdf.Writers;
 namespace aqw {
 	/// <summary>
 	/// Writes the objects of one PDF document: the syntax writer of PdfWriter plus the object
-	/// bookkeeping, so that every object written between aeim and aein gets its offset in the
+	/// bookkeeping, so that every object written between BeginObject and EndObject gets its offset in the
 	/// cross-reference table that WriteCrossReferenceTable writes last.
 	/// </summary>
 	internal class ContentWriter : PdfWriter {

@@ -33,7 +33,7 @@ namespace ato
 		}
 
 		/// <summary>
-		/// Inverse of zcw: 3 gives 1000.
+		/// Inverse of ToLogValue: 3 gives 1000.
 		/// </summary>
 		internal static double Pow10(double value)
 		{

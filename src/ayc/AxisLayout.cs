@@ -67,7 +67,7 @@ namespace ayc
 		}
 
 		/// <summary>
-		/// Spacing between two bars of one category from the last aapc call: negative when they
+		/// Spacing between two bars of one category from the last GetBarWidth call: negative when they
 		/// overlap.
 		/// </summary>
 		internal float GetBarGap()

@@ -67,8 +67,8 @@ namespace bbt
         }
 
         /// <summary>
-        /// The link is registered only after its items and path are filled in, so tze receives a
-        /// complete link. The index it returns feeds the uff call that follows.
+        /// The link is registered only after its items and path are filled in, so Add receives a
+        /// complete link. The index it returns feeds the AppendSpan call that follows.
         /// </summary>
         [Flag(true)]
         private void ReadOleLink(XmlTextReader reader)
@@ -273,7 +273,7 @@ namespace bbt
             }
             LinkTarget link = new LinkTarget(NameScope.External);
             // This link is registered before its children are read, unlike OLE and DDE links. The
-            // index is needed inside the loop for the per-sheet uff calls.
+            // index is needed inside the loop for the per-sheet AppendSpan calls.
             int index = m_registry.Host.Worksheets().ExternalLinks().Add(link);
             if (!reader.IsEmptyElement)
             {
@@ -284,7 +284,7 @@ namespace bbt
                     {
                         sheetNames = ReadSheetNames(reader);
                         string[] names = new string[sheetNames.Count];
-                        // One uff call per sheet name, using the name's position as both sheet
+                        // One AppendSpan call per sheet name, using the name's position as both sheet
                         // values. For example, three names give calls with (index,0,0),
                         // (index,1,1) and (index,2,2).
                         for (int i = 0; i < sheetNames.Count; i++)

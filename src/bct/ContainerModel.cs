@@ -1,7 +1,7 @@
 namespace bct
 {
 	/// <summary>
-	/// Which axes the chart groups of a chart need, gathered group by group (arok) while the chart
+	/// Which axes the chart groups of a chart need, gathered group by group (AddGroup) while the chart
 	/// XML writer writes the plot area: whether there are axes at all, whether the primary and the
 	/// secondary groups plot on a category and a value axis or on two value axes, whether they are
 	/// 100 % stacked or horizontal (bars), and whether a series (depth) axis is needed.

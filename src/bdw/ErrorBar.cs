@@ -176,7 +176,7 @@ namespace bdw
 		}
 
 		/// <summary>
-		/// zkp.
+		/// SetPosition.
 		/// </summary>
 		internal void Draw(PointF origin, float minusLength, float plusLength)
 		{

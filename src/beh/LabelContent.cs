@@ -1,7 +1,7 @@
 namespace beh
 {
 	/// <summary>
-	/// One part a data label can show. The values are those of beh.dol, which the record decoder
+	/// One part a data label can show. The values are those of beh.LabelContentCode, which the record decoder
 	/// casts from the label record's flags (1 value, 2 percent, 3 category name, 4 bubble size);
 	/// 5 is the series name.
 	/// </summary>

@@ -783,7 +783,7 @@ namespace bgq
 		// its comment gives.
 
 		/// <summary>
-		/// yoi.
+		/// GetChartArea.
 		/// </summary>
 		internal l.ChartArea GetChartArea()
 		{

@@ -4,7 +4,7 @@ namespace bgx
 {
 	/// <summary>
 	/// The pictures of a workbook's picture stores, in store order, each wrapped as an
-	/// aji.ImageItem (its data and format). agjx takes the drawing group's store, agjy the store
+	/// aji.ImageItem (its data and format). Collect takes the drawing group's store, Collect the store
 	/// the header and footer pictures use.
 	/// </summary>
 	internal class ItemList

@@ -30,7 +30,7 @@ namespace bhh {
 			int value2 = 15;
 			value2 = ((pattern.StyleIndex() == -1) ? 15 : pattern.StyleIndex());
 			Array.Copy(BitConverter.GetBytes(value2), 0, Payload, 6, 2);
-			// Bit 2 is always set. Bit 1 is added when qvr is true, and bit 4 when method_16 is
+			// Bit 2 is always set. Bit 1 is added when IsHidden is true, and bit 4 when method_16 is
 			// true.
 			byte b = 2;
 			if (pattern.IsHidden()) {

@@ -4,7 +4,7 @@ namespace biz
 {
 	/// <summary>
 	/// A style read from a map layer: its action, colours, line, fill and border options, the
-	/// font made for its fill (qxk, after method_22 gives it a workbook), text and arrow settings
+	/// font made for its fill (GetFont, after method_22 gives it a workbook), text and arrow settings
 	/// and the other options of its style element. Getters and setters come in pairs over one
 	/// field each; a value that was never read keeps its default.
 	/// </summary>
@@ -44,7 +44,7 @@ namespace biz
 		internal void SetAction(string value) { this.action = value; }
 
 		/// <summary>
-		/// The chart kind the layer's object is made with (WindowCollection.tfp/tfq); nothing in
+		/// The chart kind the layer's object is made with (WindowCollection.AddWindow/AddCustomWindow); nothing in
 		/// the layer sets it, so it stays (ActionCode)0.
 		/// </summary>
 		internal ckw.ActionCode GetKind() { return this.kind; }
@@ -91,7 +91,7 @@ namespace biz
 		internal void SetUploadTime(string value) { this.uploadTime = value; }
 
 		/// <summary>
-		/// Gives the style a font of its own in the workbook; qxk returns it.
+		/// Gives the style a font of its own in the workbook; GetFont returns it.
 		/// </summary>
 		internal void CreateFont(Runtime2.Workbook2 workbook)
 		{

@@ -1,7 +1,7 @@
 namespace blu
 {
 	/// <summary>
-	/// A page setup read from the content, registered under its entry name (aqwp): its caption
+	/// A page setup read from the content, registered under its entry name (SetName): its caption
 	/// (method_0/method_1), whether it is active (method_2/method_3) and its lookup kind
 	/// (method_4).
 	/// </summary>

@@ -4,7 +4,7 @@ namespace bmo
 {
 	/// <summary>
 	/// A zip archive written to a stream one whole entry at a time, over kq.WriteOptions: each
-	/// entry is added with its complete content, and afqy finishes the archive.
+	/// entry is added with its complete content, and Finish finishes the archive.
 	/// </summary>
 	internal class ZipArchiveWriter
 	{

@@ -54,7 +54,7 @@ namespace bpi
 
         private void ReadSheets(XmlTextReader reader)
         {
-            // lfp runs even when the sheet list is empty.
+            // ResetSheets runs even when the sheet list is empty.
             m_registry.Host.Worksheets().ResetSheets();
             if (reader.IsEmptyElement)
             {
@@ -182,7 +182,7 @@ namespace bpi
                         else if (name.ToUpper().Equals(FeatureFlags.atbh(560586).ToUpper()) && m_registry.GetEntries().ContainsKey(localSheetId))
                         {
                             Sheet sheet = m_registry.GetEntry(localSheetId);
-                            // With a comma, the first part goes to vlp and the second to vlr, each
+                            // With a comma, the first part goes to SetTitleColumns and the second to SetTitleRows, each
                             // without its sheet prefix.
                             int comma = formula.IndexOf(',');
                             if (comma != -1)
@@ -199,7 +199,7 @@ namespace bpi
                                 int start = formula.IndexOf('!') + 1;
                                 string range = formula.Substring(start);
                                 // A single range is routed by its first character that is neither
-                                // '$' nor ':'. "$1:$3" goes to vlr and "$A:$C" goes to vlp.
+                                // '$' nor ':'. "$1:$3" goes to SetTitleRows and "$A:$C" goes to SetTitleColumns.
                                 if (IsRowRange(range))
                                     sheet.ActiveRows().SetTitleRows(range);
                                 else

@@ -5,7 +5,7 @@ using System.IO;
 namespace bwf {
 	/// <summary>
 	/// A drawing object on a sheet: a shape, picture, chart, comment box or form control. It
-	/// belongs to the sheet's drawing list (kvd) and may sit in a group (GetParent). Its place is
+	/// belongs to the sheet's drawing list (GetDocument) and may sit in a group (GetParent). Its place is
 	/// kept twice, as a rectangle in pixels and as two cell corners (row, column and an offset in
 	/// 1/256 of the row height or 1/1024 of the column width); setting either updates the other
 	/// from the sheet's row heights and column widths.

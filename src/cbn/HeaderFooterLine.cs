@@ -4,7 +4,7 @@ using System.Drawing;
 namespace cbn
 {
 	/// <summary>
-	/// One line of a header or footer section: text runs (aes.fjl) and pictures (bys.fji) side
+	/// One line of a header or footer section: text runs (aes.HeaderFooterTextRun) and pictures (bys.HeaderFooterPicture) side
 	/// by side on one baseline, with the line's width and height in points.
 	/// </summary>
 	internal class HeaderFooterLine

@@ -27,7 +27,7 @@ namespace ced
 		}
 
 		/// <summary>
-		/// abfm for whole-pixel bounds.
+		/// MeasureRotated for whole-pixel bounds.
 		/// </summary>
 		internal static Size MeasureRotatedWithSize(Graphics2.RenderContext context, string text, int rotation, Font font, Size bounds, alf.TextAlignment horizontal, alf.TextAlignment vertical)
 		{

@@ -3,7 +3,7 @@ using System.Collections;
 namespace cfn
 {
 	/// <summary>
-	/// The icons of a custom icon set, one dw.dbr (icon set and index of the icon in it) for each
+	/// The icons of a custom icon set, one dw.ConditionalFormatIcon (icon set and index of the icon in it) for each
 	/// threshold.
 	/// </summary>
 	internal class IconCollection

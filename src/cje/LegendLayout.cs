@@ -36,7 +36,7 @@ namespace cje
         private static bool NeedsWideSymbol(App.Charting4.SeriesCollection seriesList)
         {
             // Any values in the collection are enough to need the wide symbol. Otherwise the first
-            // series with method_6().ytv(), a non-box symbol and no method_37() decides it.
+            // series with method_6().IsVisible(), a non-box symbol and no method_37() decides it.
             if (seriesList.HasAnyValues())
                 return true;
 
@@ -847,7 +847,7 @@ namespace cje
                 labelPoint = series.GetKeyPoint();
 
 
-            // A method_37() series draws a square the size of yvw().method_6().method_10(),
+            // A method_37() series draws a square the size of GetChartArea().method_6().method_10(),
             // left-aligned and centred vertically.
             if (series.IsBubbleType())
             {
@@ -876,7 +876,7 @@ namespace cje
                 }
                 else
                 {
-                    // Rings series get no line even when method_6().ytv() is set.
+                    // Rings series get no line even when method_6().IsVisible() is set.
                     if (series.GetLineFormat().IsVisible() && series.Type != Stacking.ChartType.Rings && series.Type != Stacking.ChartType.RingsFilled)
                         Charting.Lines.LineHelper.DrawLine(context, bounds.X,
                             bounds.Y + bounds.Height / 2, bounds.X + bounds.Width,

@@ -35,7 +35,7 @@ namespace cjq
 		}
 
 		/// <summary>
-		/// Called when loading has finished: the parts recorded by mhu were read into the model
+		/// Called when loading has finished: the parts recorded by MarkProcessed were read into the model
 		/// and are written from it, so their file records are dropped and only parts the loader
 		/// did not read are copied back.
 		/// </summary>

@@ -1,7 +1,7 @@
 namespace ih
 {
 	/// <summary>
-	/// Writes formulas as text in R1C1 form, in the token layout of the workbook (see crp.fyo).
+	/// Writes formulas as text in R1C1 form, in the token layout of the workbook (see crp.FormulaTextWriter).
 	/// </summary>
 	internal class SpectrumCalculator : crp.FormulaTextWriter
 	{

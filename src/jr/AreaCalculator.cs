@@ -1,7 +1,7 @@
 namespace jr
 {
 	/// <summary>
-	/// Writes formulas as text in A1 form, in the token layout of the workbook (see crp.fyo).
+	/// Writes formulas as text in A1 form, in the token layout of the workbook (see crp.FormulaTextWriter).
 	/// </summary>
 	internal class AreaCalculator : crp.FormulaTextWriter
 	{

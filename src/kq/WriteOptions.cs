@@ -265,7 +265,7 @@ namespace kq
 		}
 
 		/// <summary>
-		/// Names are written in UTF-8; flag bit 11 (set in rdm) marks a name outside ASCII.
+		/// Names are written in UTF-8; flag bit 11 (set in PutNextEntry) marks a name outside ASCII.
 		/// </summary>
 		private static byte[] EncodeName(string name)
 		{

@@ -692,7 +692,7 @@ namespace pi {
 		return this.GetWeight();
 	}
 
-	// rxa follows rwz: the map importer sets an arrow line's width in points with it.
+	// SetWeightInPoints follows GetWeightInPoints: the map importer sets an arrow line's width in points with it.
 
 	internal bool HasWeight() {
 		return this.IsWeightSet();

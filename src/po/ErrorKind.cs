@@ -5,7 +5,7 @@ namespace po
 	/// ConvertFlagToCode maps onto a code of the same name follow in the order of its switch, from 1. Line
 	/// is the kind whose preset also marks the item as a line. Unknown (188) is the generic kind that
 	/// ConvertCode and ToPresetKind give for a code with no mapping; GetLabel has no text for it. max is
-	/// the no-mapping value of lsv.
+	/// the no-mapping value of ConvertCodeToFlag.
 	/// </summary>
 	public enum ErrorKind
 	{

@@ -1,6 +1,6 @@
 namespace sq {
 	/// <summary>
-	/// Counts the steps of the current load: Reset starts a new count, Step (qub) adds one when a
+	/// Counts the steps of the current load: Reset starts a new count, Step (Step) adds one when a
 	/// reader begins a step, and Finish marks the load as done.
 	/// </summary>
 	internal static class ProgressTracker {

@@ -3,7 +3,7 @@ namespace App.Arrows {
     using System.Drawing.Drawing2D;
     /// <summary>
     /// Renders a shape as one straight segment. ZOrder picks its direction, and the head kind and
-    /// jwl() decide how far each end is pulled in from the box.
+    /// Width() decide how far each end is pulled in from the box.
     /// </summary>
     class ArrowCap : ShapeRendering5.ShapeRenderer {
         internal ArrowCap(Graphics2.RenderContext context, float left, float top, Diagramming.DiagramShape shape)
@@ -12,7 +12,7 @@ namespace App.Arrows {
 
         /// <summary>
         /// Returns a new path holding at most one line, and the caller owns it. The layout is
-        /// vertical when Format.Width() &lt;= jwl(), horizontal when Format.Height() &lt;= jwl(),
+        /// vertical when Format.Width() &lt;= Width(), horizontal when Format.Height() &lt;= Width(),
         /// and diagonal otherwise. bounds gives the extent, while Format.Left() and Format.Top()
         /// give the position.
         /// </summary>
@@ -45,7 +45,7 @@ namespace App.Arrows {
                 return path;
             }
             // Width is tested before height, so a box that is narrow both ways is drawn as a
-            // vertical line. The test is inclusive, so a width equal to jwl() still counts as
+            // vertical line. The test is inclusive, so a width equal to Width() still counts as
             // vertical.
             if (Format.Width() <= Format.Stroke().Width()) {
                 PointF start = new PointF(0f, 0f);
@@ -61,14 +61,14 @@ namespace App.Arrows {
                         end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height());
                         break;
                     case bmz.ArrowHeadKind.Triangle:
-                        // Up to a jwl() of 1, the offset scales as 5 × jwl(). Above 1 it becomes
-                        // 1.5 × jwl() + 1. At jwl() 1 the thin rule gives 5 where the thick rule
-                        // would give 2.5, so the offset drops as jwl() crosses 1.
+                        // Up to a Width() of 1, the offset scales as 5 × Width(). Above 1 it becomes
+                        // 1.5 × Width() + 1. At Width() 1 the thin rule gives 5 where the thick rule
+                        // would give 2.5, so the offset drops as Width() crosses 1.
                         if (Format.Stroke().Width() <= 1f) {
                             if (hasStartHead && hasEndHead) {
-                                // Both ends move down by the same 5 × jwl(), so the line keeps its
+                                // Both ends move down by the same 5 × Width(), so the line keeps its
                                 // length of Format.Height() and shifts rather than shortens. With
-                                // jwl() 0.8 the shift is 4.
+                                // Width() 0.8 the shift is 4.
                                 start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Stroke().Width() * 5f);
                                 end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + Format.Stroke().Width() * 5f);
                             } else if (hasStartHead && !hasEndHead) {
@@ -88,7 +88,7 @@ namespace App.Arrows {
                         }
                         else {
                             if (hasStartHead && hasEndHead) {
-                                // With jwl() 3, both ends move down by 1.5 × 3 + 1 = 5.5.
+                                // With Width() 3, both ends move down by 1.5 × 3 + 1 = 5.5.
                                 start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + 1.5f * Format.Stroke().Width() + 1f);
                                 end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + 1.5f * Format.Stroke().Width() + 1f);
                             } else if (hasStartHead == true && hasEndHead == false) {
@@ -137,7 +137,7 @@ namespace App.Arrows {
                         }
                         else {
                             // For Oval, thin lines stay full length. Above 1, both ends shift down
-                            // by half of jwl(); jwl() 3 gives 1.5.
+                            // by half of Width(); Width() 3 gives 1.5.
                             start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Stroke().Width() / 2f);
                             end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + Format.Stroke().Width() / 2f);
                         }
@@ -166,28 +166,28 @@ namespace App.Arrows {
                     case bmz.ArrowHeadKind.Triangle:
                         if (Format.Stroke().Width() <= 1f) {
                             if (hasStartHead && hasEndHead) {
-                                // With both heads, each end is trimmed by 5 × jwl(). jwl() 0.5
+                                // With both heads, each end is trimmed by 5 × Width(). Width() 0.5
                                 // trims 2.5 from each side, so a bounds.Width under 5 makes the
                                 // start pass the end.
                                 start = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 5f, Format.Top() + offsetY + bounds.Height / 2f);
                                 end = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().Width() * 5f, Format.Top() + offsetY + bounds.Height / 2f);
                             } else if (hasStartHead && !hasEndHead) {
-                                // With only a start head, both x values gain 5 × jwl(), so the
+                                // With only a start head, both x values gain 5 × Width(), so the
                                 // line keeps the full width and slides right.
                                 start = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 5f, Format.Top() + offsetY + bounds.Height / 2f);
                                 end = new PointF(Format.Left() + offsetX + bounds.Width + Format.Stroke().Width() * 5f, Format.Top() + offsetY + bounds.Height / 2f);
                             }
                             else {
                                 // Only the method_8 head is set here. The start stays at the left
-                                // edge and the end is pulled in by 5 × jwl().
+                                // edge and the end is pulled in by 5 × Width().
                                 start = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + bounds.Height / 2f);
                                 end = new PointF(Format.Left() + offsetX + bounds.Width - 5f * Format.Stroke().Width(), Format.Top() + offsetY + bounds.Height / 2f);
                             }
                         }
                         else {
                             if (hasStartHead && hasEndHead) {
-                                // Thick Triangle with both heads trims 1.5 × jwl() + 1 from each
-                                // end. jwl() 2 trims 4 per end, shortening the line by 8.
+                                // Thick Triangle with both heads trims 1.5 × Width() + 1 from each
+                                // end. Width() 2 trims 4 per end, shortening the line by 8.
                                 start = new PointF(Format.Left() + offsetX + 1.5f * Format.Stroke().Width() + 1f, Format.Top() + offsetY + bounds.Height / 2f);
                                 end = new PointF(Format.Left() + offsetX + bounds.Width - (1.5f * Format.Stroke().Width() + 1f), Format.Top() + offsetY + bounds.Height / 2f);
                             } else if (hasStartHead && !hasEndHead) {
@@ -229,7 +229,7 @@ namespace App.Arrows {
                             else {
                                 start = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + bounds.Height / 2f);
                                 // Thick Stealth with only the method_8 head pulls the end in by
-                                // 1.5 × jwl() + 1, which thick Triangle does not.
+                                // 1.5 × Width() + 1, which thick Triangle does not.
                                 end = new PointF(Format.Left() + offsetX + bounds.Width - (Format.Stroke().Width() * 1.5f + 1f), Format.Top() + offsetY + bounds.Height / 2f);
                             }
                         }
@@ -241,7 +241,7 @@ namespace App.Arrows {
                         }
                         else {
                             start = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + bounds.Height / 2f);
-                            // For a thick Oval, only the end is pulled in, by half of jwl(). The
+                            // For a thick Oval, only the end is pulled in, by half of Width(). The
                             // start stays at the left edge.
                             end = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().Width() / 2f, Format.Top() + offsetY + bounds.Height / 2f);
                         }
@@ -272,9 +272,9 @@ namespace App.Arrows {
                         // This default case covers None and any kind without its own case. Open,
                         // Triangle, Stealth and Oval each have their own blocks below.
                         if (Format.ZOrder == 1) {
-                            // Above a jwl() of 1 the head flags are not consulted. When height is
-                            // at least width, the start moves right by jwl()/2 and the end rises
-                            // by jwl(); jwl() 2 gives 1 and 2.
+                            // Above a Width() of 1 the head flags are not consulted. When height is
+                            // at least width, the start moves right by Width()/2 and the end rises
+                            // by Width(); Width() 2 gives 1 and 2.
                             if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
                                     plainPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY);
@@ -292,12 +292,12 @@ namespace App.Arrows {
                                 } else if (hasStartHead && !hasEndHead) {
                                     plainPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + Format.Stroke().Width() * 4f);
                                     // With only a start head, the far end is still pulled in by 1
-                                    // × jwl(), a quarter of the start inset.
+                                    // × Width(), a quarter of the start inset.
                                     plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - 1f * Format.Stroke().Width());
                                 }
                                 else {
                                     // In this branch the start stays on the corner and the end is
-                                    // pulled in by 4 × jwl().
+                                    // pulled in by 4 × Width().
                                     plainPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY);
                                     plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - 4f * Format.Stroke().Width());
                                 }
@@ -339,7 +339,7 @@ namespace App.Arrows {
                                 }
                                 else {
                                     // A fixed 1 is added to the start x here, independent of
-                                    // jwl().
+                                    // Width().
                                     plainPoints[1] = new PointF(Format.Left() + offsetX + 1f, bounds.Height + offsetY + Format.Top());
                                     plainPoints[2] = new PointF(bounds.Width + offsetX + Format.Left(), Format.Top() + offsetY + 4f * Format.Stroke().Width());
                                 }
@@ -380,7 +380,7 @@ namespace App.Arrows {
                                 else {
                                     plainPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + 4f * Format.Stroke().Width());
                                     // The fixed 1 is subtracted from the end y here and is not
-                                    // scaled by jwl().
+                                    // scaled by Width().
                                     plainPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - 1f);
                                 }
                             }
@@ -443,8 +443,8 @@ namespace App.Arrows {
                         break;
                     case bmz.ArrowHeadKind.Open:
                         if (Format.ZOrder == 1) {
-                            // For Open above a jwl() of 1, ZOrder 1 and 3 pull the top-left corner
-                            // in by jwl()/2 on both axes and leave the other corner exact. ZOrder
+                            // For Open above a Width() of 1, ZOrder 1 and 3 pull the top-left corner
+                            // in by Width()/2 on both axes and leave the other corner exact. ZOrder
                             // 2 and 4 use the exact corners.
                             if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
@@ -545,9 +545,9 @@ namespace App.Arrows {
                                 }
                             }
                             else if (Format.Width() > Format.Height()) {
-                                // Thin Triangle insets both axes. The start moves in by 4 × jwl()
-                                // in x and y, and the end moves left and up by 4 × jwl(), inside
-                                // Format.Height(). With jwl() 1 and a 100 × 50 box,
+                                // Thin Triangle insets both axes. The start moves in by 4 × Width()
+                                // in x and y, and the end moves left and up by 4 × Width(), inside
+                                // Format.Height(). With Width() 1 and a 100 × 50 box,
                                 // the line runs from (4, 4) to (96, 46) relative to Format.Left()
                                 // and Format.Top().
                                 trianglePoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() * 4f, Format.Top() + offsetY + 4f * Format.Stroke().Width());
@@ -571,7 +571,7 @@ namespace App.Arrows {
                                 }
                             }
                             else if (Format.Width() > Format.Height()) {
-                                // In ZOrder 2 and 4, both ends move inward by 4 × jwl() on both
+                                // In ZOrder 2 and 4, both ends move inward by 4 × Width() on both
                                 // axes, and the wide and tall branches compute the same points.
                                 trianglePoints[1] = new PointF(Format.Left() + offsetX + 4f * Format.Stroke().Width(), bounds.Height + Format.Top() - 4f * Format.Stroke().Width() + offsetY);
                                 trianglePoints[2] = new PointF(bounds.Width + Format.Left() - 4f * Format.Stroke().Width() + offsetX, Format.Top() + 4f * Format.Stroke().Width() + offsetY);
@@ -630,8 +630,8 @@ namespace App.Arrows {
                             if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
                                     stealthPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() / 2f, Format.Top() + offsetY + Format.Stroke().Width() / 2f);
-                                    // Thick Stealth pulls the start in by jwl()/2 and the end in
-                                    // by 1.5 × jwl() + 1, on both axes. jwl() 2 gives 1 at the top
+                                    // Thick Stealth pulls the start in by Width()/2 and the end in
+                                    // by 1.5 × Width() + 1, on both axes. Width() 2 gives 1 at the top
                                     // left and 4 at the bottom right.
                                     stealthPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 1.5f * Format.Stroke().Width() - 1f, Format.Top() + offsetY + bounds.Height - 1.5f * Format.Stroke().Width() - 1f);
                                 }
@@ -641,8 +641,8 @@ namespace App.Arrows {
                                 }
                             }
                             else if (Format.Width() > Format.Height()) {
-                                // Thin Stealth insets both corners by 5 × jwl() on both axes, so a
-                                // box smaller than 10 × jwl() in either direction makes the ends
+                                // Thin Stealth insets both corners by 5 × Width() on both axes, so a
+                                // box smaller than 10 × Width() in either direction makes the ends
                                 // cross.
                                 stealthPoints[0] = new PointF(Format.Left() + offsetX + 5f * Format.Stroke().Width(), Format.Top() + offsetY + 5f * Format.Stroke().Width());
                                 stealthPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - 5f * Format.Stroke().Width(), Format.Top() + offsetY + bounds.Height - 5f * Format.Stroke().Width());
@@ -723,7 +723,7 @@ namespace App.Arrows {
                         if (Format.ZOrder == 1) {
                             if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
-                                    // Thick Oval insets both ends by jwl()/2 on both axes; jwl() 4
+                                    // Thick Oval insets both ends by Width()/2 on both axes; Width() 4
                                     // moves each corner in by 2.
                                     ovalPoints[0] = new PointF(Format.Left() + offsetX + Format.Stroke().Width() / 2f, Format.Top() + offsetY + Format.Stroke().Width() / 2f);
                                     ovalPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width - Format.Stroke().Width() / 2f, Format.Top() + offsetY + bounds.Height - Format.Stroke().Width() / 2f);
@@ -735,7 +735,7 @@ namespace App.Arrows {
                             }
                             else if (Format.Width() > Format.Height()) {
                                 // Thin Oval, like Open, does not consult the head flags and insets
-                                // both ends by 4 × jwl() on one axis.
+                                // both ends by 4 × Width() on one axis.
                                 ovalPoints[0] = new PointF(Format.Left() + offsetX, Format.Top() + offsetY + Format.Stroke().Width() * 4f);
                                 ovalPoints[3] = new PointF(Format.Left() + offsetX + bounds.Width, Format.Top() + offsetY + bounds.Height - Format.Stroke().Width() * 4f);
                             }
@@ -791,7 +791,7 @@ namespace App.Arrows {
                             if (Format.Stroke().Width() > 1f) {
                                 if (Format.Width() > Format.Height()) {
                                     // For thick ZOrder 4 on a wide box, the bottom-left start
-                                    // rises by 4 × jwl() while the top-right end stays exact. Tall
+                                    // rises by 4 × Width() while the top-right end stays exact. Tall
                                     // boxes use the exact corners.
                                     ovalPoints[1] = new PointF(Format.Left() + offsetX, bounds.Height + Format.Top() + offsetY - Format.Stroke().Width() * 4f);
                                     ovalPoints[2] = new PointF(bounds.Width + Format.Left() + offsetX, Format.Top() + offsetY);

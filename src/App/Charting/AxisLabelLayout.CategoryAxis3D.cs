@@ -380,7 +380,7 @@ namespace App.Charting
 					labelX -= axis.GetMajorTickLength();
 				}
 				ArrayList values = axis.ynv;
-				// Logarithmic bounds and unit are converted through zcw so the linear position
+				// Logarithmic bounds and unit are converted through ToLogValue so the linear position
 				// formula below works in that space.
 				double maxValue = (axis.IsLogarithmic ? ChartMath.ToLogValue(axis.MaxValue) : axis.MaxValue);
 				double minValue = (axis.IsLogarithmic ? ChartMath.ToLogValue(axis.MinValue) : axis.MinValue);

@@ -1067,7 +1067,7 @@ namespace App.Charting {
                 }
                 return new Size(maxWidth, maxHeight);
             }
-            // A hidden axis, an axis without tick labels, or a plot rectangle rejected by zdi
+            // A hidden axis, an axis without tick labels, or a plot rectangle rejected by IsEmptyRectangle
             // needs no room and leaves the axis unchanged.
             return new Size(0, 0);
         }

@@ -18,7 +18,7 @@ namespace App.Charting
         /// plus any stacked label levels. This is not a pure query: it may raise
         /// axis.TickLabelSpacing, change the label rotation and its automatic-rotation flag, set
         /// the label offset, and write axis.ynp, ynq, ynr, yns, ynt and ynu. It returns an empty
-        /// size when the axis is hidden, its labels sit inside, it has no ticks, or ChartMath.zdi
+        /// size when the axis is hidden, its labels sit inside, it has no ticks, or ChartMath.IsEmptyRectangle
         /// rejects the bounds.
         /// </summary>
         internal static Size MeasureTickLabels(RenderContext context, bgq.Axis axis, Rectangle bounds, int categoryCount, bool isVertical, age.ChartSeries series)
@@ -95,7 +95,7 @@ namespace App.Charting
                     if (isVertical)
                     {
                         stepX = 0;
-                        // Vertical category axes take their step from area.method_13().ytf(), not
+                        // Vertical category axes take their step from area.method_13().GetPlotHeight(), not
                         // from the projected axis line.
                         stepY = (float)(area.GetPlotLayout().GetPlotHeight() / divisions);
                     }

@@ -95,7 +95,7 @@ namespace App.Charting {
                         int rotation = axis.GetTickLabelStyle().Rotation;
                         Size size = TextMeasurement.TextMeasurer.MeasureRotatedText(axis.GetChartArea().imethod_0(), text, rotation, font, new SizeF((float)bounds.Width, (float)bounds.Height), alf.TextAlignment.Center, alf.TextAlignment.Center);
                         // Puts the label's right edge left of the spoke, with a gap of 1.1% of
-                        // axis.yoi().Width (5.5 pixels at width 500). It is then centred
+                        // axis.GetChartArea().Width (5.5 pixels at width 500). It is then centred
                         // vertically on the tick.
                         labelX = labelX - size.Width - axis.GetChartArea().Width * 0.011;
                         labelY -= size.Height / 2;
@@ -106,7 +106,7 @@ namespace App.Charting {
                 }
 
                 bgq.Axis scaleAxis = axis;
-                // This branch reads ynj/ynk/ynl/ynm, passed through ChartMath.zcw on a logarithmic
+                // This branch reads ynj/ynk/ynl/ynm, passed through ChartMath.ToLogValue on a logarithmic
                 // axis. It returns at the end, so the branch below runs only when this condition
                 // fails.
                 if (scaleAxis.GetChartArea().ylm && scaleAxis == scaleAxis.GetChartArea().GetPrimaryValueAxis()) {
@@ -128,8 +128,8 @@ namespace App.Charting {
                             // drawn above.
                             angle = 1.5707963267948966;
                             for (int spoke = 0; spoke < pointCount; spoke++) {
-                                // Major ticks need both method_7().ytv() and method_8().ytv()
-                                // false; minor ticks check only method_8().ytv().
+                                // Major ticks need both method_7().IsVisible() and method_8().IsVisible()
+                                // false; minor ticks check only method_8().IsVisible().
                                 if (!scaleAxis.GetMajorGridLines().IsVisible() && scaleAxis.MajorTickMark != bpl.TickMarkType.None && !scaleAxis.GetMinorGridLines().IsVisible() && scaleAxis.IsVisible) {
                                     // Each tick is a short segment perpendicular to the spoke,
                                     // centred on it. Its ends sit at reach = √(r² + len²) and
@@ -328,7 +328,7 @@ namespace App.Charting {
                         color = App.Charts.Labels.DataLabelLayout.GetColorForValue((object)labelValue, labelStyle.imethod_0(), color);
                     }
 
-                    // Measured against the axis.yoi().method_8().yqb size rather than the plot
+                    // Measured against the axis.GetChartArea().method_8().yqb size rather than the plot
                     // bounds used when drawing.
                     Size size = TextMeasurement.TextMeasurer.MeasureRotatedText(axis.GetChartArea().imethod_0(), text, labelStyle.Rotation, labelStyle.Font, new SizeF((float)axis.GetChartArea().GetPlotArea().yqb.Width, (float)axis.GetChartArea().GetPlotArea().yqb.Height), alf.TextAlignment.Center, alf.TextAlignment.Center);
                     if (size.Width > maxWidth) {

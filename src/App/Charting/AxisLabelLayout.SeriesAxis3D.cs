@@ -27,7 +27,7 @@ namespace App.Charting
 				crossOffset = area.GetPrimaryValueAxis ().CrossAt - area.GetPrimaryValueAxis ().MinValue;
 
 			// Crossing as a fraction of the value range, scaled by the extent. Example: min 0, max
-			// 100, cross 25, ytb 200 gives 50. The int cast truncates, and MaxValue must differ
+			// 100, cross 25, GetPlotWidth 200 gives 50. The int cast truncates, and MaxValue must differ
 			// from MinValue.
 			int crossPosition = (int) ((crossOffset / (area.GetPrimaryValueAxis ().MaxValue - area.GetPrimaryValueAxis ().MinValue)) * area.GetPlotLayout ().GetPlotWidth ());
 
@@ -451,7 +451,7 @@ namespace App.Charting
 			else
 				crossAt = crossAt - minValue;
 
-			// The crossing is scaled by ytf here, not ytb, and uses method_12 to method_14 for the
+			// The crossing is scaled by GetPlotHeight here, not GetPlotWidth, and uses method_12 to method_14 for the
 			// range.
 			int crossPosition = (int) ((crossAt / (maxValue - minValue)) * area.GetPlotLayout ().GetPlotHeight ());
 

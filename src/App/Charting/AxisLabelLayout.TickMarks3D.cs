@@ -637,9 +637,9 @@ namespace App.Charting
             float unit = (float)(cg.GetPlotLayout().GetPlotWidth() / (axis.MaxValue - axis.MinValue));
             ArrayList arr = axis.ynv;
 
-            // On a logarithmic axis the bounds and major unit go through ChartMath.zcw. The stored
+            // On a logarithmic axis the bounds and major unit go through ChartMath.ToLogValue. The stored
             // values are used unchanged for position and go through Pow10 only for the printed text.
-            // So entries of ynv are in the same space as the zcw results.
+            // So entries of ynv are in the same space as the ToLogValue results.
             double maximum = axis.IsLogarithmic ? ChartMath.ToLogValue(axis.MaxValue) : axis.MaxValue;
             double minimum = axis.IsLogarithmic ? ChartMath.ToLogValue(axis.MinValue) : axis.MinValue;
             double majorvalue = axis.IsLogarithmic ? ChartMath.ToLogValue(axis.MajorUnit) : axis.MajorUnit;
@@ -664,8 +664,8 @@ namespace App.Charting
                         continue;
                 }
 
-                // Position is the value's fraction of the range times the axis length ytb. For
-                // example, min 0, max 100, d 25 and ytb 200 give 50: r[0].X + 50, or r[1].X - 50
+                // Position is the value's fraction of the range times the axis length GetPlotWidth. For
+                // example, min 0, max 100, d 25 and GetPlotWidth 200 give 50: r[0].X + 50, or r[1].X - 50
                 // when reversed.
                 float curx = (float)((d - minimum) / (maximum - minimum) * cg.GetPlotLayout().GetPlotWidth());
                 if (axis.IsPlotOrderReversed == false)
@@ -837,7 +837,7 @@ namespace App.Charting
             ChartLayoutHelper.GetLabelAnchor(cg);
             double distance;
             // This is the distance from the start of the value axis to CrossAt, measured from
-            // MaxValue when that axis is reversed. For example, min 0, max 10, CrossAt 4 and ytb
+            // MaxValue when that axis is reversed. For example, min 0, max 10, CrossAt 4 and GetPlotWidth
             // 300 give pos 120.
             if (cg.GetPrimaryValueAxis().IsPlotOrderReversed)
                 distance = cg.GetPrimaryValueAxis().MaxValue - cg.GetPrimaryValueAxis().CrossAt;

@@ -12,8 +12,8 @@ namespace App.Charting
     {
         /// <summary>
         /// Draws the major grid lines, then the minor ones, across bounds for one axis. It returns
-        /// with nothing drawn when flag 8528 is off, when zdi rejects bounds, or when neither the
-        /// major (method_7) nor the minor (method_8) line style passes ytv.
+        /// with nothing drawn when flag 8528 is off, when IsEmptyRectangle rejects bounds, or when neither the
+        /// major (method_7) nor the minor (method_8) line style passes IsVisible.
         /// </summary>
         internal static void DrawGridLines(Graphics2.RenderContext context, bgq.Axis axis, Rectangle bounds, bool vertical, age.ChartSeries chart)
         {
@@ -118,7 +118,7 @@ namespace App.Charting
                         offset = pixelsPerUnit * (value - rangeMin);
                     }
 
-                    // When yoi().method_8().method_2().ytv() holds, the lines exactly at rangeMin
+                    // When GetChartArea().method_8().method_2().IsVisible() holds, the lines exactly at rangeMin
                     // and maxValue are not drawn. Only interior lines are drawn.
                     if (!axis.GetChartArea().GetPlotArea().GetBorder().IsVisible() || (value != rangeMin && value != maxValue))
                     {
@@ -253,7 +253,7 @@ namespace App.Charting
 
             // Logarithmic axes only reach here, because the linear and date branch above always
             // returns. Minor lines are drawn per decade from rangeMin, at Math.Pow(factor, digit)
-            // * 10^decade for factor 1 to 10. Each value is passed through zcw before it is
+            // * 10^decade for factor 1 to 10. Each value is passed through ToLogValue before it is
             // compared with maxValue or turned into an offset.
             double logMinorUnit = axis.MinorUnit;
             int digit = ato.ChartMath.GetPowerOfTen(logMinorUnit);
@@ -327,8 +327,8 @@ namespace App.Charting
             double min;
             double major;
             double minor;
-            // When yoi().ylm is set and this axis is yoi().method_9(), the limits come from
-            // ynj..ynm, passed through zcw on a logarithmic axis. Otherwise method_12..method_16
+            // When GetChartArea().ylm is set and this axis is GetChartArea().method_9(), the limits come from
+            // ynj..ynm, passed through ToLogValue on a logarithmic axis. Otherwise method_12..method_16
             // supply them as they are.
             if (axis.GetChartArea().ylm && ReferenceEquals(axis, axis.GetChartArea().GetPrimaryValueAxis()))
             {

@@ -46,7 +46,7 @@ namespace App.Charting2
 
 			if (categoryAxis.CategoryType == Categories.AxisCategoryType.Date) return BuildDateBarLayout(g,ch,s,r,xOrigin,minValue);
 
-			// On a logarithmic axis the limits and the origin value go through ChartMath.zcw, and
+			// On a logarithmic axis the limits and the origin value go through ChartMath.ToLogValue, and
 			// the pixel scale below is linear in that transformed space.
 			double maxAxisValue = (valueAxis.IsLogarithmic)?ato.ChartMath.ToLogValue(valueAxis.MaxValue):valueAxis.MaxValue;
 			double minAxisValue = (valueAxis.IsLogarithmic)?ato.ChartMath.ToLogValue(valueAxis.MinValue):valueAxis.MinValue;
@@ -1291,7 +1291,7 @@ namespace App.Charting2
 					age.ChartSeries s = (age.ChartSeries)ss2[td];
 					int ggz = s.GetIndex();
 					// Series are drawn in GetSortedSeries order, each one bar height further from
-					// ysz(): pct = ysz() - (c*rqgm + ra5/2 + td*height).
+					// GetBottom(): pct = GetBottom() - (c*rqgm + ra5/2 + td*height).
 					float pos = td*height;
 					float pct = rqgm*c+ra5/2+pos;
 					pct = ch.GetPlotLayout().GetBottom()-pct;
@@ -1355,7 +1355,7 @@ namespace App.Charting2
 				float gb3fz = (float)(rqgm*qfz);
 				float pcx = gb3fz+ra5/2;
 				// Adding height here and subtracting it before each series gives the same y as the
-				// non-date path: series td sits td*height further from ysz().
+				// non-date path: series td sits td*height further from GetBottom().
 				pcx = ch.GetPlotLayout().GetBottom()-pcx+height;
 				IList ss2 = ss.GetSortedSeries();
 				float pos;
@@ -1399,7 +1399,7 @@ namespace App.Charting2
 			bgq.Axis zOrder = ch.GetPrimaryCategoryAxis();
 			float left = 0;
 			// left is the x of value 0. With MinValue -20, MaxValue 80 and width 500 it is 100 px
-			// right of ysx().
+			// right of GetLeft().
 			if (ch.GetPrimaryValueAxis().IsPlotOrderReversed) left=ch.GetPlotLayout().GetLeft()+(float)Math.Abs(cg.MaxValue/(float)(cg.MaxValue - cg.MinValue))*ch.GetPlotLayout().GetPlotWidth();
 			else left=ch.GetPlotLayout().GetLeft()+(float)Math.Abs(cg.MinValue/(float)(cg.MaxValue - cg.MinValue))*ch.GetPlotLayout().GetPlotWidth();
 
@@ -1450,7 +1450,7 @@ namespace App.Charting2
 									}
 									else tmp = left+(tm-lg);
 									float br = tmp + lg;
-									// Both ends are clamped to the span ysx() to ysx()+ytb() and
+									// Both ends are clamped to the span GetLeft() to GetLeft()+GetPlotWidth() and
 									// the length recomputed, so a bar running off the plot shrinks
 									// instead of shifting.
 									if (tmp < ch.GetPlotLayout().GetLeft()) tmp=ch.GetPlotLayout().GetLeft();

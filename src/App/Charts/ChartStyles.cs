@@ -23,7 +23,7 @@ namespace App.Charts
     internal static int KeyExtra = 8;
 
     /// <summary>
-    /// Sets only ney(true). CreateChartStyle323 has the same body but is separate code, so the two
+    /// Sets only SetItalic(true). CreateChartStyle323 has the same body but is separate code, so the two
     /// must be edited together to stay alike.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle001(Runtime2.Workbook2 workbook) {
@@ -107,7 +107,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// White font colour via nge, nfa set, and a solid black background. CreateChartStyle015
+    /// White font colour via SetColor, SetBold set, and a solid black background. CreateChartStyle015
     /// forwards here. CreateChartStyle091, 124, 209 and 272 repeat the same settings in their own
     /// code, so a change here does not reach them.
     /// </summary>
@@ -135,11 +135,11 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// Keys 5 and 0 are applied after the feature check. nfa and keys 3 and 4 depend on that check.
+    /// Keys 5 and 0 are applied after the feature check. SetBold and keys 3 and 4 depend on that check.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle011(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = null;
-      // nfa and keys 3 and 4 are set only when atbg(16124) returns false. Each
+      // SetBold and keys 3 and 4 are set only when atbg(16124) returns false. Each
       // gated preset passes a different atbg argument, so reusing one would tie two presets to the
       // same check.
       if (!Config2.FeatureFlags.atbg(16124))
@@ -157,7 +157,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfz(9), nfa and Single alignment. CreateChartStyle184 sets the same three in a different
+    /// SetFontSize(9), SetBold and Single alignment. CreateChartStyle184 sets the same three in a different
     /// order.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle012(Runtime2.Workbook2 workbook) {
@@ -225,12 +225,12 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa is set before the detailed test, so a non-detailed result still carries nfa but no keys.
+    /// SetBold is set before the detailed test, so a non-detailed result still carries SetBold but no keys.
     /// The detailed path adds key 3 inside the check, then keys 4, 5 and 0.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle017(Runtime2.Workbook2 workbook, bool detailed) {
       Formatting3.CellStyle style = null;
-      // Gated on atbg(16132); nfa and key 3 are set only when this returns false.
+      // Gated on atbg(16132); SetBold and key 3 are set only when this returns false.
       if (!Config2.FeatureFlags.atbg(16132))
       {
         style = new Formatting3.CellStyle(workbook);
@@ -249,7 +249,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// Same shape as CreateChartStyle011, but gated on atbg(16136): nfa and keys 3, 4 inside the
+    /// Same shape as CreateChartStyle011, but gated on atbg(16136): SetBold and keys 3, 4 inside the
     /// check, keys 5 and 0 after it.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle018(Runtime2.Workbook2 workbook) {
@@ -269,7 +269,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// Sets only nfa. Many presets below repeat this exact body as separate methods: 077, 079, 086,
+    /// Sets only SetBold. Many presets below repeat this exact body as separate methods: 077, 079, 086,
     /// 093, 094, 119, 121, 158, 178, 226, 234, 241, 267, 294 and 298.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle019(Runtime2.Workbook2 workbook) {
@@ -298,7 +298,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// The white-on-black font and fill and nfa are set only when atbg(16140) returns false. Keys
+    /// The white-on-black font and fill and SetBold are set only when atbg(16140) returns false. Keys
     /// 3, 4 and 0 follow the block; key 5 is not applied.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle022(Runtime2.Workbook2 workbook) {
@@ -319,7 +319,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with keys 5 and 0 in black.
+    /// SetBold with keys 5 and 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle023(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -331,7 +331,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// Keys 5 and 0 in black, without nfa.
+    /// Keys 5 and 0 in black, without SetBold.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle024(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -365,7 +365,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// Gated on atbg(16144): nfa and keys 3, 4 inside the check, keys 5 and 0 after it.
+    /// Gated on atbg(16144): SetBold and keys 3, 4 inside the check, keys 5 and 0 after it.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle027(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = null;
@@ -418,7 +418,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// Gated on atbg(16148): nfa and keys 3, 4 inside the check, keys 5 and 0 after it.
+    /// Gated on atbg(16148): SetBold and keys 3, 4 inside the check, keys 5 and 0 after it.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle031(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = null;
@@ -468,7 +468,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with a blue font on a solid silver fill. FromArgb(51, 51, 153) has alpha 255 and packs
+    /// SetBold with a blue font on a solid silver fill. FromArgb(51, 51, 153) has alpha 255 and packs
     /// to 0xFF333399; FromArgb(192, 192, 192) packs to 0xFFC0C0C0.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle034(Runtime2.Workbook2 workbook) {
@@ -493,7 +493,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// Gated on atbg(16156): nfa and keys 3, 4 inside the check, keys 5 and 0 after it.
+    /// Gated on atbg(16156): SetBold and keys 3, 4 inside the check, keys 5 and 0 after it.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle036(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = null;
@@ -521,7 +521,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// The CreateChartStyle034 settings plus nfz(11) and key 0 in black.
+    /// The CreateChartStyle034 settings plus SetFontSize(11) and key 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle038(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -557,8 +557,8 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// Same flow as CreateChartStyle017, gated on atbg(16164). nfa comes before the detailed test,
-    /// so the non-detailed result has nfa and no keys.
+    /// Same flow as CreateChartStyle017, gated on atbg(16164). SetBold comes before the detailed test,
+    /// so the non-detailed result has SetBold and no keys.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle040(Runtime2.Workbook2 workbook, bool detailed) {
       Formatting3.CellStyle style = null;
@@ -580,7 +580,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, white font, nfz(11) and a solid fill of FromArgb(102, 102, 153), which packs to
+    /// SetBold, white font, SetFontSize(11) and a solid fill of FromArgb(102, 102, 153), which packs to
     /// 0xFF666699. Keys 0 and 8 are applied in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle041(Runtime2.Workbook2 workbook) {
@@ -596,7 +596,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, solid silver fill, then keys 5 and 0 in black.
+    /// SetBold, solid silver fill, then keys 5 and 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle042(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -619,7 +619,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// Font colour 0xFF666699, nfa and silver fill are set only when atbg(16168) returns false.
+    /// Font colour 0xFF666699, SetBold and silver fill are set only when atbg(16168) returns false.
     /// Keys 3, 0, 7 and 8 follow the block in that order.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle044(Runtime2.Workbook2 workbook) {
@@ -685,7 +685,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa and Single alignment, then keys 5, 4 and 0. Key 5 comes before key 4 here, unlike most
+    /// SetBold and Single alignment, then keys 5, 4 and 0. Key 5 comes before key 4 here, unlike most
     /// presets.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle049(Runtime2.Workbook2 workbook) {
@@ -699,7 +699,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, Single alignment and keys 3, 4 are set only when atbg(16172) returns false. Keys 5, 0,
+    /// SetBold, Single alignment and keys 3, 4 are set only when atbg(16172) returns false. Keys 5, 0,
     /// 7 and 8 follow the block.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle050(Runtime2.Workbook2 workbook) {
@@ -722,7 +722,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, Single alignment, then keys 4, 5 and 0 in black.
+    /// SetBold, Single alignment, then keys 4, 5 and 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle051(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -735,7 +735,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, Single alignment and key 3 are set only when atbg(16176) returns false. Keys 4, 5 and 0
+    /// SetBold, Single alignment and key 3 are set only when atbg(16176) returns false. Keys 4, 5 and 0
     /// follow the block.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle052(Runtime2.Workbook2 workbook) {
@@ -756,7 +756,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa and nfz(11) only.
+    /// SetBold and SetFontSize(11) only.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle053(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -766,7 +766,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa and key 0 in black.
+    /// SetBold and key 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle054(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -785,7 +785,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, white font, solid fill of FromArgb(51, 51, 51), which packs to 0xFF333333.
+    /// SetBold, white font, solid fill of FromArgb(51, 51, 51), which packs to 0xFF333333.
     /// CreateChartStyle303 repeats these settings.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle056(Runtime2.Workbook2 workbook) {
@@ -798,7 +798,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// White font, ney, Single alignment and the 0xFF333333 fill. nfa is not set.
+    /// White font, SetItalic, Single alignment and the 0xFF333333 fill. SetBold is not set.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle057(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -832,7 +832,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with keys 5 and 0 in black.
+    /// SetBold with keys 5 and 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle060(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -871,7 +871,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with key 3 in black.
+    /// SetBold with key 3 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle064(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -911,7 +911,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// Gated on atbg(16180): nfa and keys 3, 4 inside the check, keys 5 and 0 after it.
+    /// Gated on atbg(16180): SetBold and keys 3, 4 inside the check, keys 5 and 0 after it.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle068(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = null;
@@ -929,7 +929,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa and keys 3, 4, 5 are set only when atbg(16184) returns false. Keys 0, 7 and 8 follow the
+    /// SetBold and keys 3, 4, 5 are set only when atbg(16184) returns false. Keys 0, 7 and 8 follow the
     /// block.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle069(Runtime2.Workbook2 workbook) {
@@ -950,7 +950,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with keys 4, 5 and 0 in black.
+    /// SetBold with keys 4, 5 and 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle070(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -962,7 +962,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, Single alignment and key 3 are set only when atbg(16188) returns false. Keys 4, 5 and 0
+    /// SetBold, Single alignment and key 3 are set only when atbg(16188) returns false. Keys 4, 5 and 0
     /// follow the block.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle071(Runtime2.Workbook2 workbook) {
@@ -982,7 +982,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, a solid FromArgb(255, 255, 204) fill (0xFFFFFFCC) and key 3 are set only when
+    /// SetBold, a solid FromArgb(255, 255, 204) fill (0xFFFFFFCC) and key 3 are set only when
     /// atbg(16192) returns false. Keys 4, 5 and 0 follow the block.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle072(Runtime2.Workbook2 workbook) {
@@ -1003,7 +1003,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, ney and the 0xFFFFFFCC fill, with keys 5 and 0 in black.
+    /// SetBold, SetItalic and the 0xFFFFFFCC fill, with keys 5 and 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle073(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -1017,7 +1017,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with keys 5 and 0 in black.
+    /// SetBold with keys 5 and 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle074(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -1037,7 +1037,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa and the 0xFFFFFFCC fill are set only when atbg(16196) returns false. Keys 5, 0 and 8
+    /// SetBold and the 0xFFFFFFCC fill are set only when atbg(16196) returns false. Keys 5, 0 and 8
     /// follow the block.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle076(Runtime2.Workbook2 workbook) {
@@ -1117,7 +1117,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// When atbg(16200) returns false, only keys 3, 4 and 5 are set inside the check; nfa is not
+    /// When atbg(16200) returns false, only keys 3, 4 and 5 are set inside the check; SetBold is not
     /// set. Keys 0, 7 and 8 follow the block. CreateChartStyle085 forwards here.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle084(Runtime2.Workbook2 workbook) {
@@ -1163,7 +1163,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, nfz(12) and a 90-degree rotation, with no keys applied.
+    /// SetBold, SetFontSize(12) and a 90-degree rotation, with no keys applied.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle088(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -1184,7 +1184,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// Gated on atbg(16204): nfa and keys 3, 4 inside the check, keys 5 and 0 after it.
+    /// Gated on atbg(16204): SetBold and keys 3, 4 inside the check, keys 5 and 0 after it.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle090(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = null;
@@ -1214,7 +1214,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with key 0 in black.
+    /// SetBold with key 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle092(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -1236,7 +1236,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with keys 3 and 5 in black.
+    /// SetBold with keys 3 and 5 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle095(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -1277,7 +1277,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with keys 3, 5 and 0 in black.
+    /// SetBold with keys 3, 5 and 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle099(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -1363,7 +1363,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, key 5 in grey, then a solid fill of FromArgb(128, 128, 0), which packs to 0xFF808000.
+    /// SetBold, key 5 in grey, then a solid fill of FromArgb(128, 128, 0), which packs to 0xFF808000.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle106(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -1375,7 +1375,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, font 0xFF808000, solid fill FromArgb(51, 51, 0) = 0xFF333300.
+    /// SetBold, font 0xFF808000, solid fill FromArgb(51, 51, 0) = 0xFF333300.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle107(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -1415,7 +1415,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with a solid 0xFF808000 fill.
+    /// SetBold with a solid 0xFF808000 fill.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle111(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -1448,7 +1448,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with keys 5 and 0 in 0xFF800000.
+    /// SetBold with keys 5 and 0 in 0xFF800000.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle114(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -1512,7 +1512,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, white font and keys 3, 4 are set only when atbg(16220) returns false. Keys 5 and 0 and
+    /// SetBold, white font and keys 3, 4 are set only when atbg(16220) returns false. Keys 5 and 0 and
     /// the solid black fill follow the block, so the fill does not depend on the check.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle120(Runtime2.Workbook2 workbook) {
@@ -1550,7 +1550,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with key 0 in black.
+    /// SetBold with key 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle123(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -1560,7 +1560,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// Same settings as CreateChartStyle009, with nfa set before the font colour.
+    /// Same settings as CreateChartStyle009, with SetBold set before the font colour.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle124(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -1572,7 +1572,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa and key 0 in black, then a solid silver fill.
+    /// SetBold and key 0 in black, then a solid silver fill.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle125(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -1584,7 +1584,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with keys 4, 5 and 0 in black.
+    /// SetBold with keys 4, 5 and 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle126(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -1607,7 +1607,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa is set whatever detailed is. Keys 3, 4 and 5 are added only when detailed is true. Key 0
+    /// SetBold is set whatever detailed is. Keys 3, 4 and 5 are added only when detailed is true. Key 0
     /// is never applied here.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle128(Runtime2.Workbook2 workbook, bool detailed) {
@@ -1638,7 +1638,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, Single alignment and key 0 in black.
+    /// SetBold, Single alignment and key 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle130(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -1670,7 +1670,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, then keys 5, 0 and 4 in that order, unlike the usual ascending order.
+    /// SetBold, then keys 5, 0 and 4 in that order, unlike the usual ascending order.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle133(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -1741,7 +1741,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, a 0xFF800000 font and keys 3, 4 in that colour are set only when atbg(16224) returns
+    /// SetBold, a 0xFF800000 font and keys 3, 4 in that colour are set only when atbg(16224) returns
     /// false. After the block, keys 5 and 8 use 0xFF800000 while key 0 is black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle140(Runtime2.Workbook2 workbook) {
@@ -1762,7 +1762,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, a 0xFF808000 font, nfz(12), 90-degree rotation and Vertical alignment are set only when
+    /// SetBold, a 0xFF808000 font, SetFontSize(12), 90-degree rotation and Vertical alignment are set only when
     /// atbg(16228) returns false. After the block, keys 3, 4 and 0 are black while key 5 is
     /// 0xFF800000.
     /// </summary>
@@ -1822,7 +1822,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// Black font colour with Vertical alignment; nfa is not set.
+    /// Black font colour with Vertical alignment; SetBold is not set.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle144(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -1842,7 +1842,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa and keys 3, 0 are set only when atbg(16236) returns false. Key 8 and the solid silver
+    /// SetBold and keys 3, 0 are set only when atbg(16236) returns false. Key 8 and the solid silver
     /// fill follow the block.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle146(Runtime2.Workbook2 workbook) {
@@ -1862,7 +1862,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with keys 4, 5 and 0 in black.
+    /// SetBold with keys 4, 5 and 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle147(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -1888,7 +1888,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, nfz(11) and key 3 in 0xFF800000 are set only when atbg(16240) returns false. Keys 5 and
+    /// SetBold, SetFontSize(11) and key 3 in 0xFF800000 are set only when atbg(16240) returns false. Keys 5 and
     /// 0, also 0xFF800000, follow the block.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle149(Runtime2.Workbook2 workbook) {
@@ -1907,7 +1907,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, nfz(12), 90-degree rotation, with keys 5 and 0 in 0xFF800000.
+    /// SetBold, SetFontSize(12), 90-degree rotation, with keys 5 and 0 in 0xFF800000.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle150(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -1995,7 +1995,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with keys 4, 5 and 0 in black.
+    /// SetBold with keys 4, 5 and 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle159(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2007,7 +2007,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with key 0 in black.
+    /// SetBold with key 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle160(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2027,8 +2027,8 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, 90-degree rotation, Vertical alignment and key 3 are set only when atbg(16244) returns
-    /// false. No nfz is set, unlike CreateChartStyle141. Keys 4, 5 and 0 follow the block.
+    /// SetBold, 90-degree rotation, Vertical alignment and key 3 are set only when atbg(16244) returns
+    /// false. No SetFontSize is set, unlike CreateChartStyle141. Keys 4, 5 and 0 follow the block.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle162(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = null;
@@ -2048,7 +2048,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// Gated on atbg(16248): nfa and keys 3, 4 inside the check, keys 5 and 0 after it.
+    /// Gated on atbg(16248): SetBold and keys 3, 4 inside the check, keys 5 and 0 after it.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle163(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = null;
@@ -2094,7 +2094,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, white font and keys 0, 8 in black, then a solid 0xFF333333 fill.
+    /// SetBold, white font and keys 0, 8 in black, then a solid 0xFF333333 fill.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle167(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2108,7 +2108,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with keys 4, 5 and 0 in black.
+    /// SetBold with keys 4, 5 and 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle168(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2131,7 +2131,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa always; keys 3, 4 and 5 only when detailed, as in CreateChartStyle128.
+    /// SetBold always; keys 3, 4 and 5 only when detailed, as in CreateChartStyle128.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle170(Runtime2.Workbook2 workbook, bool detailed) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2160,7 +2160,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with a 90-degree rotation; no nfz is set.
+    /// SetBold with a 90-degree rotation; no SetFontSize is set.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle172(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2171,7 +2171,7 @@ namespace App.Charts
 
     /// <summary>
     /// Keys 3, 4 and 5 are set only when atbg(16252) returns false. Key 0 and Vertical alignment
-    /// follow the block; nfa is never set here.
+    /// follow the block; SetBold is never set here.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle173(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = null;
@@ -2189,7 +2189,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with keys 3, 5 and 0 in black.
+    /// SetBold with keys 3, 5 and 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle174(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2238,7 +2238,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// Gated on atbg(16256): nfa and keys 3, 4 inside the check, keys 5 and 0 after it.
+    /// Gated on atbg(16256): SetBold and keys 3, 4 inside the check, keys 5 and 0 after it.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle179(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = null;
@@ -2256,7 +2256,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with key 0 in black.
+    /// SetBold with key 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle180(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2266,7 +2266,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with a FromArgb(255, 204, 0) font (0xFFFFCC00) on a solid black fill.
+    /// SetBold with a FromArgb(255, 204, 0) font (0xFFFFCC00) on a solid black fill.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle181(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2300,7 +2300,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// Same three settings as CreateChartStyle012, with nfa set before nfz(9).
+    /// Same three settings as CreateChartStyle012, with SetBold set before SetFontSize(9).
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle184(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2330,7 +2330,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa and keys 3, 0 are set only when atbg(16260) returns false. Key 8 and a solid 0xFFFFCC00
+    /// SetBold and keys 3, 0 are set only when atbg(16260) returns false. Key 8 and a solid 0xFFFFCC00
     /// fill follow the block.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle187(Runtime2.Workbook2 workbook) {
@@ -2375,7 +2375,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, a 0xFFFFCC00 font and keys 3, 5 are set only when atbg(16264) returns false. Key 0 and
+    /// SetBold, a 0xFFFFCC00 font and keys 3, 5 are set only when atbg(16264) returns false. Key 0 and
     /// the solid black fill follow the block.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle190(Runtime2.Workbook2 workbook) {
@@ -2396,7 +2396,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// Single alignment and keys 3, 4 are set only when atbg(16268) returns false; nfa is not set.
+    /// Single alignment and keys 3, 4 are set only when atbg(16268) returns false; SetBold is not set.
     /// Keys 5 and 0 follow the block.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle191(Runtime2.Workbook2 workbook) {
@@ -2608,7 +2608,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// White font, nfa and solid black fill. CreateChartStyle260 forwards here.
+    /// White font, SetBold and solid black fill. CreateChartStyle260 forwards here.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle209(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2633,7 +2633,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, nfz(11), Vertical alignment and key 0 in black. CreateChartStyle212 forwards here.
+    /// SetBold, SetFontSize(11), Vertical alignment and key 0 in black. CreateChartStyle212 forwards here.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle211(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2658,7 +2658,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfz(11) with Vertical alignment.
+    /// SetFontSize(11) with Vertical alignment.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle214(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2668,7 +2668,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfz(11) only.
+    /// SetFontSize(11) only.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle215(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2677,7 +2677,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// ney, Vertical alignment and a solid silver fill.
+    /// SetItalic, Vertical alignment and a solid silver fill.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle216(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2700,7 +2700,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, Fill alignment and a solid silver fill.
+    /// SetBold, Fill alignment and a solid silver fill.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle218(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2712,7 +2712,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, nfz(11) and key 0 in black, as in CreateChartStyle231.
+    /// SetBold, SetFontSize(11) and key 0 in black, as in CreateChartStyle231.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle219(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2723,7 +2723,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// White font on a solid black fill, without nfa.
+    /// White font on a solid black fill, without SetBold.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle220(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2738,7 +2738,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, nfz(11), white font and solid black fill. CreateChartStyle290 forwards here; 316 and
+    /// SetBold, SetFontSize(11), white font and solid black fill. CreateChartStyle290 forwards here; 316 and
     /// 324 repeat the settings as separate code.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle222(Runtime2.Workbook2 workbook) {
@@ -2767,7 +2767,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, nfz(11), Vertical alignment and a solid 0xFFFFFFCC fill.
+    /// SetBold, SetFontSize(11), Vertical alignment and a solid 0xFFFFFFCC fill.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle224(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2780,7 +2780,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with Vertical alignment, as in CreateChartStyle309.
+    /// SetBold with Vertical alignment, as in CreateChartStyle309.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle225(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2796,7 +2796,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, 0xFF333333 font and Vertical alignment.
+    /// SetBold, 0xFF333333 font and Vertical alignment.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle227(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2807,7 +2807,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with a 0xFF333333 font.
+    /// SetBold with a 0xFF333333 font.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle228(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2817,7 +2817,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// 0xFF333333 font with Vertical alignment, without nfa.
+    /// 0xFF333333 font with Vertical alignment, without SetBold.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle229(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2854,7 +2854,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, nfz(11) and a solid 0xFFFFFFCC fill.
+    /// SetBold, SetFontSize(11) and a solid 0xFFFFFFCC fill.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle233(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2872,7 +2872,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, with the font and key 0 both in 0xFF333333.
+    /// SetBold, with the font and key 0 both in 0xFF333333.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle235(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2916,7 +2916,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, white font, solid 0xFF333333 fill and key 0 in black.
+    /// SetBold, white font, solid 0xFF333333 fill and key 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle239(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2944,7 +2944,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, solid silver fill, then key 0 in black.
+    /// SetBold, solid silver fill, then key 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle242(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2965,7 +2965,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with key 0 in black.
+    /// SetBold with key 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle244(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2975,7 +2975,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, nfz(11), white font and solid 0xFF333333 fill.
+    /// SetBold, SetFontSize(11), white font and solid 0xFF333333 fill.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle245(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -2992,7 +2992,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, nfz(11), white font and solid 0xFF666699 fill. CreateChartStyle258 repeats these
+    /// SetBold, SetFontSize(11), white font and solid 0xFF666699 fill. CreateChartStyle258 repeats these
     /// settings.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle247(Runtime2.Workbook2 workbook) {
@@ -3020,7 +3020,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, nfz(11) and a solid FromArgb(204, 204, 255) fill, which packs to 0xFFCCCCFF.
+    /// SetBold, SetFontSize(11) and a solid FromArgb(204, 204, 255) fill, which packs to 0xFFCCCCFF.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle249(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3032,7 +3032,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with key 0 in 0xFF333399.
+    /// SetBold with key 0 in 0xFF333399.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle250(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3042,7 +3042,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, with the font and keys 5, 0 all in 0xFF333399.
+    /// SetBold, with the font and keys 5, 0 all in 0xFF333399.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle251(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3054,7 +3054,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, nfz(11), Vertical alignment and a solid 0xFFCCCCFF fill.
+    /// SetBold, SetFontSize(11), Vertical alignment and a solid 0xFFCCCCFF fill.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle252(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3067,7 +3067,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, Vertical alignment and key 0 in 0xFF666699.
+    /// SetBold, Vertical alignment and key 0 in 0xFF666699.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle253(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3078,7 +3078,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, 0xFF333399 font and Vertical alignment.
+    /// SetBold, 0xFF333399 font and Vertical alignment.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle254(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3089,7 +3089,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with a 0xFF333399 font.
+    /// SetBold with a 0xFF333399 font.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle255(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3099,7 +3099,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, 0xFF666699 font and Vertical alignment.
+    /// SetBold, 0xFF666699 font and Vertical alignment.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle256(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3110,7 +3110,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with a 0xFF666699 font.
+    /// SetBold with a 0xFF666699 font.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle257(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3142,7 +3142,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with a solid silver fill, as in CreateChartStyle320.
+    /// SetBold with a solid silver fill, as in CreateChartStyle320.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle262(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3153,7 +3153,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with key 5 in black.
+    /// SetBold with key 5 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle263(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3163,7 +3163,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, with the font and key 5 both in 0xFF808080 grey.
+    /// SetBold, with the font and key 5 both in 0xFF808080 grey.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle264(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3182,7 +3182,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, Vertical alignment and key 0 in black.
+    /// SetBold, Vertical alignment and key 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle266(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3199,7 +3199,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, 0xFF808080 font and Vertical alignment.
+    /// SetBold, 0xFF808080 font and Vertical alignment.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle268(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3210,7 +3210,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with a 0xFF808080 font.
+    /// SetBold with a 0xFF808080 font.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle269(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3265,7 +3265,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, nfz(11) and a FromArgb(153, 51, 0) font, which packs to 0xFF993300.
+    /// SetBold, SetFontSize(11) and a FromArgb(153, 51, 0) font, which packs to 0xFF993300.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle275(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3288,7 +3288,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, white font, Vertical alignment and a solid FromArgb(0, 0, 128) fill (0xFF000080).
+    /// SetBold, white font, Vertical alignment and a solid FromArgb(0, 0, 128) fill (0xFF000080).
     /// CreateChartStyle278 has an identical body.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle277(Runtime2.Workbook2 workbook) {
@@ -3325,7 +3325,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, Vertical alignment and key 0 in 0xFF993300. CreateChartStyle281 is the same except for
+    /// SetBold, Vertical alignment and key 0 in 0xFF993300. CreateChartStyle281 is the same except for
     /// its atbh argument.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle280(Runtime2.Workbook2 workbook) {
@@ -3345,7 +3345,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, white font, Fill alignment, solid 0xFF808080 fill and key 0 in black.
+    /// SetBold, white font, Fill alignment, solid 0xFF808080 fill and key 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle282(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3371,7 +3371,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with a 0xFF000080 font.
+    /// SetBold with a 0xFF000080 font.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle284(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3402,7 +3402,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, nfz(11), a 0xFF000080 font and key 3 in 0xFF808080 are set only when atbg(16276)
+    /// SetBold, SetFontSize(11), a 0xFF000080 font and key 3 in 0xFF808080 are set only when atbg(16276)
     /// returns false. Keys 4, 5 and 0, also 0xFF808080, follow the block.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle287(Runtime2.Workbook2 workbook) {
@@ -3445,7 +3445,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, nfz(12), white font and solid black fill. CreateChartStyle295 repeats this body.
+    /// SetBold, SetFontSize(12), white font and solid black fill. CreateChartStyle295 repeats this body.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle292(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3496,7 +3496,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with keys 3 and 0 in black.
+    /// SetBold with keys 3 and 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle297(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3532,7 +3532,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, nfz(12) and keys 5, 0 in black.
+    /// SetBold, SetFontSize(12) and keys 5, 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle301(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3573,7 +3573,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, white font and a solid 0xFF666699 fill.
+    /// SetBold, white font and a solid 0xFF666699 fill.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle305(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3585,7 +3585,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with keys 5 and 0 in black.
+    /// SetBold with keys 5 and 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle306(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3596,7 +3596,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa and a 0xFF808080 font, but keys 5 and 0 are black.
+    /// SetBold and a 0xFF808080 font, but keys 5 and 0 are black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle307(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3608,7 +3608,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, white font, Vertical alignment and a solid 0xFF666699 fill.
+    /// SetBold, white font, Vertical alignment and a solid 0xFF666699 fill.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle308(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3621,7 +3621,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with Vertical alignment.
+    /// SetBold with Vertical alignment.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle309(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3631,7 +3631,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, 0xFF808080 font and Vertical alignment.
+    /// SetBold, 0xFF808080 font and Vertical alignment.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle310(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3642,7 +3642,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with a 0xFF808080 font.
+    /// SetBold with a 0xFF808080 font.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle311(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3671,7 +3671,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with keys 5 and 0 in black.
+    /// SetBold with keys 5 and 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle314(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3707,7 +3707,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, nfz(11), white font and a solid 0xFF808080 fill.
+    /// SetBold, SetFontSize(11), white font and a solid 0xFF808080 fill.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle318(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3720,7 +3720,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, solid silver fill, then key 3 in black.
+    /// SetBold, solid silver fill, then key 3 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle319(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3809,7 +3809,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, nfz(16) and Vertical alignment.
+    /// SetBold, SetFontSize(16) and Vertical alignment.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle328(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3820,7 +3820,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa with nfz(16).
+    /// SetBold with SetFontSize(16).
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle329(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3830,7 +3830,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, white font, Vertical alignment, solid 0xFF808000 fill and key 0 in black.
+    /// SetBold, white font, Vertical alignment, solid 0xFF808000 fill and key 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle330(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3868,7 +3868,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, Vertical alignment and key 0 in black.
+    /// SetBold, Vertical alignment and key 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle333(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);
@@ -3879,7 +3879,7 @@ namespace App.Charts
     }
 
     /// <summary>
-    /// nfa, Fill alignment and key 0 in black.
+    /// SetBold, Fill alignment and key 0 in black.
     /// </summary>
     internal static Formatting3.CellStyle CreateChartStyle334(Runtime2.Workbook2 workbook) {
       Formatting3.CellStyle style = new Formatting3.CellStyle(workbook);

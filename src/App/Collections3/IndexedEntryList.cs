@@ -53,7 +53,7 @@ namespace App.Collections3
 		}
 
 		/// <summary>
-		/// Counts the series values, less those with acda false when rgm is set, plus one for
+		/// Counts the series values, less those with acda false when IsPlotVisibleOnly is set, plus one for
 		/// Code46 or Code49. For example, 5 values with 2 hidden under kind Code46 gives 5 - 2 + 1
 		/// = 4.
 		/// </summary>

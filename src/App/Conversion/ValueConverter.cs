@@ -529,14 +529,14 @@ namespace App.Conversion
 		}
 
 		/// <summary>
-		/// Returns three slots: slot 0 and slot 1 come from the workbook's kgg() object, and slot 2
+		/// Returns three slots: slot 0 and slot 1 come from the workbook's Worksheets() object, and slot 2
 		/// is a list of SourceItem. That list holds each number-format id above zero once, sorted
 		/// ascending, with the code of the first style that used it. For ids 5, 3, 5, 0 the list
 		/// becomes 3, 5.
 		/// </summary>
 		public static object [] BuildSerializedState( agw.Workbook2 workbook )
 		{
-			// This runs before the reads below, which take their values from the same kgg()
+			// This runs before the reads below, which take their values from the same Worksheets()
 			// object.
 			workbook.Worksheets().PrepareForExport();
 			object [] oo = new object [ 3 ];
@@ -850,7 +850,7 @@ namespace App.Conversion
 
 		/// <summary>
 		/// The cast cuts the length to whole 96-dpi pixels before converting, so 1 cm becomes 37
-		/// px, which is 27.75 pt when method_75() is 96.
+		/// px, which is 27.75 pt when GetDpi() is 96.
 		/// </summary>
 		public static double ConvertCentimetersToPoints( afe.Workbook2 workbook, double centimeters )
 		{

@@ -9,7 +9,7 @@ using Runtime2;
 namespace App.Crypto
 {
 	/// <summary>
-	/// Each method calls FormulaTokenReader when dataFmt.ldg().method_24() is true and
+	/// Each method calls FormulaTokenReader when dataFmt.GetWorkbook().method_24() is true and
 	/// FormulaTokenCodec otherwise, passing the arguments through unchanged. The check runs on
 	/// every call.
 	/// </summary>

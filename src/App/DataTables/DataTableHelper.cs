@@ -104,7 +104,7 @@ namespace App.DataTables
 		
 		
 		/// <summary>
-		/// Returns null when hws gives -1 for the column or the entry has no reference.
+		/// Returns null when FindRunIndex gives -1 for the column or the entry has no reference.
 		/// </summary>
 		internal static Formatting3.CellStyle FindCellFormat(Spreadsheet5.Worksheet2 sheet, int column, int row)
 		{

@@ -774,7 +774,7 @@ namespace App.Formatting2
             this.charset = other.charset;
 
             // An indexed color refers to the source workbook's palette. Across workbooks it is
-            // therefore resolved to RGB through other.Sheet.ldg() before it is stored.
+            // therefore resolved to RGB through other.Sheet.GetWorkbook() before it is stored.
             if (!object.ReferenceEquals(this.Sheet, other.Sheet) && other.Appearance.ColorKind() == ahc.ValueKind.Indexed)
             {
                 this.Appearance.SetColor(ahc.ValueKind.Rgb, other.Appearance.ToRgb(other.Sheet.GetWorkbook()));

@@ -158,7 +158,7 @@ namespace App.Formulas3
 			if (reference == FeatureFlags.atbh(315960) || reference == FeatureFlags.atbh(315972))
 			{
 				firstSheet = (lastSheet = -1);
-				// ufm returns -1 when no entry exists, and uff then adds one. The same
+				// IndexOfSpan returns -1 when no entry exists, and AppendSpan then adds one. The same
 				// lookup-then-add pattern is used for sheet ranges.
 				refIndex = workbook.ExternalSheets().IndexOfSpan(externIndex, 65535, 65535);
 				if (refIndex == -1)
@@ -389,7 +389,7 @@ namespace App.Formulas3
 				return null;
 			}
 			bool found = false;
-			// With no sheet part, this uses the workbook-level entry and creates it only when ufk
+			// With no sheet part, this uses the workbook-level entry and creates it only when FindOrAddSingle
 			// reports -1.
 			if (sheetRange == null || sheetRange == "")
 			{

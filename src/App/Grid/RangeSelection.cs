@@ -322,7 +322,7 @@ namespace App.Grid {
 							height += heightCollection3.GetColumnInnerWidthPixels(i);
 						}
 						// Pixels are converted by multiplying by 1440 and dividing by the book's
-						// method_75, rounding half up. Example: 20 pixels with method_75 at 96
+						// GetDpi, rounding half up. Example: 20 pixels with GetDpi at 96
 						// give 300.
 						height = (int)(height * 72f * 20f / sheet.Book().GetDpi() + 0.5);
 					}

@@ -41,7 +41,7 @@ namespace App.Markup
 
 			loader = new DocumentLoader(path, workbook);
 
-			// Every item in the workbook gets hgw(false) before any reading starts. The file
+			// Every item in the workbook gets SetBits9And10(false) before any reading starts. The file
 			// stream is then owned by the StreamReader.
 			ResetItems(workbook);
 			FileStream stream = File.OpenRead(path);

@@ -58,7 +58,7 @@ namespace App.Project
 				if (workbook.HasPackageParts())
 				{
 					// The archive reader shares this builder's archive and is created only when
-					// kht returns true.
+					// HasPackageParts returns true.
 					workbook.kem = new bcd.ArchiveReader(archive);
 				}
 				ApplyOutlines();
@@ -338,7 +338,7 @@ namespace App.Project
 			}
 			try
 			{
-				// lzh returns -1 for a missing part. Loading stops only when neither the labelled
+				// FindEntry returns -1 for a missing part. Loading stops only when neither the labelled
 				// or default part nor the fallback part exists.
 				if (archive.FindEntry(text, true) == -1 && archive.FindEntry(text2, true) == -1)
 				{

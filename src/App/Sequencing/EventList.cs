@@ -611,7 +611,7 @@ namespace App.Sequencing {
 
 		/// <summary>
 		/// Channel indexes belong to a book. Copying across books re-registers the source style
-		/// through lga in this book, while a same-book copy keeps the index.
+		/// through AddStyle in this book, while a same-book copy keeps the index.
 		/// </summary>
 		internal void CopyFrom(EventList source) {
 			this.flags = source.flags;

@@ -150,7 +150,7 @@ namespace App.Serialization4
 		/// Reads the section that starts at offset in a property set stream: the dictionary (id 0)
 		/// names the entries it lists, the code page (id 1) says how strings are encoded, and every
 		/// other property becomes an entry with its typed value. Ids 0 and 1 are not kept as
-		/// entries, since anrl writes them again.
+		/// entries, since ToBytes writes them again.
 		/// </summary>
 		internal static PropertySet Read(Guid formatId, byte[] data, int offset)
 		{

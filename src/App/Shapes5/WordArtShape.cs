@@ -91,7 +91,7 @@ namespace App.Shapes5
 
 
 		/// <summary>
-		/// Copying goes through the base class kut with the given display state.
+		/// Copying goes through the base class CopyBaseFrom with the given display state.
 		/// </summary>
 		internal void CopyStateFrom(WordArtShape source, Display2.DisplayState state)
 		{

@@ -5,7 +5,7 @@ namespace App.Sorting
     using bwf;
 
     /// <summary>
-    /// Orders drawing objects by ktm(). Null sorts before any object, and two nulls are equal.
+    /// Orders drawing objects by GetZIndex(). Null sorts before any object, and two nulls are equal.
     /// </summary>
     internal class ItemOrderComparer : IComparer
     {

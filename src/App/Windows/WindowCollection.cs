@@ -22,7 +22,7 @@ namespace App.Windows
 		}
 
 		/// <summary>
-		/// Adds a window and registers its rfy() with the sheet's link list. The return value is
+		/// Adds a window and registers its GetChartObject() with the sheet's link list. The return value is
 		/// the new index, Count - 1, because the window is appended last. On a Fixed sheet the
 		/// arguments are ignored: AddWindow(k, 10, 20, 30, 40) gets left 0, top 0, bottom 900 and
 		/// right 600.

@@ -596,7 +596,7 @@ namespace Charting.Axes {
             majorUnitSetting = source.majorUnitSetting;
             minorUnitSetting = source.minorUnitSetting;
             if (source.majorGridlines != null) {
-                // Built directly, skipping the rxd(false) call that the MajorGridlines getter
+                // Built directly, skipping the SetVisible(false) call that the MajorGridlines getter
                 // makes on a new instance.
                 majorGridlines = new pi.AreaFormatSource(chartModel, this);
                 majorGridlines.rxh(source.majorGridlines);
@@ -625,7 +625,7 @@ namespace Charting.Axes {
         }
 
         public pi.AreaFormatSource MajorGridlines {
-            // On first creation the gridlines get rxd(false) before they are returned.
+            // On first creation the gridlines get SetVisible(false) before they are returned.
             get {
                 if (majorGridlines == null) {
                     majorGridlines = new pi.AreaFormatSource(chartModel, this);
@@ -654,8 +654,8 @@ namespace Charting.Axes {
         }
 
         internal bool IsPrimaryAxis {
-            // Compares reference identity against the chart model's category axis (rhj) or value
-            // axis (rhk). Any other axis type always counts as primary.
+            // Compares reference identity against the chart model's category axis (GetCategoryAxis) or value
+            // axis (GetValueAxis). Any other axis type always counts as primary.
             get {
                 switch (axisType) {
                     case bvf.AxisType.Category:

@@ -151,7 +151,7 @@ namespace Charting.DataLabels
 			int rc;
 			float factor = 0;
 			// Fonts of size 6 or less use the larger factor. Example: method_15 of 20 with factor
-			// 0.465 gives aayt(9.3). The result is at least 3 when a font exists, and 0 without a
+			// 0.465 gives Round(9.3). The result is at least 3 when a font exists, and 0 without a
 			// font.
 			if (GetPoint().Font != null && GetPoint().Font.Size <= 6) factor = 0.6F; else factor = 0.465F;
 			if (GetPoint().Font != null)

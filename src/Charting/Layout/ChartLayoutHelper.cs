@@ -805,7 +805,7 @@ namespace Charting.Layout
 					{
 						area.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 					}
-					// Uses the ysb flag that LayoutChart stored from RequiresPerPointLegend. The
+					// Uses the PerPointLegend flag that LayoutChart stored from RequiresPerPointLegend. The
 					// legend is therefore drawn with the same style it was measured with.
 					if (area.Type != ChartType.Pie3D && area.Type != ChartType.Pie && !area.GetLegend().PerPointLegend)
 					{
@@ -866,7 +866,7 @@ namespace Charting.Layout
 		}
 
 		/// <summary>
-		/// Projects the four wall corners of the plot box around the centre (method_2, ysz).
+		/// Projects the four wall corners of the plot box around the centre (method_2, GetBottom).
 		/// result[0] and result[1] share a Y value in quadrants 0, 3, 4, 7 and 8, so that front
 		/// edge is flat. In quadrants 1, 2, 5 and 6 they differ by heightOffset, so the edge
 		/// slants. Callers test wallCorners[0].Y == wallCorners[1].Y to choose between centring a
@@ -888,7 +888,7 @@ namespace Charting.Layout
 			int quadrant = area.Rotation / 45;
 			float width;
 			float depth;
-			// In quadrants 1, 2, 5 and 6 the box is seen from its side, so ytd and ytb swap roles
+			// In quadrants 1, 2, 5 and 6 the box is seen from its side, so GetDepth and GetPlotWidth swap roles
 			// as width and depth. GetFloorEdge, GetLabelAnchor and GetRotatedExtent make the same
 			// swap and must keep matching it.
 			if (quadrant != 0 && quadrant != 3 && quadrant != 4 && quadrant != 7 && quadrant != 8)
@@ -1580,7 +1580,7 @@ namespace Charting.Layout
 					{
 						// With tick labels, the title sits left of them. For example, anchor X 75
 						// with labels 40 and title 30 gives X 5. Vertically it is centred half of
-						// ytf above the anchor.
+						// GetPlotHeight above the anchor.
 						axis.GetTitle().GetFrameFill().yqb.X = ((axis.TickLabelPosition != TickLabelPosition.None) ? ((int)(anchor.X - (float)labelSize.Width - (float)titleSize.Width)) : ((int)(anchor.X - (float)titleSize.Width)));
 						axis.GetTitle().GetFrameFill().yqb.Y = (int)(anchor.Y - area.GetPlotLayout().GetPlotHeight() / 2f - (float)(titleSize.Height / 2));
 						return;

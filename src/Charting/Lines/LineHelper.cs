@@ -9,7 +9,7 @@ namespace Charting.Lines
 			float x1, float y1, float x2,
 			float y2, cma.LineStyle line)
 		{
-			// Nothing is drawn unless ytv() is true. Each call creates and disposes its own pen.
+			// Nothing is drawn unless IsVisible() is true. Each call creates and disposes its own pen.
 			if (line.IsVisible ())
 			{
 				using (System.Drawing.Pen pen = CreateLinePen (line))

@@ -31,7 +31,7 @@ namespace Charting.Markers
 			float dpi;
 			if (context == null) dpi = 96f; else dpi = context.imethod_51();
 			// Seven points converted to pixels at the current dpi. At 96 dpi this is 7 * 96 / 72 =
-			// 9.33 before aayt. 96 dpi is assumed when there is no render context.
+			// 9.33 before Round. 96 dpi is assumed when there is no render context.
 			_size = cok.MathHelper.Round(7f * dpi / 72f);
 		}
 

@@ -993,7 +993,7 @@ namespace Charting.Rendering
 		{
 			l.ChartArea area = that.GetChartArea();
 			Units.DateUnit nax = that.BaseUnitScale;
-			// Logarithmic axes pass every bound and unit through ChartMath.zcw, so steps and
+			// Logarithmic axes pass every bound and unit through ChartMath.ToLogValue, so steps and
 			// length share one scale.
 			double max = that.IsLogarithmic?ato.ChartMath.ToLogValue(that.MaxValue):that.MaxValue;
 			double min = that.IsLogarithmic?ato.ChartMath.ToLogValue(that.MinValue):that.MinValue;

@@ -80,7 +80,7 @@ namespace Diagram.Bookmark
         {
             ihh.Reset();
             RectangleF r = ihl.GetBounds();
-            // Shrinks by half of igx() on each side when an outline is drawn.
+            // Shrinks by half of GetWidth() on each side when an outline is drawn.
             if (!ihl.GetOutlineStyle().IsNone())
                 r.Inflate(-(ihl.GetOutlineStyle().GetWidth() / (float)2), -(ihl.GetOutlineStyle().GetWidth() / (float)2));
             float space = Diagram.Rendering2.ShapeRenderer.GetFontPadding(ihl.GetFont());

@@ -36,7 +36,7 @@ namespace Diagram.Rendering {
             } else if (shape.GetStartArrow() == TextAlignment.Right || shape.GetStartArrow() == TextAlignment.Far) {
                 textBounds.Width -= padding;
             }
-            // The offsets from GetTooltip().ihx() and ihz() move the box without resizing it.
+            // The offsets from GetTooltip().GetX() and GetY() move the box without resizing it.
             textBounds.X += (float)shape.GetTooltip().GetX();
             textBounds.Y += (float)shape.GetTooltip().GetY();
             // A box shorter than one line is grown to the font height around its vertical centre.
@@ -789,7 +789,7 @@ namespace Diagram.Rendering {
             }
         }
         /// <summary>
-        /// Lines with igx() of 1 or less go to ArrowLineRenderer. Thicker lines go through
+        /// Lines with GetWidth() of 1 or less go to ArrowLineRenderer. Thicker lines go through
         /// DrawConnector.
         /// </summary>
         internal static void DrawGenericItem(RenderContext context, Shape shape) {

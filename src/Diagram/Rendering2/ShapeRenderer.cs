@@ -130,8 +130,8 @@ namespace Diagram.Rendering2
             // The width is set at construction, before anything else. GDI+ scales dash lengths,
             // compound stripes and custom caps by the pen width.
             pen = new Pen(LooK.GetColor(), (float)LooK.GetWidth());
-            // Dash styles are set only when igw() reports NotCompound. The compound stripes below
-            // come from igq() either way.
+            // Dash styles are set only when GetCompoundStyle() reports NotCompound. The compound stripes below
+            // come from GetCompoundLines() either way.
             if (LooK.GetCompoundStyle() == sp.CompoundStyleCode.NotCompound)
             {
                 switch (LooK.GetDashStyle())
@@ -501,7 +501,7 @@ namespace Diagram.Rendering2
                     g.TranslateTransform(lr.Left + lr.Width / 2f, lr.Top + lr.Height / 2f);
                     g.RotateTransform((float)(-isz));
                     // The rectangle is centred on the origin, so the text sits at the centre of lr
-                    // after the preceding ibp and ibk calls.
+                    // after the preceding TranslateTransform and RotateTransform calls.
                     RectangleF rectangleF = new RectangleF(-sizeF.Width / 2f, -sizeF.Height / 2f, sizeF.Width, sizeF.Height);
                     g.DrawStringF(ln, lt, new SolidBrush(lu), rectangleF, lx);
                     g.Reset();

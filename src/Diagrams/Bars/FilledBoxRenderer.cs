@@ -90,7 +90,7 @@ namespace Diagrams.Bars
 			
 			System.Drawing.Brush tmpb = App.Diagrams.Rendering.DiagramRenderer.CreatePathBrush(Format.Style(), brushPath);
 			System.Drawing.Pen p = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(Format.Stroke());
-			// Fill only when jux().method_0() is false; the lines below are stroked either way.
+			// Fill only when Style().method_0() is false; the lines below are stroked either way.
 			if (!Format.Style().GetIsNone())
 			{
 				gp.AddRectangle(tmpr);
@@ -156,7 +156,7 @@ namespace Diagrams.Bars
                 // Same offsets as Draw, so the label rect lands on the painted box.
                 System.Drawing.RectangleF rectf = new System.Drawing.RectangleF(x + widthExpanse, Y + yDisplacement, w, h);
 
-				// Each edge moves in by half of jwl() unless method_0() is true.
+				// Each edge moves in by half of Width() unless method_0() is true.
 				if (!Format.Stroke().IsEmpty())
 				    rectf.Inflate(- Format.Stroke().Width()/ 2, - Format.Stroke().Width()/ 2);
 

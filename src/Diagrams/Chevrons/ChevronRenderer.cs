@@ -100,7 +100,7 @@ namespace Diagrams.Chevrons
 				System.Drawing.Brush tmpb = App.Diagrams.Rendering.DiagramRenderer.CreatePathBrush(Format.Style(), brushPath);
 				System.Drawing.Pen p = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(Format.Stroke());
 
-				// The fill is skipped when jux().method_0() is true; the pointer and bar are drawn
+				// The fill is skipped when Style().method_0() is true; the pointer and bar are drawn
 				// regardless.
 				if (!Format.Style().GetIsNone())
 				{
@@ -173,7 +173,7 @@ namespace Diagrams.Chevrons
 			}
 
             System.Drawing.RectangleF rectf = new System.Drawing.RectangleF(x + widthExpanse, Y + yDisplacement, w, h);
-			// Each edge moves in by half of jwl() unless method_0() is true; jwl() of 2 takes 2
+			// Each edge moves in by half of Width() unless method_0() is true; Width() of 2 takes 2
 			// off width and height.
 			if (!Format.Stroke().IsEmpty())
 			    rectf.Inflate(- Format.Stroke().Width()/ 2, - Format.Stroke().Width()/ 2);

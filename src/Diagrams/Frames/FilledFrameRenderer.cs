@@ -114,7 +114,7 @@ namespace Diagrams.Frames
 			
 			System.Drawing.Brush tmpb = App.Diagrams.Rendering.DiagramRenderer.CreatePathBrush(Format.Style(), brushPath);
 			System.Drawing.Pen p = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(Format.Stroke());
-			// Fill only when jux().method_0() is false; the pointer and bar are stroked either
+			// Fill only when Style().method_0() is false; the pointer and bar are stroked either
 			// way.
 			if (!Format.Style().GetIsNone())
 			{
@@ -198,7 +198,7 @@ namespace Diagrams.Frames
 
             // Same offsets as Draw, so the label rect matches the painted box.
             System.Drawing.RectangleF rectf = new System.Drawing.RectangleF(x + widthExpanse, Y + yDisplacement, w, h);
-			// Each edge moves in by half of jwl(); a jwl() of 3 takes 3 off width and height.
+			// Each edge moves in by half of Width(); a Width() of 3 takes 3 off width and height.
 			if (!Format.Stroke().IsEmpty())
 			    rectf.Inflate(- Format.Stroke().Width()/ 2, - Format.Stroke().Width()/ 2);
 

@@ -209,7 +209,7 @@ namespace Diagrams.Shapes
 			}
 
             System.Drawing.RectangleF rectf = new System.Drawing.RectangleF(x + widthExpanse, Y + yDisplacement, w, h);
-			// Unless method_0() is true, each edge moves in by half of jwl(); a jwl() of 4 takes 4
+			// Unless method_0() is true, each edge moves in by half of Width(); a Width() of 4 takes 4
 			// off both width and height.
 			if (!Format.Stroke().IsEmpty())
 			    rectf.Inflate(- Format.Stroke().Width()/ 2, - Format.Stroke().Width()/ 2);

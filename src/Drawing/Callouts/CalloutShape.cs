@@ -407,7 +407,7 @@ namespace Drawing.Callouts
 			RectangleF textBounds = bounds;
 			if (!ShapeData.GetOutlineStyle().IsNone())
 			{
-				// When method_0() is false, the text rectangle shrinks by half of igx() on every
+				// When method_0() is false, the text rectangle shrinks by half of GetWidth() on every
 				// side.
 				textBounds.Inflate(-(ShapeData.GetOutlineStyle().GetWidth() / 2f), -(ShapeData.GetOutlineStyle().GetWidth() / 2f));
 			}

@@ -32,7 +32,7 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[1] = anchorBase;
 
-			// @base[1], [2], [3] and [5] get identical settings: nfa plus theme 0 at tint 0.0 in
+			// @base[1], [2], [3] and [5] get identical settings: SetBold plus theme 0 at tint 0.0 in
 			// slot 0. They are still separate objects, so editing one part's style leaves the
 			// others as they are.
 			anchorBase.Properties().SetBold(true);
@@ -83,7 +83,7 @@ namespace Game.Animation
 
 			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
-			// Subheading extends the plain nfa style with a border on edge 5, whose style name
+			// Subheading extends the plain SetBold style with a border on edge 5, whose style name
 			// comes from atbh. The border colour is theme 0 at tint 0.0, not the scheme colour.
 			anchorBase.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(714774), ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase = new Formatting3.CellStyle(workbook);
@@ -337,7 +337,7 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[1] = anchorBase;
 
-			// Header is the Footer style plus nfa, so keep the two in step.
+			// Header is the Footer style plus SetBold, so keep the two in step.
 			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 0, 0.0);
 			anchorBase.SetFillPattern(bty.BorderStyle2.Solid);
@@ -347,7 +347,7 @@ namespace Game.Animation
 			anchorBase = new Formatting3.CellStyle(workbook);
 			@base[2] = anchorBase;
 
-			// LastFooterCell gets only nfa and theme 1 in slot 0, with no fill and no border.
+			// LastFooterCell gets only SetBold and theme 1 in slot 0, with no fill and no border.
 			anchorBase.Properties().SetBold(true);
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.0);
 			anchorBase = new Formatting3.CellStyle(workbook);
@@ -407,7 +407,7 @@ namespace Game.Animation
 			@base[9] = anchorBase;
 
 			// Whole has a fill at about 0.6, an edge 7 border at about 0.8 and theme 1 in slot 0,
-			// without nfa.
+			// without SetBold.
 			anchorBase.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0.0);
 			anchorBase.SetFillPattern(bty.BorderStyle2.Solid);
 			anchorBase.SetEdgeValue(1, ahc.ValueKind.Theme, 5, 0.5999938962981048);

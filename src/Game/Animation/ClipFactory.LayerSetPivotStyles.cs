@@ -21,7 +21,7 @@ namespace Game.Animation
             // which part it is placed on.
             style = new Formatting3.CellStyle(workbook);
             styles[0] = style;
-            // Wherever nfa(true) is called in this file, SetEdgeValue(0, Theme, 1, 0d) follows it
+            // Wherever SetBold(true) is called in this file, SetEdgeValue(0, Theme, 1, 0d) follows it
             // directly. The two calls appear together as one unit in every style that has them.
             style.Properties().SetBold(true);
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 1, 0d);
@@ -116,7 +116,7 @@ namespace Game.Animation
             style.SetEdgeValue(0, ahc.ValueKind.Theme, 6, -0.249977111117893d);
             style.ApplyBorderEdgeValue(7, Config2.FeatureFlags.atbh(717318), ahc.ValueKind.Theme, 6, 0.7999816888943144d);
 
-            // Every style above was constructed with the same workbook that supplies lhn() here,
+            // Every style above was constructed with the same workbook that supplies GetOwner() here,
             // so the group and all its styles come from one workbook.
             group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(717330));
             // Placements run from styles[11] down to styles[0]. The second argument is 1 in every

@@ -71,7 +71,7 @@ namespace Game.Animation
 			style = new Formatting3.CellStyle(workbook);
 			styles[9] = style;
 			// Style 9 is the only style in this method whose fill value is 0.7999816888943144
-			// rather than 0.5999938962981048. It also has no nfa(true) call.
+			// rather than 0.5999938962981048. It also has no SetBold(true) call.
 			style.SetEdgeValue(0, ahc.ValueKind.maximum, 6, -0.249977111117893);
 			style.SetFillPattern(bty.BorderStyle2.REPEAT);
 			style.SetEdgeValue(1, ahc.ValueKind.maximum, 6, 0.7999816888943144);

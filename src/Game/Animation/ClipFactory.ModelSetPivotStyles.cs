@@ -40,7 +40,7 @@ control.SetEdgeValue(1, ValueKind.Theme, 9, -0.499984740745262);
 control.SetEdgeValue(2, ValueKind.Theme, 9, -0.499984740745262);
 control.ApplyBorderEdgeValue(7, FeatureFlags.atbh(715630), ValueKind.Theme, 9, -0.499984740745262);
 
-// Differs from controls[0] only by the nfa call and the atbh argument of its border.
+// Differs from controls[0] only by the SetBold call and the atbh argument of its border.
 control = new CellStyle(form);
 controls[1] = control;
 control.Properties().SetBold(true);
@@ -82,7 +82,7 @@ control.SetFillPattern(BorderStyle2.Solid);
 control.SetEdgeValue(1, ValueKind.Theme, 9, 0.3999755851924192);
 control.SetEdgeValue(2, ValueKind.Theme, 9, 0.3999755851924192);
 
-// Same settings as controls[8] without its two border calls. Also the same as controls[0] with nfa
+// Same settings as controls[8] without its two border calls. Also the same as controls[0] with SetBold
 // added and without controls[0]'s border.
 control = new CellStyle(form);
 controls[7] = control;

@@ -9,7 +9,7 @@ namespace Game.Animation
         /// <summary>
         /// Builds the two-style preset of black borders. Every call creates fresh CellStyle
         /// objects, so two calls never share style instances. workbook must not be null, because
-        /// workbook.lhn() dereferences it; a null argument fails with a NullReferenceException at
+        /// workbook.GetOwner() dereferences it; a null argument fails with a NullReferenceException at
         /// that call if not earlier.
         /// </summary>
         internal static Groups2.Group CreateBaseClip(Runtime2.Workbook2 workbook)
@@ -84,8 +84,8 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(7, Config2.FeatureFlags.atbh(711546), (ahc.ValueKind)4, 1, 0.499984740745262D);
             style = new Formatting3.CellStyle(workbook);
             styles[1] = style;
-            // styles[0] and styles[1] are built alike except that only styles[1] calls nfa(true).
-            // Of the ten styles, nfa(true) is set on 1, 2, 3, 4, 7 and 8 only. styles[7] repeats
+            // styles[0] and styles[1] are built alike except that only styles[1] calls SetBold(true).
+            // Of the ten styles, SetBold(true) is set on 1, 2, 3, 4, 7 and 8 only. styles[7] repeats
             // styles[1] without the side-7 border, and styles[8] is styles[7] plus borders on
             // sides 0 and 7.
             style.Properties().SetBold(true);
@@ -107,7 +107,7 @@ namespace Game.Animation
             style.SetEdgeValue(2, (ahc.ValueKind)4, 0, -0.1499984740745262D);
             // styles[3] combines a fill at -0.1499984740745262 with borders on sides 5 and 0 at
             // -0.3499862666707358. styles[6] below reuses that border fraction as a fill, without
-            // nfa(true).
+            // SetBold(true).
             style.ApplyBorderEdgeValue(5, Config2.FeatureFlags.atbh(711570), (ahc.ValueKind)4, 0, -0.3499862666707358D);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(711582), (ahc.ValueKind)4, 0, -0.3499862666707358D);
             style = new Formatting3.CellStyle(workbook);

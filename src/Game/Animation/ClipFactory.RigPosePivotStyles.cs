@@ -29,7 +29,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(723960), ahc.ValueKind.Theme, 1, 0);
             style = new Formatting3.CellStyle(workbook);
             styles[2] = style;
-            // Slots 2 to 6 each start with Properties().nfa(true) and edge 0 at theme value 1.
+            // Slots 2 to 6 each start with Properties().SetBold(true) and edge 0 at theme value 1.
             // Slots 2 and 4 end up identical, and so do slots 3 and 5, which use 0.499984740745262
             // in place of 0.
             style.Properties().SetBold(true);
@@ -115,7 +115,7 @@ namespace Game.Animation
             style.ApplyBorderEdgeValue(3, Config2.FeatureFlags.atbh(724140), ahc.ValueKind.Theme, 0, -0.1499984740745262);
             style.ApplyBorderEdgeValue(4, Config2.FeatureFlags.atbh(724152), ahc.ValueKind.Theme, 0, -0.1499984740745262);
             style.ApplyBorderEdgeValue(8, Config2.FeatureFlags.atbh(724164), ahc.ValueKind.Theme, 0, -0.1499984740745262);
-            // The group is created for workbook.lhn() and named by the atbh result. Each preset
+            // The group is created for workbook.GetOwner() and named by the atbh result. Each preset
             // passes a different argument here, so the five groups are named apart.
             Groups2.Group group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(724176));
             // Placements run from the whole table down to the total row, the reverse of slot

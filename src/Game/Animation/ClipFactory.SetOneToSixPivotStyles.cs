@@ -42,7 +42,7 @@ if( Config2.FeatureFlags.atbg(25128) ) ; else {
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(718746), ( ahc.ValueKind )( 4 ), 5, 0.3999755851924192);
             style = new Formatting3.CellStyle(workbook);
             styles[2] = style;
-            // Styles 2 through 5 all combine nfa(true) with theme colour 1 at tint 0 in slot 0.
+            // Styles 2 through 5 all combine SetBold(true) with theme colour 1 at tint 0 in slot 0.
             // Style 2 has no border, style 3 adds edge 0, style 4 has none and style 5 adds edges
             // 5 and 0.
             style.Properties().SetBold(true);
@@ -93,7 +93,7 @@ if( Config2.FeatureFlags.atbg(25128) ) ; else {
             styles[9] = style;
             style.Properties().SetBold(true);
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);
-            // Styles 9 and 10 each combine the nfa(true) setting with the 0.8 fill and a 0.4
+            // Styles 9 and 10 each combine the SetBold(true) setting with the 0.8 fill and a 0.4
             // border. They differ only in the border edge: 5 for style 9 and 0 for style 10.
             style.SetFillPattern(( bty.BorderStyle2 )( 1 ));
             style.SetEdgeValue(1, ( ahc.ValueKind )( 4 ), 5, 0.7999816888943144);
@@ -107,7 +107,7 @@ if( Config2.FeatureFlags.atbg(25128) ) ; else {
             style.SetEdgeValue(1, ( ahc.ValueKind )( 4 ), 5, 0.7999816888943144);
             style.SetEdgeValue(2, ( ahc.ValueKind )( 4 ), 5, 0.7999816888943144);
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(718830), ( ahc.ValueKind )( 4 ), 5, 0.3999755851924192);
-            // The group is built against workbook.lhn(), and its name comes from the atbh lookup.
+            // The group is built against workbook.GetOwner(), and its name comes from the atbh lookup.
             // Each set uses its own name key, so a copied set needs a new key here.
             Groups2.Group group = new Groups2.Group(workbook.GetOwner(), Config2.FeatureFlags.atbh(718842));
             // Each BoneId is paired with exactly one style, and each of the eleven styles is used
@@ -337,8 +337,8 @@ if( Config2.FeatureFlags.atbg(25140) ) ; else {
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(719208), (ahc.ValueKind)4, 4, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[2] = style;
-            // Styles 2 and 4 set slot 0 to theme colour 4 at tint 0 without nfa. Styles 3 and 5
-            // use nfa(true) with theme colour 1, as in the other sets.
+            // Styles 2 and 4 set slot 0 to theme colour 4 at tint 0 without SetBold. Styles 3 and 5
+            // use SetBold(true) with theme colour 1, as in the other sets.
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 4, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[3] = style;
@@ -394,7 +394,7 @@ if( Config2.FeatureFlags.atbg(25140) ) ; else {
             style.ApplyBorderEdgeValue(0, Config2.FeatureFlags.atbh(719352), ( ahc.ValueKind )( 4 ), 4, 0d);
             style = new Formatting3.CellStyle(workbook);
             styles[10] = style;
-            // Slot 0 takes theme colour 1 here without nfa(true), unlike every other style in
+            // Slot 0 takes theme colour 1 here without SetBold(true), unlike every other style in
             // these sets that uses theme colour 1. The single border on edge 7 is at the 0.8 tint,
             // as light as the fills.
             style.SetEdgeValue(0, ( ahc.ValueKind )( 4 ), 1, 0d);

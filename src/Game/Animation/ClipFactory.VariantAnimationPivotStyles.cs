@@ -60,8 +60,8 @@ namespace Game.Animation
          style.ApplyBorderEdgeValue ( 0 , Config2.FeatureFlags.atbh ( 722734 ) , (ahc.ValueKind) 4 , 0 , ( -.1499984740745262 ) );
          style = new Formatting3.CellStyle ( workbook );
          styles[5] = style;
-         // Every Properties().nfa(true) call in this file is followed by a SetEdgeValue on edge 0
-         // in the same style. Edge 0 is also set without nfa, as in styles[3] above and styles[11]
+         // Every Properties().SetBold(true) call in this file is followed by a SetEdgeValue on edge 0
+         // in the same style. Edge 0 is also set without SetBold, as in styles[3] above and styles[11]
          // and styles[12] below.
          style.Properties ().SetBold ( true );
          style.SetEdgeValue ( 0 , (ahc.ValueKind) 4 , 1 , 0.0 );
@@ -110,7 +110,7 @@ namespace Game.Animation
          // uses 1.
          style.ApplyBorderEdgeValue ( 7 , Config2.FeatureFlags.atbh ( 722834 ) , (ahc.ValueKind) 4 , 0 , ( -.1499984740745262 ) );
 
-         // The group is built from workbook.lhn() and named by an atbh argument. A null workbook
+         // The group is built from workbook.GetOwner() and named by an atbh argument. A null workbook
          // throws NullReferenceException here at the latest, after any styles constructed above.
          Groups2.Group group = new Groups2.Group ( workbook.GetOwner (), Config2.FeatureFlags.atbh ( 722846 ) );
          // Placements go in from the highest slot down: styles[12] first, styles[0] last. Each

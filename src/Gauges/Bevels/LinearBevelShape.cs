@@ -140,7 +140,7 @@ namespace Gauges.Bevels
             // The brush is created over the frame rectangle, not over fillPath.
             System.Drawing.Brush brush = App.Diagrams.Rendering.DiagramRenderer.CreatePathBrush(Format.Style(), framePath);
             System.Drawing.Pen pen = App.Diagrams.Rendering.DiagramRenderer.CreateLinePen(Format.Stroke());
-            // When Format.jux().method_0() is true the fill is skipped, but the lines and the
+            // When Format.Style().method_0() is true the fill is skipped, but the lines and the
             // label are still drawn.
             if (!Format.Style().GetIsNone())
             {
@@ -249,7 +249,7 @@ namespace Gauges.Bevels
             }
             // The label area is the frame alone; the leader lines lie outside it.
             System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(left + offsetX, top + offsetY, width, height);
-            // Shrinks each side by half of Format.juy().jwl(). With 4, each side loses 2, so a
+            // Shrinks each side by half of Format.Stroke().Width(). With 4, each side loses 2, so a
             // width of 120 becomes 116.
             if (!Format.Stroke().IsEmpty())
             {

@@ -60,7 +60,7 @@ namespace Gauges.Pointers
                 y2 = 1.125f * Format.Height();
                 x2 = -0.38333f * Format.Width();
             }
-            // Point positions scale by Format.jun() and Format.jup(), while the frame takes its
+            // Point positions scale by Format.Width() and Format.Height(), while the frame takes its
             // size from bounds.
             float startX = x1;
             float endX = x2;
@@ -197,7 +197,7 @@ namespace Gauges.Pointers
             float originX = left + offsetX;
             float originY = top + offsetY;
             System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(originX, originY, width, height);
-            // Insets each side by half of Format.juy().jwl().
+            // Insets each side by half of Format.Stroke().Width().
             if (!Format.Stroke().IsEmpty())
             {
                 textBounds.Inflate((-Format.Stroke().Width()) / 2f, (-Format.Stroke().Width()) / 2f);

@@ -130,7 +130,7 @@ namespace Gauges.Ribbons
             }
             float originX = left + offsetX;
             float originY = top + offsetY;
-            // The points scale by Format.jun() and Format.jup(), while the frame takes its size
+            // The points scale by Format.Width() and Format.Height(), while the frame takes its size
             // from bounds.
             System.Drawing.RectangleF frame = new System.Drawing.RectangleF(originX, originY, width, height);
             path.AddRectangle(frame);
@@ -247,7 +247,7 @@ namespace Gauges.Ribbons
             float originY = top + offsetY;
             // The label box is the frame only; the leader lines lie outside it.
             System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(originX, originY, width, height);
-            // Insets each side by half of Format.juy().jwl().
+            // Insets each side by half of Format.Stroke().Width().
             if (!Format.Stroke().IsEmpty())
             {
                 textBounds.Inflate((-Format.Stroke().Width()) / 2f, (-Format.Stroke().Width()) / 2f);

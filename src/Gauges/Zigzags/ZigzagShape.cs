@@ -114,7 +114,7 @@ namespace Gauges.Zigzags
             }
             float originX = left + offsetX;
             float originY = top + offsetY;
-            // The points scale by Format.jun() and Format.jup(), while the frame takes its size
+            // The points scale by Format.Width() and Format.Height(), while the frame takes its size
             // from bounds.
             System.Drawing.RectangleF frame = new System.Drawing.RectangleF(originX, originY, width, height);
             path.AddRectangle(frame);
@@ -214,7 +214,7 @@ namespace Gauges.Zigzags
             }
             // The label box is the frame only; the leader line lies outside it.
             System.Drawing.RectangleF textBounds = new System.Drawing.RectangleF(left + offsetX, top + offsetY, width, height);
-            // Insets each side by half of Format.juy().jwl(). With 4, a width of 120 becomes 116.
+            // Insets each side by half of Format.Stroke().Width(). With 4, a width of 120 becomes 116.
             if (!Format.Stroke().IsEmpty())
             {
                 textBounds.Inflate((-Format.Stroke().Width()) / 2f, (-Format.Stroke().Width()) / 2f);

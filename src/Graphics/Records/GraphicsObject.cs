@@ -353,7 +353,7 @@ namespace Graphics.Records
         }
 
         /// <summary>
-        /// Writes geometry only when kvp() is 0; the fill is written in every case.
+        /// Writes geometry only when GetShapeType() is 0; the fill is written in every case.
         /// </summary>
         internal void WritePaths()
         {
@@ -749,9 +749,9 @@ namespace Graphics.Records
                         break;
                 }
 
-                // FromCenter sets all four of wvi–wvl to 32768, half of the 65536 that FromCorner
-                // uses. For FromCorner, variants 2 and 4 set wvi and wvk, and variants 3 and 4 set
-                // wvj and wvl, so variant 4 sets all four and variant 1 sets none.
+                // FromCenter sets all four of SetFocusLeft–SetFocusBottom to 32768, half of the 65536 that FromCorner
+                // uses. For FromCorner, variants 2 and 4 set SetFocusLeft and SetFocusRight, and variants 3 and 4 set
+                // SetFocusTop and SetFocusBottom, so variant 4 sets all four and variant 1 sets none.
                 if (gradient.GetGradientKind() == kp.GradientKind.FromCenter) SimplifiedBuilder.SetFocusLeft(32768);
                 else if (gradient.GetGradientKind() == kp.GradientKind.FromCorner)
                 {

@@ -182,7 +182,7 @@ namespace Grid.Filters
       if (this.kind != Kinds.EntryKind.Values)
         return;
       ValueFilters.ValueFilterList values = (ValueFilters.ValueFilterList) this.payload;
-      // A null text goes to pey(true) instead of RemoveValue.
+      // A null text goes to SetExclude(true) instead of RemoveValue.
       if ((object) text == null)
       {
         values.SetExclude(true);
@@ -313,7 +313,7 @@ namespace Grid.Filters
 
     internal void SetEmptyFilter()
     {
-      // An existing value list is kept, and pey(true) is applied to it.
+      // An existing value list is kept, and SetExclude(true) is applied to it.
       if (this.kind != Kinds.EntryKind.Values)
       {
         this.kind = Kinds.EntryKind.Values;
@@ -325,7 +325,7 @@ namespace Grid.Filters
 
     internal void SetDefaultSort()
     {
-      // pfh receives false here, the same argument SetSortCriteria passes as joinWithAnd. The list
+      // SetMatchAll receives false here, the same argument SetSortCriteria passes as joinWithAnd. The list
       // holds one NotEqual criterion whose value is null.
       this.kind = Kinds.EntryKind.Criteria;
       CriteriaLists.CriteriaList criteria = new CriteriaLists.CriteriaList();

@@ -1216,8 +1216,8 @@ namespace Project.Loading
                                 ActionKey key = sheet.EnsureOutline().GetAt(k);
                                 if (name.Equals(key.GetName()))
                                 {
-                                    // Rows span wal to wap and columns span wan to war, both
-                                    // inclusive. For example, wal 2 and wap 6 give 5 rows.
+                                    // Rows span wal to LastRow and columns span wan to war, both
+                                    // inclusive. For example, wal 2 and LastRow 6 give 5 rows.
                                     range = sheet.SheetData().CreateRange(key.FirstRow(), key.FirstColumn(), key.LastRow() - key.FirstRow() + 1, key.LastColumn() - key.FirstColumn() + 1);
                                     range.SetNameInternal(key.GetDisplayName());
                                     m_efSet = key.GetRange().Worksheet;

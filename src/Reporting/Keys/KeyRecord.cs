@@ -9,7 +9,7 @@ namespace Reporting.Keys
 		internal KeyRecord(ColorChoice color, Workbook2 workbook)
 		{
 			this.lht = 564;
-			// Fixed 8-byte payload, filled from offset 0 by lhy.
+			// Fixed 8-byte payload, filled from offset 0 by WriteColor.
 			this.lhs = new byte[8];
 			this.WriteColor(this.lhs, 0, color, 0, workbook);
 		}

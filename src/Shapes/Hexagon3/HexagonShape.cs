@@ -76,7 +76,7 @@ internal class HexagonShape : ShapeRenderer
 	internal override void DrawText()
 	{
 		RectangleF rectangleF = Format.Bounds();
-		// Inflate with a negative amount shrinks every side. A jwl() of 4 takes 2 off each edge
+		// Inflate with a negative amount shrinks every side. A Width() of 4 takes 2 off each edge
 		// and 4 off the width.
 		if (!Format.Stroke().IsEmpty())
 		{

@@ -103,7 +103,7 @@ namespace Shapes.Star12
                 Format.GetLayoutBounds().Y + Format.GetLayoutBounds().Height * 0.27f, 
                 Format.GetLayoutBounds().Width * 0.48f, 
                 Format.GetLayoutBounds().Height * 0.48f);
-            // Unless method_0 reports true, every side moves in by half of Stroke().jwl().
+            // Unless method_0 reports true, every side moves in by half of Stroke().Width().
             if (!Format.Stroke().IsEmpty())
             {
                 rec.Inflate(-(Format.Stroke().Width() / 2f), -(Format.Stroke().Width() / 2f));

@@ -73,7 +73,7 @@ namespace Spreadsheet.Borders
                             object value = NormalizeValue(item.Value());
                             // When the previous level's axis entry is both Bold and Refreshing,
                             // the value moves one column left into that level's column. The level
-                            // > 0 test keeps ovq(level - 1) in range.
+                            // > 0 test keeps GetAt(level - 1) in range.
                             if (level > 0 && aitf.Columns().GetAt(level - 1).Bold() && aitf.Columns().GetAt(level - 1).Refreshing())
                             {
                                 Evaluation2.Cell target = aitg.ResolveCell(row + i, column + level - 1, false);
@@ -402,7 +402,7 @@ namespace Spreadsheet.Borders
         }
 
         /// <summary>
-        /// A result equal to atbh(372072) is replaced only when aitf.okk() is true: by 0 when
+        /// A result equal to atbh(372072) is replaced only when aitf.GetFlagB() is true: by 0 when
         /// Subtitle equals atbh(372090), otherwise by Subtitle itself. All other values, including
         /// null, pass through unchanged.
         /// </summary>
@@ -594,7 +594,7 @@ namespace Spreadsheet.Borders
                 return;
             }
             int start = originX + 1;
-            // start falls back to originX in three cases: layout variant 0, omu() false, or a
+            // start falls back to originX in three cases: layout variant 0, IsHeaderShown() false, or a
             // single Rows() entry with Index -2 while ohj is set and IsDirty() is false.
             if (GetLayoutVariant() == 0 || !aitf.IsHeaderShown() || (aitf.Rows().Count() == 1 && aitf.Rows().GetAt(0).Index == -2 && aitf.ohj && !aitf.IsDirty()))
                 start = originX;
@@ -872,7 +872,7 @@ namespace Spreadsheet.Borders
                     }
                     if (depth == 0)
                     {
-                        // Grand-total slots here depend on oke() rather than IsReadOnly().
+                        // Grand-total slots here depend on IsColumnReadOnly() rather than IsReadOnly().
                         if (!aitf.IsColumnReadOnly()) return;
                         if (aitm == (awt.AxisKind)2)
                         {

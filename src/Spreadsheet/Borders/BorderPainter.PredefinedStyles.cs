@@ -50,13 +50,13 @@ namespace Spreadsheet.Borders
 							cncell.SetStyleIndex(new Formatting3.CellStyle(aitf.Host.opd.Book()));
 					}
 				}
-				// The footer area exists only when ovp is positive. With zero footers, no cells
+				// The footer area exists only when GetCount is positive. With zero footers, no cells
 				// above the block are touched.
 				if (aitf.Footers().GetCount() > 0) 
 				{
-					// The footer area is the rows just above the block, from OriginX - ovp - 1
+					// The footer area is the rows just above the block, from OriginX - GetCount - 1
 					// through OriginX - 2, and only the first two columns from OriginY. For
-					// OriginX 10 and ovp 3 this resets rows 6 to 8, and row 9 is left alone.
+					// OriginX 10 and GetCount 3 this resets rows 6 to 8, and row 9 is left alone.
 					int i = aitf.OriginX - aitf.Footers().GetCount() - 1;
 					int j = aitf.OriginX - 2;
 					int k = aitf.OriginY;
@@ -184,7 +184,7 @@ namespace Spreadsheet.Borders
 				if (aiug)
 				{
 					// This is the first footer row, the same row ResetBorders and RestoreBorders
-					// start from (OriginX - ovp - 1).
+					// start from (OriginX - GetCount - 1).
 					leftBoundary = aitf.OriginX - aitf.Footers().GetCount() - 1;
 					// The second dimension is fixed at 2 because the footer area always spans
 					// exactly two columns, OriginY and OriginY + 1.

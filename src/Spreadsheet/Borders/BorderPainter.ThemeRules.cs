@@ -182,7 +182,7 @@ namespace Spreadsheet.Borders
                     }
 
                     // This test does not depend on the level-1 test above. A row whose list both
-                    // starts at 1 and ends at aitf.Columns().ovp() gets the row-total style first
+                    // starts at 1 and ends at aitf.Columns().GetCount() gets the row-total style first
                     // and then the column-total style.
                     if (levels[levels.Length - 1] == aitf.Columns().GetCount())
                     {
@@ -274,7 +274,7 @@ namespace Spreadsheet.Borders
             if (aitf.Columns().GetCount() >= 3)
             {
                 // Builds the odd numbers 1, 3, 5 and so on, with (n - 1) / 2 entries, where n is
-                // aitf.Columns().ovp(). For n = 3 this is {1}; for n = 5 it is {1, 3}; for n = 6
+                // aitf.Columns().GetCount(). For n = 3 this is {1}; for n = 5 it is {1, 3}; for n = 6
                 // it is still {1, 3}.
                 int oddLevelCount = (aitf.Columns().GetCount() - 1) / 2;
                 ArrayList oddLevels =

@@ -38,7 +38,7 @@ namespace Spreadsheet.Packaging {
       private XmlTextWriter workbookWriter;
 		/// <summary>
 		/// With an unlicensed status, bits 9 and 10 are cleared on every sheet, and the sheet at
-		/// the index given by led() is filled by BuildSummarySheet. A licensed status leaves the
+		/// the index given by GetActiveSheetIndex() is filled by BuildSummarySheet. A licensed status leaves the
 		/// sheets untouched.
 		/// </summary>
 		private static void PrepareSheets(Runtime2.Workbook2 sheets) {

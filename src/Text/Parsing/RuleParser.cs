@@ -1364,7 +1364,7 @@ namespace Drawing.Pictures
             for (int index = 0; index < this.InnerList.Count; index++)
             {
                 // The post-decrement pairs with the loop's increment, so index stays at 0 and
-                // every pass takes the first picture. The loop ends only once the owner's vgx call
+                // every pass takes the first picture. The loop ends only once the owner's RemoveShape call
                 // has taken that picture out of InnerList. If a picture stayed in the list, the
                 // same one would be handed over again.
                 PictureElement picture = (PictureElement)this.InnerList[index--];

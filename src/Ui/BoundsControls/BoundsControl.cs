@@ -42,7 +42,7 @@ namespace Ui.BoundsControls
             get { return GetXValue(); }
             set
             {
-                // The X, Y, Width and Height setters pass false to rys, while the SetBounds
+                // The X, Y, Width and Height setters pass false to SetInnerMode, while the SetBounds
                 // setters pass true; keep the two paths distinct.
                 SetXValue(value);
                 SetAutoPosition(false);
@@ -142,7 +142,7 @@ namespace Ui.BoundsControls
         }
 
         /// <summary>
-        /// Writes the four fields only, with none of the rzw, flag or rys calls the single setters
+        /// Writes the four fields only, with none of the SetAutoPosition, flag or SetInnerMode calls the single setters
         /// make. Arguments run x, y, width, height.
         /// </summary>
         internal void SetBounds(int @as, int bg, int by, int @do)

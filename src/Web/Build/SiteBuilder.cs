@@ -855,7 +855,7 @@ namespace Web.Build
 						}
 					}
 					// A known extension adds one build file per extension. Any other tag becomes a
-					// separate entry unless the item's lit() check holds.
+					// separate entry unless the item's HasLinkReference() check holds.
 					if (target != null)
 					{
 						if (!ContainsFile(extension))
@@ -1083,7 +1083,7 @@ namespace Web.Build
 					int id = NextFreeId();
 					string fileName = Converters2.EnumTextMapper.BuildImageFileName("MPC_MAIN_", id
 						, image.GetFormat());
-					// Keys are the 1-based image index, and images without agjr() are skipped, so
+					// Keys are the 1-based image index, and images without GetData() are skipped, so
 					// keys can have gaps. Alt texts of locked pictures are added below as both key
 					// and value, once each.
 					prefixes.Add(i + 1, fileName);

@@ -33,7 +33,7 @@ namespace Xml.Reading
 {
     /// <summary>
     /// Parses one workbook description from an XmlTextReader into _doc and the workbook returned by
-    /// _doc.Context.kgg(). The reader is kept in a field, so the private helpers always work on
+    /// _doc.Context.Worksheets(). The reader is kept in a field, so the private helpers always work on
     /// whatever node the current entry method left it on.
     /// </summary>
     internal class XmlContentReader
@@ -815,7 +815,7 @@ namespace Xml.Reading
             }
             else if (_namedStyles)
             {
-                // In named-style mode, a style with a name goes through nhc and its returned index
+                // In named-style mode, a style with a name goes through InsertOrReplace and its returned index
                 // is used. An unnamed style is appended with ngw, and its index is taken as the
                 // last position.
                 if (style.StyleName() != null)

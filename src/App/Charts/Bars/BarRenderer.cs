@@ -21,8 +21,8 @@ internal class BarRenderer : ShapeRendering5.ShapeRenderer {
             float width=Format.Width();
             float height=Format.Height();
             float x1=0,y1=0,x2=0,y2=0;
-            // A non-empty kcd list must hold four entries. Indexes 0 and 2 scale by jup and
-            // indexes 1 and 3 by jun. For example, 18750 with jup 80 gives 15. Values from indexes
+            // A non-empty kcd list must hold four entries. Indexes 0 and 2 scale by Height and
+            // indexes 1 and 3 by jun. For example, 18750 with Height 80 gives 15. Values from indexes
             // 1 and 3 then become the x pair, and values from 0 and 2 the y pair.
             if(Format.juh!=null)if(Format.juh.kcd.Count>0){x1=Convert.ToSingle(Format.juh.kcd[0])/100000f*Format.Height();y1=Convert.ToSingle(Format.juh.kcd[1])/100000f*Format.Width();x2=Convert.ToSingle(Format.juh.kcd[2])/100000f*Format.Height();y2=Convert.ToSingle(Format.juh.kcd[3])/100000f*Format.Width();}else{x1=0.1875f*Format.Height();y1=-0.08333f*Format.Width();x2=1.125f*Format.Height();y2=-0.38333f*Format.Width();}else{x1=0.1875f*Format.Height();y1=-0.08333f*Format.Width();x2=1.125f*Format.Height();y2=-0.38333f*Format.Width();}float tx1=y1;float ty1=y2;float tx2=x1;float ty2=x2;
             float minX=tx1>ty1?ty1:tx1;float maxX=tx1<ty1?ty1:tx1;float minY=tx2>ty2?ty2:tx2;float maxY=tx2<ty2?ty2:tx2;

@@ -154,7 +154,7 @@ internal class ZoneOverlayRenderer : ShapeRendering5.ShapeRenderer {
             if(!Format.Stroke().IsEmpty())rect_small.Inflate(-(Format.Stroke().Width()/2f),-(Format.Stroke().Width()/2f));
                 float RotationByAdj=DiagramRenderer.GetFontSpacing(Format.Font());
                 // Alignments 7 and 9 shift the box right by the font spacing, 0 and 8 narrow it by
-                // that amount, and all others leave it unchanged. The juj offsets are added last
+                // that amount, and all others leave it unchanged. The GetMatrix offsets are added last
                 // in every case.
                 if(Format.StartArrow()==(Shapes8.TextAlignment)7||Format.StartArrow()==(Shapes8.TextAlignment)9){rect_small.X+=RotationByAdj;} else{ if(Format.StartArrow()== (Shapes8.TextAlignment)0||Format.StartArrow()== (Shapes8.TextAlignment)8){rect_small.Width-=RotationByAdj;}}rect_small.X+=( float)Format.GetMatrix().GetLeft();rect_small.Y+=( float)Format.GetMatrix().GetTop();
                 DiagramRenderer.DrawLabel(Graphics,Format,rect_small,Format.Text(),Format.Shadow(),Format.Font(),Format.Color(),Format.StartArrow(),Format.EndArrow());

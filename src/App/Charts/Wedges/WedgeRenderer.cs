@@ -18,7 +18,7 @@ internal class WedgeRenderer : ShapeRendering5.ShapeRenderer {
         float left=Format.Left();float top=Format.Top();float width=Format.Width();float height=Format.Height();
         float X1=0,Y1=0,X2=0,Y2=0,X3=0,Y3=0;
             // A non-empty kcd list must hold six entries. X values come from indexes 5, 1 and 3
-            // scaled by jun, and Y values from 4, 0 and 2 scaled by jup.
+            // scaled by jun, and Y values from 4, 0 and 2 scaled by Height.
             if(Format.juh!=null)if(Format.juh.kcd.Count>0){X1=Convert.ToSingle(Format.juh.kcd[5])/100000f*Format.Width();Y1=Convert.ToSingle(Format.juh.kcd[4])/100000f*Format.Height();X2=Convert.ToSingle(Format.juh.kcd[1])/100000f*Format.Width();Y2=Convert.ToSingle(Format.juh.kcd[0])/100000f*Format.Height();X3=Convert.ToSingle(Format.juh.kcd[3])/100000f*Format.Width();Y3=Convert.ToSingle(Format.juh.kcd[2])/100000f*Format.Height();}else{X1=-0.46667f*Format.Width();Y1=1.125f*Format.Height();X2=-0.08333f*Format.Width();Y2=0.1875f*Format.Height();X3=-0.16667f*Format.Width();Y3=0.1875f*Format.Height();}else{X1=-0.46667f*Format.Width();Y1=1.125f*Format.Height();X2=-0.08333f*Format.Width();Y2=0.1875f*Format.Height();X3=-0.16667f*Format.Width();Y3=0.1875f*Format.Height();}
             float tx1=X1>X2?X2:X1;float ty1=X1<X2?X2:X1;float tx2=Y1>Y2?Y2:Y1;float ty2=Y1<Y2?Y2:Y1;
             // The bounds take in all three points, so the shift keeps the whole line clear of

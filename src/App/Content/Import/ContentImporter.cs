@@ -19,7 +19,7 @@ namespace App.Content.Import
         public void ImportFile(string path, Metadata7.Workbook2 workbook, Common.ExportOptions options)
         {
             App.Markup.MarkupParser parser = null;
-            // With parser options, their encoding is passed to workbook.kep().SetEncoding and the parser
+            // With parser options, their encoding is passed to workbook.GetSettings().SetEncoding and the parser
             // gets UTF8. Otherwise the encoding is read from a declaration near the top of the
             // input.
             if (options != null && options is App.Options.ParserOptions)
@@ -30,7 +30,7 @@ namespace App.Content.Import
             else
             {
                 string enc = DetectFileEncoding(path);
-                // Null means no declaration was found in the first lines, so the workbook's qrv
+                // Null means no declaration was found in the first lines, so the workbook's GetEncoding
                 // encoding is used.
                 if (enc == null)
                     parser = new App.Markup.MarkupParser(path, workbook, workbook.GetSettings().GetEncoding());

@@ -66,7 +66,7 @@ namespace App.Diagrams.Rendering
             if (lineStyle.IsEmpty())
                 return new Pen(Color.Empty);
             Pen pen = null;
-            // Both branches use the same GetColor() colour and jwl() width. Dash styles are only
+            // Both branches use the same GetColor() colour and Width() width. Dash styles are only
             // applied when GetCompoundLines() is 0.
             if ((int)lineStyle.GetCompoundLines() != 0)
             {
@@ -162,7 +162,7 @@ namespace App.Diagrams.Rendering
             // case returns without setting a cap.
             float capWidth = 0f;
             float capHeight = 0f;
-            // For jwl() at most 1, Small, Medium and Large give the same capWidth: 4 for the
+            // For Width() at most 1, Small, Medium and Large give the same capWidth: 4 for the
             // filled kinds and 8 for Open. capHeight follows the width class: Narrow gives 4 or 8,
             // Medium 4 or 10, and otherwise 6 or 10.
             if (lineStyle.Width() <= 1f)
@@ -261,7 +261,7 @@ namespace App.Diagrams.Rendering
             else
             {
                 // Thicker pens use a small table instead. Custom caps scale with pen width, so
-                // with jwl() 3, Large and Wide give 5 and 5, which draw as 15 by 15 units.
+                // with Width() 3, Large and Wide give 5 and 5, which draw as 15 by 15 units.
                 if (arrowSize == ArrowSize.Small)
                     capWidth = 3f;
                 else if (arrowSize == ArrowSize.Medium)
@@ -899,8 +899,8 @@ namespace App.Diagrams.Rendering
                 float lineWidth = style.Width();
                 float startLength = 0f;
                 float startWidth = 0f;
-                // Start sizes scale with jwl(): widths are 3, 4 and 6 times it and lengths 5, 4
-                // and 6 times. With jwl() 2, Medium and Medium give 8 and 8. Values not listed
+                // Start sizes scale with Width(): widths are 3, 4 and 6 times it and lengths 5, 4
+                // and 6 times. With Width() 2, Medium and Medium give 8 and 8. Values not listed
                 // leave 0.
                 switch (style.GetStartWidth())
                 {
@@ -926,7 +926,7 @@ namespace App.Diagrams.Rendering
                         startLength = 6f * lineWidth;
                         break;
                 }
-                // Open heads get 2 × jwl() more in both directions.
+                // Open heads get 2 × Width() more in both directions.
                 if (style.GetStartHead() == ArrowHeadKind.Open)
                 {
                     startLength += 2f * lineWidth;
@@ -991,7 +991,7 @@ namespace App.Diagrams.Rendering
                         break;
                 }
                 PointF[] startPoints;
-                // With no start head, a pair jwl() apart crosses the start corner. With a head, a
+                // With no start head, a pair Width() apart crosses the start corner. With a head, a
                 // pair startLength apart crosses the tip.
                 if (style.GetStartHead() == ArrowHeadKind.None)
                     startPoints = GetPerpendicularPoints(fromX, fromY, fromX, fromY, lineWidth, toX, toY);
@@ -1018,7 +1018,7 @@ namespace App.Diagrams.Rendering
                     double y = (textObj.ZOrder == 1 || textObj.ZOrder == 4) ? textObj.Top() - offsetY : textObj.Bounds().Bottom + offsetY;
                     points.Add(new PointF((float)x, (float)y));
                 }
-                // End sizes follow the same scheme, except that Small gives 3 × jwl() for the
+                // End sizes follow the same scheme, except that Small gives 3 × Width() for the
                 // length.
                 float endLength = 0f;
                 float endWidth = 0f;
@@ -1151,7 +1151,7 @@ namespace App.Diagrams.Rendering
         /// <returns>矩形区域</returns>
         internal static RectangleF ComputeLabelBounds(DiagramShape textObj)
         {
-            // Every branch fills result only when jwl() is at most 1. Otherwise the zero rectangle
+            // Every branch fills result only when Width() is at most 1. Otherwise the zero rectangle
             // is returned.
             RectangleF result = default(RectangleF);
             bool hasStart = false;
@@ -1174,9 +1174,9 @@ namespace App.Diagrams.Rendering
                 case ArrowHeadKind.Normal:
                     if (textObj.Stroke().Width() <= 1f)
                     {
-                        // A box no taller than jwl() is treated as a horizontal line: the height
-                        // becomes 9 × jwl() and the width grows by jwl()/2 + 1. A width of 100
-                        // with jwl() 1 gives 101.5 by 9.
+                        // A box no taller than Width() is treated as a horizontal line: the height
+                        // becomes 9 × Width() and the width grows by Width()/2 + 1. A width of 100
+                        // with Width() 1 gives 101.5 by 9.
                         if (textObj.Bounds().Height <= textObj.Stroke().Width())
                         {
                             float height = 9f * textObj.Stroke().Width();
@@ -1241,8 +1241,8 @@ namespace App.Diagrams.Rendering
                     {
                         if (textObj.Bounds().Height <= textObj.Stroke().Width())
                         {
-                            // Rectangle and Circle heads on a flat line get 12 × jwl() of height
-                            // and 5 × jwl() of length for each end with a head.
+                            // Rectangle and Circle heads on a flat line get 12 × Width() of height
+                            // and 5 × Width() of length for each end with a head.
                             float height = 12f * textObj.Stroke().Width();
                             if (hasStart && hasEnd)
                                 result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + textObj.Stroke().Width() * 5f * 2f, height);
@@ -1304,7 +1304,7 @@ namespace App.Diagrams.Rendering
                         else if (textObj.Width() > textObj.Height())
                         {
                             // Open heads on a wide box add a fixed 10 to the width and 2 + 8 ×
-                            // jwl() to the height.
+                            // Width() to the height.
                             result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + 10f, textObj.Bounds().Height + 2f + 2f * (4f * textObj.Stroke().Width()));
                         }
                         else if (textObj.Width() < textObj.Height())
@@ -1322,7 +1322,7 @@ namespace App.Diagrams.Rendering
                     {
                         if (textObj.Bounds().Height <= textObj.Stroke().Width())
                         {
-                            // With no heads, a flat line still gets 2 × jwl() of height so that it
+                            // With no heads, a flat line still gets 2 × Width() of height so that it
                             // keeps some area.
                             float height = 2f * textObj.Stroke().Width();
                             result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width + textObj.Stroke().Width() / 2f + 1f, height);
@@ -1391,9 +1391,9 @@ namespace App.Diagrams.Rendering
             {
                 GetArrowCapSize(textObj.Stroke().GetEndHead(), textObj.Stroke().GetEndLength(), textObj.Stroke().GetEndWidth(), textObj.Stroke(), ref capWidth, ref endLength);
             }
-            // Wide shapes grow in height by jwl() plus both head lengths; tall shapes grow in
+            // Wide shapes grow in height by Width() plus both head lengths; tall shapes grow in
             // width. Width grows only once the offset reaches half the side. With no extra the
-            // offset equals half the longer side exactly, so the growth is jwl()/2.
+            // offset equals half the longer side exactly, so the growth is Width()/2.
             if (textObj.Width() > textObj.Height())
             {
                 extraHeight += lineWidth + startLength + endLength;
@@ -1420,7 +1420,7 @@ namespace App.Diagrams.Rendering
         /// <param name="spaceHeight">箭头长度</param>
         private static void GetArrowCapSize(ArrowHeadKind arrowStyle, ArrowSize arrowSize, ArrowWidth arrowWidth, ConnectorStyle myPen, ref float spaceWidth, ref float spaceHeight)
         {
-            // For jwl() at most 1 the sizes are fixed per kind. The width branch writes
+            // For Width() at most 1 the sizes are fixed per kind. The width branch writes
             // spaceHeight after the size branch, so the width class decides spaceHeight. Kinds not
             // listed leave both refs untouched.
             if (myPen.Width() <= 1f)
@@ -1585,7 +1585,7 @@ namespace App.Diagrams.Rendering
             {
                 result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Bounds().Width, textObj.Bounds().Height);
             }
-            // Inflating by half of jwl() on each side adds one full jwl() to each dimension.
+            // Inflating by half of Width() on each side adds one full Width() to each dimension.
             result.Inflate(textObj.Stroke().Width() / 2f, textObj.Stroke().Width() / 2f);
             return result;
         }
@@ -1613,7 +1613,7 @@ namespace App.Diagrams.Rendering
             float width = Math.Abs(widthCos) + Math.Abs(heightCos);
             float height = Math.Abs(widthSin) + Math.Abs(heightSin);
             RectangleF result = new RectangleF(textObj.Left(), textObj.Top(), width, height);
-            // Inflate adds jwl() on every side, which is 2 × jwl() per dimension.
+            // Inflate adds Width() on every side, which is 2 × Width() per dimension.
             result.Inflate(textObj.Stroke().Width(), textObj.Stroke().Width());
             return result;
         }
@@ -1821,7 +1821,7 @@ namespace App.Diagrams.Rendering
             if (maxY > textObj.Height())
                 extraHeight += maxY - textObj.Height();
             // Left and Top stay put, so overhang to the left or top shows up only as extra size.
-            // Inflate then adds jwl()/2 on each side.
+            // Inflate then adds Width()/2 on each side.
             RectangleF result = new RectangleF(textObj.Left(), textObj.Top(), textObj.Width() + extraWidth, textObj.Height() + extraHeight);
             result.Inflate(textObj.Stroke().Width() / 2f, textObj.Stroke().Width() / 2f);
             return result;
@@ -2421,7 +2421,7 @@ namespace App.Diagrams.Rendering
             RectangleF bounds = new RectangleF(left, top, width, height);
             GraphicsPath[] paths = builder.BuildPaths(bounds.X, bounds.Y, bounds.Width, bounds.Height);
             RectangleF result = GraphicsHelper.GetBounds(paths[0]);
-            // The stroke allowance is jwl() on every side.
+            // The stroke allowance is Width() on every side.
             result.Inflate(textObj.Stroke().Width(), textObj.Stroke().Width());
             return new RectangleF(result.X, result.Y, result.Width, result.Height);
         }

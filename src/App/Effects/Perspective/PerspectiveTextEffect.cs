@@ -64,7 +64,7 @@ namespace App.Effects.Perspective
 			matrix.Scale(scaleX, scaleY);
 			matrix.Translate(offsetX, offsetY);
 			graphics.imethod_58(matrix);
-			// The slanted fill is painted first so the text drawn after ibi() lies on top of it.
+			// The slanted fill is painted first so the text drawn after Reset() lies on top of it.
 			if (UseSolidFill)
 			{
 				brush = new SolidBrush(cFontBackgroundColor);

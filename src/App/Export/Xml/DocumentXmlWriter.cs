@@ -59,7 +59,7 @@ namespace App.Export.Xml
 								FeatureFlags.atbh(619430),
 								null,
 								FeatureFlags.atbh(619458) + entry.arau);
-				// Written as hjw() plus one, so 0 becomes 1.
+				// Written as Position() plus one, so 0 becomes 1.
 				xmlWriter.WriteAttributeString(FeatureFlags.atbh(619482),
 								FeatureFlags.atbh(619496),
 								null,

@@ -376,7 +376,7 @@ namespace App.Import.Xml
 
 		/// <summary>
 		/// Appends header/footer codes for the switch from previous to format. Starting from no
-		/// format, it writes the font name when it differs from workbook.Context.kgg().GetDefaultFont(), the
+		/// format, it writes the font name when it differs from workbook.Context.Worksheets().GetDefaultFont(), the
 		/// size when flagged as changed, and each style that is set. Moving to no format, it
 		/// switches off each style that previous had. Between two formats, removals come first in
 		/// reverse order, then font and size, then additions in forward order, and colour last.

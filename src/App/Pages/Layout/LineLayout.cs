@@ -375,7 +375,7 @@ namespace App.Pages.Layout
 		}
 
 		/// <summary>
-		/// For positive kpw, Top maps to Left and Bottom to Right; negative kpw reverses that. For
+		/// For positive GetEffectiveIndent, Top maps to Left and Bottom to Right; negative GetEffectiveIndent reverses that. For
 		/// zero, Justify folds into Distributed and General into Left.
 		/// </summary>
 		private void ApplyVerticalAlignment(cgd.LayoutContext context)

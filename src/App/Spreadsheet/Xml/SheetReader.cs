@@ -51,7 +51,7 @@ namespace App.Spreadsheet.Xml
         {
             fs.Bootstrap.SLV0fFIsptsZtjvFft17();
             this.registry = registry;
-            // The workbook is fetched once here, while AdjustColumnWidths calls kgg() again.
+            // The workbook is fetched once here, while AdjustColumnWidths calls Worksheets() again.
             this.workbook = this.registry.Host.Worksheets();
         }
 
@@ -393,7 +393,7 @@ namespace App.Spreadsheet.Xml
                 // division is done in double, so a zero from method_72 gives positive infinity
                 // instead of throwing.
                 double width = ((double)(paddedWidth - book.CellPadding())) / ((double)book.GetCharWidth());
-                // Every sheet of the workbook returned by kgg() gets the same width.
+                // Every sheet of the workbook returned by Worksheets() gets the same width.
                 for (int i = 0; i < book.Count; i++)
                 {
                     Worksheet2 sheet = book.GetSheet(i).GetActiveSheet();
@@ -522,7 +522,7 @@ namespace App.Spreadsheet.Xml
                             }
 
                             // A name that already exists is replaced in place. A new name is
-                            // appended and also passed to ldr().asfp.
+                            // appended and also passed to StyleNames().Register.
                             if (exists)
                             {
                                 indexMap[i] = this.workbook.Styles().InsertOrReplace(style);
@@ -809,7 +809,7 @@ namespace App.Spreadsheet.Xml
                     && reader.LocalName == Config2.FeatureFlags.atbh(561560))
                 {
                     // The first eight matching entries are consumed without being stored. The
-                    // ninth entry is the first to reach kgy, at index - 8, which puts it in slot
+                    // ninth entry is the first to reach SetPaletteColor, at index - 8, which puts it in slot
                     // 0. Only matching child elements advance the counter.
                     if (index < 8)
                     {
@@ -1970,7 +1970,7 @@ namespace App.Spreadsheet.Xml
 
                             string themeFont = host.kec.ubm.GetFontForLanguage(host.GetSettings().GetLanguageId(), isMajor);
 
-                            // When ajii returns null, the name already read is kept.
+                            // When GetFontForLanguage returns null, the name already read is kept.
                             if (themeFont != null)
                             {
                                 style.SetName(themeFont);

@@ -48,7 +48,7 @@ namespace Drawing.Shapes.Badge
             RectangleF textBounds = new RectangleF(Format.GetLayoutBounds().X + Format.GetLayoutBounds().Width * 0.28f, Format.GetLayoutBounds().Y + Format.GetLayoutBounds().Height * 0.36f, Format.GetLayoutBounds().Width * 0.37f, Format.GetLayoutBounds().Height * 0.4f);
             if (!Format.Stroke().IsEmpty())
             {
-                // This shrinks each side by half of Format.Stroke().jwl(); with jwl 4, a 37-wide
+                // This shrinks each side by half of Format.Stroke().Width(); with Width 4, a 37-wide
                 // area becomes 33.
                 textBounds.Inflate(-(Format.Stroke().Width() / 2f), -(Format.Stroke().Width() / 2f));
             }

@@ -282,7 +282,7 @@ namespace Excel.Comments.Collections
 							throw new Errors2.FormulaException(Codes3.ErrorCode.OutOfRange, Config2.FeatureFlags.atbh(219462));
 						}
 						note.SetRow(note.Row() + count);
-						// Only shapes where kvr() is 0 have their top margin moved, by the kyp
+						// Only shapes where GetEditMode() is 0 have their top margin moved, by the MeasureRows
 						// offset over the shifted rows.
 						if (note.Shape().GetEditMode() == 0)
 						{
@@ -411,7 +411,7 @@ namespace Excel.Comments.Collections
 		private void RemoveShiftUp(Geometry3.Extent area, int count, acx.BoundsSource shift)
 		{
 			// Runs only when flag 6912 is set. This is the same as RemoveShiftUp's column
-			// counterpart, but for rows within the area's columns, using kvt and SetTopRow.
+			// counterpart, but for rows within the area's columns, using GetFromRow and SetTopRow.
 			if (Config2.FeatureFlags.atbg(6912))
 			{
 				for (int i = 0; i < base.Count; i++)

@@ -213,7 +213,7 @@ namespace Spreadsheet.Xml.Export
 					{
 						StateMapping.ParameterBinding binding = columnSet.GetBinding(j);
 						int num = 0;
-						// A binding is skipped when it has no pair or when anlt returns a negative
+						// A binding is skipped when it has no pair or when IndexOfPair returns a negative
 						// index. The enclosing elements are still written, so they can end up with
 						// no children.
 						if (binding.Pair() != null)
@@ -2118,7 +2118,7 @@ namespace Spreadsheet.Xml.Export
 			{
 				if (defaultColumn.IsCustom())
 				{
-					// qvn is later called on this new object rather than on columns.defaultColumn, so the
+					// SetIndex is later called on this new object rather than on columns.defaultColumn, so the
 					// sheet's own default is left unchanged. Its index becomes the lowest start
 					// for default fills.
 					buu.CellFormatBuilder copy = new buu.CellFormatBuilder(defaultColumn.Index(), this.sheet, columns.GetStandardWidth(), defaultColumn);
@@ -2150,7 +2150,7 @@ namespace Spreadsheet.Xml.Export
 				column.StyleIndex();
 				int num3 = 0;
 				// i moves past every following column whose index is exactly one higher and that
-				// qvv accepts as a match. The i-- then undoes the last step so the for loop's i++
+				// HasSameFormat accepts as a match. The i-- then undoes the last step so the for loop's i++
 				// lands on the first column that was not merged. For example, columns 2, 3 and 4
 				// alike, followed by 6, give one element for 2 with span 2; 6 starts a new run.
 				i++;
