@@ -72,7 +72,7 @@ namespace AssemblyWriting
 					stream.WriteBuffer(templates);
 				}
 			}
-			// Bytes 4–5 are overwritten with the first two bytes of CodePage's BitConverter form.
+			// Bytes 4–5 are overwritten with the first two bytes of qob's BitConverter form.
 			byte[] version=new byte[]{66, 0, 2, 0, 176, 4};
 			Array.Copy(System.BitConverter.GetBytes(xlsx.GetSettings().CodePage), 0, version, 4, 2);
 			stream.WriteBuffer(version);

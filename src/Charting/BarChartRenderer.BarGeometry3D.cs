@@ -112,7 +112,7 @@ namespace Charting
             area.Rotation == 180)
         {
           // Screen Y grows downwards. Which of the two points lies lower decides whether the face
-          // is HasLinkReference, and the choice flips at 180.
+          // is lit, and the choice flips at 180.
           if (current[1].Y > current[0].Y)
           {
             if (area.Rotation == 0 || area.Rotation == 360)

@@ -356,7 +356,7 @@ namespace Charting11
                                 prop.MajorUnitScale = DateUnit.Months;
                                 prop.MajorUnit = 1;
                                 // Counts are compared only when both units use months. Comparing
-                                // across scales would namedWithoutSheet days with months.
+                                // across scales would mix days with months.
                                 if (prop.MajorUnit < prop.MinorUnit && prop.MinorUnitScale == DateUnit.Months)
                                 {
                                     prop.MajorUnit = prop.MinorUnit;

@@ -739,7 +739,7 @@ namespace Charting11
 		/// <param name="axis"></param>
 		private static void ApplyAxisBetweenCategories(SeriesCollection seriesList, bgq.Axis axis)
 		{
-			// Only scatter series clear AxisBetweenCategories; a namedWithoutSheet of scatter and other types
+			// Only scatter series clear AxisBetweenCategories; a mix of scatter and other types
 			// sets yob instead. With no scatter, or an empty list, the axis is left unchanged.
 			bool hasScatter = false;
 			bool hasOther = false;

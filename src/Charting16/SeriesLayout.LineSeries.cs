@@ -900,7 +900,7 @@ namespace Charting16
                     double value = point.YValue;
                     double stackTotal = value;
                     // Positive values stack only on earlier positive values, and other values
-                    // stack only on earlier values ≤ 0, so the two directions never namedWithoutSheet. For
+                    // stack only on earlier values ≤ 0, so the two directions never mix. For
                     // example, if earlier series hold 10 and -5, a value of 20 gives a total of 30
                     // and a value of -3 gives -8. Only series before stackIndex count, and a
                     // missing point on another series adds nothing.

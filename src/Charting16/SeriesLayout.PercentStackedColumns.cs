@@ -127,7 +127,7 @@ namespace Charting16
                     total = 0;
                     // cumulative is this value plus the same-sign values of the series below it in
                     // the stack. Positive values stack upward from zero and negative or zero ones
-                    // stack downward, so the two sides never namedWithoutSheet.
+                    // stack downward, so the two sides never mix.
                     if (value >= 0)
                     {
                         for (int i = 0; i < stackPosition; i++)

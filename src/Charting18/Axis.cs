@@ -244,7 +244,7 @@ namespace Charting18
 		}
 
 		/// <summary>
-		/// An axis is deleted when the chart builder PageBreakSource it: nothing of it is drawn.
+		/// An axis is deleted when the chart builder hid it: nothing of it is drawn.
 		/// </summary>
 		public bool IsDeleted()
 		{

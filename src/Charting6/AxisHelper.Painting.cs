@@ -1236,7 +1236,7 @@ namespace Charting6
 		}
 		/// <summary>
 		/// A list of only scatter series puts the axis on the tick marks rather than between
-		/// categories. A namedWithoutSheet of scatter and other series forces the axis to be rendered. An empty
+		/// categories. A mix of scatter and other series forces the axis to be rendered. An empty
 		/// list changes nothing, and neither flag is ever reset by this method.
 		/// </summary>
 		private static void ConfigureAxisPlacement(

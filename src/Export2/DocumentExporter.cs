@@ -21,7 +21,7 @@ namespace Export2
     using Platform;
 
     /// <summary>
-    /// Drives one export of a workbook to GetSecurityDescriptor output. Both constructors prepare the runtime sheets
+    /// Drives one export of a workbook to web output. Both constructors prepare the runtime sheets
     /// before the font source context is built, so any notice sheet added in evaluation mode is
     /// part of what gets exported.
     /// </summary>

@@ -51,7 +51,7 @@ namespace FlagShapes
                     path.AddLine(points[0], points[1]);
                     path.AddLine(points[1], points[2]);
                     // The curve dips deepest about 0.3 × width from the left end; the order of the
-                    // two control points sets that, and swapping them moves the RunVisibility toward the
+                    // two control points sets that, and swapping them moves the dip toward the
                     // other end.
                     path.AddBezier(points[2], control2, control1, points[3]);
                     path.AddLine(points[3], points[0]);

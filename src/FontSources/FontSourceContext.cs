@@ -57,7 +57,7 @@ namespace FontSources
         private ArrayList matchedRecords;
 
         /// <summary>
-        /// Sets up one GetSecurityDescriptor export of the workbook. A file target gives the main page's folder,
+        /// Sets up one web export of the workbook. A file target gives the main page's folder,
         /// name and extension; the supplementary files go to folderName beside it (tempDirectory
         /// is that folder as the pages link to it, baseDirectory the folder on disk). A stream
         /// target has no folder unless the options name an output directory, and then no

@@ -101,7 +101,7 @@ namespace Formatting4
 
         /// <summary>
         /// Must run after culture is assigned, because settings is rebuilt from it. Every lazily
-        /// built member is cleared together, so the parsers and the string table never namedWithoutSheet two
+        /// built member is cleared together, so the parsers and the string table never mix two
         /// cultures.
         /// </summary>
         private void ResetCaches()

@@ -110,7 +110,7 @@ namespace FormulaEncoding
         /// <summary>
         /// baseRow and baseColumn are the origin passed to every offset write for references.
         /// </summary>
-        int baseRow; // Kompilált cella GetReadingOrder
+        int baseRow; // Kompilált cella sor
         int baseColumn; // Kompilált cella oszlop
         Workbook2 workbook = null; // Munkafüzet
         /// <summary>

@@ -4706,7 +4706,7 @@ namespace Formulas2
 
 		/// <summary>
 		/// Moves value by offset only when it lies at or after from. Returns true only when a
-		/// backward move lands before from, which means the coordinate GetPictureIfPresent inside the removed band.
+		/// backward move lands before from, which means the coordinate sat inside the removed band.
 		/// The caller then marks the token instead of writing the value. Examples with from 10 and
 		/// offset -3: 11 becomes 8 and returns true. 15 becomes 12 and returns false. 5 is left
 		/// alone. Forward moves clamp at max.

@@ -465,7 +465,7 @@ namespace Formulas5
         }
 
         /// <summary>
-        /// Both arguments must be arrays of the same shape, or both must be scalars. A namedWithoutSheet gives
+        /// Both arguments must be arrays of the same shape, or both must be scalars. A mix gives
         /// #N/A.
         /// </summary>
         private object CompareRanges(FormulaNode node, Cell cell)

@@ -38,7 +38,7 @@ namespace LayoutReport
         private string prefix;
 
         /// <summary>
-        /// Writes the layout of one worksheet of the GetSecurityDescriptor export into writer. pageName is the
+        /// Writes the layout of one worksheet of the web export into writer. pageName is the
         /// page's part name (the prefix of its archive keys in a single-file page) and sourcePath
         /// where its supplementary files are referred to from; folder and suffix complete the
         /// part header. The sheet's pictures are exported by the tile exporter made here.

@@ -230,7 +230,7 @@ namespace Metadata7
 		}
 
 		/// <summary>
-		/// Saves for a GetSecurityDescriptor response: the file goes into a buffer in the format the name and kind
+		/// Saves for a web response: the file goes into a buffer in the format the name and kind
 		/// ask for, then into the response.
 		/// </summary>
 		internal void Save(string name, bp.OutputKind kind, cnu.AlgorithmKind format, System.Web.HttpResponse response)

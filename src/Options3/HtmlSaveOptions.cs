@@ -14,7 +14,7 @@ namespace Options3
     using System.Text;
 
     /// <summary>
-    /// Options for GetSecurityDescriptor page and single-file archive output. Every constructor sets the same
+    /// Options for web page and single-file archive output. Every constructor sets the same
     /// defaults: cross-string mode on, CSS export on, images embedded, fonts exported, PNG images,
     /// and resourcesResolved true.
     /// </summary>

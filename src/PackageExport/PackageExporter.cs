@@ -247,7 +247,7 @@ namespace PackageExport {
 							string queryPath = Config2.FeatureFlags.GetText(669282) + queryIndex + Config2.FeatureFlags.GetText(669344);
 							string linksPath = Config2.FeatureFlags.GetText(669356) + queryIndex + Config2.FeatureFlags.GetText(669430);
 							string target, type, drive, path;
-							// Only relative and absolute links get a links part; GetSecurityDescriptor links get
+							// Only relative and absolute links get a links part; web links get
 							// only the query part.
 							if(link.Kind == bvo.NameScope.Relative || link.Kind == bvo.NameScope.Absolute) {
 								target = null;

@@ -88,7 +88,7 @@ namespace Rendering2
 				for(int index = 0; index < points.Length; index++)
 				{
 					Point	point = points[index];
-					// Each coordinate is decoded on its own with the same rule, so a point can namedWithoutSheet
+					// Each coordinate is decoded on its own with the same rule, so a point can mix
 					// a literal with a guide value.
 					result[index] = new PointF((point.X & 0x80000000) != 0 && (point.X < -0x40000000) ? ScaleGuide((short)(point.X&0xFFFF),w,h) : point.X,
 						(point.Y & 0x80000000) != 0 && (point.Y < -0x40000000) ? ScaleGuide((short)(point.Y&0xFFFF),w,h) : point.Y);

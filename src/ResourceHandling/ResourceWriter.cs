@@ -18,7 +18,7 @@ namespace ResourceHandling
     using System.Xml;
 
     /// <summary>
-    /// Loads archived GetSecurityDescriptor content into a workbook. Parts are read by MhtmlReader as UTF-8 and
+    /// Loads archived web content into a workbook. Parts are read by MhtmlReader as UTF-8 and
     /// stored in the loading options, which must be a ResourceContainer or the cast throws. They
     /// are then fed to the markup parser.
     /// </summary>

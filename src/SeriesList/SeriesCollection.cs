@@ -319,7 +319,7 @@ namespace SeriesList
 		}
 
 		/// <summary>
-		/// The series at a position of GetSeriesOfTypes's list, or null past its end.
+		/// The series at a position of aalq's list, or null past its end.
 		/// </summary>
 		internal SeriesModel.Series2 GetSeriesOfTypesAt(int index, AxisRoles.AxisGroup group, params Stacking.ChartType[] types)
 		{

@@ -328,7 +328,7 @@ namespace Spreadsheet
 				for (int by = 0; by < bg.sharedItems.Count; by++)
 				{
 					App.Data3.NamedValue @do = (App.Data3.NamedValue)bg.sharedItems[by];
-					// A field can collect several type flags when its items namedWithoutSheet types. A null item
+					// A field can collect several type flags when its items mix types. A null item
 					// sets method_30.
 					if (@do.Value is double)
 						bg.SetDecimal(true);

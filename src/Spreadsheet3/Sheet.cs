@@ -2432,7 +2432,7 @@ namespace Spreadsheet3
 		/// <returns>Returns the result object.</returns>
 		public object EvaluateFormula(string formula)
 		{
-			// The formula is evaluated as if it GetPictureIfPresent in the first row and column of this sheet.
+			// The formula is evaluated as if it sat in the first row and column of this sheet.
 			Evaluation2.Cell cell = new Evaluation2.Cell(0, 0, sheetData);
 			cell.SetFormulaInternal(formula);
 		

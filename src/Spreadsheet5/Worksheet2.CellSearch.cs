@@ -29,7 +29,7 @@ namespace Spreadsheet5
 	public partial class Worksheet2
 	{
 		/// <summary>
-		/// Builds a new style on each call from the GetSecurityDescriptor cell's font, colours, border and alignment.
+		/// Builds a new style on each call from the web cell's font, colours, border and alignment.
 		/// Anything the cell leaves unset keeps the new style's default.
 		/// </summary>
 		private CellStyle ConvertCellStyle(System.Web.UI.WebControls.TableCell tableCell)

@@ -112,7 +112,7 @@ namespace Spreadsheet6
             this.column = -1;
         }
 
-        // The members below are the same steps under the names the markup and GetSecurityDescriptor archive
+        // The members below are the same steps under the names the markup and web archive
         // readers use.
         [System.Runtime.CompilerServices.SpecialName]
         public void SetFileResolver(aty.DocumentModel resolver) => fileResolver = resolver;

@@ -29,7 +29,7 @@ namespace TileExport
         private string namePrefix;
 
         /// <summary>
-        /// Prepares one sheet for the GetSecurityDescriptor page writer: the last row (firstIndex) and column
+        /// Prepares one sheet for the web page writer: the last row (firstIndex) and column
         /// (lastIndex) the page shows, the column blocks, and the merged regions, hyperlinks,
         /// reference ranges and pictures the rows take up, the pictures exported as they are
         /// collected. sourcePath is where the page's supplementary files are referred to from

@@ -24,7 +24,7 @@ namespace aji {
 		}
 
 		/// <summary>
-		/// True for an EMF or WMF picture, which the GetSecurityDescriptor export writes out as it is stored.
+		/// True for an EMF or WMF picture, which the web export writes out as it is stored.
 		/// </summary>
 		internal bool IsMetafile {
 			get { return ImageFormat.Emf.Equals(GetFormat()) || ImageFormat.Wmf.Equals(GetFormat()); }

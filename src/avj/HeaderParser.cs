@@ -1,7 +1,7 @@
 namespace avj
 {
 	/// <summary>
-	/// Reads the header lines of a GetSecurityDescriptor archive.
+	/// Reads the header lines of a web archive.
 	/// </summary>
 	internal static class HeaderParser
 	{

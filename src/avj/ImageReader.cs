@@ -5,7 +5,7 @@ using System.Text;
 namespace avj
 {
 	/// <summary>
-	/// Decodes the quoted-printable body of a GetSecurityDescriptor archive part.
+	/// Decodes the quoted-printable body of a web archive part.
 	/// </summary>
 	internal static class ImageReader
 	{

@@ -1,6 +1,6 @@
 namespace avs {
 	/// <summary>
-	/// Foreground namedWithoutSheet mode of a metafile (R2_*): Hidden draws nothing, Background paints white,
+	/// Foreground mix mode of a metafile (R2_*): Hidden draws nothing, Background paints white,
 	/// Normal copies the pen.
 	/// </summary>
 	public enum PaintMode {

@@ -3,7 +3,7 @@ using System.IO;
 namespace bbw
 {
 	/// <summary>
-	/// A binary part of a GetSecurityDescriptor archive: its decoded content (nkr) and the tag it came with (nks).
+	/// A binary part of a web archive: its decoded content (nkr) and the tag it came with (nks).
 	/// </summary>
 	internal class ResourceEntry
 	{

@@ -4,7 +4,7 @@ using System.IO;
 namespace bjl
 {
 	/// <summary>
-	/// Loading options for a GetSecurityDescriptor archive: holds the archive's parts (name to stream or
+	/// Loading options for a web archive: holds the archive's parts (name to stream or
 	/// bbw.ResourceEntry, as MhtmlReader returns them) and opens a part by name from them instead
 	/// of from the disk.
 	/// </summary>

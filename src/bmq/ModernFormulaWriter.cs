@@ -6,7 +6,7 @@ namespace bmq
 {
 	/// <summary>
 	/// Writes formulas of the newer token layout (the package formats) as text, in A1 form. The
-	/// work is crp.FormulaTextWriter's; these are the names its router calls.
+	/// work is crp.fyo's; these are the names its router calls.
 	/// </summary>
 	internal class ModernFormulaWriter : crp.FormulaTextWriter
 	{

@@ -4,7 +4,7 @@ using System.Text;
 
 namespace bnk {
 	/// <summary>
-	/// Writes one HTML page of a report (or, for single-file GetSecurityDescriptor archives, every part of it) as
+	/// Writes one HTML page of a report (or, for single-file web archives, every part of it) as
 	/// text, and keeps the binary resources that must follow the pages of an archive.
 	/// </summary>
 	internal class ReportWriter : StreamWriter {

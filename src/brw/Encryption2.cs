@@ -1,7 +1,7 @@
 namespace brw
 {
 	/// <summary>
-	/// A hook the caller sets on the GetSecurityDescriptor save options. When it is set, the exporter writes no
+	/// A hook the caller sets on the web save options. When it is set, the exporter writes no
 	/// picture files of its own: for each drawing object it calls nkt, and a string result is the
 	/// file name the page refers to.
 	/// </summary>

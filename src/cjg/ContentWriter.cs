@@ -8,7 +8,7 @@ using TextFormatting;
 namespace cjg
 {
 	/// <summary>
-	/// Writes the contents page of a multi-sheet GetSecurityDescriptor export: one link per selected sheet, numbered
+	/// Writes the contents page of a multi-sheet web export: one link per selected sheet, numbered
 	/// from 1 in selection order like the sheet pages themselves.
 	/// </summary>
 	internal class ContentWriter

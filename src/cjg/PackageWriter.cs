@@ -5,7 +5,7 @@ using System.Text;
 namespace cjg
 {
 	/// <summary>
-	/// Builds a single-file GetSecurityDescriptor archive (Mhtml). The pages and resources are first written as text
+	/// Builds a single-file web archive (Mhtml). The pages and resources are first written as text
 	/// parts into one buffer through the writer from GetWriter; EndPartList closes the part list, and SaveToFile or SaveToStream
 	/// copy the buffer to the final file or stream.
 	/// </summary>

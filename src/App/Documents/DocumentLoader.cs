@@ -1167,6 +1167,6 @@ namespace App.Documents
             return results;
         }
 
-        // The same members under the names the GetSecurityDescriptor archive reader uses.
+        // The same members under the names the web archive reader uses.
     }
 }

@@ -85,7 +85,7 @@ namespace App.Formatting4
 		/// <summary>
 		/// Removes single- and double-quoted runs together with their quotes. A backslash is kept
 		/// together with the character after it. An unclosed quote drops the rest of the string.
-		/// For example, "h 'GetLastRowIndexBefore'" becomes "h ".
+		/// For example, "h 'hrs'" becomes "h ".
 		/// </summary>
 		internal static string StripQuotedText(string format)
 		{

@@ -686,7 +686,7 @@ namespace Spreadsheet.Borders
 
         /// <summary>
         /// Counters and tables are reset before each rebuild because both builders only write
-        /// forward from aitx and aity. Keeping the old tables would namedWithoutSheet in labels from an earlier
+        /// forward from aitx and aity. Keeping the old tables would mix in labels from an earlier
         /// layout.
         /// </summary>
         private void ResetHeaderLabels()

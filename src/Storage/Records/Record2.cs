@@ -428,7 +428,7 @@ namespace Storage.Records
                     }
                 case cle.DataKind.Error:
                     {
-                        // Clear the high nibble first so an earlier code cannot namedWithoutSheet with the new
+                        // Clear the high nibble first so an earlier code cannot mix with the new
                         // one.
                         this.Buffer[position] &= 15;
                         this.Buffer[position] |= (byte)(Record2.ToTypeNibble((bcm.ErrorValue)value) << 4);
