@@ -2300,7 +2300,7 @@ namespace DesignerXml
         }
 
         /// <summary>
-        /// A reference (sop()) wins, with son() as its single cached point when present. Otherwise
+        /// A reference (GetLinkedSource()) wins, with GetStoredText() as its single cached point when present. Otherwise
         /// rich text is built through FormulaBlock.FromDataLabel.
         /// </summary>
         [FlagAttribute(true)]

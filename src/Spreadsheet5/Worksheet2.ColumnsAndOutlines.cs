@@ -495,7 +495,7 @@ namespace Spreadsheet5
 
 		internal int GetLastColumnIndexOrDefault(short fallback)
 		{
-			// A negative stored code means no default is set, so the fallback is used.
+			// A negative index means no cell has been made yet, so the fallback is used.
 			if (LastColumnIndex < 0)
 			{
 				return fallback;

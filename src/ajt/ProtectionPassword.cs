@@ -1,7 +1,7 @@
 namespace ajt
 {
 	/// <summary>
-	/// The password of a protection: either the legacy 16-bit hash (method_0), or the hash
+	/// The password of a protection: either the legacy 16-bit hash (GetLegacyHash), or the hash
 	/// algorithm (hashAlgorithm), hash value (hashValue), salt (saltValue) and spin count (spinCount).
 	/// </summary>
 	internal class ProtectionPassword

@@ -2,7 +2,7 @@ namespace clb
 {
 	/// <summary>
 	/// A font as read from a style sheet: only the properties that were given are set, and only
-	/// those are applied to a format. method_13/method_12 hold the position the font got in the
+	/// those are applied to a format. SetIndex/GetIndex hold the position the font got in the
 	/// workbook's font list; IsEmptyPlaceholder marks the placeholder of an empty font element.
 	/// </summary>
 	internal class CellStyle
