@@ -124,12 +124,12 @@ internal class PdfDocumentWriter
 		if (this.settings.Policy == ComplianceLevel.PdfA)
 		{
 			this.writer.WriteRaw(FeatureFlags.atbh(285986));
-			this.writer.aekm(200);
-			this.writer.aekm(201);
-			this.writer.aekm(202);
-			this.writer.aekm(203);
-			this.writer.aekm(13);
-			this.writer.aekm(10);
+			this.writer.WriteRawByte(200);
+			this.writer.WriteRawByte(201);
+			this.writer.WriteRawByte(202);
+			this.writer.WriteRawByte(203);
+			this.writer.WriteRawByte(13);
+			this.writer.WriteRawByte(10);
 		}
 		this.documentInfo.SetSubject(settings.AuthToken);
 		this.documentInfo.SetTitle(settings.AlternateHost);
@@ -187,7 +187,7 @@ internal class PdfDocumentWriter
 		// The extra trailer reference is written only when Options is set.
 		if (this.context.GetSettings().Options != null)
 		{
-			this.writer.WriteNameValue(FeatureFlags.atbh(286086), this.context.method_7().GetIndirectReference());
+			this.writer.WriteNameValue(FeatureFlags.atbh(286086), this.context.GetEncryption().GetIndirectReference());
 		}
 		this.writer.EndDictionary();
 		this.writer.WriteNewLine();

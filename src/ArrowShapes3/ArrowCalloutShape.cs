@@ -133,7 +133,7 @@ namespace ArrowShapes3
 			ShapeRenderer renderer;
 			(renderer = new ShapeRenderer(ShapeKind.EllipseRibbon, left, top, width, height, ihl.GetOutlineStyle().GetColor(), ihl.GetOutlineStyle().GetWidth(), ihl.GetLineStyle().GetColor(), definition)).SetOffsetValue(ihl.GetAngle());
 			renderer.Draw(ihh, ihl, rect);
-			base.vmethod_4();
+			base.PaintText();
 		}
 
 		/// <summary>

@@ -130,7 +130,7 @@ namespace ArrowShapesAlt
 			ShapeRenderer renderer;
 			(renderer = new ShapeRenderer(ShapeKind.EllipseRibbon2, left, top, width, height, ihl.GetOutlineStyle().GetColor(), ihl.GetOutlineStyle().GetWidth(), ihl.GetLineStyle().GetColor(), definition)).SetOffsetValue(ihl.GetAngle());
 			renderer.Draw(ihh, ihl, rect);
-			base.vmethod_4();
+			base.PaintText();
 		}
 
 		/// <summary>

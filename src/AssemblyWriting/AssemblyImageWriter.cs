@@ -64,11 +64,11 @@ namespace AssemblyWriting
 				rulor.WriteTo(stream);
 			}
 
-			if(sh.GetKeptRecords()!=null && sh.GetKeptRecords().method_1() != null && sh.GetKeptRecords().method_1().Count!=0)
+			if(sh.GetKeptRecords()!=null && sh.GetKeptRecords().GetLeadingRecords() != null && sh.GetKeptRecords().GetLeadingRecords().Count!=0)
 			{
-				for(int i=0; i<sh.GetKeptRecords().method_1().Count;i++)
+				for(int i=0; i<sh.GetKeptRecords().GetLeadingRecords().Count;i++)
 				{
-					byte[] templates=(byte[])sh.GetKeptRecords().method_1()[i];
+					byte[] templates=(byte[])sh.GetKeptRecords().GetLeadingRecords()[i];
 					stream.WriteBuffer(templates);
 				}
 			}
@@ -131,7 +131,7 @@ namespace AssemblyWriting
 					stream.WriteUInt16(sh.GetPasswordHash());
 				}
 			}
-			if(sh.GetKeptRecords()!=null)sh.GetKeptRecords().tyf(stream);
+			if(sh.GetKeptRecords()!=null)sh.GetKeptRecords().WriteProtectionRecords(stream);
 			writeExtendedFormats(stream);
 			// One font record is written per entry even when it yields no keys. Keys skip 4: list
 			// positions 0–3 keep their number and position 4 becomes key 5. DoCellFormat looks
@@ -365,8 +365,8 @@ namespace AssemblyWriting
 			pso.Flush(stream, sh);
 			if(sh.GetKeptRecords()!=null)
 			{
-				sh.GetKeptRecords().tyh(stream);
-				sh.GetKeptRecords().tyg(stream);
+				sh.GetKeptRecords().WriteTrailingRecords(stream);
+				sh.GetKeptRecords().WriteClosingRecords(stream);
 			}
 
 			if(xlsx.kec.HasColors())

@@ -37,7 +37,7 @@ namespace BoundsTracking
 			{
 				point
 			};
-			this.host.method_5().Transform.TransformPoints(array);
+			this.host.GetState().Transform.TransformPoints(array);
 			point = array[0];
 			this.Include(point, margin);
 		}
@@ -47,7 +47,7 @@ namespace BoundsTracking
 		/// </summary>
 		internal void AddPoints(PointF[] points, float margin)
 		{
-			this.host.method_5().Transform.TransformPoints(points);
+			this.host.GetState().Transform.TransformPoints(points);
 			for (int i = 0; i < points.Length; i++)
 			{
 				this.Include(points[i], margin);

@@ -79,7 +79,7 @@ namespace Canvas
         {
             if (FeatureFlags.atbg(13840))
             {
-                IGraphicObject resource = m_sf.method_10().GetObject(id);
+                IGraphicObject resource = m_sf.GetObjects().GetObject(id);
 
                 // An id with no resource throws. Palette and Region are accepted without changing
                 // state.
@@ -204,7 +204,7 @@ namespace Canvas
         {
             if (FeatureFlags.atbg(13848))
             {
-                m_documentOrigin = DefaultPage.smethod_0();
+                m_documentOrigin = DefaultPage.GetWindow();
                 m_backgroundStyle = SmoothingKind.Opaque;
                 m_container = lx.PageUnit.Anisotropic;
                 m_backgroundColor = Color.White;
@@ -235,7 +235,7 @@ namespace Canvas
 
                 m_theBrush = new SolidBrush(m_backgroundColor);
                 m_theFont = FontDescriptor.GetShared(FeatureFlags.atbh(283426), 12, FontStyle.Regular);
-                m_matrixDefRectSize = DefaultPage.smethod_1();
+                m_matrixDefRectSize = DefaultPage.GetExtent();
                 m_containerChanged = false;
             }
         }
@@ -270,9 +270,9 @@ namespace Canvas
                     var scl = new Matrix();
                     // In Dpi mode the brush scales by GetDpiX()/96, so 192 gives 2x. Otherwise it
                     // undoes the transform's scale: an m11 of 0.5 gives 2.
-                    if (m_sf.method_4().GetKind() == MeasurementUnit.Dpi)
+                    if (m_sf.GetReader().GetKind() == MeasurementUnit.Dpi)
                     {
-                        var scale = m_sf.method_4().GetDpiX() / 96f;
+                        var scale = m_sf.GetReader().GetDpiX() / 96f;
                         scl.Scale(scale, scale);
                     }
                     else
@@ -348,7 +348,7 @@ namespace Canvas
                 // m_documentMatrix only when null, so the new unit applies once
                 // ComputePageTransform runs.
                 m_container = value;
-                m_matrixDefRectSize = DefaultPage.smethod_1();
+                m_matrixDefRectSize = DefaultPage.GetExtent();
                 m_containerChanged = false;
             }
         }
@@ -436,7 +436,7 @@ namespace Canvas
                             // document origin then lands on the viewport origin: Bounds.X 100,
                             // scale 2 and viewport X 10 give 200 - 200 + 10 = 10.
                             m_documentMatrix.Translate
-                                (-this.Bounds.X * cgmCoord + m_sf.method_6().X, -this.Bounds.Y * cgmCoord2 + m_sf.method_6().Y);
+                                (-this.Bounds.X * cgmCoord + m_sf.GetViewport().X, -this.Bounds.Y * cgmCoord2 + m_sf.GetViewport().Y);
 
                             m_documentMatrix.Scale(cgmCoord, cgmCoord2);
                         }
@@ -450,10 +450,10 @@ namespace Canvas
 
                         // Each axis scales independently, with viewport sides of at least 1. For
                         // example, an 800x600 viewport over a 400x300 document gives 2 and 2.
-                        cgmCoord = Math.Max(m_sf.method_6().Width, 1) / m_documentOrigin.Width;
-                        cgmCoord2 = Math.Max(m_sf.method_6().Height, 1) / m_documentOrigin.Height;
+                        cgmCoord = Math.Max(m_sf.GetViewport().Width, 1) / m_documentOrigin.Width;
+                        cgmCoord2 = Math.Max(m_sf.GetViewport().Height, 1) / m_documentOrigin.Height;
                         m_documentMatrix.Translate
-                            (-this.Bounds.X * cgmCoord + m_sf.method_6().X, -this.Bounds.Y * cgmCoord2 + m_sf.method_6().Y);
+                            (-this.Bounds.X * cgmCoord + m_sf.GetViewport().X, -this.Bounds.Y * cgmCoord2 + m_sf.GetViewport().Y);
 
                         m_documentMatrix.Scale(cgmCoord, cgmCoord2);
                         break;
@@ -471,8 +471,8 @@ namespace Canvas
             if (m_documentOrigin.Height == 0)
                 m_documentOrigin.Height = 1;
 
-            if (m_sf.method_6().Height == 0)
-                m_sf.method_7(new RectangleF(m_sf.method_6().Location, new SizeF(m_sf.method_6().Width, 1)));
+            if (m_sf.GetViewport().Height == 0)
+                m_sf.SetViewport(new RectangleF(m_sf.GetViewport().Location, new SizeF(m_sf.GetViewport().Width, 1)));
         }
 
         internal Matrix Transform

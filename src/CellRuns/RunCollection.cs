@@ -752,7 +752,7 @@ namespace CellRuns
                     {
                         int anchorRow;
                         int anchorColumn;
-                        this.document.GetPageSetup().GetFormulaService().aeuo(cell.GetFormulaBytes(), out anchorRow, out anchorColumn);
+                        this.document.GetPageSetup().GetFormulaService().ReadAnchorCell(cell.GetFormulaBytes(), out anchorRow, out anchorColumn);
                         // The anchor column goes into the high 32 bits and the row into the low
                         // bits. This gives one key per array, so each array's region is checked
                         // only once however many of its cells are seen.
@@ -1692,7 +1692,7 @@ namespace CellRuns
                                                     {
                                                         int foundRow;
                                                         int foundColumn;
-                                                        workbook.GetFormulaService().aeuo(data, out foundRow, out foundColumn);
+                                                        workbook.GetFormulaService().ReadAnchorCell(data, out foundRow, out foundColumn);
                                                         if (foundRow == anchorRow && foundColumn == anchorColumn)
                                                         {
                                                             cell.SetValue(cell.GetValueForFormat());
@@ -1939,7 +1939,7 @@ namespace CellRuns
         /// The run index and the position inside the run of the entry at row and column; see
         /// TryFindEntry for the values when there is none.
         /// </summary>
-        internal void hxd(int row, int column, out int runIndex, out int entryIndex)
+        internal void LocateEntry(int row, int column, out int runIndex, out int entryIndex)
         {
             this.TryFindEntry(row, column, out runIndex, out entryIndex);
         }

@@ -48,7 +48,7 @@ namespace Cells2
         {
             this.flagBits = 8;
             this.owner = owner;
-            base.GetLayout().method_7().SetIsActive(true);
+            base.GetLayout().GetAnchor().SetIsActive(true);
         }
 
         [SpecialName]

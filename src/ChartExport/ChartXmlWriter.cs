@@ -286,8 +286,8 @@ namespace ChartExport {
 				writer.WriteAttributeString(Strings.atbh(160706), Strings.atbh(160720), null, string.Concat(bq.ChartXmlWriterText.qxm, ++shapeCounter));
 				writer.WriteAttributeString(Strings.atbh(160732), Strings.atbh(160746), null, Strings.atbh(160762));
 				writer.WriteStartElement(Strings.atbh(160776));
-				if (series.shl() != 0) writer.WriteAttributeString(Strings.atbh(160824), Strings.atbh(160838), null, series.shl().ToString());
-				if (series.sie() != 0) writer.WriteAttributeString(Strings.atbh(160866), Strings.atbh(160880), null, series.sie().ToString());
+				if (series.GetGap() != 0) writer.WriteAttributeString(Strings.atbh(160824), Strings.atbh(160838), null, series.GetGap().ToString());
+				if (series.GetExplosionPercent() != 0) writer.WriteAttributeString(Strings.atbh(160866), Strings.atbh(160880), null, series.GetExplosionPercent().ToString());
 				string categoryType = GetCategoryTypeName(series.GetDirectionFlags());
 				if (categoryType != null) writer.WriteAttributeString(Strings.atbh(160904), Strings.atbh(160918), null, categoryType);
 				string kindText = ValueConverter.DescribeKindWithIndex(series.GetMarker().GetStyleKind(), series.GetPlotOrder());
@@ -319,7 +319,7 @@ namespace ChartExport {
 				bwa.Series2 canvasSeries = null;
 				// When sfy() is set, the fill color comes from the matching canvas series. The
 				// border and the cell value still come from the series itself.
-				if (series.sfy()) canvasSeries = canvas.NSeries[seriesIndex];
+				if (series.IsFillAutomatic()) canvasSeries = canvas.NSeries[seriesIndex];
 				if (canvasSeries == null) WriteFill(series.GetArea().GetForegroundColor(), series.GetLine(), series.GetArea().GetFill()); else WriteFill(canvasSeries.Area.ForegroundColor, series.GetLine(), series.GetArea().GetFill());
 				writer.WriteEndElement();
 				// This key must match the one WriteSeries builds from its loop index.
@@ -1008,7 +1008,7 @@ namespace ChartExport {
 			writer.WriteAttributeString(Strings.atbh(167534), Strings.atbh(167548), null, (string)shapeIds[categoryAxisKey]);
 			if (chart.GetSeriesCollection().Count > 0)
 			{
-				string formula = chart.GetSeriesCollection().Get(0).sfa();
+				string formula = chart.GetSeriesCollection().Get(0).GetCategoriesFormula();
 				if (formula != null && formula != "")
 				{
 					writer.WriteStartElement(Strings.atbh(167572));
@@ -1045,7 +1045,7 @@ namespace ChartExport {
 				writer.WriteAttributeString(Strings.atbh(168024), Strings.atbh(168038), null, (string)shapeIds[categoryAxisKey]);
 				if (chart.GetSeriesCollection().Count > 0)
 				{
-					string formula = chart.GetSeriesCollection().Get(0).sfa();
+					string formula = chart.GetSeriesCollection().Get(0).GetCategoriesFormula();
 					if (formula != null && formula != "")
 					{
 						writer.WriteStartElement(Strings.atbh(168062));
@@ -1121,7 +1121,7 @@ namespace ChartExport {
 				writer.WriteEndElement();
 			}
 			// Only the first data-label entry is used.
-			if (series.GetSeries() != null && series.GetSeries().Count > 0) WriteDataLabelOptions(series.GetSeries().tad(0));
+			if (series.GetSeries() != null && series.GetSeries().Count > 0) WriteDataLabelOptions(series.GetSeries().GetSeries(0));
 			// The trendline from GetSecondarySource() is only written when GetPrimarySource() has no direction.
 			if (series.GetPrimarySource().GetAxis() != ccb.Direction.None) WriteTrendline(series.GetPrimarySource()); else if (series.GetSecondarySource().GetAxis() != ccb.Direction.None) WriteTrendline(series.GetSecondarySource());
 			WritePointRuns(series);

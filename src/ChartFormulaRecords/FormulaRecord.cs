@@ -239,7 +239,7 @@ namespace ChartFormulaRecords
 			// Order is fixed: name, then values (kind 1), categories (kind 2) and kind 3. Kind 3
 			// carries tokens only when GetChartType passes IsInRange12Or13.
 			WriteSeriesNameRecord(chart, cell, book, sheetIndex, os);
-			WriteFormulaTokens(1, cell.GetValues(), sheetIndex, os, cell.sdr);
+			WriteFormulaTokens(1, cell.GetValues(), sheetIndex, os, cell.valuesFormatIndex);
 			WriteFormulaTokens(2, cell.GetCategories(), sheetIndex, os, 0);
 			if (App.Windows.WindowCollection.IsInRange12Or13(cell.GetChartType()))
 			{

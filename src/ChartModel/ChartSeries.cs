@@ -69,7 +69,7 @@ namespace ChartModel
 
 				private void InitializeDefaults (Cell sheet)
 				{
-						if(sheet.sen ().GetWorksheet ().GetLinkedRecord () == bex.ChartSourceFormat.rwn)
+						if(sheet.GetSeriesCollection ().GetWorksheet ().GetLinkedRecord () == bex.ChartSourceFormat.rwn)
 								SetWeight (ajo.AutomaticColorIndex.rqz);
 						else
 								SetWeightInPoints (0.75);
@@ -228,7 +228,7 @@ namespace ChartModel
 						// The label object is created on the first true and kept when the flag is
 						// later turned off.
 						if(lbl && dataLabels == null)
-								dataLabels = new ConditionalRule(this, cell.sen ().GetWorksheet ());
+								dataLabels = new ConditionalRule(this, cell.GetSeriesCollection ().GetWorksheet ());
 				}
 
 				/// <summary>
@@ -245,7 +245,7 @@ namespace ChartModel
 						hasErrorBars = lbl;
 
 						if(lbl && dataLabels == null)
-								dataLabels = new ConditionalRule(this, cell.sen ().GetWorksheet ());
+								dataLabels = new ConditionalRule(this, cell.GetSeriesCollection ().GetWorksheet ());
 				}
 
 				/// <summary>
@@ -269,7 +269,7 @@ namespace ChartModel
 				public ConditionalRule GetDataLabels ()
 				{
 						if(dataLabels == null)
-								dataLabels = new ConditionalRule(this, cell.sen ().GetWorksheet ());
+								dataLabels = new ConditionalRule(this, cell.GetSeriesCollection ().GetWorksheet ());
 						return dataLabels;
 				}
 				/// <summary>
@@ -301,10 +301,10 @@ namespace ChartModel
 				[SpecialName]
 				public LegendEntry GetAnchorCell ()
 				{
-						LegendEntryCollection frame = cell.sen ().GetWorksheet ().GetLegend ().GetChildCollection ();
+						LegendEntryCollection frame = cell.GetSeriesCollection ().GetWorksheet ().GetLegend ().GetChildCollection ();
 						// Series entries are offset by cell.sen().Count. With seriesIndex 2 and a
 						// Count of 3, entry 5 is used.
-						return frame.GetOrCreate (seriesIndex + cell.sen().Count);
+						return frame.GetOrCreate (seriesIndex + cell.GetSeriesCollection().Count);
 				}
 
 				internal void CopyFrom (ChartSeries lbl)

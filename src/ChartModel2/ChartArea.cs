@@ -191,7 +191,7 @@ namespace ChartModel2
 		/// <summary>
 		/// Moves a rectangle back inside the chart where it sticks out.
 		/// </summary>
-		internal void aahw(ref RectangleF rect)
+		internal void MoveInsideChart(ref RectangleF rect)
 		{
 			if (rect.Right > Width)
 				rect.X = Width - rect.Width;
@@ -205,7 +205,7 @@ namespace ChartModel2
 
 		internal void ClampToArea(ref RectangleF rect)
 		{
-			aahw(ref rect);
+			MoveInsideChart(ref rect);
 		}
 
 		/// <summary>
@@ -424,7 +424,7 @@ namespace ChartModel2
 		/// <summary>
 		/// The number formats values, labels and dates are formatted with.
 		/// </summary>
-		internal Formatting4.LocaleFormatter vmethod_2()
+		internal Formatting4.LocaleFormatter GetLocaleFormatter()
 		{
 			return GetNumberFormats();
 		}

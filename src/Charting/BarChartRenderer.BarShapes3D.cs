@@ -530,7 +530,7 @@ namespace Charting
                         }
                         else
                         {
-                            SumPositiveNegative(series.GetOwner(), point.zhz(), out var positiveSum, out var negativeSum);
+                            SumPositiveNegative(series.GetOwner(), point.GetIndex(), out var positiveSum, out var negativeSum);
                             // A zero value reuses the previous ratio at both ends, so it adds no
                             // step to the taper.
                             if (point.YValue == 0.0)
@@ -565,7 +565,7 @@ namespace Charting
                         // Same formula, but the divisor comes from GetMaxPositiveAndMinNegative.
                         // With maxPositive 80, cumulative 60 and value 20, start is 0.25 and end
                         // is 0.5.
-                        GetMaxPositiveAndMinNegative(series.GetOwner(), point.zhz(), out var maxPositive, out var minNegative);
+                        GetMaxPositiveAndMinNegative(series.GetOwner(), point.GetIndex(), out var maxPositive, out var minNegative);
                         if (point.YValue == 0.0)
                         {
                             startRatio = previousRatio;
@@ -584,7 +584,7 @@ namespace Charting
                     }
                     else if (series.IsLinearGauge())
                     {
-                        SumPositiveNegative(series.GetOwner(), point.zhz(), out var positiveSum, out var negativeSum);
+                        SumPositiveNegative(series.GetOwner(), point.GetIndex(), out var positiveSum, out var negativeSum);
                         if (point.YValue == 0.0)
                         {
                             startRatio = previousRatio;
@@ -624,7 +624,7 @@ namespace Charting
                         }
                         else
                         {
-                            SumPositiveNegative(series.GetOwner(), point.zhz(), out var positiveSum, out var negativeSum);
+                            SumPositiveNegative(series.GetOwner(), point.GetIndex(), out var positiveSum, out var negativeSum);
                             if (point.YValue == 0.0)
                             {
                                 startRatio = previousRatio;
@@ -648,7 +648,7 @@ namespace Charting
                 case BarShapeKind.ConeToMax:
                     if (series.IsStackedType())
                     {
-                        GetMaxPositiveAndMinNegative(series.GetOwner(), point.zhz(), out var maxPositive, out var minNegative);
+                        GetMaxPositiveAndMinNegative(series.GetOwner(), point.GetIndex(), out var maxPositive, out var minNegative);
                         if (point.YValue == 0.0)
                         {
                             startRatio = previousRatio;
@@ -667,7 +667,7 @@ namespace Charting
                     }
                     else if (series.IsLinearGauge())
                     {
-                        SumPositiveNegative(series.GetOwner(), point.zhz(), out var positiveSum, out var negativeSum);
+                        SumPositiveNegative(series.GetOwner(), point.GetIndex(), out var positiveSum, out var negativeSum);
                         if (point.YValue == 0.0)
                         {
                             startRatio = previousRatio;

@@ -101,7 +101,7 @@ namespace Charting
 
 					// Null points and points for which imethod_0() or method_10() is true get no
 					// bar and no label.
-					if (point != null && !point.imethod_0() && !point.method_10())
+					if (point != null && !point.imethod_0() && !point.IsError())
 					{
 						double yValue = point.YValue;
 						double base2;
@@ -295,7 +295,7 @@ namespace Charting
 						point = pointCollection.GetPoint(k1);
 						l1 = j1;
 
-						if (point != null && !point.imethod_0() && !point.method_10())
+						if (point != null && !point.imethod_0() && !point.IsError())
 						{
 							// SumAbsoluteValues gives the denominator for this category; a zero total skips
 							// every series here.
@@ -462,7 +462,7 @@ namespace Charting
 					
 					int k1 = i1;
 
-					if (point != null && !point.imethod_0() && !point.method_10())
+					if (point != null && !point.imethod_0() && !point.IsError())
 					{
 						// A zero total for this period skips every series in it.
 						double yValue2 = ato.ChartMath.SumAbsoluteValues(serieNames, j1);
@@ -618,7 +618,7 @@ namespace Charting
 
 						acj.DataPoint point = points.GetPoint(k1);
 
-						if (point != null && !point.imethod_0() && !point.method_10())
+						if (point != null && !point.imethod_0() && !point.IsError())
 						{
 							// The value goes through TransformValue before scaling against the axis span; the
 							// sign is flipped on a reversed axis.

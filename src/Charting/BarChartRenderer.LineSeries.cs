@@ -98,8 +98,8 @@ namespace Charting {
                     // or null, per point.
                     DataPoint dataPoint = series.GetPoints().GetPoint(i);
                     PointF location = (PointF)item;
-                    if (!(location.X < bounds.X) && !(location.Y < bounds.Y) && !(location.X > bounds.Right) && !(location.Y > bounds.Bottom) && dataPoint.method_5().zip())
-                        LegendLayout.DrawMarker(context, location.X, location.Y, dataPoint.method_5(), dataPoint.method_5().MarkerSize, false);
+                    if (!(location.X < bounds.X) && !(location.Y < bounds.Y) && !(location.X > bounds.Right) && !(location.Y > bounds.Bottom) && dataPoint.GetMarker().zip())
+                        LegendLayout.DrawMarker(context, location.X, location.Y, dataPoint.GetMarker(), dataPoint.GetMarker().MarkerSize, false);
                 }
             }
         }
@@ -166,7 +166,7 @@ namespace Charting {
                     DataPoint point = dataPoints.GetPoint(i);
                     // Missing or skipped points are stored as null so index i lines up across
                     // every series in seriesPoints and in markerPoints.
-                    if (point == null || point.imethod_0() || point.method_10()) {
+                    if (point == null || point.imethod_0() || point.IsError()) {
                         points.Add(null);
                         if (other.Equals(series)) markerPoints.Add(null);
                     }
@@ -382,9 +382,9 @@ namespace Charting {
             // size of 7 gives 4 + (int)3.5 = 7.
             float x = 0, y = 0, offset = 4;
             if (series.Type == ChartType.HighLowClose || series.Type == ChartType.HighLowOpenClose)
-                offset += point.zhr / 2f;
-            else if (point.method_5().MarkerStyle != MarkerStyle.None)
-                offset += (int)(point.method_5().MarkerSize / 2f);
+                offset += point.DrawnSize / 2f;
+            else if (point.GetMarker().MarkerStyle != MarkerStyle.None)
+                offset += (int)(point.GetMarker().MarkerSize / 2f);
             LabelPosition position = label.GetPosition();
             // None falls back to the default position for the series type.
             if (position == LabelPosition.None) position = DataLabelLayout.GetLabelPositionCategory(collection[seriesIndex].Type);
@@ -484,7 +484,7 @@ namespace Charting {
                 ArrayList points = new ArrayList();
                 for (int i = 0; i < categoryCount; i++) {
                     DataPoint point = other.GetPoints().GetPoint(i);
-                    if (point == null || point.imethod_0() || point.method_10()) {
+                    if (point == null || point.imethod_0() || point.IsError()) {
                         points.Add(null);
                         if (other.Equals(series)) markerPoints.Add(null);
                     }

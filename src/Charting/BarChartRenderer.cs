@@ -509,7 +509,7 @@ namespace Charting
             //Cache the chart bounds.
 
             if (point.GetFill().Formatting != cit.TextFormatting2.None || point.GetBorder().IsVisible())
-                point.method_12(new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height));
+                point.SetBounds(new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height));
 
             // Narrow bars have X truncated to a whole pixel; wider ones keep fractional placement.
             if (bounds.Width < 10)
@@ -564,7 +564,7 @@ namespace Charting
             // When vmethod_11 is set and the bar has a fill or border, a 2 px black line runs down
             // the right side one pixel out. A second runs under the bottom unless the bar sits on
             // the baseline.
-            if (point.vmethod_11())
+            if (point.IsShadowed())
             {
                 //Draw the shaped bar.
                 if (point.GetFill().Formatting != cit.TextFormatting2.None || point.GetBorder().Formatting != cit.TextFormatting2.None)
@@ -786,7 +786,7 @@ namespace Charting
                         else
                         {
                             if (pt != null && !isLine)
-                                if (pt.vmethod_1() || pt.method_10() || pt.vmethod_0())
+                                if (pt.IsXBlank() || pt.IsError() || pt.IsXError())
                                 {
                                     // Flagged points are left out without breaking the run. Their
                                     // indices are kept so colour lookup can step over them.
@@ -830,7 +830,7 @@ namespace Charting
                     for (; i < linePoints.Count; i++)
                     {
                         acj.DataPoint pt = lineSeries.GetPoints().GetPoint(i);
-                        if (pt == null || isLine || (!pt.vmethod_1() && !pt.method_10() && !pt.vmethod_0()))
+                        if (pt == null || isLine || (!pt.IsXBlank() && !pt.IsError() && !pt.IsXError()))
                         {
                             sPoint = linePoints[i];
                             sSeries = pt;
@@ -848,7 +848,7 @@ namespace Charting
                             if (lineSeries.Type == Stacking.ChartType.Radar || lineSeries.Type == Stacking.ChartType.RadarMarkers)
                                 cSeries = lineSeries.GetPoints().GetPoint(0);
 
-                        if (cSeries == null || isLine || (!cSeries.vmethod_1() && !cSeries.method_10() && !cSeries.vmethod_0()))
+                        if (cSeries == null || isLine || (!cSeries.IsXBlank() && !cSeries.IsError() && !cSeries.IsXError()))
                         {
                             if ((cSeries != null) && (cPoint != null))
                             {

@@ -185,13 +185,13 @@ namespace Charting11
 								}
 								if (hasMarkers)
 								{
-									bool markerVisible = point.method_5().MarkerStyle != nc.MarkerStyle.None;
+									bool markerVisible = point.GetMarker().MarkerStyle != nc.MarkerStyle.None;
 									if (markerVisible)
 									{
-										point.method_5().GetBorder().SetAutomaticColor(Color.Black);
-										point.method_5().GetArea().SetAutomaticColor(pointMarker);
+										point.GetMarker().GetBorder().SetAutomaticColor(Color.Black);
+										point.GetMarker().GetArea().SetAutomaticColor(pointMarker);
 									}
-									point.method_5().MarkerStyle = nc.MarkerStyle.Circle;
+									point.GetMarker().MarkerStyle = nc.MarkerStyle.Circle;
 								}
 							}
 							else
@@ -207,57 +207,57 @@ namespace Charting11
 								}
 								if (hasMarkers)
 								{
-									bool automaticMarker = point.method_5().MarkerStyle == nc.MarkerStyle.Automatic;
+									bool automaticMarker = point.GetMarker().MarkerStyle == nc.MarkerStyle.Automatic;
 									if (automaticMarker)
 									{
-										point.method_5().GetBorder().SetAutomaticColor(pointMarker);
+										point.GetMarker().GetBorder().SetAutomaticColor(pointMarker);
 										bool filledShape = pointIndex % 9 != 3 && pointIndex % 9 != 4 && pointIndex % 9 != 6 && pointIndex % 9 != 7;
 										if (filledShape)
 										{
 											bool notOutlineShape = pointIndex % 9 != 8;
 											if (notOutlineShape)
 											{
-												point.method_5().GetArea().SetAutomaticColor(pointMarker);
+												point.GetMarker().GetArea().SetAutomaticColor(pointMarker);
 											}
 											else
 											{
-												point.method_5().GetArea().SetAutomaticColor(Color.Empty);
+												point.GetMarker().GetArea().SetAutomaticColor(Color.Empty);
 											}
 										}
 										else
 										{
-											point.method_5().GetArea().SetAutomaticColor(Color.Empty);
+											point.GetMarker().GetArea().SetAutomaticColor(Color.Empty);
 										}
 									}
 									else
 									{
-										bool markerVisible = point.method_5().MarkerStyle != nc.MarkerStyle.None;
+										bool markerVisible = point.GetMarker().MarkerStyle != nc.MarkerStyle.None;
 										if (markerVisible)
 										{
-											point.method_5().GetBorder().SetAutomaticColor(pointMarker);
-											bool filledStyle = point.method_5().MarkerStyle != nc.MarkerStyle.Plus && point.method_5().MarkerStyle != nc.MarkerStyle.Square && point.method_5().MarkerStyle != nc.MarkerStyle.Dash && point.method_5().MarkerStyle != nc.MarkerStyle.DashDot;
+											point.GetMarker().GetBorder().SetAutomaticColor(pointMarker);
+											bool filledStyle = point.GetMarker().MarkerStyle != nc.MarkerStyle.Plus && point.GetMarker().MarkerStyle != nc.MarkerStyle.Square && point.GetMarker().MarkerStyle != nc.MarkerStyle.Dash && point.GetMarker().MarkerStyle != nc.MarkerStyle.DashDot;
 											if (filledStyle)
 											{
-												bool notCross = point.method_5().MarkerStyle != nc.MarkerStyle.X;
+												bool notCross = point.GetMarker().MarkerStyle != nc.MarkerStyle.X;
 												if (notCross)
 												{
-													point.method_5().GetArea().SetAutomaticColor(pointMarker);
+													point.GetMarker().GetArea().SetAutomaticColor(pointMarker);
 												}
 												else
 												{
-													point.method_5().GetArea().SetAutomaticColor(Color.Empty);
+													point.GetMarker().GetArea().SetAutomaticColor(Color.Empty);
 												}
 											}
 											else
 											{
-												point.method_5().GetArea().SetAutomaticColor(Color.Empty);
+												point.GetMarker().GetArea().SetAutomaticColor(Color.Empty);
 											}
 										}
 									}
-									bool stillAutomatic = point.method_5().MarkerStyle == nc.MarkerStyle.Automatic;
+									bool stillAutomatic = point.GetMarker().MarkerStyle == nc.MarkerStyle.Automatic;
 									if (stillAutomatic)
 									{
-										point.method_5().MarkerStyle = cje.LegendLayout.GetMarkerStyle(series, pointIndex);
+										point.GetMarker().MarkerStyle = cje.LegendLayout.GetMarkerStyle(series, pointIndex);
 									}
 								}
 							}
@@ -281,13 +281,13 @@ namespace Charting11
 								}
 								if (hasMarkers)
 								{
-									bool markerVisible = point.method_5().MarkerStyle != nc.MarkerStyle.None;
+									bool markerVisible = point.GetMarker().MarkerStyle != nc.MarkerStyle.None;
 									if (markerVisible)
 									{
-										point.method_5().GetBorder().SetAutomaticColor(Color.Black);
-										point.method_5().GetArea().SetAutomaticColor(markerColor);
+										point.GetMarker().GetBorder().SetAutomaticColor(Color.Black);
+										point.GetMarker().GetArea().SetAutomaticColor(markerColor);
 									}
-									point.method_5().MarkerStyle = nc.MarkerStyle.Circle;
+									point.GetMarker().MarkerStyle = nc.MarkerStyle.Circle;
 								}
 							}
 							else
@@ -303,57 +303,57 @@ namespace Charting11
 								}
 								if (hasMarkers)
 								{
-									bool automaticMarker = point.method_5().MarkerStyle == nc.MarkerStyle.Automatic;
+									bool automaticMarker = point.GetMarker().MarkerStyle == nc.MarkerStyle.Automatic;
 									if (automaticMarker)
 									{
-										point.method_5().GetBorder().SetAutomaticColor(markerColor);
+										point.GetMarker().GetBorder().SetAutomaticColor(markerColor);
 										bool filledShape = colorIndex % 9 != 3 && colorIndex % 9 != 4 && colorIndex % 9 != 6 && colorIndex % 9 != 7;
 										if (filledShape)
 										{
 											bool notOutlineShape = colorIndex % 9 != 8;
 											if (notOutlineShape)
 											{
-												point.method_5().GetArea().SetAutomaticColor(markerColor);
+												point.GetMarker().GetArea().SetAutomaticColor(markerColor);
 											}
 											else
 											{
-												point.method_5().GetArea().SetAutomaticColor(Color.Empty);
+												point.GetMarker().GetArea().SetAutomaticColor(Color.Empty);
 											}
 										}
 										else
 										{
-											point.method_5().GetArea().SetAutomaticColor(Color.Empty);
+											point.GetMarker().GetArea().SetAutomaticColor(Color.Empty);
 										}
 									}
 									else
 									{
-										bool markerVisible = point.method_5().MarkerStyle != nc.MarkerStyle.None;
+										bool markerVisible = point.GetMarker().MarkerStyle != nc.MarkerStyle.None;
 										if (markerVisible)
 										{
-											point.method_5().GetBorder().SetAutomaticColor(markerColor);
-											bool filledStyle = point.method_5().MarkerStyle != nc.MarkerStyle.Plus && point.method_5().MarkerStyle != nc.MarkerStyle.Square && point.method_5().MarkerStyle != nc.MarkerStyle.Dash && point.method_5().MarkerStyle != nc.MarkerStyle.DashDot;
+											point.GetMarker().GetBorder().SetAutomaticColor(markerColor);
+											bool filledStyle = point.GetMarker().MarkerStyle != nc.MarkerStyle.Plus && point.GetMarker().MarkerStyle != nc.MarkerStyle.Square && point.GetMarker().MarkerStyle != nc.MarkerStyle.Dash && point.GetMarker().MarkerStyle != nc.MarkerStyle.DashDot;
 											if (filledStyle)
 											{
-												bool notCross = point.method_5().MarkerStyle != nc.MarkerStyle.X;
+												bool notCross = point.GetMarker().MarkerStyle != nc.MarkerStyle.X;
 												if (notCross)
 												{
-													point.method_5().GetArea().SetAutomaticColor(markerColor);
+													point.GetMarker().GetArea().SetAutomaticColor(markerColor);
 												}
 												else
 												{
-													point.method_5().GetArea().SetAutomaticColor(Color.Empty);
+													point.GetMarker().GetArea().SetAutomaticColor(Color.Empty);
 												}
 											}
 											else
 											{
-												point.method_5().GetArea().SetAutomaticColor(Color.Empty);
+												point.GetMarker().GetArea().SetAutomaticColor(Color.Empty);
 											}
 										}
 									}
-									bool stillAutomatic = point.method_5().MarkerStyle == nc.MarkerStyle.Automatic;
+									bool stillAutomatic = point.GetMarker().MarkerStyle == nc.MarkerStyle.Automatic;
 									if (stillAutomatic)
 									{
-										point.method_5().MarkerStyle = cje.LegendLayout.GetMarkerStyle(series, colorIndex);
+										point.GetMarker().MarkerStyle = cje.LegendLayout.GetMarkerStyle(series, colorIndex);
 									}
 								}
 							}

@@ -910,7 +910,7 @@ namespace Charting11
 							acj.DataPoint point = series.GetPoints().GetPoint(i);
 							if (point != null)
 							{
-								double value = axis.IsLogarithmic ? point.method_8() : point.YValue;
+								double value = axis.IsLogarithmic ? point.GetLogYValue() : point.YValue;
 								if (first.Type == Stacking.ChartType.Area3DStacked)
 								{
 									value = Math.Abs(value);
@@ -956,7 +956,7 @@ namespace Charting11
 							acj.DataPoint point2 = series2.GetPoints().GetPoint(k);
 							if (point2 != null)
 							{
-								double value2 = axis.IsLogarithmic ? point2.method_8() : point2.YValue;
+								double value2 = axis.IsLogarithmic ? point2.GetLogYValue() : point2.YValue;
 								// Only the first series seeds the far bound. An all-positive set
 								// takes its min from first-series values and an all-negative set
 								// its max. Mixed sets keep 0, so the range spans zero.
@@ -1184,7 +1184,7 @@ namespace Charting11
 					acj.DataPoint point = points.GetPoint(j);
 					if (point != null)
 					{
-						double value = axis.IsLogarithmic ? point.method_8() : point.YValue;
+						double value = axis.IsLogarithmic ? point.GetLogYValue() : point.YValue;
 						if (value > 0.0)
 						{
 							hasPositive = true;

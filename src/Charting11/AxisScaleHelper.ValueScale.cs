@@ -708,7 +708,7 @@ namespace Charting11
 			LabelStyle labelStyle = axis.GetTickLabelStyle();
 			DataPoint point = series.GetPoints().GetPoint(0);
 			string format = point != null ? point.vmethod_6() : null;
-			bool linked = point != null && point.vmethod_7();
+			bool linked = point != null && point.IsNumberFormatLinked();
 			bool useSourceFormat = false;
 			if (labelStyle.LinkedSource && point != null)
 				useSourceFormat = true;

@@ -68,7 +68,7 @@ namespace Charting13
                     // Store the PointF for tooltip.
                     arrPtFirst.Add(calculatedPoint);
 
-                    cpv.method_7().DrawMarkerShape((float)ptx, (float)pty, cpv.method_7().MarkerSize);
+                    cpv.GetMarker().DrawMarkerShape((float)ptx, (float)pty, cpv.GetMarker().MarkerSize);
 
                     // Labels sit 20% further out than their point, so radius 40 puts the label at
                     // 48.
@@ -154,8 +154,8 @@ namespace Charting13
             System.Drawing.Drawing2D.GraphicsPath axisPath = new System.Drawing.Drawing2D.GraphicsPath();
             // AddPolygon closes the shape itself, so the hit area needs no repeated first point.
             axisPath.AddPolygon(path);
-            cpv.method_6().FillPath(axisPath);
-            cpv.method_5().DrawPath(axisPath);
+            cpv.GetFill().FillPath(axisPath);
+            cpv.GetLineFormat().DrawPath(axisPath);
         }
     }
 }

@@ -28,7 +28,7 @@ namespace Charting15
       var minValue = valueAxis.IsLogarithmic ? valueAxis.ToLogScale( valueAxis.MinValue ) : valueAxis.MinValue;
       crossValue = valueAxis.IsLogarithmic ? valueAxis.ToLogScale( crossValue ) : crossValue;
       var hasDropLines = series.HasDropLines;
-      var dropLineFormat = series.method_12();
+      var dropLineFormat = series.GetDropLineFormat();
 
       // Example: a width of 300 with 4 points on edges gives 3 intervals of 100; between
       // categories it gives 4 intervals of 75, and each point shifts by 37.5.
@@ -79,7 +79,7 @@ namespace Charting15
       var minValue = valueAxis.MinValue;
       var maxValue = valueAxis.MaxValue;
       var hasDropLines = series.HasDropLines;
-      var dropLineFormat = series.method_12();
+      var dropLineFormat = series.GetDropLineFormat();
 
       var step = ( Double )plotArea.Width / GetDateIntervals( area, categoryAxis );
       var points = new ArrayList();
@@ -139,7 +139,7 @@ namespace Charting15
       var zeroLine = GetZeroLine( valueAxis, plotArea );
       var seriesCollection = area.GetSeriesCollection();
       var hasDropLines = series.HasDropLines;
-      var dropLineFormat = series.method_12();
+      var dropLineFormat = series.GetDropLineFormat();
 
       var step = ( Double )plotArea.Width / GetCategoryIntervals( area, categoryAxis, pointCount );
       var bands = new ArrayList();
@@ -233,7 +233,7 @@ namespace Charting15
 
       var zeroLine = GetZeroLine( valueAxis, plotArea );
       var hasDropLines = firstSeries.HasDropLines;
-      var dropLineFormat = firstSeries.method_12();
+      var dropLineFormat = firstSeries.GetDropLineFormat();
 
       var step = ( Double )plotArea.Width / GetDateIntervals( area, categoryAxis );
       var bands = new ArrayList();
@@ -482,7 +482,7 @@ namespace Charting15
 
       // Per-point labels sit halfway between each non-empty point and the baseline. Otherwise one
       // label for the whole series goes at the middle of the line.
-      if ( !series.method_38() )
+      if ( !series.ShowsSeriesNameOnly() )
       {
         for ( var ix = 0; ix < points.Count; ix++ )
         {
@@ -539,11 +539,11 @@ namespace Charting15
           }
           var path = new GraphicsPath();
           path.AddPolygon( polygon );
-          series.method_6().FillPath( path );
-          series.method_5().DrawPath( path );
+          series.GetFill().FillPath( path );
+          series.GetLineFormat().DrawPath( path );
           var first = polygon[0];
           // Closes the left end of the run with a vertical line down to the baseline.
-          series.method_5().DrawLine( first.X, first.Y, first.X, baseline );
+          series.GetLineFormat().DrawLine( first.X, first.Y, first.X, baseline );
         }
         segment = new ArrayList();
       }
@@ -591,7 +591,7 @@ namespace Charting15
         if ( band.Count < 2 ) continue;
 
         var first = ( PointF )band[0];
-        bandSeries.method_5().DrawLine( first.X, first.Y, first.X, baseline );
+        bandSeries.GetLineFormat().DrawLine( first.X, first.Y, first.X, baseline );
 
         // The upper edge is traced forward and the lower band backward, so the lower band must
         // hold at least as many points as this one.
@@ -606,7 +606,7 @@ namespace Charting15
             polygon[polygon.Length - 1 - p] = ( PointF )lower[p];
         }
 
-        if ( !bandSeries.method_38() )
+        if ( !bandSeries.ShowsSeriesNameOnly() )
         {
           for ( var p = 0; p < band.Count; p++ )
           {
@@ -651,8 +651,8 @@ namespace Charting15
 
         var path = new GraphicsPath();
         path.AddPolygon( polygon );
-        bandSeries.method_6().FillPath( path );
-        bandSeries.method_5().DrawPath( path );
+        bandSeries.GetFill().FillPath( path );
+        bandSeries.GetLineFormat().DrawPath( path );
       }
 
       // Drop lines are drawn for every band held, including the lower one, and empty points are
@@ -798,7 +798,7 @@ namespace Charting15
           {
             continue;
           }
-          if ( !current.method_38() )
+          if ( !current.ShowsSeriesNameOnly() )
             labels.Add( new object[] { seriesIndex, pointIndex, GetLabelPosition( area, bottom, top ) } );
           else if ( pointIndex == 0 )
             labels.Add( new object[] { seriesIndex, pointIndex, GetMiddleLabelPosition( context, area, depthBase, crossValue, valueAxis, dataPoints, count, seriesDepth, seriesIndex, seriesList.Count ) } );
@@ -938,7 +938,7 @@ namespace Charting15
           if ( !hasValue ) continue;
 
           var side = area.Rotation >= 90 && area.Rotation < 270 ? 1 : 0;
-          if ( !current.method_38() )
+          if ( !current.ShowsSeriesNameOnly() )
           {
             var below = ( PointF[] )previousLayer[c];
             labels.Add( new object[] { seriesIndex, pointIndex, new PointF( edge[side].X, ( below[side].Y + edge[side].Y ) / 2f ) } );

@@ -20,7 +20,7 @@ namespace Charting16
 		private static void LayoutBarLabel( Graphics2.RenderContext graph, DataPoints2.DataPoint value, ChartModel2.ChartArea chart, float cx, float cy, float width, float height, float depth, double minval, ref double default_per_value2 )
 		{
 			if(!Config2.FeatureFlags.atbg(10532))return;
-			SeriesModel.Series2 ser = value.GetOwner().method_0();
+			SeriesModel.Series2 ser = value.GetOwner().GetSeries();
 			double per_value1 = 1;
 			double per_value2 = 1;
 			switch( ser.BarShape )
@@ -481,7 +481,7 @@ namespace Charting16
 			int noOfPoints, int noOfSeries )
 		{
 			if(Config2.FeatureFlags.atbg(10544))return;
-			SeriesModel.Series2 ser = value.GetOwner( ).method_0( );
+			SeriesModel.Series2 ser = value.GetOwner( ).GetSeries( );
 
 			switch( ser.BarShape )
 			{
@@ -846,36 +846,36 @@ namespace Charting16
 				GraphicsPath path = new GraphicsPath( );
 				path.AddPolygon( new PointF[ ] {pt1[ 0 ], pt2[ 0 ], pt2[ 1 ], pt1[ 1 ]} );
 				path.CloseAllFigures( );
-				Brush Fbrush = shape.aaua( path );
+				Brush Fbrush = shape.CreateBrush( path );
 				if( chart.Rotation == 0 || chart.Rotation == 360 )
 				{
 					if( pt2[ 1 ].Y > pt2[ 0 ].Y )
                     {
                         if (chart.Rotation == 0 || chart.Rotation == 360)
                             //Bot
-                            Fbrush = shape.aaub(path, ( float )( 2.0 / 3.0 ));
+                            Fbrush = shape.CreateBrush(path, ( float )( 2.0 / 3.0 ));
                         else
                             //Mid
-                            Fbrush = shape.aaua(path);
+                            Fbrush = shape.CreateBrush(path);
                     }
 					else
                     {
                         if (chart.Rotation == 0 || chart.Rotation == 360)
                             //Mid
-                            Fbrush = shape.aaua(path);
+                            Fbrush = shape.CreateBrush(path);
                         else
                             //Bot
-                            Fbrush = shape.aaub(path, (float)(2.0 / 3.0));
+                            Fbrush = shape.CreateBrush(path, (float)(2.0 / 3.0));
                     }
 				}
 				else if( chart.Rotation == 180 )
 				{
 					if( pt2[ 1 ].Y > pt2[ 0 ].Y )
                         //Mid
-                        Fbrush = shape.aaua(path);
+                        Fbrush = shape.CreateBrush(path);
 					else
                         //Bot
-                        Fbrush = shape.aaub(path, (float)(2.0 / 3.0));
+                        Fbrush = shape.CreateBrush(path, (float)(2.0 / 3.0));
 				}
 				else if( chart.Rotation == 90 || chart.Rotation == 270 )
 				{
@@ -883,10 +883,10 @@ namespace Charting16
 					// screen than the first.
 					if( pt2[ 0 ].Y > pt1[ 0 ].Y )
                         //Mid
-                        Fbrush = shape.aaua(path);
+                        Fbrush = shape.CreateBrush(path);
 					else
                         //Bot
-                        Fbrush = shape.aaub(path, (float)(2.0 / 3.0));
+                        Fbrush = shape.CreateBrush(path, (float)(2.0 / 3.0));
 				}
 				else
 				{
@@ -909,16 +909,16 @@ namespace Charting16
 						if( ( chart.Rotation > 0 && chart.Rotation < 90 ) || ( chart.Rotation > 270 && chart.Rotation < 360 ) )
 						{
 							if( ay1 > y )
-								Fbrush = shape.aaub( path, ( float )( 2.0 / 3.0 ) );
+								Fbrush = shape.CreateBrush( path, ( float )( 2.0 / 3.0 ) );
 							else
-								Fbrush = shape.aaua( path );
+								Fbrush = shape.CreateBrush( path );
 						}
 						else if( chart.Rotation > 90 && chart.Rotation < 270 )
 						{
 							if( ay1 < y )
-								Fbrush = shape.aaub( path, ( float )( 2.0 / 3.0 ) );
+								Fbrush = shape.CreateBrush( path, ( float )( 2.0 / 3.0 ) );
 							else
-								Fbrush = shape.aaua( path );
+								Fbrush = shape.CreateBrush( path );
 						}
 					}
 				}

@@ -18,7 +18,7 @@ namespace Charting16
 			{
 				PointF[] corners = new PointF[8];
 				float axisCenter = area.GetAxisLayout().GetRight();
-				point.GetOwner().method_0();
+				point.GetOwner().GetSeries();
 				// The first pass fills slots 0 and 3 from the left edge. offset then drops to 1,
 				// so the second pass fills slots 1 and 2 from the right edge.
 				int offset = 3;
@@ -127,7 +127,7 @@ namespace Charting16
 							corners[6],
 							corners[5]
 						});
-						Brush brush = fill.aaua(graphicsPath2);
+						Brush brush = fill.CreateBrush(graphicsPath2);
 						// With a fully transparent pen, the edge this face shares with the other
 						// visible face is stroked in the face's own brush.
 						if (pen.Color.A == 0)
@@ -147,7 +147,7 @@ namespace Charting16
 							corners[5],
 							corners[4]
 						});
-						Brush brush2 = fill.aaub(graphicsPath3, 0.5f);
+						Brush brush2 = fill.CreateBrush(graphicsPath3, 0.5f);
 						context.FillPath(brush2, graphicsPath3);
 						brush2.Dispose();
 						// The outlines are stroked after both fills so the fills cannot cover
@@ -168,7 +168,7 @@ namespace Charting16
 							corners[6],
 							corners[5]
 						});
-						Brush brush3 = fill.aaua(graphicsPath4);
+						Brush brush3 = fill.CreateBrush(graphicsPath4);
 						if (pen.Color.A == 0)
 						{
 							using (Pen pen3 = new Pen(brush3))
@@ -186,7 +186,7 @@ namespace Charting16
 							corners[7],
 							corners[6]
 						});
-						Brush brush4 = fill.aaub(graphicsPath5, 0.5f);
+						Brush brush4 = fill.CreateBrush(graphicsPath5, 0.5f);
 						context.FillPath(brush4, graphicsPath5);
 						brush4.Dispose();
 						if (pen.Color.A != 0)
@@ -205,7 +205,7 @@ namespace Charting16
 							corners[7],
 							corners[6]
 						});
-						Brush brush5 = fill.aaua(graphicsPath6);
+						Brush brush5 = fill.CreateBrush(graphicsPath6);
 						if (pen.Color.A == 0)
 						{
 							using (Pen pen4 = new Pen(brush5))
@@ -222,7 +222,7 @@ namespace Charting16
 						array[2] = corners[6];
 						array[3] = corners[5];
 						graphicsPath7.AddPolygon(array);
-						Brush brush6 = fill.aaub(graphicsPath7, 0.5f);
+						Brush brush6 = fill.CreateBrush(graphicsPath7, 0.5f);
 						context.FillPath(brush6, graphicsPath7);
 						brush6.Dispose();
 						if (pen.Color.A != 0)
@@ -240,7 +240,7 @@ namespace Charting16
 						array2[2] = corners[7];
 						array2[3] = corners[6];
 						graphicsPath8.AddPolygon(array2);
-						Brush brush7 = fill.aaua(graphicsPath8);
+						Brush brush7 = fill.CreateBrush(graphicsPath8);
 						if (pen.Color.A == 0)
 						{
 							using (Pen pen5 = new Pen(brush7))
@@ -257,7 +257,7 @@ namespace Charting16
 						array3[2] = corners[4];
 						array3[3] = corners[7];
 						graphicsPath9.AddPolygon(array3);
-						Brush brush8 = fill.aaub(graphicsPath9, 0.5f);
+						Brush brush8 = fill.CreateBrush(graphicsPath9, 0.5f);
 						context.FillPath(brush8, graphicsPath9);
 						brush8.Dispose();
 						if (pen.Color.A != 0)
@@ -275,7 +275,7 @@ namespace Charting16
 						array4[2] = corners[4];
 						array4[3] = corners[7];
 						graphicsPath10.AddPolygon(array4);
-						Brush brush9 = fill.aaua(graphicsPath10);
+						Brush brush9 = fill.CreateBrush(graphicsPath10);
 						if (pen.Color.A == 0)
 						{
 							using (Pen pen6 = new Pen(brush9))
@@ -292,7 +292,7 @@ namespace Charting16
 						array5[2] = corners[7];
 						array5[3] = corners[6];
 						graphicsPath11.AddPolygon(array5);
-						Brush brush10 = fill.aaub(graphicsPath11, 0.5f);
+						Brush brush10 = fill.CreateBrush(graphicsPath11, 0.5f);
 						context.FillPath(brush10, graphicsPath11);
 						brush10.Dispose();
 						if (pen.Color.A != 0)
@@ -310,7 +310,7 @@ namespace Charting16
 						array6[2] = corners[4];
 						array6[3] = corners[7];
 						graphicsPath12.AddPolygon(array6);
-						Brush brush11 = fill.aaua(graphicsPath12);
+						Brush brush11 = fill.CreateBrush(graphicsPath12);
 						if (pen.Color.A == 0)
 						{
 							using (Pen pen7 = new Pen(brush11))
@@ -327,7 +327,7 @@ namespace Charting16
 						array7[2] = corners[5];
 						array7[3] = corners[4];
 						graphicsPath13.AddPolygon(array7);
-						Brush brush12 = fill.aaub(graphicsPath13, 0.5f);
+						Brush brush12 = fill.CreateBrush(graphicsPath13, 0.5f);
 						context.FillPath(brush12, graphicsPath13);
 						brush12.Dispose();
 						if (pen.Color.A != 0)
@@ -345,7 +345,7 @@ namespace Charting16
 						array8[2] = corners[5];
 						array8[3] = corners[4];
 						graphicsPath14.AddPolygon(array8);
-						Brush brush13 = fill.aaua(graphicsPath14);
+						Brush brush13 = fill.CreateBrush(graphicsPath14);
 						if (pen.Color.A == 0)
 						{
 							using (Pen pen8 = new Pen(brush13))
@@ -362,7 +362,7 @@ namespace Charting16
 						array9[2] = corners[4];
 						array9[3] = corners[7];
 						graphicsPath15.AddPolygon(array9);
-						Brush brush14 = fill.aaub(graphicsPath15, 0.5f);
+						Brush brush14 = fill.CreateBrush(graphicsPath15, 0.5f);
 						context.FillPath(brush14, graphicsPath15);
 						brush14.Dispose();
 						if (pen.Color.A != 0)
@@ -382,7 +382,7 @@ namespace Charting16
 					array10[2] = corners[5];
 					array10[3] = corners[4];
 					graphicsPath16.AddPolygon(array10);
-					Brush brush15 = fill.aaua(graphicsPath16);
+					Brush brush15 = fill.CreateBrush(graphicsPath16);
 					if (pen.Color.A == 0)
 					{
 						using (Pen pen9 = new Pen(brush15))
@@ -399,7 +399,7 @@ namespace Charting16
 					array11[2] = corners[6];
 					array11[3] = corners[5];
 					graphicsPath17.AddPolygon(array11);
-					Brush brush16 = fill.aaub(graphicsPath17, 0.5f);
+					Brush brush16 = fill.CreateBrush(graphicsPath17, 0.5f);
 					context.FillPath(brush16, graphicsPath17);
 					brush16.Dispose();
 					if (pen.Color.A != 0)

@@ -56,11 +56,11 @@ namespace Charting16
 			/*BAR CHART DOWN DROP PART*/
 			bool hasDropLines = barGroup.HasDropLines;
 
-			Canvas2.LineFormat dropLineFormat = barGroup.method_12();
-			Canvas2.LineFormat highLowLineFormat = barGroup.method_13();
+			Canvas2.LineFormat dropLineFormat = barGroup.GetDropLineFormat();
+			Canvas2.LineFormat highLowLineFormat = barGroup.GetHighLowLineFormat();
 			
-			nf.BarFillStyle downBarFill = barGroup.method_15();
-			nf.BarFillStyle upBarFill = barGroup.method_16();
+			nf.BarFillStyle downBarFill = barGroup.GetUpBarsFill();
+			nf.BarFillStyle upBarFill = barGroup.GetDownBarsFill();
 
 			int categoryCount = categoryLabels.Count;
 
@@ -99,7 +99,7 @@ namespace Charting16
 				// When method_30() is true only barGroup itself is laid out. Otherwise the other
 				// series of the axis group are kept only if the group has up/down bars or
 				// vmethod_0() is true, because they serve only the high-low and up/down pass.
-				if(area.Is3DChart() && !(series.Equals(barGroup))|| ((!barGroup.HasUpDownBars && (!barGroup.vmethod_0())) && !series.Equals(barGroup)) )
+				if(area.Is3DChart() && !(series.Equals(barGroup))|| ((!barGroup.HasUpDownBars && (!barGroup.HasHighLowLines())) && !series.Equals(barGroup)) )
 					continue;
 					
 				// stackIndex is used as a position in groupSeries by the stacking loops, so series
@@ -372,7 +372,7 @@ namespace Charting16
 						}
 					}
 
-					if(barGroup.vmethod_0()) //Draw HighLow Lines
+					if(barGroup.HasHighLowLines()) //Draw HighLow Lines
 					{// Draw Line only if 2 Bars are coming adjacently
 						if(hasHigh)
 						{

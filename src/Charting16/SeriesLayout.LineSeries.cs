@@ -39,10 +39,10 @@ namespace Charting16
             double minValue = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.MinValue) : valueAxis.MinValue;
             crossValue = (valueAxis.IsLogarithmic ? valueAxis.ToLogScale(crossValue) : crossValue);
             bool hasDropLines = series.HasDropLines;
-            Canvas2.LineFormat dropLineFormat = series.method_12();
-            Canvas2.LineFormat highLowLineFormat = series.method_13();
-            nf.BarFillStyle upBarFill = series.method_15();
-            nf.BarFillStyle downBarFill = series.method_16();
+            Canvas2.LineFormat dropLineFormat = series.GetDropLineFormat();
+            Canvas2.LineFormat highLowLineFormat = series.GetHighLowLineFormat();
+            nf.BarFillStyle upBarFill = series.GetUpBarsFill();
+            nf.BarFillStyle downBarFill = series.GetDownBarsFill();
             ArrayList result = new ArrayList();
             int intervalCount = 0;
             int categoryCount = pointCount;
@@ -80,7 +80,7 @@ namespace Charting16
                 // Other line series are gathered only to compute high-low lines and up/down bars.
                 // Their points are located but get no line, drop line or label. When method_30()
                 // holds, only this series is used.
-                if ((chartArea.Is3DChart() && !current.Equals(series)) || (!series.HasUpDownBars && !series.vmethod_0() && !current.Equals(series)))
+                if ((chartArea.Is3DChart() && !current.Equals(series)) || (!series.HasUpDownBars && !series.HasHighLowLines() && !current.Equals(series)))
                 {
                     continue;
                 }
@@ -274,7 +274,7 @@ namespace Charting16
                             }
                         }
                     }
-                    if (series.vmethod_0())
+                    if (series.HasHighLowLines())
                     {
                         if (hasHigh)
                         {
@@ -438,10 +438,10 @@ namespace Charting16
             double minValue = valueAxis.IsLogarithmic ? valueAxis.ToLogScale(valueAxis.MinValue) : valueAxis.MinValue;
             crossValue = (valueAxis.IsLogarithmic ? valueAxis.ToLogScale(crossValue) : crossValue);
             bool hasDropLines = series.HasDropLines;
-            Canvas2.LineFormat dropLineFormat = series.method_12();
-            Canvas2.LineFormat highLowLineFormat = series.method_13();
-            nf.BarFillStyle upBarFill = series.method_15();
-            nf.BarFillStyle downBarFill = series.method_16();
+            Canvas2.LineFormat dropLineFormat = series.GetDropLineFormat();
+            Canvas2.LineFormat highLowLineFormat = series.GetHighLowLineFormat();
+            nf.BarFillStyle upBarFill = series.GetUpBarsFill();
+            nf.BarFillStyle downBarFill = series.GetDownBarsFill();
             // This loop runs once per category value rather than once per pointCount.
             int count = categoryValues.Count;
             Units.DateUnit baseUnit = categoryAxis.BaseUnitScale;
@@ -471,7 +471,7 @@ namespace Charting16
             IList seriesToDraw = new ArrayList();
             // All line series are walked only when high-low lines or up/down bars need them.
             // Otherwise the list holds just this series.
-            if (!chartArea.Is3DChart() && (series.vmethod_0() || series.HasUpDownBars))
+            if (!chartArea.Is3DChart() && (series.HasHighLowLines() || series.HasUpDownBars))
             {
                 seriesToDraw = seriesCollection.GetSeriesOfTypes(axisGroup, lineTypes);
             }
@@ -484,7 +484,7 @@ namespace Charting16
                 SeriesModel.Series2 current = (SeriesModel.Series2)seriesToDraw[i];
                 seriesCollection.IndexOf(current, axisGroup, lineTypes);
                 int seriesIndex = current.GetIndexInCollection();
-                if ((chartArea.Is3DChart() && !current.Equals(series)) || (!series.HasUpDownBars && !series.vmethod_0() && !current.Equals(series)))
+                if ((chartArea.Is3DChart() && !current.Equals(series)) || (!series.HasUpDownBars && !series.HasHighLowLines() && !current.Equals(series)))
                 {
                     continue;
                 }
@@ -613,7 +613,7 @@ namespace Charting16
             }
             if (!chartArea.Is3DChart())
             {
-                if (series.vmethod_0() || series.HasUpDownBars)
+                if (series.HasHighLowLines() || series.HasUpDownBars)
                 {
                     for (int i = 0; i < count; i++)
                     {
@@ -675,7 +675,7 @@ namespace Charting16
                                 }
                             }
                         }
-                        if (series.vmethod_0())
+                        if (series.HasHighLowLines())
                         {
                             if (hasHigh)
                             {

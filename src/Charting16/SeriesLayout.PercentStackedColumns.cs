@@ -685,10 +685,10 @@ namespace Charting16
             seriesCollection = chartArea.GetSeriesCollection();
             gapWidth = series.GapWidth / 100f;
             hasDropLines = series.HasDropLines;
-            dropLines = series.method_12();
-            highLowLines = series.method_13();
-            upBars = series.method_15();
-            downBars = series.method_16();
+            dropLines = series.GetDropLineFormat();
+            highLowLines = series.GetHighLowLineFormat();
+            upBars = series.GetUpBarsFill();
+            downBars = series.GetDownBarsFill();
 
             result = new ArrayList();
             int slotCount = 0;
@@ -716,7 +716,7 @@ namespace Charting16
                 // when chartArea.method_30() is false and either the series has up/down bars or
                 // series.vmethod_0() is true. They feed the per-category scan below but draw
                 // nothing themselves.
-                if (chartArea.Is3DChart() && !other.Equals(series) || !series.HasUpDownBars && !series.vmethod_0() && !other.Equals(series))
+                if (chartArea.Is3DChart() && !other.Equals(series) || !series.HasUpDownBars && !series.HasHighLowLines() && !other.Equals(series))
                 {
                     continue;
                 }
@@ -959,7 +959,7 @@ namespace Charting16
                         }
                     }
 
-                    if (series.vmethod_0())
+                    if (series.HasHighLowLines())
                     {
                         if (hasMaxY)
                         {

@@ -19,7 +19,7 @@ namespace Charting16
 		/// </summary>
 		private static void DrawPieSurface(RenderContext context, DataPoint point, Hashtable topPoints, Hashtable bottomPoints, float depth)
 		{
-			point.GetOwner().method_0();
+			point.GetOwner().GetSeries();
 			ChartArea area = point.GetChartArea();
 			AreaFill fill = point.GetFill();
 			int rotation = area.Rotation;

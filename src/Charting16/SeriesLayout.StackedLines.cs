@@ -376,10 +376,10 @@ namespace Charting16
             SeriesList.SeriesCollection collection = chart.GetSeriesCollection();
             float gapWidth = ((float) series.GapWidth) / 100f;
             bool hasDropLines = series.HasDropLines;
-            Canvas2.LineFormat dropLines = series.method_12();
-            Canvas2.LineFormat hiLoLines = series.method_13();
-            nf.BarFillStyle upBars = series.method_15();
-            nf.BarFillStyle downBars = series.method_16();
+            Canvas2.LineFormat dropLines = series.GetDropLineFormat();
+            Canvas2.LineFormat hiLoLines = series.GetHighLowLineFormat();
+            nf.BarFillStyle upBars = series.GetUpBarsFill();
+            nf.BarFillStyle downBars = series.GetDownBarsFill();
             ArrayList list = new ArrayList();
             int divisions = 0;
             // The slot count follows the axis maximum when the axis is rendered, otherwise the
@@ -416,7 +416,7 @@ namespace Charting16
                 // Other line series are laid out only when up/down bars or vmethod_0() need them
                 // and chart.method_30() is false. Their points go only to allPoints, never to the
                 // result or the drawn line.
-                if ((chart.Is3DChart() && !current.Equals(series)) || ((!series.HasUpDownBars && !series.vmethod_0()) && !current.Equals(series)))
+                if ((chart.Is3DChart() && !current.Equals(series)) || ((!series.HasUpDownBars && !series.HasHighLowLines()) && !current.Equals(series)))
                 {
                     continue;
                 }
@@ -649,7 +649,7 @@ namespace Charting16
                             hasLast = true;
                         }
                     }
-                    if (series.vmethod_0() && (hasHigh && hasLow))
+                    if (series.HasHighLowLines() && (hasHigh && hasLow))
                     {
                         hiLoLines.DrawLine(pointX, high, pointX, low);
                     }
@@ -727,10 +727,10 @@ namespace Charting16
                 baseline = rect.Y + ((((float) yAxis.MaxValue) / ((float) (yAxis.MaxValue - yAxis.MinValue))) * rect.Height);
             }
             bool hasDropLines = series.HasDropLines;
-            Canvas2.LineFormat dropLines = series.method_12();
-            Canvas2.LineFormat hiLoLines = series.method_13();
-            nf.BarFillStyle upBars = series.method_15();
-            nf.BarFillStyle downBars = series.method_16();
+            Canvas2.LineFormat dropLines = series.GetDropLineFormat();
+            Canvas2.LineFormat hiLoLines = series.GetHighLowLineFormat();
+            nf.BarFillStyle upBars = series.GetUpBarsFill();
+            nf.BarFillStyle downBars = series.GetDownBarsFill();
             int pointCount = categories.Count;
             Units.DateUnit baseUnitScale = xAxis.BaseUnitScale;
             int minimumScale = (int) xAxis.MinValue;
@@ -759,7 +759,7 @@ namespace Charting16
             for (int i = 0; i < seriesOfType.Count; i++)
             {
                 SeriesModel.Series2 current = (SeriesModel.Series2) seriesOfType[i];
-                if ((chart.Is3DChart() && !current.Equals(series)) || ((!series.HasUpDownBars && !series.vmethod_0()) && !current.Equals(series)))
+                if ((chart.Is3DChart() && !current.Equals(series)) || ((!series.HasUpDownBars && !series.HasHighLowLines()) && !current.Equals(series)))
                 {
                     continue;
                 }
@@ -998,7 +998,7 @@ namespace Charting16
                             hasLast = true;
                         }
                     }
-                    if (series.vmethod_0() && (hasHigh && hasLow))
+                    if (series.HasHighLowLines() && (hasHigh && hasLow))
                     {
                         hiLoLines.DrawLine(pointX, high, pointX, low);
                     }

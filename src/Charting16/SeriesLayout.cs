@@ -411,7 +411,7 @@ namespace Charting16
         {
             AreaFill fill = point.GetFill();
             LineFormat border = point.GetBorder();
-            if (fill.aaud() && !fill.method_1() && fill.Formatting != 0)
+            if (fill.IsPattern() && !fill.HasBackgroundColor() && fill.Formatting != 0)
             {
                 // At 16 or below, an empty background becomes white, and a border is recoloured
                 // black unless its formatting is None. Above 16, the background copies the
@@ -503,7 +503,7 @@ namespace Charting16
             // Clustered-column labels are kept from running past the bar. For a rising bar the
             // label plus padding must end by rect.Bottom. For a hanging bar the label must start
             // no higher than rect.Y.
-            if (series.aarn(new ChartType[] { ChartType.ColumnClustered }))
+            if (series.IsChartOrBaseChartType(new ChartType[] { ChartType.ColumnClustered }))
                 if (direction)
                 {
                     if (yPos + DataLabelRenderer.LabelPadding + labelSize.Height > rect.Bottom) yPos -= yPos + DataLabelRenderer.LabelPadding + labelSize.Height - rect.Bottom;
@@ -740,7 +740,7 @@ namespace Charting16
             if (curvePoints.Length > 1)
             {
                 path.AddCurve(curvePoints);
-                pen = series.method_5().CreatePen(path);
+                pen = series.GetLineFormat().CreatePen(path);
                 // Runs that touch outside chartRect are drawn with the lower tension, which
                 // DrawScaledPolyline reduces further. Runs wholly inside use 0.5.
                 float straightTension = 0.3f;

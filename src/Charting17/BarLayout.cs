@@ -2513,7 +2513,7 @@ namespace Charting17
             ChartModel2.ChartArea area, float position, float width, float depth,
             float baseline, float length, double stackedEnd)
         {
-            SeriesModel.Series2 owner = point.GetOwner().method_0();
+            SeriesModel.Series2 owner = point.GetOwner().GetSeries();
 
             double tipScale = 1, baseScale = 1;
 

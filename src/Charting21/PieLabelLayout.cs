@@ -131,8 +131,8 @@ namespace Charting21
 
                 // The point's foreground is set before it is read back, so colors holds either the
                 // varied color or the series color.
-                if (series.IsColorVaried) colorPoint.GetFill().aatr(variedColors[colorIndex]);
-                else colorPoint.GetFill().aatr(series.method_6().ForegroundColor);
+                if (series.IsColorVaried) colorPoint.GetFill().SetAutomaticColor(variedColors[colorIndex]);
+                else colorPoint.GetFill().SetAutomaticColor(series.GetFill().ForegroundColor);
 
                 ref Color color = ref colors[colorIndex];
                 color = colorPoint.GetFill().ForegroundColor;
@@ -219,7 +219,7 @@ namespace Charting21
                 string percentageFormat = dataLabel.GetLabel() == "" ? Config2.FeatureFlags.atbh(246176) : dataLabel.GetLabel();
                 seriesName = series.Name;
                 // The category text is empty when the index has no matching grid line.
-                categoryText = index < axis.gridLines.Count ? Charting.Labels3.DataLabelRenderer.FormatLabelValue(area.vmethod_2(), axis.gridLines[index], valueFormat, textLinked) : "";
+                categoryText = index < axis.gridLines.Count ? Charting.Labels3.DataLabelRenderer.FormatLabelValue(area.GetLocaleFormatter(), axis.gridLines[index], valueFormat, textLinked) : "";
 
                 // A linked source takes the category from the label item's text and visibility,
                 // and falls back to empty text and false when the index is out of range.
@@ -227,15 +227,15 @@ namespace Charting21
                 {
                     string itemText = !(index >= 0 && index < labelItems.Count) ? "" : ((Charting.LabelItems.LabelItem)labelItems[index]).GetText();
                     bool itemVisible = index >= 0 && index < labelItems.Count && ((Charting.LabelItems.LabelItem)labelItems[index]).GetVisible();
-                    categoryText = !(index >= 0 && index < axis.gridLines.Count) ? "" : Charting.Labels3.DataLabelRenderer.FormatLabelValue(area.vmethod_2(), axis.gridLines[index], itemText, itemVisible);
+                    categoryText = !(index >= 0 && index < axis.gridLines.Count) ? "" : Charting.Labels3.DataLabelRenderer.FormatLabelValue(area.GetLocaleFormatter(), axis.gridLines[index], itemText, itemVisible);
                 }
 
-                valueText = Charting.Labels3.DataLabelRenderer.FormatLabelValue(area.vmethod_2(), point.YValue, valueFormat, textLinked);
+                valueText = Charting.Labels3.DataLabelRenderer.FormatLabelValue(area.GetLocaleFormatter(), point.YValue, valueFormat, textLinked);
                 // A linked source formats the value with the point's own settings instead of the
                 // label's.
-                if (linkedSource) valueText = Charting.Labels3.DataLabelRenderer.FormatLabelValue(area.vmethod_2(), point.YValue, point.vmethod_6(), point.vmethod_7());
+                if (linkedSource) valueText = Charting.Labels3.DataLabelRenderer.FormatLabelValue(area.GetLocaleFormatter(), point.YValue, point.GetValueNumberFormat(), point.IsValueNumberFormatLinked());
 
-                percentageText = Charting.Labels3.DataLabelRenderer.FormatLabelValue(area.vmethod_2(), percentage, percentageFormat, textLinked);
+                percentageText = Charting.Labels3.DataLabelRenderer.FormatLabelValue(area.GetLocaleFormatter(), percentage, percentageFormat, textLinked);
             }
 
             string separator = Charting.Labels3.DataLabelRenderer.GetSeparatorText(dataLabel.Separator);

@@ -103,7 +103,7 @@ namespace Charting22
 						bool linkedVisible = false;
 						linkedFormat = (itemIndex < categoryItems.Count) ? ((Charting.LabelItems.LabelItem)(categoryItems[itemIndex])).GetText() : "";
                         linkedVisible = (itemIndex < categoryItems.Count) ? ((Charting.LabelItems.LabelItem)(categoryItems[itemIndex])).GetVisible() : false;
-						labelText = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), axis.gridLines[itemIndex], linkedFormat, linkedVisible);
+						labelText = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), axis.gridLines[itemIndex], linkedFormat, linkedVisible);
                         labelColor = Charting.Labels3.DataLabelRenderer.GetLabelColor(axis.gridLines[itemIndex], linkedFormat, labelColor);
 					}
 				}
@@ -289,7 +289,7 @@ namespace Charting22
 
 				System.Collections.IList firstRow = seriesLabels[0];
 				Charting.LabelItems.LabelItem firstItem = (Charting.LabelItems.LabelItem)firstRow[0];
-				string firstText = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), 
+				string firstText = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), 
 					firstItem.GetValue(), 
 					firstItem.GetText(), firstItem.GetVisible());
 				ced.TextMeasurer.MeasureRotated(axis.GetScaleInfo().imethod_0(), 
@@ -408,7 +408,7 @@ namespace Charting22
                     bool linkedVisible = false; 
                     linkedFormat = (itemIndex < categoryItems.Count) ? ((Charting.LabelItems.LabelItem)(categoryItems[itemIndex])).GetText() : ""; 
                     linkedVisible = (itemIndex < categoryItems.Count) ? ((Charting.LabelItems.LabelItem)(categoryItems[itemIndex])).GetVisible() : false; 
-                    labelText = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), axis.gridLines[itemIndex], linkedFormat, linkedVisible); 
+                    labelText = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), axis.gridLines[itemIndex], linkedFormat, linkedVisible); 
                     labelColor = Charting.Labels3.DataLabelRenderer.GetLabelColor(axis.gridLines[itemIndex], linkedFormat, labelColor); 
                 } 
             } 

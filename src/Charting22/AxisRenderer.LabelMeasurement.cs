@@ -105,7 +105,7 @@ namespace Charting22
 			// thousands of passes. For example, 500 px over 2000 slots is 0.25 px, so the step is
 			// 10. Over 20000 slots, 0.025 * 10 is still under 1, so the step becomes 100.
 			int spacingStep = 1;
-			if (!series.method_36())
+			if (!series.IsXYType())
 			{
 				if (isVertical)
 				{
@@ -158,7 +158,7 @@ namespace Charting22
 					startOverhang = 0;
 					endOverhang = 0;
 					float extent;
-					if (!series.method_36())
+					if (!series.IsXYType())
 					{
 						if (isVertical)
 						{
@@ -237,7 +237,7 @@ namespace Charting22
 					float slotSize = 0f;
 					if (tickLabels.Rotation == 45)
 					{
-						if (series.method_36())
+						if (series.IsXYType())
 						{
 							if (isVertical)
 							{
@@ -307,11 +307,11 @@ namespace Charting22
 									// Scatter and bubble values are scaled by 10 to the power of
 									// the display unit's integer value before formatting, so 2.5
 									// with 3 becomes 2500.
-									text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10d, (int)axis.GetDisplayUnit().GetUnitExponent()), unitFormat, unitLinked);
+									text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), Convert.ToDouble(values[i]) * Math.Pow(10d, (int)axis.GetDisplayUnit().GetUnitExponent()), unitFormat, unitLinked);
 								}
 								else
 								{
-									text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), values[i], labelText, labelVisible);
+									text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), values[i], labelText, labelVisible);
 								}
 							}
 							else
@@ -501,7 +501,7 @@ namespace Charting22
 			{
 				float areaRatio = 0.5f;
 				float slotSize = 0f;
-				if (series.method_36())
+				if (series.IsXYType())
 				{
 					SizeF padding = ced.TextMeasurer.MeasureTextPadding(context, Config2.FeatureFlags.atbh(245024), tickLabels.Font);
 					if (isVertical)
@@ -558,11 +558,11 @@ namespace Charting22
 						labelVisible = i < labelItems.Count ? ((Charting.LabelItems.LabelItem)labelItems[i]).GetVisible() : false;
 						if (series.GetChartType() == Stacking.ChartType.Scatter || series.GetChartType() == Stacking.ChartType.Bubble)
 						{
-							text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10d, (int)axis.GetDisplayUnit().GetUnitExponent()), unitFormat, unitLinked);
+							text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), Convert.ToDouble(values[i]) * Math.Pow(10d, (int)axis.GetDisplayUnit().GetUnitExponent()), unitFormat, unitLinked);
 						}
 						else
 						{
-							text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), values[i], labelText, labelVisible);
+							text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), values[i], labelText, labelVisible);
 						}
 					}
 					else
@@ -646,7 +646,7 @@ namespace Charting22
 					maxHeight = 0;
 					startOverhang = 0;
 					endOverhang = 0;
-					if (!series.method_36())
+					if (!series.IsXYType())
 					{
 						if (isVertical)
 						{
@@ -749,13 +749,13 @@ namespace Charting22
 							{
 								labelText = i < labelItems.Count ? ((Charting.LabelItems.LabelItem)labelItems[i]).GetText() : "";
 								labelVisible = i < labelItems.Count ? ((Charting.LabelItems.LabelItem)labelItems[i]).GetVisible() : false;
-								if (series.method_36())
+								if (series.IsXYType())
 								{
-									text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), Convert.ToDouble(values[i]) * Math.Pow(10d, (int)axis.GetDisplayUnit().GetUnitExponent()), unitFormat, unitLinked);
+									text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), Convert.ToDouble(values[i]) * Math.Pow(10d, (int)axis.GetDisplayUnit().GetUnitExponent()), unitFormat, unitLinked);
 								}
 								else
 								{
-									text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), values[i], labelText, labelVisible);
+									text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), values[i], labelText, labelVisible);
 								}
 							}
 							else

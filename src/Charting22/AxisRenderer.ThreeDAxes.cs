@@ -308,8 +308,8 @@ namespace Charting22
 			bpo.LabelStyle labelStyle = axis.GetTickLabels();
 			SeriesModel.Series2 series = chartArea.GetSeriesCollection().GetSeriesAt(0);
 			DataPoints2.DataPoint dataPoint = series.GetPoints().GetAt(0);
-			string text = (dataPoint != null) ? dataPoint.vmethod_6() : null;
-			bool flag = dataPoint != null && dataPoint.vmethod_7();
+			string text = (dataPoint != null) ? dataPoint.GetValueNumberFormat() : null;
+			bool flag = dataPoint != null && dataPoint.IsValueNumberFormatLinked();
 			bool flag2 = false;
 			if (labelStyle.LinkedSource && dataPoint != null)
 			{
@@ -361,7 +361,7 @@ namespace Charting22
 					Color fontColor = labelStyle.FontColor;
 					if (flag2)
 					{
-						text2 = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), (object)num4, text, flag);
+						text2 = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), (object)num4, text, flag);
 						fontColor = Charting.Labels3.DataLabelRenderer.GetLabelColor((object)num4, text, fontColor);
 					}
 					else
@@ -573,7 +573,7 @@ namespace Charting22
 						// Categories beyond the linked label list get empty, invisible text.
 						text2 = ((j < labelItems.Count) ? ((Charting.LabelItems.LabelItem)labelItems[j]).GetText() : "");
 						visible = (j < labelItems.Count) ? ((Charting.LabelItems.LabelItem)labelItems[j]).GetVisible() : false;
-						text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), axis.gridLines[j], text2, visible);
+						text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), axis.gridLines[j], text2, visible);
 						fontColor = Charting.Labels3.DataLabelRenderer.GetLabelColor(axis.gridLines[j], text2, fontColor);
 					}
 					RectangleF rectangle = new RectangleF(num3, num7, axis.layoutHeight, axis.layoutWidth);
@@ -590,7 +590,7 @@ namespace Charting22
 			{
 				IList list = arrayList[0];
 				Charting.LabelItems.LabelItem labelItem = (Charting.LabelItems.LabelItem)list[0];
-				string text3 = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), labelItem.GetValue(), labelItem.GetText(), labelItem.GetVisible());
+				string text3 = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), labelItem.GetValue(), labelItem.GetText(), labelItem.GetVisible());
 				ced.TextMeasurer.MeasureRotated(axis.GetScaleInfo().imethod_0(), text3, 0, labelStyle.Font, new SizeF((float)gr.Width, (float)gr.Height), alf.TextAlignment.Center, alf.TextAlignment.Center);
 				float num8 = 0f;
 				if (!axis.IsPlotOrderReversed)
@@ -692,7 +692,7 @@ namespace Charting22
 							bool visible = false;
 							text2 = ((j < labelItems.Count) ? ((Charting.LabelItems.LabelItem)labelItems[j]).GetText() : "");
 							visible = (j < labelItems.Count) ? ((Charting.LabelItems.LabelItem)labelItems[j]).GetVisible() : false;
-							text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), axis.gridLines[j], text2, visible);
+							text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), axis.gridLines[j], text2, visible);
 							fontColor = Charting.Labels3.DataLabelRenderer.GetLabelColor(axis.gridLines[j], text2, fontColor);
 						}
 						// halfHeight centres the label box vertically on the band centre.

@@ -34,7 +34,7 @@ namespace Charting22
                         Charting.LabelItems.LabelItem item = (Charting.LabelItems.LabelItem)items[index];
                         leafCount = CountLeafNodes(item);
                         float itemHeight = (float)(leafCount * unitHeight);
-                        text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), item.GetValue(), item.GetText(), item.GetVisible());
+                        text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), item.GetValue(), item.GetText(), item.GetVisible());
                         size = ced.TextMeasurer.MeasureRotated(axis.GetScaleInfo().imethod_0(), text, 90, labelStyle.Font, new SizeF(bounds.Size.Width, bounds.Size.Height), alf.TextAlignment.Center, alf.TextAlignment.Center);
                         float textX = toRight ? levelX : levelX - size.Width;
                         float textY;
@@ -341,7 +341,7 @@ namespace Charting22
                             {
                                 isSourceLinked = false;
                             }
-                            text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), axis.gridLines[index], numberFormat, isSourceLinked);
+                            text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), axis.gridLines[index], numberFormat, isSourceLinked);
                             color = Charting.Labels3.DataLabelRenderer.GetLabelColor(axis.gridLines[index], numberFormat, color);
                         }
                         RectangleF labelBounds = new RectangleF(labelX, labelY, axis.layoutX, axis.layoutY);
@@ -493,7 +493,7 @@ namespace Charting22
                             labelValue = axis.IsLogarithmic ? labelValue : labelValue*Math.Pow(10, (int)axis.GetDisplayUnit().GetUnitExponent());
                             if (useLinkedFormat)
                             {
-                                text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), labelValue, numberFormat, isSourceLinked);
+                                text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), labelValue, numberFormat, isSourceLinked);
                                 color = Charting.Labels3.DataLabelRenderer.GetLabelColor(labelValue, numberFormat, color);
                             }
                             else
@@ -537,7 +537,7 @@ namespace Charting22
                             labelValue = axis.IsLogarithmic ? labelValue : labelValue*Math.Pow(10, (int)axis.GetDisplayUnit().GetUnitExponent());
                             if (useLinkedFormat)
                             {
-                                text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), labelValue, numberFormat, isSourceLinked);
+                                text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), labelValue, numberFormat, isSourceLinked);
                                 color = Charting.Labels3.DataLabelRenderer.GetLabelColor(labelValue, numberFormat, color);
                             }
                             else
@@ -629,7 +629,7 @@ namespace Charting22
                     {
                         isSourceLinked = false;
                     }
-                    text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), axis.gridLines[index], numberFormat, isSourceLinked);
+                    text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), axis.gridLines[index], numberFormat, isSourceLinked);
                     color = Charting.Labels3.DataLabelRenderer.GetLabelColor(axis.gridLines[index], numberFormat, color);
                 }
                 else
@@ -760,8 +760,8 @@ namespace Charting22
                         // A linked format replaces the text and colour computed just above.
                         if (useLinkedFormat)
                         {
-                            text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), labelValue, firstPoint.vmethod_6(), firstPoint.vmethod_7());
-                            color = Charting.Labels3.DataLabelRenderer.GetLabelColor(labelValue, firstPoint.vmethod_6(), color);
+                            text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), labelValue, firstPoint.GetValueNumberFormat(), firstPoint.IsValueNumberFormatLinked());
+                            color = Charting.Labels3.DataLabelRenderer.GetLabelColor(labelValue, firstPoint.GetValueNumberFormat(), color);
                         }
                         Font font = axis.GetTickLabels().Font;
                         int rotation = axis.GetTickLabels().Rotation;
@@ -931,8 +931,8 @@ namespace Charting22
             DataPoints2.DataPoint firstPoint = series.GetPoints().GetAt(0);
             Stacking.ChartType chartType = series.GetChartType();
             bpo.LabelStyle labelStyle = axis.GetTickLabels();
-            string numberFormat = firstPoint != null ? firstPoint.vmethod_6() : "";
-            bool isSourceLinked = firstPoint != null ? firstPoint.vmethod_7() : false;
+            string numberFormat = firstPoint != null ? firstPoint.GetValueNumberFormat() : "";
+            bool isSourceLinked = firstPoint != null ? firstPoint.IsValueNumberFormatLinked() : false;
             bool useLinkedFormat = false;
             if (labelStyle.LinkedSource && firstPoint != null)
             {
@@ -974,7 +974,7 @@ namespace Charting22
                 Color color = labelStyle.FontColor;
                 if (useLinkedFormat)
                 {
-                    text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), labelValue, numberFormat, isSourceLinked);
+                    text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), labelValue, numberFormat, isSourceLinked);
                     color = Charting.Labels3.DataLabelRenderer.GetLabelColor(labelValue, numberFormat, color);
                 }
                 else

@@ -70,7 +70,7 @@ namespace Charting22
 				// positions. With Min 1, Max 5 and width 400: plain gives 4 units of 100 px;
 				// between categories gives 5 units of 80 px, and maxValue becomes 6 so the loop
 				// reaches the far edge.
-				if (!series.method_36() && (axis.GetAxisType() == AxisOrientation.Category || axis.GetAxisType() == AxisOrientation.Series))
+				if (!series.IsXYType() && (axis.GetAxisType() == AxisOrientation.Category || axis.GetAxisType() == AxisOrientation.Series))
 				{
 					scaleMax = (int)axis.MaxValue;
 					minValue = (int)axis.MinValue;
@@ -210,7 +210,7 @@ namespace Charting22
 						}
 						else
 						{
-							if (!series.method_36() && (axis.GetAxisType() == AxisOrientation.Category || axis.GetAxisType() == AxisOrientation.Series))
+							if (!series.IsXYType() && (axis.GetAxisType() == AxisOrientation.Category || axis.GetAxisType() == AxisOrientation.Series))
 							{
 								// Category steps scale by TickMarkSpacing. Unit 1 with spacing 3
 								// puts a line at every third category.
@@ -333,7 +333,7 @@ namespace Charting22
 						}
 						else
 						{
-							if (!series.method_36() && (axis.GetAxisType() == AxisOrientation.Category || axis.GetAxisType() == AxisOrientation.Series))
+							if (!series.IsXYType() && (axis.GetAxisType() == AxisOrientation.Category || axis.GetAxisType() == AxisOrientation.Series))
 							{
 								minorPosition += minorUnit * axis.TickMarkSpacing;
 							}
@@ -639,8 +639,8 @@ namespace Charting22
 				ChartType chartType = series.GetChartType();
 				LabelStyle tickLabels = axis.GetTickLabels();
 				DataPoint firstPoint = series.GetPoints().GetAt(0);
-				string numberFormat = firstPoint != null ? firstPoint.vmethod_6() : null;
-				bool sourceLinked = firstPoint != null && firstPoint.vmethod_7();
+				string numberFormat = firstPoint != null ? firstPoint.GetValueNumberFormat() : null;
+				bool sourceLinked = firstPoint != null && firstPoint.IsValueNumberFormatLinked();
 				bool useSourceFormat = false;
 				if (tickLabels.LinkedSource && firstPoint != null)
 				{
@@ -741,7 +741,7 @@ namespace Charting22
 							// format; otherwise the axis format and tickLabels.imethod_0 apply.
 							if (useSourceFormat)
 							{
-								labelText = DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), labelValue, numberFormat, sourceLinked);
+								labelText = DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), labelValue, numberFormat, sourceLinked);
 								labelColor = DataLabelRenderer.GetLabelColor(labelValue, numberFormat, labelColor);
 							}
 							else
@@ -794,7 +794,7 @@ namespace Charting22
 							Color labelColor = tickLabels.FontColor;
 							if (useSourceFormat)
 							{
-								labelText = DataLabelRenderer.FormatLabelValue(chartArea.vmethod_2(), labelValue, numberFormat, sourceLinked);
+								labelText = DataLabelRenderer.FormatLabelValue(chartArea.GetLocaleFormatter(), labelValue, numberFormat, sourceLinked);
 								labelColor = DataLabelRenderer.GetLabelColor(labelValue, numberFormat, labelColor);
 							}
 							else

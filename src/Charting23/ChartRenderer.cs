@@ -46,11 +46,11 @@ namespace Charting23
                     if (area.NSeries.imethod_1().Count > 0)
                         area.GetSeriesCollection().aale = true;
 
-                    area.GetSeriesCollection().method_5(Charting6.AxisHelper.GetLevelLists(area.GetSeriesCollection().imethod_0()));
-                    area.GetSeriesCollection().method_8(Charting6.AxisHelper.GetLevelLists(area.GetSeriesCollection().imethod_1()));
+                    area.GetSeriesCollection().SetPrimaryLevels(Charting6.AxisHelper.GetLevelLists(area.GetSeriesCollection().imethod_0()));
+                    area.GetSeriesCollection().SetSecondaryLevels(Charting6.AxisHelper.GetLevelLists(area.GetSeriesCollection().imethod_1()));
 
-                    area.GetSeriesCollection().method_1(Charting6.AxisHelper.GetLeafItems(area.GetSeriesCollection().imethod_0()));
-                    area.GetSeriesCollection().method_3(Charting6.AxisHelper.GetLeafItems(area.GetSeriesCollection().imethod_1()));
+                    area.GetSeriesCollection().SetPrimaryLabels(Charting6.AxisHelper.GetLeafItems(area.GetSeriesCollection().imethod_0()));
+                    area.GetSeriesCollection().SetSecondaryLabels(Charting6.AxisHelper.GetLeafItems(area.GetSeriesCollection().imethod_1()));
 
                     // A non-empty message aborts layout with ArgumentException before any size is
                     // changed.
@@ -988,7 +988,7 @@ namespace Charting23
 
                     // Antialiasing is switched on only when both settings ask for it. The same
                     // test restores the hint, so the hint changes back only if it was changed.
-                    if ((area.GetFrame().GetFill().method_2() && area.GetLayout().GetFill().method_2()))
+                    if ((area.GetFrame().GetFill().IsTextAntiAliased() && area.GetLayout().GetFill().IsTextAntiAliased()))
                         area.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 
                     if (area.GetValueAxis().IsVisible)
@@ -1006,7 +1006,7 @@ namespace Charting23
                     if (area.GetSeriesAxis().IsVisible)
                         Charting22.AxisRenderer.DrawCategoryAxis(graphics, area.GetSeriesAxis());
 
-                    if ((area.GetFrame().GetFill().method_2() && area.GetLayout().GetFill().method_2()))
+                    if ((area.GetFrame().GetFill().IsTextAntiAliased() && area.GetLayout().GetFill().IsTextAntiAliased()))
                         area.imethod_0().imethod_57(oldRenderingHint);
 
                     if (area.GetValueAxis().GetTitle().IsShown())
@@ -1035,7 +1035,7 @@ namespace Charting23
 
                     if (area.IsLegendShown)
                     {
-                        if ((area.GetFrame().GetFill().method_2() && area.GetLegend().GetFrame().GetFill().method_2()))
+                        if ((area.GetFrame().GetFill().IsTextAntiAliased() && area.GetLegend().GetFrame().GetFill().IsTextAntiAliased()))
                             area.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 
                         // This choice must match the one made during layout, which is why the
@@ -1045,7 +1045,7 @@ namespace Charting23
                         else
                             dy.LegendItemRenderer.DrawPointEntries(graphics, area.GetLegend(), scd);
 
-                        if ((area.GetFrame().GetFill().method_2() && area.GetLegend().GetFrame().GetFill().method_2()))
+                        if ((area.GetFrame().GetFill().IsTextAntiAliased() && area.GetLegend().GetFrame().GetFill().IsTextAntiAliased()))
                             area.imethod_0().imethod_57(oldRenderingHint);
                     }
 
@@ -2056,7 +2056,7 @@ namespace Charting23
             for (int i = 0; i < aUValues.Count; i++)
             {
                 sc = (SeriesModel.Series2)aUValues[i];
-                aULabels.Add(sc.aarm());
+                aULabels.Add(sc.GetSeriesAxisLabel());
             }
 
             axis.MinValue = 0;

@@ -193,7 +193,7 @@ namespace Charting3
 
                     // The drawn width is stored on the point so later code can use the real bubble
                     // size.
-                    point.zhr = diameter;
+                    point.DrawnSize = diameter;
                     result.Add(entry);
                 }
             }

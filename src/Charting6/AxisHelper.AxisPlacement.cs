@@ -11,33 +11,33 @@ namespace Charting6
             if (Config2.FeatureFlags.atbg(9820)) return;
             SeriesList.SeriesCollection seriesCollection = chart.GetSeriesCollection();
             int seriesCount = seriesCollection.Count;
-            System.Drawing.Color[] seriesColors = chart.GetStyle().GetPalette().GetColors(chart.imethod_7(), seriesCollection.method_22());
+            System.Drawing.Color[] seriesColors = chart.GetStyle().GetPalette().GetColors(chart.imethod_7(), seriesCollection.GetColorCount());
             System.Drawing.Color baseColor = chart.GetStyle().GetPalette().GetNamedColor(Config2.FeatureFlags.atbh(243946));
             System.Drawing.Color lightColor = chart.GetStyle().GetPalette().GetNamedColor(Config2.FeatureFlags.atbh(243956));
             for (int i = 0; i < seriesCount; i++)
             {
                 SeriesModel.Series2 series = seriesCollection.GetSeriesAt(i);
-                int colorIndex = series.vmethod_4();
+                int colorIndex = series.GetColorIndex();
                 // The colour is picked by vmethod_4, not by loop position, so colorIndex must be
                 // below the length of the array GetColors returned.
                 System.Drawing.Color foreColor = seriesColors[colorIndex];
-                series.method_6().aatr(foreColor);
+                series.GetFill().SetAutomaticColor(foreColor);
                 System.Drawing.Color lineColor = seriesColors[colorIndex];
                 System.Drawing.Color markerColor = lineColor;
-                if (series.method_26())
+                if (series.IsDrawnAsLine())
                 {
-                    series.method_5().SetAutomaticColor(lineColor);
+                    series.GetLineFormat().SetAutomaticColor(lineColor);
                     // Line-type series get a border width by style band: up to 8 gives 3, 9–24
                     // gives 5, 25–32 gives 7 and 33–48 gives 5. Styles above 48 keep their current
                     // width. The same bands are repeated for points below and must stay in step.
                     if (chart.imethod_7() <= 8)
-                        SetLabelWidth(series.method_5(), 3);
+                        SetLabelWidth(series.GetLineFormat(), 3);
                     else if (chart.imethod_7() <= 24)
-                        SetLabelWidth(series.method_5(), 5);
+                        SetLabelWidth(series.GetLineFormat(), 5);
                     else if (chart.imethod_7() <= 32)
-                        SetLabelWidth(series.method_5(), 7);
+                        SetLabelWidth(series.GetLineFormat(), 7);
                     else if (chart.imethod_7() <= 48)
-                        SetLabelWidth(series.method_5(), 5);
+                        SetLabelWidth(series.GetLineFormat(), 5);
                 }
                 else
                 {
@@ -53,8 +53,8 @@ namespace Charting6
                     {
                         // FromArgb(255, c) keeps the balanced colour's RGB and forces full
                         // opacity.
-                        series.method_5().SetAutomaticColor(System.Drawing.Color.FromArgb(255, BalanceChannels(baseColor)));
-                        SetLabelWidth(series.method_5(), 1);
+                        series.GetLineFormat().SetAutomaticColor(System.Drawing.Color.FromArgb(255, BalanceChannels(baseColor)));
+                        SetLabelWidth(series.GetLineFormat(), 1);
                     }
                     else if (chart.imethod_7() == 33)
                     {
@@ -62,15 +62,15 @@ namespace Charting6
                         // Whatever alpha the blend returns is replaced by 255, and only its RGB is
                         // kept.
                         borderColor = System.Drawing.Color.FromArgb(255, borderColor);
-                        series.method_5().SetAutomaticColor(borderColor);
-                        SetLabelWidth(series.method_5(), 1);
+                        series.GetLineFormat().SetAutomaticColor(borderColor);
+                        SetLabelWidth(series.GetLineFormat(), 1);
                     }
                     else if (chart.imethod_7() == 34)
                     {
                         darkColor = chart.GetStyle().GetPalette().GetDarkerColor(lineColor, 0.5);
                         darkColor = System.Drawing.Color.FromArgb(255, darkColor);
-                        series.method_5().SetAutomaticColor(darkColor);
-                        SetLabelWidth(series.method_5(), 1);
+                        series.GetLineFormat().SetAutomaticColor(darkColor);
+                        SetLabelWidth(series.GetLineFormat(), 1);
                     }
                     if (chart.imethod_7() >= 35 && chart.imethod_7() <= 40)
                     {
@@ -81,25 +81,25 @@ namespace Charting6
                         styleColor = chart.GetStyle().GetPalette().GetNamedColor(Config2.FeatureFlags.atbh(243966) + styleIndex);
                         styleColor = chart.GetStyle().GetPalette().GetDarkerColor(styleColor, 0.5);
                         styleColor = System.Drawing.Color.FromArgb(255, styleColor);
-                        series.method_5().SetAutomaticColor(styleColor);
-                        SetLabelWidth(series.method_5(), 1);
+                        series.GetLineFormat().SetAutomaticColor(styleColor);
+                        SetLabelWidth(series.GetLineFormat(), 1);
                     }
                 }
-                if (series.method_26())
+                if (series.IsDrawnAsLine())
                 {
-                    series.method_7().GetBorderLine().SetAutomaticColor(markerColor);
+                    series.GetMarker().GetBorderLine().SetAutomaticColor(markerColor);
                     // Marker sizes follow the same style bands as the widths: 7, 9, 13 and 9.
                     // Above 48 the size is left as it is.
                     if (chart.imethod_7() <= 8)
-                        series.method_7().SetSizeIfDefault(7);
+                        series.GetMarker().SetSizeIfDefault(7);
                     else if (chart.imethod_7() <= 24)
-                        series.method_7().SetSizeIfDefault(9);
+                        series.GetMarker().SetSizeIfDefault(9);
                     else if (chart.imethod_7() <= 32)
-                        series.method_7().SetSizeIfDefault(13);
+                        series.GetMarker().SetSizeIfDefault(13);
                     else if (chart.imethod_7() <= 48)
-                        series.method_7().SetSizeIfDefault(9);
-                    series.method_7().SetStyleIfDefault(dy.LegendItemRenderer.GetAutomaticMarker(series, colorIndex));
-                    int markerStyle = (int)series.method_7().MarkerStyle;
+                        series.GetMarker().SetSizeIfDefault(9);
+                    series.GetMarker().SetStyleIfDefault(dy.LegendItemRenderer.GetAutomaticMarker(series, colorIndex));
+                    int markerStyle = (int)series.GetMarker().MarkerStyle;
                     // Marker styles 5, 6 and 8 get Color.Empty for method_1; every other style
                     // gets markerColor.
                     switch (markerStyle)
@@ -107,10 +107,10 @@ namespace Charting6
                         case 5:
                         case 6:
                         case 8:
-                            series.method_7().GetAreaFill().aatr(System.Drawing.Color.Empty);
+                            series.GetMarker().GetAreaFill().SetAutomaticColor(System.Drawing.Color.Empty);
                             break;
                         default:
-                            series.method_7().GetAreaFill().aatr(markerColor);
+                            series.GetMarker().GetAreaFill().SetAutomaticColor(markerColor);
                             break;
                     }
                 }
@@ -141,8 +141,8 @@ namespace Charting6
                         {
                             System.Drawing.Color pointColor = pointColors[j];
                             System.Drawing.Color pointMarkerColor = pointColor;
-                            point.GetFill().aatr(pointColor);
-                            if (series.method_26())
+                            point.GetFill().SetAutomaticColor(pointColor);
+                            if (series.IsDrawnAsLine())
                             {
                                 point.GetBorder().SetAutomaticColor(pointColor);
                                 if (chart.imethod_7() <= 8)
@@ -185,7 +185,7 @@ namespace Charting6
                                     SetLabelWidth(point.GetBorder(), 1);
                                 }
                             }
-                            if (series.method_26())
+                            if (series.IsDrawnAsLine())
                             {
                                 point.GetMarker().GetBorderLine().SetAutomaticColor(pointMarkerColor);
                                 if (chart.imethod_7() <= 8)
@@ -206,18 +206,18 @@ namespace Charting6
                                     case 5:
                                     case 6:
                                     case 8:
-                                        point.GetMarker().GetAreaFill().aatr(System.Drawing.Color.Empty);
+                                        point.GetMarker().GetAreaFill().SetAutomaticColor(System.Drawing.Color.Empty);
                                         break;
                                     default:
-                                        point.GetMarker().GetAreaFill().aatr(pointMarkerColor);
+                                        point.GetMarker().GetAreaFill().SetAutomaticColor(pointMarkerColor);
                                         break;
                                 }
                             }
                         }
                         else
                         {
-                            point.GetFill().aatr(foreColor);
-                            if (series.method_26())
+                            point.GetFill().SetAutomaticColor(foreColor);
+                            if (series.IsDrawnAsLine())
                             {
                                 point.GetBorder().SetAutomaticColor(lineColor);
                                 if (chart.imethod_7() <= 8)
@@ -260,7 +260,7 @@ namespace Charting6
                                     SetLabelWidth(point.GetBorder(), 1);
                                 }
                             }
-                            if (series.method_26())
+                            if (series.IsDrawnAsLine())
                             {
                                 point.GetMarker().GetBorderLine().SetAutomaticColor(markerColor);
                                 if (chart.imethod_7() <= 8)
@@ -280,10 +280,10 @@ namespace Charting6
                                     case 5:
                                     case 6:
                                     case 8:
-                                        point.GetMarker().GetAreaFill().aatr(System.Drawing.Color.Empty);
+                                        point.GetMarker().GetAreaFill().SetAutomaticColor(System.Drawing.Color.Empty);
                                         break;
                                     default:
-                                        point.GetMarker().GetAreaFill().aatr(markerColor);
+                                        point.GetMarker().GetAreaFill().SetAutomaticColor(markerColor);
                                         break;
                                 }
                             }
@@ -819,7 +819,7 @@ namespace Charting6
                     categoryCross = minCategory;
                 // If the first series' method_36 is false, the category scale is used. Otherwise
                 // the axis falls through to the value path with log handling.
-                if (!series.GetSeriesAt(0).method_36())
+                if (!series.GetSeriesAt(0).IsXYType())
                 {
                     axis.CrossAt = categoryCross;
                     // For example, categories 1–6 with a crossing of 1, top 0 and h 100 give 100

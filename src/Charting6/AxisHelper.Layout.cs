@@ -55,10 +55,10 @@ namespace Charting6
 			{
 				chartArea.GetSeriesCollection().aale = true;
 			}
-			chartArea.GetSeriesCollection().method_5(AxisHelper.GetLevelLists(chartArea.GetSeriesCollection().imethod_0()));
-			chartArea.GetSeriesCollection().method_8(AxisHelper.GetLevelLists(chartArea.GetSeriesCollection().imethod_1()));
-			chartArea.GetSeriesCollection().method_1(AxisHelper.GetLeafItems(chartArea.GetSeriesCollection().imethod_0()));
-			chartArea.GetSeriesCollection().method_3(AxisHelper.GetLeafItems(chartArea.GetSeriesCollection().imethod_1()));
+			chartArea.GetSeriesCollection().SetPrimaryLevels(AxisHelper.GetLevelLists(chartArea.GetSeriesCollection().imethod_0()));
+			chartArea.GetSeriesCollection().SetSecondaryLevels(AxisHelper.GetLevelLists(chartArea.GetSeriesCollection().imethod_1()));
+			chartArea.GetSeriesCollection().SetPrimaryLabels(AxisHelper.GetLeafItems(chartArea.GetSeriesCollection().imethod_0()));
+			chartArea.GetSeriesCollection().SetSecondaryLabels(AxisHelper.GetLeafItems(chartArea.GetSeriesCollection().imethod_1()));
 			if (!chartArea.imethod_3().IsVisible && AxisHelper.HasSecondAxisSeries(chartArea))
 			{
 				AxisHelper.CopyAxisSettings(chartArea.imethod_3(), chartArea.CategoryAxis);
@@ -385,7 +385,7 @@ namespace Charting6
 				}
 				// When both first series report method_34, each value axis is laid out again from
 				// its own group's range, and the resulting scale states are backed up.
-				if (firstPrimary.method_34() && firstSecondary.method_34())
+				if (firstPrimary.IsHorizontalBarType() && firstSecondary.IsHorizontalBarType())
 				{
 					double ownRange1;
 					double ownRange2;

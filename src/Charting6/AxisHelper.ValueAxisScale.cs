@@ -61,7 +61,7 @@ namespace Charting6 {
 				// The largest Forward and Backward among the stack items that pass the check widen
 				// this series' range.
 				for(int ib=0;ib<((SeriesModel.Series2)seriesList[ia]).GetTrendlines().Count;ib++) {
-					byx.StackItem iev=((SeriesModel.Series2)seriesList[ia]).GetTrendlines().abhr(ib);
+					byx.StackItem iev=((SeriesModel.Series2)seriesList[ia]).GetTrendlines().GetTrendline(ib);
 					if(iev.GetLine().IsVisible()) {
 						if(iev.Forward>forwardshift)forwardshift=iev.Forward;
 						if(iev.Backward>backwardshift)backwardshift=iev.Backward;
@@ -205,12 +205,12 @@ namespace Charting6 {
 		}
 		static bool AllSeriesPassPrimary(IList seriesList) {
 			bool _is=true;
-			foreach(SeriesModel.Series2 series in seriesList) if(!series.method_19()) _is=false;
+			foreach(SeriesModel.Series2 series in seriesList) if(!series.AllValuesPositive()) _is=false;
 			return _is;
 		}
 		static bool AllSeriesPassSecondary(IList seriesList) {
 			bool _is=true;
-			foreach(SeriesModel.Series2 series in seriesList) if(!series.method_18()) _is=false;
+			foreach(SeriesModel.Series2 series in seriesList) if(!series.AllXValuesPositive()) _is=false;
 			return _is;
 		}
 		/// <summary>
@@ -675,8 +675,8 @@ namespace Charting6 {
 			ChartModel2.ChartArea ehb3=bg.GetScaleInfo();
 			bpo.LabelStyle yf2=bg.GetTickLabels();
 			DataPoints2.DataPoint sad=@do.GetPoints().GetAt(0);
-			if(sad!=null) format=sad.vmethod_6();
-			bool uOXSlash=sad!=null&&sad.vmethod_7();
+			if(sad!=null) format=sad.GetValueNumberFormat();
+			bool uOXSlash=sad!=null&&sad.IsValueNumberFormatLinked();
 			if(yf2.LinkedSource && sad!=null) usingSpecialW=true;
 			string maxString="";
 			for(int ix=0;ix<bg.gridLines.Count;ix++) {
@@ -690,7 +690,7 @@ namespace Charting6 {
 
 				string value="";
 				d=d*Math.Pow(10,(double)(int)bg.GetDisplayUnit().GetUnitExponent());
-				if(usingSpecialW) value=Charting.Labels3.DataLabelRenderer.FormatLabelValue(ehb3.vmethod_2(), d, format, uOXSlash);
+				if(usingSpecialW) value=Charting.Labels3.DataLabelRenderer.FormatLabelValue(ehb3.GetLocaleFormatter(), d, format, uOXSlash);
 				else value=Charting22.AxisRenderer.FormatAxisLabel(bg, d);
 				// Only character count decides the widest label; the first of equal lengths is
 				// kept.

@@ -273,9 +273,9 @@ namespace Charting6
 		}
 		private static void LayoutBarGroups( Graphics2.RenderContext context, ChartModel2.ChartArea area, SeriesModel.Series2 first, SeriesModel.Series2 second, ref Rectangle bounds )
 		{
-			if (!first.method_33() && !second.method_33())
+			if (!first.IsPieType() && !second.IsPieType())
 			{
-				if (first.method_34() || second.method_34())
+				if (first.IsHorizontalBarType() || second.IsHorizontalBarType())
 				{
 					// Tick labels on these axes may take at most 20% of the area width.
 					SizeF maxLabelSize = new SizeF(area.Width * 0.2f, area.Height);
@@ -286,7 +286,7 @@ namespace Charting6
 						Size labelSize = Size.Empty;
 						int firstOffset = 0;
 						int secondOffset = 0;
-						if (first.method_34())
+						if (first.IsHorizontalBarType())
 						{
 							if (firstLabelsShown)
 							{
@@ -312,7 +312,7 @@ namespace Charting6
 								}
 							}
 						}
-						if (second.method_34())
+						if (second.IsHorizontalBarType())
 						{
 							if (secondLabelsShown)
 							{
@@ -355,7 +355,7 @@ namespace Charting6
 					}
 					else 
 					{	
-						if (first.method_34())
+						if (first.IsHorizontalBarType())
 						{
 							if (firstLabelsShown)
 							{
@@ -363,7 +363,7 @@ namespace Charting6
 								area.GetCategoryAxis().layoutY = maxLabelSize.Height;
 							}
 						}
-						if (second.method_34())
+						if (second.IsHorizontalBarType())
 						{
 							if (secondLabelsShown)
 							{
@@ -400,14 +400,14 @@ namespace Charting6
 					{
 						if (firstType == Stacking.ChartType.BarOfPie)
 						{
-							secondPlotSize = first.vmethod_2();
+							secondPlotSize = first.GetSecondPlotSize();
 							// Bar-of-pie uses half the gap width; pie-of-pie below uses the full
 							// gap width.
 							gapWidth = first.GapWidth / 2;
 						}
 						if (secondType == Stacking.ChartType.BarOfPie)
 						{
-							secondPlotSize = second.vmethod_2();
+							secondPlotSize = second.GetSecondPlotSize();
 							gapWidth = second.GapWidth / 2;
 						}
 						// Bar-of-pie width is split as pie 100, bar secondPlotSize and gap, all as
@@ -451,12 +451,12 @@ namespace Charting6
 				{
 					if (firstType == Stacking.ChartType.PieOfPie)
 					{
-						secondPlotSize = first.vmethod_2();
+						secondPlotSize = first.GetSecondPlotSize();
 						gapWidth = first.GapWidth;
 					}
 					if (secondType == Stacking.ChartType.PieOfPie)
 					{
-						secondPlotSize = second.vmethod_2();
+						secondPlotSize = second.GetSecondPlotSize();
 						gapWidth = second.GapWidth;
 					}
 					// Pie-of-pie spends 200 on the pie and 2*secondPlotSize on the second pie,
@@ -815,7 +815,7 @@ namespace Charting6
 				{
 					usePrimary = false;
 				}
-				int entryIndex = series.vmethod_5();
+				int entryIndex = series.GetLegendEntryIndex();
 				r.Series2 existing = existingEntries.FindByType(entryIndex);
 				// Entries the user deleted are left out. Entries that still exist keep their font
 				// and colour.
@@ -843,7 +843,7 @@ namespace Charting6
 			}	
 			if (usePrimary)
 			{
-				ArrayList trendlines = area.GetSeriesCollection().aalt();
+				ArrayList trendlines = area.GetSeriesCollection().GetPrimaryTrendlines();
 				// Trendline indices start after all the series, so they sort after the series
 				// entries. The search for a place to insert starts at the last existing entry.
 				int startIndex = (entries.Count > 0)? entries.Count - 1 : 0;
@@ -878,7 +878,7 @@ namespace Charting6
 				}
 				return;
 			}
-			ArrayList secondaryTrendlines = area.GetSeriesCollection().aalu();
+			ArrayList secondaryTrendlines = area.GetSeriesCollection().GetSecondaryTrendlines();
 			int secondaryStartIndex = (entries.Count > 0)? entries.Count - 1 : 0;
 			for (int i = 0; i < secondaryTrendlines.Count; i++)
 			{
@@ -1026,7 +1026,7 @@ namespace Charting6
 			ArrayList firstGroup = new ArrayList();
 			foreach (SeriesModel.Series2 item in series)
 			{
-				if (item.aarn( new Stacking.ChartType[]
+				if (item.IsChartOrBaseChartType( new Stacking.ChartType[]
 				{
 					reference.Type
 				} ))
@@ -1051,7 +1051,7 @@ namespace Charting6
 				remaining.Clear();
 				foreach (SeriesModel.Series2 item in candidates)
 				{
-					if (item.aarn( new Stacking.ChartType[]
+					if (item.IsChartOrBaseChartType( new Stacking.ChartType[]
 					{
 						reference.Type
 					} ))
@@ -1085,7 +1085,7 @@ namespace Charting6
 			SeriesModel.Series2 first = (SeriesModel.Series2)list[0];
 			if (first.IsStacked())
 			{
-				if (first.method_30())
+				if (first.IsStackedLineOrArea())
 				{					
 					int pointCount = GetMaxPointCount(list);
 					bool isFirst = true;
@@ -1222,7 +1222,7 @@ namespace Charting6
 				if (first.IsPercentStacked())
 				{
 					result = true;
-					if (first.method_32())
+					if (first.IsPercentStackedLineOrArea())
 					{
 						int pointCount = GetMaxPointCount(list);
 						for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)

@@ -29,7 +29,7 @@ namespace Charting8
 					// condition is checked again there, so the hint is only restored if it was
 					// changed.
 					TextRenderingHint previousHint = chart.imethod_0().imethod_56();
-					if(chart.GetFrame().GetFill().method_2())
+					if(chart.GetFrame().GetFill().IsTextAntiAliased())
 						chart.imethod_0().imethod_57(System.Drawing.Text.TextRenderingHint.AntiAlias);
 
 					bool plotOrderReversed = chart.GetCategoryAxis().IsPlotOrderReversed;
@@ -122,7 +122,7 @@ namespace Charting8
 								labelFormat = (actualJ < labels.Count) ? label.GetText() : "";
 								labelVisible = (actualJ < labels.Count) ? label.GetVisible() : false;
 
-								s = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chart.vmethod_2(), label.GetValue(), labelFormat, labelVisible);
+								s = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chart.GetLocaleFormatter(), label.GetValue(), labelFormat, labelVisible);
 							}
 						}
 
@@ -147,7 +147,7 @@ namespace Charting8
 						float levelGap = gap;
 						System.Collections.IList firstLevel = levelLabels[0];
 						Charting.LabelItems.LabelItem firstLabel = (Charting.LabelItems.LabelItem) firstLevel[0];
-						string firstLabelText = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chart.vmethod_2(), firstLabel.GetValue(),  firstLabel.GetText(), firstLabel.GetVisible());
+						string firstLabelText = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chart.GetLocaleFormatter(), firstLabel.GetValue(),  firstLabel.GetText(), firstLabel.GetVisible());
 						ced.TextMeasurer.MeasureRotatedWithSize(levelAxis.GetScaleInfo().imethod_0(), firstLabelText, 0, font, new System.Drawing.Size(ChartAreaWidth, Container.GetBodyHeight()), (alf.TextAlignment)1, (alf.TextAlignment)1);
 						float FirstCategoryTop = Y;
 						bool showXValues = false;
@@ -226,10 +226,10 @@ namespace Charting8
 								{
 									if (!((csr.GetValueObject() != null) && (csr.GetValueObject().ToString().Equals(Config2.FeatureFlags.atbh(245610)))))
 									{
-										string format = csr.vmethod_6();
-										bool plural = csr.vmethod_7();
+										string format = csr.GetValueNumberFormat();
+										bool plural = csr.IsValueNumberFormatLinked();
 										// catName is reused here to hold the formatted value text.
-										catName = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chart.vmethod_2(), csr.YValue, format, plural);
+										catName = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chart.GetLocaleFormatter(), csr.YValue, format, plural);
 										stringSize = ced.TextMeasurer.MeasureUnboundedSize(g, catName, font);
 										// The value is centered horizontally within its column.
 										point = new PointF(
@@ -246,7 +246,7 @@ namespace Charting8
 					if (FontColorBrush != null) 
 						FontColorBrush.Dispose();
 
-					if(chart.GetFrame().GetFill().method_2())
+					if(chart.GetFrame().GetFill().IsTextAntiAliased())
 						chart.imethod_0().imethod_57(previousHint);
 
 					return;
@@ -276,7 +276,7 @@ namespace Charting8
 					for (int j = 0; j < a.Count; j++)
 					{
 						Charting.LabelItems.LabelItem XYp = (Charting.LabelItems.LabelItem) a[j];
-						string whatToShow = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chart.vmethod_2(), XYp.GetValue(), XYp.GetText(), XYp.GetVisible());
+						string whatToShow = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chart.GetLocaleFormatter(), XYp.GetValue(), XYp.GetText(), XYp.GetVisible());
 						int saSets = Charting22.AxisRenderer.CountLeafNodes(XYp);
 						// A group spans all of its leaf columns. For example, 3 leaves of width 40
 						// give 120, so the label is centered 60 from Xz.
@@ -348,7 +348,7 @@ namespace Charting8
 					for(int i = 0; i < L.Count ; i++)
 					{
 						Charting.LabelItems.LabelItem xyp = (Charting.LabelItems.LabelItem) L[i];
-						string text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chart.vmethod_2(), xyp.GetValue(), xyp.GetText(), xyp.GetVisible());
+						string text = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chart.GetLocaleFormatter(), xyp.GetValue(), xyp.GetText(), xyp.GetVisible());
 						a = ced.TextMeasurer.MeasureRotated(g, text, indexOfZNeeded, theContainer.Font, setWidth,(alf.TextAlignment) 1, (alf.TextAlignment) 1);
 
 						if (a.Width > intWidth)
@@ -488,7 +488,7 @@ namespace Charting8
 					{
 						Charting.LabelItems.LabelItem S = (Charting.LabelItems.LabelItem) x[i];
 	
-						string whatToShow = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chart.vmethod_2(), S.GetValue(), S.GetText(), S.GetVisible());
+						string whatToShow = Charting.Labels3.DataLabelRenderer.FormatLabelValue(chart.GetLocaleFormatter(), S.GetValue(), S.GetText(), S.GetVisible());
 
 						Size size = ced.TextMeasurer.MeasureRotated(g, whatToShow, 0, textFontUsedForSets, maximumStringSize, (alf.TextAlignment) 1, (alf.TextAlignment) 1);
 

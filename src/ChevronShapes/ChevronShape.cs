@@ -121,7 +121,7 @@ namespace ChevronShapes
 			// Set the angle before Draw so the outline is rotated.
 			renderer.SetOffsetValue(this.ShapeData.GetAngle());
 			renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);
-			base.vmethod_4();
+			base.PaintText();
 		}
 		static ChevronShape()
 		{

@@ -20,8 +20,8 @@ namespace Constants
 			int size = 14 + 4 + (programId == null ? 0 : programId.Length * 2);
 			size += linked ? 8 : 4 + (entry.Description == null ? 0 : entry.Description.Length * 2);
 			this.Data = new byte[size];
-			System.Array.Copy(System.BitConverter.GetBytes(item.liv() ? 4 : 1), 0, this.Data, 0, 4);
-			System.Array.Copy(System.BitConverter.GetBytes(item.method_95() ? 1 : 3), 0, this.Data, 4, 4);
+			System.Array.Copy(System.BitConverter.GetBytes(item.IsShownAsIcon() ? 4 : 1), 0, this.Data, 0, 4);
+			System.Array.Copy(System.BitConverter.GetBytes(item.IsAutoUpdate() ? 1 : 3), 0, this.Data, 4, 4);
 			int shapeId = 0;
 			if (entry.lib != null && entry.lib.Length > 0)
 			{

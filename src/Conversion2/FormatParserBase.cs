@@ -56,7 +56,7 @@ namespace Conversion2
             return this.Format(context, Type.GetTypeCode(value.GetType()), value);
         }
 
-        public Masking.MaskBuffer qbu(Options5.PlaceholderOptions context, object value)
+        public Masking.MaskBuffer FormatObject(Options5.PlaceholderOptions context, object value)
         {
             return this.Format(context, value);
         }

@@ -106,7 +106,7 @@ namespace CsvExport
 						}
 						else
 						{
-							MaskBuffer formatted = cell.GetNumberFormat().qbu(placeholderOptions, rawValue);
+							MaskBuffer formatted = cell.GetNumberFormat().FormatObject(placeholderOptions, rawValue);
 							if (formatted.IsMasked())
 							{
 								text = FeatureFlags.atbh(740512);

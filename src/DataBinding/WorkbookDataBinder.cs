@@ -296,7 +296,7 @@ namespace DataBinding
         /// </summary>
         private void ProcessRowSet(MarkerRowSet rowSet)
         {
-            Sheet sheet = rowSet.method_0();
+            Sheet sheet = rowSet.GetSheet();
             this.FillColumns(sheet.SheetData(), rowSet);
 
             int currentRow = -1;
@@ -305,19 +305,19 @@ namespace DataBinding
 
             for (int i = 0; i < rowSet.Count; i++)
             {
-                MarkerInfo marker = rowSet.afjx(i);
+                MarkerInfo marker = rowSet.Get(i);
                 if (marker.afhu)
                 {
                     if (currentRow == -1)
                     {
-                        currentRow = marker.afhr.GetRow();
+                        currentRow = marker.Cell.GetRow();
                     }
-                    else if (currentRow != marker.afhr.GetRow())
+                    else if (currentRow != marker.Cell.GetRow())
                     {
                         if (rowMarkers.Count != 0)
                             this.FillRows(sheet.SheetData(), currentRow, rowMarkers, hasGroup);
 
-                        currentRow = marker.afhr.GetRow();
+                        currentRow = marker.Cell.GetRow();
                         rowMarkers.Clear();
                         hasGroup = false;
                     }
@@ -350,20 +350,20 @@ namespace DataBinding
                 MarkerInfo marker = (MarkerInfo)markers[i];
                 if (i == 0)
                 {
-                    range.ColumnStart = marker.afhr.GetColumn();
-                    range.RowEnd = marker.method_2() + row;
+                    range.ColumnStart = marker.Cell.GetColumn();
+                    range.RowEnd = marker.GetInsertCount() + row;
                 }
 
-                range.ColumnEnd = marker.afhr.GetColumn();
+                range.ColumnEnd = marker.Cell.GetColumn();
 
                 if (marker.afhu && marker.afiu != -1)
                 {
-                    if (marker.afhq == MarkerKind.Formula || marker.afhq == MarkerKind.RowFormula)
+                    if (marker.Kind == MarkerKind.Formula || marker.Kind == MarkerKind.RowFormula)
                         recalculate = true;
 
                     Operand operand = new Operand(sort);
                     int position = marker.afiu - 1;
-                    operand.Index = marker.afhr.GetColumn();
+                    operand.Index = marker.Cell.GetColumn();
                     operand.OperandType = marker.afiv ? OperandType.Ascending : OperandType.Descending;
                     // afiu is 1-based. A level past the current end is appended, otherwise it is
                     // inserted, so keys given as 2 and then 1 end up in the order 1, 2.
@@ -377,7 +377,7 @@ namespace DataBinding
             // kha, the same call that AutoRecalculate makes, runs before the sort whenever a key
             // column holds formula markers.
             if (recalculate)
-                this.workbook.kha();
+                this.workbook.ClearFormulaCache();
 
             sort.ExecuteSort(sheet, range);
         }
@@ -398,11 +398,11 @@ namespace DataBinding
             for (int i = 0; i < markers.Count; i++)
             {
                 marker = (MarkerInfo)markers[i];
-                marker.afjm();
-                if (marker.afhq == MarkerKind.Formula)
+                marker.ResetPosition();
+                if (marker.Kind == MarkerKind.Formula)
                 {
-                    string formula = MarkerUtils.PlaceRowFormula(marker.afib, marker.afhr.GetRow(), marker.afhr.GetColumn());
-                    marker.afhr.SetFormulaText(formula);
+                    string formula = MarkerUtils.PlaceRowFormula(marker.SourceName, marker.Cell.GetRow(), marker.Cell.GetColumn());
+                    marker.Cell.SetFormulaText(formula);
                     markers.RemoveAt(i--);
                 }
             }
@@ -414,7 +414,7 @@ namespace DataBinding
                 for (int i = 0; i < markers.Count; i++)
                 {
                     marker = (MarkerInfo)markers[i];
-                    if (marker.afhq == MarkerKind.Field)
+                    if (marker.Kind == MarkerKind.Field)
                         break;
                     marker = null;
                 }
@@ -425,8 +425,8 @@ namespace DataBinding
                 bool tableHasGroup;
                 // The first extraction also takes every row formula on the row, so they repeat
                 // with the first source's records.
-                ArrayList tableMarkers = this.ExtractMarkers(markers, marker.afib, true, out tableHasGroup);
-                DataCursor data = this.GetDataSource(marker.afib);
+                ArrayList tableMarkers = this.ExtractMarkers(markers, marker.SourceName, true, out tableHasGroup);
+                DataCursor data = this.GetDataSource(marker.SourceName);
                 // An empty source writes its row formulas once at their own position and leaves
                 // the field cells as parsed.
                 if (data.Count == 0)
@@ -434,8 +434,8 @@ namespace DataBinding
                     for (int i = 0; i < tableMarkers.Count; i++)
                     {
                         marker = (MarkerInfo)tableMarkers[i];
-                        if (marker.afhq == MarkerKind.RowFormula)
-                            this.WriteFormula(marker, sheet, marker.afhs, marker.afht);
+                        if (marker.Kind == MarkerKind.RowFormula)
+                            this.WriteFormula(marker, sheet, marker.NextRow, marker.NextColumn);
                     }
                 }
                 else if (tableHasGroup)
@@ -444,24 +444,24 @@ namespace DataBinding
                 }
                 else
                 {
-                    data.ydy();
+                    data.Rewind();
                     while (data.ydz())
                     {
                         for (int i = 0; i < tableMarkers.Count; i++)
                         {
                             marker = (MarkerInfo)tableMarkers[i];
-                            if (marker.afhq == MarkerKind.Field)
+                            if (marker.Kind == MarkerKind.Field)
                             {
-                                value = data[marker.afid];
-                                this.WriteValue(marker, sheet, marker.afhs, marker.afht, value);
+                                value = data[marker.ColumnIndex];
+                                this.WriteValue(marker, sheet, marker.NextRow, marker.NextColumn, value);
                                 // afia is the number of rows skipped between records; e.g. afia 1
                                 // writes records at rows r, r + 2 and r + 4.
-                                marker.afhs += marker.afia + 1;
+                                marker.NextRow += marker.afia + 1;
                             }
-                            else if (marker.afhq == MarkerKind.RowFormula)
+                            else if (marker.Kind == MarkerKind.RowFormula)
                             {
-                                this.WriteFormula(marker, sheet, marker.afhs, marker.afht);
-                                marker.afhs += 1 + marker.afia;
+                                this.WriteFormula(marker, sheet, marker.NextRow, marker.NextColumn);
+                                marker.NextRow += 1 + marker.afia;
                             }
                         }
                     }
@@ -475,8 +475,8 @@ namespace DataBinding
                 for (int i = 0; i < markers.Count; i++)
                 {
                     marker = (MarkerInfo)markers[i];
-                    if (marker.afhq == MarkerKind.RowFormula)
-                        this.WriteFormula(marker, sheet, marker.afhs, marker.afht);
+                    if (marker.Kind == MarkerKind.RowFormula)
+                        this.WriteFormula(marker, sheet, marker.NextRow, marker.NextColumn);
                 }
             }
 
@@ -494,7 +494,7 @@ namespace DataBinding
             bool hasSubtotal = false;
             MarkerInfo marker = (MarkerInfo)markers[0];
             ArrayList closedGroups = new ArrayList();
-            int row = marker.afhr.GetRow();
+            int row = marker.Cell.GetRow();
             Hashtable subtotals = new Hashtable();
             int groupCount = 0;
 
@@ -541,7 +541,7 @@ namespace DataBinding
             }
 
             Hashtable groupValues = null;
-            data.ydy();
+            data.Rewind();
             while (data.ydz())
             {
                 if (groupValues != null)
@@ -551,8 +551,8 @@ namespace DataBinding
                     {
                         startedGroups.Clear();
                         marker = groupMarkers[level];
-                        object previous = groupValues[marker.afid];
-                        object current = data[marker.afid];
+                        object previous = groupValues[marker.ColumnIndex];
+                        object current = data[marker.ColumnIndex];
                         bool previousEmpty = MarkerUtils.IsEmptyValue(previous);
                         bool currentEmpty = MarkerUtils.IsEmptyValue(current);
                         // Going from an empty to a non-empty value opens the group at this row
@@ -565,7 +565,7 @@ namespace DataBinding
                             if (marker.afii == -1)
                             {
                                 marker.afii = row;
-                                groupValues[marker.afid] = current;
+                                groupValues[marker.ColumnIndex] = current;
                                 startedGroups.Add(marker);
                                 continue;
                             }
@@ -584,7 +584,7 @@ namespace DataBinding
                             if (marker.afii != -1)
                             {
                                 closedGroups.Add(marker);
-                                if (subtotals.ContainsKey(marker.afic))
+                                if (subtotals.ContainsKey(marker.ColumnName))
                                     hasSubtotal = true;
                             }
                         }
@@ -621,14 +621,14 @@ namespace DataBinding
                 for (int i = 0; i < markers.Count; i++)
                 {
                     marker = (MarkerInfo)markers[i];
-                    int column = marker.afhr.GetColumn();
-                    if (marker.afhq == MarkerKind.RowFormula)
+                    int column = marker.Cell.GetColumn();
+                    if (marker.Kind == MarkerKind.RowFormula)
                     {
-                        sheet.ResolveCell(row, column, false).SetFormulaText(MarkerUtils.PlaceRowFormula(marker.afib, row, column));
+                        sheet.ResolveCell(row, column, false).SetFormulaText(MarkerUtils.PlaceRowFormula(marker.SourceName, row, column));
                     }
                     else
                     {
-                        object value = data[marker.afid];
+                        object value = data[marker.ColumnIndex];
                         // A group cell is written only on the row where its group began, unless
                         // the marker is in Repeat mode; the group's other rows stay blank in that
                         // column.
@@ -642,7 +642,7 @@ namespace DataBinding
                                     sheet.ResolveCell(row, column, false).SetValue(value);
                             }
                         }
-                        else if (marker.afhq == MarkerKind.Field)
+                        else if (marker.Kind == MarkerKind.Field)
                         {
                             if (value is string)
                                 sheet.ResolveCell(row, column, false).SetFormulaValue((string)value, marker.afif);
@@ -663,7 +663,7 @@ namespace DataBinding
                 marker = (MarkerInfo)markers[i];
                 if (marker.afig && marker.afii != -1)
                     closedGroups.Add(marker);
-                if (marker.afhq != MarkerKind.RowFormula && subtotals.ContainsKey(marker.afic))
+                if (marker.Kind != MarkerKind.RowFormula && subtotals.ContainsKey(marker.ColumnName))
                     hasSubtotal = true;
             }
 
@@ -716,13 +716,13 @@ namespace DataBinding
 
                 if (hasSubtotal)
                 {
-                    if (subtotals.ContainsKey(marker.afic))
+                    if (subtotals.ContainsKey(marker.ColumnName))
                     {
-                        ArrayList subtotalMarkers = (ArrayList)subtotals[marker.afic];
+                        ArrayList subtotalMarkers = (ArrayList)subtotals[marker.ColumnName];
                         for (int j = 0; j < subtotalMarkers.Count; j++)
                         {
                             MarkerInfo subtotal = (MarkerInfo)subtotalMarkers[j];
-                            int column = subtotal.afhr.GetColumn();
+                            int column = subtotal.Cell.GetColumn();
                             Cell cell = sheet.ResolveCell(row, column, false);
                             if (subtotal.afim != null)
                             {
@@ -748,11 +748,11 @@ namespace DataBinding
 
                             // The label goes afjz columns to the right of the subtotal cell. It
                             // formats the closed group's value from groupValues as argument {0}.
-                            if (subtotal.afio != null && subtotal.afio[marker.afic] != null)
+                            if (subtotal.afio != null && subtotal.afio[marker.ColumnName] != null)
                             {
-                                FormatInfo label = (FormatInfo)subtotal.afio[marker.afic];
+                                FormatInfo label = (FormatInfo)subtotal.afio[marker.ColumnName];
                                 cell = sheet.ResolveCell(row, column + label.afjz, false);
-                                cell.SetText(string.Format(label.afjy, groupValues[marker.afid]));
+                                cell.SetText(string.Format(label.afjy, groupValues[marker.ColumnIndex]));
                             }
                         }
 
@@ -764,7 +764,7 @@ namespace DataBinding
                         MarkerInfo other = (MarkerInfo)markers[j];
                         if (other.afis != null)
                         {
-                            Cell cell = sheet.ResolveCell(row, other.afhr.GetColumn(), false);
+                            Cell cell = sheet.ResolveCell(row, other.Cell.GetColumn(), false);
                             cell.SetStoredStyleIndex(other.afiq);
                             if (other.afit)
                                 cell.SetFormulaText(MarkerUtils.PlaceRowFormula(other.afis, cell.GetRow(), cell.GetColumn()));
@@ -773,7 +773,7 @@ namespace DataBinding
                         }
                         else if (other.afiq != -1)
                         {
-                            Cell cell = sheet.ResolveCell(row, other.afhr.GetColumn(), false);
+                            Cell cell = sheet.ResolveCell(row, other.Cell.GetColumn(), false);
                             cell.SetStoredStyleIndex(other.afiq);
                         }
                     }
@@ -784,7 +784,7 @@ namespace DataBinding
                 // footer give a height of 6. The afia spacing is added afterwards and is not
                 // covered.
                 if (marker.afik == MarkerMode.Merge)
-                    sheet.ApplyStyle(startRow, marker.afhr.GetColumn(), row - startRow + addedRows, 1);
+                    sheet.ApplyStyle(startRow, marker.Cell.GetColumn(), row - startRow + addedRows, 1);
 
                 // afia spacing is added only when a footer row was written, so a group without
                 // subtotals takes no rows.
@@ -816,12 +816,12 @@ namespace DataBinding
                 int scaleX = (int)(cellWidth * 100f / image.Width + 0.5);
 
                 //Inserts a picture with scaling.
-                sheet.Sheet().EnsurePrintSettings().wto(row, column, imageStream, scaleX, scaleY);
+                sheet.Sheet().EnsurePrintSettings().AddPictureFromStream(row, column, imageStream, scaleX, scaleY);
             }
             else if (marker.afja)
             {
                 // afjk is the horizontal percentage and afjj the vertical one.
-                sheet.Sheet().EnsurePrintSettings().wto(row, column, imageStream, marker.afjk, marker.afjj);
+                sheet.Sheet().EnsurePrintSettings().AddPictureFromStream(row, column, imageStream, marker.afjk, marker.afjj);
             }
             else
             {
@@ -943,7 +943,7 @@ namespace DataBinding
         /// </summary>
         internal void ParseMarkerTag(Cell cell, MarkerInfo marker, ArrayList markers, bool keepMarkerText)
         {
-            marker.afhr = cell;
+            marker.Cell = cell;
             // The text must hold at least one character past the two dropped, or text[0] throws.
             string text = cell.GetFormattedText().Substring(2);
             string options = null;
@@ -1197,32 +1197,32 @@ namespace DataBinding
             switch (text[0])
             {
                 case '=':
-                    marker.afhq = MarkerKind.Formula;
-                    marker.afib = text;
+                    marker.Kind = MarkerKind.Formula;
+                    marker.SourceName = text;
                     return;
                 case '$':
                     {
                         string name = text.Substring(1);
-                        marker.afic = name;
-                        marker.afib = name;
-                        marker.afid = 0;
-                        DataCursor data = this.GetDataSource(marker.afib);
+                        marker.ColumnName = name;
+                        marker.SourceName = name;
+                        marker.ColumnIndex = 0;
+                        DataCursor data = this.GetDataSource(marker.SourceName);
                         // The text is cleared before the source is looked up, so a marker naming
                         // an unregistered source still loses its text.
                         if (!keepMarkerText)
                             cell.SetText(null);
                         if (data != null)
                         {
-                            marker.afij = data.Count;
-                            marker.afhq = MarkerKind.Field;
+                            marker.RecordCount = data.Count;
+                            marker.Kind = MarkerKind.Field;
                         }
                         return;
                     }
                 case '&':
                     // An '&' with nothing after it leaves the kind Unknown.
-                    marker.afib = text.Substring(1, text.Length - 1);
-                    if (marker.afib != "")
-                        marker.afhq = MarkerKind.RowFormula;
+                    marker.SourceName = text.Substring(1, text.Length - 1);
+                    if (marker.SourceName != "")
+                        marker.Kind = MarkerKind.RowFormula;
                     return;
                 default:
                     {
@@ -1248,7 +1248,7 @@ namespace DataBinding
                                 // parsed after this one that names the same table also sees only
                                 // the first value.
                                 this.RemoveDataSource(tableName);
-                                data.ydy();
+                                data.Rewind();
                                 data.ydz();
                                 ArrayList firstRow = new ArrayList();
                                 firstRow.Add(data[0]);
@@ -1263,11 +1263,11 @@ namespace DataBinding
                             if (columnIndex == -1)
                                 return;
 
-                            marker.afib = tableName;
-                            marker.afic = columnName;
-                            marker.afid = columnIndex;
-                            marker.afhq = MarkerKind.Field;
-                            marker.afij = data.Count;
+                            marker.SourceName = tableName;
+                            marker.ColumnName = columnName;
+                            marker.ColumnIndex = columnIndex;
+                            marker.Kind = MarkerKind.Field;
+                            marker.RecordCount = data.Count;
                             return;
                         }
 
@@ -1277,16 +1277,16 @@ namespace DataBinding
                             int columnIndex = MarkerUtils.IndexOfColumn(data.Columns, columnName);
                             if (columnIndex != -1)
                             {
-                                marker.afib = tableName;
-                                marker.afic = columnName;
-                                marker.afid = columnIndex;
+                                marker.SourceName = tableName;
+                                marker.ColumnName = columnName;
+                                marker.ColumnIndex = columnIndex;
                                 // Parts after the column form a property path that WriteValue
                                 // resolves for each value; e.g. "t.c.a.b" gives afjl = { a, b }.
                                 marker.afjl = new string[parts.Length - 2];
                                 for (int z = 2; z < parts.Length; z++)
                                     marker.afjl[z - 2] = MarkerUtils.TrimName(parts[z]);
-                                marker.afhq = MarkerKind.Field;
-                                marker.afij = data.Count;
+                                marker.Kind = MarkerKind.Field;
+                                marker.RecordCount = data.Count;
                             }
                         }
                         return;
@@ -1318,7 +1318,7 @@ namespace DataBinding
                 // a footer template.
                 if (marker.afil <= 0)
                 {
-                    Cell below = sheet.FindCell(row + 1, marker.afhr.GetColumn());
+                    Cell below = sheet.FindCell(row + 1, marker.Cell.GetColumn());
                     if (below != null)
                     {
                         if (below.GetValueKind() == CellKind.String)
@@ -1356,7 +1356,7 @@ namespace DataBinding
 
                 // Formula markers are removed only from this extracted list; the row set still
                 // holds them for filling.
-                if (marker.afhq == MarkerKind.RowFormula || marker.afhq == MarkerKind.Formula)
+                if (marker.Kind == MarkerKind.RowFormula || marker.Kind == MarkerKind.Formula)
                 {
                     markers.RemoveAt(i);
                     continue;
@@ -1372,7 +1372,7 @@ namespace DataBinding
                     MarkerInfo groupMarker = (MarkerInfo)markers[j];
                     if (groupMarker.afig)
                     {
-                        marker.afin = new string[] { groupMarker.afic };
+                        marker.afin = new string[] { groupMarker.ColumnName };
                         break;
                     }
                 }
@@ -1422,7 +1422,7 @@ namespace DataBinding
             DataCursor data = this.GetDataSource(tableName);
             int rowCount = data.Count;
             ArrayList closedGroups = new ArrayList();
-            data.ydy();
+            data.Rewind();
             while (data.ydz())
             {
                 if (groupValues == null)
@@ -1439,10 +1439,10 @@ namespace DataBinding
                 for (int level = 0; level < groupMarkers.Length; level++)
                 {
                     marker = groupMarkers[level];
-                    if (marker.afhq == MarkerKind.Field && marker.afig)
+                    if (marker.Kind == MarkerKind.Field && marker.afig)
                     {
-                        object previous = groupValues[marker.afid];
-                        object current = data[marker.afid];
+                        object previous = groupValues[marker.ColumnIndex];
+                        object current = data[marker.ColumnIndex];
                         bool previousEmpty = MarkerUtils.IsEmptyValue(previous);
                         bool currentEmpty = MarkerUtils.IsEmptyValue(current);
                         if (previousEmpty)
@@ -1452,7 +1452,7 @@ namespace DataBinding
                             if (marker.afii == -1)
                             {
                                 marker.afii = row;
-                                groupValues[marker.afid] = current;
+                                groupValues[marker.ColumnIndex] = current;
                                 continue;
                             }
                         }
@@ -1465,10 +1465,10 @@ namespace DataBinding
                         for (; level < groupMarkers.Length; level++)
                         {
                             marker = groupMarkers[level];
-                            if (marker.afhq == MarkerKind.Field && marker.afii != -1)
+                            if (marker.Kind == MarkerKind.Field && marker.afii != -1)
                             {
                                 closedGroups.Add(marker);
-                                if (subtotalKeys.ContainsKey(marker.afic))
+                                if (subtotalKeys.ContainsKey(marker.ColumnName))
                                 {
                                     closedCount++;
                                     extraRows += marker.afia;
@@ -1494,7 +1494,7 @@ namespace DataBinding
             for (int i = 0; i < markers.Count; i++)
             {
                 marker = (MarkerInfo)markers[i];
-                if (marker.afig && marker.afii != -1 && subtotalKeys.Contains(marker.afic))
+                if (marker.afig && marker.afii != -1 && subtotalKeys.Contains(marker.ColumnName))
                 {
                     rowCount++;
                     rowCount += marker.afia;
@@ -1524,7 +1524,7 @@ namespace DataBinding
                 marker = (MarkerInfo)markers[i];
                 if (marker.afig)
                 {
-                    string tableName = marker.afib;
+                    string tableName = marker.SourceName;
                     bool hasGroup;
                     // ExtractMarkers removes that table's markers and all row formulas from
                     // markers, so the scan restarts at 0. The loops below then see only markers of
@@ -1542,7 +1542,7 @@ namespace DataBinding
             for (int i = 0; i < markers.Count; i++)
             {
                 marker = (MarkerInfo)markers[i];
-                switch (marker.afhq)
+                switch (marker.Kind)
                 {
                     case MarkerKind.Field:
                         if (marker.afhv)
@@ -1560,20 +1560,20 @@ namespace DataBinding
             for (int i = 0; i < markers.Count; i++)
             {
                 marker = (MarkerInfo)markers[i];
-                markerRows = marker.method_2();
+                markerRows = marker.GetInsertCount();
                 if (markerRows > maxRows)
                     maxRows = markerRows;
 
                 if (marker.afhv)
                 {
                     if (markerRows > insertCount)
-                        insertCount = marker.method_2();
+                        insertCount = marker.GetInsertCount();
                 }
                 else if (marker.afhy)
                 {
-                    markerRows = marker.method_3();
+                    markerRows = marker.GetShiftCount();
                     if (markerRows > shiftCount)
-                        shiftCount = marker.method_3();
+                        shiftCount = marker.GetShiftCount();
                 }
             }
 
@@ -1595,10 +1595,10 @@ namespace DataBinding
                     marker = (MarkerInfo)markers[i];
                     if (marker.afhy)
                     {
-                        int count = marker.method_3();
+                        int count = marker.GetShiftCount();
                         if (count > insertCount)
                         {
-                            Cell cell = marker.afhr;
+                            Cell cell = marker.Cell;
                             // The range is the single cell below the marker, so only that column
                             // is touched.
                             Extent range = default(Extent);
@@ -1617,7 +1617,7 @@ namespace DataBinding
                 for (int i = 0; i < markers.Count; i++)
                 {
                     marker = (MarkerInfo)markers[i];
-                    if (marker.afhq == MarkerKind.RowFormula)
+                    if (marker.Kind == MarkerKind.RowFormula)
                         marker.afie = maxRows + 1;
                 }
             }
@@ -1693,7 +1693,7 @@ namespace DataBinding
             {
                 recalculated = true;
                 this.workbook.GetSettings().SetIterationEnabled(false);
-                this.workbook.kha();
+                this.workbook.ClearFormulaCache();
             }
 
             for (int i = 0; i < this.workbook.Worksheets().Count; i++)
@@ -1708,7 +1708,7 @@ namespace DataBinding
                     {
                         recalculated = true;
                         this.workbook.GetSettings().SetIterationEnabled(false);
-                        this.workbook.kha();
+                        this.workbook.ClearFormulaCache();
                     }
 
                     changes.GetItem(j).SetDirty(true);
@@ -1791,12 +1791,12 @@ namespace DataBinding
                             {
                                 marker = new MarkerInfo();
                                 this.ParseMarkerTag(cell, marker, rowMarkers, keepMarkerText);
-                                if (marker.afhq != MarkerKind.Unknown)
+                                if (marker.Kind != MarkerKind.Unknown)
                                 {
                                     // Every recognised marker goes into the result, but only those
                                     // with afhu take part in reserving rows; the rest are handled
                                     // per column.
-                                    result.afjw(0, marker);
+                                    result.Insert(0, marker);
                                     if (marker.afhu)
                                         rowMarkers.Insert(0, marker);
                                 }
@@ -1857,9 +1857,9 @@ namespace DataBinding
             ArrayList result = new ArrayList();
             for (int i = 0; i < rowSet.Count; i++)
             {
-                if (rowSet.afjx(i).afhr.GetColumn() == column && !rowSet.afjx(i).afhu)
+                if (rowSet.Get(i).Cell.GetColumn() == column && !rowSet.Get(i).afhu)
                 {
-                    result.Add(rowSet.afjx(i));
+                    result.Add(rowSet.Get(i));
                     if (remove)
                         rowSet.RemoveAt(i--);
                 }
@@ -1894,32 +1894,32 @@ namespace DataBinding
                 for (int i = 0; i < columnMarkers.Count; i++)
                 {
                     marker = (MarkerInfo)columnMarkers[i];
-                    if (marker.method_1() > maxCount)
-                        maxCount = marker.method_1();
+                    if (marker.GetFillCount() > maxCount)
+                        maxCount = marker.GetFillCount();
 
                     if (marker.afhv)
                     {
-                        if (marker.method_2() > insertCount)
-                            insertCount = marker.method_2();
+                        if (marker.GetInsertCount() > insertCount)
+                            insertCount = marker.GetInsertCount();
                     }
                     else if (marker.afhy)
                     {
-                        if (marker.method_3() > shiftCount)
-                            shiftCount = marker.method_3();
+                        if (marker.GetShiftCount() > shiftCount)
+                            shiftCount = marker.GetShiftCount();
                     }
                 }
 
                 if (insertCount != 0)
-                    this.InsertColumnsAfter(sheet, marker, marker.afhr, insertCount);
+                    this.InsertColumnsAfter(sheet, marker, marker.Cell, insertCount);
 
                 if (shiftCount > insertCount)
                 {
                     for (int i = 0; i < columnMarkers.Count; i++)
                     {
                         marker = (MarkerInfo)columnMarkers[i];
-                        if (marker.afhy && marker.method_3() > insertCount)
+                        if (marker.afhy && marker.GetShiftCount() > insertCount)
                         {
-                            Cell cell = marker.afhr;
+                            Cell cell = marker.Cell;
                             Extent range = default(Extent);
                             range.RowStart = cell.GetRow();
                             range.ColumnStart = cell.GetColumn() + 1;
@@ -1934,7 +1934,7 @@ namespace DataBinding
                 for (int i = 0; i < columnMarkers.Count; i++)
                 {
                     marker = (MarkerInfo)columnMarkers[i];
-                    if (marker.afhq == MarkerKind.RowFormula && !marker.afhu)
+                    if (marker.Kind == MarkerKind.RowFormula && !marker.afhu)
                         marker.afie = maxCount;
                 }
             }
@@ -1977,9 +1977,9 @@ namespace DataBinding
 
         private void WriteFormula(MarkerInfo marker, Worksheet2 sheet, int row, int column)
         {
-            string formula = marker.afib;
-            Cell cell = sheet.ResolveCell(marker.afhs, marker.afht, false);
-            cell.SetFormulaText(MarkerUtils.PlaceRowFormula(formula, marker.afhs, marker.afht));
+            string formula = marker.SourceName;
+            Cell cell = sheet.ResolveCell(marker.NextRow, marker.NextColumn, false);
+            cell.SetFormulaText(MarkerUtils.PlaceRowFormula(formula, marker.NextRow, marker.NextColumn));
             if (marker.afhw)
                 cell.styleIndex = marker.afhx;
         }
@@ -2003,11 +2003,11 @@ namespace DataBinding
                 for (int i = 0; i < columnMarkers.Count; i++)
                 {
                     MarkerInfo formulaMarker = (MarkerInfo)columnMarkers[i];
-                    formulaMarker.afjm();
-                    if (formulaMarker.afhq == MarkerKind.Formula)
+                    formulaMarker.ResetPosition();
+                    if (formulaMarker.Kind == MarkerKind.Formula)
                     {
-                        string formula = MarkerUtils.PlaceRowFormula(formulaMarker.afib, formulaMarker.afhr.GetRow(), formulaMarker.afhr.GetColumn());
-                        formulaMarker.afhr.SetFormulaText(formula);
+                        string formula = MarkerUtils.PlaceRowFormula(formulaMarker.SourceName, formulaMarker.Cell.GetRow(), formulaMarker.Cell.GetColumn());
+                        formulaMarker.Cell.SetFormulaText(formula);
                         columnMarkers.RemoveAt(i--);
                     }
                 }
@@ -2018,7 +2018,7 @@ namespace DataBinding
                     for (int i = 0; i < columnMarkers.Count; i++)
                     {
                         marker = (MarkerInfo)columnMarkers[i];
-                        if (marker.afhq == MarkerKind.Field)
+                        if (marker.Kind == MarkerKind.Field)
                             break;
                         marker = null;
                     }
@@ -2027,24 +2027,24 @@ namespace DataBinding
                         break;
 
                     bool hasGroup;
-                    ArrayList tableMarkers = this.ExtractMarkers(columnMarkers, marker.afib, true, out hasGroup);
-                    DataCursor data = this.GetDataSource(marker.afib);
-                    data.ydy();
+                    ArrayList tableMarkers = this.ExtractMarkers(columnMarkers, marker.SourceName, true, out hasGroup);
+                    DataCursor data = this.GetDataSource(marker.SourceName);
+                    data.Rewind();
                     while (data.ydz())
                     {
                         for (int i = 0; i < tableMarkers.Count; i++)
                         {
                             marker = (MarkerInfo)tableMarkers[i];
-                            if (marker.afhq == MarkerKind.Field)
+                            if (marker.Kind == MarkerKind.Field)
                             {
-                                value = data[marker.afid];
-                                this.WriteValue(marker, sheet, marker.afhs, marker.afht, value);
-                                marker.afht += marker.afia + 1;
+                                value = data[marker.ColumnIndex];
+                                this.WriteValue(marker, sheet, marker.NextRow, marker.NextColumn, value);
+                                marker.NextColumn += marker.afia + 1;
                             }
-                            else if (marker.afhq == MarkerKind.RowFormula)
+                            else if (marker.Kind == MarkerKind.RowFormula)
                             {
-                                this.WriteFormula(marker, sheet, marker.afhs, marker.afht);
-                                marker.afht += 1 + marker.afia;
+                                this.WriteFormula(marker, sheet, marker.NextRow, marker.NextColumn);
+                                marker.NextColumn += 1 + marker.afia;
                             }
                         }
                     }
@@ -2185,7 +2185,7 @@ namespace DataBinding
         /// </summary>
         public string[] GetDataSourceNames()
         {
-            return this.workbook.Worksheets().SharedStringTable.ubj();
+            return this.workbook.Worksheets().SharedStringTable.GetTexts();
         }
 
         /// <summary>
@@ -2216,7 +2216,7 @@ namespace DataBinding
             for (int i = 0; i < markers.Count; i++)
             {
                 MarkerInfo marker = (MarkerInfo)markers[i];
-                if (marker.afhq == MarkerKind.RowFormula)
+                if (marker.Kind == MarkerKind.RowFormula)
                 {
                     if (includeRowFormulas)
                     {
@@ -2227,7 +2227,7 @@ namespace DataBinding
                 }
 
                 // Case-insensitive, matching the upper-cased keys of dataSources.
-                if (string.Compare(tableName, marker.afib, true) == 0)
+                if (string.Compare(tableName, marker.SourceName, true) == 0)
                 {
                     result.Add(marker);
                     markers.RemoveAt(i--);
@@ -2286,8 +2286,8 @@ namespace DataBinding
                     MarkerInfo marker = (MarkerInfo)markers[i];
                     if (marker.afig)
                     {
-                        object value = data[marker.afid];
-                        values.Add(marker.afid, value);
+                        object value = data[marker.ColumnIndex];
+                        values.Add(marker.ColumnIndex, value);
                         if (marker.afii == -1 && !MarkerUtils.IsEmptyValue(value))
                             marker.afii = row;
                     }
@@ -2300,8 +2300,8 @@ namespace DataBinding
                     MarkerInfo marker = (MarkerInfo)markers[i];
                     if (marker.afig)
                     {
-                        object value = data[marker.afid];
-                        values[marker.afid] = value;
+                        object value = data[marker.ColumnIndex];
+                        values[marker.ColumnIndex] = value;
                         if (marker.afii == -1 && !MarkerUtils.IsEmptyValue(value))
                             marker.afii = row;
                     }

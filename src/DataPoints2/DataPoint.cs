@@ -156,7 +156,7 @@ namespace DataPoints2
 		/// <summary>
 		/// Number format of the value.
 		/// </summary>
-		internal string vmethod_6()
+		internal string GetValueNumberFormat()
 		{
 			return numberFormat;
 		}
@@ -169,7 +169,7 @@ namespace DataPoints2
 		/// <summary>
 		/// True when the value's number format comes from its source cells.
 		/// </summary>
-		internal bool vmethod_7()
+		internal bool IsValueNumberFormatLinked()
 		{
 			return numberFormatLinked;
 		}
@@ -203,7 +203,7 @@ namespace DataPoints2
 		/// <summary>
 		/// Bubble size of the point.
 		/// </summary>
-		internal object vmethod_8()
+		internal object GetBubbleSizeObject()
 		{
 			return bubbleSize;
 		}

@@ -1819,7 +1819,7 @@ namespace Designer{
 			// the options table.
 			try { 
 					Packets.Handshake.HandshakePacket handshake = new Packets.Handshake.HandshakePacket();
-					handshake.ajdz(this.Tracker);
+					handshake.SetTag(this.Tracker);
 					handshake.WriteTo(writer); 
 				}
 				catch (Exception) { 

@@ -122,7 +122,7 @@ namespace DesignerXml
                                 seriesIndexMap.Add(cellIndex, nextIndex);
                                 // The new number is also passed to the cell through method_2, so
                                 // saving changes the model.
-                                cell.method_2(nextIndex);
+                                cell.SetIndex(nextIndex);
                                 nextIndex++;
                                 // Trendline keys are the trendline's series index plus the series
                                 // count. Example: with 3 series, trendline index 0 gets key 3. Two
@@ -131,7 +131,7 @@ namespace DesignerXml
                                 if (cell.GetTrendlines() != null && cell.GetTrendlines().Count > 0)
                                 {
                                     for (int trendline = 0; trendline < cell.GetSeries().Count; trendline++)
-                                        seriesIndexMap.Add(cell.GetSeries().tad(trendline).GetSeriesIndex() + chart.GetSeriesCollection().Count, nextTrendlineIndex++);
+                                        seriesIndexMap.Add(cell.GetSeries().GetSeries(trendline).GetSeriesIndex() + chart.GetSeriesCollection().Count, nextTrendlineIndex++);
                                 }
                             }
                         }
@@ -826,11 +826,11 @@ namespace DesignerXml
                 WriteSeriesText(writer, cell);
                 // For kinds 69 and 70, ApplyTextFrameAlignment adjusts the series format on the
                 // model before it is exported.
-                if (kind == (ActionCode)69 || kind == (ActionCode)70) cell.sio().ApplyTextFrameAlignment();
-                WriteShapeFormat(writer, cell.sio());
+                if (kind == (ActionCode)69 || kind == (ActionCode)70) cell.GetShapeFormat().ApplyTextFrameAlignment();
+                WriteShapeFormat(writer, cell.GetShapeFormat());
                 // Pie-like series always write their sie() value. Points write theirs only when it
                 // differs from this one.
-                if (isPie) WriteValueElement(writer, FeatureFlags.atbh(437154), EnumTextMapper.FormatInt(cell.sie()));
+                if (isPie) WriteValueElement(writer, FeatureFlags.atbh(437154), EnumTextMapper.FormatInt(cell.GetExplosionPercent()));
                 if (isBar || isBubble)
                 {
                     WriteValueElement(writer, FeatureFlags.atbh(437176), cell.GetArea().IsInvertIfNegative() ? FeatureFlags.atbh(437218) : FeatureFlags.atbh(437212));
@@ -843,7 +843,7 @@ namespace DesignerXml
                 {
                     // Markers are written only for line, scatter and radar kinds, and only when
                     // the series has marker data (PeekMarker()).
-                    if (cell.PeekMarker() != null) WriteMarker(writer, cell.GetMarker(), cell.sfi(), cell);
+                    if (cell.PeekMarker() != null) WriteMarker(writer, cell.GetMarker(), cell.IsMarkerFilled(), cell);
                 }
                 if (cell.PeekConnectors() != null)
                 {
@@ -856,7 +856,7 @@ namespace DesignerXml
                         {
                             writer.WriteStartElement(FeatureFlags.atbh(437224), null);
                             WriteValueElement(writer, FeatureFlags.atbh(437238), EnumTextMapper.FormatInt(point.svj));
-                            if (isPie && point.GetExplosionPercent() != cell.sie()) WriteValueElement(writer, FeatureFlags.atbh(437248), EnumTextMapper.FormatInt(point.GetExplosionPercent()));
+                            if (isPie && point.GetExplosionPercent() != cell.GetExplosionPercent()) WriteValueElement(writer, FeatureFlags.atbh(437248), EnumTextMapper.FormatInt(point.GetExplosionPercent()));
                             if (isBar) WriteValueElement(writer, FeatureFlags.atbh(437270), point.GetLabelStyle().IsInvertIfNegative() ? FeatureFlags.atbh(437312) : FeatureFlags.atbh(437306));
                             WriteShapeFormat(writer, point.GetShapeFormat());
                             if (isLine || isScatter || isRadar)
@@ -1999,7 +1999,7 @@ namespace DesignerXml
             {
                 for (int i = 0; i < trendlines.Count; i++)
                 {
-                    ChartSeries trendline = trendlines.tad(i);
+                    ChartSeries trendline = trendlines.GetSeries(i);
                     writer.WriteStartElement(FeatureFlags.atbh(441158), null);
                     if (!trendline.GetUseDefaultName())
                         writer.WriteElementString(FeatureFlags.atbh(441184), trendline.GetName());

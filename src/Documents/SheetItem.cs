@@ -102,7 +102,7 @@ namespace Documents
                     bool flag3 = !ReferenceEquals(this.Workbook(), source.Workbook());
                     if (flag3)
                     {
-                        this.sortKeys[i] = this.Workbook().GetDifferentialFormats().IndexOf(source.Workbook().GetDifferentialFormats().GetStyle(source.sortKeys[i]));
+                        this.sortKeys[i] = this.Workbook().GetDifferentialFormats().GetOrAddIndex(source.Workbook().GetDifferentialFormats().GetStyle(source.sortKeys[i]));
                     }
                 }
             }

@@ -16,7 +16,7 @@ namespace EntryLists
 
 		// The XML reader and writer reach the entries under these names as well.
 
-		internal void anli(string name, string value) { AddOrUpdate(name, value); }
+		internal void SetValue(string name, string value) { AddOrUpdate(name, value); }
 
 		public NameValues.NameValueEntry EntryAt(int index)
 		{

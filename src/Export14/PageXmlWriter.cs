@@ -1289,15 +1289,15 @@ namespace Export14
             for (int k = 0; k < ranges.Count; k++)
             {
                 // References without the marker are copied unchanged.
-                if (ranges.Get(k).sex().IndexOf(FeatureFlags.atbh(648730)) < 0)
+                if (ranges.Get(k).GetValuesFormula().IndexOf(FeatureFlags.atbh(648730)) < 0)
                 {
-                    result += ranges.Get(k).sex();
+                    result += ranges.Get(k).GetValuesFormula();
                     continue;
                 }
                 // The first character and every occurrence of one substring are dropped, and the
                 // rest is split into sheet and cells at '!'. A single cell is written as both
                 // start and end. Entries are joined with nothing between them.
-                string[] refParts = ranges.Get(k).sex().Substring(1).Replace(FeatureFlags.atbh(648754), "").Split('!');
+                string[] refParts = ranges.Get(k).GetValuesFormula().Substring(1).Replace(FeatureFlags.atbh(648754), "").Split('!');
                 string sheet = refParts[0];
                 string[] cells = refParts[1].Split(':');
                 if (cells.Length == 1)
@@ -1424,10 +1424,10 @@ namespace Export14
                 shape.SetPlacement(yg.Direction.None);
                 this.writer.WriteAttributeString(FeatureFlags.atbh(649368), FeatureFlags.atbh(649384), null, note.IsVisible() ? FeatureFlags.atbh(649416) : FeatureFlags.atbh(649402));
                 this.writer.WriteAttributeString(FeatureFlags.atbh(649428), FeatureFlags.atbh(649440), null, empty);
-                this.writer.WriteAttributeString(FeatureFlags.atbh(649474), FeatureFlags.atbh(649484), null, ValueConverter.FormatFractionWithUnit(shape.GetWorkbook().GetDpi(), shape.GetLayout().method_7().GetBottom()));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(649498), FeatureFlags.atbh(649508), null, ValueConverter.FormatFractionWithUnit(shape.GetWorkbook().GetDpi(), shape.GetLayout().method_7().GetOffset()));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(649524), FeatureFlags.atbh(649534), null, ValueConverter.FormatFractionWithUnit(shape.GetWorkbook().GetDpi(), shape.GetLayout().method_7().GetScaleX()));
-                this.writer.WriteAttributeString(FeatureFlags.atbh(649540), FeatureFlags.atbh(649550), null, ValueConverter.FormatFractionWithUnit(shape.GetWorkbook().GetDpi(), shape.GetLayout().method_7().GetSpacing()));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(649474), FeatureFlags.atbh(649484), null, ValueConverter.FormatFractionWithUnit(shape.GetWorkbook().GetDpi(), shape.GetLayout().GetAnchor().GetBottom()));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(649498), FeatureFlags.atbh(649508), null, ValueConverter.FormatFractionWithUnit(shape.GetWorkbook().GetDpi(), shape.GetLayout().GetAnchor().GetOffset()));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(649524), FeatureFlags.atbh(649534), null, ValueConverter.FormatFractionWithUnit(shape.GetWorkbook().GetDpi(), shape.GetLayout().GetAnchor().GetScaleX()));
+                this.writer.WriteAttributeString(FeatureFlags.atbh(649540), FeatureFlags.atbh(649550), null, ValueConverter.FormatFractionWithUnit(shape.GetWorkbook().GetDpi(), shape.GetLayout().GetAnchor().GetSpacing()));
                 App.Export.Markup.ContentXmlWriter.WriteBlock(this.writer, note.TextData(), empty);
                 shape.SetPlacement(saved);
                 this.writer.WriteEndElement();

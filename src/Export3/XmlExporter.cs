@@ -152,21 +152,21 @@ namespace Export3
 				writer.WriteAttributeString(Config2.FeatureFlags.atbh(433168), null, relationId);
 				// Each crop side is written only when it is positive; a zero or negative value
 				// leaves the attribute out. Values are scaled by 65536, so 0.25 becomes 16384.
-				if (picture.GetAdjustmentHost().adcl() > 0.0)
+				if (picture.GetAdjustmentHost().GetCropTop() > 0.0)
 				{
-					writer.WriteAttributeString(Config2.FeatureFlags.atbh(433186), Converters2.EnumTextMapper.FormatDouble(picture.GetAdjustmentHost().adcl() * 65536.0) + Config2.FeatureFlags.atbh(433204));
+					writer.WriteAttributeString(Config2.FeatureFlags.atbh(433186), Converters2.EnumTextMapper.FormatDouble(picture.GetAdjustmentHost().GetCropTop() * 65536.0) + Config2.FeatureFlags.atbh(433204));
 				}
-				if (picture.GetAdjustmentHost().adcn() > 0.0)
+				if (picture.GetAdjustmentHost().GetCropBottom() > 0.0)
 				{
-					writer.WriteAttributeString(Config2.FeatureFlags.atbh(433210), Converters2.EnumTextMapper.FormatDouble(picture.GetAdjustmentHost().adcn() * 65536.0) + Config2.FeatureFlags.atbh(433234));
+					writer.WriteAttributeString(Config2.FeatureFlags.atbh(433210), Converters2.EnumTextMapper.FormatDouble(picture.GetAdjustmentHost().GetCropBottom() * 65536.0) + Config2.FeatureFlags.atbh(433234));
 				}
-				if (picture.GetAdjustmentHost().adcp() > 0.0)
+				if (picture.GetAdjustmentHost().GetCropLeft() > 0.0)
 				{
-					writer.WriteAttributeString(Config2.FeatureFlags.atbh(433240), Converters2.EnumTextMapper.FormatDouble(picture.GetAdjustmentHost().adcp() * 65536.0) + Config2.FeatureFlags.atbh(433260));
+					writer.WriteAttributeString(Config2.FeatureFlags.atbh(433240), Converters2.EnumTextMapper.FormatDouble(picture.GetAdjustmentHost().GetCropLeft() * 65536.0) + Config2.FeatureFlags.atbh(433260));
 				}
-				if (picture.GetAdjustmentHost().adcr() > 0.0)
+				if (picture.GetAdjustmentHost().GetCropRight() > 0.0)
 				{
-					writer.WriteAttributeString(Config2.FeatureFlags.atbh(433266), Converters2.EnumTextMapper.FormatDouble(picture.GetAdjustmentHost().adcr() * 65536.0) + Config2.FeatureFlags.atbh(433288));
+					writer.WriteAttributeString(Config2.FeatureFlags.atbh(433266), Converters2.EnumTextMapper.FormatDouble(picture.GetAdjustmentHost().GetCropRight() * 65536.0) + Config2.FeatureFlags.atbh(433288));
 				}
 				writer.WriteEndElement();
 				// Passing false selects the per-shape lock attribute instead of the template's.

@@ -157,9 +157,9 @@ namespace Export9
 		private void WriteProperties(XmlTextWriter writer)
 		{
 			writer.WriteStartElement(_PROPERTIESELEMENT, _NAMESPACE);
-			if (this.book.lhp() != null)
+			if (this.book.GetLastAuthor() != null)
 			{
-				writer.WriteAttributeString(_CODENAMEATTRIBUTE, this.book.lhp());
+				writer.WriteAttributeString(_CODENAMEATTRIBUTE, this.book.GetLastAuthor());
 			}
 			if (this.workbook.kdy != null)
 			{

@@ -981,7 +981,7 @@ namespace Fonts2
 		private void LoadStandardEncoding()
 		{
 			Stream resource = Resources.ResourceLoader.OpenManifestStream("res.post-table-exceptions.xml");
-			standardEncoding = Settings4.PackageArchive.mab(resource);
+			standardEncoding = Settings4.PackageArchive.FromStream(resource);
 		}
 
 		/// <summary>

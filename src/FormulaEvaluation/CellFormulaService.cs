@@ -297,7 +297,7 @@ namespace FormulaEvaluation
 		/// Same as ReadCellAddress: the anchor row and column a shared or array formula's header
 		/// points at.
 		/// </summary>
-		internal void aeuo(byte[] buffer, out int row, out int column)
+		internal void ReadAnchorCell(byte[] buffer, out int row, out int column)
 		{
 			ReadCellAddress(buffer, out row, out column);
 		}

@@ -167,7 +167,7 @@ namespace Formulas5
             {
                 format = Configuration.SettingsResolver.NormalizeDecimalSeparator(format, this.Context.GetSettings());
             }
-            return Configuration.SettingsResolver.ReadStoredValue(value, format, this.Context.GetSettings()).qgi();
+            return Configuration.SettingsResolver.ReadStoredValue(value, format, this.Context.GetSettings()).TextAsObject();
         }
 
         /// <summary>

@@ -707,7 +707,7 @@ namespace Formulas5
                         // fallback evaluation.
                         if (useFirstCell)
                         {
-                            Evaluation2.Cell firstCell = namedRange.mky(0, 0);
+                            Evaluation2.Cell firstCell = namedRange.GetCell(0, 0);
                             return EvaluateReference(null, firstCell.GetSheet().Sheet(), cell, firstCell.GetRow(), firstCell.GetColumn());
                         }
                         else

@@ -208,7 +208,7 @@ namespace Frames
                 output.WriteRaw("stream\r\n");
                 // Encryption runs on the already-filtered bytes. The cipher keeps the length, so
                 // the length written above still holds.
-                EncryptionDictionary encryption = aeid.method_7();
+                EncryptionDictionary encryption = aeid.GetEncryption();
                 // The per-object key must be derived from this node before the stream is
                 // encrypted.
                 encryption.PrepareObjectKey(this);

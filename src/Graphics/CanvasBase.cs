@@ -85,17 +85,17 @@ namespace Graphics
 
 		internal Canvas.CanvasState Context
 		{
-			get { return this.host.method_5(); }
+			get { return this.host.GetState(); }
 		}
 
 		protected IconImageReader Settings
 		{
-			get { return this.host.method_4(); }
+			get { return this.host.GetReader(); }
 		}
 
 		protected System.Drawing.PointF Origin
 		{
-			get { return this.host.method_8(); }
+			get { return this.host.GetCurrentPoint(); }
 		}
 
 		/// <summary>
@@ -103,7 +103,7 @@ namespace Graphics
 		/// </summary>
 		protected void MoveCursor(System.Drawing.PointF point)
 		{
-			this.host.method_9(point);
+			this.host.SetCurrentPoint(point);
 		}
 
 		internal bool IsOpen()

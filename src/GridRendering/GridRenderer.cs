@@ -58,7 +58,7 @@ namespace GridRendering
 			FontMetrics.TextMetrics2 metrics=Fonts2.FontManager.GetFont(fontName,fontStyle,false);
 			// Four line heights plus one pixel are added to each width as padding; a line height
 			// of 3 adds 13.
-			int lineHeight=chh.LayoutLine.aglu(fontName,fontSize,fontStyle);
+			int lineHeight=chh.LayoutLine.GetPaddingQuarter(fontName,fontSize,fontStyle);
 			int width=0;
 			// Angles 0 and 255 count as unrotated. Any other angle ignores the cell text.
 			if (style.RotationAngle() != 0 && style.RotationAngle() != 255)
@@ -96,7 +96,7 @@ namespace GridRendering
 			{
 				string text=(string)entry.gxl[i];
 				FontMetrics.TextMetrics2 metrics=Fonts2.FontManager.GetFont(entry.gxi,entry.gxk,false);
-				int lineHeight=chh.LayoutLine.aglu(entry.gxi,entry.gxj,entry.gxk);
+				int lineHeight=chh.LayoutLine.GetPaddingQuarter(entry.gxi,entry.gxj,entry.gxk);
 				int j=lineHeight*4+1;
 				for (int k=0; k<text.Length; k++)
 				{

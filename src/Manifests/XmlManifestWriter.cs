@@ -78,7 +78,7 @@ namespace Manifests
 			templateStream.Write(templateBytes, 0, templateBytes.Length);
 			// Rewinds after writing, so the archive is read from the start.
 			templateStream.Seek(0L, SeekOrigin.Begin);
-			PackageArchive template = PackageArchive.mab(templateStream);
+			PackageArchive template = PackageArchive.FromStream(templateStream);
 			CopyEntries(template, output);
 			XmlTextWriter xmlWriter = CreateXmlWriter(Config2.FeatureFlags.atbh(205758), output);
 

@@ -323,7 +323,7 @@ namespace MapXmlImport
 						ckw.ActionCode uType =  mcShape.GetChartType ();
 
 						string strUpDown = Converters2.EnumTextMapper.GetAttributeValue (xmlel,"UpDownRightLeft");
-						if(IsBlank (strUpDown) == false)u.sep (@"\up"+App.Conversion.ValueConverter.CollapseDuplicatePair(strUpDown));
+						if(IsBlank (strUpDown) == false)u.SetName (@"\up"+App.Conversion.ValueConverter.CollapseDuplicatePair(strUpDown));
 						
 						if( mcShape.GetChartType () != (ckw.ActionCode)36)
 							uType =  ResolveArrowType (mcShape,strArrow,linestyle,arrowStyle, iLine);
@@ -333,16 +333,16 @@ namespace MapXmlImport
 						{
 							if( (mcShape.GetPlotGroups ().GetAt (i2).Kind == uType)
 								&& (visible == mcShape.GetPlotGroups ().GetAt (i2).Visible))
-								u.method_29 (mcShape.GetPlotGroups ().GetAt (i2));
+								u.SetGroup (mcShape.GetPlotGroups ().GetAt (i2));
 						}
 						if(u.GetGroup () == null)
 						{
 							App.Shapes3.ShapeModel nh = new App.Shapes3.ShapeModel(mcShape.GetPlotGroups (),uType, visible);
 							mcShape.GetPlotGroups ().AddSorted (nh);
-							u.method_29 (nh);
+							u.SetGroup (nh);
 
 						}
-						u.sfv (uType);
+						u.SetActionCode (uType);
 
 						if((linestyle.GetUploadTime () != null)&&("".Equals (linestyle.GetUploadTime ()) == false) )
 						{
@@ -351,20 +351,20 @@ namespace MapXmlImport
 								int angle = int.Parse (linestyle.GetUploadTime ());
 								int p1 = 90 - angle;
 								if(p1<0) p1 = 360 + p1;
-								u.shm ((short)p1);
+								u.SetFirstSliceAngle ((short)p1);
 
 							}
 							catch {}
 						}						
 
-						u.sey (strEp);
+						u.SetValuesFormula (strEp);
 						if(strEp == null)
 						{
 							if(left != null)
 							{
 								if(arrPointStrs == null)
 									arrPointStrs = this.ExpandPoints (left, top);
-								u.sey (arrPointStrs[level]);
+								u.SetValuesFormula (arrPointStrs[level]);
 							}
 						}
 						mcShape.GetSeriesCollection ().AddCell (u);

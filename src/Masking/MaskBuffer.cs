@@ -80,7 +80,7 @@ namespace Masking
         /// <summary>
         /// The text, as an object (Text()).
         /// </summary>
-        internal object qgi()
+        internal object TextAsObject()
         {
             return Text();
         }

@@ -213,7 +213,7 @@ namespace Media {
 		/// <summary>
 		/// True when the object is updated automatically from its link.
 		/// </summary>
-		internal bool method_95() => locked;
+		internal bool IsAutoUpdate() => locked;
 
 		internal void SetLocked(bool value) {
 			locked = value;
@@ -222,7 +222,7 @@ namespace Media {
 		/// <summary>
 		/// True when the object is shown as an icon.
 		/// </summary>
-		internal bool liv() => deleted;
+		internal bool IsShownAsIcon() => deleted;
 
 		internal void SetDeleted(bool value) {
 			deleted = value;

@@ -633,7 +633,7 @@ namespace Metadata7
 		/// <summary>
 		/// Recalculation is due: cached formula values go.
 		/// </summary>
-		internal void kha()
+		internal void ClearFormulaCache()
 		{
 			this.book.GetCache().Clear();
 		}

@@ -85,10 +85,10 @@ namespace Metadata8
 				writer.BeginDictionary();
 				// The encryptor is set before the first entry, so it is in place for every entry
 				// written below.
-				if (aeid.method_7() != null)
+				if (aeid.GetEncryption() != null)
 				{
-					aeid.method_7().PrepareObjectKey(this);
-					writer.SetEncryptor(aeid.method_7());
+					aeid.GetEncryption().PrepareObjectKey(this);
+					writer.SetEncryptor(aeid.GetEncryption());
 				}
 				writer.WriteNameUnicodeValue(FeatureFlags.atbh(570070), title);
 				writer.WriteNameUnicodeValue(FeatureFlags.atbh(570086), subject);

@@ -50,7 +50,7 @@ namespace OptionCollections
 		}
 
 		[SpecialName]
-		internal OptionItems.OptionItem ksd(string name)
+		internal OptionItems.OptionItem GetItem(string name)
 		{
 			return FindByName(name);
 		}

@@ -92,7 +92,7 @@ namespace OutlineShapes
 			// The rotation angle must be set before Draw.
 			renderer.SetOffsetValue(this.ShapeData.GetAngle());
 			renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);
-			base.vmethod_4();
+			base.PaintText();
 		}
 		static PlaqueShape()
 		{

@@ -425,7 +425,7 @@ namespace Packaging
     /// </summary>
     private void SignPackage(Stream stream)
     {
-      PackageArchive archive = PackageArchive.mab(stream);
+      PackageArchive archive = PackageArchive.FromStream(stream);
       MemoryStream buffer = new MemoryStream();
       WriteOptions writer = new WriteOptions((Stream) buffer);
       writer.SetLevel((cbx.CompressionLevel) 2);
@@ -443,27 +443,27 @@ namespace Packaging
       // from it.
       writer.Finish();
       buffer.Position = 0L;
-      PackageArchive written = PackageArchive.mab(buffer);
+      PackageArchive written = PackageArchive.FromStream(buffer);
       foreach (ArchiveEntry entry in written)
       {
         if (archive.FindEntry(entry.GetName(), false) >= 0)
         {
-          archive.lyr();
-          archive.lzl(entry.GetName());
-          archive.lys();
+          archive.BeginUpdate();
+          archive.RemoveEntry(entry.GetName());
+          archive.CommitUpdate();
         }
-        archive.lyr();
+        archive.BeginUpdate();
         // Entries for which method_18 is true are not copied in, but an existing entry with that
         // name has already been deleted.
         if (!entry.IsDirectory())
         {
           EntryRecord record = new EntryRecord(entry, written);
-          archive.lyq(record, entry.GetName());
+          archive.AddEntry(record, entry.GetName());
         }
-        archive.lys();
+        archive.CommitUpdate();
       }
       MemoryStream result = new MemoryStream();
-      archive.map(result);
+      archive.Save(result);
       stream.Position = 0L;
       stream.SetLength(0L);
       result.WriteTo(stream);

@@ -387,7 +387,7 @@ namespace Packaging2
                     index < this.sheetCount;
                     index++)
                 {
-                    this.options.tpx.qug.kjb();
+                    this.options.tpx.Workbook.kjb();
                     long position = writer.GetPosition();
 
                     // Back-patches the sheet's start position into its placeholder, then returns

@@ -53,7 +53,7 @@ namespace PacketSession
 		/// <summary>
 		/// Reads the length and the body of the record whose type was just read, as stored.
 		/// </summary>
-		internal void aiqu(RecordReader reader)
+		internal void ReadRawPayload(RecordReader reader)
 		{
 			this.ReadBody(reader, false);
 		}

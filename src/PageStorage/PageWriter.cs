@@ -151,7 +151,7 @@ namespace PageStorage
 				Array.Copy(BitConverter.GetBytes(us), 0, bytes, 0, 2);
 				bytes[2] = 1;
 				bytes[3] = 240;
-				Array.Copy(BitConverter.GetBytes(dqq.uao()), 0, bytes, 4, 4);
+				Array.Copy(BitConverter.GetBytes(dqq.GetContentSize()), 0, bytes, 4, 4);
 				AppendBytes(bytes);
 
 				foreach (Imaging5.ImageFile dxb in dqq)

@@ -16,7 +16,7 @@ namespace PairLists2
 
 		// The XML readers and writer reach the pairs under these names as well.
 
-		internal void anls(string key, string value, string alias) { FindOrAddPairWithAlias(key, value, alias); }
+		internal void AddPair(string key, string value, string alias) { FindOrAddPairWithAlias(key, value, alias); }
 
 		public NamePairs.NamePair PairAt(int index)
 		{

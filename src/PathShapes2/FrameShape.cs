@@ -91,7 +91,7 @@ namespace PathShapes2
 			Rendering2.ShapeRenderer renderer = new Rendering2.ShapeRenderer((bxq.ShapeKind)180, left, top, width, height, this.ShapeData.GetOutlineStyle().GetColor(), this.ShapeData.GetOutlineStyle().GetWidth(), this.ShapeData.GetLineStyle().GetColor(), definition);
 			renderer.SetOffsetValue(this.ShapeData.GetAngle());
 			renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);
-			base.vmethod_4();
+			base.PaintText();
 		}
 		static FrameShape()
 		{

@@ -56,8 +56,8 @@ namespace Playback
 				bool isOpen = this.canvas.IsOpen();
 				if (isOpen)
 				{
-					this.host.apnc(this.host.method_4().GetSize());
-					this.GetCanvasState().SetSize(this.host.method_4().GetSize());
+					this.host.SetViewportSize(this.host.GetReader().GetSize());
+					this.GetCanvasState().SetSize(this.host.GetReader().GetSize());
 				}
 				// One stream and reader per playback; every record's data is appended to it, so it
 				// holds all records played so far.
@@ -226,12 +226,12 @@ namespace Playback
 
 		private void SaveState()
 		{
-			this.host.apmz();
+			this.host.SaveState();
 		}
 
 		private void RestoreState()
 		{
-			this.host.apna();
+			this.host.RestoreState();
 		}
 
 		private void SetMapMode()
@@ -273,13 +273,13 @@ namespace Playback
 
 		private void SetViewportOrigin()
 		{
-			this.host.apnb(this.reader.ReadPointF());
+			this.host.SetViewportOrigin(this.reader.ReadPointF());
 			this.GetCanvasState().ComputePageTransform();
 		}
 
 		private void SetViewportExtent()
 		{
-			this.host.apnc(this.reader.ReadSizeF());
+			this.host.SetViewportSize(this.reader.ReadSizeF());
 			this.GetCanvasState().ComputePageTransform();
 		}
 
@@ -288,7 +288,7 @@ namespace Playback
 			RectangleF canvasRectangle = this.GetCanvasRectangle();
 			PointF location = canvasRectangle.Location;
 			PointF offset = this.reader.ReadPointF();
-			this.host.apnb(new PointF(location.X + offset.X, location.Y + offset.Y));
+			this.host.SetViewportOrigin(new PointF(location.X + offset.X, location.Y + offset.Y));
 			this.GetCanvasState().ComputePageTransform();
 		}
 
@@ -312,7 +312,7 @@ namespace Playback
 
 		private void ScaleViewportExtent()
 		{
-			this.host.apnc(this.ReadScaledSize(this.GetCanvasRectangle().Size));
+			this.host.SetViewportSize(this.ReadScaledSize(this.GetCanvasRectangle().Size));
 			this.GetCanvasState().ComputePageTransform();
 		}
 
@@ -465,7 +465,7 @@ namespace Playback
 		private void MoveTo()
 		{
 			// Draws nothing; only sets the current point used by the next LineTo.
-			this.host.method_9(this.reader.ReadPointF());
+			this.host.SetCurrentPoint(this.reader.ReadPointF());
 		}
 
 		private void LineTo()
@@ -474,7 +474,7 @@ namespace Playback
 			// The canvas is called before the current point moves, so it still sees where the line
 			// starts.
 			this.canvas.MoveTo(point);
-			this.host.method_9(point);
+			this.host.SetCurrentPoint(point);
 		}
 
 		private void DrawRectangle()
@@ -584,27 +584,27 @@ namespace Playback
 
 		private void AddObject(IGraphicObject graphicObject)
 		{
-			this.host.method_10().Add(graphicObject);
+			this.host.GetObjects().Add(graphicObject);
 		}
 
 		private void RemoveObject(uint index)
 		{
-			this.host.method_10().Remove(index);
+			this.host.GetObjects().Remove(index);
 		}
 
 		private CanvasState GetCanvasState()
 		{
-			return this.host.method_5();
+			return this.host.GetState();
 		}
 
 		private IconImageReader GetImageReader()
 		{
-			return this.host.method_4();
+			return this.host.GetReader();
 		}
 
 		private RectangleF GetCanvasRectangle()
 		{
-			return this.host.method_6();
+			return this.host.GetViewport();
 		}
 	}
 }

@@ -20,7 +20,7 @@ namespace PointStore
 		/// <summary>
 		/// The series the points belong to.
 		/// </summary>
-		internal SeriesModel.Series2 method_0()
+		internal SeriesModel.Series2 GetSeries()
 		{
 			return series;
 		}
@@ -80,7 +80,7 @@ namespace PointStore
 		/// A copy of the point list, so a caller can walk or reorder it while the series keeps its
 		/// points.
 		/// </summary>
-		internal ArrayList abbb()
+		internal ArrayList ToArrayList()
 		{
 			return new ArrayList(InnerList);
 		}

@@ -51,7 +51,7 @@ namespace PolarCharts
             for (int i = 0; i < currentDatapointCount; i++)
             {
                 var p = datapoints.GetPoint(i);
-                if (p == null || p.imethod_0() || p.method_10())
+                if (p == null || p.imethod_0() || p.IsError())
                 {
                     // A null entry leaves a gap in the outline for a missing point.
                     compassList.Add(null);
@@ -101,7 +101,7 @@ namespace PolarCharts
                 // Recomputed at the first spoke's angle to add the closing segment back to the
                 // start.
                 var firstPoint = datapoints.GetPoint(0);
-                if (firstPoint != null && !firstPoint.imethod_0() && !firstPoint.method_10())
+                if (firstPoint != null && !firstPoint.imethod_0() && !firstPoint.IsError())
                 {
                     double v2 = System.Math.Abs((valueAxis.IsLogarithmic ? ChartMath.ToLogValue(firstPoint.YValue) : firstPoint.YValue) - minValue);
                     double distance2 = radius * v2 / (maxValue - minValue);

@@ -418,7 +418,7 @@ namespace ProjectXmlLoader
                             }
                             if (key != null)
                             {
-                                binding.Values().anli(key, value);
+                                binding.Values().SetValue(key, value);
                             }
                         }
                         reader.MoveToElement();

@@ -225,7 +225,7 @@ namespace PropertyBags
 			// the secondary block. get_ComplexData moves it back and removes it.
 			if (owner is GraphicsObject && hyperlink != null && hyperlink.ScreenTip != null && hyperlink.ScreenTip != "")
 			{
-				((GraphicsObject)owner).EnsureSecondaryBlock().SetEntry(50061, PropertyType.Text, hyperlink.ScreenTip);
+				((GraphicsObject)owner).EnsureSecondaryBlock().SetEntry((ushort)50061, PropertyType.Text, hyperlink.ScreenTip);
 			}
 
 			return num;
@@ -293,7 +293,7 @@ namespace PropertyBags
 		[System.Runtime.CompilerServices.SpecialName]
 		internal HyperlinkModel get_ComplexData()
 		{
-			PackedEntry entry = GetEntry(50050);
+            PackedEntry entry = GetEntry((ushort)50050);
 
 			if (entry == null)
 			{
@@ -333,13 +333,13 @@ namespace PropertyBags
 
 				if (graphicsObject.GetSecondaryBlock() != null)
 				{
-					string text = graphicsObject.EnsureSecondaryBlock().GetString(50061);
+					string text = graphicsObject.EnsureSecondaryBlock().GetString((ushort)50061);
 
 					if (text != null && text != "")
 					{
 						ranges.GetRangeAt(0).SetScreenTip(text);
 
-						graphicsObject.EnsureSecondaryBlock().Remove(50061);
+						graphicsObject.EnsureSecondaryBlock().Remove((ushort)50061);
 					}
 				}
 			}
@@ -395,11 +395,11 @@ namespace PropertyBags
 			return null;
 		}
 
-		internal string pyj(int id) { return GetString((ushort)id); }
+		internal string GetString(int id) { return GetString((ushort)id); }
 
-		internal PackedEntry pyf(int id) { return GetEntry((ushort)id); }
+		internal PackedEntry GetEntry(int id) { return GetEntry((ushort)id); }
 
-		internal void pyb(int id) { Remove((ushort)id); }
+		internal void Remove(int id) { Remove((ushort)id); }
 
 		/// <summary>
 		/// The value stored under the property id, null when the table has none.
@@ -410,9 +410,9 @@ namespace PropertyBags
 			return entry == null ? null : entry.GetRawValue();
 		}
 
-		internal int pyk(int id, int defaultValue) { return GetInt((ushort)id, defaultValue); }
+		internal int GetInt(int id, int defaultValue) { return GetInt((ushort)id, defaultValue); }
 
-		internal void pyh(int id, PropertyType type, object value) { SetEntry((ushort)id, type, value); }
+		internal void SetEntry(int id, PropertyType type, object value) { SetEntry((ushort)id, type, value); }
 
 		internal int GetInt(ushort id, int defaultValue)
 		{

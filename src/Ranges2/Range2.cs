@@ -2109,9 +2109,9 @@ namespace Ranges2
 
         internal string ToText() { return Address; }
 
-        internal bqf.Extent mjk() { return Bounds; }
+        internal bqf.Extent GetBounds() { return Bounds; }
 
-        internal Evaluation2.Cell mky(int row, int column)
+        internal Evaluation2.Cell GetCell(int row, int column)
         {
             return this[row, column];
         }

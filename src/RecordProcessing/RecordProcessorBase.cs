@@ -40,8 +40,8 @@ namespace RecordProcessing
 			{
 				// Unlike RecordPlayer.Play, the sizes are set from GetSize() whether or not the
 				// target is open.
-				this.host.apnc(this.host.method_4().GetSize());
-				this.GetDrawingContext().SetSize(this.host.method_4().GetSize());
+				this.host.SetViewportSize(this.host.GetReader().GetSize());
+				this.GetDrawingContext().SetSize(this.host.GetReader().GetSize());
 				this.stream = new MemoryStream();
 				this.reader = new RecordReader(this.stream);
 				this.GetTarget().DrawShape(origin, size);
@@ -70,27 +70,27 @@ namespace RecordProcessing
 
 		protected CanvasState GetDrawingContext()
 		{
-			return this.host.method_5();
+			return this.host.GetState();
 		}
 
 		protected IconImageReader GetRecordList()
 		{
-			return this.host.method_4();
+			return this.host.GetReader();
 		}
 
 		internal RectangleF GetCanvasRectangle()
 		{
-			return this.host.method_6();
+			return this.host.GetViewport();
 		}
 
 		internal PointF GetCurrentPoint()
 		{
-			return this.host.method_8();
+			return this.host.GetCurrentPoint();
 		}
 
 		internal void SetCurrentPoint(PointF point)
 		{
-			this.host.method_9(point);
+			this.host.SetCurrentPoint(point);
 		}
 
 		/// <summary>
@@ -108,32 +108,32 @@ namespace RecordProcessing
 
 		internal void EndPage()
 		{
-			this.host.apmz();
+			this.host.SaveState();
 		}
 
 		internal void EndClip()
 		{
-			this.host.apna();
+			this.host.RestoreState();
 		}
 
 		internal void SelectObject(IGraphicObject graphicObject)
 		{
-			this.host.method_10().Add(graphicObject);
+			this.host.GetObjects().Add(graphicObject);
 		}
 
 		internal void DeleteObject(uint index)
 		{
-			this.host.method_10().Remove(index);
+			this.host.GetObjects().Remove(index);
 		}
 
 		internal void SetCanvasSize(SizeF size)
 		{
-			this.host.apnc(size);
+			this.host.SetViewportSize(size);
 		}
 
 		internal void SetCanvasOrigin(PointF origin)
 		{
-			this.host.apnb(origin);
+			this.host.SetViewportOrigin(origin);
 		}
 
 		/// <summary>

@@ -280,7 +280,7 @@ namespace Records3
 					}
 					else if (!IsDirectContainer())
 					{
-						_sheet.EnsurePrintSettings().wtt(picture);
+						_sheet.EnsurePrintSettings().AddPicture(picture);
 					}
 					break;
 				case bwq.ItemKind.Polygon:
@@ -348,7 +348,7 @@ namespace Records3
 					// drop-down buttons of the sheet's filter range are not kept
 					if (_filterRange != null && _hasFilterRange && m_groups.Count == 0)
 					{
-						Layout6.PanelState anchor = ret.GetLayout().method_7();
+						Layout6.PanelState anchor = ret.GetLayout().GetAnchor();
 						if (anchor.GetScale() == _filterRange.Bounds.hyi &&
 						    anchor.GetOffset() == _filterRange.Bounds.hyi + 1 &&
 						    anchor.GetPadding() - anchor.GetSpacing() >= 1 &&
@@ -420,14 +420,14 @@ namespace Records3
 						for (int objectIndex = 0; objectIndex < objects.Count; objectIndex++)
 						{
 							bwf.DrawingObject child = (bwf.DrawingObject) objects[objectIndex];
-							int testRight = child.GetLayout().method_7().GetBottomMargin() + child.GetLayout().method_7().GetLeftMargin();
+							int testRight = child.GetLayout().GetAnchor().GetBottomMargin() + child.GetLayout().GetAnchor().GetLeftMargin();
 
 							if (testRight > maxRight)
 							{
 								maxRight = testRight;
 							}
 
-							int testBottom = child.GetLayout().method_7().GetRightMargin() + child.GetLayout().method_7().GetTopMargin();
+							int testBottom = child.GetLayout().GetAnchor().GetRightMargin() + child.GetLayout().GetAnchor().GetTopMargin();
 							if (testBottom > maxBottom)
 							{
 								maxBottom = testBottom;
@@ -455,26 +455,26 @@ namespace Records3
 					{
 						bwf.DrawingObject objectValue = (bwf.DrawingObject) objects[objectIndex];
 
-						objectValue.GetLayout().method_7()
+						objectValue.GetLayout().GetAnchor()
 							.SetLeftMargin((int)
-								((objectValue.GetLayout().method_7().GetLeftMargin() - group.GetAttributes().Left) /
+								((objectValue.GetLayout().GetAnchor().GetLeftMargin() - group.GetAttributes().Left) /
 								 (double) group.GetAttributes().Top * 4000.0d + 0.5d));
-						if (objectValue.GetLayout().method_7().GetLeftMargin() < 0)
+						if (objectValue.GetLayout().GetAnchor().GetLeftMargin() < 0)
 						{
-							objectValue.GetLayout().method_7().SetLeftMargin(0);
+							objectValue.GetLayout().GetAnchor().SetLeftMargin(0);
 						}
 
-						objectValue.GetLayout().method_7()
+						objectValue.GetLayout().GetAnchor()
 							.SetTopMargin((int)
-								((objectValue.GetLayout().method_7().GetTopMargin() - group.GetAttributes().Right) /
+								((objectValue.GetLayout().GetAnchor().GetTopMargin() - group.GetAttributes().Right) /
 								 (double) group.GetAttributes().Bottom * 4000.0d + 0.5d));
 
-						objectValue.GetLayout().method_7()
-							.SetBottomMargin((int) ((double) objectValue.GetLayout().method_7().GetBottomMargin() /
+						objectValue.GetLayout().GetAnchor()
+							.SetBottomMargin((int) ((double) objectValue.GetLayout().GetAnchor().GetBottomMargin() /
 							                        (double) group.GetAttributes().Top * 4000.0d + 0.5d));
 
-						objectValue.GetLayout().method_7()
-							.SetRightMargin((int) ((double) objectValue.GetLayout().method_7().GetRightMargin() /
+						objectValue.GetLayout().GetAnchor()
+							.SetRightMargin((int) ((double) objectValue.GetLayout().GetAnchor().GetRightMargin() /
 							                       (double) group.GetAttributes().Bottom * 4000.0d + 0.5d));
 					}
 
@@ -966,7 +966,7 @@ namespace Records3
 
 		internal void ApplyTableProperties(Cells2.FormulaCell control)
 		{
-			if (control.GetLayout().method_7().GetIsActive())
+			if (control.GetLayout().GetAnchor().GetIsActive())
 				return;
 
 			ArrayList values = control.GetObjectRecord().KeptSubRecords;
@@ -1075,7 +1075,7 @@ namespace Records3
 
 		internal void ApplyCellProperties(SpreadsheetModel.FormControl listBox)
 		{
-			if (listBox.GetLayout().method_7().GetIsActive())
+			if (listBox.GetLayout().GetAnchor().GetIsActive())
 				return;
 
 			ArrayList values = listBox.GetObjectRecord().KeptSubRecords;
@@ -1385,14 +1385,14 @@ namespace Records3
 							group = (Grouping.ShapeGroup) m_groups[m_groups.Count - 1];
 
 						int vectorValueX = BitConverter.ToInt32(refData, offset);
-						parent.GetLayout().method_7().SetLeftMargin(vectorValueX);
+						parent.GetLayout().GetAnchor().SetLeftMargin(vectorValueX);
 						int vectorValueZ = BitConverter.ToInt32(refData, offset + 4);
-						parent.GetLayout().method_7().SetTopMargin(vectorValueZ);
+						parent.GetLayout().GetAnchor().SetTopMargin(vectorValueZ);
 
 						vectorValueX = BitConverter.ToInt32(refData, offset + 8) - vectorValueX;
-						parent.GetLayout().method_7().SetBottomMargin(vectorValueX);
+						parent.GetLayout().GetAnchor().SetBottomMargin(vectorValueX);
 						vectorValueZ = BitConverter.ToInt32(refData, offset + 12) - vectorValueZ;
-						parent.GetLayout().method_7().SetRightMargin(vectorValueZ);
+						parent.GetLayout().GetAnchor().SetRightMargin(vectorValueZ);
 
 						offset += 16;
 						break;
@@ -1402,52 +1402,52 @@ namespace Records3
 						offset += 10;
 						if (IsDirectContainer())
 						{
-							parent.GetLayout().method_7().SetLeftMargin(BitConverter.ToInt32(refData, offset));
-							parent.GetLayout().method_7().SetTopMargin(BitConverter.ToInt32(refData, offset + 4));
-							parent.GetLayout().method_7().SetBottomMargin(BitConverter.ToInt32(refData, offset + 8));
-							parent.GetLayout().method_7().SetRightMargin(BitConverter.ToInt32(refData, offset + 12));
+							parent.GetLayout().GetAnchor().SetLeftMargin(BitConverter.ToInt32(refData, offset));
+							parent.GetLayout().GetAnchor().SetTopMargin(BitConverter.ToInt32(refData, offset + 4));
+							parent.GetLayout().GetAnchor().SetBottomMargin(BitConverter.ToInt32(refData, offset + 8));
+							parent.GetLayout().GetAnchor().SetRightMargin(BitConverter.ToInt32(refData, offset + 12));
 						}
 						else
 						{
-							parent.GetLayout().method_7().SetSpacing(BitConverter.ToUInt16(refData, offset));
-							parent.GetLayout().method_7().SetLeftMargin(BitConverter.ToUInt16(refData, offset + 2));
-							if (parent.GetLayout().method_7().GetLeftMargin() > Layout6.PanelState.achb) parent.GetLayout().method_7().SetLeftMargin((int) Layout6.PanelState.achb);
+							parent.GetLayout().GetAnchor().SetSpacing(BitConverter.ToUInt16(refData, offset));
+							parent.GetLayout().GetAnchor().SetLeftMargin(BitConverter.ToUInt16(refData, offset + 2));
+							if (parent.GetLayout().GetAnchor().GetLeftMargin() > Layout6.PanelState.achb) parent.GetLayout().GetAnchor().SetLeftMargin((int) Layout6.PanelState.achb);
 
-							parent.GetLayout().method_7().SetScale(BitConverter.ToUInt16(refData, offset + 4));
-							parent.GetLayout().method_7().SetTopMargin(BitConverter.ToUInt16(refData, offset + 6));
+							parent.GetLayout().GetAnchor().SetScale(BitConverter.ToUInt16(refData, offset + 4));
+							parent.GetLayout().GetAnchor().SetTopMargin(BitConverter.ToUInt16(refData, offset + 6));
 
-							parent.GetLayout().method_7().SetPadding(BitConverter.ToUInt16(refData, offset + 8));
-							parent.GetLayout().method_7().SetBottomMargin(BitConverter.ToUInt16(refData, offset + 10));
-							if (parent.GetLayout().method_7().GetBottomMargin() > Layout6.PanelState.achb) parent.GetLayout().method_7().SetBottomMargin((int) Layout6.PanelState.achb);
+							parent.GetLayout().GetAnchor().SetPadding(BitConverter.ToUInt16(refData, offset + 8));
+							parent.GetLayout().GetAnchor().SetBottomMargin(BitConverter.ToUInt16(refData, offset + 10));
+							if (parent.GetLayout().GetAnchor().GetBottomMargin() > Layout6.PanelState.achb) parent.GetLayout().GetAnchor().SetBottomMargin((int) Layout6.PanelState.achb);
 
-							parent.GetLayout().method_7().SetOffset(BitConverter.ToUInt16(refData, offset + 12));
-							parent.GetLayout().method_7().SetRightMargin(BitConverter.ToUInt16(refData, offset + 14));
-							if (parent.GetLayout().method_7().GetRightMargin() > Layout6.PanelState.achc) parent.GetLayout().method_7().SetRightMargin((int) Layout6.PanelState.achc);
+							parent.GetLayout().GetAnchor().SetOffset(BitConverter.ToUInt16(refData, offset + 12));
+							parent.GetLayout().GetAnchor().SetRightMargin(BitConverter.ToUInt16(refData, offset + 14));
+							if (parent.GetLayout().GetAnchor().GetRightMargin() > Layout6.PanelState.achc) parent.GetLayout().GetAnchor().SetRightMargin((int) Layout6.PanelState.achc);
 						}
 
-						parent.GetLayout().method_7().SetMode(yg.Direction.MoveAndSize);
+						parent.GetLayout().GetAnchor().SetMode(yg.Direction.MoveAndSize);
 
 						offset += 16;
 
 						switch (refData[offset - 18])
 						{
 							default:
-								parent.GetLayout().method_7().achf = yg.Direction.MoveAndSize;
+								parent.GetLayout().GetAnchor().achf = yg.Direction.MoveAndSize;
 								break;
 							case 1:
-								parent.GetLayout().method_7().achf = yg.Direction.MoveAndSize;
-								parent.GetLayout().method_7().SetIsActive(true);
+								parent.GetLayout().GetAnchor().achf = yg.Direction.MoveAndSize;
+								parent.GetLayout().GetAnchor().SetIsActive(true);
 								break;
 							case 2:
 								if (IsDirectContainer())
 								{
-									parent.GetLayout().method_7().achf = yg.Direction.Move;
+									parent.GetLayout().GetAnchor().achf = yg.Direction.Move;
 									break;
 								}
-								parent.GetLayout().method_7().achf = yg.Direction.Move;
+								parent.GetLayout().GetAnchor().achf = yg.Direction.Move;
 								break;
 							case 3:
-								parent.GetLayout().method_7().achf = yg.Direction.FreeFloating;
+								parent.GetLayout().GetAnchor().achf = yg.Direction.FreeFloating;
 								break;
 						}
 

@@ -228,7 +228,7 @@ namespace Rendering12
 				writer.BeginObject(this);
 				writer.BeginDictionary();
 				writer.WriteNameValue(FeatureFlags.atbh(570280), FeatureFlags.atbh(570294));
-				writer.WriteNameValue(FeatureFlags.atbh(570308), aeid.aeik().GetIndirectReference());
+				writer.WriteNameValue(FeatureFlags.atbh(570308), aeid.GetPageTree().GetIndirectReference());
 				writer.WriteNameValue(FeatureFlags.atbh(570326), contentStream.GetIndirectReference());
 				writer.WriteNameRectangle(FeatureFlags.atbh(570348), new RectangleF(0f, 0f, width, height));
 				if (linkReferences != null)
@@ -343,8 +343,8 @@ namespace Rendering12
 			}
 			LinkElement element = new LinkElement(aeid, aeid.GetStateWriter().GetBounds(link.Bounds()), link.Label(), link.HasPrefix());
 			linkReferences.Add(element.GetIndirectReference());
-			aeid.method_3().AddLink(element);
-			aeid.method_3().SetDestination(link.Label(), element.amjm());
+			aeid.GetLinkTable().AddLink(element);
+			aeid.GetLinkTable().SetDestination(link.Label(), element.GetDestination());
 		}
 
 		/// <summary>

@@ -1327,14 +1327,14 @@ namespace Rendering3
                         Match match2 = regex.Match(text2);
                         if (!match2.Success)
                         {
-                            return key.GetRange().mjk();
+                            return key.GetRange().GetBounds();
                         }
                         string value = match2.Groups[1].Value;
                         foreach (SheetItem item in key.GetItems())
                         {
                             if (item.Name() == value)
                             {
-                                extent = key.GetRange().mjk();
+                                extent = key.GetRange().GetBounds();
                                 extent.ColumnStart = extent.ColumnEnd = item.AbsoluteIndex();
                             }
                         }

@@ -17,7 +17,7 @@ namespace Runtime2
 		/// <summary>
 		/// The records written after the configuration record and before the code page.
 		/// </summary>
-		internal ArrayList method_1()
+		internal ArrayList GetLeadingRecords()
 		{
 			return this.leading;
 		}
@@ -25,7 +25,7 @@ namespace Runtime2
 		/// <summary>
 		/// Writes the records kept to follow the workbook protection records.
 		/// </summary>
-		internal void tyf(BinaryIo.ByteStreamWriter stream)
+		internal void WriteProtectionRecords(BinaryIo.ByteStreamWriter stream)
 		{
 			WriteAll(this.protection, stream);
 		}
@@ -33,7 +33,7 @@ namespace Runtime2
 		/// <summary>
 		/// Writes the records kept to close the globals, after those of tyh.
 		/// </summary>
-		internal void tyg(BinaryIo.ByteStreamWriter stream)
+		internal void WriteClosingRecords(BinaryIo.ByteStreamWriter stream)
 		{
 			WriteAll(this.closing, stream);
 		}
@@ -41,7 +41,7 @@ namespace Runtime2
 		/// <summary>
 		/// Writes the records kept to follow the shared strings.
 		/// </summary>
-		internal void tyh(BinaryIo.ByteStreamWriter stream)
+		internal void WriteTrailingRecords(BinaryIo.ByteStreamWriter stream)
 		{
 			WriteAll(this.trailing, stream);
 		}

@@ -1066,12 +1066,12 @@ namespace Runtime2
 		/// <summary>
 		/// The last author, written into new comments.
 		/// </summary>
-		internal string lhp()
+		internal string GetLastAuthor()
 		{
 			return this.lastAuthor;
 		}
 
-		internal void method_17(string author)
+		internal void SetLastAuthor(string author)
 		{
 			this.lastAuthor = author;
 		}

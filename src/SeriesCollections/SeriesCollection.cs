@@ -42,7 +42,7 @@ namespace SeriesCollections
 						ChartSeries lbl = new ChartSeries (cell, value);
 						// Unlike AddPage, this takes the current rfs value as the series index and
 						// advances the counter, so each call gets a new value.
-						lbl.SetSeriesIndex (cell.sen ().GetWorksheet ().rfs++);
+						lbl.SetSeriesIndex (cell.GetSeriesCollection ().GetWorksheet ().rfs++);
 						InnerList.Add(lbl);
 
 						return Count - 1;
@@ -66,7 +66,7 @@ namespace SeriesCollections
 								throw new ArgumentException(Config2.FeatureFlags.atbh(186830));
 
 						ChartSeries lbl = new ChartSeries (cell, value, number_format);
-						lbl.SetSeriesIndex (cell.sen ().GetWorksheet ().rfs++);						
+						lbl.SetSeriesIndex (cell.GetSeriesCollection ().GetWorksheet ().rfs++);						
 						InnerList.Add(lbl);
 						
 						return Count - 1;
@@ -83,7 +83,7 @@ namespace SeriesCollections
 				/// <summary>
 				/// The series at the index (the indexer).
 				/// </summary>
-				internal ChartSeries tad (int index)
+				internal ChartSeries GetSeries (int index)
 				{
 						return this[index];
 				}

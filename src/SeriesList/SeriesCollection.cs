@@ -110,7 +110,7 @@ namespace SeriesList
 			return primaryLeafLabels;
 		}
 
-		internal void method_1(ArrayList value)
+		internal void SetPrimaryLabels(ArrayList value)
 		{
 			primaryLeafLabels = value;
 		}
@@ -125,7 +125,7 @@ namespace SeriesList
 			return secondaryLeafLabels;
 		}
 
-		internal void method_3(ArrayList value)
+		internal void SetSecondaryLabels(ArrayList value)
 		{
 			secondaryLeafLabels = value;
 		}
@@ -135,7 +135,7 @@ namespace SeriesList
 			return primaryLevels;
 		}
 
-		internal void method_5(ArrayList[] value)
+		internal void SetPrimaryLevels(ArrayList[] value)
 		{
 			primaryLevels = value;
 		}
@@ -144,7 +144,7 @@ namespace SeriesList
 		/// Leaf labels of the saved primary labels: the categories shown for a secondary group
 		/// whose own category axis is hidden (the labels were swapped onto the primary axis).
 		/// </summary>
-		internal ArrayList method_6()
+		internal ArrayList GetSavedLeafLabels()
 		{
 			return Charting6.AxisHelper.GetLeafItems(savedLabels);
 		}
@@ -154,7 +154,7 @@ namespace SeriesList
 			return secondaryLevels;
 		}
 
-		internal void method_8(ArrayList[] value)
+		internal void SetSecondaryLevels(ArrayList[] value)
 		{
 			secondaryLevels = value;
 		}
@@ -341,7 +341,7 @@ namespace SeriesList
 		/// <summary>
 		/// The trendlines of the series on the primary axes, series by series.
 		/// </summary>
-		internal ArrayList aalt()
+		internal ArrayList GetPrimaryTrendlines()
 		{
 			return CollectTrendlines(false);
 		}
@@ -349,7 +349,7 @@ namespace SeriesList
 		/// <summary>
 		/// The trendlines of the series on the secondary axes.
 		/// </summary>
-		internal ArrayList aalu()
+		internal ArrayList GetSecondaryTrendlines()
 		{
 			return CollectTrendlines(true);
 		}
@@ -362,7 +362,7 @@ namespace SeriesList
 				if (series.PlotOnSecondAxis != secondary)
 					continue;
 				for (int i = 0; i < series.GetTrendlines().Count; i++)
-					result.Add(series.GetTrendlines().abhr(i));
+					result.Add(series.GetTrendlines().GetTrendline(i));
 			}
 			return result;
 		}
@@ -370,12 +370,12 @@ namespace SeriesList
 		/// <summary>
 		/// Number of colours the series need: one past the largest colour index.
 		/// </summary>
-		internal int method_22()
+		internal int GetColorCount()
 		{
 			int count = 0;
 			foreach (SeriesModel.Series2 series in InnerList)
-				if (series.vmethod_4() + 1 > count)
-					count = series.vmethod_4() + 1;
+				if (series.GetColorIndex() + 1 > count)
+					count = series.GetColorIndex() + 1;
 			return count;
 		}
 	}

@@ -175,7 +175,7 @@ namespace SeriesModel
 		/// <summary>
 		/// The series name as a depth-axis label.
 		/// </summary>
-		internal object aarm()
+		internal object GetSeriesAxisLabel()
 		{
 			return name;
 		}
@@ -213,7 +213,7 @@ namespace SeriesModel
 		/// <summary>
 		/// True when the type or the base type is one of the types.
 		/// </summary>
-		internal bool aarn(params Stacking.ChartType[] types)
+		internal bool IsChartOrBaseChartType(params Stacking.ChartType[] types)
 		{
 			return IsChartType(types) || IsBaseChartType(types);
 		}
@@ -257,7 +257,7 @@ namespace SeriesModel
 		/// Index of the palette colour of the series: its format index when one was set, else its
 		/// index.
 		/// </summary>
-		internal int vmethod_4()
+		internal int GetColorIndex()
 		{
 			return formatIndex >= 0 ? formatIndex : index;
 		}
@@ -265,7 +265,7 @@ namespace SeriesModel
 		/// <summary>
 		/// Index of the series' legend entry.
 		/// </summary>
-		internal int vmethod_5()
+		internal int GetLegendEntryIndex()
 		{
 			return index;
 		}
@@ -332,7 +332,7 @@ namespace SeriesModel
 			return trendlines;
 		}
 
-		internal Canvas2.LineFormat method_5()
+		internal Canvas2.LineFormat GetLineFormat()
 		{
 			return line;
 		}
@@ -342,7 +342,7 @@ namespace SeriesModel
 			get { return line; }
 		}
 
-		internal Shading2.AreaFill method_6()
+		internal Shading2.AreaFill GetFill()
 		{
 			return area;
 		}
@@ -352,7 +352,7 @@ namespace SeriesModel
 			get { return area; }
 		}
 
-		internal Charting.Markers.MarkerFormat method_7()
+		internal Charting.Markers.MarkerFormat GetMarker()
 		{
 			return marker;
 		}
@@ -400,7 +400,7 @@ namespace SeriesModel
 			get { return xErrorBar; }
 		}
 
-		internal Canvas2.LineFormat method_12()
+		internal Canvas2.LineFormat GetDropLineFormat()
 		{
 			return dropLines;
 		}
@@ -410,7 +410,7 @@ namespace SeriesModel
 			get { return dropLines; }
 		}
 
-		internal Canvas2.LineFormat method_13()
+		internal Canvas2.LineFormat GetHighLowLineFormat()
 		{
 			return highLowLines;
 		}
@@ -420,7 +420,7 @@ namespace SeriesModel
 			return highLowLines;
 		}
 
-		internal nf.BarFillStyle method_15()
+		internal nf.BarFillStyle GetUpBarsFill()
 		{
 			return upBars;
 		}
@@ -430,7 +430,7 @@ namespace SeriesModel
 			get { return upBars; }
 		}
 
-		internal nf.BarFillStyle method_16()
+		internal nf.BarFillStyle GetDownBarsFill()
 		{
 			return downBars;
 		}
@@ -469,7 +469,7 @@ namespace SeriesModel
 		/// <summary>
 		/// True when high-low lines join the highest and lowest value at each category.
 		/// </summary>
-		internal bool vmethod_0()
+		internal bool HasHighLowLines()
 		{
 			return hasHighLowLines;
 		}
@@ -581,7 +581,7 @@ namespace SeriesModel
 		/// <summary>
 		/// Size of the second plot of a pie of pie or bar of pie chart, in percent of the first.
 		/// </summary>
-		internal int vmethod_2()
+		internal int GetSecondPlotSize()
 		{
 			return secondPlotSize;
 		}
@@ -636,9 +636,9 @@ namespace SeriesModel
 		/// <summary>
 		/// Types drawn as a line through the points: line, XY with lines and unfilled radar.
 		/// </summary>
-		internal bool method_26()
+		internal bool IsDrawnAsLine()
 		{
-			return method_27() || IsChartType(Stacking.ChartType.ScatterConnectedByCurvesWithDataMarker, Stacking.ChartType.ScatterConnectedByCurvesWithoutDataMarker,
+			return IsLineType() || IsChartType(Stacking.ChartType.ScatterConnectedByCurvesWithDataMarker, Stacking.ChartType.ScatterConnectedByCurvesWithoutDataMarker,
 				Stacking.ChartType.ScatterConnectedByLinesWithDataMarker, Stacking.ChartType.ScatterConnectedByLinesWithoutDataMarker,
 				Stacking.ChartType.Radar, Stacking.ChartType.RadarWithMarkers);
 		}
@@ -646,7 +646,7 @@ namespace SeriesModel
 		/// <summary>
 		/// Line chart types.
 		/// </summary>
-		internal bool method_27()
+		internal bool IsLineType()
 		{
 			return IsChartType(Stacking.ChartType.Line, Stacking.ChartType.LineStacked, Stacking.ChartType.Line100PercentStacked,
 				Stacking.ChartType.LineWithDataMarkers, Stacking.ChartType.LineStackedWithDataMarkers,
@@ -668,7 +668,7 @@ namespace SeriesModel
 		/// <summary>
 		/// Stacked line and area types, whose values add up whatever their sign.
 		/// </summary>
-		internal bool method_30()
+		internal bool IsStackedLineOrArea()
 		{
 			return IsChartType(Stacking.ChartType.AreaStacked, Stacking.ChartType.Area3DStacked, Stacking.ChartType.LineStacked,
 				Stacking.ChartType.LineStackedWithDataMarkers);
@@ -689,7 +689,7 @@ namespace SeriesModel
 		/// <summary>
 		/// 100% stacked line and area types.
 		/// </summary>
-		internal bool method_32()
+		internal bool IsPercentStackedLineOrArea()
 		{
 			return IsChartType(Stacking.ChartType.Area100PercentStacked, Stacking.ChartType.Area3D100PercentStacked, Stacking.ChartType.Line100PercentStacked,
 				Stacking.ChartType.Line100PercentStackedWithDataMarkers);
@@ -698,7 +698,7 @@ namespace SeriesModel
 		/// <summary>
 		/// Pie and doughnut types, which have no axes and show percentages.
 		/// </summary>
-		internal bool method_33()
+		internal bool IsPieType()
 		{
 			return IsChartType(Stacking.ChartType.Pie, Stacking.ChartType.Pie3D, Stacking.ChartType.PiePie, Stacking.ChartType.PieExploded,
 				Stacking.ChartType.Pie3DExploded, Stacking.ChartType.PieBar, Stacking.ChartType.Doughnut, Stacking.ChartType.DoughnutExploded);
@@ -707,7 +707,7 @@ namespace SeriesModel
 		/// <summary>
 		/// Horizontal bar types: categories run down the left side and values across.
 		/// </summary>
-		internal bool method_34()
+		internal bool IsHorizontalBarType()
 		{
 			return IsChartType(Stacking.ChartType.Bar, Stacking.ChartType.BarStacked, Stacking.ChartType.Bar100PercentStacked,
 				Stacking.ChartType.Bar3DClustered, Stacking.ChartType.Bar3DStacked, Stacking.ChartType.Bar3D100PercentStacked,
@@ -719,7 +719,7 @@ namespace SeriesModel
 		/// <summary>
 		/// Bubble types, which show bubble sizes.
 		/// </summary>
-		internal bool method_35()
+		internal bool IsBubbleType()
 		{
 			return IsChartType(Stacking.ChartType.Bubble, Stacking.ChartType.Bubble3D);
 		}
@@ -727,11 +727,11 @@ namespace SeriesModel
 		/// <summary>
 		/// XY types (scatter and bubble), whose category axis is a value axis.
 		/// </summary>
-		internal bool method_36()
+		internal bool IsXYType()
 		{
 			return IsChartType(Stacking.ChartType.Scatter, Stacking.ChartType.ScatterConnectedByCurvesWithDataMarker,
 				Stacking.ChartType.ScatterConnectedByCurvesWithoutDataMarker, Stacking.ChartType.ScatterConnectedByLinesWithDataMarker,
-				Stacking.ChartType.ScatterConnectedByLinesWithoutDataMarker) || method_35();
+				Stacking.ChartType.ScatterConnectedByLinesWithoutDataMarker) || IsBubbleType();
 		}
 
 		internal bool IsRadial()
@@ -743,7 +743,7 @@ namespace SeriesModel
 		/// True when the data labels show the series name alone, so one label stands for the
 		/// whole series.
 		/// </summary>
-		internal bool method_38()
+		internal bool ShowsSeriesNameOnly()
 		{
 			return dataLabel.IsSeriesNameOnly();
 		}
@@ -751,7 +751,7 @@ namespace SeriesModel
 		/// <summary>
 		/// True when every value is above zero, so the values fit a logarithmic value axis.
 		/// </summary>
-		internal bool method_19()
+		internal bool AllValuesPositive()
 		{
 			for (int i = 0; i < points.Count; i++)
 			{
@@ -765,7 +765,7 @@ namespace SeriesModel
 		/// <summary>
 		/// True when every X value is above zero, so they fit a logarithmic X axis.
 		/// </summary>
-		internal bool method_18()
+		internal bool AllXValuesPositive()
 		{
 			for (int i = 0; i < points.Count; i++)
 			{
@@ -812,7 +812,7 @@ namespace SeriesModel
 			return series;
 		}
 
-		internal byx.StackItem abhr(int index)
+		internal byx.StackItem GetTrendline(int index)
 		{
 			return (byx.StackItem)InnerList[index];
 		}

@@ -317,7 +317,7 @@ namespace Sessions
 		internal TreeItem org { get { return Root; } set { Root = value; } }
 		internal Axes2.AxisKind Axis { get { return Kind; } }
 		internal int GetPosition() { return ImageIndex(); }
-		internal bool ouq() { return !Enabled(); }
+		internal bool IsDisabled() { return !Enabled(); }
 		internal bool IsCollapsed() { return !Expanded(); }
 		internal bool IsGrouped() { return Collapsible(); }
 

@@ -46,7 +46,7 @@ namespace Settings4
 			return archive;
 		}
 
-		internal static PackageArchive mab(Stream stream)
+		internal static PackageArchive FromStream(Stream stream)
 		{
 			return PackageArchive.Open(stream);
 		}
@@ -154,7 +154,7 @@ namespace Settings4
 		/// <summary>
 		/// Starts an update: removals and additions collect in a copy of the entry list until lys.
 		/// </summary>
-		internal void lyr()
+		internal void BeginUpdate()
 		{
 			this.pending = new ArrayList(this.entries);
 		}
@@ -162,7 +162,7 @@ namespace Settings4
 		/// <summary>
 		/// Ends the update: the changed entry list becomes the archive's.
 		/// </summary>
-		internal void lys()
+		internal void CommitUpdate()
 		{
 			if (this.pending != null)
 			{
@@ -174,7 +174,7 @@ namespace Settings4
 		/// <summary>
 		/// Removes the entry with this name (case ignored) in the update under way.
 		/// </summary>
-		internal void lzl(string name)
+		internal void RemoveEntry(string name)
 		{
 			ArrayList list = this.pending != null ? this.pending : this.entries;
 			for (int i = list.Count - 1; i >= 0; i--)
@@ -189,7 +189,7 @@ namespace Settings4
 		/// <summary>
 		/// Adds an entry under this name with the content of the record's source entry.
 		/// </summary>
-		internal void lyq(bbi.EntryRecord record, string name)
+		internal void AddEntry(bbi.EntryRecord record, string name)
 		{
 			ArchiveEntry entry = new ArchiveEntry(name);
 			MemoryStream content = new MemoryStream();
@@ -210,7 +210,7 @@ namespace Settings4
 		/// <summary>
 		/// Writes the whole package, every entry deflated, to the stream.
 		/// </summary>
-		internal void map(Stream output)
+		internal void Save(Stream output)
 		{
 			kq.WriteOptions writer = new kq.WriteOptions(output);
 			foreach (ArchiveEntry entry in this.entries)

@@ -104,7 +104,7 @@ namespace Shading2
 		/// <summary>
 		/// True for a pattern fill, whose background colour shows between the hatch lines.
 		/// </summary>
-		internal bool aaud()
+		internal bool IsPattern()
 		{
 			return formatting == cit.TextFormatting2.Pattern;
 		}
@@ -112,7 +112,7 @@ namespace Shading2
 		/// <summary>
 		/// True once a background colour was set.
 		/// </summary>
-		internal bool method_1()
+		internal bool HasBackgroundColor()
 		{
 			return backgroundSet;
 		}
@@ -128,7 +128,7 @@ namespace Shading2
 		/// <summary>
 		/// True when the area is filled, so text over it is drawn antialiased.
 		/// </summary>
-		internal bool method_2()
+		internal bool IsTextAntiAliased()
 		{
 			return !IsTransparent();
 		}
@@ -146,7 +146,7 @@ namespace Shading2
 		/// <summary>
 		/// Gives an automatic fill its colour; a fill set by hand keeps its own.
 		/// </summary>
-		internal void aatr(Color value)
+		internal void SetAutomaticColor(Color value)
 		{
 			if (formatting == cit.TextFormatting2.Automatic)
 				foregroundColor = value;
@@ -155,7 +155,7 @@ namespace Shading2
 		/// <summary>
 		/// Two fills match when both are transparent, or when formatting and colours are the same.
 		/// </summary>
-		internal bool aatq(AreaFill other)
+		internal bool IsSameAs(AreaFill other)
 		{
 			if (other == null)
 				return false;
@@ -168,7 +168,7 @@ namespace Shading2
 		/// <summary>
 		/// The brush for the path, its colours scaled by shade. The caller disposes it.
 		/// </summary>
-		internal Brush aaub(GraphicsPath path, float shade)
+		internal Brush CreateBrush(GraphicsPath path, float shade)
 		{
 			Color first = bqn.FillFormat.Scale(foregroundColor, shade);
 			Color second = bqn.FillFormat.Scale(backgroundColor.IsEmpty ? foregroundColor : backgroundColor, shade);
@@ -187,9 +187,9 @@ namespace Shading2
 			return new SolidBrush(first);
 		}
 
-		internal Brush aaua(GraphicsPath path)
+		internal Brush CreateBrush(GraphicsPath path)
 		{
-			return aaub(path, 1f);
+			return CreateBrush(path, 1f);
 		}
 
 		private Graphics2.RenderContext GetContext()
@@ -202,7 +202,7 @@ namespace Shading2
 			Graphics2.RenderContext context = GetContext();
 			if (IsTransparent() || context == null || path == null)
 				return;
-			using (Brush brush = aaub(path, shade))
+			using (Brush brush = CreateBrush(path, shade))
 				context.FillPath(brush, path);
 		}
 

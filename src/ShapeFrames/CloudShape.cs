@@ -117,7 +117,7 @@ namespace ShapeFrames
 			// The angle is set before Draw so that the outline is rendered rotated.
 			renderer.SetOffsetValue(this.ShapeData.GetAngle());
 			renderer.Draw(this.GraphicsCanvas, this.ShapeData, bounds);
-			base.vmethod_4();
+			base.PaintText();
 		}
 		static CloudShape()
 		{

@@ -83,7 +83,7 @@ namespace ShapeInterop
 
 		public double SizeRatio
 		{get{
-				double dValue = m_jseln.GetInt(264, 65536);
+				double dValue = m_jseln.GetInt((ushort)264, 65536);
 				if (dValue == 0) return 0;
 				// The two branches meet at 65536, where both give 50. 32768 gives 25 and 131072
 				// gives 75, so larger stored values approach 100 without reaching it.
@@ -95,7 +95,7 @@ namespace ShapeInterop
 
 		public double HueOffset
 		{get{
-				double dValue = m_jseln.GetInt(265, 0);
+				double dValue = m_jseln.GetInt((ushort)265, 0);
 				if (dValue == 0) return 50;
 				// The stored value maps linearly around 50: 16384 gives 75, -16384 gives 25 and
 				// 32768 gives 100.
@@ -124,21 +124,21 @@ namespace ShapeInterop
 		// The crop fractions by side, as the picture readers and writers call them: the same
 		// four slots as Adjustment1 (top), Adjustment2 (bottom), Adjustment3 (left) and
 		// Adjustment4 (right).
-		internal double adcl() { return Adjustment1; }
+		internal double GetCropTop() { return Adjustment1; }
 
-		internal void adcm(double value) { Adjustment1 = value; }
+		internal void SetCropTop(double value) { Adjustment1 = value; }
 
-		internal double adcn() { return Adjustment2; }
+		internal double GetCropBottom() { return Adjustment2; }
 
-		internal void adco(double value) { Adjustment2 = value; }
+		internal void SetCropBottom(double value) { Adjustment2 = value; }
 
-		internal double adcp() { return Adjustment3; }
+		internal double GetCropLeft() { return Adjustment3; }
 
-		internal void adcq(double value) { Adjustment3 = value; }
+		internal void SetCropLeft(double value) { Adjustment3 = value; }
 
-		internal double adcr() { return Adjustment4; }
+		internal double GetCropRight() { return Adjustment4; }
 
-		internal void adcs(double value) { Adjustment4 = value; }
+		internal void SetCropRight(double value) { Adjustment4 = value; }
 	}
 }
 
@@ -467,7 +467,7 @@ namespace GeometryRendering
 					GraphicsCanvas.imethod_18(p, aryGpath[i]);
 			} // for()
 
-			base.vmethod_4();
+			base.PaintText();
 
 			// 恢复默认设定
 			GraphicsCanvas.imethod_55(iSave);
@@ -529,7 +529,7 @@ namespace CornerRendering
 				GraphicsCanvas.imethod_18(p, path4);
 			}
 
-			base.vmethod_4();
+			base.PaintText();
 
 		}
 
@@ -685,7 +685,7 @@ namespace FrameRendering
 				GraphicsCanvas.imethod_18(p, path3);
 				GraphicsCanvas.imethod_18(p, path4);
 			}
-			base.vmethod_4();
+			base.PaintText();
 
 		}
 

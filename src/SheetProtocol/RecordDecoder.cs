@@ -297,7 +297,7 @@ namespace SheetProtocol
 
 		private void ReadRawPayload()
 		{
-			handler.aiqu(reader);
+			handler.ReadRawPayload(reader);
 			payload = handler.GetPayload();
 			payloadLength = handler.GetPayloadLength();
 		}
@@ -514,7 +514,7 @@ namespace SheetProtocol
 					case 1:
 						if (series.GetValues() == null)
 						{
-							series.method_17(range);
+							series.SetValues(range);
 						}
 						else
 						{
@@ -524,7 +524,7 @@ namespace SheetProtocol
 					case 2:
 						if (series.GetCategories() == null)
 						{
-							series.method_19(range);
+							series.SetCategories(range);
 						}
 						else
 						{
@@ -534,7 +534,7 @@ namespace SheetProtocol
 					case 3:
 						if (series.GetBubbleSizes() == null)
 						{
-							series.method_21(range);
+							series.SetBubbleSizes(range);
 						}
 						else
 						{
@@ -803,7 +803,7 @@ namespace SheetProtocol
 				{
 					if (drawing.GetEditMode() != (yg.Direction)2)
 					{
-						drawing.GetLayout().method_7().SetMode((yg.Direction)2);
+						drawing.GetLayout().GetAnchor().SetMode((yg.Direction)2);
 						drawing.SetPlacement((yg.Direction)1);
 					}
 				}
@@ -2248,11 +2248,11 @@ namespace SheetProtocol
 			if (sheet.Kind() == (agc.ChunkKind)2 && (object)chart == (object)sheet.Windows().GetWindowAt(0))
 			{
 				ReadPayload();
-				chart.GetChartObject().GetLayout().method_7().SetMode((yg.Direction)0);
-				chart.GetChartObject().GetLayout().method_7().SetLeftMargin(ReadFixedPoint(payload, 0));
-				chart.GetChartObject().GetLayout().method_7().SetSpacing(ReadFixedPoint(payload, 4));
-				chart.GetChartObject().GetLayout().method_7().SetRightMargin(ReadFixedPoint(payload, 8));
-				chart.GetChartObject().GetLayout().method_7().SetOffset(ReadFixedPoint(payload, 12));
+				chart.GetChartObject().GetLayout().GetAnchor().SetMode((yg.Direction)0);
+				chart.GetChartObject().GetLayout().GetAnchor().SetLeftMargin(ReadFixedPoint(payload, 0));
+				chart.GetChartObject().GetLayout().GetAnchor().SetSpacing(ReadFixedPoint(payload, 4));
+				chart.GetChartObject().GetLayout().GetAnchor().SetRightMargin(ReadFixedPoint(payload, 8));
+				chart.GetChartObject().GetLayout().GetAnchor().SetOffset(ReadFixedPoint(payload, 12));
 				return;
 			}
 			ReadPayload();
@@ -2696,7 +2696,7 @@ namespace SheetProtocol
 					string text = ReadSeriesText();
 					if (series.GetNameData() == null)
 					{
-						series.seq(text);
+						series.SetNameData(text);
 					}
 					else
 					{
@@ -2894,7 +2894,7 @@ namespace SheetProtocol
 			}
 			source.SetInverted(payload[2] == 1);
 			source.SetOffsetInternal(BitConverter.ToDouble(payload, 4));
-			source.rxh(series.atgb);
+			source.rxh(series.LineFormat);
 			if ((int)source.GetSourceRange() == 0)
 			{
 				if (direction == (ccb.Direction)1)
@@ -2969,7 +2969,7 @@ namespace SheetProtocol
 				break;
 			}
 			int index = parent.GetSeries().AddPageAtNextIndex(kind);
-			ChartModel.ChartSeries trend = parent.GetSeries().tad(index);
+			ChartModel.ChartSeries trend = parent.GetSeries().GetSeries(index);
 			if (record == null)
 			{
 				pendingRecords.Add(new App.Pending.PendingRecord(trend, 1));
@@ -3001,13 +3001,13 @@ namespace SheetProtocol
 				trend.SetUseDefaultName(false);
 				trend.SetName(series.GetName());
 			}
-			trend.rxh(series.atgb);
+			trend.rxh(series.LineFormat);
 		}
 
 		private void ReadSeriesToChart(ae.Cell series)
 		{
 			ReadPayload();
-			series.method_29(GetShape(BitConverter.ToUInt16(payload, 0)));
+			series.SetGroup(GetShape(BitConverter.ToUInt16(payload, 0)));
 		}
 
 		private void ReadDataFormat(object target)
@@ -3037,8 +3037,8 @@ namespace SheetProtocol
 				}
 				else
 				{
-					series.method_8(state);
-					series.method_1(BitConverter.ToUInt16(payload, 4));
+					series.SetState(state);
+					series.SetFormatIndex(BitConverter.ToUInt16(payload, 4));
 				}
 			}
 			else if (target is App.Shapes3.ShapeModel)
@@ -3289,17 +3289,17 @@ namespace SheetProtocol
 			switch (payload[0])
 			{
 			case 0:
-				series.seq(formula);
+				series.SetNameData(formula);
 				break;
 			case 1:
-				series.method_17(range);
-				series.sdr = formatIndex;
+				series.SetValues(range);
+				series.valuesFormatIndex = formatIndex;
 				break;
 			case 2:
-				series.method_19(range);
+				series.SetCategories(range);
 				break;
 			case 3:
-				series.method_21(range);
+				series.SetBubbleSizes(range);
 				break;
 			}
 		}
@@ -3522,21 +3522,21 @@ namespace SheetProtocol
 				int colorIndex = BitConverter.ToUInt16(payload, 12);
 				if (rgb == 0 && colorIndex < 64)
 				{
-					area.GetFill().GetSolidFill().kce.SetColor((ahc.ValueKind)3, BitConverter.ToUInt16(payload, 12));
+					area.GetFill().GetSolidFill().PrimaryColorChoice.SetColor((ahc.ValueKind)3, BitConverter.ToUInt16(payload, 12));
 				}
 				else
 				{
-					area.GetFill().GetSolidFill().kce.SetColor((ahc.ValueKind)2, ReadRgb(payload, 0).ToArgb());
+					area.GetFill().GetSolidFill().PrimaryColorChoice.SetColor((ahc.ValueKind)2, ReadRgb(payload, 0).ToArgb());
 				}
 				rgb = BitConverter.ToInt32(payload, 4);
 				colorIndex = BitConverter.ToUInt16(payload, 14);
 				if (rgb == 0 && colorIndex < 64)
 				{
-					area.GetFill().GetSolidFill().kcf.SetColor((ahc.ValueKind)3, BitConverter.ToUInt16(payload, 14));
+					area.GetFill().GetSolidFill().SecondaryColorChoice.SetColor((ahc.ValueKind)3, BitConverter.ToUInt16(payload, 14));
 				}
 				else
 				{
-					area.GetFill().GetSolidFill().kcf.SetColor((ahc.ValueKind)2, ReadRgb(payload, 4).ToArgb());
+					area.GetFill().GetSolidFill().SecondaryColorChoice.SetColor((ahc.ValueKind)2, ReadRgb(payload, 4).ToArgb());
 				}
 			}
 		}

@@ -131,7 +131,7 @@ namespace SheetSearch {
 					int startRow = -1, startColumn = -1;
 					// The outputs are used as the store row index and the position within that
 					// row. The scan starts one cell past that position.
-					sheet.CellStore().hxd(startCell.GetRow(), startCell.GetColumn(), out startRow, out startColumn);
+					sheet.CellStore().LocateEntry(startCell.GetRow(), startCell.GetColumn(), out startRow, out startColumn);
 					for (rowIndex = startRow; rowIndex < sheet.CellStore().Count; rowIndex++) {
 						list = sheet.CellStore().RunAt(rowIndex);
 						for (cellIndex = (rowIndex == startRow ? startColumn + 1 : 0); cellIndex < list.EventCount(); cellIndex++) {
@@ -153,7 +153,7 @@ namespace SheetSearch {
 					return null;
 				} else {
 					int row = -1, col = -1;
-					sheet.CellStore().hxd(startCell.GetRow(), startCell.GetColumn(), out row, out col);
+					sheet.CellStore().LocateEntry(startCell.GetRow(), startCell.GetColumn(), out row, out col);
 					for (rowIndex = row; rowIndex >= 0; rowIndex--) {
 						list = sheet.CellStore().RunAt(rowIndex);
 						// Starts one cell before the start position, then takes earlier rows from
@@ -196,7 +196,7 @@ namespace SheetSearch {
 					return null;
 				} else {
 					int row = -1, col = -1;
-					sheet.CellStore().hxd(startCell.GetRow(), startCell.GetColumn(), out row, out col);
+					sheet.CellStore().LocateEntry(startCell.GetRow(), startCell.GetColumn(), out row, out col);
 					for (rowIndex = row; rowIndex < sheet.CellStore().Count; rowIndex++) {
 						list = sheet.CellStore().RunAt(rowIndex);
 						if (list.trackIndex < range.RowStart)
@@ -236,7 +236,7 @@ namespace SheetSearch {
 					return null;
 				} else {
 					int row = -1, col = -1;
-					sheet.CellStore().hxd(startCell.GetRow(), startCell.GetColumn(), out row, out col);
+					sheet.CellStore().LocateEntry(startCell.GetRow(), startCell.GetColumn(), out row, out col);
 					for (rowIndex = row; rowIndex >= 0; rowIndex--) {
 						list = sheet.CellStore().RunAt(rowIndex);
 						if (list.trackIndex > range.RowEnd)

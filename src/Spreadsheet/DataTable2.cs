@@ -313,9 +313,9 @@ namespace Spreadsheet
 		internal global::Data.Grid.RecordGrid Data { get { return Results; } }
 		internal System.Collections.ArrayList mcw { get { return Headers; } }
 		internal System.Collections.ArrayList Records { get { return Headers; } }
-		internal App.Collections4.FormulaList mdc { get { return Names; } }
-		internal System.Collections.Hashtable mdj { get { return Lookup; } set { Lookup = value; } }
-		internal int mdt() { return Phase; }
+		internal App.Collections4.FormulaList CalculatedItems { get { return Names; } }
+		internal System.Collections.Hashtable FormatIndexMap { get { return Lookup; } set { Lookup = value; } }
+		internal int GetCacheIndex() { return Phase; }
 		[System.Runtime.CompilerServices.SpecialName]
 		internal void SetPhase(int @as) { Phase = @as; }
 

@@ -805,7 +805,7 @@ namespace Spreadsheet6
                 if (skipFormulas) return;
                 if (info[FeatureFlags.atbh(119478)] != null && row > -1 && column > -1)
                 {
-                    sheet.PageBreakSource().wlm(row, column, 1, 1, ResolveLinkTarget((string) info[FeatureFlags.atbh(119490)]));
+                    sheet.PageBreakSource().AddLink(row, column, 1, 1, ResolveLinkTarget((string) info[FeatureFlags.atbh(119490)]));
                     pendingLinkText = true;
                 }
                 if (info[FeatureFlags.atbh(119502)] != null && row > -1 && column > -1)
@@ -889,7 +889,7 @@ namespace Spreadsheet6
                 if (Path.IsPathRooted(source))
                 {
                     if (!File.Exists(source)) return;
-                    sheet.EnsurePrintSettings().wtn(row, column, source);
+                    sheet.EnsurePrintSettings().AddPictureFromFile(row, column, source);
                     return;
                 }
                 string folder = importOptions.GetSuffix();
@@ -899,7 +899,7 @@ namespace Spreadsheet6
                 string path = folder + source;
                 if (File.Exists(path))
                 {
-                    sheet.EnsurePrintSettings().wtn(row, column, folder + source);
+                    sheet.EnsurePrintSettings().AddPictureFromFile(row, column, folder + source);
                     return;
                 }
                 try

@@ -58,7 +58,7 @@ namespace Spreadsheet7
                 {
                     if (!item.IsSecondary())
                     {
-                        return item.sfa();
+                        return item.GetCategoriesFormula();
                     }
                 }
             return "";
@@ -75,7 +75,7 @@ namespace Spreadsheet7
                 {
                     if (!item.IsSecondary())
                     {
-                        item.sfb(str);
+                        item.SetCategoriesFormula(str);
                     }
                 }
         }
@@ -89,7 +89,7 @@ namespace Spreadsheet7
                 {
                     if (item.IsSecondary())
                     {
-                        return item.sfa();
+                        return item.GetCategoriesFormula();
                     }
                 }
             return "";
@@ -102,7 +102,7 @@ namespace Spreadsheet7
                 {
                     if (item.IsSecondary())
                     {
-                        item.sfb(str);
+                        item.SetCategoriesFormula(str);
                     }
                 }
         }
@@ -119,15 +119,15 @@ namespace Spreadsheet7
             {
                 case ckw.ActionCode.StockHighLowClose:
                 {
-                    s.atgb.SetVisible(false);
+                    s.LineFormat.SetVisible(false);
                     // Only the third entry (index 2) gets Style4 with black colours.
                     if (InnerList.Count >= 2)
                     {
                         if (InnerList.Count == 2)
                         {
-                            s.atgd = fr.BorderStyle2.Style4;
-                            s.atgf = Color.Black;
-                            s.atgh = Color.Black;
+                            s.MarkerStyle = fr.BorderStyle2.Style4;
+                            s.MarkerForegroundColor = Color.Black;
+                            s.MarkerBackgroundColor = Color.Black;
                         }
                     }
                     break;
@@ -135,38 +135,38 @@ namespace Spreadsheet7
 
                 case ckw.ActionCode.StockOpenHighLowClose:
                 {
-                    s.atgb.SetVisible(false);
+                    s.LineFormat.SetVisible(false);
                     break;
                 }
 
                 case ckw.ActionCode.StockVolumeHighLowClose:
                 {
-                    s.atgb.SetVisible(false);
-                    s.atgd = fr.BorderStyle2.None;
+                    s.LineFormat.SetVisible(false);
+                    s.MarkerStyle = fr.BorderStyle2.None;
                     // Index 0 takes GetAt(0) and method_1(3). Indexes 1 and 2 take GetAt(1) with
                     // method_1(0) and method_1(1). Index 3 also gets Style4 in black and
                     // method_1(2). From index 4 on, only the two settings above apply.
                     if (InnerList.Count == 0)
                     {
-                        s.method_29(owner.rel.GetAt(0));
-                        s.method_1(3);
+                        s.SetGroup(owner.rel.GetAt(0));
+                        s.SetFormatIndex(3);
                     }
                     else
                     {
                         if (InnerList.Count < 3)
                         {
-                            s.method_29(owner.rel.GetAt(1));
-                            s.method_1(InnerList.Count - 1);
+                            s.SetGroup(owner.rel.GetAt(1));
+                            s.SetFormatIndex(InnerList.Count - 1);
                         }
                         else
                         {
                             if (InnerList.Count == 3)
                             {
-                                s.method_29(owner.rel.GetAt(1));
-                                s.atgd = fr.BorderStyle2.Style4;
-                                s.atgf = Color.Black;
-                                s.atgh = Color.Black;
-                                s.method_1(InnerList.Count - 1);
+                                s.SetGroup(owner.rel.GetAt(1));
+                                s.MarkerStyle = fr.BorderStyle2.Style4;
+                                s.MarkerForegroundColor = Color.Black;
+                                s.MarkerBackgroundColor = Color.Black;
+                                s.SetFormatIndex(InnerList.Count - 1);
                             }
                         }
                     }
@@ -180,17 +180,17 @@ namespace Spreadsheet7
                     // index 5 on, nothing is set.
                     if (InnerList.Count == 0)
                     {
-                        s.method_29(owner.rel.GetAt(0));
-                        s.method_1(4);
+                        s.SetGroup(owner.rel.GetAt(0));
+                        s.SetFormatIndex(4);
                     }
                     else
                     {
                         if (InnerList.Count >= 5) break;
-                        s.atgb.SetVisible(false);
-                        s.atgd = fr.BorderStyle2.None;
-                        s.method_29(owner.rel.GetAt(1));
-                        s.shk(100);
-                        s.method_1(InnerList.Count - 1);
+                        s.LineFormat.SetVisible(false);
+                        s.MarkerStyle = fr.BorderStyle2.None;
+                        s.SetGroup(owner.rel.GetAt(1));
+                        s.SetGap(100);
+                        s.SetFormatIndex(InnerList.Count - 1);
                     }
                     break;
                 }
@@ -203,7 +203,7 @@ namespace Spreadsheet7
             ApplyKindDefaults(s);
             if (s.GetChartType() == ckw.ActionCode.Flagged)
                 {
-                    s.sfl(true);
+                    s.SetVaryColors(true);
                 }
         }
 
@@ -299,7 +299,7 @@ namespace Spreadsheet7
                 case rx.FormulaTokenKind.Array:
                     {
                         s = new ae.Cell(GetColumnSet(), this, Count);
-                        s.sey(strRange);
+                        s.SetValuesFormula(strRange);
                         break;
                     }
 
@@ -307,7 +307,7 @@ namespace Spreadsheet7
                 case rx.FormulaTokenKind.Name:
                     {
                         s = new ae.Cell(GetColumnSet(), this, Count);
-                        s.sey(strRange);
+                        s.SetValuesFormula(strRange);
                         break;
                     }
 
@@ -350,8 +350,8 @@ namespace Spreadsheet7
                             if (multiPanels.Height == 1)
                                 {
                                     s = new ae.Cell(GetColumnSet(), this, Count);
-                                    s.method_17(reference);
-                                    s.sfw(owner.GetChartType());
+                                    s.SetValues(reference);
+                                    s.SetChartType(owner.GetChartType());
                                     AddPrepared(s);
                                     return carToRet;
                                 }
@@ -361,8 +361,8 @@ namespace Spreadsheet7
                         if (multiPanels.Width == 1)
                             {
                                 s = new ae.Cell(GetColumnSet(), this, Count);
-                                s.method_17(reference);
-                                s.sfw(owner.GetChartType());
+                                s.SetValues(reference);
+                                s.SetChartType(owner.GetChartType());
                                 AddPrepared(s);
                                 return carToRet;
                             }
@@ -375,7 +375,7 @@ namespace Spreadsheet7
             }
             if (!(s is null))
             {
-                s.sfw(owner.GetChartType());
+                s.SetChartType(owner.GetChartType());
                 AddPrepared(s);
             }
             // Reaching 256 entries raises LimitExceeded. The check runs after the new entries are
@@ -413,8 +413,8 @@ namespace Spreadsheet7
                         string strColA = App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(nstartRow, i);
                         string strColB = App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(nendRow, i);
                         ae.Cell s = new ae.Cell(GetColumnSet(), this, Count);
-                        s.sey(sTitle + strColA + Config2.FeatureFlags.atbh(180012) + strColB);
-                        s.sfw(owner.GetChartType());
+                        s.SetValuesFormula(sTitle + strColA + Config2.FeatureFlags.atbh(180012) + strColB);
+                        s.SetChartType(owner.GetChartType());
                         // Past 65535 entries, further ones are built but not added.
                         if (Count < 65535)
                             {
@@ -429,8 +429,8 @@ namespace Spreadsheet7
                         string strColA = App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(i, nstartCol);
                         string strColB = App.Spreadsheet3.SpreadsheetUtils.FormatCellAddress(i, nendCol);
                         ae.Cell s = new ae.Cell(GetColumnSet(), this, Count);
-                        s.sey(sTitle + strColA + Config2.FeatureFlags.atbh(180018) + strColB);
-                        s.sfw(owner.GetChartType());
+                        s.SetValuesFormula(sTitle + strColA + Config2.FeatureFlags.atbh(180018) + strColB);
+                        s.SetChartType(owner.GetChartType());
                         if (Count < 65535)
                             {
                                 AddPrepared(s);
@@ -449,7 +449,7 @@ namespace Spreadsheet7
             {
                 ae.Cell item = (ae.Cell)childColList.InnerList[i];
                 ae.Cell s = new ae.Cell(GetColumnSet(), this, Count);
-                s.sfr(item, pileColl);
+                s.CopyFrom(item, pileColl);
                 InnerList.Add(s);
             }
         }

@@ -179,7 +179,7 @@ namespace Spreadsheet9
 		internal HyperlinkModel GetAt(int nIndex) { return this.GetRangeAt(nIndex); }
 		internal HyperlinkModel GetLink(int nIndex) { return this.GetRangeAt(nIndex); }
 		internal int Add(int nLeft, int nTop, int nWidth, int nHeigth, string Value) { return this.InsertRange(nLeft, nTop, nWidth, nHeigth, Value); }
-		internal void wlm(int nLeft, int nTop, int nWidth, int nHeigth, string Value) { this.InsertRange(nLeft, nTop, nWidth, nHeigth, Value); }
+		internal void AddLink(int nLeft, int nTop, int nWidth, int nHeigth, string Value) { this.InsertRange(nLeft, nTop, nWidth, nHeigth, Value); }
 
 		internal int AddExisting(HyperlinkModel dwdCell)
 		{

@@ -138,7 +138,7 @@ namespace Streams3
 		/// <summary>
 		/// The text of every entry, by index.
 		/// </summary>
-		internal string[] ubj()
+		internal string[] GetTexts()
 		{
 			string[] texts = new string[this.count];
 			for (int i = 0; i < this.count; i++)

@@ -109,13 +109,13 @@ namespace Styling
 
         // The fill and record code reach the solid fill by these names as well; each one only
         // forwards.
-        internal Fills.ColorChoice kce { get { return this.firstColor; } }
+        internal Fills.ColorChoice PrimaryColorChoice { get { return this.firstColor; } }
 
-        internal Fills.ColorChoice kcf { get { return this.secondColor; } }
+        internal Fills.ColorChoice SecondaryColorChoice { get { return this.secondColor; } }
 
-        internal System.Drawing.Color kcp() { return this.SecondaryColor; }
+        internal System.Drawing.Color GetSecondaryColor() { return this.SecondaryColor; }
 
-        internal int method_0() { return this.OpacityScaled; }
+        internal int GetAlpha() { return this.OpacityScaled; }
 
         internal System.Drawing.Color GetColor() { return this.Color; }
 

@@ -562,7 +562,7 @@ namespace Imaging
 				}
 				if (@as.GetCurrentImage() != null)
 				{
-					this.SetImageIndex(this.GetDocument().GetDrawingGroup().GetList().uaq(@as.GetCurrentImage(), @as.GetImageIndex(), flag));
+					this.SetImageIndex(this.GetDocument().GetDrawingGroup().GetList().CopyPicture(@as.GetCurrentImage(), @as.GetImageIndex(), flag));
 				}
 			}
 		}
@@ -583,12 +583,12 @@ namespace Imaging
 			// back at the end.
 			yg.Direction value = this.GetEditMode();
 			this.SetPlacement(yg.Direction.Horizontal);
-			this.GetLayout().method_7().SetSpacing(0);
-			this.GetLayout().method_7().SetScale(@as);
-			int num = this.GetLayout().method_7().GetBottom();
+			this.GetLayout().GetAnchor().SetSpacing(0);
+			this.GetLayout().GetAnchor().SetScale(@as);
+			int num = this.GetLayout().GetAnchor().GetBottom();
 			int[] array = this.AdvanceColumns(bg + 1, 0, num);
-			this.GetLayout().method_7().SetTopMargin(array[0]);
-			this.GetLayout().method_7().SetLeftMargin(array[1]);
+			this.GetLayout().GetAnchor().SetTopMargin(array[0]);
+			this.GetLayout().GetAnchor().SetLeftMargin(array[1]);
 			this.SetPlacement(value);
 		}
 
@@ -615,12 +615,12 @@ namespace Imaging
 
 		internal int GetImageIndex()
 		{
-			return this.GetLayout().GetProperties().pyk(16644, 0);
+			return this.GetLayout().GetProperties().GetInt(16644, 0);
 		}
 
 		internal void SetImageIndex(int @as)
 		{
-			this.GetLayout().GetProperties().pyh(16644, PropertyType.Integer, @as);
+			this.GetLayout().GetProperties().SetEntry(16644, PropertyType.Integer, @as);
 		}
 
 		public Color GetFillColor()
@@ -669,7 +669,7 @@ namespace Imaging
 				MemoryStream stream = new MemoryStream(@as);
 				// The position returned by uas is zero-based, so one is added to keep the
 				// one-based rule that GetCurrentImage relies on.
-				this.SetImageIndex(this.GetDocument().GetDrawingGroup().GetList().uas(stream) + 1);
+				this.SetImageIndex(this.GetDocument().GetDrawingGroup().GetList().AddFromStream(stream) + 1);
 			}
 		}
 
@@ -678,34 +678,34 @@ namespace Imaging
 			// The text is returned only when bit 2 or bit 8 of the flags is set (mask 10).
 			if ((this.GetFlags() & 10) != 0)
 			{
-				return this.GetLayout().GetProperties().pyj(49413);
+				return this.GetLayout().GetProperties().GetString(49413);
 			}
 			return null;
 		}
 
 		public void SetAltText(string @as)
 		{
-			this.GetLayout().GetProperties().pyh(49413, PropertyType.String, @as);
+			this.GetLayout().GetProperties().SetEntry(49413, PropertyType.String, @as);
 			// Writing 14 sets bits 2, 4 and 8 and overwrites any other flag bits. Because bit 8 is
 			// set, IsLocked reports true after this call.
 			this.SetFlags(14);
 			// When an image property is present, the image's sequence is bumped before pyb is
 			// called for that property.
-			if (this.GetLayout().GetProperties().pyf(16644) != null)
+			if (this.GetLayout().GetProperties().GetEntry(16644) != null)
 			{
 				this.GetCurrentImage().BumpSequence();
-				this.GetLayout().GetProperties().pyb(16644);
+				this.GetLayout().GetProperties().Remove(16644);
 			}
 		}
 
 		internal int GetFlags()
 		{
-			return this.GetLayout().GetProperties().pyk(262, 0);
+			return this.GetLayout().GetProperties().GetInt(262, 0);
 		}
 
 		internal void SetFlags(int @as)
 		{
-			this.GetLayout().GetProperties().pyh(262, PropertyType.Integer, @as);
+			this.GetLayout().GetProperties().SetEntry(262, PropertyType.Integer, @as);
 		}
 
 		internal bool IsLocked()

@@ -10,24 +10,24 @@ namespace Tables5
 		/// <summary>
 		/// The workbook being written.
 		/// </summary>
-		internal Metadata7.Workbook2 qug;
+		internal Metadata7.Workbook2 Workbook;
 
 		private pk.ColumnCollection columns;
 
 		internal ColumnStyleMap(Metadata7.Workbook2 workbook)
 		{
-			this.qug = workbook;
+			this.Workbook = workbook;
 		}
 
 		/// <summary>
 		/// Makes the sheet's columns the ones qul looks up.
 		/// </summary>
-		internal void quk(Spreadsheet3.Sheet sheet)
+		internal void SetSheet(Spreadsheet3.Sheet sheet)
 		{
 			this.columns = sheet.SheetData().GetCellStore();
 		}
 
-		internal int qul(int column)
+		internal int GetColumnStyle(int column)
 		{
 			if (this.columns != null)
 			{

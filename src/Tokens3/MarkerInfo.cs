@@ -11,14 +11,14 @@ namespace Tokens3
 	internal class MarkerInfo
 	{
 		/// <summary>What the marker asks for.</summary>
-		internal MarkerKind afhq;
+		internal MarkerKind Kind;
 
 		/// <summary>The marker cell.</summary>
-		internal Evaluation2.Cell afhr;
+		internal Evaluation2.Cell Cell;
 
 		/// <summary>The row and column the next value is written to.</summary>
-		internal int afhs;
-		internal int afht;
+		internal int NextRow;
+		internal int NextColumn;
 
 		/// <summary>Filled down the rows (true) or across the columns (false).</summary>
 		internal bool afhu = true;
@@ -38,13 +38,13 @@ namespace Tokens3
 		internal int afia;
 
 		/// <summary>The data source name (or the formula text of a formula marker).</summary>
-		internal string afib;
+		internal string SourceName;
 
 		/// <summary>The column name in the data source.</summary>
-		internal string afic;
+		internal string ColumnName;
 
 		/// <summary>The column index in the data source.</summary>
-		internal int afid;
+		internal int ColumnIndex;
 
 		/// <summary>The rows a row formula repeats over.</summary>
 		internal int afie;
@@ -60,7 +60,7 @@ namespace Tokens3
 		internal int afii = -1;
 
 		/// <summary>The number of records of the data source.</summary>
-		internal int afij;
+		internal int RecordCount;
 
 		/// <summary>How a grouping marker shows its value.</summary>
 		internal MarkerMode afik;
@@ -112,38 +112,38 @@ namespace Tokens3
 		internal string[] afjl;
 
 		/// <summary>Moves the write position back to the marker cell.</summary>
-		internal void afjm()
+		internal void ResetPosition()
 		{
-			this.afhs = this.afhr.GetRow();
-			this.afht = this.afhr.GetColumn();
+			this.NextRow = this.Cell.GetRow();
+			this.NextColumn = this.Cell.GetColumn();
 		}
 
 		/// <summary>
 		/// The rows (or columns) the marker fills: one per record plus the blank ones between
 		/// them, or afie for a row formula.
 		/// </summary>
-		internal int method_1()
+		internal int GetFillCount()
 		{
-			if (this.afhq == MarkerKind.RowFormula)
+			if (this.Kind == MarkerKind.RowFormula)
 				return this.afie;
-			if (this.afhq != MarkerKind.Field || this.afij <= 0)
+			if (this.Kind != MarkerKind.Field || this.RecordCount <= 0)
 				return 0;
-			return this.afij + (this.afij - 1) * this.afia;
+			return this.RecordCount + (this.RecordCount - 1) * this.afia;
 		}
 
 		/// <summary>The rows to insert below the marker: all it fills except its own.</summary>
-		internal int method_2()
+		internal int GetInsertCount()
 		{
-			int count = method_1() - 1;
+			int count = GetFillCount() - 1;
 			return count > 0 ? count : 0;
 		}
 
 		/// <summary>The rows the cells below are shifted by: afhz when given, else the rows filled below.</summary>
-		internal int method_3()
+		internal int GetShiftCount()
 		{
 			if (this.afhz > 0)
 				return this.afhz;
-			return method_2();
+			return GetInsertCount();
 		}
 	}
 }

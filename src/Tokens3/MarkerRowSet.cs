@@ -15,17 +15,17 @@ namespace Tokens3
 		}
 
 		/// <summary>The sheet the markers are on.</summary>
-		internal Spreadsheet3.Sheet method_0()
+		internal Spreadsheet3.Sheet GetSheet()
 		{
 			return this.sheet;
 		}
 
-		internal MarkerInfo afjx(int index)
+		internal MarkerInfo Get(int index)
 		{
 			return (MarkerInfo)this.InnerList[index];
 		}
 
-		internal void afjw(int index, MarkerInfo marker)
+		internal void Insert(int index, MarkerInfo marker)
 		{
 			this.InnerList.Insert(index, marker);
 		}

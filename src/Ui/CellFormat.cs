@@ -307,11 +307,11 @@ namespace ui
             if (parent is null) return null;
             if (parent is bge.ConnectorHost)
                 {
-                    return ((bge.ConnectorHost)parent).GetSeries().sen().GetWorksheet();
+                    return ((bge.ConnectorHost)parent).GetSeries().GetSeriesCollection().GetWorksheet();
                 }
             if (parent is ae.Cell)
                 {
-                    return ((ae.Cell)parent).sen().GetWorksheet();
+                    return ((ae.Cell)parent).GetSeriesCollection().GetWorksheet();
                 }
             if (parent is App.Shapes3.ShapeModel)
                 {

@@ -43,7 +43,7 @@ namespace Workbook
 
         internal int AddStyle(CellStyle style) { return this.Append(style); }
 
-        internal void ngw(CellStyle style) { this.Append(style); }
+        internal void AppendStyle(CellStyle style) { this.Append(style); }
 
         internal CellStyle FindByKey(string key)
         {

@@ -248,7 +248,7 @@ namespace XmlDeserialization
 							// null.
 							if (propertyName != null && propertyValue != null)
 							{
-								registry.Host.Worksheets().GetNamePairs().anls(propertyName, propertyValue, comparison);
+								registry.Host.Worksheets().GetNamePairs().AddPair(propertyName, propertyValue, comparison);
 							}
 						}
 						reader.Skip();
@@ -557,7 +557,7 @@ namespace XmlDeserialization
 				{
 					if (reader.LocalName == FeatureFlags.atbh(557790))
 					{
-						registry.Host.Worksheets().method_17(reader.Value);
+						registry.Host.Worksheets().SetLastAuthor(reader.Value);
 					}
 					else if (reader.LocalName == FeatureFlags.atbh(557810))
 					{

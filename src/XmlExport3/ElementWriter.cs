@@ -126,7 +126,7 @@ namespace XmlExport3
 				Cell linked = host.GetSeries();
 				if (linked != null)
 				{
-					AxisLabelStyle linkedStyle = linked.sio().GetStyleSource();
+					AxisLabelStyle linkedStyle = linked.GetShapeFormat().GetStyleSource();
 					if (linkedStyle != null && ShouldWriteStyle(linkedStyle))
 						WriteValue(writer, linkedStyle.GetFill());
 				}
@@ -142,7 +142,7 @@ namespace XmlExport3
 				Cell linked = host.GetSeries();
 				if (linked != null)
 				{
-					AreaFormatSource linkedArea = linked.sio().GetTextRangeSource();
+					AreaFormatSource linkedArea = linked.GetShapeFormat().GetTextRangeSource();
 					if (linkedArea != null && !linkedArea.IsAutomatic())
 						WriteArea(writer, linkedArea);
 				}
@@ -176,7 +176,7 @@ namespace XmlExport3
 				Cell linked = host.GetSeries();
 				if (linked != null)
 				{
-					Shape linkedShape = linked.sio().GetTextFrame();
+					Shape linkedShape = linked.GetShapeFormat().GetTextFrame();
 					if (linkedShape != null)
 					{
 						// Unlike style and area, the linked text frame is copied into this format,
@@ -246,7 +246,7 @@ namespace XmlExport3
 				Cell linked = host.GetSeries();
 				if (linked != null)
 				{
-					EffectSet linkedEffects = linked.sio().GetEffects();
+					EffectSet linkedEffects = linked.GetShapeFormat().GetEffects();
 					if (linkedEffects != null)
 					{
 						// The linked cell's effects are copied into this format, not just written,
@@ -337,7 +337,7 @@ namespace XmlExport3
 					Cell linked = host.GetSeries();
 					if (linked != null)
 					{
-						FormatState2 linkedState = linked.sio().GetState();
+						FormatState2 linkedState = linked.GetShapeFormat().GetState();
 						if (linkedState != null && !linkedState.IsEmpty())
 						{
 							// Copies the linked cell's state into this format. The recheck below
@@ -582,8 +582,8 @@ namespace XmlExport3
 				writer.WriteStartElement(FeatureFlags.atbh(463678), null);
 				// 100000 is full opacity and is written as no alpha at all (-1). Any other value
 				// becomes an alpha adjustment.
-				int alpha = value.GetSolidFill().method_0() == 100000 ? -1 : value.GetSolidFill().method_0();
-				WriteColorRef(writer, value.GetSolidFill().kce, alpha, workbook);
+				int alpha = value.GetSolidFill().GetAlpha() == 100000 ? -1 : value.GetSolidFill().GetAlpha();
+				WriteColorRef(writer, value.GetSolidFill().PrimaryColorChoice, alpha, workbook);
 				writer.WriteEndElement();
 			}
 		}

@@ -6,11 +6,11 @@ namespace a {
 	/// origin 0,0 and extent 1 by 1, as in GDI.
 	/// </summary>
 	internal static class DefaultPage {
-		internal static RectangleF smethod_0() {
+		internal static RectangleF GetWindow() {
 			return new RectangleF(0f, 0f, 1f, 1f);
 		}
 
-		internal static SizeF smethod_1() {
+		internal static SizeF GetExtent() {
 			return new SizeF(1f, 1f);
 		}
 	}

@@ -18,7 +18,7 @@ namespace aal
 		/// <summary>
 		/// The same reference as a newer-format reference (afq.ModernRenderer).
 		/// </summary>
-		internal wt.ControlEntry ajkg()
+		internal wt.ControlEntry ToModern()
 		{
 			afq.ModernRenderer modern = new afq.ModernRenderer(this.workbook, this.sheet);
 			modern.TakeFrom(this);

@@ -20,37 +20,37 @@ namespace acf
 		{
 		}
 
-		internal void aomf(int value)
+		internal void SetValue(int value)
 		{
 			this.value = value;
 		}
 
-		internal void aomi(int value)
+		internal void SetMinimum(int value)
 		{
 			this.minimum = value;
 		}
 
-		internal void aomk(int value)
+		internal void SetMaximum(int value)
 		{
 			this.maximum = value;
 		}
 
-		internal void aomm(int value)
+		internal void SetIncrement(int value)
 		{
 			this.increment = value;
 		}
 
-		internal void aomo(int value)
+		internal void SetPageIncrement(int value)
 		{
 			this.pageIncrement = value;
 		}
 
-		internal void aomr(bool value)
+		internal void SetControlLocked(bool value)
 		{
 			this.locked = value;
 		}
 
-		internal void aomt(bool value)
+		internal void SetHorizontal(bool value)
 		{
 			this.horizontal = value;
 		}

@@ -69,7 +69,7 @@ namespace acj
 		/// <summary>
 		/// Size of the point's marker or bubble in pixels, set when the series is drawn.
 		/// </summary>
-		internal float zhr;
+		internal float DrawnSize;
 
 		internal DataPoint(l.ChartArea area, double value)
 		{
@@ -96,7 +96,7 @@ namespace acj
 			return owner;
 		}
 
-		internal void method_2(buw.PointCollection value)
+		internal void SetOwner(buw.PointCollection value)
 		{
 			owner = value;
 		}
@@ -104,7 +104,7 @@ namespace acj
 		/// <summary>
 		/// Takes the series' data label settings when the point joins its series.
 		/// </summary>
-		internal void zhx()
+		internal void CopySeriesDataLabel()
 		{
 			if (owner == null || owner.Initialize() == null)
 				return;
@@ -122,7 +122,7 @@ namespace acj
 		/// <summary>
 		/// Position of the point in its series.
 		/// </summary>
-		internal int zhz()
+		internal int GetIndex()
 		{
 			if (owner == null)
 				return -1;
@@ -156,7 +156,7 @@ namespace acj
 		/// <summary>
 		/// Y value as a power of ten, for a logarithmic value axis.
 		/// </summary>
-		internal double method_8()
+		internal double GetLogYValue()
 		{
 			return Math.Log10(yValue);
 		}
@@ -217,7 +217,7 @@ namespace acj
 		/// <summary>
 		/// True when the number format is the one of the source cell.
 		/// </summary>
-		internal bool vmethod_7()
+		internal bool IsNumberFormatLinked()
 		{
 			return numberFormatLinked;
 		}
@@ -278,7 +278,7 @@ namespace acj
 		/// <summary>
 		/// True for an error value.
 		/// </summary>
-		internal bool method_10()
+		internal bool IsError()
 		{
 			return error;
 		}
@@ -312,7 +312,7 @@ namespace acj
 		/// <summary>
 		/// True for an X value that is an error.
 		/// </summary>
-		internal bool vmethod_0()
+		internal bool IsXError()
 		{
 			return xError;
 		}
@@ -325,7 +325,7 @@ namespace acj
 		/// <summary>
 		/// True for a blank X value.
 		/// </summary>
-		internal bool vmethod_1()
+		internal bool IsXBlank()
 		{
 			return xBlank;
 		}
@@ -356,7 +356,7 @@ namespace acj
 		/// <summary>
 		/// True when the bar of the point has a shadow.
 		/// </summary>
-		internal bool vmethod_11()
+		internal bool IsShadowed()
 		{
 			return shadowed;
 		}
@@ -424,7 +424,7 @@ namespace acj
 			}
 		}
 
-		internal tq.SeriesMarker method_5()
+		internal tq.SeriesMarker GetMarker()
 		{
 			return marker;
 		}
@@ -453,7 +453,7 @@ namespace acj
 		/// <summary>
 		/// Keeps the rectangle the point was drawn in.
 		/// </summary>
-		internal void method_12(RectangleF value)
+		internal void SetBounds(RectangleF value)
 		{
 			bounds = value;
 		}

@@ -22,7 +22,7 @@ namespace ada
 		/// Adds the picture read from the stream (from its current position to the end); returns
 		/// its 0-based position.
 		/// </summary>
-		internal int uas(System.IO.Stream stream)
+		internal int AddFromStream(System.IO.Stream stream)
 		{
 			byte[] data = new byte[stream.Length - stream.Position];
 			int done = 0;
@@ -43,7 +43,7 @@ namespace ada
 		/// picture it had, at its 1-based number index, which gains a reference; from another
 		/// store a copy of the picture is added. Returns the 1-based number the copy refers to.
 		/// </summary>
-		internal int uaq(Imaging5.ImageFile image, int index, bool shared)
+		internal int CopyPicture(Imaging5.ImageFile image, int index, bool shared)
 		{
 			if (shared && index >= 1 && index <= this.Count)
 			{
@@ -57,7 +57,7 @@ namespace ada
 		/// Bytes the store's entries take: each entry's record with its 8-byte header, and its
 		/// picture data.
 		/// </summary>
-		internal int uao()
+		internal int GetContentSize()
 		{
 			int size = 0;
 			foreach (Imaging5.ImageFile picture in this.InnerList)

@@ -38,15 +38,15 @@ namespace adq {
 			return document.FontSet();
 		}
 
-		internal cqn.LinkTable method_3() {
+		internal cqn.LinkTable GetLinkTable() {
 			return document.Fonts();
 		}
 
-		internal xp.PdfADocumentInfo method_4() {
+		internal xp.PdfADocumentInfo GetDocumentInfo() {
 			return document.SecurityHandler();
 		}
 
-		internal amy.OutputIntent method_5() {
+		internal amy.OutputIntent GetOutputIntent() {
 			return document.Annotations();
 		}
 
@@ -57,14 +57,14 @@ namespace adq {
 		/// <summary>
 		/// The encryption dictionary, or null when the document is not encrypted.
 		/// </summary>
-		internal EncryptionDictionary method_7() {
+		internal EncryptionDictionary GetEncryption() {
 			return GetSettings().Storage;
 		}
 
 		/// <summary>
 		/// The root of the page tree.
 		/// </summary>
-		internal ColorTableObject aeik() {
+		internal ColorTableObject GetPageTree() {
 			return document.GetPageStream();
 		}
 	}

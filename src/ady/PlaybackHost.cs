@@ -32,59 +32,59 @@ namespace ady {
 			state = new CanvasState(this);
 		}
 
-		internal IconImageReader method_4() {
+		internal IconImageReader GetReader() {
 			return reader;
 		}
 
-		internal CanvasState method_5() {
+		internal CanvasState GetState() {
 			return state;
 		}
 
 		/// <summary>
 		/// The viewport: where the metafile's window lands on the target.
 		/// </summary>
-		internal RectangleF method_6() {
+		internal RectangleF GetViewport() {
 			return viewport;
 		}
 
-		internal void method_7(RectangleF value) {
+		internal void SetViewport(RectangleF value) {
 			viewport = value;
 		}
 
-		internal void apnb(PointF origin) {
+		internal void SetViewportOrigin(PointF origin) {
 			viewport.Location = origin;
 		}
 
-		internal void apnc(SizeF size) {
+		internal void SetViewportSize(SizeF size) {
 			viewport.Size = size;
 		}
 
 		/// <summary>
 		/// The current position, where LineTo and the "To" records start.
 		/// </summary>
-		internal PointF method_8() {
+		internal PointF GetCurrentPoint() {
 			return currentPoint;
 		}
 
-		internal void method_9(PointF value) {
+		internal void SetCurrentPoint(PointF value) {
 			currentPoint = value;
 		}
 
-		internal HandleTable method_10() {
+		internal HandleTable GetObjects() {
 			return objects;
 		}
 
 		/// <summary>
 		/// Saves a copy of the drawing state (SaveDC).
 		/// </summary>
-		internal void apmz() {
+		internal void SaveState() {
 			savedStates.Push(state.Clone2());
 		}
 
 		/// <summary>
 		/// Goes back to the state saved last (RestoreDC); without one the state stays.
 		/// </summary>
-		internal void apna() {
+		internal void RestoreState() {
 			if (savedStates.Count > 0)
 				state = (CanvasState)savedStates.Pop();
 		}

@@ -35,7 +35,7 @@ namespace ae {
 		/// <summary>
 		/// The number format index of the values, as the series reference record gives it.
 		/// </summary>
-		internal int sdr;
+		internal int valuesFormatIndex;
 
 		/// <summary>
 		/// Attributes of the series kept from the file it was read from.
@@ -54,7 +54,7 @@ namespace ae {
 		/// <summary>
 		/// The series collection of the chart.
 		/// </summary>
-		internal Spreadsheet7.CellCollection sen() => owner;
+		internal Spreadsheet7.CellCollection GetSeriesCollection() => owner;
 
 		internal bpr.ChartModel2 GetChart() => owner.GetWorksheet();
 
@@ -67,7 +67,7 @@ namespace ae {
 
 		internal int GetIndex() => index;
 
-		internal void method_2(int value) {
+		internal void SetIndex(int value) {
 			index = value;
 		}
 
@@ -81,7 +81,7 @@ namespace ae {
 		/// </summary>
 		internal int GetFormatIndex() => formatIndex;
 
-		internal void method_1(int value) {
+		internal void SetFormatIndex(int value) {
 			formatIndex = value;
 		}
 
@@ -100,7 +100,7 @@ namespace ae {
 
 		internal App.Shapes3.ShapeModel GetDefaults() => GetGroup();
 
-		internal void method_29(App.Shapes3.ShapeModel value) {
+		internal void SetGroup(App.Shapes3.ShapeModel value) {
 			group = value;
 		}
 
@@ -110,16 +110,16 @@ namespace ae {
 
 		internal ckw.ActionCode GetActionCode() => chartType;
 
-		internal void sfw(ckw.ActionCode value) {
+		internal void SetChartType(ckw.ActionCode value) {
 			chartType = value;
 		}
 
-		internal void sfv(ckw.ActionCode value) => sfw(value);
+		internal void SetActionCode(ckw.ActionCode value) => SetChartType(value);
 
 		/// <summary>
 		/// Takes the chart type of the series' group.
 		/// </summary>
-		internal void seg() {
+		internal void SetChartTypeFromGroup() {
 			chartType = GetGroup().Kind;
 		}
 
@@ -139,36 +139,36 @@ namespace ae {
 
 		internal wt.ControlEntry GetValueRange() => values;
 
-		internal void method_17(wt.ControlEntry value) {
+		internal void SetValues(wt.ControlEntry value) {
 			values = value;
 		}
 
 		/// <summary>
 		/// Sets the values from a formula text.
 		/// </summary>
-		internal void sey(string formula) {
+		internal void SetValuesFormula(string formula) {
 			values = formula == null ? null : Factories.RendererFactory.CreateNamedRenderer(workbook, GetSourceContext(), formula);
 		}
 
 		/// <summary>
 		/// The values formula as text ("" without values).
 		/// </summary>
-		internal string sex() => values == null ? "" : values.imethod_9();
+		internal string GetValuesFormula() => values == null ? "" : values.imethod_9();
 
 		internal wt.ControlEntry GetCategories() => categories;
 
 		internal wt.ControlEntry GetCategoryRange() => categories;
 
-		internal void method_19(wt.ControlEntry value) {
+		internal void SetCategories(wt.ControlEntry value) {
 			categories = value;
 		}
 
 		/// <summary>
 		/// The categories formula as text ("" without categories).
 		/// </summary>
-		internal string sfa() => categories == null ? "" : categories.imethod_9();
+		internal string GetCategoriesFormula() => categories == null ? "" : categories.imethod_9();
 
-		internal void sfb(string formula) {
+		internal void SetCategoriesFormula(string formula) {
 			categories = formula == null || formula == "" ? null : Factories.RendererFactory.CreateNamedRenderer(workbook, GetSourceContext(), formula);
 		}
 
@@ -176,7 +176,7 @@ namespace ae {
 
 		internal wt.ControlEntry GetBubbleRange() => bubbleSizes;
 
-		internal void method_21(wt.ControlEntry value) {
+		internal void SetBubbleSizes(wt.ControlEntry value) {
 			bubbleSizes = value;
 		}
 
@@ -184,11 +184,11 @@ namespace ae {
 
 		internal object GetNameData() => nameData;
 
-		internal void seq(string text) {
+		internal void SetNameData(string text) {
 			nameData = text;
 		}
 
-		internal void seq(byte[] formula) {
+		internal void SetNameData(byte[] formula) {
 			nameData = formula;
 		}
 
@@ -196,7 +196,7 @@ namespace ae {
 		/// Sets the name from a text: a reference ("=Sheet1!A1") becomes a formula, anything else
 		/// the literal name.
 		/// </summary>
-		internal void sep(string text) {
+		internal void SetName(string text) {
 			if (text != null && text.StartsWith("=")) {
 				wt.ControlEntry entry = Factories.RendererFactory.CreateNamedRenderer(workbook, GetSourceContext(), text);
 				nameData = entry.imethod_4();
@@ -237,18 +237,18 @@ namespace ae {
 
 		internal Entities.State.EntityState PeekState() => state;
 
-		internal void method_8(Entities.State.EntityState value) {
+		internal void SetState(Entities.State.EntityState value) {
 			state = value;
 		}
 
 		/// <summary>
 		/// The line format.
 		/// </summary>
-		internal pi.AreaFormatSource atgb => GetState().GetAppearance();
+		internal pi.AreaFormatSource LineFormat => GetState().GetAppearance();
 
-		internal pi.AreaFormatSource GetLine() => atgb;
+		internal pi.AreaFormatSource GetLine() => LineFormat;
 
-		internal pi.AreaFormatSource GetAltLine() => atgb;
+		internal pi.AreaFormatSource GetAltLine() => LineFormat;
 
 		internal pi.AreaFormatSource PeekLine() => state == null ? null : state.PeekAppearance();
 
@@ -277,22 +277,22 @@ namespace ae {
 		/// <summary>
 		/// True when the markers are filled.
 		/// </summary>
-		internal bool sfi() => GetMarker().GetFillMode() != bzr.FillMode2.None;
+		internal bool IsMarkerFilled() => GetMarker().GetFillMode() != bzr.FillMode2.None;
 
 		/// <summary>
 		/// The marker style, foreground and background colours of the series.
 		/// </summary>
-		internal fr.BorderStyle2 atgd {
+		internal fr.BorderStyle2 MarkerStyle {
 			get { return GetMarker().GetStyleKind(); }
 			set { GetMarker().SetStyleKind(value); }
 		}
 
-		internal Color atgf {
+		internal Color MarkerForegroundColor {
 			get { return GetMarker().GetTextColor(); }
 			set { GetMarker().SetTextColor(value); }
 		}
 
-		internal Color atgh {
+		internal Color MarkerBackgroundColor {
 			get { return GetMarker().GetFillColor(); }
 			set { GetMarker().SetFillColor(value); }
 		}
@@ -300,9 +300,9 @@ namespace ae {
 		/// <summary>
 		/// The explosion of pie slices in percent of the radius (0 when none was set).
 		/// </summary>
-		internal int sie() => state == null || state.PeekMovement() == null ? 0 : state.PeekMovement().GetDepth();
+		internal int GetExplosionPercent() => state == null || state.PeekMovement() == null ? 0 : state.PeekMovement().GetDepth();
 
-		internal double GetExplosion() => sie();
+		internal double GetExplosion() => GetExplosionPercent();
 
 		internal bool IsExplosionDefault() => state == null || state.PeekMovement() == null;
 
@@ -349,34 +349,34 @@ namespace ae {
 		/// <summary>
 		/// The shape format (of the xlsx chart parts), created on first use.
 		/// </summary>
-		internal Formatting7.ShapeFormat sio() {
+		internal Formatting7.ShapeFormat GetShapeFormat() {
 			if (shapeFormat == null)
 				shapeFormat = new Formatting7.ShapeFormat(GetChart(), this, avz.AnnotationSlot.Cell);
 			return shapeFormat;
 		}
 
-		internal Formatting7.ShapeFormat sip() => shapeFormat;
+		internal Formatting7.ShapeFormat PeekShapeFormat() => shapeFormat;
 
 		/// <summary>
 		/// The gap kept for the series (0 for none).
 		/// </summary>
-		internal int shl() => gap;
+		internal int GetGap() => gap;
 
-		internal void shk(int value) {
+		internal void SetGap(int value) {
 			gap = value;
 		}
 
 		/// <summary>
 		/// Sets the angle of the first slice of the series' group.
 		/// </summary>
-		internal void shm(short value) {
+		internal void SetFirstSliceAngle(short value) {
 			GetGroup().Angle = value;
 		}
 
 		/// <summary>
 		/// Sets whether the series' group varies the colours by point.
 		/// </summary>
-		internal void sfl(bool value) {
+		internal void SetVaryColors(bool value) {
 			GetGroup().IsLocked = value;
 		}
 
@@ -390,7 +390,7 @@ namespace ae {
 		/// <summary>
 		/// True when the fill colour comes from the canvas series (the automatic colour).
 		/// </summary>
-		internal bool sfy() => PeekArea() == null || PeekArea().GetFillMode() == bzr.FillMode2.Automatic;
+		internal bool IsFillAutomatic() => PeekArea() == null || PeekArea().GetFillMode() == bzr.FillMode2.Automatic;
 
 		// ---- data labels, points, trendlines, error bars ----
 
@@ -517,13 +517,13 @@ namespace ae {
 		/// Copies the data, the name, the type and every format of source; the formats are copied
 		/// into objects owned by this series.
 		/// </summary>
-		internal void sfr(Cell source, Display2.DisplayState state) {
+		internal void CopyFrom(Cell source, Display2.DisplayState state) {
 			index = source.index;
 			formatIndex = source.formatIndex;
 			chartType = source.chartType;
 			gap = source.gap;
 			sdl = source.sdl;
-			sdr = source.sdr;
+			valuesFormatIndex = source.valuesFormatIndex;
 			nameData = source.nameData is byte[] ? ((byte[])source.nameData).Clone() : source.nameData;
 			values = source.values;
 			categories = source.categories;
@@ -548,7 +548,7 @@ namespace ae {
 			if (source.yErrorBar != null)
 				GetPrimarySource().CopyFrom(source.yErrorBar);
 			if (source.shapeFormat != null)
-				sio().CopyFrom(source.shapeFormat);
+				GetShapeFormat().CopyFrom(source.shapeFormat);
 		}
 	}
 }

@@ -969,10 +969,10 @@ namespace age
 			for (int i = 0; i < points.Count; i++)
 			{
 				acj.DataPoint point = points.GetPoint(i);
-				if (point != null && point.method_5().MarkerStyle == nc.MarkerStyle.Automatic)
+				if (point != null && point.GetMarker().MarkerStyle == nc.MarkerStyle.Automatic)
 				{
-					point.method_5().MarkerStyle = marker.MarkerStyle;
-					point.method_5().MarkerSize = marker.MarkerSize;
+					point.GetMarker().MarkerStyle = marker.MarkerStyle;
+					point.GetMarker().MarkerSize = marker.MarkerSize;
 				}
 			}
 		}
@@ -986,7 +986,7 @@ namespace age
 			{
 				acj.DataPoint point = points.GetPoint(i);
 				if (point != null)
-					point.zhx();
+					point.CopySeriesDataLabel();
 			}
 		}
 
@@ -1071,8 +1071,8 @@ namespace age
 			keyPoint.GetFill().BackgroundColor = fill.BackgroundColor;
 			keyPoint.GetBorder().Formatting = line.Formatting;
 			keyPoint.GetBorder().SetAutomaticColor(line.Color);
-			keyPoint.method_5().MarkerStyle = marker.MarkerStyle;
-			keyPoint.method_5().MarkerSize = marker.MarkerSize;
+			keyPoint.GetMarker().MarkerStyle = marker.MarkerStyle;
+			keyPoint.GetMarker().MarkerSize = marker.MarkerSize;
 			return keyPoint;
 		}
 

@@ -63,7 +63,7 @@ namespace aqw {
 			return (int)start;
 		}
 
-		public void aekm(int value) {
+		public void WriteRawByte(int value) {
 			WriteByte((byte)value);
 		}
 	}

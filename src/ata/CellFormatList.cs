@@ -18,7 +18,7 @@ namespace ata
 		/// <summary>
 		/// The index of style, appending it when this exact object is not in the list yet.
 		/// </summary>
-		internal int IndexOf(Formatting3.CellStyle style)
+		internal int GetOrAddIndex(Formatting3.CellStyle style)
 		{
 			int index = this.styles.IndexOf(style);
 			if (index == -1)

@@ -426,7 +426,7 @@ namespace ato
 			if (s == null)
 				return null;
 			acj.DataPoint point = s.GetPoints().GetPoint(pointIndex);
-			if (point == null || point.imethod_0() || point.method_10())
+			if (point == null || point.imethod_0() || point.IsError())
 				return null;
 			return point;
 		}

@@ -59,7 +59,7 @@ namespace bgk
 			int size = 8 + this.clusters.GetTableSize();
 			if (this.pictures.Count != 0)
 			{
-				size += 8 + this.pictures.uao();
+				size += 8 + this.pictures.GetContentSize();
 			}
 			if (this.records.Count != 0)
 			{

@@ -138,7 +138,7 @@ namespace bjf
 
         // ---- drawing: vmethod_3 and the names the renderers give it ----
 
-        internal virtual void vmethod_3()
+        internal virtual void PaintShape()
         {
             this.Draw();
         }
@@ -198,7 +198,7 @@ namespace bjf
                 Pen pen = Diagram.Rendering2.ShapeRenderer.CreatePen(this.ShapeData.GetOutlineStyle());
                 this.GraphicsCanvas.imethod_18(pen, path);
             }
-            this.vmethod_4();
+            this.PaintText();
             this.GraphicsCanvas.imethod_55(mode);
         }
 
@@ -290,7 +290,7 @@ namespace bjf
 
         // ---- the label: vmethod_4 and the names the renderers give it ----
 
-        internal virtual void vmethod_4()
+        internal virtual void PaintText()
         {
             this.DrawText();
         }

@@ -25,7 +25,7 @@ namespace bmb
 	/// </summary>
 	public static class DataCursorCalls
 	{
-		public static void ydy(this DataCursor cursor)
+		public static void Rewind(this DataCursor cursor)
 		{
 			cursor.Reset();
 		}

@@ -59,7 +59,7 @@ namespace bov
 		/// </summary>
 		private void WriteProperties()
 		{
-			string author = this.book.lhp();
+			string author = this.book.GetLastAuthor();
 			bpa.PacketBase record = new bpa.PacketBase(153);
 			record.lhs = new byte[8 + 4 + (author == null ? 0 : author.Length * 2)];
 			int flags = 0;

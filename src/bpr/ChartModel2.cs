@@ -771,12 +771,12 @@ namespace bpr
 									Config2.FeatureFlags.atbh(171160));
 							for( int i = 0; i < 3; i++)
 							{
-								this.seriesCells.Get(i).atgb.SetVisible( false);
-								this.seriesCells.Get(i).method_29( this.chartGroups.GetAt(0));
+								this.seriesCells.Get(i).LineFormat.SetVisible( false);
+								this.seriesCells.Get(i).SetGroup( this.chartGroups.GetAt(0));
 							}
-							seriesCells.Get(2).atgd = fr.BorderStyle2.None;
-							seriesCells.Get(2).atgf = System.Drawing.Color.Black;
-							seriesCells.Get(2).atgh = System.Drawing.Color.Black;
+							seriesCells.Get(2).MarkerStyle = fr.BorderStyle2.None;
+							seriesCells.Get(2).MarkerForegroundColor = System.Drawing.Color.Black;
+							seriesCells.Get(2).MarkerBackgroundColor = System.Drawing.Color.Black;
 							break;
 						case ckw.ActionCode.StockOpenHighLowClose:
 							if( this.seriesCells.Count != 4)
@@ -784,42 +784,42 @@ namespace bpr
 									Config2.FeatureFlags.atbh(171370));
 							for( int i = 0; i < 4; i++)
 							{
-								this.seriesCells.Get(i).atgb.SetVisible( false);
-								this.seriesCells.Get(i).method_29( this.chartGroups.GetAt(0));
+								this.seriesCells.Get(i).LineFormat.SetVisible( false);
+								this.seriesCells.Get(i).SetGroup( this.chartGroups.GetAt(0));
 							}
 							break;
 						case ckw.ActionCode.StockVolumeHighLowClose:
 							if( this.seriesCells.Count != 4)
 								throw new bap.FormulaException(hn.ErrorCode.InvalidValue, 
 									Config2.FeatureFlags.atbh(171608));
-							seriesCells.Get(0).method_29( this.chartGroups.GetAt(0));
+							seriesCells.Get(0).SetGroup( this.chartGroups.GetAt(0));
 							for( int k = 1; k < 4; k++)
 							{
-								this.seriesCells.Get(k).atgb.SetVisible( false);
-								this.seriesCells.Get(k).method_29( this.chartGroups.GetAt(1));
+								this.seriesCells.Get(k).LineFormat.SetVisible( false);
+								this.seriesCells.Get(k).SetGroup( this.chartGroups.GetAt(1));
 							}
-							seriesCells.Get(3).atgd = fr.BorderStyle2.None;
-							seriesCells.Get(3).atgf = System.Drawing.Color.Black;
-							seriesCells.Get(3).atgh = System.Drawing.Color.Black;
+							seriesCells.Get(3).MarkerStyle = fr.BorderStyle2.None;
+							seriesCells.Get(3).MarkerForegroundColor = System.Drawing.Color.Black;
+							seriesCells.Get(3).MarkerBackgroundColor = System.Drawing.Color.Black;
 							break;
 						case ckw.ActionCode.StockVolumeOpenHighLowClose:
 							if( this.seriesCells.Count != 5)
 								throw new bap.FormulaException(hn.ErrorCode.InvalidValue, 
 									Config2.FeatureFlags.atbh(171846));
-							seriesCells.Get(0).method_29( this.chartGroups.GetAt(0));
+							seriesCells.Get(0).SetGroup( this.chartGroups.GetAt(0));
 							for( int j = 1; j < 5; j++)
 							{
-								this.seriesCells.Get(j).atgb.SetVisible(false);
-								this.seriesCells.Get(j).method_29( this.chartGroups.GetAt(1));
+								this.seriesCells.Get(j).LineFormat.SetVisible(false);
+								this.seriesCells.Get(j).SetGroup( this.chartGroups.GetAt(1));
 							}
 							break;
 						default:
 							// Non-stock types move every series into the single group 0.
 							foreach( ae.Cell series in seriesCells)
 							{
-								series.method_29( this.chartGroups.GetAt(0));
+								series.SetGroup( this.chartGroups.GetAt(0));
 								series.GetRule();
-								series.seg();
+								series.SetChartTypeFromGroup();
 							}
 							break;
 					}
@@ -1978,7 +1978,7 @@ namespace bpr
 				{
 					for( int jj = 0; jj < series.GetSeries().Count; jj++)
 					{
-						ChartModel.ChartSeries dpkFmt = series.GetSeries().tad(jj);
+						ChartModel.ChartSeries dpkFmt = series.GetSeries().GetSeries(jj);
 						this.UpdateChartFormatInWorkbook(dpkFmt.PeekDataLabels(), cpkList);
 					}
 				}
@@ -2181,30 +2181,30 @@ namespace bpr
 				if( valueRecords != null && valueRecords is byte[])
 				{
 					byte[] recordWithFure = (byte[])valueRecords;
-					series.seq( App.Transcoding.Transcoder.Encode(recordWithFure , -1, 0 , 0, false));
+					series.SetNameData( App.Transcoding.Transcoder.Encode(recordWithFure , -1, 0 , 0, false));
 				}
 				// The cast throws InvalidCastException if the reference is not this renderer type.
 				if(series.GetCategories() != null)
-					series.method_19(((aal.LegacyRenderer)series.GetCategories()).ajkg());
+					series.SetCategories(((aal.LegacyRenderer)series.GetCategories()).ToModern());
 				if(series.GetValues() != null)
-					series.method_17(((aal.LegacyRenderer)series.GetValues()).ajkg());
+					series.SetValues(((aal.LegacyRenderer)series.GetValues()).ToModern());
 				if(series.GetBubbleSizes() != null)
-					series.method_21(((aal.LegacyRenderer)series.GetBubbleSizes()).ajkg());
+					series.SetBubbleSizes(((aal.LegacyRenderer)series.GetBubbleSizes()).ToModern());
 				if(series.PeekXErrorBar() != null)
 				{
 					ChartDataSources.ChartDataSource series1 = series.PeekXErrorBar();
 					if(series1.GetLabelRange() != null)
-						series1.SetLabelRange(((aal.LegacyRenderer)series1.GetLabelRange()).ajkg());
+						series1.SetLabelRange(((aal.LegacyRenderer)series1.GetLabelRange()).ToModern());
 					if(series1.GetValueRange() != null)
-						series1.SetValueRange(((aal.LegacyRenderer)series1.GetValueRange()).ajkg());
+						series1.SetValueRange(((aal.LegacyRenderer)series1.GetValueRange()).ToModern());
 				}
 				if(series.PeekYErrorBar() != null)
 				{
 					ChartDataSources.ChartDataSource series2 = series.PeekYErrorBar();
 					if(series2.GetLabelRange() != null)
-						series2.SetLabelRange(((aal.LegacyRenderer)series2.GetLabelRange()).ajkg());
+						series2.SetLabelRange(((aal.LegacyRenderer)series2.GetLabelRange()).ToModern());
 					if(series2.GetValueRange() != null)
-						series2.SetValueRange(((aal.LegacyRenderer)series2.GetValueRange()).ajkg());
+						series2.SetValueRange(((aal.LegacyRenderer)series2.GetValueRange()).ToModern());
 				}
 				if(series.PeekConnectors() != null)
 				{
@@ -2245,14 +2245,14 @@ namespace bpr
 				if( valueRecords != null && valueRecords is byte[])
 				{
 					byte[] recordWithFure = (byte[])valueRecords;
-					series.seq( App.Recoding.BlockTranscoder.Decode(recordWithFure , -1));
+					series.SetNameData( App.Recoding.BlockTranscoder.Decode(recordWithFure , -1));
 				}
 				if(series.GetCategories() != null)
-					series.method_19(((afq.ModernRenderer)series.GetCategories()).ToLegacy());
+					series.SetCategories(((afq.ModernRenderer)series.GetCategories()).ToLegacy());
 				if(series.GetValues() != null)
-					series.method_17(((afq.ModernRenderer)series.GetValues()).ToLegacy());
+					series.SetValues(((afq.ModernRenderer)series.GetValues()).ToLegacy());
 				if(series.GetBubbleSizes() != null)
-					series.method_21(((afq.ModernRenderer)series.GetBubbleSizes()).ToLegacy());
+					series.SetBubbleSizes(((afq.ModernRenderer)series.GetBubbleSizes()).ToLegacy());
 				if(series.PeekXErrorBar() != null)
 				{
 					ChartDataSources.ChartDataSource series1 = series.PeekXErrorBar();

@@ -39,12 +39,12 @@ namespace bsd
 			this.increment = value;
 		}
 
-		internal void aonl(int value)
+		internal void SetSpinnerWidth(int value)
 		{
 			this.width = value;
 		}
 
-		internal void aono(bool value)
+		internal void SetControlLocked(bool value)
 		{
 			this.locked = value;
 		}

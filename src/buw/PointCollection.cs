@@ -58,8 +58,8 @@ namespace buw
         private int AddPoint(DataPoint point)
         {
             int num = InnerList.Add(point);
-            point.method_2(this);
-            point.zhx();
+            point.SetOwner(this);
+            point.CopySeriesDataLabel();
             return num;
         }
 

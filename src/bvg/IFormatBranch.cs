@@ -15,6 +15,6 @@ namespace bvg
 		/// <summary>
 		/// The same as Format(context, value); the CSV writer calls it by this name.
 		/// </summary>
-		Masking.MaskBuffer qbu(Options5.PlaceholderOptions context, object value);
+		Masking.MaskBuffer FormatObject(Options5.PlaceholderOptions context, object value);
 	}
 }

@@ -34,7 +34,7 @@ namespace cgy {
 		/// What the link's name stands for until the exporter registers the place it leads to:
 		/// the link itself.
 		/// </summary>
-		internal object amjm() {
+		internal object GetDestination() {
 			return this;
 		}
 

@@ -33,7 +33,7 @@ namespace chh
 		/// pixel, which gives the usual 2 * ceil(digit width / 4) + 1 of a column (5 pixels for a
 		/// 7-pixel digit).
 		/// </summary>
-		internal static int aglu(string fontName, int fontSize, FontStyle fontStyle)
+		internal static int GetPaddingQuarter(string fontName, int fontSize, FontStyle fontStyle)
 		{
 			FontMetrics.TextMetrics2 metrics = Fonts2.FontManager.GetFont(fontName, fontStyle, false);
 			double digitWidth = metrics == null ? 7.0 : metrics.GetGlyphAdvance('0', fontSize);

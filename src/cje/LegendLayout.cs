@@ -489,7 +489,7 @@ namespace cje
             {
                 if (!points.GetPoint(0).GetFill().IsSameAs(points.GetPoint(i).GetFill()) ||
                     !points.GetPoint(0).GetBorder().Matches(points.GetPoint(i).GetBorder()) ||
-                    !points.GetPoint(0).method_5().IsEquivalentTo(points.GetPoint(i).method_5()))
+                    !points.GetPoint(0).GetMarker().IsEquivalentTo(points.GetPoint(i).GetMarker()))
                     return false;
             }
             return true;
@@ -909,7 +909,7 @@ namespace cje
 
                     // The marker comes from the point, so each entry can show its own marker style
                     // and colours. DrawSeriesSymbol uses the series marker instead.
-                    DrawMarker(context, x, y, labelPoint.method_5(), size, true);
+                    DrawMarker(context, x, y, labelPoint.GetMarker(), size, true);
                 }
             }
         }

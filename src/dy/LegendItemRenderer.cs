@@ -48,7 +48,7 @@ namespace dy
 			if (series.Count == 0)
 				return false;
 			SeriesModel.Series2 first = series.GetSeriesAt(0);
-			if (first.method_33())
+			if (first.IsPieType())
 				return true;
 			return series.Count == 1 && first.IsColorVaried;
 		}
@@ -125,17 +125,17 @@ namespace dy
 		/// </summary>
 		internal static void DrawSeriesKey(Graphics2.RenderContext context, RectangleF rect, SeriesModel.Series2 series)
 		{
-			if (series.method_26())
+			if (series.IsDrawnAsLine())
 			{
 				float middle = rect.Y + rect.Height / 2f;
-				series.method_5().DrawLine(rect.X, middle, rect.Right, middle);
-				Charting.Markers.MarkerFormat marker = series.method_7();
+				series.GetLineFormat().DrawLine(rect.X, middle, rect.Right, middle);
+				Charting.Markers.MarkerFormat marker = series.GetMarker();
 				if (marker.IsVisible())
 					marker.DrawMarkerShape(rect.X + rect.Width / 2f, middle, Math.Min(marker.MarkerSize, rect.Height));
 				return;
 			}
-			series.method_6().FillRectangle(rect);
-			series.method_5().DrawRectangle(rect);
+			series.GetFill().FillRectangle(rect);
+			series.GetLineFormat().DrawRectangle(rect);
 		}
 
 		/// <summary>

@@ -50,7 +50,7 @@ namespace gl {
 		/// Stores the picture read from stream in the drawing group's picture store and returns
 		/// its 1-based index, as a picture object keeps it.
 		/// </summary>
-		internal int StorePicture(Imaging.PictureElement picture, System.IO.MemoryStream stream) => GetDrawingGroup().GetList().uas(stream) + 1;
+		internal int StorePicture(Imaging.PictureElement picture, System.IO.MemoryStream stream) => GetDrawingGroup().GetList().AddFromStream(stream) + 1;
 
 		internal apt.CalcContext GetSettings() => workbook.GetWorkbook().GetSettings();
 

@@ -279,7 +279,7 @@ namespace iw
 		{
 			DataPoints2.DataPoint point = this.points == null || slice.Index >= this.points.Count ? null : this.points.GetAt(slice.Index);
 			if (point != null && point.GetFill() != null && point.GetFill().Formatting != cit.TextFormatting2.None)
-				return point.GetFill().aaua(path);
+				return point.GetFill().CreateBrush(path);
 			return new SolidBrush(this.ColorOf(slice));
 		}
 

@@ -91,7 +91,7 @@ namespace uj
 				this.stringIndexes.Clear();
 				this.columnStyles = new Tables5.ColumnStyleMap(workbook.GetWorkbook());
 			}
-			this.columnStyles.quk(sheet);
+			this.columnStyles.SetSheet(sheet);
 			return new CellNavigation.CellCursor(sheet, this);
 		}
 

@@ -357,7 +357,7 @@ namespace App.Charting
 				ChartSeries series = area.GetSeriesCollection().SeriesAt(0);
 				DataPoint point = series.GetPoints().GetPoint(0);
 				string format = (point != null) ? point.vmethod_6() : null;
-				bool formatVisible = (point != null) ? point.vmethod_7() : false;
+				bool formatVisible = (point != null) ? point.IsNumberFormatLinked() : false;
 				bool useLinkedFormat = false;
 				if (style.LinkedSource && point != null)
 				{

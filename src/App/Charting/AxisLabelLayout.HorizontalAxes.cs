@@ -533,7 +533,7 @@ namespace App.Charting
 			ckl.LabelStyle style = axis.GetTickLabelStyle();
 			acj.DataPoint firstPoint = series.GetPoints().GetPoint(0);
 			string format = firstPoint != null ? firstPoint.vmethod_6() : null;
-			bool linkedVisible = firstPoint != null && firstPoint.vmethod_7();
+			bool linkedVisible = firstPoint != null && firstPoint.IsNumberFormatLinked();
 			bool useLinked = false;
 			if (style.LinkedSource && firstPoint != null)
 				useLinked = true;

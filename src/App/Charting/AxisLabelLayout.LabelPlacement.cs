@@ -176,7 +176,7 @@ namespace App.Charting
 			Stacking.ChartType chartType =chart.GetChartType();
 			ckl.LabelStyle objFont = prop.GetTickLabelStyle();
 			string format = objHelper != null ? objHelper.vmethod_6() : null;
-			bool isThousSep = objHelper != null && objHelper.vmethod_7();
+			bool isThousSep = objHelper != null && objHelper.IsNumberFormatLinked();
 			
 			bool isDoubleToDateConversion = false;
 			if(objFont.LinkedSource  && objHelper !=null)

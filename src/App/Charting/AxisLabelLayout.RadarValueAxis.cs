@@ -87,7 +87,7 @@ namespace App.Charting {
                         if (useLinkedFormat) {
                             // Linked format replaces both the text and the colour using the first
                             // data point's settings.
-                            text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), (object)labelValue, firstPoint.vmethod_6(), firstPoint.vmethod_7());
+                            text = App.Charts.Labels.DataLabelLayout.FormatValue(axis.GetChartArea().vmethod_2(), (object)labelValue, firstPoint.vmethod_6(), firstPoint.IsNumberFormatLinked());
                             color = App.Charts.Labels.DataLabelLayout.GetColorForValue((object)labelValue, firstPoint.vmethod_6(), color);
                         }
 
@@ -280,7 +280,7 @@ namespace App.Charting {
                 chartType = series.GetChartType();
                 labelStyle = axis.GetTickLabelStyle();
                 numberFormat = firstPoint != null ? firstPoint.vmethod_6() : null;
-                formatFlag = firstPoint != null && firstPoint.vmethod_7();
+                formatFlag = firstPoint != null && firstPoint.IsNumberFormatLinked();
                 useLinkedFormat = false;
                 if (labelStyle.LinkedSource && firstPoint != null) {
                     useLinkedFormat = true;

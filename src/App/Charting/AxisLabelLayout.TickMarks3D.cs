@@ -625,7 +625,7 @@ namespace App.Charting
             ChartSeries series = cg.GetSeriesCollection().SeriesAt(0);
             DataPoint point = series.GetPoints().GetPoint(0);
             string format = (point != null) ? point.vmethod_6() : null;
-            bool formatFlag = (point != null) && point.vmethod_7();
+            bool formatFlag = (point != null) && point.IsNumberFormatLinked();
             bool qNum = false;
 
             if (fd.LinkedSource && point != null)

@@ -446,7 +446,7 @@ namespace App.Charting
             ckl.LabelStyle labelStyle = axis.GetTickLabelStyle();
             acj.DataPoint firstPoint = chart.GetPoints().GetPoint(0);
             string numberFormat = firstPoint != null ? firstPoint.vmethod_6() : null;
-            bool sourceLinked = firstPoint != null && firstPoint.vmethod_7();
+            bool sourceLinked = firstPoint != null && firstPoint.IsNumberFormatLinked();
             bool useSourceFormat = false;
             // The source number format is used only when the style is linked to the source and the
             // series has a first data point. numberFormat and sourceLinked both come from that

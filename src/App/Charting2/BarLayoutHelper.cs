@@ -192,7 +192,7 @@ namespace App.Charting2
 			// below alter rc.
 			if (pt.GetFill().Formatting != cit.TextFormatting2.None || pt.GetBorder().IsVisible())
 			{
-				pt.method_12(new RectangleF(rc.X,rc.Y,rc.Width,rc.Height));
+				pt.SetBounds(new RectangleF(rc.X,rc.Y,rc.Width,rc.Height));
 			}
 			// Bars under 10 px high get an integer top edge.
 			if (rc.Height < 10) rc.Y = (int) rc.Y;
@@ -224,7 +224,7 @@ namespace App.Charting2
 
 			// Draws a 2 px black line one pixel below the bottom edge and, unless trns, down the
 			// right edge.
-			if (pt.vmethod_11())
+			if (pt.IsShadowed())
 			if (pt.GetFill().Formatting != cit.TextFormatting2.None || pt.GetBorder().Formatting != cit.TextFormatting2.None)
 			using (Pen p = new Pen(Color.Black,2))
 			{
@@ -1306,7 +1306,7 @@ namespace App.Charting2
 					// nor labelled.
 					if (atq != null)
 						if (!(atq.imethod_0()))
-							if (!(atq.method_10()))
+							if (!(atq.IsError()))
 							{
 								double ugh = di.TransformValue(atq.YValue);
 								// frw is signed, so values below myRange extend the other way from
@@ -1372,7 +1372,7 @@ namespace App.Charting2
 					acj.DataPoint atq = iz.GetPoint(I4);
 					if (atq != null)
 						if (!(atq.imethod_0()))
-							if (!(atq.method_10()))
+							if (!(atq.IsError()))
 							{
 								double ugh = di.TransformValue(atq.YValue);
 								float frw = (float)(ugh-myRange)/(float)(di.MaxValue-di.MinValue)*ch.GetPlotLayout().GetPlotWidth();
@@ -1432,7 +1432,7 @@ namespace App.Charting2
 					int ti = ggz;
 					if (atq != null) {
 						if (!(atq.imethod_0()))
-							if (!(atq.method_10()))
+							if (!(atq.IsError()))
 							{
 								double ft = atq.YValue;
 								double gbz;
@@ -1530,7 +1530,7 @@ namespace App.Charting2
 					int ti = td;
 					if (atq != null)
 						if (!(atq.imethod_0()))
-							if (!(atq.method_10()))
+							if (!(atq.IsError()))
 							{
 								double ft = atq.YValue;
 								double gbz;
@@ -1619,7 +1619,7 @@ namespace App.Charting2
 					int ti = ggz;
 					if (atq != null) {
 						if (!(atq.imethod_0()))
-							if (!(atq.method_10()))
+							if (!(atq.IsError()))
 							{
 								double gh = ato.ChartMath.SumAbsoluteValues(ss2,I3);
 								// gh from SumAbsoluteValues is the category total used as 100%; a zero total
@@ -1716,7 +1716,7 @@ namespace App.Charting2
 					int ti = td;
 					if (atq != null)
 						if (!(atq.imethod_0()))
-							if (!(atq.method_10()))
+							if (!(atq.IsError()))
 							{
 								double gh = ato.ChartMath.SumAbsoluteValues(ss2,I4);
 								if (gh != 0)
@@ -1899,7 +1899,7 @@ namespace App.Charting2
 					else
 					{
 						double positiveSum,negativeSum;
-						BarChartRenderer.SumPositiveNegative(s.GetOwner(),pt.zhz(),out positiveSum,out negativeSum);
+						BarChartRenderer.SumPositiveNegative(s.GetOwner(),pt.GetIndex(),out positiveSum,out negativeSum);
 						if (pt.YValue > 0) {
 							// Scales both faces by how much of the stack lies beyond them, so a
 							// pyramid spanning the stack tapers linearly. With positiveSum 100,
@@ -1920,7 +1920,7 @@ namespace App.Charting2
 					if (s.IsStackedType())
 					{
 						double maxPositive,minNegative;
-						BarChartRenderer.GetMaxPositiveAndMinNegative(s.GetOwner(),pt.zhz(),out maxPositive,out minNegative);
+						BarChartRenderer.GetMaxPositiveAndMinNegative(s.GetOwner(),pt.GetIndex(),out maxPositive,out minNegative);
 						if (pt.YValue > 0) {
 							offset = maxPositive==0?1:(maxPositive-stackTotal)/maxPositive;
 							k = maxPositive==0?1:(maxPositive-(stackTotal-pt.YValue))/maxPositive;
@@ -1932,7 +1932,7 @@ namespace App.Charting2
 					else if (s.IsLinearGauge())
 					{
 						double positiveSum,negativeSum;
-						BarChartRenderer.SumPositiveNegative(s.GetOwner(),pt.zhz(),out positiveSum,out negativeSum);
+						BarChartRenderer.SumPositiveNegative(s.GetOwner(),pt.GetIndex(),out positiveSum,out negativeSum);
 						if (pt.YValue > 0) {
 							offset = positiveSum==0?1:(positiveSum-stackTotal)/positiveSum;
 							k = positiveSum==0?1:(positiveSum-(stackTotal-pt.YValue))/positiveSum;
@@ -1956,7 +1956,7 @@ namespace App.Charting2
 					else
 					{
 						double positiveSum,negativeSum;
-						BarChartRenderer.SumPositiveNegative(s.GetOwner(),pt.zhz(),out positiveSum,out negativeSum);
+						BarChartRenderer.SumPositiveNegative(s.GetOwner(),pt.GetIndex(),out positiveSum,out negativeSum);
 						if (pt.YValue > 0) {
 							offset = positiveSum==0?1:(positiveSum-stackTotal)/positiveSum;
 							k = positiveSum==0?1:(positiveSum-(stackTotal-pt.YValue))/positiveSum;
@@ -1971,7 +1971,7 @@ namespace App.Charting2
 					if (s.IsStackedType())
 					{
 						double maxPositive,minNegative;
-						BarChartRenderer.GetMaxPositiveAndMinNegative(s.GetOwner(),pt.zhz(),out maxPositive,out minNegative);
+						BarChartRenderer.GetMaxPositiveAndMinNegative(s.GetOwner(),pt.GetIndex(),out maxPositive,out minNegative);
 						if (pt.YValue > 0) {
 							offset = maxPositive==0?1:(maxPositive-stackTotal)/maxPositive;
 							k = maxPositive==0?1:(maxPositive-(stackTotal-pt.YValue))/maxPositive;
@@ -1983,7 +1983,7 @@ namespace App.Charting2
 					else if (s.IsLinearGauge())
 					{
 						double positiveSum,negativeSum;
-						BarChartRenderer.SumPositiveNegative(s.GetOwner(),pt.zhz(),out positiveSum,out negativeSum);
+						BarChartRenderer.SumPositiveNegative(s.GetOwner(),pt.GetIndex(),out positiveSum,out negativeSum);
 						if (pt.YValue > 0) {
 							offset = positiveSum==0?1:(positiveSum-stackTotal)/positiveSum;
 							k = positiveSum==0?1:(positiveSum-(stackTotal-pt.YValue))/positiveSum;

@@ -53,10 +53,10 @@ namespace App.Charting3
                 yBase = axis2.IsLogarithmic ? axis2.ToLogScale(bandStartValue) : bandStartValue;
                 xMin = axis1.IsLogarithmic ? axis1.ToLogScale(axis1.MinValue) : axis1.MinValue;
                 xMax = axis1.IsLogarithmic ? axis1.ToLogScale(axis1.MaxValue) : axis1.MaxValue;
-                series.method_12();
-                series.method_13();
-                series.method_15();
-                series.method_16();
+                series.GetDropLineFormat();
+                series.GetHighLowLineFormat();
+                series.GetUpBarsFill();
+                series.GetDownBarsFill();
                 xScale = ((float) rectangle.Width) / (xMax - xMin);
                 int pointCount = numSamples;
                 if (axis1.isRendered)

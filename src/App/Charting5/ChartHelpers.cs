@@ -249,7 +249,7 @@ namespace App.Charting5
                     using (GraphicsPath path = new GraphicsPath())
                     {
                         path.AddEllipse(bubbleBounds);
-                        using (Brush brush = point.GetFill().aaua(path))
+                        using (Brush brush = point.GetFill().CreateBrush(path))
                             context.iau(brush, bubbleBounds);
                     }
                 }

@@ -67,7 +67,7 @@ namespace App.Charts2
 				// With no model, these two bytes stay zero from the new array.
 				if (document.Model != null)
 				{
-					Array.Copy(BitConverter.GetBytes((short)document.Model.mdt()), 0, Payload, offset, 2);
+					Array.Copy(BitConverter.GetBytes((short)document.Model.GetCacheIndex()), 0, Payload, offset, 2);
 				}
 				Array.Copy(BitConverter.GetBytes((short)0), 0, Payload, offset + 2, 2);
 				offset += 4;

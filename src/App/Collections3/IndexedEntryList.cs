@@ -67,9 +67,9 @@ namespace App.Collections3
 					return count;
 				}
 				bool found = false;
-				ArrayList values = cell.GetValues().imethod_8(true, cell.sen().GetWorksheet().HasLinkedSource(), ref found);
+				ArrayList values = cell.GetValues().imethod_8(true, cell.GetSeriesCollection().GetWorksheet().HasLinkedSource(), ref found);
 				count += values.Count;
-				if (cell.sen().GetWorksheet().IsPlotVisibleOnly())
+				if (cell.GetSeriesCollection().GetWorksheet().IsPlotVisibleOnly())
 				{
 					for (int index = 0; index < values.Count; index++)
 					{
@@ -96,9 +96,9 @@ namespace App.Collections3
 		{
 			bool created = false;
 			ConnectorHost entry = GetOrCreateCore(key, out created);
-			if (created && cell.sip() != null)
+			if (created && cell.PeekShapeFormat() != null)
 			{
-				entry.GetShapeFormat().CopyFrom(cell.sio());
+				entry.GetShapeFormat().CopyFrom(cell.GetShapeFormat());
 			}
 			return entry;
 		}

@@ -109,7 +109,7 @@ namespace App.Layout
 				bool chartSheet = sheet != null && sheet.Kind() == agc.ChunkKind.Chart && windows != null && windows.Count > 0 && (object)windows.GetWindowAt(0) == (object)chart;
 				if (chartSheet)
 				{
-					Layout6.PanelState anchor = frame.GetLayout().method_7();
+					Layout6.PanelState anchor = frame.GetLayout().GetAnchor();
 					x = anchor.GetScaleX() * 72.0 / dpi;
 					y = anchor.GetSpacing() * 72.0 / dpi;
 					width = anchor.GetBottom() * 72.0 / dpi;

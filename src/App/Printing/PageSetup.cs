@@ -2152,12 +2152,12 @@ public class PageSetup
         picture.SetImageIndex(this.GetDrawingObjects().StorePicture(picture, memoryStream));
         picture.SetObjectRecord(null);
         memoryStream.Close();
-        picture.GetLayout().GetProperties().pyh(50048, PropertyType.String, name);
-        picture.GetLayout().method_7().SetMode(Direction.None);
-        picture.GetLayout().method_7().SetLeftMargin(0);
-        picture.GetLayout().method_7().SetSpacing(0);
-        picture.GetLayout().method_7().SetRightMargin(picture.GetCurrentImage().GetHeight());
-        picture.GetLayout().method_7().SetOffset(picture.GetCurrentImage().GetWidth());
+        picture.GetLayout().GetProperties().SetEntry(50048, PropertyType.String, name);
+        picture.GetLayout().GetAnchor().SetMode(Direction.None);
+        picture.GetLayout().GetAnchor().SetLeftMargin(0);
+        picture.GetLayout().GetAnchor().SetSpacing(0);
+        picture.GetLayout().GetAnchor().SetRightMargin(picture.GetCurrentImage().GetHeight());
+        picture.GetLayout().GetAnchor().SetOffset(picture.GetCurrentImage().GetWidth());
         return picture;
     }
 
@@ -2187,10 +2187,10 @@ public class PageSetup
             Int32 num = 0;
             foreach (DrawingObject drawingObject in this.drawingObjects)
             {
-                String text = drawingObject.GetLayout().GetProperties().pyj(50048);
+                String text = drawingObject.GetLayout().GetProperties().GetString(50048);
                 if (text == null || text == "")
                 {
-                    text = drawingObject.GetLayout().GetProperties().pyj(33664);
+                    text = drawingObject.GetLayout().GetProperties().GetString(33664);
                 }
                 if (text == name)
                 {

@@ -243,9 +243,9 @@ namespace App.Project
 			for (int i = 0; i < document.Items().GetCount(); i++)
 			{
 				global::Sessions.TreeItem item = document.Items().GetAt(i);
-				if (item.HasAnyChildFlag() && document.Model.mdc != null)
+				if (item.HasAnyChildFlag() && document.Model.CalculatedItems != null)
 				{
-					App.Collections4.FormulaList formulas = document.Model.mdc;
+					App.Collections4.FormulaList formulas = document.Model.CalculatedItems;
 					for (int j = 0; j < formulas.Count; j++)
 					{
 						App.Formulas.Formula formula = formulas.GetFormula(j);
@@ -1061,7 +1061,7 @@ namespace App.Project
 						string path = Config2.FeatureFlags.atbh(259422) + text;
 						XmlTextReader xmlTextReader = OpenXml(archive, path);
 						modelReader.ReadNode(xmlTextReader);
-						modelReader.CurrentNode().mdj = hashtable;
+						modelReader.CurrentNode().FormatIndexMap = hashtable;
 						modelReader.LoadReferencedFile();
 						i++;
 						continue;

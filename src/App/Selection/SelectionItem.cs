@@ -31,7 +31,7 @@ namespace App.Selection
         {
             // Stores whatever position IndexOf reports. The range is checked only when reading, not
             // here.
-            selectedIndex = parent.owner.Host.opd.Book().GetDifferentialFormats().IndexOf(style);
+            selectedIndex = parent.owner.Host.opd.Book().GetDifferentialFormats().GetOrAddIndex(style);
         }
         /// <summary>
         /// La property de obtención del horario

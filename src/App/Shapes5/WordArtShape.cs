@@ -19,74 +19,74 @@ namespace App.Shapes5
 		/// </summary>
 		public ni.AlignMode GetProperty464()
 		{
-			return (ni.AlignMode)GetLayout().GetProperties().pyk(464, 0);
+			return (ni.AlignMode)GetLayout().GetProperties().GetInt(464, 0);
 		}
 
 
 		public void SetProperty464(ni.AlignMode value)
 		{
 			// The value is stored as Integer, so the enum's underlying int is what persists.
-			GetLayout().GetProperties().pyh(464, azs.PropertyType.Integer, (object)(int)value);
+			GetLayout().GetProperties().SetEntry(464, azs.PropertyType.Integer, (object)(int)value);
 		}
 
 
 		public akf.AnchorKind GetProperty466()
 		{
-			return (akf.AnchorKind)GetLayout().GetProperties().pyk(466, 0);
+			return (akf.AnchorKind)GetLayout().GetProperties().GetInt(466, 0);
 		}
 
 
 		public void SetProperty466(akf.AnchorKind value)
 		{
-			GetLayout().GetProperties().pyh(466, azs.PropertyType.Integer, (object)(int)value);
+			GetLayout().GetProperties().SetEntry(466, azs.PropertyType.Integer, (object)(int)value);
 		}
 
 
 		public azv.FillMode2 GetProperty467()
 		{
-			return (azv.FillMode2)GetLayout().GetProperties().pyk(467, 0);
+			return (azv.FillMode2)GetLayout().GetProperties().GetInt(467, 0);
 		}
 
 
 		public void SetProperty467(azv.FillMode2 value)
 		{
-			GetLayout().GetProperties().pyh(467, azs.PropertyType.Integer, (object)(int)value);
+			GetLayout().GetProperties().SetEntry(467, azs.PropertyType.Integer, (object)(int)value);
 		}
 
 
 		public ni.AlignMode GetProperty465()
 		{
-			return (ni.AlignMode)GetLayout().GetProperties().pyk(465, 0);
+			return (ni.AlignMode)GetLayout().GetProperties().GetInt(465, 0);
 		}
 
 
 		public void SetProperty465(ni.AlignMode value)
 		{
-			GetLayout().GetProperties().pyh(465, azs.PropertyType.Integer, (object)(int)value);
+			GetLayout().GetProperties().SetEntry(465, azs.PropertyType.Integer, (object)(int)value);
 		}
 
 
 		public akf.AnchorKind GetProperty468()
 		{
-			return (akf.AnchorKind)GetLayout().GetProperties().pyk(468, 0);
+			return (akf.AnchorKind)GetLayout().GetProperties().GetInt(468, 0);
 		}
 
 
 		public void SetProperty468(akf.AnchorKind value)
 		{
-			GetLayout().GetProperties().pyh(468, azs.PropertyType.Integer, (object)(int)value);
+			GetLayout().GetProperties().SetEntry(468, azs.PropertyType.Integer, (object)(int)value);
 		}
 
 
 		public azv.FillMode2 GetProperty469()
 		{
-			return (azv.FillMode2)GetLayout().GetProperties().pyk(469, 0);
+			return (azv.FillMode2)GetLayout().GetProperties().GetInt(469, 0);
 		}
 
 
 		public void SetProperty469(azv.FillMode2 value)
 		{
-			GetLayout().GetProperties().pyh(469, azs.PropertyType.Integer, (object)(int)value);
+			GetLayout().GetProperties().SetEntry(469, azs.PropertyType.Integer, (object)(int)value);
 		}
 
 

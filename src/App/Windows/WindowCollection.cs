@@ -39,24 +39,24 @@ namespace App.Windows
 				sheet.EnsureLinks().Add(window.GetChartObject());
 				if (sheet.Kind() != agc.ChunkKind.Fixed)
 				{
-					window.GetChartObject().GetLayout().method_7().SetMode(0);
+					window.GetChartObject().GetLayout().GetAnchor().SetMode(0);
 					// The setters are fed in the order left, top, bottom, right, not in parameter
 					// order.
-					window.GetChartObject().GetLayout().method_7().SetSpacing(left);
-					window.GetChartObject().GetLayout().method_7().SetLeftMargin(top);
-					window.GetChartObject().GetLayout().method_7().SetRightMargin(bottom);
-					window.GetChartObject().GetLayout().method_7().SetOffset(right);
+					window.GetChartObject().GetLayout().GetAnchor().SetSpacing(left);
+					window.GetChartObject().GetLayout().GetAnchor().SetLeftMargin(top);
+					window.GetChartObject().GetLayout().GetAnchor().SetRightMargin(bottom);
+					window.GetChartObject().GetLayout().GetAnchor().SetOffset(right);
 					// Non-Fixed sheets return here, so the fixed defaults below never overwrite
 					// the caller's bounds.
 					return base.Count - 1;
 				}
-				window.GetChartObject().GetLayout().method_7().SetMode(0);
-				window.GetChartObject().GetLayout().method_7().SetSpacing(0);
-				window.GetChartObject().GetLayout().method_7().SetLeftMargin(0);
-				window.GetChartObject().GetLayout().method_7().SetRightMargin(900);
+				window.GetChartObject().GetLayout().GetAnchor().SetMode(0);
+				window.GetChartObject().GetLayout().GetAnchor().SetSpacing(0);
+				window.GetChartObject().GetLayout().GetAnchor().SetLeftMargin(0);
+				window.GetChartObject().GetLayout().GetAnchor().SetRightMargin(900);
 			}
 			// On a Fixed sheet this line completes the default bounds set above.
-			window.GetChartObject().GetLayout().method_7().SetOffset(600);
+			window.GetChartObject().GetLayout().GetAnchor().SetOffset(600);
 			return base.Count - 1;
 		}
 
@@ -77,12 +77,12 @@ namespace App.Windows
 					window.GetChartObject().SetEdges(top, left, bottom, right);
 					return base.Count - 1;
 				}
-				window.GetChartObject().GetLayout().method_7().SetMode(0);
-				window.GetChartObject().GetLayout().method_7().SetSpacing(0);
+				window.GetChartObject().GetLayout().GetAnchor().SetMode(0);
+				window.GetChartObject().GetLayout().GetAnchor().SetSpacing(0);
 			}
-			window.GetChartObject().GetLayout().method_7().SetLeftMargin(0);
-			window.GetChartObject().GetLayout().method_7().SetRightMargin(900);
-			window.GetChartObject().GetLayout().method_7().SetOffset(600);
+			window.GetChartObject().GetLayout().GetAnchor().SetLeftMargin(0);
+			window.GetChartObject().GetLayout().GetAnchor().SetRightMargin(900);
+			window.GetChartObject().GetLayout().GetAnchor().SetOffset(600);
 			return base.Count - 1;
 		}
 

@@ -105,9 +105,9 @@ namespace Charting.DataLabels
 			if (_point.GetElement() is SeriesModel.Series2)
 				dt = (SeriesModel.Series2)_point.GetElement();
 			else if (_point.GetElement() is DataPoints2.DataPoint)
-				dt = ((DataPoints2.DataPoint)_point.GetElement()).GetOwner().method_0();
-			if (dt != null && dt.method_33() && IsPercentageShown) return true;
-			if (dt != null && dt.method_35() && IsBubbleSizeShown) return true;
+				dt = ((DataPoints2.DataPoint)_point.GetElement()).GetOwner().GetSeries();
+			if (dt != null && dt.IsPieType() && IsPercentageShown) return true;
+			if (dt != null && dt.IsBubbleType() && IsBubbleSizeShown) return true;
 			return false;
 		}
 
@@ -125,9 +125,9 @@ namespace Charting.DataLabels
 			if (_point.GetElement() is SeriesModel.Series2)
 				dt = (SeriesModel.Series2)_point.GetElement();
 			else if (_point.GetElement() is DataPoints2.DataPoint)
-				dt = ((DataPoints2.DataPoint)_point.GetElement()).GetOwner().method_0();
-			if (dt != null && dt.method_33() && IsPercentageShown) return false;
-			if (dt != null && dt.method_35() && IsBubbleSizeShown) return false;
+				dt = ((DataPoints2.DataPoint)_point.GetElement()).GetOwner().GetSeries();
+			if (dt != null && dt.IsPieType() && IsPercentageShown) return false;
+			if (dt != null && dt.IsBubbleType() && IsBubbleSizeShown) return false;
 			return true;
 		}
 		[System.Runtime.CompilerServices.SpecialName]
@@ -138,11 +138,11 @@ namespace Charting.DataLabels
 			if (_point.GetElement() is SeriesModel.Series2)
 				dd = (SeriesModel.Series2)_point.GetElement();
 			else if (_point.GetElement() is DataPoints2.DataPoint)
-				dd = ((DataPoints2.DataPoint)_point.GetElement()).GetOwner().method_0();
+				dd = ((DataPoints2.DataPoint)_point.GetElement()).GetOwner().GetSeries();
 			// Without a resolvable series, or when method_27 holds, a fixed width of 27 is used
 			// instead of measuring.
 			if (dd == null) rc = 27;
-			else if (dd.method_27()) rc = 27;
+			else if (dd.IsLineType()) rc = 27;
 			else rc = MeasureLabelWidth();
 			return rc;
 		}

@@ -192,7 +192,7 @@ namespace Charting.DataTables
 							if (!point.imethod_0())
 							{
 								string valueFormat = point.vmethod_6();
-								bool valueFlag = point.vmethod_7();
+								bool valueFlag = point.IsNumberFormatLinked();
 								text = App.Charts.Labels.DataLabelLayout.FormatValue(area.vmethod_2(), point.YValue, valueFormat, valueFlag);
 								System.Drawing.RectangleF valueRect = new RectangleF(left + col * columnWidth,
 									rowY + table.GetCellMargin(),

@@ -60,7 +60,7 @@ namespace Charting.Labels3
 				if(!area.GetSecondaryCategoryAxis().IsVisible)
 				{
 					if(hasCategoryItems)
-						displayItems = area.GetSeriesCollection().method_6();
+						displayItems = area.GetSeriesCollection().GetSavedLeafLabels();
 				}
 			}
 			string format = label.GetLabel();
@@ -72,9 +72,9 @@ namespace Charting.Labels3
 				if(IsSpecialFunction(series.GetChartType()))
 				{
 					object xValue = point.GetXValueObject();
-					categoryText = FormatLabelValue(area.vmethod_2(), xValue, format, textLinked);
+					categoryText = FormatLabelValue(area.GetLocaleFormatter(), xValue, format, textLinked);
 					if(linkedSource)
-						categoryText = FormatLabelValue(area.vmethod_2(), xValue, point.imethod_10(), point.imethod_12());
+						categoryText = FormatLabelValue(area.GetLocaleFormatter(), xValue, point.imethod_10(), point.imethod_12());
 				}
 				else if(hasCategoryItems)
 				{
@@ -98,13 +98,13 @@ namespace Charting.Labels3
 						if(axisIndex == -1)
 							categoryText = "";
 						else
-							categoryText = FormatLabelValue(area.vmethod_2(), displayValue, format, textLinked);
+							categoryText = FormatLabelValue(area.GetLocaleFormatter(), displayValue, format, textLinked);
 					}
 					else
 						categoryText = "";
 				}
 				else
-					categoryText = (pointIndex >= axis.gridLines.Count? "": FormatLabelValue(area.vmethod_2(), axis.gridLines[pointIndex], format, textLinked));
+					categoryText = (pointIndex >= axis.gridLines.Count? "": FormatLabelValue(area.GetLocaleFormatter(), axis.gridLines[pointIndex], format, textLinked));
 			}
 			Axis valueAxis = AxisRenderer.SelectAxisByPosition(axis);
 			double value = point.YValue;
@@ -113,13 +113,13 @@ namespace Charting.Labels3
 			// 1500.
 			value = valueAxis.IsLogarithmic? valueAxis.FromLogScale(value): value;
 			value = valueAxis.IsLogarithmic? value: value*System.Math.Pow(10, (int) valueAxis.GetDisplayUnit().GetUnitExponent());
-			string valueText = FormatLabelValue(area.vmethod_2(), value, format, textLinked);
+			string valueText = FormatLabelValue(area.GetLocaleFormatter(), value, format, textLinked);
 			// A linked source formats with the point's own format instead of the label's.
 			if(linkedSource)
-				valueText = FormatLabelValue(area.vmethod_2(), value, point.vmethod_6(), point.vmethod_7());
-			string bubbleText = FormatLabelValue(area.vmethod_2(), point.vmethod_8(), format, textLinked);
+				valueText = FormatLabelValue(area.GetLocaleFormatter(), value, point.GetValueNumberFormat(), point.IsValueNumberFormatLinked());
+			string bubbleText = FormatLabelValue(area.GetLocaleFormatter(), point.GetBubbleSizeObject(), format, textLinked);
 			if(linkedSource)
-				bubbleText = FormatLabelValue(area.vmethod_2(), point.vmethod_8(), point.GetBubbleNumberFormat(), point.IsBubbleNumberFormatLinked());
+				bubbleText = FormatLabelValue(area.GetLocaleFormatter(), point.GetBubbleSizeObject(), point.GetBubbleNumberFormat(), point.IsBubbleNumberFormatLinked());
 			string separator = GetSeparatorText(label.Separator);
 			Font font = label.GetPoint().Font;
 			int rotation = label.Rotation;
@@ -183,7 +183,7 @@ namespace Charting.Labels3
 			if(!label.ShouldShowLabel())
 				return;
 			// bounds is passed by ref and may be changed before any coordinates are read from it.
-			area.aahw(ref bounds);
+			area.MoveInsideChart(ref bounds);
 			bool hasCategoryItems = false;
 			ArrayList categoryItems;
 			ArrayList displayItems;
@@ -201,7 +201,7 @@ namespace Charting.Labels3
 				if(!area.GetSecondaryCategoryAxis().IsVisible)
 				{
 					if(hasCategoryItems)
-						displayItems = area.GetSeriesCollection().method_6();
+						displayItems = area.GetSeriesCollection().GetSavedLeafLabels();
 				}
 			}
 			string format = label.GetLabel();
@@ -214,10 +214,10 @@ namespace Charting.Labels3
 				if(IsSpecialFunction(series.GetChartType()))
 				{
 					object xValue = point.GetXValueObject();
-					categoryText = FormatLabelValue(area.vmethod_2(), xValue, format, textLinked);
+					categoryText = FormatLabelValue(area.GetLocaleFormatter(), xValue, format, textLinked);
 					if(linkedSource)
 					{
-						categoryText = FormatLabelValue(area.vmethod_2(), xValue, point.imethod_10(), point.imethod_12());
+						categoryText = FormatLabelValue(area.GetLocaleFormatter(), xValue, point.imethod_10(), point.imethod_12());
 						negativeCategory = IsNegativeLabel(xValue, point.imethod_10());
 					}
 				}
@@ -238,7 +238,7 @@ namespace Charting.Labels3
 						if(axisIndex == -1)
 							categoryText = "";
 						else
-							categoryText = FormatLabelValue(area.vmethod_2(), displayValue, format, textLinked);
+							categoryText = FormatLabelValue(area.GetLocaleFormatter(), displayValue, format, textLinked);
 						if(linkedSource)
 							negativeCategory = IsNegativeLabel(categoryValue, format);
 					}
@@ -247,7 +247,7 @@ namespace Charting.Labels3
 				}
 				else
 				{
-					categoryText = (pointIndex >= axis.gridLines.Count? "": FormatLabelValue(area.vmethod_2(), axis.gridLines[pointIndex], format, textLinked));
+					categoryText = (pointIndex >= axis.gridLines.Count? "": FormatLabelValue(area.GetLocaleFormatter(), axis.gridLines[pointIndex], format, textLinked));
 					if(pointIndex < axis.gridLines.Count)
 					{
 						if(linkedSource)
@@ -259,16 +259,16 @@ namespace Charting.Labels3
 			double value = point.YValue;
 			value = valueAxis.IsLogarithmic? valueAxis.FromLogScale(value): value;
 			value = valueAxis.IsLogarithmic? value: value*System.Math.Pow(10, (int) valueAxis.GetDisplayUnit().GetUnitExponent());
-			string valueText = FormatLabelValue(area.vmethod_2(), value, format, textLinked);
+			string valueText = FormatLabelValue(area.GetLocaleFormatter(), value, format, textLinked);
 			bool negativeValue = false;
 			if(linkedSource)
 			{
-				valueText = FormatLabelValue(area.vmethod_2(), value, point.vmethod_6(), point.vmethod_7());
-				negativeValue = IsNegativeLabel(value, point.vmethod_6());
+				valueText = FormatLabelValue(area.GetLocaleFormatter(), value, point.GetValueNumberFormat(), point.IsValueNumberFormatLinked());
+				negativeValue = IsNegativeLabel(value, point.GetValueNumberFormat());
 			}
-			string bubbleText = FormatLabelValue(area.vmethod_2(), point.vmethod_8(), format, textLinked);
+			string bubbleText = FormatLabelValue(area.GetLocaleFormatter(), point.GetBubbleSizeObject(), format, textLinked);
 			if(linkedSource)
-				bubbleText = FormatLabelValue(area.vmethod_2(), point.vmethod_8(), point.GetBubbleNumberFormat(), point.IsBubbleNumberFormatLinked());
+				bubbleText = FormatLabelValue(area.GetLocaleFormatter(), point.GetBubbleSizeObject(), point.GetBubbleNumberFormat(), point.IsBubbleNumberFormatLinked());
 			string separator = GetSeparatorText(label.Separator);
 			Font font = label.GetPoint().Font;
 			Color color = label.GetPoint().FontColor;
@@ -341,10 +341,10 @@ namespace Charting.Labels3
 			TextRenderingHint previousHint = area.imethod_0().imethod_56();
 			// The hint is switched to AntiAlias only when both flags hold, and it is restored
 			// under the same test.
-			if(area.GetFrame().GetFill().method_2() && label.GetPoint().GetFill().method_2())
+			if(area.GetFrame().GetFill().IsTextAntiAliased() && label.GetPoint().GetFill().IsTextAntiAliased())
 				area.imethod_0().imethod_57(TextRenderingHint.AntiAlias);
 			DrawRotatedText(context, label, textBounds, text, rotation, font, color, horizontalAlignment, verticalAlignment);
-			if(area.GetFrame().GetFill().method_2() && label.GetPoint().GetFill().method_2())
+			if(area.GetFrame().GetFill().IsTextAntiAliased() && label.GetPoint().GetFill().IsTextAntiAliased())
 				area.imethod_0().imethod_57(previousHint);
 		}
 		
@@ -653,7 +653,7 @@ namespace Charting.Labels3
 		{
 			bool hintChanged = false;
 			TextRenderingHint previousHint = context.imethod_56();
-			if(label.GetPoint().GetChartArea().GetFrame().GetFill().method_2() && label.GetPoint().GetFill().method_2())
+			if(label.GetPoint().GetChartArea().GetFrame().GetFill().IsTextAntiAliased() && label.GetPoint().GetFill().IsTextAntiAliased())
 			{
 				hintChanged = true;
 				context.imethod_57(TextRenderingHint.AntiAlias);

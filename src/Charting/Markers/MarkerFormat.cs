@@ -77,7 +77,7 @@ namespace Charting.Markers
 			if (IsVisible())
 			{
 				if (MarkerStyle != other.MarkerStyle) return false;
-				if (!GetAreaFill().aatq(other.GetAreaFill())) return false;
+				if (!GetAreaFill().IsSameAs(other.GetAreaFill())) return false;
 				if (!GetBorderLine().IsEquivalentTo(other.GetBorderLine())) return false;
 				if (MarkerStyle != other.MarkerStyle) return false;
 				if (MarkerSize != other.MarkerSize) return false;

@@ -198,7 +198,7 @@ namespace Charting.Series
 			{
 				if (pd.GetKind() == brp.SeriesKind.Column)
 					return true;
-				if (pd.GetKind() == brp.SeriesKind.Bar && pd.GetSeries().method_27())
+				if (pd.GetKind() == brp.SeriesKind.Bar && pd.GetSeries().IsLineType())
 					return true;
 			}
 			return false;

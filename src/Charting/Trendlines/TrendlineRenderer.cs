@@ -27,7 +27,7 @@ namespace Charting.Trendlines
 					// imethod_2, so their length can be below the series point count.
 					GetSeriesValues(series, axis, out yValues, out xValues);
 					double rSquared = 0;
-					byx.StackItem trendline = series.GetTrendlines().abhr(i);
+					byx.StackItem trendline = series.GetTrendlines().GetTrendline(i);
 					// A fit needs at least two usable points. Otherwise the stored coefficients
 					// and R² are left unchanged.
 					if (trendline.GetLine().IsVisible() && xValues.Length >= 2 && yValues.Length >= 2) {
@@ -60,7 +60,7 @@ namespace Charting.Trendlines
 			// if empty plot area, do nothing
 			if (cok.MathHelper.IsEmpty(plotArea)) return;
 			for (int i = 0; i < series.GetTrendlines().Count; i++) {
-				byx.StackItem trendline = series.GetTrendlines().abhr(i);
+				byx.StackItem trendline = series.GetTrendlines().GetTrendline(i);
 				if (trendline.GetLine().IsVisible() && IsValid(trendline.GetCoefficients())) {
 					switch (trendline.Type) {
 						case bjp.TrendlineType.Linear: DrawLinearTrendline(context, series, plotArea, originPixel, originValue, trendline); break;
@@ -220,7 +220,7 @@ namespace Charting.Trendlines
 			double scale = plotArea.Width / span;
 			System.Collections.IList points = new System.Collections.ArrayList();
 			PointStore.DataPointCollection dataPoints = series.GetPoints();
-			System.Collections.ArrayList pointList = dataPoints.abbb();
+			System.Collections.ArrayList pointList = dataPoints.ToArrayList();
 			// The first average is placed at index Period − 1 so that every window holds a full
 			// Period of slots.
 			for (int i = trendline.Period - 1; i < pointList.Count; i++) {
@@ -260,7 +260,7 @@ namespace Charting.Trendlines
 			// if empty plot area, do nothing
 			if (cok.MathHelper.IsEmpty(plotArea)) return;
 			for (int i = 0; i < series.GetTrendlines().Count; i++) {
-				byx.StackItem trendline = series.GetTrendlines().abhr(i);
+				byx.StackItem trendline = series.GetTrendlines().GetTrendline(i);
 				if (trendline.GetLine().IsVisible() && IsValid(trendline.GetCoefficients())) {
 					switch (trendline.Type) {
 						case bjp.TrendlineType.Linear: DrawLinearTrendlineVertical(context, series, plotArea, originPixel, originValue, trendline); break;
@@ -415,7 +415,7 @@ namespace Charting.Trendlines
 			double scale = plotArea.Height / span;
 			System.Collections.IList points = new System.Collections.ArrayList();
 			PointStore.DataPointCollection dataPoints = series.GetPoints();
-			System.Collections.ArrayList pointList = dataPoints.abbb();
+			System.Collections.ArrayList pointList = dataPoints.ToArrayList();
 			for (int i = trendline.Period - 1; i < pointList.Count; i++) {
 				DataPoints2.DataPoint dataPoint = (DataPoints2.DataPoint)pointList[i];
 				double average;
@@ -721,7 +721,7 @@ namespace Charting.Trendlines
 			bool isPolar = false;
 			if (series.GetChartType() == Stacking.ChartType.PolarArea || series.GetChartType() == Stacking.ChartType.PolarLine || series.GetChartType() == Stacking.ChartType.PolarSpline) isPolar = true;
 			for (int i = 0; i < series.GetTrendlines().Count; i++) {
-				byx.StackItem trendline = series.GetTrendlines().abhr(i);
+				byx.StackItem trendline = series.GetTrendlines().GetTrendline(i);
 				if (trendline.GetLine().IsVisible() && IsValid(trendline.GetCoefficients())) {
 					string text = null;
 					// A null label text means the label is generated from the equation and R². Any
@@ -845,7 +845,7 @@ namespace Charting.Trendlines
 								}
 							}
 							text = Config2.FeatureFlags.atbh(246004);
-							string value = Evaluation.ExpressionEvaluator.EvaluateFormula(series.GetChartArea().vmethod_2(), trendline.GetRSquared(), format);
+							string value = Evaluation.ExpressionEvaluator.EvaluateFormula(series.GetChartArea().GetLocaleFormatter(), trendline.GetRSquared(), format);
 							// trailing zeros are removed to have a better appearance
 							if (trimZeros)
 								if (double.Parse(value) == 0) {
@@ -929,7 +929,7 @@ namespace Charting.Trendlines
 							// box border
 							System.Drawing.RectangleF box = new RectangleF(label.GetPoint().drawBounds.X, label.GetPoint().drawBounds.Y,
 							   label.GetPoint().drawBounds.Width, label.GetPoint().drawBounds.Height);
-							trendline.GetLine().GetChartArea().aahw(ref box);
+							trendline.GetLine().GetChartArea().MoveInsideChart(ref box);
 							// box background with shadow
 							System.Drawing.RectangleF background = box;
 							// The background extends 2 px beyond the box on each side and 4 px
@@ -1025,7 +1025,7 @@ namespace Charting.Trendlines
 							// box border
 							System.Drawing.RectangleF box = new RectangleF(textLabel.GetPoint().drawBounds.X, textLabel.GetPoint().drawBounds.Y,
 							   textLabel.GetPoint().drawBounds.Width, textLabel.GetPoint().drawBounds.Height);
-							trendline.GetLine().GetChartArea().aahw(ref box);
+							trendline.GetLine().GetChartArea().MoveInsideChart(ref box);
 							// box background with shadow
 							System.Drawing.RectangleF background = box;
 							// Plain custom text gets no horizontal padding, only 4 px above and
@@ -1083,7 +1083,7 @@ namespace Charting.Trendlines
 				format = "";
 			string[] result = new string[coefficients.Length];
 			for (int i = 0; i < coefficients.Length; i++)
-				result[i] = Evaluation.ExpressionEvaluator.EvaluateFormula(area.vmethod_2(), System.Math.Abs(coefficients[i]), format);
+				result[i] = Evaluation.ExpressionEvaluator.EvaluateFormula(area.GetLocaleFormatter(), System.Math.Abs(coefficients[i]), format);
 			return result;
 		}
 	}

@@ -842,31 +842,31 @@ namespace Diagram.Rendering {
         }
         internal static void RenderItemKind010(RenderContext context, Shape shape) {
             Outlines2.ArrowShape renderer = new Outlines2.ArrowShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind011(RenderContext context, Shape shape) {
             Shapes.Brackets2.BracketShape renderer = new Shapes.Brackets2.BracketShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind012(RenderContext context, Shape shape) {
             StepArrowShapes.StepArrowShape renderer = new StepArrowShapes.StepArrowShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind013(RenderContext context, Shape shape) {
             Outlines.BracketShape renderer = new Outlines.BracketShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind014(RenderContext context, Shape shape) {
             Shapes.Tabs.TrapezoidTabShape renderer = new Shapes.Tabs.TrapezoidTabShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind015(RenderContext context, Shape shape) {
             Shapes.Arrows4.ArrowPath renderer = new Shapes.Arrows4.ArrowPath(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind016(RenderContext context, Shape shape) {
             chv.CrossShape renderer = new chv.CrossShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind017(RenderContext context, Shape shape) {
             App.Shapes.Arrow.ArrowShape renderer = new App.Shapes.Arrow.ArrowShape(context, shape.GetLeft(), shape.GetTop(), shape);
@@ -874,23 +874,23 @@ namespace Diagram.Rendering {
         }
         internal static void RenderItemKind018(RenderContext context, Shape shape) {
             Geometry.Arrows.ThreeWayArrowShape renderer = new Geometry.Arrows.ThreeWayArrowShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind019(RenderContext context, Shape shape) {
             App.Shapes.Cube.CubeShape renderer = new App.Shapes.Cube.CubeShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind020(RenderContext context, Shape shape) {
             Geometry.Callouts.SplitArrowShape renderer = new Geometry.Callouts.SplitArrowShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind021(RenderContext context, Shape shape) {
             Geometry.Polygons.PentagonShape renderer = new Geometry.Polygons.PentagonShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind022(RenderContext context, Shape shape) {
             App.Shapes.Chevron.ChevronShape renderer = new App.Shapes.Chevron.ChevronShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind023(RenderContext context, Shape shape) {
             Indicators.LevelIndicator renderer = new Indicators.LevelIndicator(context, shape.GetLeft(), shape.GetTop(), shape);
@@ -898,55 +898,55 @@ namespace Diagram.Rendering {
         }
         internal static void RenderItemKind024(RenderContext context, Shape shape) {
             Shapes6.ThickArrowShape renderer = new Shapes6.ThickArrowShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind025(RenderContext context, Shape shape) {
             Shapes.Arrows3.NotchedArrowShape renderer = new Shapes.Arrows3.NotchedArrowShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind026(RenderContext context, Shape shape) {
             Shapes.Arrows2.ArrowCalloutShape renderer = new Shapes.Arrows2.ArrowCalloutShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind027(RenderContext context, Shape shape) {
             Callouts.CalloutShape renderer = new Callouts.CalloutShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind028(RenderContext context, Shape shape) {
             ShapeGeometries.ArrowPathShape renderer = new ShapeGeometries.ArrowPathShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind029(RenderContext context, Shape shape) {
             Shapes.Presets.RoundedCalloutPath renderer = new Shapes.Presets.RoundedCalloutPath(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind030(RenderContext context, Shape shape) {
             global::RibbonShape renderer = new global::RibbonShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind031(RenderContext context, Shape shape) {
             PlusShapes.PlusShape renderer = new PlusShapes.PlusShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind032(RenderContext context, Shape shape) {
             Diagram.Rectangle.RectangleShape renderer = new Diagram.Rectangle.RectangleShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind033(RenderContext context, Shape shape) {
             Drawing.Pentagons.PentagonShape renderer = new Drawing.Pentagons.PentagonShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind034(RenderContext context, Shape shape) {
             Drawing.Quads.RectangularPolygonShape renderer = new Drawing.Quads.RectangularPolygonShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind035(RenderContext context, Shape shape) {
             Shapes.Slanted.SlantedQuadPath renderer = new Shapes.Slanted.SlantedQuadPath(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind036(RenderContext context, Shape shape) {
             Shapes.Tab.TabPath renderer = new Shapes.Tab.TabPath(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind037(RenderContext context, Shape shape) {
             Shapes.Pill.PillIconPainter renderer = new Shapes.Pill.PillIconPainter(context, shape.GetLeft(), shape.GetTop(), shape);
@@ -954,11 +954,11 @@ namespace Diagram.Rendering {
         }
         internal static void RenderItemKind038(RenderContext context, Shape shape) {
             Shapes.Hexagon2.HexagonPath renderer = new Shapes.Hexagon2.HexagonPath(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind039(RenderContext context, Shape shape) {
             Shapes.Shield.ShieldPath renderer = new Shapes.Shield.ShieldPath(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind040(RenderContext context, Shape shape) {
             Shapes.Grid.GridIconPainter renderer = new Shapes.Grid.GridIconPainter(context, shape.GetLeft(), shape.GetTop(), shape);
@@ -970,15 +970,15 @@ namespace Diagram.Rendering {
         }
         internal static void RenderItemKind042(RenderContext context, Shape shape) {
             Shapes.Trapezoid.TrapezoidPath renderer = new Shapes.Trapezoid.TrapezoidPath(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind043(RenderContext context, Shape shape) {
             Shapes.Wedge.WedgePath renderer = new Shapes.Wedge.WedgePath(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind044(RenderContext context, Shape shape) {
             Shapes.SmallTriangle.SmallTrianglePath renderer = new Shapes.SmallTriangle.SmallTrianglePath(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind045(RenderContext context, Shape shape) {
             Diagram.Bookmark.BookmarkShape renderer = new Diagram.Bookmark.BookmarkShape(context, shape.GetLeft(), shape.GetTop(), shape);
@@ -986,7 +986,7 @@ namespace Diagram.Rendering {
         }
         internal static void RenderItemKind046(RenderContext context, Shape shape) {
             Diagram.Pentagon.PentagonShape renderer = new Diagram.Pentagon.PentagonShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind047(RenderContext context, Shape shape) {
             Diagram.PredefinedProcess.PredefinedProcessShape renderer = new Diagram.PredefinedProcess.PredefinedProcessShape(context, shape.GetLeft(), shape.GetTop(), shape);
@@ -994,23 +994,23 @@ namespace Diagram.Rendering {
         }
         internal static void RenderItemKind048(RenderContext context, Shape shape) {
             Diagram.Tape.TapeShape renderer = new Diagram.Tape.TapeShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind049(RenderContext context, Shape shape) {
             Diagram.Delay.DelayShape renderer = new Diagram.Delay.DelayShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind050(RenderContext context, Shape shape) {
             Diagram.Diamond.DiamondShape renderer = new Diagram.Diamond.DiamondShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind051(RenderContext context, Shape shape) {
             Diagram.Document.DocumentShape renderer = new Diagram.Document.DocumentShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind052(RenderContext context, Shape shape) {
             App.Drawing.Ribbon.RibbonPathShape renderer = new App.Drawing.Ribbon.RibbonPathShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind053(RenderContext context, Shape shape) {
             Diagram.Junction.JunctionShape renderer = new Diagram.Junction.JunctionShape(context, shape.GetLeft(), shape.GetTop(), shape);
@@ -1022,71 +1022,71 @@ namespace Diagram.Rendering {
         }
         internal static void RenderItemKind055(RenderContext context, Shape shape) {
             Shapes.Diamond2.DiamondPath renderer = new Shapes.Diamond2.DiamondPath(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind056(RenderContext context, Shape shape) {
             Drawing.RoundedRect.RoundedRectShape renderer = new Drawing.RoundedRect.RoundedRectShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind057(RenderContext context, Shape shape) {
             Shapes.Triangle.TrianglePath renderer = new Shapes.Triangle.TrianglePath(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind058(RenderContext context, Shape shape) {
             Diagram.Hexagon.HexagonShape renderer = new Diagram.Hexagon.HexagonShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind059(RenderContext context, Shape shape) {
             Drawing.Ellipses.EllipseShape renderer = new Drawing.Ellipses.EllipseShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind060(RenderContext context, Shape shape) {
             mu.PolylineShape renderer = new mu.PolylineShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind061(RenderContext context, Shape shape) {
             Shapes.CutRectangles.CutCornerShape renderer = new Shapes.CutRectangles.CutCornerShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind062(RenderContext context, Shape shape) {
             Shapes.Trapezoid2.TrapezoidShape renderer = new Shapes.Trapezoid2.TrapezoidShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind063(RenderContext context, Shape shape) {
             App.Shapes.Diamonds.DiamondShape renderer = new App.Shapes.Diamonds.DiamondShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind064(RenderContext context, Shape shape) {
             Shapes.RoundedRect.RoundedRectangleShape renderer = new Shapes.RoundedRect.RoundedRectangleShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind065(RenderContext context, Shape shape) {
             Shapes.Octagons.OctagonShape renderer = new Shapes.Octagons.OctagonShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind066(RenderContext context, Shape shape) {
             Shapes.Flag.FlagShape renderer = new Shapes.Flag.FlagShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind067(RenderContext context, Shape shape) {
             Shapes.Triangle2.TriangleShape renderer = new Shapes.Triangle2.TriangleShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind068(RenderContext context, Shape shape) {
             Shapes.Ellipses.EllipseShape renderer = new Shapes.Ellipses.EllipseShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind069(RenderContext context, Shape shape) {
             Shapes.Hexagon4.HexagonShape renderer = new Shapes.Hexagon4.HexagonShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind070(RenderContext context, Shape shape) {
             ShapeRendering.Paths.RoundedCornerPathProvider renderer = new ShapeRendering.Paths.RoundedCornerPathProvider(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind071(RenderContext context, Shape shape) {
             Shapes.Pentagons.PentagonShape renderer = new Shapes.Pentagons.PentagonShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind072(RenderContext context, Shape shape) {
             ShapeRendering.Borders.BorderBandRenderer renderer = new ShapeRendering.Borders.BorderBandRenderer(context, shape.GetLeft(), shape.GetTop(), shape);
@@ -1110,11 +1110,11 @@ namespace Diagram.Rendering {
         }
         internal static void RenderItemKind077(RenderContext context, Shape shape) {
             App.Shapes.Rings.DonutShape renderer = new App.Shapes.Rings.DonutShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind078(RenderContext context, Shape shape) {
             Shapes.Arrows.ArrowShape renderer = new Shapes.Arrows.ArrowShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind079(RenderContext context, Shape shape) {
             Shapes.Preset.GaugeShape renderer = new Shapes.Preset.GaugeShape(context, shape.GetLeft(), shape.GetTop(), shape);
@@ -1122,7 +1122,7 @@ namespace Diagram.Rendering {
         }
         internal static void RenderItemKind080(RenderContext context, Shape shape) {
             Shapes.RoundedRectangles.RoundedRectShape renderer = new Shapes.RoundedRectangles.RoundedRectShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind081(RenderContext context, Shape shape) {
             Shapes.Brace.BraceShape renderer = new Shapes.Brace.BraceShape(context, shape.GetLeft(), shape.GetTop(), shape);
@@ -1182,7 +1182,7 @@ namespace Diagram.Rendering {
         }
         internal static void RenderItemKind095(RenderContext context, Shape shape) {
             ceq.FourWayArrowShape renderer = new ceq.FourWayArrowShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind096(RenderContext context, Shape shape) {
             Shapes.Callouts.CalloutShape renderer = new Shapes.Callouts.CalloutShape(context, shape.GetLeft(), shape.GetTop(), shape);
@@ -1190,43 +1190,43 @@ namespace Diagram.Rendering {
         }
         internal static void RenderItemKind097(RenderContext context, Shape shape) {
             oy.FourPointStarShape renderer = new oy.FourPointStarShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind098(RenderContext context, Shape shape) {
             cgk.FivePointStarShape renderer = new cgk.FivePointStarShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind099(RenderContext context, Shape shape) {
             Shapes.Badge.BadgeShape renderer = new Shapes.Badge.BadgeShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind100(RenderContext context, Shape shape) {
             Shapes.Ribbon.RibbonShape renderer = new Shapes.Ribbon.RibbonShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind101(RenderContext context, Shape shape) {
             Shapes.Compass.CompassShape renderer = new Shapes.Compass.CompassShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind102(RenderContext context, Shape shape) {
             Shapes.Pentagram.PentagramShape renderer = new Shapes.Pentagram.PentagramShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind103(RenderContext context, Shape shape) {
             Shapes.Sunburst8.Sunburst8Shape renderer = new Shapes.Sunburst8.Sunburst8Shape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind104(RenderContext context, Shape shape) {
             all.Sunburst16Shape renderer = new all.Sunburst16Shape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind105(RenderContext context, Shape shape) {
             Shapes.Sunburst24.Sunburst24Shape renderer = new Shapes.Sunburst24.Sunburst24Shape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind106(RenderContext context, Shape shape) {
             Shapes.Sunburst32.Sunburst32Shape renderer = new Shapes.Sunburst32.Sunburst32Shape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind107(RenderContext context, Shape shape) {
             Drawing.RoundedFrames.RoundedFramePainter renderer = new Drawing.RoundedFrames.RoundedFramePainter(context, shape.GetLeft(), shape.GetTop(), shape);
@@ -1238,15 +1238,15 @@ namespace Diagram.Rendering {
         }
         internal static void RenderItemKind109(RenderContext context, Shape shape) {
             Drawing.WaveFrames.WaveFramePainter renderer = new Drawing.WaveFrames.WaveFramePainter(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind110(RenderContext context, Shape shape) {
             Shapes5.WaveShape renderer = new Shapes5.WaveShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind111(RenderContext context, Shape shape) {
             Shapes.Flowchart.CornerArcPath renderer = new Shapes.Flowchart.CornerArcPath(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind112(RenderContext context, Shape shape) {
             ArrowShapes3.ArrowCalloutShape renderer = new ArrowShapes3.ArrowCalloutShape(context, shape.GetLeft(), shape.GetTop(), shape);
@@ -1262,11 +1262,11 @@ namespace Diagram.Rendering {
         }
         internal static void RenderItemKind115(RenderContext context, Shape shape) {
             Shapes.Geometry.AdjustableShape renderer = new Shapes.Geometry.AdjustableShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind116(RenderContext context, Shape shape) {
             Drawing.Callouts.CalloutShape renderer = new Drawing.Callouts.CalloutShape(context, shape.GetLeft(), shape.GetTop(), shape);
-            renderer.vmethod_3();
+            renderer.PaintShape();
         }
         internal static void RenderItemKind117(RenderContext context, Shape shape) {
             ShapeRendering3.TwoHandleShape renderer = new ShapeRendering3.TwoHandleShape(context, shape.GetLeft(), shape.GetTop(), shape);

@@ -239,7 +239,7 @@ namespace Grid.Filters
       style.BackgroundValue = bounds.kkh;
       if (!bounds.kkh.IsAutomatic())
         style.SetAttribute(aui.FormatFlag.BackgroundColor);
-      rule.SetRuleIndex(sheet.Book().GetDifferentialFormats().IndexOf(style));
+      rule.SetRuleIndex(sheet.Book().GetDifferentialFormats().GetOrAddIndex(style));
     }
 
     internal void BuildRangeQuery(bty.BorderStyle2 pattern, cgx.BoundsData background, cgx.BoundsData foreground)
@@ -277,7 +277,7 @@ namespace Grid.Filters
         style.ForegroundValue = foreground.kkh;
         style.SetAttribute(aui.FormatFlag.ForegroundColor);
       }
-      rule.SetRuleIndex(sheet.Book().GetDifferentialFormats().IndexOf(style));
+      rule.SetRuleIndex(sheet.Book().GetDifferentialFormats().GetOrAddIndex(style));
     }
 
     internal void SetTextFilter(string text)

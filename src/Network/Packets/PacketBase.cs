@@ -79,7 +79,7 @@ namespace Network.Packets
             stream.WriteBuffer(byBuffer);
         }
 
-        internal void vmethod_0(BinaryIo.ByteStreamWriter stream)
+        internal void WriteToStream(BinaryIo.ByteStreamWriter stream)
         {
             this.WriteTo(stream);
         }

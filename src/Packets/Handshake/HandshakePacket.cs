@@ -17,7 +17,7 @@ namespace Packets.Handshake
 		/// Fills the record from the tag; the text length sits at offset 16 and the text (its
 		/// flag byte first) at 18.
 		/// </summary>
-		internal void ajdz(App.Images.IconImage tag)
+		internal void SetTag(App.Images.IconImage tag)
 		{
 			string text = tag.Path != null ? tag.Path : "";
 			int length = 18 + App.Spreadsheet.WorkbookUtilities.GetStringRecordSize(text) + 2;

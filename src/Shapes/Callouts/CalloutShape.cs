@@ -66,7 +66,7 @@ namespace Shapes.Callouts
 			geomShape.SetStrokeEnabled(this.ShapeData.GetIsVisible());
 			geomShape.Draw(GraphicsCanvas, ShapeData, r);
 			
-			base.vmethod_4();
+			base.PaintText();
 		}
 
 		private static readonly System.Drawing.Point[] _vertices;

@@ -54,7 +54,7 @@ namespace Shapes.Stars
 			geomShape.Draw(GraphicsCanvas, ShapeData, rect);
 
 			// Runs only after the outline has been drawn.
-			base.vmethod_4();
+			base.PaintText();
 		}
 
 		private static readonly System.Drawing.Point[] _vertices = new System.Drawing.Point[] {new System.Drawing.Point(21600, 0), new System.Drawing.Point(-2147483645, -2147483644), new System.Drawing.Point(int.MinValue, 5080), new System.Drawing.Point(int.MinValue, 10800), new System.Drawing.Point(int.MinValue, 16520), new System.Drawing.Point(-2147483645, -2147483643), new System.Drawing.Point(21600, 21600), new System.Drawing.Point(9740, 21600), new System.Drawing.Point(0, 16730), new System.Drawing.Point(0, 10800), new System.Drawing.Point(0, 4870), new System.Drawing.Point(9740, 0), new System.Drawing.Point(21600, 0)};

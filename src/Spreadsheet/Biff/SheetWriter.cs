@@ -47,7 +47,7 @@ namespace Spreadsheet.Biff
         internal SheetWriter(PackageOptions options, int sheetIndex)
         {
             _xfMapping = options;
-            _sheet = options.tpx.qug.Worksheets().GetSheet(sheetIndex);
+            _sheet = options.tpx.Workbook.Worksheets().GetSheet(sheetIndex);
             _isExternMem = options.tpy != null;
             blockSize = 32;
             pendingFormatIds = new IntStack();
@@ -91,7 +91,7 @@ namespace Spreadsheet.Biff
         /// </summary>
         private void WriteRows(ByteStreamWriter writer, bgj.CellSourceBase source)
         {
-            _xfMapping.tpx.quk(_sheet);
+            _xfMapping.tpx.SetSheet(_sheet);
             // Receives, for every block, the offset of its offset table from blockStart; a sheet
             // with no rows leaves it empty.
             pendingFormatIds.Clear();
@@ -226,7 +226,7 @@ namespace Spreadsheet.Biff
                                     }
                                     else
                                     {
-                                        styles.Push(_xfMapping.tpx.qul(gap));
+                                        styles.Push(_xfMapping.tpx.GetColumnStyle(gap));
                                     }
                                 }
                             }
@@ -243,7 +243,7 @@ namespace Spreadsheet.Biff
                             }
                             else
                             {
-                                xfIndex = _xfMapping.tpx.qul(column);
+                                xfIndex = _xfMapping.tpx.GetColumnStyle(column);
                             }
                         }
                         else if (_isExternMem && xfIndex > 15)

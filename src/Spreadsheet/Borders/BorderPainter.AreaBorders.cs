@@ -484,7 +484,7 @@ namespace Spreadsheet.Borders
 		private bool AllItemsEnabled(Rows.RowCollection items)
 		{
 			for (int index = 0; index < items.Count(); index++)
-				if (items.GetAt(index).ouq())
+				if (items.GetAt(index).IsDisabled())
 					return false;
 			return true;
 		}

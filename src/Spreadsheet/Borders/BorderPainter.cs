@@ -122,7 +122,7 @@ namespace Spreadsheet.Borders
 				currentImageIndex = document.CurrentItem.ImageIndex();
 			}
 
-			if (document.Model.mdc != null && document.Model.mdc.Count != 0)
+			if (document.Model.CalculatedItems != null && document.Model.CalculatedItems.Count != 0)
 			{
 				
 				// The break leaves only the answer loop, so every column question is still
@@ -199,7 +199,7 @@ namespace Spreadsheet.Borders
 		{ 
 			App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 			document.Cells.Add(msgCant);
-			msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
+			msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().GetOrAddIndex(args);
 			
 			App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 			msgCant.items = GMT;
@@ -262,7 +262,7 @@ namespace Spreadsheet.Borders
 					#region 7.3.4.1 Choix d'une question facultative
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 					document.Cells.Add(msgCant);
-					msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);	
+					msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().GetOrAddIndex(args);	
 					
 					App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 					msgCant.items = GMT;
@@ -284,7 +284,7 @@ namespace Spreadsheet.Borders
 				{
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 					document.Cells.Add(msgCant);
-					msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
+					msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().GetOrAddIndex(args);
 										
 					App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 					msgCant.items = GMT;
@@ -314,7 +314,7 @@ namespace Spreadsheet.Borders
 				{
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 					document.Cells.Add(msgCant);
-					msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
+					msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().GetOrAddIndex(args);
 										
 					App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 					msgCant.items = GMT;
@@ -342,7 +342,7 @@ namespace Spreadsheet.Borders
 				{
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 					document.Cells.Add(msgCant);
-					msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
+					msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().GetOrAddIndex(args);
 										
 					App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 					msgCant.items = GMT;
@@ -365,7 +365,7 @@ namespace Spreadsheet.Borders
 				{
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 					document.Cells.Add(msgCant);
-					msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
+					msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().GetOrAddIndex(args);
 										
 					App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 					msgCant.items = GMT;
@@ -394,7 +394,7 @@ namespace Spreadsheet.Borders
 					{
 						App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 						document.Cells.Add(msgCant);
-						msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
+						msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().GetOrAddIndex(args);
 						App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 						msgCant.items = GMT;
 						GMT.SetBit9(false);
@@ -508,7 +508,7 @@ namespace Spreadsheet.Borders
 			{
 				App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 				document.Cells.Add(msgCant);
-				msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
+				msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().GetOrAddIndex(args);
 				
 				App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 				msgCant.items = GMT;
@@ -530,7 +530,7 @@ namespace Spreadsheet.Borders
 				{
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 					document.Cells.Add(msgCant);
-					msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
+					msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().GetOrAddIndex(args);
 										
 					App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 					msgCant.items = GMT;
@@ -556,7 +556,7 @@ namespace Spreadsheet.Borders
 					{
 						App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 						document.Cells.Add(msgCant);
-						msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
+						msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().GetOrAddIndex(args);
 						
 						App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 						msgCant.items = GMT;
@@ -671,7 +671,7 @@ namespace Spreadsheet.Borders
 			{
 				App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 				document.Cells.Add(msgCant);
-				msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
+				msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().GetOrAddIndex(args);
 				
 				App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 				msgCant.items = GMT;
@@ -696,7 +696,7 @@ namespace Spreadsheet.Borders
 					int iQD = iLigne - document.ogs;
 					App.Selection.SelectionItem msgCant = new App.Selection.SelectionItem(document.Cells);
 					document.Cells.Add(msgCant);
-					msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().IndexOf(args);
+					msgCant.selectedIndex = document.Host.opd.Book().GetDifferentialFormats().GetOrAddIndex(args);
 					
 					App.Options3.CellOptions GMT = new App.Options3.CellOptions();
 					msgCant.items = GMT;
@@ -903,13 +903,13 @@ namespace Spreadsheet.Borders
 					else
 					{
 						msPropriete = shtContainer.GetSeriesCollection().Get(0);
-						msPropriete.sey(msl);
+						msPropriete.SetValuesFormula(msl);
 					}
 					// The label range is the single row just above the combined range. sep gets
 					// that same row as a reference without the ':' part, because its flag is
 					// false.
-					msPropriete.sfb(FormatLabelKey(true, forLang, QBCourant.RowStart - 1, QBCourant.ColumnStart, QBCourant.RowStart - 1, QBCourant.ColumnEnd));
-					msPropriete.sep(FormatLabelKey(false, forLang, QBCourant.RowStart - 1, QBCourant.ColumnStart, QBCourant.RowStart - 1, QBCourant.ColumnEnd));
+					msPropriete.SetCategoriesFormula(FormatLabelKey(true, forLang, QBCourant.RowStart - 1, QBCourant.ColumnStart, QBCourant.RowStart - 1, QBCourant.ColumnEnd));
+					msPropriete.SetName(FormatLabelKey(false, forLang, QBCourant.RowStart - 1, QBCourant.ColumnStart, QBCourant.RowStart - 1, QBCourant.ColumnEnd));
 					return;
 				}
 				// Nom et réponses standard seul
@@ -930,10 +930,10 @@ namespace Spreadsheet.Borders
 					else
 					{
 						msPropriete = shtContainer.GetSeriesCollection().Get(0);
-						msPropriete.sey(msl);
+						msPropriete.SetValuesFormula(msl);
 					}
-					msPropriete.sfb(FormatLabelKey(true, forLang, QBCourant.RowStart, QBNom.ColumnStart, QBCourant.RowEnd, QBNom.ColumnEnd));
-					msPropriete.sep(FormatLabelKey(false, forLang, QBCourant.RowStart - 1, QBCourant.ColumnStart, QBCourant.RowStart - 1, QBCourant.ColumnEnd));
+					msPropriete.SetCategoriesFormula(FormatLabelKey(true, forLang, QBCourant.RowStart, QBNom.ColumnStart, QBCourant.RowEnd, QBNom.ColumnEnd));
+					msPropriete.SetName(FormatLabelKey(false, forLang, QBCourant.RowStart - 1, QBCourant.ColumnStart, QBCourant.RowStart - 1, QBCourant.ColumnEnd));
 					System.Collections.ArrayList picl1ListTu = new System.Collections.ArrayList();
 					System.Collections.ArrayList picl1ListTE = new System.Collections.ArrayList();
 					System.Collections.ArrayList picl1ListTSize = new System.Collections.ArrayList();
@@ -1022,15 +1022,15 @@ namespace Spreadsheet.Borders
 					else
 					{
 						msPropriete1 = shtContainer.GetSeriesCollection().Get(iShift);
-						msPropriete1.sey(msl2);
+						msPropriete1.SetValuesFormula(msl2);
 					}
 					// The name range skips its first row when columns exist, unless the only row
 					// has Index -2.
 					if (document.Columns().GetCount() != 0 && !(document.Rows().GetCount() == 1 && document.Rows().GetAt(0).Index == -2))
-						msPropriete1.sfb(FormatLabelKey(true, forLang, QBNom2.RowStart + 1, QBNom2.ColumnStart, QBNom2.RowEnd, QBNom2.ColumnEnd));
+						msPropriete1.SetCategoriesFormula(FormatLabelKey(true, forLang, QBNom2.RowStart + 1, QBNom2.ColumnStart, QBNom2.RowEnd, QBNom2.ColumnEnd));
 					else
-						msPropriete1.sfb(FormatLabelKey(true, forLang, QBNom2.RowStart, QBNom2.ColumnStart, QBNom2.RowEnd, QBNom2.ColumnEnd));
-					msPropriete1.sep(FormatLabelKey(true, forLang, msKars0.RowStart, msKars0.ColumnStart + j, msKars0.RowEnd, msKars0.ColumnStart + j));
+						msPropriete1.SetCategoriesFormula(FormatLabelKey(true, forLang, QBNom2.RowStart, QBNom2.ColumnStart, QBNom2.RowEnd, QBNom2.ColumnEnd));
+					msPropriete1.SetName(FormatLabelKey(true, forLang, msKars0.RowStart, msKars0.ColumnStart + j, msKars0.RowEnd, msKars0.ColumnStart + j));
 					System.Text.StringBuilder msData = new System.Text.StringBuilder();
 					int l3;
 					for (int l1 = 0; l1 < cstTemoin2.Level; l1++)

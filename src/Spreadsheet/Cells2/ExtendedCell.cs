@@ -54,7 +54,7 @@ namespace Spreadsheet.Cells2
                 }
                 else
                 {
-                    index = this.cap.columnStyles.qul(GetColumn());
+                    index = this.cap.columnStyles.GetColumnStyle(GetColumn());
                 }
             }
             style.CopyFrom(cap.GetStyle(index));

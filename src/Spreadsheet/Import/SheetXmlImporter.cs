@@ -904,19 +904,19 @@ namespace Spreadsheet.Import
 				string text = EnumTextMapper.DecodeName(o.Value);
 				if (localName.Equals(FeatureFlags.atbh(412962)))
 				{
-					writer.GetAdjustmentHost().adcq(MarkupReader.ParseScaledDouble(text));
+					writer.GetAdjustmentHost().SetCropLeft(MarkupReader.ParseScaledDouble(text));
 				}
 				else if (localName.Equals(FeatureFlags.atbh(412982)))
 				{
-					writer.GetAdjustmentHost().adcs(MarkupReader.ParseScaledDouble(text));
+					writer.GetAdjustmentHost().SetCropRight(MarkupReader.ParseScaledDouble(text));
 				}
 				else if (localName.Equals(FeatureFlags.atbh(413004)))
 				{
-					writer.GetAdjustmentHost().adcm(MarkupReader.ParseScaledDouble(text));
+					writer.GetAdjustmentHost().SetCropTop(MarkupReader.ParseScaledDouble(text));
 				}
 				else if (localName.Equals(FeatureFlags.atbh(413022)))
 				{
-					writer.GetAdjustmentHost().adco(MarkupReader.ParseScaledDouble(text));
+					writer.GetAdjustmentHost().SetCropBottom(MarkupReader.ParseScaledDouble(text));
 				}
 			}
 		}
@@ -1441,11 +1441,11 @@ namespace Spreadsheet.Import
 					}
 					else if (localName.Equals(FeatureFlags.atbh(413758)))
 					{
-						spinner.aonl(EnumTextMapper.ParseInt(text));
+						spinner.SetSpinnerWidth(EnumTextMapper.ParseInt(text));
 					}
 				}
 			}
-			spinner.aono(locked);
+			spinner.SetControlLocked(locked);
 		}
 
 		private void parseScrollBarData(XmlElement element, SliderObject slider)
@@ -1491,32 +1491,32 @@ namespace Spreadsheet.Import
 					}
 					else if (localName.Equals(FeatureFlags.atbh(413862)))
 					{
-						slider.aomm(EnumTextMapper.ParseInt(text));
+						slider.SetIncrement(EnumTextMapper.ParseInt(text));
 					}
 					else if (localName.Equals(FeatureFlags.atbh(413872)))
 					{
-						slider.aomo(EnumTextMapper.ParseInt(text));
+						slider.SetPageIncrement(EnumTextMapper.ParseInt(text));
 					}
 					else if (localName.Equals(FeatureFlags.atbh(413884)))
 					{
-						slider.aomt(true);
+						slider.SetHorizontal(true);
 					}
 				}
 			}
 			// Bounds and value are applied in a fixed order (maximum, minimum, then value),
 			// whatever order the children came in.
-			slider.aomr(locked);
+			slider.SetControlLocked(locked);
 			if (maximumText != null)
 			{
-				slider.aomk(EnumTextMapper.ParseInt(maximumText));
+				slider.SetMaximum(EnumTextMapper.ParseInt(maximumText));
 			}
 			if (minimumText != null)
 			{
-				slider.aomi(EnumTextMapper.ParseInt(minimumText));
+				slider.SetMinimum(EnumTextMapper.ParseInt(minimumText));
 			}
 			if (valueText != null)
 			{
-				slider.aomf(EnumTextMapper.ParseInt(valueText));
+				slider.SetValue(EnumTextMapper.ParseInt(valueText));
 			}
 		}
 

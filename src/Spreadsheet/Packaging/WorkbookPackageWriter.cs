@@ -342,7 +342,7 @@ namespace Spreadsheet.Packaging {
 			if (data == null) return false;
 			MemoryStream dataStream = new MemoryStream(data);
 			if (!WorkbookUtilities.IsZipStream(dataStream)) return false;
-			PackageArchive archive = PackageArchive.mab(dataStream);
+			PackageArchive archive = PackageArchive.FromStream(dataStream);
 			foreach (ArchiveEntry entry in archive)
 			{
 				if ((entry.IsDirectory()) || (entry.GetName() == FeatureFlags.atbh(177204))) continue;

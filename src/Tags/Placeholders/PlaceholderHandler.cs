@@ -34,7 +34,7 @@ namespace Tags.Placeholders
 			{
 				// Date and time use local time at the moment of rendering.
 				DateTime now = DateTime.Now;
-				owner.buffer += owner.document.BookName().GetSettings().GetNumberFormats().FormatValue(14, now).qgi();
+				owner.buffer += owner.document.BookName().GetSettings().GetNumberFormats().FormatValue(14, now).TextAsObject();
 				owner.currentState = owner.startState;
 				break;
 			}

@@ -1398,9 +1398,9 @@ namespace Drawing.Pictures
         }
 
         // The binders, readers and exporters reach the methods above under these names as well.
-        internal void wtn(int row, int column, string fileName) { this.AddFile(row, column, fileName); }
-        internal void wto(int row, int column, Stream stream, int widthScale, int heightScale) { this.AddStreamSized(row, column, stream, widthScale, heightScale); }
-        internal void wtt(PictureElement picture) { this.AppendPicture(picture); }
+        internal void AddPictureFromFile(int row, int column, string fileName) { this.AddFile(row, column, fileName); }
+        internal void AddPictureFromStream(int row, int column, Stream stream, int widthScale, int heightScale) { this.AddStreamSized(row, column, stream, widthScale, heightScale); }
+        internal void AddPicture(PictureElement picture) { this.AppendPicture(picture); }
     }
 }
 

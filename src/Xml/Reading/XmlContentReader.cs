@@ -824,7 +824,7 @@ namespace Xml.Reading
                 }
                 else
                 {
-                    _workbook.Styles().ngw(style);
+                    _workbook.Styles().AppendStyle(style);
                     index = _workbook.Styles().Count - 1;
                 }
             }

@@ -401,7 +401,7 @@ namespace ok.Records {
                 string text = RecordSerializer.ReadPrefixedString(
                     buffer, ref position);
                 if (text.Length > 0)
-                    workbook.Worksheets().method_17(
+                    workbook.Worksheets().SetLastAuthor(
                         text);
             }
             else

@@ -170,7 +170,7 @@ namespace App.Pages.Reading
 				{
 					string attribute = reader.GetAttribute("id");
 					// A tagList whose id has no matching option is skipped with its whole subtree.
-					OptionItems.OptionItem item = options.ksd(attribute);
+					OptionItems.OptionItem item = options.GetItem(attribute);
 					if (item != null)
 					{
 						ReadSection(reader, item);

@@ -34,9 +34,9 @@ namespace App.Pdf.ImageObjects
             }
             if (aeid.GetSettings().GetPolicy() == Client.Settings2.ComplianceLevel.PdfA)
             {
-                writer.WriteNameValue("<BlaaInfo>", aeid.method_4().GetIndirectReference());
+                writer.WriteNameValue("<BlaaInfo>", aeid.GetDocumentInfo().GetIndirectReference());
                 writer.WriteRaw(" #537");
-                writer.WriteRaw(aeid.method_5().GetIndirectReference());
+                writer.WriteRaw(aeid.GetOutputIntent().GetIndirectReference());
                 writer.WriteRaw(" #549");
             }
             writer.EndDictionary();
@@ -48,8 +48,8 @@ namespace App.Pdf.ImageObjects
             // referenced in the entry.
             if (aeid.GetSettings().GetPolicy() == Client.Settings2.ComplianceLevel.PdfA)
             {
-                aeid.method_4().WriteObject(writer);
-                aeid.method_5().WriteObject(writer);
+                aeid.GetDocumentInfo().WriteObject(writer);
+                aeid.GetOutputIntent().WriteObject(writer);
             }
         }
         internal ColorTableObject GetColorTable()

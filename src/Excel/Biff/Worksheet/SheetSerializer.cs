@@ -314,7 +314,7 @@ namespace Excel.Biff.Worksheet
 			}
 			int fontSize = text.GetFontSize();
 			System.Collections.ArrayList ranges = rangePacketBuilder.BuildPacketRanges(item, text, fontSize, (ushort)textLength);
-			rangePacketBuilder.vmethod_0(this.writer);
+			rangePacketBuilder.WriteToStream(this.writer);
 			// With no text, only the header record and the range packet are written; the text and
 			// run records are left out.
 			if (textLength == 0)
@@ -325,9 +325,9 @@ namespace Excel.Biff.Worksheet
 			messageWriter.WriteMessage(text.GetText(), this.writer);
 			// The text is flushed before the runs are added, so the two go out as separate records
 			// in this order.
-			messageWriter.vmethod_0(this.writer);
+			messageWriter.WriteToStream(this.writer);
 			messageWriter.WriteRanges(ranges);
-			messageWriter.vmethod_0(this.writer);
+			messageWriter.WriteToStream(this.writer);
 		}
 
 		private Runtime2.Workbook2 workbook;

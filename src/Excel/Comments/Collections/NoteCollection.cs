@@ -289,12 +289,12 @@ namespace Excel.Comments.Collections
 							int offset = note.Shape().MeasureRows(start, 0, (count < 0) ? (start - count) : (start + count), 0);
 							if (count < 0)
 							{
-								Layout6.PanelState panel = note.Shape().GetLayout().method_7();
+								Layout6.PanelState panel = note.Shape().GetLayout().GetAnchor();
 								panel.SetTopMargin(panel.GetTopMargin() - offset);
 							}
 							else
 							{
-								Layout6.PanelState panel2 = note.Shape().GetLayout().method_7();
+								Layout6.PanelState panel2 = note.Shape().GetLayout().GetAnchor();
 								panel2.SetTopMargin(panel2.GetTopMargin() + offset);
 							}
 						}
@@ -335,12 +335,12 @@ namespace Excel.Comments.Collections
 							int offset = note.Shape().MeasureColumns(start, 0, (count < 0) ? (start - count) : (start + count), 0);
 							if (count < 0)
 							{
-								Layout6.PanelState panel = note.Shape().GetLayout().method_7();
+								Layout6.PanelState panel = note.Shape().GetLayout().GetAnchor();
 								panel.SetLeftMargin(panel.GetLeftMargin() - offset);
 							}
 							else
 							{
-								Layout6.PanelState panel2 = note.Shape().GetLayout().method_7();
+								Layout6.PanelState panel2 = note.Shape().GetLayout().GetAnchor();
 								panel2.SetLeftMargin(panel2.GetLeftMargin() + offset);
 							}
 						}
@@ -458,7 +458,7 @@ namespace Excel.Comments.Collections
 					if (note.Shape().GetEditMode() == 0)
 					{
 						int offset = note.Shape().MeasureColumns(area.ColumnStart, 0, area.ColumnStart + count, 0);
-						Layout6.PanelState panel = note.Shape().GetLayout().method_7();
+						Layout6.PanelState panel = note.Shape().GetLayout().GetAnchor();
 						panel.SetLeftMargin(panel.GetLeftMargin() + offset);
 					}
 				}
@@ -480,7 +480,7 @@ namespace Excel.Comments.Collections
 						if (note.Shape().GetEditMode() == 0)
 						{
 							int offset = note.Shape().MeasureRows(area.RowStart, 0, area.RowStart + count, 0);
-							Layout6.PanelState panel = note.Shape().GetLayout().method_7();
+							Layout6.PanelState panel = note.Shape().GetLayout().GetAnchor();
 							panel.SetTopMargin(panel.GetTopMargin() + offset);
 						}
 					}

@@ -30,7 +30,7 @@ namespace Excel.Comments.Model
 			Spreadsheet3.Sheet sheet = this.owner.Sheet();
 			this.shape = new Zones.ZoneHandler(sheet.EnsureLinks(), this);
 			this.isNew = false;
-			this.author = this.owner.Sheet().Book().lhp();
+			this.author = this.owner.Sheet().Book().GetLastAuthor();
 		}
 
 		internal Note(NoteCollection owner, int row, int column)
@@ -42,7 +42,7 @@ namespace Excel.Comments.Model
 			this.owner = owner;
 			Spreadsheet3.Sheet sheet = this.owner.Sheet();
 			this.shape = new Zones.ZoneHandler(sheet.EnsureLinks(), this);
-			this.author = this.owner.Sheet().Book().lhp();
+			this.author = this.owner.Sheet().Book().GetLastAuthor();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -68,21 +68,21 @@ namespace Excel.Comments.Model
 			if (Config2.FeatureFlags.atbg(6924))
 			{
 				int anchorColumn = (int)(this.column + 1);
-				this.shape.GetLayout().method_7().SetMode(yg.Direction.Default);
+				this.shape.GetLayout().GetAnchor().SetMode(yg.Direction.Default);
 				// The box is normally measured to one row above the note. Row 0 uses a fixed
 				// margin of 1, and rows past 1048570 measure to row - 5, so row 1048575 measures
 				// to 1048570.
 				if (this.row == 0)
 				{
-					this.shape.GetLayout().method_7().SetTopMargin(1);
+					this.shape.GetLayout().GetAnchor().SetTopMargin(1);
 				}
 				else if (this.row > 1048570)
 				{
-					this.shape.GetLayout().method_7().SetTopMargin(this.shape.MeasureRows(0, 0, this.row - 5, 105));
+					this.shape.GetLayout().GetAnchor().SetTopMargin(this.shape.MeasureRows(0, 0, this.row - 5, 105));
 				}
 				else
 				{
-					this.shape.GetLayout().method_7().SetTopMargin(this.shape.MeasureRows(0, 0, this.row - 1, 105));
+					this.shape.GetLayout().GetAnchor().SetTopMargin(this.shape.MeasureRows(0, 0, this.row - 1, 105));
 				}
 				// The box is normally placed one column to the right. Past column 16380 it is
 				// placed three to the left, so 16383 uses 16380.
@@ -94,9 +94,9 @@ namespace Excel.Comments.Model
 				{
 					anchorColumn = (int)(this.column + 1);
 				}
-				this.shape.GetLayout().method_7().SetLeftMargin(this.shape.MeasureColumns(0, 0, anchorColumn, 240));
-				this.shape.GetLayout().method_7().SetBottomMargin(128);
-				this.shape.GetLayout().method_7().SetRightMargin(74);
+				this.shape.GetLayout().GetAnchor().SetLeftMargin(this.shape.MeasureColumns(0, 0, anchorColumn, 240));
+				this.shape.GetLayout().GetAnchor().SetBottomMargin(128);
+				this.shape.GetLayout().GetAnchor().SetRightMargin(74);
 			}
 		}
 

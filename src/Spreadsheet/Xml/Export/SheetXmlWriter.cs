@@ -361,14 +361,14 @@ namespace Spreadsheet.Xml.Export
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(468442), entry.Item.GetFormatName());
 				}
-				if (entry.Item.liv())
+				if (entry.Item.IsShownAsIcon())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(468458), FeatureFlags.atbh(468478));
 				}
 				if (entry.Item.HasLinkReference())
 				{
 					writer.WriteAttributeString(FeatureFlags.atbh(468508), entry.Item.GetLinkReference());
-					if (entry.Item.method_95())
+					if (entry.Item.IsAutoUpdate())
 					{
 						writer.WriteAttributeString(FeatureFlags.atbh(468520), FeatureFlags.atbh(468542));
 					}
@@ -1702,7 +1702,7 @@ namespace Spreadsheet.Xml.Export
 		{
 			if (FeatureFlags.atbg(19320))
 			{
-				this.exporter.akew.phw.quk(this.sheet);
+				this.exporter.akew.phw.SetSheet(this.sheet);
 				writer.WriteStartElement(FeatureFlags.atbh(474620));
 				bgj.CellSourceBase source = null;
 				bool mapped = false;
@@ -1765,7 +1765,7 @@ namespace Spreadsheet.Xml.Export
 						// not 15. It is also written when the row has a reference or the column
 						// style from qul is not 15. Otherwise it is skipped entirely and does not
 						// advance previousColumn.
-						if (!cell.IsBlank() || style != -1 && (style != 15 || hasReference || this.exporter.akew.phw.qul(cell.GetColumn()) != 15))
+						if (!cell.IsBlank() || style != -1 && (style != 15 || hasReference || this.exporter.akew.phw.GetColumnStyle(cell.GetColumn()) != 15))
 						{
 							// A cell without a stored style takes the row style when the row has a
 							// reference, and the column style from qul otherwise.
@@ -1777,7 +1777,7 @@ namespace Spreadsheet.Xml.Export
 								}
 								else
 								{
-									style = this.exporter.akew.phw.qul(cell.GetColumn());
+									style = this.exporter.akew.phw.GetColumnStyle(cell.GetColumn());
 								}
 							}
 							writer.WriteStartElement(FeatureFlags.atbh(474658));
