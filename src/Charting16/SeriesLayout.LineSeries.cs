@@ -344,7 +344,7 @@ namespace Charting16
             }
             else if (labelSeries.Type == Stacking.ChartType.Bubble || labelSeries.Type == Stacking.ChartType.Bubble3D)
             {
-                offset += point.aban / 2f;
+                offset += point.DrawnSize / 2f;
             }
             cie.LabelPosition position = dataLabel.GetPosition();
             // A Default position is resolved from the series chart type before placement.

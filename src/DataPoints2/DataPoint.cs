@@ -69,7 +69,7 @@ namespace DataPoints2
 		/// <summary>
 		/// Width of the bar, marker or bubble drawn for the point, in pixels.
 		/// </summary>
-		internal float aban;
+		internal float DrawnSize;
 
 		internal DataPoint(ChartModel2.ChartArea area, double value)
 		{

@@ -181,7 +181,7 @@ namespace App.Charting5
 
                     // The drawn width is stored on the point so later code can use the real bubble
                     // size.
-                    point.aban = diameter;
+                    point.DrawnSize = diameter;
                     result.Add(entry);
                 }
             }
