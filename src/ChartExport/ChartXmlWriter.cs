@@ -317,7 +317,7 @@ namespace ChartExport {
 				}
 				writer.WriteEndElement();
 				bwa.Series2 canvasSeries = null;
-				// When sfy() is set, the fill color comes from the matching canvas series. The
+				// When IsFillAutomatic() is set, the fill color comes from the matching canvas series. The
 				// border and the cell value still come from the series itself.
 				if (series.IsFillAutomatic()) canvasSeries = canvas.NSeries[seriesIndex];
 				if (canvasSeries == null) WriteFill(series.GetArea().GetForegroundColor(), series.GetLine(), series.GetArea().GetFill()); else WriteFill(canvasSeries.Area.ForegroundColor, series.GetLine(), series.GetArea().GetFill());

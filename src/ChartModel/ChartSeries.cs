@@ -302,7 +302,7 @@ namespace ChartModel
 				public LegendEntry GetAnchorCell ()
 				{
 						LegendEntryCollection frame = cell.GetSeriesCollection ().GetWorksheet ().GetLegend ().GetChildCollection ();
-						// Series entries are offset by cell.sen().Count. With seriesIndex 2 and a
+						// Series entries are offset by cell.GetSeriesCollection().Count. With seriesIndex 2 and a
 						// Count of 3, entry 5 is used.
 						return frame.GetOrCreate (seriesIndex + cell.GetSeriesCollection().Count);
 				}

@@ -378,7 +378,7 @@ namespace Charting {
             DataPoint point = series.GetPoints().GetPoint(pointIndex);
             DataLabel label = point.GetDataLabel();
             SizeF size = DataLabelLayout.MeasureLabel(context, axis, collection, seriesIndex, pointIndex, maxWidth);
-            // The gap is 4 px plus half the marker, or half of zhr for high-low types. A marker
+            // The gap is 4 px plus half the marker, or half of DrawnSize for high-low types. A marker
             // size of 7 gives 4 + (int)3.5 = 7.
             float x = 0, y = 0, offset = 4;
             if (series.Type == ChartType.HighLowClose || series.Type == ChartType.HighLowOpenClose)

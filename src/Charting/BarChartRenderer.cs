@@ -561,7 +561,7 @@ namespace Charting
             if (bounds.Bottom - 2 < baseLine)
                 sticktBottom = true;
 
-            // When vmethod_11 is set and the bar has a fill or border, a 2 px black line runs down
+            // When IsShadowed is set and the bar has a fill or border, a 2 px black line runs down
             // the right side one pixel out. A second runs under the bottom unless the bar sits on
             // the baseline.
             if (point.IsShadowed())

@@ -113,8 +113,8 @@ namespace Charting16
 			if (depth != 0f)
 			{
 				// Each 45-degree band of rotation shows a different pair of side faces. The first
-				// face of the pair gets the plain fill from aaua and the second the 0.5 fill from
-				// aaub.
+				// face of the pair gets the plain fill from CreateBrush and the second the 0.5 fill from
+				// CreateBrush.
 				if (area.Rotation > 45 && area.Rotation != 360)
 				{
 					if (area.Rotation > 45 && area.Rotation <= 90)

@@ -336,7 +336,7 @@ namespace Charting16
             float x = 0f;
             float y = 0f;
             // The label clears the point by 4 px. Series with markers add half the marker size,
-            // truncated to whole pixels, and bubble series add half of aban instead.
+            // truncated to whole pixels, and bubble series add half of DrawnSize instead.
             float offset = 4f;
             if (labelSeries.Type != Stacking.ChartType.Bubble && labelSeries.Type != Stacking.ChartType.Bubble3D && point.GetMarker().MarkerStyle != nc.MarkerStyle.None)
             {

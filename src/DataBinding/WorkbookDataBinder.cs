@@ -374,7 +374,7 @@ namespace DataBinding
                 }
             }
 
-            // kha, the same call that AutoRecalculate makes, runs before the sort whenever a key
+            // ClearFormulaCache, the same call that AutoRecalculate makes, runs before the sort whenever a key
             // column holds formula markers.
             if (recalculate)
                 this.workbook.ClearFormulaCache();
@@ -514,7 +514,7 @@ namespace DataBinding
                 else if (marker.afin != null && marker.afip)
                 {
                     // Subtotal markers are indexed by the group column names in afin, and
-                    // WriteGroupFooters looks them up by the closed group's afic. One subtotal
+                    // WriteGroupFooters looks them up by the closed group's ColumnName. One subtotal
                     // marker may be listed under several groups.
                     for (int j = 0; j < marker.afin.Length; j++)
                     {
@@ -1686,7 +1686,7 @@ namespace DataBinding
                     this.RemoveDataSource(loaded.Tables[i].TableName);
             }
 
-            // kha runs at most once per call: either for AutoRecalculate, or else before the first
+            // ClearFormulaCache runs at most once per call: either for AutoRecalculate, or else before the first
             // entry of the first sheet whose EnsureValidation list is not empty.
             bool recalculated = false;
             if (this.autoRecalculate)
@@ -1985,7 +1985,7 @@ namespace DataBinding
         }
 
         /// <summary>
-        /// Column counterpart of FillRows: each record moves afht right by afia + 1 columns.
+        /// Column counterpart of FillRows: each record moves NextColumn right by afia + 1 columns.
         /// Markers are taken out of the row set so ProcessRowSet does not fill them again.
         /// </summary>
         private void FillColumns(Worksheet2 sheet, MarkerRowSet rowSet)
@@ -2275,7 +2275,7 @@ namespace DataBinding
         /// </summary>
         private Hashtable UpdateGroupValues(Hashtable values, DataCursor data, ArrayList markers, int row)
         {
-            // Values are keyed by column index afid, so two group markers on the same column make
+            // Values are keyed by column index ColumnIndex, so two group markers on the same column make
             // Add throw on the first record. A group opens at row only when it is closed and its
             // value is not empty.
             if (values == null)

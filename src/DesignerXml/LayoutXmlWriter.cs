@@ -828,7 +828,7 @@ namespace DesignerXml
                 // model before it is exported.
                 if (kind == (ActionCode)69 || kind == (ActionCode)70) cell.GetShapeFormat().ApplyTextFrameAlignment();
                 WriteShapeFormat(writer, cell.GetShapeFormat());
-                // Pie-like series always write their sie() value. Points write theirs only when it
+                // Pie-like series always write their GetExplosionPercent() value. Points write theirs only when it
                 // differs from this one.
                 if (isPie) WriteValueElement(writer, FeatureFlags.atbh(437154), EnumTextMapper.FormatInt(cell.GetExplosionPercent()));
                 if (isBar || isBubble)

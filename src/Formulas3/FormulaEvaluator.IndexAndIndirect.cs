@@ -833,7 +833,7 @@ namespace Formulas3
                 }
                 if (useFirstCell)
                 {
-                    // Only the cell returned by mky(0, 0) is evaluated.
+                    // Only the cell returned by GetCell(0, 0) is evaluated.
                     Evaluation2.Cell firstCell = namedRange.GetCell(0, 0);
                     return this.EvaluateReferenceFunction(null, firstCell.GetSheet().Sheet(), cell, firstCell.GetRow(), firstCell.GetColumn());
                 }

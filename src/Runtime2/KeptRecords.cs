@@ -31,7 +31,7 @@ namespace Runtime2
 		}
 
 		/// <summary>
-		/// Writes the records kept to close the globals, after those of tyh.
+		/// Writes the records kept to close the globals, after those of WriteTrailingRecords.
 		/// </summary>
 		internal void WriteClosingRecords(BinaryIo.ByteStreamWriter stream)
 		{

@@ -8,7 +8,7 @@ namespace Settings4
 {
 	/// <summary>
 	/// A zip package read from a stream: the entries of its central directory, opened one at a
-	/// time. Entries can be removed and added between lyr and lys, and map writes the package as it
+	/// time. Entries can be removed and added between BeginUpdate and lys, and map writes the package as it
 	/// then stands.
 	/// </summary>
 	internal class PackageArchive : IEnumerable

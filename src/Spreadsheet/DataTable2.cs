@@ -307,8 +307,8 @@ namespace Spreadsheet
 		internal int GetPhase() { return Phase; }
 
 		// The fields under the names the report builders and readers use: the record data
-		// (mcu, Data), the fields (mcw, Records), the calculated items (mdc), the format index map
-		// (mdj) and the cache index (mdt).
+		// (mcu, Data), the fields (mcw, Records), the calculated items (CalculatedItems), the format index map
+		// (FormatIndexMap) and the cache index (GetCacheIndex).
 		internal global::Data.Grid.RecordGrid mcu { get { return Results; } }
 		internal global::Data.Grid.RecordGrid Data { get { return Results; } }
 		internal System.Collections.ArrayList mcw { get { return Headers; } }

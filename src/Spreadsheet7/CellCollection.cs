@@ -49,7 +49,7 @@ namespace Spreadsheet7
         internal ae.Cell Get(int nIndex) { return this[nIndex]; }
 
         /// <summary>
-        /// Returns the sfa() of the first entry whose IsSecondary() is false, or an empty string when there
+        /// Returns the GetCategoriesFormula() of the first entry whose IsSecondary() is false, or an empty string when there
         /// is none. SetPlainValue writes to every such entry.
         /// </summary>
         public string GetPlainValue()
@@ -176,7 +176,7 @@ namespace Spreadsheet7
                 case ckw.ActionCode.StockVolumeOpenHighLowClose:
                 {
                     // Index 0 leaves SetVisible untouched and takes GetAt(0) with method_1(4). Indexes 1 to
-                    // 4 take GetAt(1), shk(100) and method_1 of the index minus one, so 0 to 3. From
+                    // 4 take GetAt(1), SetGap(100) and method_1 of the index minus one, so 0 to 3. From
                     // index 5 on, nothing is set.
                     if (InnerList.Count == 0)
                     {

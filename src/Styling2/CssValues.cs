@@ -539,7 +539,7 @@ namespace Imaging
 			if (FeatureFlags.atbg(5412))
 			{
 				// True when both pictures return the same method_25 result. In that case KeptSubRecords is
-				// kept, and the same flag is passed to uaq when the image is registered.
+				// kept, and the same flag is passed to CopyPicture when the image is registered.
 				bool flag = @as.GetWorkbook() == this.GetWorkbook();
 				if (@as.ksr != null)
 				{
@@ -667,7 +667,7 @@ namespace Imaging
 			if (@as != null)
 			{
 				MemoryStream stream = new MemoryStream(@as);
-				// The position returned by uas is zero-based, so one is added to keep the
+				// The position returned by AddFromStream is zero-based, so one is added to keep the
 				// one-based rule that GetCurrentImage relies on.
 				this.SetImageIndex(this.GetDocument().GetDrawingGroup().GetList().AddFromStream(stream) + 1);
 			}
@@ -689,7 +689,7 @@ namespace Imaging
 			// Writing 14 sets bits 2, 4 and 8 and overwrites any other flag bits. Because bit 8 is
 			// set, IsLocked reports true after this call.
 			this.SetFlags(14);
-			// When an image property is present, the image's sequence is bumped before pyb is
+			// When an image property is present, the image's sequence is bumped before Remove is
 			// called for that property.
 			if (this.GetLayout().GetProperties().GetEntry(16644) != null)
 			{

@@ -20,7 +20,7 @@ namespace Tables5
 		}
 
 		/// <summary>
-		/// Makes the sheet's columns the ones qul looks up.
+		/// Makes the sheet's columns the ones GetColumnStyle looks up.
 		/// </summary>
 		internal void SetSheet(Spreadsheet3.Sheet sheet)
 		{

@@ -3,9 +3,9 @@ using System.Collections;
 namespace Tokens3
 {
 	/// <summary>
-	/// One smart-marker cell of a template and the options parsed from it. afhr is the marker
-	/// cell; afhs and afht are the row and column the next value goes to while the marker is
-	/// filled. A field marker reads column afid of data source afib, which has afij records;
+	/// One smart-marker cell of a template and the options parsed from it. Cell is the marker
+	/// cell; NextRow and NextColumn are the row and column the next value goes to while the marker is
+	/// filled. A field marker reads column ColumnIndex of data source SourceName, which has RecordCount records;
 	/// afia blank rows (or columns) go between two records.
 	/// </summary>
 	internal class MarkerInfo

@@ -2,7 +2,7 @@ namespace aal
 {
 	/// <summary>
 	/// A chart data reference of a workbook in the older file format (Factories.RendererFactory
-	/// picks it when the workbook's format flag is not set). ajkg gives the same reference for the
+	/// picks it when the workbook's format flag is not set). ToModern gives the same reference for the
 	/// newer format.
 	/// </summary>
 	internal class LegacyRenderer : wt.ChartReference

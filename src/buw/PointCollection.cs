@@ -53,7 +53,7 @@ namespace buw
 
         /// <summary>
         /// The point is stored first, and only then gets this collection through method_2 and runs
-        /// zhx.
+        /// CopySeriesDataLabel.
         /// </summary>
         private int AddPoint(DataPoint point)
         {

@@ -218,7 +218,7 @@ namespace Spreadsheet.Biff
                                 for (int gap = nextColumn; gap < column; gap++)
                                 {
                                     // Each gap column takes the row's style, or the column default
-                                    // from tpx.qul when the row style is 15. For example, blanks
+                                    // from tpx.GetColumnStyle when the row style is 15. For example, blanks
                                     // at columns 2 and 5 become one run over 2..5.
                                     if (rowStyle != 15)
                                     {
@@ -233,7 +233,7 @@ namespace Spreadsheet.Biff
                         }
 
                         // A styleIndex of -1 means unset. The row's style is used if the row has a
-                        // reference, otherwise the column default from tpx.qul.
+                        // reference, otherwise the column default from tpx.GetColumnStyle.
                         int xfIndex = cell.styleIndex;
                         if (xfIndex == -1)
                         {

@@ -73,7 +73,7 @@ namespace Spreadsheet.Borders
 				Formatting3.CellStyle rangeSecondStyle = App.Charts.ChartStyles.CreateChartStyle168(workbook);
 				Formatting3.CellStyle rangeThirdStyle = App.Charts.ChartStyles.CreateChartStyle169(workbook);
 				ApplyRangeBorders(rangeFirstStyle, rangeSecondStyle, rangeThirdStyle);
-				// True when no column reports ouq(), including when there are no columns. It picks
+				// True when no column reports IsDisabled(), including when there are no columns. It picks
 				// the group styles and decides whether the outline pass runs.
 				bool allEnabled = AllItemsEnabled(aitf.Columns());
 				Formatting3.CellStyle groupStartStyle = App.Charts.ChartStyles.CreateChartStyle170(workbook, allEnabled);
@@ -479,7 +479,7 @@ namespace Spreadsheet.Borders
 		}
 
 		/// <summary>
-		/// Returns false at the first item whose ouq() is true; an empty collection gives true.
+		/// Returns false at the first item whose IsDisabled() is true; an empty collection gives true.
 		/// </summary>
 		private bool AllItemsEnabled(Rows.RowCollection items)
 		{

@@ -39,7 +39,7 @@ namespace Spreadsheet.Cells2
 
         /// <summary>
         /// An unset index resolves to referenceIndex when the row has a channel and that index is
-        /// above 15, otherwise to the column default from cap.columnStyles.qul. rowInfo must be set for that
+        /// above 15, otherwise to the column default from cap.columnStyles.GetColumnStyle. rowInfo must be set for that
         /// case.
         /// </summary>
         public override CellStyle CreateStyle()

@@ -816,7 +816,7 @@ namespace Xml.Reading
             else if (_namedStyles)
             {
                 // In named-style mode, a style with a name goes through InsertOrReplace and its returned index
-                // is used. An unnamed style is appended with ngw, and its index is taken as the
+                // is used. An unnamed style is appended with AppendStyle, and its index is taken as the
                 // last position.
                 if (style.StyleName() != null)
                 {

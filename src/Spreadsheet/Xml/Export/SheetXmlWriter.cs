@@ -1763,12 +1763,12 @@ namespace Spreadsheet.Xml.Export
 						int style = cell.GetStoredStyleIndex();
 						// A blank cell is written only if it has a stored style and that style is
 						// not 15. It is also written when the row has a reference or the column
-						// style from qul is not 15. Otherwise it is skipped entirely and does not
+						// style from GetColumnStyle is not 15. Otherwise it is skipped entirely and does not
 						// advance previousColumn.
 						if (!cell.IsBlank() || style != -1 && (style != 15 || hasReference || this.exporter.akew.phw.GetColumnStyle(cell.GetColumn()) != 15))
 						{
 							// A cell without a stored style takes the row style when the row has a
-							// reference, and the column style from qul otherwise.
+							// reference, and the column style from GetColumnStyle otherwise.
 							if (style == -1)
 							{
 								if (row.HasReference())
