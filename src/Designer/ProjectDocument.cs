@@ -211,7 +211,7 @@ namespace Designer{
 										positions.Remove(cell.payload);
 										visibleCells.Add(cell);
 									}else if ( cell.payload == null ) { 
-										if(item.Source.IsLocked()){
+										if(item.Source.ContainsBlank()){
 											if(cell.Index() < valueCount) item.ChildItems.RemoveCellAt(c--); 
 										}
 										else item.ChildItems.RemoveCellAt(c--); 
@@ -256,7 +256,7 @@ namespace Designer{
 								}
 								// Adds the null cell when the source allows nulls and no earlier
 								// step placed it.
-								if(item.Source.IsLocked() && ! nullAdded &&  nullIndex< valueCount){ 
+								if(item.Source.ContainsBlank() && ! nullAdded &&  nullIndex< valueCount){ 
 									Cells.Cell nullCell=new Cells.Cell(item.ChildItems); 
 									item.ChildItems.AddCell(nullCell); 
 									nullCell.Index(nullIndex); 
@@ -1540,7 +1540,7 @@ namespace Designer{
 				format.NumberStart=Converters2.EnumTextMapper.ParseDouble(limits[0]); 
 				format.NumberEnd=Converters2.EnumTextMapper.ParseDouble(limits[1]); 
 				format.Children = new ArrayList(); 
-				if(data.IsLocked()) { 
+				if(data.ContainsBlank()) { 
 					App.Data3.NamedValue blank=new App.Data3.NamedValue();
 					blank.Value=null; 
 					format.Children.Add( blank); 
@@ -1555,7 +1555,7 @@ namespace Designer{
 				item.PopulateFromRows(); 
 				return;
 			} 
-			else if(data.IsCollapsed()) {
+			else if(data.CanGroupByDate()) {
 				String [] limits=data.GetMinMax(); 
 				format.Kind=bko.CellKind.xlDateTime; 
 				try {

@@ -401,11 +401,11 @@ internal class ProjectXmlWriter
 				writer.WriteStartElement(FeatureFlags.GetText(657988));
 				// A collapsed header writes only the totals and two fixed attributes; sort,
 				// filter, lock, numeric and required settings are left out.
-				if (header.IsCollapsed())
+				if (header.CanGroupByDate())
 				{
-					if (header.HasTotals())
+					if (header.ContainsDate())
 					{
-						if (!header.IsTotalsVisible())
+						if (!header.HasNonDateValues())
 						{
 							writer.WriteAttributeString(FeatureFlags.GetText(658014), FeatureFlags.GetText(658048));
 						}
@@ -416,27 +416,27 @@ internal class ProjectXmlWriter
 				}
 				else
 				{
-					if (!header.IsSortable())
+					if (!header.HasTextOrBlank())
 					{
 						writer.WriteAttributeString(FeatureFlags.GetText(658162), FeatureFlags.GetText(658210));
 					}
-					if (header.HasTotals())
+					if (header.ContainsDate())
 					{
-						if (!header.IsTotalsVisible())
+						if (!header.HasNonDateValues())
 						{
 							writer.WriteAttributeString(FeatureFlags.GetText(658216), FeatureFlags.GetText(658250));
 						}
 						writer.WriteAttributeString(FeatureFlags.GetText(658256), FeatureFlags.GetText(658284));
 					}
-					if (!header.IsFilterable())
+					if (!header.ContainsText())
 					{
 						writer.WriteAttributeString(FeatureFlags.GetText(658290), FeatureFlags.GetText(658322));
 					}
-					if (header.IsLocked())
+					if (header.ContainsBlank())
 					{
 						writer.WriteAttributeString(FeatureFlags.GetText(658328), FeatureFlags.GetText(658358));
 					}
-					if (!header.IsAscending())
+					if (!header.HasSingleKind())
 					{
 						writer.WriteAttributeString(FeatureFlags.GetText(658364), FeatureFlags.GetText(658404));
 					}
@@ -474,7 +474,7 @@ internal class ProjectXmlWriter
 							}
 						}
 					}
-					if (header.IsRequired())
+					if (header.IsIntegerOnly())
 					{
 						writer.WriteAttributeString(FeatureFlags.GetText(658494), FeatureFlags.GetText(658528));
 					}

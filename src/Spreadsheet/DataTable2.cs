@@ -708,7 +708,7 @@ namespace Spreadsheet
 							}
 						}
 					}
-					if (RowCount > on && !@int.IsLocked())
+					if (RowCount > on && !@int.ContainsBlank())
 					{
 						App.Data3.NamedValue atif = new App.Data3.NamedValue();
 						atif.Value = null;
@@ -854,7 +854,7 @@ namespace Spreadsheet
 				switch (Type.GetTypeCode(@as.GetType()))
 				{
 					case TypeCode.Boolean:
-						if (!bg.IsFilterable()) bg.SetContainsText(true);
+						if (!bg.ContainsText()) bg.SetContainsText(true);
 						break;
 					case TypeCode.Int32:
 						if (!bg.ContainsNumber()) bg.SetIntegerOnly(true);
@@ -892,7 +892,7 @@ namespace Spreadsheet
 							else
 								dsd = dsd.AddMilliseconds(-dsd.Millisecond);
 						}
-						if (!bg.HasTotals()) bg.SetContainsDate(true);
+						if (!bg.ContainsDate()) bg.SetContainsDate(true);
 						return dsd;
 					case TypeCode.String:
 						by = true;
@@ -901,7 +901,7 @@ namespace Spreadsheet
 						// A bit of protection here, the limit for a string cache item is 255 chars.
 						if (str.Length > 255)
 							str = str.Substring(0, 255);
-						if (!bg.IsFilterable()) bg.SetContainsText(true);
+						if (!bg.ContainsText()) bg.SetContainsText(true);
 						return str;
 
 					default:

@@ -112,7 +112,7 @@ namespace zj
 			return this.owner;
 		}
 
-		internal bool IsKey() { return GetFlag(ItemsFlag); }
+		internal bool IsIndexed() { return GetFlag(ItemsFlag); }
 		internal void SetIndexed(bool value) { SetFlag(ItemsFlag, value); }
 
 		internal bool GetColumnFlag() { return GetFlag(UsedFlag); }
@@ -120,16 +120,16 @@ namespace zj
 		internal bool ContainsNumber() { return GetFlag(NumberFlag); }
 		internal void SetContainsNumber(bool value) { SetFlag(NumberFlag, value); }
 
-		internal bool IsRequired() { return GetFlag(IntegerFlag); }
+		internal bool IsIntegerOnly() { return GetFlag(IntegerFlag); }
 		internal void SetIntegerOnly(bool value) { SetFlag(IntegerFlag, value); }
 
 		internal bool IsDecimal() { return GetFlag(FractionFlag); }
 		internal void SetDecimal(bool value) { SetFlag(FractionFlag, value); }
 
-		internal bool IsFilterable() { return GetFlag(TextFlag); }
+		internal bool ContainsText() { return GetFlag(TextFlag); }
 		internal void SetContainsText(bool value) { SetFlag(TextFlag, value); }
 
-		internal bool HasTotals() { return GetFlag(DateFlag); }
+		internal bool ContainsDate() { return GetFlag(DateFlag); }
 		internal void SetContainsDate(bool value) { SetFlag(DateFlag, value); }
 
 		internal bool HasParentField() { return GetFlag(ParentFlag); }
@@ -141,25 +141,25 @@ namespace zj
 		internal void SetRangeGrouped(bool value) { SetFlag(RangeGroupFlag, value); }
 
 		/// <summary>True when the items are dates only, so the field can be grouped by date.</summary>
-		internal bool IsCollapsed()
+		internal bool CanGroupByDate()
 		{
-			return HasTotals() && !IsFilterable() && !HasNumbers();
+			return ContainsDate() && !ContainsText() && !HasNumbers();
 		}
 
 		/// <summary>True when the items are numbers only, so the field can be grouped by range.</summary>
 		internal bool CanGroupByRange()
 		{
-			return HasNumbers() && !IsFilterable() && !HasTotals();
+			return HasNumbers() && !ContainsText() && !ContainsDate();
 		}
 
 		internal bool HasOverflow() { return GetFlag(OverflowFlag); }
 
-		internal bool IsLocked() { return GetFlag(BlankFlag); }
+		internal bool ContainsBlank() { return GetFlag(BlankFlag); }
 		internal void SetContainsBlank(bool value) { SetFlag(BlankFlag, value); }
 
 		private bool HasNumbers()
 		{
-			return ContainsNumber() || IsRequired() || IsDecimal();
+			return ContainsNumber() || IsIntegerOnly() || IsDecimal();
 		}
 
 		internal void SetBaseField(ushort baseField)
@@ -190,18 +190,18 @@ namespace zj
 		internal void SetOverflow(bool value) { SetFlag(OverflowFlag, value); }
 
 		/// <summary>True when the field holds text (the export writes it as mixed when false).</summary>
-		internal bool IsSortable() { return IsFilterable() || IsLocked(); }
+		internal bool HasTextOrBlank() { return ContainsText() || ContainsBlank(); }
 		/// <summary>True when the field holds values other than dates.</summary>
-		internal bool IsTotalsVisible() { return IsFilterable() || HasNumbers() || IsLocked(); }
+		internal bool HasNonDateValues() { return ContainsText() || HasNumbers() || ContainsBlank(); }
 		internal bool IsNumeric() { return HasNumbers(); }
 
 		/// <summary>True when the items are of a single kind (text, numbers or dates).</summary>
-		internal bool IsAscending()
+		internal bool HasSingleKind()
 		{
 			int kinds = 0;
-			if (IsFilterable()) kinds++;
+			if (ContainsText()) kinds++;
 			if (HasNumbers()) kinds++;
-			if (HasTotals()) kinds++;
+			if (ContainsDate()) kinds++;
 			return kinds <= 1;
 		}
 
@@ -214,7 +214,7 @@ namespace zj
 			string[] limits = new string[2];
 			if (this.sharedItems == null)
 				return limits;
-			bool dates = IsCollapsed();
+			bool dates = CanGroupByDate();
 			double min = double.MaxValue;
 			double max = double.MinValue;
 			DateTime minDate = DateTime.MaxValue;

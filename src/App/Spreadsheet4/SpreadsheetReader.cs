@@ -905,7 +905,7 @@ namespace App.Spreadsheet4
                             else
                                 cell.fieldName = System.Text.Encoding.Unicode.GetString(recordData, 17, recordData.Length - 17);
 
-                            if (cell.IsKey())
+                            if (cell.IsIndexed())
                             {
                                 cell.sharedItems = new ArrayList();
 

@@ -48,7 +48,7 @@ namespace Data.Grid
 				// Headers beyond the column count, and skipped headers, leave both flags false.
 				if (!header.IsSkipped() && column < keyColumns.Length)
 				{
-					keyColumns[column] = header.IsKey();
+					keyColumns[column] = header.IsIndexed();
 					columnFlags[column] = header.GetColumnFlag();
 				}
 			}

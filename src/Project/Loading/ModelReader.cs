@@ -382,7 +382,7 @@ namespace Project.Loading
                     if (attribute == FeatureFlags.atbh(299842))
                     {
                         cell.fieldName = xnx.Value;
-                        if (cell.IsKey() && !cell.IsCalculated())
+                        if (cell.IsIndexed() && !cell.IsCalculated())
                             cell.sharedItems = new ArrayList();
                     }
                     else if (attribute == FeatureFlags.atbh(299874))
