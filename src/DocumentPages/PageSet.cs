@@ -39,12 +39,12 @@ namespace DocumentPages
             this.drawingObject = drawingObject;
             // Entries 323 and 322 seed maxY and maxX, and a missing entry leaves the extent at 0.
             // The raw value must be a boxed int, because unboxing anything else throws.
-            PackedEntry heightEntry = this.drawingObject.ShapeProperties().ComplexData.GetEntry((ushort)323);
+            PackedEntry heightEntry = this.drawingObject.ShapeProperties().ComplexData.GetEntry(323);
             if (heightEntry != null)
             {
                 this.maxY = (long)((int)heightEntry.GetRawValue());
             }
-            PackedEntry widthEntry = this.drawingObject.ShapeProperties().ComplexData.GetEntry((ushort)322);
+            PackedEntry widthEntry = this.drawingObject.ShapeProperties().ComplexData.GetEntry(322);
             if (widthEntry != null)
             {
                 this.maxX = (long)((int)widthEntry.GetRawValue());

@@ -26,7 +26,7 @@ namespace FormatSettings
         {
             // The stored int is cast without a range check, so an unknown number becomes an
             // undefined Alignment value.
-            int value = this.Properties().GetInt((ushort)512, 0);
+            int value = this.Properties().GetInt(512, 0);
             return (Alignment)value;
         }
 
@@ -50,25 +50,25 @@ namespace FormatSettings
         internal double LeftInset()
         {
             // All four insets default to 25400 and are divided by EmuPerPoint to give points.
-            int value = this.Properties().GetInt((ushort)517, 25400);
+            int value = this.Properties().GetInt(517, 25400);
             return value / DateConstants.EmuPerPoint;
         }
 
         internal double TopInset()
         {
-            int value = this.Properties().GetInt((ushort)518, 25400);
+            int value = this.Properties().GetInt(518, 25400);
             return value / DateConstants.EmuPerPoint;
         }
 
         internal double RightInset()
         {
-            int value = this.Properties().GetInt((ushort)519, 25400);
+            int value = this.Properties().GetInt(519, 25400);
             return value / DateConstants.EmuPerPoint;
         }
 
         internal double BottomInset()
         {
-            int value = this.Properties().GetInt((ushort)520, 25400);
+            int value = this.Properties().GetInt(520, 25400);
             return value / DateConstants.EmuPerPoint;
         }
 
@@ -105,19 +105,19 @@ namespace FormatSettings
         internal double Weight()
         {
             // Returned unscaled, with a default of 256.
-            int value = this.Properties().GetInt((ushort)527, 256);
+            int value = this.Properties().GetInt(527, 256);
             return (double)value;
         }
 
         internal double GapX()
         {
-            int value = this.Properties().GetInt((ushort)528, 0);
+            int value = this.Properties().GetInt(528, 0);
             return value / DateConstants.EmuPerPoint;
         }
 
         internal double GapY()
         {
-            int value = this.Properties().GetInt((ushort)529, 0);
+            int value = this.Properties().GetInt(529, 0);
             return value / DateConstants.EmuPerPoint;
         }
 

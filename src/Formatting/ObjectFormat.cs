@@ -60,7 +60,7 @@ namespace Formatting
 
 		public ColorRef GetLineStyle()
 		{
-			switch (Props().GetInt((ushort)0x1cd, 0))
+			switch (Props().GetInt(0x1cd, 0))
 			{
 				case 0:
 					return ColorRef.None;
@@ -110,11 +110,11 @@ namespace Formatting
 			// as None.
 			if (num == 0)
 			{
-                Props().Remove((ushort)0x1cd);
+				Props().Remove(0x1cd);
 			}
 			else
 			{
-                Props().SetEntry((ushort)0x1cd, PropertyType.Int, num);
+				Props().SetEntry(0x1cd, PropertyType.Int, num);
 			}
 
 		}
@@ -138,7 +138,7 @@ namespace Formatting
 		public void SetFillColor(Color Value)
 		{
 			_innerobject.MarkDirty(DirtyFlags.Fill);
-            Props().SetEntry((ushort)0x1c0, PropertyType.Color, Value);
+			Props().SetEntry(0x1c0, PropertyType.Color, Value);
 			// Setting a fill colour also forces the object visible.
 			SetVisible(true);
 		}
@@ -150,13 +150,13 @@ namespace Formatting
 
 		public void SetLineColor(Color Value)
 		{
-            Props().SetEntry((ushort)0x1c2, PropertyType.Color, Value);
+			Props().SetEntry(0x1c2, PropertyType.Color, Value);
 		}
 
 		public CapStyle GetCapStyle()
 		{
 			long num = 0;
-			num = Props().GetInt((ushort)0x1ce, 0);
+			num = Props().GetInt(0x1ce, 0);
 			switch (num)
 			{
 				case 0:
@@ -165,7 +165,7 @@ namespace Formatting
 				// Value 2 is shared. A 0x1d7 entry equal to 1 marks FixedCenter, and anything else
 				// means FixedRight.
 				case 2:
-					long num1 = Props().GetInt((ushort)0x1d7, 0);
+					long num1 = Props().GetInt(0x1d7, 0);
 					if (num1 == 1)
 					{
 						return CapStyle.FixedCenter;
@@ -200,9 +200,9 @@ namespace Formatting
 			}
 			_innerobject.MarkDirty(DirtyFlags.CapStyle);
 			int num = 0;
-            // Cleared first so only FixedCenter leaves 0x1d7 set. FixedRight and FixedCenter both
-            // store 2 and differ only by this key.
-            Props().Remove((ushort)0x1d7);
+			// Cleared first so only FixedCenter leaves 0x1d7 set. FixedRight and FixedCenter both
+			// store 2 and differ only by this key.
+			Props().Remove(0x1d7);
 			switch (Value)
 			{
 				case CapStyle.Fixed:
@@ -226,7 +226,7 @@ namespace Formatting
 					break;
 
 				case CapStyle.FixedCenter:
-                    Props().SetEntry((ushort)0x1d7, PropertyType.Int, 1);
+					Props().SetEntry(0x1d7, PropertyType.Int, 1);
 					num = 2;
 					break;
 
@@ -242,11 +242,11 @@ namespace Formatting
 			// default 0 as FixedLeft.
 			if (num == 0)
 			{
-                Props().Remove((ushort)0x1ce);
+				Props().Remove(0x1ce);
 			}
 			else
 			{
-                Props().SetEntry((ushort)0x1ce, PropertyType.Int, num);
+				Props().SetEntry(0x1ce, PropertyType.Int, num);
 			}
 
 		}
@@ -297,75 +297,75 @@ namespace Formatting
 			}
 			// Width is stored as an integer count of 1/12700 point, so the default 0x254d reads as
 			// 9549 / 12700 ≈ 0.752 pt.
-			return (((float)(Props().GetInt((ushort)0x1cb, num)) / 12700f));
+			return (((float)(Props().GetInt(0x1cb, num)) / 12700f));
 		}
 
 		public void SetWidth(double Value)
 		{
 			_innerobject.MarkDirty(DirtyFlags.Width);
-            // Adding 0.5 before the cast rounds non-negative widths to the nearest unit, e.g. 0.75
-            // pt gives 9525.5, which stores 9525.
-            Props().SetEntry((ushort)0x1cb, PropertyType.Int, ((int)(Value * 12700d + 0.5)));
+			// Adding 0.5 before the cast rounds non-negative widths to the nearest unit, e.g. 0.75
+			// pt gives 9525.5, which stores 9525.
+			Props().SetEntry(0x1cb, PropertyType.Int, ((int)(Value * 12700d + 0.5)));
 		}
 
 		internal AlignMode GetAlignH()
 		{
-			return (AlignMode)Props().GetInt((ushort)0x1d0, 0);
+			return (AlignMode)Props().GetInt(0x1d0, 0);
 		}
 
 		internal void SetAlignH(AlignMode Value)
 		{
-            Props().SetEntry((ushort)0x1d0, PropertyType.Int, ((int)Value));
+			Props().SetEntry(0x1d0, PropertyType.Int, ((int)Value));
 		}
 
 		internal AnchorKind GetAnchorFirst()
 		{
-			return (AnchorKind)Props().GetInt((ushort)0x1d2, 0);
+			return (AnchorKind)Props().GetInt(0x1d2, 0);
 		}
 
 		internal void SetAnchorFirst(AnchorKind Value)
 		{
-            Props().SetEntry((ushort)0x1d2, PropertyType.Int, ((int)Value));
+			Props().SetEntry(0x1d2, PropertyType.Int, ((int)Value));
 		}
 
 		internal FillMode2 GetJustifyFirst()
 		{
-			return (FillMode2)Props().GetInt((ushort)0x1d3, 0);
+			return (FillMode2)Props().GetInt(0x1d3, 0);
 		}
 
 		internal void SetJustifyFirst(FillMode2 Value)
 		{
-            Props().SetEntry((ushort)0x1d3, PropertyType.Int, ((int)Value));
+			Props().SetEntry(0x1d3, PropertyType.Int, ((int)Value));
 		}
 
 		internal AlignMode GetAlignV()
 		{
-			return (AlignMode)Props().GetInt((ushort)0x1d1, 0);
+			return (AlignMode)Props().GetInt(0x1d1, 0);
 		}
 
 		internal void SetAlignV(AlignMode Value)
 		{
-            Props().SetEntry((ushort)0x1d1, PropertyType.Int, ((int)Value));
+			Props().SetEntry(0x1d1, PropertyType.Int, ((int)Value));
 		}
 
 		internal AnchorKind GetAnchorSecond()
 		{
-			return (AnchorKind)Props().GetInt((ushort)0x1d4, 0);
+			return (AnchorKind)Props().GetInt(0x1d4, 0);
 		}
 
 		internal void SetAnchorSecond(AnchorKind Value)
 		{
-            Props().SetEntry((ushort)0x1d4, PropertyType.Int, ((int)Value));
+			Props().SetEntry(0x1d4, PropertyType.Int, ((int)Value));
 		}
 
 		internal FillMode2 GetJustifySecond()
 		{
-			return (FillMode2)Props().GetInt((ushort)0x1d5, 0);
+			return (FillMode2)Props().GetInt(0x1d5, 0);
 		}
 
 		internal void SetJustifySecond(FillMode2 Value)
 		{
-            Props().SetEntry((ushort)0x1d5, PropertyType.Int, ((int)Value));
+			Props().SetEntry(0x1d5, PropertyType.Int, ((int)Value));
 		}
 		#endregion
 	}

@@ -56,12 +56,12 @@ namespace Formatting11
 		internal int GetLeftUnits()
 		{
 			// If unset, defaults to 7.2 points; the +0.5 rounds to the nearest unit.
-			return GetFontStore().GetInt((ushort)129, (int)(7.2 * DateSystem.DateConstants.EmuPerPoint + 0.5));
+			return GetFontStore().GetInt(129, (int)(7.2 * DateSystem.DateConstants.EmuPerPoint + 0.5));
 		}
 
 		internal void SetLeftUnits(int value)
 		{
-            GetFontStore().SetEntry((ushort)129, (azs.PropertyType)0, value);
+			GetFontStore().SetEntry(129, (azs.PropertyType)0, value);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -81,12 +81,12 @@ namespace Formatting11
 
 		internal int GetTopUnits()
 		{
-			return GetFontStore().GetInt((ushort)131, (int)(7.2 * DateSystem.DateConstants.EmuPerPoint + 0.5));
+			return GetFontStore().GetInt(131, (int)(7.2 * DateSystem.DateConstants.EmuPerPoint + 0.5));
 		}
 
 		internal void SetTopUnits(int value)
 		{
-            GetFontStore().SetEntry((ushort)131, (azs.PropertyType)0, value);
+			GetFontStore().SetEntry(131, (azs.PropertyType)0, value);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -104,12 +104,12 @@ namespace Formatting11
 		internal int GetWidthUnits()
 		{
 			// Width and height default to 3.6 points when unset.
-			return GetFontStore().GetInt((ushort)130, (int)(3.6 * DateSystem.DateConstants.EmuPerPoint + 0.5));
+			return GetFontStore().GetInt(130, (int)(3.6 * DateSystem.DateConstants.EmuPerPoint + 0.5));
 		}
 
 		internal void SetWidthUnits(int value)
 		{
-            GetFontStore().SetEntry((ushort)130, (azs.PropertyType)0, value);
+			GetFontStore().SetEntry(130, (azs.PropertyType)0, value);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -126,12 +126,12 @@ namespace Formatting11
 
 		internal int GetHeightUnits()
 		{
-			return GetFontStore().GetInt((ushort)132, (int)(3.6 * DateSystem.DateConstants.EmuPerPoint + 0.5));
+			return GetFontStore().GetInt(132, (int)(3.6 * DateSystem.DateConstants.EmuPerPoint + 0.5));
 		}
 
 		internal void SetHeightUnits(int value)
 		{
-            GetFontStore().SetEntry((ushort)132, (azs.PropertyType)0, value);
+			GetFontStore().SetEntry(132, (azs.PropertyType)0, value);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]

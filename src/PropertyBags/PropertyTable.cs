@@ -225,7 +225,7 @@ namespace PropertyBags
 			// the secondary block. get_ComplexData moves it back and removes it.
 			if (owner is GraphicsObject && hyperlink != null && hyperlink.ScreenTip != null && hyperlink.ScreenTip != "")
 			{
-				((GraphicsObject)owner).EnsureSecondaryBlock().SetEntry((ushort)50061, PropertyType.Text, hyperlink.ScreenTip);
+				((GraphicsObject)owner).EnsureSecondaryBlock().SetEntry(50061, PropertyType.Text, hyperlink.ScreenTip);
 			}
 
 			return num;
@@ -293,7 +293,7 @@ namespace PropertyBags
 		[System.Runtime.CompilerServices.SpecialName]
 		internal HyperlinkModel get_ComplexData()
 		{
-            PackedEntry entry = GetEntry((ushort)50050);
+			PackedEntry entry = GetEntry(50050);
 
 			if (entry == null)
 			{
@@ -333,13 +333,13 @@ namespace PropertyBags
 
 				if (graphicsObject.GetSecondaryBlock() != null)
 				{
-					string text = graphicsObject.EnsureSecondaryBlock().GetString((ushort)50061);
+					string text = graphicsObject.EnsureSecondaryBlock().GetString(50061);
 
 					if (text != null && text != "")
 					{
 						ranges.GetRangeAt(0).SetScreenTip(text);
 
-						graphicsObject.EnsureSecondaryBlock().Remove((ushort)50061);
+						graphicsObject.EnsureSecondaryBlock().Remove(50061);
 					}
 				}
 			}

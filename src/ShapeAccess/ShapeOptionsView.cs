@@ -32,7 +32,7 @@ namespace ShapeAccess
 		{
 			// Sizes are stored as integers and divided by EmuPerPoint here. Absent entries fall
 			// back to the default passed.
-			return get_Properties().GetInt((ushort)645, 457200) / DateConstants.EmuPerPoint;
+			return get_Properties().GetInt(645, 457200) / DateConstants.EmuPerPoint;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -71,32 +71,32 @@ namespace ShapeAccess
 		[System.Runtime.CompilerServices.SpecialName]
 		internal double get_MinimumWidth()
 		{
-			return get_Properties().GetInt((ushort)715, 1250000) / DateConstants.EmuPerPoint;
+			return get_Properties().GetInt(715, 1250000) / DateConstants.EmuPerPoint;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal double get_MinimumHeight()
 		{
-			return get_Properties().GetInt((ushort)716, -1250000) / DateConstants.EmuPerPoint;
+			return get_Properties().GetInt(716, -1250000) / DateConstants.EmuPerPoint;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal double get_MaximumWidth()
 		{
-			return get_Properties().GetInt((ushort)717, 9000000) / DateConstants.EmuPerPoint;
+			return get_Properties().GetInt(717, 9000000) / DateConstants.EmuPerPoint;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal int get_FillOpacity()
 		{
 			// Opacity is returned as stored, without scaling.
-			return get_Properties().GetInt((ushort)723, 50000);
+			return get_Properties().GetInt(723, 50000);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		internal int get_LineOpacity()
 		{
-			return get_Properties().GetInt((ushort)724, 0);
+			return get_Properties().GetInt(724, 0);
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]

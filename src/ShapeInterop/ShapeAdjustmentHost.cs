@@ -83,7 +83,7 @@ namespace ShapeInterop
 
 		public double SizeRatio
 		{get{
-				double dValue = m_jseln.GetInt((ushort)264, 65536);
+				double dValue = m_jseln.GetInt(264, 65536);
 				if (dValue == 0) return 0;
 				// The two branches meet at 65536, where both give 50. 32768 gives 25 and 131072
 				// gives 75, so larger stored values approach 100 without reaching it.
@@ -95,7 +95,7 @@ namespace ShapeInterop
 
 		public double HueOffset
 		{get{
-				double dValue = m_jseln.GetInt((ushort)265, 0);
+				double dValue = m_jseln.GetInt(265, 0);
 				if (dValue == 0) return 50;
 				// The stored value maps linearly around 50: 16384 gives 75, -16384 gives 25 and
 				// 32768 gives 100.

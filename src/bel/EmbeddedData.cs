@@ -31,7 +31,7 @@ namespace bel
 		/// </summary>
 		internal void SetFillKind(bpj.FillKind kind)
 		{
-			this.Properties().SetEntry((ushort)0x180, PropertyType.Integer, (int)kind);
+			this.Properties().SetEntry(0x180, PropertyType.Integer, (int)kind);
 		}
 
 		/// <summary>
@@ -39,7 +39,7 @@ namespace bel
 		/// </summary>
 		internal void SetFillColor(Color color)
 		{
-			this.Properties().SetEntry((ushort)0x181, PropertyType.Color, color);
+			this.Properties().SetEntry(0x181, PropertyType.Color, color);
 		}
 
 		/// <summary>
@@ -56,7 +56,7 @@ namespace bel
 		/// </summary>
 		internal void wvc(Color color)
 		{
-			this.Properties().SetEntry((ushort)0x183, PropertyType.Color, color);
+			this.Properties().SetEntry(0x183, PropertyType.Color, color);
 		}
 
 		/// <summary>
@@ -80,7 +80,7 @@ namespace bel
 		/// </summary>
 		internal void SetRawBackColor(int value)
 		{
-			this.Properties().SetEntry((ushort)0x183, PropertyType.Integer, value);
+			this.Properties().SetEntry(0x183, PropertyType.Integer, value);
 		}
 
 		/// <summary>
@@ -107,7 +107,7 @@ namespace bel
 				return;
 			}
 			int number = group.Add(new MemoryStream(data));
-			this.Properties().SetEntry((ushort)0x4186, PropertyType.Integer, number);
+			this.Properties().SetEntry(0x4186, PropertyType.Integer, number);
 		}
 
 		/// <summary>
@@ -124,7 +124,7 @@ namespace bel
 		/// </summary>
 		internal void SetGradientFocus(float focus)
 		{
-			this.Properties().SetEntry((ushort)0x18C, PropertyType.Integer, unchecked((int)(long)Math.Round(focus * 100.0)));
+			this.Properties().SetEntry(0x18C, PropertyType.Integer, unchecked((int)(long)Math.Round(focus * 100.0)));
 		}
 
 		/// <summary>
@@ -132,22 +132,22 @@ namespace bel
 		/// </summary>
 		internal void SetFocusLeft(int value)
 		{
-			this.Properties().SetEntry((ushort)0x18D, PropertyType.Integer, value);
+			this.Properties().SetEntry(0x18D, PropertyType.Integer, value);
 		}
 
 		internal void SetFocusTop(int value)
 		{
-			this.Properties().SetEntry((ushort)0x18E, PropertyType.Integer, value);
+			this.Properties().SetEntry(0x18E, PropertyType.Integer, value);
 		}
 
 		internal void SetFocusRight(int value)
 		{
-			this.Properties().SetEntry((ushort)0x18F, PropertyType.Integer, value);
+			this.Properties().SetEntry(0x18F, PropertyType.Integer, value);
 		}
 
 		internal void SetFocusBottom(int value)
 		{
-			this.Properties().SetEntry((ushort)0x190, PropertyType.Integer, value);
+			this.Properties().SetEntry(0x190, PropertyType.Integer, value);
 		}
 
 		/// <summary>
@@ -156,7 +156,7 @@ namespace bel
 		/// </summary>
 		internal void SetGradientStops(byte[] stops)
 		{
-			this.Properties().SetEntry((ushort)0xC197, PropertyType.Complex, stops);
+			this.Properties().SetEntry(0xC197, PropertyType.Complex, stops);
 		}
 
 		/// <summary>
@@ -164,7 +164,7 @@ namespace bel
 		/// </summary>
 		internal void SetShadeType(int value)
 		{
-			this.Properties().SetEntry((ushort)0x19C, PropertyType.Integer, value);
+			this.Properties().SetEntry(0x19C, PropertyType.Integer, value);
 		}
 
 		/// <summary>

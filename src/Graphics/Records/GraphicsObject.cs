@@ -196,8 +196,8 @@ namespace Graphics.Records
         /// </summary>
         internal System.Collections.ArrayList ParsePaths()
         {
-            axz.PackedEntry nPolygonData = GetPrimaryBlock().GetEntry((ushort)49477);
-            axz.PackedEntry polygonInfo = GetPrimaryBlock().GetEntry((ushort)49478);
+            axz.PackedEntry nPolygonData = GetPrimaryBlock().GetEntry(49477);
+            axz.PackedEntry polygonInfo = GetPrimaryBlock().GetEntry(49478);
 
             if (polygonInfo == null)
             {
@@ -367,11 +367,11 @@ namespace Graphics.Records
                     // right and bottom.
                     nAutoShape.RecalculateBounds();
 
-                    GetPrimaryBlock().SetEntry((ushort)320, azs.PropertyType.Simple, 0);
-                    GetPrimaryBlock().SetEntry((ushort)321, azs.PropertyType.Simple, 0);
-                    GetPrimaryBlock().SetEntry((ushort)322, azs.PropertyType.Simple, (int)nAutoShape.maxX);
-                    GetPrimaryBlock().SetEntry((ushort)323, azs.PropertyType.Simple, (int)nAutoShape.maxY);
-                    GetPrimaryBlock().SetEntry((ushort)324, azs.PropertyType.Simple, 4);
+                    GetPrimaryBlock().SetEntry(320, azs.PropertyType.Simple, 0);
+                    GetPrimaryBlock().SetEntry(321, azs.PropertyType.Simple, 0);
+                    GetPrimaryBlock().SetEntry(322, azs.PropertyType.Simple, (int)nAutoShape.maxX);
+                    GetPrimaryBlock().SetEntry(323, azs.PropertyType.Simple, (int)nAutoShape.maxY);
+                    GetPrimaryBlock().SetEntry(324, azs.PropertyType.Simple, 4);
 
                     System.Collections.ArrayList pointPack = new System.Collections.ArrayList();
 
@@ -457,7 +457,7 @@ namespace Graphics.Records
                             }
                         }
 
-                        GetPrimaryBlock().SetEntry((ushort)49477, azs.PropertyType.Complex, PointValueBinary);
+                        GetPrimaryBlock().SetEntry(49477, azs.PropertyType.Complex, PointValueBinary);
                     }
 
                     // Segments Count, NumAllocated == NumSegments, element size (always 2).
@@ -519,7 +519,7 @@ namespace Graphics.Records
                         }
                     }
 
-                    GetPrimaryBlock().SetEntry((ushort)49478, azs.PropertyType.Complex, PointValueBinary);
+                    GetPrimaryBlock().SetEntry(49478, azs.PropertyType.Complex, PointValueBinary);
                 }
             }
 
@@ -531,7 +531,7 @@ namespace Graphics.Records
             // Clears earlier settings in 384–447 so that a simpler fill written now doesn't
             // inherit them, then restores a default for 385.
             GetPrimaryBlock().RemoveRange(384, 447);
-            GetPrimaryBlock().SetEntry((ushort)385, azs.PropertyType.Simple, 134217793);
+            GetPrimaryBlock().SetEntry(385, azs.PropertyType.Simple, 134217793);
         }
 
         /// <summary>
@@ -558,7 +558,7 @@ namespace Graphics.Records
             }
             if (Fill.GetFillKind() == cox.FillKind.NoFill)
             {
-                GetPrimaryBlock().SetEntry((ushort)447, azs.PropertyType.Simple, 1048576);
+                GetPrimaryBlock().SetEntry(447, azs.PropertyType.Simple, 1048576);
                 return;
             }
             if (Fill.GetFillKind() == cox.FillKind.Automatic)
