@@ -76,7 +76,7 @@ namespace NewApp
             IsBasvurulari basvuru = new ApplyPage.IsBasvurulari() { AdSoyad= txtAdSoyad.Text, Telefon= txtPhoneNumber.Text, DogumTarihi=dtDogumTarihi.Date, Meslek= txtMeslek.Text, AcikPozisyonId= pozisyonId,FirmaId=firmaId,KullaniciId=kullaniciId };
             HttpContent payload = new StringContent(JsonConvert.SerializeObject(basvuru));
             payload.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
-            HttpResponseMessage response = await client.PostAsync("http://192.168.2.72/Api/MidalinApi/Basvur", payload);
+            HttpResponseMessage response = await client.PostAsync("https://192.168.2.72/Api/MidalinApi/Basvur", payload);
             return JsonConvert.DeserializeObject<ApplyPage.GeneralReponse>(response.Content.ReadAsStringAsync().Result);
            
         }
