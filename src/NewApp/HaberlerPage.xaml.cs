@@ -101,7 +101,7 @@ namespace NewApp
       
         HttpContent content = new StringContent(JsonConvert.SerializeObject(begen));
         content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
-        var response = await client.PostAsync("http://192.168.2.72/Api/MidalinApi/Begen", content);
+        var response = await client.PostAsync("https://192.168.2.72/Api/MidalinApi/Begen", content);
         return JsonConvert.DeserializeObject<BegenenResponse>(response.Content.ReadAsStringAsync().Result);
        
 
@@ -123,7 +123,7 @@ namespace NewApp
             }
             };
 
-            var response = await httpClient.GetAsync("http://192.168.2.72/Api/MidalinApi/GetAllHaberler/" + firmaId);
+            var response = await httpClient.GetAsync("https://192.168.2.72/Api/MidalinApi/GetAllHaberler/" + firmaId);
 
             var result = await response.Content.ReadAsStringAsync();
 
@@ -147,7 +147,7 @@ namespace NewApp
 
             try
             {
-            var response = await httpClient.GetAsync("http://192.168.2.72/Api/MidalinApi/HaberleriGetir?_firmaId=" + firmaId+"&_kullaniciId="+56);
+            var response = await httpClient.GetAsync("https://192.168.2.72/Api/MidalinApi/HaberleriGetir?_firmaId=" + firmaId+"&_kullaniciId="+56);
 
             var result = await response.Content.ReadAsStringAsync();
 
