@@ -59,7 +59,7 @@ namespace NewApp.Dorrero
                 }
             };
             //Bağlantıdan gelen verilerin alınması işlemi
-            string Data = (await client.GetAsync("http://192.168.1.102/Api/AvgApi/GetAllHaberler/" + firmaId)).Content.ReadAsStringAsync().Result;
+            string Data = (await client.GetAsync("https://192.168.1.102/Api/AvgApi/GetAllHaberler/" + firmaId)).Content.ReadAsStringAsync().Result;
             return JsonConvert.DeserializeObject<NewHaberDto>(Data);
         }
         public async void HaberGetir(int firmaId)
@@ -80,7 +80,7 @@ namespace NewApp.Dorrero
                 }
             };
             //Bağlantıdan gelen verilerin alınması işlemi
-            string Data = await (await client.GetAsync("http://192.168.2.72/Api/AvgApi/GetAllHaberler/" + firmaId)).Content.ReadAsStringAsync();
+            string Data = await (await client.GetAsync("https://192.168.2.72/Api/AvgApi/GetAllHaberler/" + firmaId)).Content.ReadAsStringAsync();
             List<NewHaberDto> haber = JsonConvert.DeserializeObject<List<NewHaberDto>>(Data);
             List<NewHaberDto> haberList = new List<NewHaberDto>();
             for (int i = 0; i < haber.Count; i++)
