@@ -28,11 +28,26 @@ namespace newApp.Tests {
 		[DatabaseFact]
 		public void PostedAdsAreListedOnTheirCategoryPages() {
 			PostFive("Listed");
-			Assert.Contains(Listed<car>(c => c.car()), a => a.adTitle == "Listed" && a.year == 2010 && a.url == "../pics/a.png");
+			Assert.Contains(Listed<car>(c => c.car()), a => a.adTitle == "Listed" && a.year == 2010 && a.url.StartsWith("../pics/") && a.url.EndsWith(".png"));
 			Assert.Contains(Listed<cell>(c => c.cellPhone()), a => a.adTitle == "Listed" && a.price == 5);
 			Assert.Contains(Listed<cloth>(c => c.cloth()), a => a.adTitle == "Listed" && a.price == 5);
 			Assert.Contains(Listed<electonic>(c => c.electro()), a => a.adTitle == "Listed" && a.price == 5);
 			Assert.Contains(Listed<book>(c => c.book()), a => a.adTitle == "Listed" && a.price == 5);
+		}
+
+		/// <summary>An upload is stored under a new name, keeping the extension of a picture only.</summary>
+		[DatabaseFact]
+		public void UploadsAreStoredUnderANewNameWithAPictureExtensionOnly() {
+			foreach (string name in new[] { "x.aspx", "a.png" }) {
+				HomeController home = Home("title", name, "year", "2010");
+				Picture picture = ((Request)home.Request).Picture;
+				picture.Name = name;
+				home.saveCar();
+				string stored = Path.GetFileName(picture.SavedAs);
+				Assert.NotEqual(name, stored);
+				Assert.Equal(name == "a.png" ? ".png" : "", Path.GetExtension(stored));
+				Assert.Equal("../pics/" + stored, Listed<car>(c => c.car()).Single(a => a.adTitle == name).url);
+			}
 		}
 
 		[DatabaseFact]
@@ -102,7 +117,7 @@ namespace newApp.Tests {
 			return (T)DependencyResolver.Current.GetService(typeof(T));
 		}
 
-		/// <summary>A request with form fields, one uploaded picture a.png, and ~/pics in the temp folder.</summary>
+		/// <summary>A request with form fields, one uploaded picture (a.png unless named otherwise), and ~/pics in the temp folder.</summary>
 		class Http : HttpContextBase {
 			readonly Request request = new Request();
 			public Http(string[] form) {
@@ -115,16 +130,21 @@ namespace newApp.Tests {
 		class Request : HttpRequestBase {
 			public readonly NameValueCollection Fields = new NameValueCollection();
 			public override string this[string key] => Fields[key];
-			public override HttpFileCollectionBase Files => new Files();
+			public readonly Picture Picture = new Picture();
+			public override HttpFileCollectionBase Files => new Files(Picture);
 		}
 
 		class Files : HttpFileCollectionBase {
-			public override HttpPostedFileBase this[int index] => new Picture();
+			readonly Picture picture;
+			public Files(Picture picture) { this.picture = picture; }
+			public override HttpPostedFileBase this[int index] => picture;
 		}
 
 		class Picture : HttpPostedFileBase {
-			public override string FileName => "a.png";
-			public override void SaveAs(string filename) { }
+			public string Name = "a.png";
+			public string SavedAs;
+			public override string FileName => Name;
+			public override void SaveAs(string filename) { SavedAs = filename; }
 		}
 
 		class Server : HttpServerUtilityBase {

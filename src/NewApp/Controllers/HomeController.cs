@@ -46,7 +46,7 @@ namespace newApp.Controllers
 
             c.cat = Request["price"];
             HttpPostedFileBase postedFile = Request.Files[0];
-            string fileName = Path.GetFileName(postedFile.FileName);
+            string fileName = PictureName(postedFile);
             postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), fileName));
             String imagePath = "../pics/" + fileName;
             c.url = imagePath;
@@ -76,7 +76,7 @@ namespace newApp.Controllers
 
             c.cat = Request["price"];
             HttpPostedFileBase postedFile = Request.Files[0];
-            string fileName = Path.GetFileName(postedFile.FileName);
+            string fileName = PictureName(postedFile);
             postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), fileName));
             String imagePath = "../pics/" + fileName;
             c.url = imagePath;
@@ -112,7 +112,7 @@ namespace newApp.Controllers
                 c.type = Request["type"];
                 c.price = Convert.ToInt32(Request["price"]);
                 HttpPostedFileBase postedFile = Request.Files[0];
-                string fileName = Path.GetFileName(postedFile.FileName);
+                string fileName = PictureName(postedFile);
                 postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), fileName));
                 String imagePath = "../pics/" + fileName;
                 c.url = imagePath;
@@ -135,8 +135,9 @@ namespace newApp.Controllers
         {
             HttpPostedFileBase postedFile = Request.Files[0];
             u.price = Convert.ToInt32(Request["price"]);
-            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), Path.GetFileName(postedFile.FileName)));
-            String imagePath = "../pics/" + postedFile.FileName;
+            string fileName = PictureName(postedFile);
+            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), fileName));
+            String imagePath = "../pics/" + fileName;
             u.url = imagePath;
             this.adPost.saveCell(u);
 
@@ -154,8 +155,9 @@ namespace newApp.Controllers
             c.price = double.Parse(Request["price"]);
             c.sname = Request["sname"];
             c.type = Request["type"];
-            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), Path.GetFileName(postedFile.FileName)));
-            String imagePath = "../pics/" + postedFile.FileName;
+            string fileName = PictureName(postedFile);
+            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), fileName));
+            String imagePath = "../pics/" + fileName;
             c.url = imagePath;
 
             this.adPost.saveCloth(c);
@@ -172,8 +174,9 @@ namespace newApp.Controllers
             e.num = Request["num"];
             e.price = double.Parse(Request["price"]);
             e.sname = Request["sname"];
-            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), Path.GetFileName(postedFile.FileName)));
-            String imagePath = "../pics/" + postedFile.FileName;
+            string fileName = PictureName(postedFile);
+            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), fileName));
+            String imagePath = "../pics/" + fileName;
             e.url = imagePath;
 
             this.adPost.saveElect(e);
@@ -192,8 +195,9 @@ namespace newApp.Controllers
             bb.sname = Request["sname"];
             bb.type = Request["type"];
             bb.disc = Request["disc"];
-            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), Path.GetFileName(postedFile.FileName)));
-            String imagePath = "../pics/" + postedFile.FileName;
+            string fileName = PictureName(postedFile);
+            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), fileName));
+            String imagePath = "../pics/" + fileName;
             bb.url = imagePath;
             this.adPost.saveBook(bb);
             return View("Index");
@@ -315,8 +319,9 @@ namespace newApp.Controllers
             e.num = Request["num"];
             e.price = double.Parse(Request["price"]);
             e.sname = Request["sname"];
-            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), Path.GetFileName(postedFile.FileName)));
-            String imagePath = "../pics/" + postedFile.FileName;
+            string fileName = PictureName(postedFile);
+            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), fileName));
+            String imagePath = "../pics/" + fileName;
             e.url = imagePath;
             Database1Entities4 db = new Database1Entities4();
             var electro = db.electonics.Where(x => x.Id == id).First();
@@ -348,8 +353,9 @@ namespace newApp.Controllers
             c.sname = Request["sname"];
             c.type = Request["type"];
             c.price = Convert.ToInt32(Request["price"]);
-            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), Path.GetFileName(postedFile.FileName)));
-            String imagePath = "../pics/" + postedFile.FileName;
+            string fileName = PictureName(postedFile);
+            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), fileName));
+            String imagePath = "../pics/" + fileName;
             c.url = imagePath;
             Database1Entities4 db = new Database1Entities4();
             var storedCell = db.cells.Where(x => x.Id == id).First();
@@ -407,8 +413,9 @@ namespace newApp.Controllers
             c.price = double.Parse(Request["price"]);
             c.sname = Request["sname"];
             c.type = Request["type"];
-            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), Path.GetFileName(postedFile.FileName)));
-            String imagePath = "../pics/" + postedFile.FileName;
+            string fileName = PictureName(postedFile);
+            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), fileName));
+            String imagePath = "../pics/" + fileName;
             c.url = imagePath;
             Database1Entities4 db = new Database1Entities4();
             var storedCloth = db.clothes.Where(x => x.Id == id).First();
@@ -440,8 +447,9 @@ namespace newApp.Controllers
             b.sname = Request["sname"];
             b.type = Request["type"];
             b.disc = Request["disc"];
-            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), Path.GetFileName(postedFile.FileName)));
-            String imagePath = "../pics/" + postedFile.FileName;
+            string fileName = PictureName(postedFile);
+            postedFile.SaveAs(Path.Combine(Server.MapPath("~/pics"), fileName));
+            String imagePath = "../pics/" + fileName;
             b.url = imagePath;
             Database1Entities4 db = new Database1Entities4();
             var storedBook = db.books.Where(x => x.bid == id).First();
@@ -501,5 +509,14 @@ namespace newApp.Controllers
             }
         }
 
+        /// <summary>
+        /// The name an uploaded picture is stored under in ~/pics: a new one, not the client's, with
+        /// the client's extension only if it is a picture's.
+        /// </summary>
+        static string PictureName(HttpPostedFileBase postedFile)
+        {
+            string extension = Path.GetExtension(postedFile.FileName).ToLowerInvariant();
+            return Guid.NewGuid().ToString("N") + (new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".webp" }.Contains(extension) ? extension : "");
+        }
     }
 }
