@@ -68,10 +68,15 @@ namespace newApp.Tests {
 			Assert.Empty((List<object>)Home("search1", "Foun").Search().Data);
 		}
 
+		/// <summary>A delete is a POST; a GET request finds no delete action.</summary>
 		[DatabaseFact]
 		public void DeletingACarRemovesIt() {
 			Home("title", "Gone", "year", "2010").saveCar();
 			int id = Listed<car>(c => c.car()).Single(a => a.adTitle == "Gone").cid;
+			HomeController get = Home("id", id.ToString());
+			((Request)get.Request).Method = "GET";
+			Assert.Null(new ReflectedControllerDescriptor(typeof(HomeController)).FindAction(get.ControllerContext, "dcar"));
+			Assert.NotNull(new ReflectedControllerDescriptor(typeof(HomeController)).FindAction(Home("id", id.ToString()).ControllerContext, "dcar"));
 			Home().dcar(id);
 			Assert.DoesNotContain(Listed<car>(c => c.car()), a => a.cid == id);
 		}
@@ -130,6 +135,11 @@ namespace newApp.Tests {
 		class Request : HttpRequestBase {
 			public readonly NameValueCollection Fields = new NameValueCollection();
 			public override string this[string key] => Fields[key];
+			public string Method = "POST";
+			public override string HttpMethod => Method;
+			public override NameValueCollection Headers => new NameValueCollection();
+			public override NameValueCollection Form => Fields;
+			public override NameValueCollection QueryString => new NameValueCollection();
 			public readonly Picture Picture = new Picture();
 			public override HttpFileCollectionBase Files => new Files(Picture);
 		}

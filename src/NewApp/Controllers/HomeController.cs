@@ -497,6 +497,7 @@ namespace newApp.Controllers
 
         }
 
+        [HttpPost]
         public ActionResult dcar(int id)
         {
             using (Database1Entities4 db = new Database1Entities4())
