@@ -87,11 +87,11 @@ namespace App.Charts2
 					case Axes2.AxisKind.Row:
 						Array.Copy(BitConverter.GetBytes((short)1), 0, Payload, offset, 2);
 						// A position on the last index becomes -1 and is written as 0xFFFF below.
-						position = ((position != document.Columns().Count() - 1) ? position : (-1));
+						position = ((position != document.Rows().Count() - 1) ? position : (-1));
 						break;
 					case Axes2.AxisKind.Column:
 						Array.Copy(BitConverter.GetBytes((short)2), 0, Payload, offset, 2);
-						position = ((position != document.Rows().Count() - 1) ? position : (-1));
+						position = ((position != document.Columns().Count() - 1) ? position : (-1));
 						break;
 					}
 					if (position == -1)
