@@ -1421,12 +1421,12 @@ namespace App.DateParsing
             {
                 // DateTime rejects an hour above 23, so here the date is built at hour 0 and the
                 // hours are added afterwards. For example, 30 o'clock becomes 06:00 on the next
-                // day.
-                result.SetValue(Cells4.CellKind.Date, new DateTime(year, month, (day > -1 ? day : 1), 0, (minute > -1 ? minute : 0), (second > -1 ? second : 0), (millisecond > -1 ? millisecond : 0)).AddHours(hour));
+                // day. Minutes and seconds are added the same way, since one of them may be 60.
+                result.SetValue(Cells4.CellKind.Date, new DateTime(year, month, (day > -1 ? day : 1), 0, 0, 0, (millisecond > -1 ? millisecond : 0)).AddHours(hour).AddMinutes(minute > -1 ? minute : 0).AddSeconds(second > -1 ? second : 0));
             }
             else
             {
-                result.SetValue(Cells4.CellKind.Date, new DateTime(year, month, (day > -1 ? day : 1), (hour > -1 ? hour : 0), (minute > -1 ? minute : 0), (second > -1 ? second : 0), (millisecond > -1 ? millisecond : 0)));
+                result.SetValue(Cells4.CellKind.Date, new DateTime(year, month, (day > -1 ? day : 1), (hour > -1 ? hour : 0), 0, 0, (millisecond > -1 ? millisecond : 0)).AddMinutes(minute > -1 ? minute : 0).AddSeconds(second > -1 ? second : 0));
             }
 
             result.SetText(format.ToString());
