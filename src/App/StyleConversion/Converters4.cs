@@ -383,21 +383,21 @@ namespace App.StyleConversion
                 }
             }
             Extent cutoff;
-            // When no row appeared, columns are set to 0..16383. When no column appeared, rows are
+            // When no column appeared, columns are set to 0..16383. When no row appeared, rows are
             // set to 0..1048575.
             if (isSecond) {
-                if (firstRow == -1)
+                if (firstCol == -1)
                     cutoff = Extent.Create(firstRow, 0, lastRow, 16383);
-                else if (firstCol == -1) {
+                else if (firstRow == -1) {
                     cutoff = Extent.Create(0, firstCol, 1048575, lastCol);
                 }
                 else
                     cutoff = Extent.Create(firstRow, firstCol, lastRow, lastCol);
             }
             else {
-                if (firstRow == -1)
+                if (firstCol == -1)
                     cutoff = Extent.Create(firstRow, 0, firstRow, 16383);
-                else if (firstCol == -1) {
+                else if (firstRow == -1) {
                     cutoff = Extent.Create(0, firstCol, 1048575, firstCol);
                 }
                 else
