@@ -1042,7 +1042,7 @@ namespace App.Resources
 						options.SetBit0( ( optionBits & 8192 ) != 0 ) ;
 						options.SetBit8( ( optionBits & 16384 ) != 0 ) ;
 						options.SetLowBits( (byte)( incomingBuff[6] & 15 ) ) ;
-						options.Level = (byte)( ( incomingBuff[6] & 240 ) >> 4 + incomingBuff[7] & 15 ) ;
+						options.Level = (byte)( ( ( incomingBuff[6] & 240 ) >> 4 ) + ( ( incomingBuff[7] & 15 ) << 4 ) ) ;
 						break ;
 					case 248 :
 						eng.Skip( 1 ) ;

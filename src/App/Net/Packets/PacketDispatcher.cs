@@ -1303,7 +1303,7 @@ namespace App.Net.Packets
                         options.SetBit0((levelBits&0x2000)!=0);
                         options.SetBit8((levelBits&0x4000)!=0);
                         options.SetLowBits((byte)(data[6]&0xf));
-                        options.Level=(byte)((data[6]&0xf0)>>4+data[7]&0xf);
+                        options.Level=(byte)(((data[6]&0xf0)>>4)+((data[7]&0xf)<<4));
                         break;
                     }
 
