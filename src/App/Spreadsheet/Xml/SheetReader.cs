@@ -1512,13 +1512,20 @@ namespace App.Spreadsheet.Xml
                 {
                     reader.MoveToContent();
 
-                    // Empty entries are skipped without adding anything, so they take no position
-                    // in transferStates. An entry with content is added even when
-                    // ReadTransferState returns null.
+                    // An empty entry adds null, so it keeps its position in transferStates. An
+                    // entry with content is added even when ReadTransferState returns null.
                     if (reader.NodeType == XmlNodeType.Element
-                        && reader.LocalName == Config2.FeatureFlags.atbh(562674) && reader.IsEmptyElement == false)
+                        && reader.LocalName == Config2.FeatureFlags.atbh(562674))
                     {
-                        TransferState state = this.ReadTransferState(reader);
+                        TransferState state = null;
+                        if (reader.IsEmptyElement == false)
+                        {
+                            state = this.ReadTransferState(reader);
+                        }
+                        else
+                        {
+                            reader.Skip();
+                        }
                         this.transferStates.Add(state);
                     }
                     else
