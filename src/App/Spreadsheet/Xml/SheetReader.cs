@@ -2130,10 +2130,10 @@ namespace App.Spreadsheet.Xml
                 {
                     reader.MoveToContent();
 
-                    // Empty entries are skipped without adding a style, so they take no position
-                    // in the list passed to Add.
+                    // An empty entry adds a blank style, so it keeps its position in the list
+                    // passed to Add.
                     if (reader.NodeType == XmlNodeType.Element
-                        && reader.LocalName == Config2.FeatureFlags.atbh(563474) && reader.IsEmptyElement == false)
+                        && reader.LocalName == Config2.FeatureFlags.atbh(563474))
                     {
                         hm.CellFormat format = this.ReadCellFormat(reader);
                         Formatting3.CellStyle style = new Formatting3.CellStyle(this.workbook);
