@@ -227,10 +227,10 @@ namespace AssemblyWriting
 							cstyle_st.WriteCode((ushort)i, 5);
 							break;
 						case "Currency [0]":
-							cstyle_st.WriteCode((ushort)i, 6);
+							cstyle_st.WriteCode((ushort)i, 7);
 							break;
 						case "Comma [0]":
-							cstyle_st.WriteCode((ushort)i, 7);
+							cstyle_st.WriteCode((ushort)i, 6);
 							break;
 						default:
 							cstyle_st.WriteUnitCode((ushort)i, xf.StyleName());
