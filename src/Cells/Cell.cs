@@ -158,10 +158,10 @@ namespace Cells
         [SpecialName]
         public object Value()
         {
-            if (Config2.FeatureFlags.atbg(3772) || (this.Definition() != null && this.Definition().fieldGrouping != null && this.Definition().fieldGrouping.mrz != null && this.index < this.Definition().fieldGrouping.mrz.Count && this.Definition().fieldGrouping.mrz[this.index] != null))
+            if (!Config2.FeatureFlags.atbg(3772) && (this.Definition() != null && this.Definition().fieldGrouping != null && this.Definition().fieldGrouping.mrz != null && this.index >= 0 && this.index < this.Definition().fieldGrouping.mrz.Count && this.Definition().fieldGrouping.mrz[this.index] != null))
                 return ((App.Data3.NamedValue)this.Definition().fieldGrouping.mrz[this.index]).Value;
 
-            if (this.Definition() != null && this.Definition().sharedItems != null && this.index < this.Definition().sharedItems.Count && this.Definition().sharedItems[this.index] != null)
+            if (this.Definition() != null && this.Definition().sharedItems != null && this.index >= 0 && this.index < this.Definition().sharedItems.Count && this.Definition().sharedItems[this.index] != null)
                 return ((App.Data3.NamedValue)this.Definition().sharedItems[this.index]).Value;
             return null;
         }
