@@ -179,6 +179,7 @@ namespace Cells
                     this.cachedText = this.group.owner.Host.owner.FormatName();
                     if (this.cachedText == null)
                         return Config2.FeatureFlags.atbh(131186);
+                    return this.cachedText;
                 }
                 if (!this.Definition().IsRangeGrouped())
                 {
