@@ -69,8 +69,8 @@ namespace GraphicsExport {
 					dashCap = GetDashCap(pen);
 					context.GetStateWriter().SetLineCap(dashCap, target);
 				}
-			    // The flag tells the scaler that caps extend each dash, so dashes are lengthened
-			    // and gaps shortened to compensate.
+			    // The flag tells the scaler that caps extend each dash, so dashes are shortened
+			    // and gaps lengthened to compensate.
 			    float[] dashPattern = GetDashPattern(pen, lineCap != 0 || dashCap != 0);
 				context.GetStateWriter().SetDashPattern(dashPattern, pen.DashOffset, target);
 			}
@@ -267,25 +267,25 @@ namespace GraphicsExport {
 			return dashPattern;
 		}
 
-		// Scales the dash pattern by the pen width and widens dashes or shortens gaps for capped lines
+		// Scales the dash pattern by the pen width and shortens dashes and widens gaps for capped lines
 	    private static void ScaleDashPattern(PenSettings pen, float[] dashPattern, bool cap)
 	    {
 	        if (FeatureFlags.IsEnabled(22864))
 	        {
 	            // A width below 1 is treated as 1. For Dash {3,1} at width 2: with caps the result
-	            // is {(3+1)*2, (1-1)*2} = {8,0}; without caps it is {6,2}.
+	            // is {(3-1)*2, (1+1)*2} = {4,4}; without caps it is {6,2}.
 	            float value = Math.Max(pen.Width, 1);
 	            for (int i = 0; i < dashPattern.Length; i++)
 	                if (crq.ConversionHelper.IsEven(i))
 	                {
 	                    float x = dashPattern[i];
-	                    if (cap) x += 1;
+	                    if (cap) x -= 1;
 	                    dashPattern[i] = x*value;
 	                }
 	                else
 	                {
 	                    float x = dashPattern[i];
-	                    if (cap) x -= 1;
+	                    if (cap) x += 1;
 	                    dashPattern[i] = x*value;
 	                }
 	        }
