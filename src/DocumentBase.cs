@@ -38,7 +38,7 @@ internal abstract class DocumentBase
 			int length = System.Math.Min(basePath.Length, path.Length);
 			for (int i = 0; i < length; i++)
 			{
-				if (basePath[i] == '/')
+				if (basePath[i] == '/' && path[i] == '/')
 				{
 					lastSlash = i;
 				}
