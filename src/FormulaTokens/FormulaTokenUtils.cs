@@ -1048,7 +1048,7 @@ namespace FormulaTokens
 					case 35: case 67: case 99:
 						{
 							int nameIndex = BitConverter.ToUInt16(tokens, start + 1) - 1;
-							int newIndex = -1;
+							int newIndex = nameIndex + 1;
 							if (nameMap[nameIndex] != null)
 							{
 								newIndex = (int)nameMap[nameIndex] + 1;

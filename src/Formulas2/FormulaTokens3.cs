@@ -1322,7 +1322,7 @@ namespace Formulas2
 					case 35: case 67: case 99:
 					{
 						int nameIndex = BitConverter.ToUInt16(data, pos + 1) - 1;
-						int newIndex = -1;
+						int newIndex = nameIndex + 1;
 						// nameMap keys and values are zero-based name indexes. One is added back
 						// when the index is stored.
 						if (nameMap[nameIndex] != null)
