@@ -15,12 +15,12 @@ namespace ImageCodec2
 		/// </summary>
 		internal static byte[] Transcode(byte[] data)
 		{
-			if (CanPassThrough(data))
-			{
-				return data;
-			}
 			try
 			{
+				if (CanPassThrough(data))
+				{
+					return data;
+				}
 				using (ImageData image = new ImageData(data))
 				{
 					return ReencodeImage(image);
