@@ -262,11 +262,11 @@ namespace ImageRendering
             }
             finally
             {
-                if (meta != null)
-                    meta.Dispose();
-
                 if (metagraph != null)
                     metagraph.Dispose();
+
+                if (meta != null)
+                    meta.Dispose();
 
                 // The HDC must be released before graph is disposed. A non-zero ptr also means
                 // graph has been set.
