@@ -149,7 +149,7 @@ namespace ShapeRendering
                 {
                     return false;
                 }
-                if (this.shadowEnabled)
+                if (this.shadowEnabled && this.shadowEffect != null)
                 {
                     if (!this.shadowEffect.Measure(graphics, fontFamily, fontStyle, fontSize, text, point, stringFormat, ref shadowWidth, ref shadowHeight))
                     {
