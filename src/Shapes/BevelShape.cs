@@ -39,14 +39,13 @@ namespace Shapes
 				// non-zero insets give an octagon; two zero insets give the plain rectangle.
 				if (firstInset != 0f && secondInset == 0f)
 				{
-					// Case 1 cuts only the bottom-right corner, and its left-edge vertex sits on
-					// the straight edge. Case 3 cuts top-left and bottom-right. Cases 2 and 4 cut
-					// top-right and bottom-left. Any other ZOrder leaves every point at (0,0), so
-					// the path collapses to the origin.
+					// Cases 1 and 3 cut top-left and bottom-right. Cases 2 and 4 cut top-right
+					// and bottom-left. Any other ZOrder leaves every point at (0,0), so the path
+					// collapses to the origin.
 					switch (Format.ZOrder)
 					{
 					case 1:
-						hexagon[0] = new PointF(bounds.X, bounds.Y);
+						hexagon[0] = new PointF(firstInset + bounds.X, bounds.Y);
 						hexagon[1] = new PointF(bounds.Right, bounds.Y);
 						hexagon[2] = new PointF(bounds.Right, bounds.Bottom - firstInset);
 						hexagon[3] = new PointF(bounds.Right - firstInset, bounds.Bottom);

@@ -19,5 +19,18 @@ namespace ExcelCutter.Tests {
 			}
 			Assert.True(width > 0f && height > 0f);
 		}
+
+		[Fact]
+		public void BevelWithOnlyItsFirstInsetCutsTheTopLeftCornerToo() {
+			Diagramming.DiagramShape shape = new Diagramming.DiagramShape(caw.ShapeType.Shape);
+			shape.extra = new Collections8.ArgumentList();
+			shape.extra.Items.Add(20000);
+			shape.ZOrder = 1;
+			GraphicsPath path = new Shapes.BevelShape(null, 0f, 0f, shape).CreatePath(new RectangleF(0f, 0f, 100f, 100f));
+			// The inset is 20: both the top-left and the bottom-right corner are cut off.
+			Assert.False(path.IsVisible(2f, 2f));
+			Assert.False(path.IsVisible(98f, 98f));
+			Assert.True(path.IsVisible(50f, 50f));
+		}
 	}
 }
