@@ -32,5 +32,19 @@ namespace ExcelCutter.Tests {
 			Assert.False(path.IsVisible(98f, 98f));
 			Assert.True(path.IsVisible(50f, 50f));
 		}
+
+		[Fact]
+		public void VerticalLineWithTriangleHeadsOnBothEndsIsTrimmedAtBothEnds() {
+			Diagramming.DiagramShape shape = new Diagramming.DiagramShape(caw.ShapeType.Line);
+			shape.SetHeight(100f);
+			shape.ZOrder = 1;
+			shape.Stroke().SetWidth(1f);
+			shape.Stroke().SetStartHead(bmz.ArrowHeadKind.Triangle);
+			shape.Stroke().SetEndHead(bmz.ArrowHeadKind.Triangle);
+			GraphicsPath path = new App.Arrows.ArrowCap(null, 0f, 0f, shape).CreatePath(new RectangleF(0f, 0f, 0f, 100f));
+			PointF[] points = path.PathPoints;
+			Assert.Equal(5f, points[0].Y);
+			Assert.Equal(95f, points[points.Length - 1].Y);
+		}
 	}
 }

@@ -66,14 +66,14 @@ namespace App.Arrows {
                         // would give 2.5, so the offset drops as Width() crosses 1.
                         if (Format.Stroke().Width() <= 1f) {
                             if (hasStartHead && hasEndHead) {
-                                // Both ends move down by the same 5 × Width(), so the line keeps its
-                                // length of Format.Height() and shifts rather than shortens. With
-                                // Width() 0.8 the shift is 4.
+                                // With both heads, each end is trimmed by 5 × Width(), so the line
+                                // is Format.Height() less twice that. With Width() 0.8 each end is
+                                // trimmed by 4.
                                 start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Stroke().Width() * 5f);
-                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + Format.Stroke().Width() * 5f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() - Format.Stroke().Width() * 5f);
                             } else if (hasStartHead && !hasEndHead) {
-                                // With only a start head, the points are the same as in the branch
-                                // for both heads.
+                                // With only a start head, both y values gain 5 × Width(), so the
+                                // line keeps its length and slides down.
                                 start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Stroke().Width() * 5f);
                                 end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + Format.Stroke().Width() * 5f);
                             }
@@ -88,9 +88,9 @@ namespace App.Arrows {
                         }
                         else {
                             if (hasStartHead && hasEndHead) {
-                                // With Width() 3, both ends move down by 1.5 × 3 + 1 = 5.5.
+                                // With Width() 3, each end is trimmed by 1.5 × 3 + 1 = 5.5.
                                 start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + 1.5f * Format.Stroke().Width() + 1f);
-                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + 1.5f * Format.Stroke().Width() + 1f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() - (1.5f * Format.Stroke().Width() + 1f));
                             } else if (hasStartHead == true && hasEndHead == false) {
                                 start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + 1.5f * Format.Stroke().Width() + 1f);
                                 end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + 1.5f * Format.Stroke().Width() + 1f);
@@ -106,7 +106,7 @@ namespace App.Arrows {
                         if (Format.Stroke().Width() <= 1f) {
                             if (hasStartHead && hasEndHead) {
                                 start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Stroke().Width() * 5f);
-                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + Format.Stroke().Width() * 5f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() - Format.Stroke().Width() * 5f);
                             } else if (hasStartHead && !hasEndHead) {
                                 start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Stroke().Width() * 5f);
                                 end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + Format.Stroke().Width() * 5f);
@@ -119,7 +119,7 @@ namespace App.Arrows {
                         else {
                             if (hasStartHead && hasEndHead) {
                                 start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + 1.5f * Format.Stroke().Width() + 1f);
-                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + 1.5f * Format.Stroke().Width() + 1f);
+                                end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() - (1.5f * Format.Stroke().Width() + 1f));
                             } else if (hasStartHead && !hasEndHead) {
                                 start = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + 1.5f * Format.Stroke().Width() + 1f);
                                 end = new PointF(Format.Left() + offsetX + bounds.Width / 2f, Format.Top() + offsetY + Format.Height() + 1.5f * Format.Stroke().Width() + 1f);
