@@ -146,18 +146,18 @@ namespace Spreadsheet.Biff
                 }
 
                 rowIndex = row.TrackIndex();
+                // Row indices are written as unsigned 16-bit values, so rows past 65535 stop the
+                // loop; the block already buffered is still flushed after it.
+                if (rowIndex > 65535)
+                {
+                    break;
+                }
                 // Flushes every block that ends before this row. A gap spanning several blocks
                 // flushes one empty block each, so pendingFormatIds gets an entry for every block
                 // in between.
                 for (; rowIndex > blockEnd; blockEnd += 32)
                 {
                     WriteBlock(offsets, cellData, rowData, writer, blockStart);
-                }
-                // Row indices are written as unsigned 16-bit values, so rows past 65535 stop the
-                // loop; the block already buffered is still flushed after it.
-                if (rowIndex > 65535)
-                {
-                    break;
                 }
 
                 // nextColumn ends as one past the last cell processed and becomes the row record's
