@@ -2290,8 +2290,8 @@ namespace Spreadsheet3
 					pos += fill_byte;															// start next line
 					if ((y != 0) && (pos >= db0.Length))
 					{
-						db0     = (byte[])pictures[recordIndex++];
 						pos    -= db0.Length;
+						db0     = (byte[])pictures[recordIndex++];
 						pos    += 4;
 					}
 					y--;
