@@ -273,7 +273,9 @@ namespace AssemblyWriting
 				}
 			}
 
-			if(sh.UsesNaturalLanguageFormulas())
+			// With custom views the flag record is already written after them, so it goes here only
+			// without them.
+			if(sh.UsesNaturalLanguageFormulas() && (sh.GetCustomViews()==null || sh.GetCustomViews().Count==0))
 			{
 				stream.WriteInt16Cast(0x0160);
 				stream.WriteInt16Cast(2);
