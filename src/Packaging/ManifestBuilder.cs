@@ -228,10 +228,14 @@ namespace Packaging
         {
           if (!entry.GetName().EndsWith(Config2.FeatureFlags.atbh(277832)) && entry.GetName() != Config2.FeatureFlags.atbh(277846) && entry.GetName().StartsWith(Config2.FeatureFlags.atbh(277888)))
           {
+            // An empty part gets no reference (BuildReference returns null) and adds nothing.
+            NamedElement reference = null;
             if (overrides[entry.GetName()] != null)
-              manifest.AddChild(this.BuildReference(archive, entry.GetName(), (string) overrides[entry.GetName()]));
+              reference = this.BuildReference(archive, entry.GetName(), (string) overrides[entry.GetName()]);
             else if (defaults[Path.GetExtension(entry.GetName())] != null)
-              manifest.AddChild(this.BuildReference(archive, entry.GetName(), Config2.FeatureFlags.atbh(277898) + entry.GetName() + (string) defaults[Path.GetExtension(entry.GetName())]));
+              reference = this.BuildReference(archive, entry.GetName(), Config2.FeatureFlags.atbh(277898) + entry.GetName() + (string) defaults[Path.GetExtension(entry.GetName())]);
+            if (reference != null)
+              manifest.AddChild(reference);
           }
         }
       }
