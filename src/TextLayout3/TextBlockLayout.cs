@@ -260,10 +260,10 @@ namespace TextLayout3
 			}
 
 			//若有上下标格式则分割为多小段
-			Regex regSuperSub = new Regex("[0-9a-zA-Z]");
-			// Each ASCII letter or digit becomes its own one-character kSuperSubScriptPiece, and
-			// the runs between them stay kText. For example, "x2+y" gives x, 2, +, y, with only
-			// "+" as text. Newline pieces have empty text and are left as they are.
+			Regex regSuperSub = new Regex(" ");
+			// Each space becomes its own one-character kSuperSubScriptPiece, and the runs between
+			// them stay kText. For example, "x2 + y" gives x2, space, +, space, y. Newline pieces
+			// have empty text and are left as they are.
 			for (int i = 0; i < styledText.Count; i++)
 			{
 				LegendEntry bc = (LegendEntry)styledText[i];
@@ -513,7 +513,7 @@ namespace TextLayout3
 				}
 				else if (bc.GetKind() == LegendEntryKind.kSuperSubScriptPiece)//上下标
 				{
-					// Letter and digit pieces never raise lineHeight. One that does not fit is
+					// Space pieces never raise lineHeight. One that does not fit is
 					// clamped to the remaining width and ends the line.
 					if (bc.size.Width < maxWidth)
 					{
@@ -538,7 +538,7 @@ namespace TextLayout3
 					LegendEntry next = null;    //下文
 					if (i > 0) prev = (LegendEntry)styledText[i - 1];
 					if (i + 1 < styledText.Count) next = (LegendEntry)styledText[i + 1];
-					// Text following a letter or digit piece is placed together with the run of
+					// Text following a space piece is placed together with the run of
 					// text pieces after it. The run stops at the first non-text piece or at the
 					// piece that makes it overflow.
 					if (prev != null && prev.GetKind() == LegendEntryKind.kSuperSubScriptPiece) //上文为上下标
@@ -729,8 +729,8 @@ namespace TextLayout3
 		/// <param name="bLeftMost">true为居中，false为右对齐</param>
 		private void AlignPieceByCenterA(ArrayList styledText, bool bLeftMost)
 		{
-			// A line ends when a non-newline piece's Y is greater than the previous one. Letter
-			// and digit pieces after a line's last text piece are left out of its width, and only
+			// A line ends when a non-newline piece's Y is greater than the previous one. Space
+			// pieces after a line's last text piece are left out of its width, and only
 			// kText pieces are moved. For example, rect width 200 and line width 120 give an
 			// offset of 40 centred or 80 right-aligned.
 			int nStartIndex = 0;                          //索引
@@ -800,8 +800,8 @@ namespace TextLayout3
 		{
 			// Where the text pieces on a line differ in height, every text piece except the
 			// tallest ('it', the first to reach the maximum) moves down by (tallest ascent − own
-			// ascent − tallest leading) × _h. For example, 18 − 11 − 1 with _h 1 gives +6. Letter
-			// and digit pieces and newlines are skipped.
+			// ascent − tallest leading) × _h. For example, 18 − 11 − 1 with _h 1 gives +6. Space
+			// pieces and newlines are skipped.
 			int nStartIndex = 0;						//起始索引
 			float lfPrevMinHeight = float.MaxValue;
 			float lfPrevMaxHeight = float.MinValue;
