@@ -130,5 +130,7 @@ namespace boh {
 		internal bool HasHeadings() => withHeadings;
 
 		internal string GetDocumentName() => documentName;
+
+		internal ExportOptions Clone() => (ExportOptions)MemberwiseClone();
 	}
 }

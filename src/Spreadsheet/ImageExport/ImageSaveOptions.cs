@@ -25,9 +25,9 @@ namespace Spreadsheet.ImageExport {
         
         internal void CopyFrom(ImageSaveOptions source) {
             CopySettingsFrom(source);
-            // The source's settings object is shared, not duplicated, so a later change made
-            // through either options object is seen by both.
-            this.imageSettings = source.imageSettings;
+            // The source's settings are copied, not shared, so a later change made through either
+            // options object leaves the other as it is.
+            this.imageSettings = source.imageSettings.Clone();
         }
         
         /// <summary>

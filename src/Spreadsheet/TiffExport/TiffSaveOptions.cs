@@ -28,8 +28,8 @@ namespace Spreadsheet.TiffExport {
                 if (settings is Spreadsheet.ImageExport.ImageSaveOptions) {
                     Spreadsheet.ImageExport.ImageSaveOptions imageOptions = (Spreadsheet.ImageExport.ImageSaveOptions)settings;
                     options.CopyFrom(imageOptions);
-                    // CopyFrom shares the image settings object, so setting kind 22 here also
-                    // changes it on the source options.
+                    // CopyFrom copies the image settings, so setting kind 22 here leaves the
+                    // source options as they are.
                     options.GetImageSaveSettings().SetOutputKind((bp.OutputKind)22);
                 }
                 
