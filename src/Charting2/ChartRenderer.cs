@@ -1524,17 +1524,15 @@ namespace Charting2
             if (Config2.FeatureFlags.atbg(5580)) return;
             Images.ImageElement image = Images.ImageElement.FromStream(new PointF(BoxLeft + OffsetX, BoxTop + OffsetY), new SizeF(BoxWidth, BoxHeight), stream);
             RectangleF rectangleF = new RectangleF(BoxLeft + OffsetX, BoxTop + OffsetY, BoxWidth, BoxHeight);
-            // With a Series present the image is not added. Only the overlay clip is set to the
-            // box shifted by OffsetX and OffsetY, or removed under NoClip.
+            // With a Series present the overlay region is also set to the box shifted by OffsetX
+            // and OffsetY, or removed under NoClip.
             if (Series != null)
             {
                 if (NoClip)
                 {
                     OverlayGroup.SetRegion(null);
-                    return;
                 }
-                OverlayGroup.SetRegion(new Geometry5.RectRegion(rectangleF));
-                return;
+                else OverlayGroup.SetRegion(new Geometry5.RectRegion(rectangleF));
             }
             OverlayGroup.AddChild(image);
         }
