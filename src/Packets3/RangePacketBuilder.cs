@@ -298,17 +298,16 @@ namespace Measurement
 
 	internal class TextLayoutHelper
 	{
-		private static Graphics CreateMeasuringGraphics()
+		private static Graphics CreateMeasuringGraphics(out Bitmap bitmap)
 		{
-			using (Bitmap bitmap = new Bitmap(800, 600))
-			{
-				return Graphics.FromImage(bitmap);
-			}
+			bitmap = new Bitmap(800, 600);
+			return Graphics.FromImage(bitmap);
 		}
 
 		internal static void DrawLayout(Worksheet2 sheet, int firstRow, int lastRow, int firstColumn, int lastColumn, RenderFlags flags)
 		{
-			Graphics graphics = CreateMeasuringGraphics();
+			Bitmap bitmap;
+			Graphics graphics = CreateMeasuringGraphics(out bitmap);
 			try
 			{
 				MeasureRowHeights(graphics, sheet, firstRow, lastRow, firstColumn, lastColumn, flags);
@@ -316,6 +315,7 @@ namespace Measurement
 			finally
 			{
 				graphics.Dispose();
+				bitmap.Dispose();
 			}
 		}
 
