@@ -13,5 +13,11 @@ namespace ExcelCutter.Tests {
 			Assert.Equal(new DateTime(2020, 1, 2, 11, 0, 0), parser.ParseText("1/2/2020 10:60"));
 			Assert.Equal(new DateTime(2020, 1, 2, 10, 31, 0), parser.ParseText("1/2/2020 10:30:60"));
 		}
+
+		[Fact]
+		public void ASecondMarkerBeforeItsNumberTakesTheNextTimeSlot() {
+			App.DateParsing.DateTimeParser parser = new Formatting4.LocaleFormatter().TimeFormatter();
+			Assert.Equal(new DateTime(1899, 12, 31, 10, 30, 15), parser.ParseText("10时 30分 秒15"));
+		}
 	}
 }

@@ -784,11 +784,11 @@ namespace App.DateParsing
 
                         if (inTime)
                         {
-                            second = 0;
+                            second = count;
                         }
                         else
                         {
-                            second = count;
+                            second = 0;
                         }
                     }
 
