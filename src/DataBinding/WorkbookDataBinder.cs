@@ -494,6 +494,7 @@ namespace DataBinding
             bool hasSubtotal = false;
             MarkerInfo marker = (MarkerInfo)markers[0];
             ArrayList closedGroups = new ArrayList();
+            ArrayList startedGroups = new ArrayList();
             int row = marker.Cell.GetRow();
             Hashtable subtotals = new Hashtable();
             int groupCount = 0;
@@ -546,10 +547,9 @@ namespace DataBinding
             {
                 if (groupValues != null)
                 {
-                    ArrayList startedGroups = new ArrayList();
+                    startedGroups.Clear();
                     for (int level = 0; level < groupMarkers.Length; level++)
                     {
-                        startedGroups.Clear();
                         marker = groupMarkers[level];
                         object previous = groupValues[marker.ColumnIndex];
                         object current = data[marker.ColumnIndex];
