@@ -392,7 +392,7 @@ namespace Export12 {
         ClipRegion region = sheet.EnsureCharts ().GetItem (i);
         for (int j = 0; j < region.ItemCount (); j++) total++;
       }
-      if (sheet.validation == null) return total;
+      if (sheet.validation == null) return total - 1;
       for (int i = 0; i < sheet.validation.Count; i++) {
         ProjectDocument other = sheet.validation.GetItem (i);
         if (other.Printing != null) {
