@@ -2365,7 +2365,7 @@ namespace Formulas2
 						{
 							Drawing2.SurfaceBuffer info = cell.GetFormulaInfo();
 							data = info.GetData();
-							return ReferencesCell(formulaRow, formulaColumn, data, start, end, row, column, sheetRef, worksheet, includeRanges, names);
+							return ReferencesCell(formulaRow, formulaColumn, data, -1, -1, row, column, sheetRef, worksheet, includeRanges, names);
 						}
 						pos += 7;
 						break;
