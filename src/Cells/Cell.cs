@@ -190,7 +190,7 @@ namespace Cells
                 if (this.Definition().fieldGrouping == null)
                     return null;
             }
-            if (this.Definition().fieldGrouping.mrz != null && this.Definition().fieldGrouping.mrz[this.Index()] != null)
+            if (this.Definition().fieldGrouping.mrz != null && this.Definition().fieldGrouping.mrz[this.Index()] != null && ((App.Data3.NamedValue)this.Definition().fieldGrouping.mrz[this.Index()]).Value != null)
                 return ((App.Data3.NamedValue)this.Definition().fieldGrouping.mrz[this.index]).Value.ToString();
             return null;
         }
