@@ -489,6 +489,7 @@ namespace Formulas5 {
 			case 62:
 				// The quotient is truncated toward zero. For example, 7 and 2 give 3, and -7 and 2
 				// give -3.
+				if (values[1] == 0d) return bcm.ErrorValue.DivideByZero;
 				return (int)(values[0] / values[1]);
 			case 63:
 				// This converts degrees to radians. For example, 180 gives π and 90 gives about
