@@ -559,6 +559,9 @@ namespace Formulas3 {
 			if (name == Config2.FeatureFlags.atbh(332196)) {
 				// The quotient is truncated toward zero by the int cast. For example, 7 / 2 gives
 				// 3 and -7 / 2 gives -3.
+				if (values[1] == 0) {
+					return bcm.ErrorValue.DivideByZero;
+				}
 				return (object) (int) (values[0] / values[1]);
 			}
 			if (name == Config2.FeatureFlags.atbh(332216)) {
