@@ -274,8 +274,8 @@ namespace Formulas3
                     if (!isArray && (cell == null || !cell.IsArrayFormulaCell()))
                     {
                         // Outside array evaluation, the range is read as values unless the
-                        // parent's first data byte is 66.
-                        if (node.GetParent().GetData()[0] != 66)
+                        // parent's first data byte is 66 or 34.
+                        if (node.GetParent().GetData()[0] != 66 && node.GetParent().GetData()[0] != 34)
                         {
                             return this.ReadRangeValues(node, sheet, cell, firstRow, lastRow, firstColumn, lastColumn);
                         }
