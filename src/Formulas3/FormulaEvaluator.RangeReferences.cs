@@ -285,7 +285,7 @@ namespace Formulas3
                             string outerName = outer.GetName();
                             if (outerName != null && outerName == Config2.FeatureFlags.atbh(318936))
                             {
-                                if (outer.GetChildren()[1] != node)
+                                if (node.GetParent().GetChildren().Count < 2 || node.GetParent().GetChildren()[1] != node)
                                 {
                                     lastRow = ((sheet.SheetData().GetLastRow(0) < lastRow) ? sheet.SheetData().GetLastRow(0) : lastRow);
                                     return new ask.RangeReference
