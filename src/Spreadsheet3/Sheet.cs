@@ -682,7 +682,7 @@ namespace Spreadsheet3
 			if(value)
 				flags |= (0x200 | 0x400);
 			else
-				flags &= 0xfdff;
+				flags &= 0xf9ff;
 		}
 
         /// <summary>
