@@ -201,7 +201,7 @@ namespace Spreadsheet5
 			{
 				lastRow = this.GetLastRowIndexBefore(0);
 			}
-			if (lastRow == -1)
+			if (lastRow == -1 || lastRow < firstRow)
 			{
 				return;
 			}
