@@ -658,7 +658,7 @@ namespace Imaging
 		{
 			// Any existing image is released and the index cleared before the new data is added.
 			// Passing null just removes the image.
-			if (this.GetImageIndex() != -1)
+			if (this.GetImageIndex() > 0)
 			{
 				int num = this.GetImageIndex();
 				this.SetImageIndex(0);

@@ -1,0 +1,17 @@
+using Xunit;
+
+namespace ExcelCutter.Tests {
+	/// <summary>
+	/// A sheet's pictures (Imaging.PictureElement) and the image each keeps in the book's store.
+	/// </summary>
+	public class PictureTests {
+		[Fact]
+		public void RemovingTheImageOfAPictureWithoutOneLeavesItWithoutAnImageEntry() {
+			Spreadsheet3.Sheet sheet = new Metadata7.Workbook2().Worksheets().GetSheet(0);
+			gl.ItemList items = new gl.ItemList(sheet.Book(), sheet, new bgk.BlockOwner(sheet.Book(), ann.ContextKind.None), sheet, -1);
+			Imaging.PictureElement picture = (Imaging.PictureElement)items.CreateShape(bwq.ItemKind.Picture);
+			picture.SetImageBytes(null);
+			Assert.Null(picture.GetLayout().GetProperties().GetEntry(16644));
+		}
+	}
+}
