@@ -689,9 +689,9 @@ namespace Imaging
 			// Writing 14 sets bits 2, 4 and 8 and overwrites any other flag bits. Because bit 8 is
 			// set, IsLocked reports true after this call.
 			this.SetFlags(14);
-			// When an image property is present, the image's sequence is bumped before Remove is
-			// called for that property.
-			if (this.GetLayout().GetProperties().GetEntry(16644) != null)
+			// When the picture has an image (an index of 1 or more), the image's sequence is bumped
+			// before Remove is called for that property.
+			if (this.GetImageIndex() > 0)
 			{
 				this.GetCurrentImage().BumpSequence();
 				this.GetLayout().GetProperties().Remove(16644);

@@ -1,3 +1,6 @@
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using Xunit;
 
 namespace ExcelCutter.Tests {
@@ -12,6 +15,19 @@ namespace ExcelCutter.Tests {
 			Imaging.PictureElement picture = (Imaging.PictureElement)items.CreateShape(bwq.ItemKind.Picture);
 			picture.SetImageBytes(null);
 			Assert.Null(picture.GetLayout().GetProperties().GetEntry(16644));
+		}
+
+		[Fact]
+		public void LinkingAPictureWhoseImageWasRemovedKeepsNoImage() {
+			Spreadsheet3.Sheet sheet = new Metadata7.Workbook2().Worksheets().GetSheet(0);
+			gl.ItemList items = new gl.ItemList(sheet.Book(), sheet, new bgk.BlockOwner(sheet.Book(), ann.ContextKind.None), sheet, -1);
+			Imaging.PictureElement picture = (Imaging.PictureElement)items.CreateShape(bwq.ItemKind.Picture);
+			MemoryStream png = new MemoryStream();
+			new Bitmap(1, 1).Save(png, ImageFormat.Png);
+			picture.SetImageBytes(png.ToArray());
+			picture.SetImageBytes(null);
+			picture.SetAltText("a.png");
+			Assert.Null(picture.GetImageBytes());
 		}
 	}
 }
