@@ -295,7 +295,10 @@ namespace Spreadsheet.Xml.Import
 			if (text != null)
 			{
 				Profile.ProfilePoint gld = (Profile.ProfilePoint)this.workbook.Formats[text];
-				num2 = gld.Position();
+				if (gld != null)
+				{
+					num2 = gld.Position();
+				}
 			}
 			int num3 = 15;
 			if (this.outlineLevel > this.worksheet.GetRowOutlineMax())
