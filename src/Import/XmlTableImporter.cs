@@ -528,6 +528,7 @@ namespace Import{
 					}
 					catch (System.Exception )
 					{
+						throw;
 					}
 			}
 
