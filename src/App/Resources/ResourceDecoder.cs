@@ -919,7 +919,7 @@ namespace App.Resources
 				cells.sheet.Rename( sheetName ) ;
 				document.CellCount = document.Columns = excelTable.Height ;
 				document.RowCount = excelTable.Width - 1 ;
-				document.Sheet = workingSheet ;
+				document.Sheet = at ;
 				document.Headers = new System.Collections.ArrayList( document.Columns ) ;
 				int m30 = Math.Max( document.RowCount, document.Tag ) ;
 				document.Results = new RecordGrid( document, m30, document.Columns ) ;
