@@ -19,5 +19,11 @@ namespace ExcelCutter.Tests {
 			App.DateParsing.DateTimeParser parser = new Formatting4.LocaleFormatter().TimeFormatter();
 			Assert.Equal(new DateTime(1899, 12, 31, 10, 30, 15), parser.ParseText("10时 30分 秒15"));
 		}
+
+		[Fact]
+		public void ASingleDigitFirstNumberBeforeADayIsTheMonth() {
+			App.DateParsing.DateTimeParser parser = new Formatting4.LocaleFormatter().TimeFormatter();
+			Assert.Equal(new DateTime(2024, 5, 17), parser.ParseText("5/24/17日"));
+		}
 	}
 }

@@ -2716,7 +2716,7 @@ namespace App.DateParsing
 
                                         case 2:
 
-                                            if ((values[0] < 10 && ends[1] - starts[0] == 1) || settings.Dialect() == ces.DateOrder.MYD)
+                                            if ((values[0] < 10 && ends[0] - starts[0] == 1) || settings.Dialect() == ces.DateOrder.MYD)
                                             {
                                                 month = 0;
                                             }
