@@ -25,5 +25,11 @@ namespace ExcelCutter.Tests {
 			App.DateParsing.DateTimeParser parser = new Formatting4.LocaleFormatter().TimeFormatter();
 			Assert.Equal(new DateTime(2024, 5, 17), parser.ParseText("5/24/17日"));
 		}
+
+		[Fact]
+		public void ANumberBeforeAMiddleDayIsTheMonthWhenTheLastIsTheYear() {
+			App.DateParsing.DateTimeParser parser = new Formatting4.LocaleFormatter().TimeFormatter();
+			Assert.Equal(new DateTime(2024, 5, 17), parser.ParseText("5/17日24"));
+		}
 	}
 }

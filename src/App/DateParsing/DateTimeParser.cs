@@ -2672,7 +2672,7 @@ namespace App.DateParsing
                                             }
                                             else
                                             {
-                                                month = 1;
+                                                month = 0;
                                             }
 
                                             year = 2 - month;
