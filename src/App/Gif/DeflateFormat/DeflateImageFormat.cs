@@ -20,7 +20,7 @@ namespace App.Gif.DeflateFormat
         {
             get
             {
-                return "GIF_LZW";
+                return "Flate";
             }
         }
 
