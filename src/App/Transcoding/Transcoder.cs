@@ -554,7 +554,7 @@ namespace App.Transcoding
                                     string text;
                                     if (data[pos + 2] == 0)
                                     {
-                                        text = Encoding.ASCII.GetString(data, pos + 3, textLength);
+                                        text = Encoding.GetEncoding(28591).GetString(data, pos + 3, textLength);
                                         pos += 3 + textLength;
                                     }
                                     else
