@@ -342,9 +342,8 @@ namespace Packaging
       {
         Monitor.Exit(seen);
       }
-      // Encoded as ASCII, unlike the UTF-8 used for SignedInfo, so any non-ASCII character is
-      // hashed as '?'.
-      byte[] packageDigest = this.sha1.ComputeHash(Encoding.ASCII.GetBytes(canonical));
+      // Encoded as UTF-8, as the parts are written and as SignedInfo is hashed.
+      byte[] packageDigest = this.sha1.ComputeHash(Encoding.UTF8.GetBytes(canonical));
       rendered = "";
       canonical = "";
       officeObject.Render(ref rendered);
@@ -359,7 +358,7 @@ namespace Packaging
       {
         Monitor.Exit(seenAgain);
       }
-      byte[] officeDigest = this.sha1.ComputeHash(Encoding.ASCII.GetBytes(canonical));
+      byte[] officeDigest = this.sha1.ComputeHash(Encoding.UTF8.GetBytes(canonical));
       // SignedInfo is fixed text with the two base64 digests placed between the pieces.
       string[] parts = new string[5];
       parts[0] = Config2.FeatureFlags.atbh(279988);
