@@ -46,5 +46,18 @@ namespace ExcelCutter.Tests {
 			Assert.Equal(5f, points[0].Y);
 			Assert.Equal(95f, points[points.Length - 1].Y);
 		}
+
+		[Fact]
+		public void CloudCalloutWithOnlyItsFirstAdjustmentDrawsWithoutError() {
+			Diagramming.DiagramShape shape = new Diagramming.DiagramShape(caw.ShapeType.Shape);
+			shape.SetWidth(100f);
+			shape.SetHeight(100f);
+			shape.SetFont(new Font(FontFamily.GenericSansSerif, 10));
+			shape.SetMatrix(new Layout4.Margins2());
+			shape.extra = new Collections8.ArgumentList();
+			shape.extra.Items.Add(-20833);
+			using (Bitmap bitmap = new Bitmap(100, 100))
+				new App.Charts.Rendering.ZoneOverlayRenderer(new Graphics2.RenderContext(bitmap), 0f, 0f, shape).Draw();
+		}
 	}
 }

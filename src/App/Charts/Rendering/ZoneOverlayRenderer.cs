@@ -26,12 +26,11 @@ internal class ZoneOverlayRenderer : ShapeRendering5.ShapeRenderer {
         if(Config2.FeatureFlags.atbg(12504))return;
         long width;
         long height;
-        // A non-empty kcd list must hold at least two entries, because index 1 is read without a
-        // Count check. A null list and an empty list both fall back to the same defaults, -20833
-        // and 62500.
+        // A list with one entry takes the second value's default, 62500. A null list and an empty
+        // list both fall back to the same defaults, -20833 and 62500.
         if(Format.juh!=null) if(Format.juh.kcd.Count>0) {
             width=Convert.ToInt64(Format.juh.kcd[0]);
-            height=Convert.ToInt64(Format.juh.kcd[1]);
+            height=Format.juh.kcd.Count>1?Convert.ToInt64(Format.juh.kcd[1]):62500L;
         }
          else { width=-20833L; height=62500L;}
           else { width=-20833L; height=62500L;}
