@@ -508,6 +508,10 @@ namespace TextLayout {
                                         ptf.X=rct.X;
                                         ptf.Y+=nHighest==float.MinValue?nRowHight:nHighest;
                                         nHighest=float.MinValue;
+                                        // The next step lays out the remainder, now at i+1, on the
+                                        // new row with the row's full width free.
+                                        limit=rct.Right-ptf.X;
+                                        continue;
                                     }
                                     nnt.bounds.Location=ptf;
                                     nnt.bounds.Size=nnt.Width_Height;
