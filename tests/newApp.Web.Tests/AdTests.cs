@@ -51,13 +51,17 @@ namespace newApp.Tests {
 		}
 
 		[DatabaseFact]
-		public void UpdatingACarChangesIt() {
+		public void UpdatingAnAdChangesIt() {
 			Home("title", "Old", "year", "2010").saveCar();
 			int id = Listed<car>(c => c.car()).Single(a => a.adTitle == "Old").cid;
 			Home("id", id.ToString(), "title", "New", "year", "2012").updateCar(null);
 			car updated = Listed<car>(c => c.car()).Single(a => a.cid == id);
 			Assert.Equal("New", updated.adTitle);
 			Assert.Equal(2012, updated.year);
+			Home().saveCell(new cell { adTitle = "Old", name = "Ann" });
+			int cellId = Listed<cell>(c => c.cellPhone()).Single(a => a.adTitle == "Old").Id;
+			Home("id", cellId.ToString(), "adTitle", "New", "name", "Bea", "price", "6").updateCell(null);
+			Assert.Equal("Bea", Listed<cell>(c => c.cellPhone()).Single(a => a.Id == cellId).name);
 		}
 
 		[DatabaseFact]

@@ -108,6 +108,7 @@ namespace newApp.Controllers
                 c.city = Request["city"];
                 c.num = Request["num"];
                 c.email = Request["email"];
+                c.name = Request["name"];
                 c.sname = Request["sname"];
                 c.type = Request["type"];
                 c.price = Convert.ToInt32(Request["price"]);
