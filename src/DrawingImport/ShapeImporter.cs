@@ -175,7 +175,12 @@ namespace DrawingImport
 				{
 					return;
 				}
-				elmnt.Shape.Style = new to.ShapeStyle(true);
+				// A picture keeps the style ImportPicture filled in; a shape made during kind
+				// detection has none yet.
+				if (elmnt.Shape.Style == null)
+				{
+					elmnt.Shape.Style = new to.ShapeStyle(true);
+				}
 				elmnt.Shape.Style.aokh = index;
 				elmnt.Shape.Style.aokg = sourceXml;
 				if (elmnt.HyperlinkId != null)
