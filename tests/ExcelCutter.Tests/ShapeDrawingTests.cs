@@ -59,5 +59,19 @@ namespace ExcelCutter.Tests {
 			using (Bitmap bitmap = new Bitmap(100, 100))
 				new App.Charts.Rendering.ZoneOverlayRenderer(new Graphics2.RenderContext(bitmap), 0f, 0f, shape).Draw();
 		}
+
+		[Fact]
+		public void RoundedCalloutWithAFourthOptionOtherThan330KeepsTheDefaultOutline() {
+			Diagram.Shape shape = new Diagram.Shape(cmo.ShapeKind.Group);
+			RectangleF box = new RectangleF(0f, 0f, 216f, 216f);
+			PointF[] defaults = new Shapes.Presets.RoundedCalloutPath(null, 0f, 0f, shape).BuildPath(box).PathPoints;
+			foreach (int id in new[] { 327, 328, 329, 331 }) {
+				ayg.ShapeOption option = new ayg.ShapeOption();
+				option.SetKey(id);
+				option.SetValue(1000);
+				shape.selection.iil.Add(option);
+			}
+			Assert.Equal(defaults, new Shapes.Presets.RoundedCalloutPath(null, 0f, 0f, shape).BuildPath(box).PathPoints);
+		}
 	}
 }

@@ -203,8 +203,13 @@ namespace Shapes.Presets
 					num8 = rect.Width * (float)8193 / 21600f;
 					break;
 				}
-				// Four options are read by position only; their ids are not checked.
+				// Four options are read by position when their ids are 327 to 330 in that order;
+				// any other four take all defaults.
 				case 4:
+					if (((ayg.ShapeOption)this.ihl.selection.iil[0]).GetId() != 327 || ((ayg.ShapeOption)this.ihl.selection.iil[1]).GetId() != 328 || ((ayg.ShapeOption)this.ihl.selection.iil[2]).GetId() != 329 || ((ayg.ShapeOption)this.ihl.selection.iil[3]).GetId() != 330)
+					{
+						goto default;
+					}
 					num5 = rect.Height * (Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[0]).GetValue()) / 21600f);
 					num6 = rect.Width * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[1]).GetValue()) / 21600f;
 					num7 = rect.Height * Convert.ToSingle(((ayg.ShapeOption)this.ihl.selection.iil[2]).GetValue()) / 21600f;
