@@ -543,11 +543,11 @@ namespace Metafile.Playback
 			this.ProcessExtTextOut();
 		}
 
-		private void ProcessTextEntry()
+		private void ProcessTextEntry(long record)
 		{
 			PointF drawPoint = this.GetReader().ReadPointF();
 			int length = this.GetReader().ReadInt32();
-			this.GetReader().ReadInt32();
+			int offset = this.GetReader().ReadInt32();
 			int options = this.GetReader().ReadInt32();
 			RectangleF clip = this.GetReader().ReadRectangleF();
 			if (options == 2)
@@ -562,7 +562,12 @@ namespace Metafile.Playback
 				}
 			}
 			this.GetReader().ReadInt32();
+			// The string lies at its own offset from the record's start, and the next entry
+			// follows this one.
+			long next = this.GetReader().BaseStream.Position;
+			this.GetReader().BaseStream.Position = record + offset;
 			string str = this.GetReader().ReadUnicodeString(length);
+			this.GetReader().BaseStream.Position = next;
 			if (length == 0)
 			{
 				return;
@@ -572,11 +577,13 @@ namespace Metafile.Playback
 
 		private void ProcessExtTextOut()
 		{
+			// The record's type and size come before its data.
+			long record = this.GetReader().BaseStream.Position - 8;
 			this.GetReader().ReadRectangleF();
 			this.GetReader().ReadInt32();
 			this.GetReader().ReadSingle();
 			this.GetReader().ReadSingle();
-			this.ProcessTextEntry();
+			this.ProcessTextEntry(record);
 		}
 
 		private void ProcessPolyTextOutW()
@@ -586,6 +593,7 @@ namespace Metafile.Playback
 
 		private void ProcessPolyTextOut()
 		{
+			long record = this.GetReader().BaseStream.Position - 8;
 			this.GetReader().ReadRectangleF();
 			this.GetReader().ReadInt32();
 			this.GetReader().ReadSingle();
@@ -593,7 +601,7 @@ namespace Metafile.Playback
 			int count = this.GetReader().ReadInt32();
 			for (int i = 0; i < count; i++)
 			{
-				this.ProcessTextEntry();
+				this.ProcessTextEntry(record);
 			}
 		}
 
