@@ -219,7 +219,7 @@ namespace Metafile.Playback
 				this.ProcessExtTextOutA();
 				return;
 			case RecordType.ExtTextOutW:
-				this.ProcessExtTextOut();
+				this.ProcessExtTextOut(false);
 				return;
 			case RecordType.PolyBezier16:
 				this.ProcessPolyBezier(PathFlags.Compressed);
@@ -255,7 +255,7 @@ namespace Metafile.Playback
 				this.CreateExtendedPen();
 				return;
 			case RecordType.PolyTextOutA:
-				this.ProcessPolyTextOut();
+				this.ProcessPolyTextOut(true);
 				return;
 			case RecordType.PolyTextOutW:
 				this.ProcessPolyTextOutW();
@@ -540,10 +540,10 @@ namespace Metafile.Playback
 
 		private void ProcessExtTextOutA()
 		{
-			this.ProcessExtTextOut();
+			this.ProcessExtTextOut(true);
 		}
 
-		private void ProcessTextEntry(long record)
+		private void ProcessTextEntry(long record, bool ansi)
 		{
 			PointF drawPoint = this.GetReader().ReadPointF();
 			int length = this.GetReader().ReadInt32();
@@ -566,7 +566,8 @@ namespace Metafile.Playback
 			// follows this one.
 			long next = this.GetReader().BaseStream.Position;
 			this.GetReader().BaseStream.Position = record + offset;
-			string str = this.GetReader().ReadUnicodeString(length);
+			// The A records hold one byte for each character, the W records two.
+			string str = ansi ? System.Text.Encoding.GetEncoding(28591).GetString(this.GetReader().ReadBytes(length)) : this.GetReader().ReadUnicodeString(length);
 			this.GetReader().BaseStream.Position = next;
 			if (length == 0)
 			{
@@ -575,7 +576,7 @@ namespace Metafile.Playback
 			this.GetTarget().WriteLink(drawPoint, str);
 		}
 
-		private void ProcessExtTextOut()
+		private void ProcessExtTextOut(bool ansi)
 		{
 			// The record's type and size come before its data.
 			long record = this.GetReader().BaseStream.Position - 8;
@@ -583,15 +584,15 @@ namespace Metafile.Playback
 			this.GetReader().ReadInt32();
 			this.GetReader().ReadSingle();
 			this.GetReader().ReadSingle();
-			this.ProcessTextEntry(record);
+			this.ProcessTextEntry(record, ansi);
 		}
 
 		private void ProcessPolyTextOutW()
 		{
-			this.ProcessPolyTextOut();
+			this.ProcessPolyTextOut(false);
 		}
 
-		private void ProcessPolyTextOut()
+		private void ProcessPolyTextOut(bool ansi)
 		{
 			long record = this.GetReader().BaseStream.Position - 8;
 			this.GetReader().ReadRectangleF();
@@ -601,7 +602,7 @@ namespace Metafile.Playback
 			int count = this.GetReader().ReadInt32();
 			for (int i = 0; i < count; i++)
 			{
-				this.ProcessTextEntry(record);
+				this.ProcessTextEntry(record, ansi);
 			}
 		}
 
