@@ -812,13 +812,16 @@ namespace Spreadsheet.Xml.Import
 						switch (num4)
 						{
 						case 0:
-							if (flag2)
+							if (critNodeText != null)
 							{
-								ctg.SetValueKeepFormula(critNodeText.ToLower() == Config2.FeatureFlags.atbh(618846));
-							}
-							else
-							{
-								ctg.SetBoolValue(critNodeText.ToLower() == Config2.FeatureFlags.atbh(618858));
+								if (flag2)
+								{
+									ctg.SetValueKeepFormula(critNodeText.ToLower() == Config2.FeatureFlags.atbh(618846));
+								}
+								else
+								{
+									ctg.SetBoolValue(critNodeText.ToLower() == Config2.FeatureFlags.atbh(618858));
+								}
 							}
 							break;
 						case 1:
