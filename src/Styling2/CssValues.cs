@@ -605,12 +605,12 @@ namespace Imaging
 
 		public int GetImageWidth()
 		{
-			return this.GetCurrentImage().Height;
+			return this.GetCurrentImage().Width;
 		}
 
 		public int GetImageHeight()
 		{
-			return this.GetCurrentImage().Width;
+			return this.GetCurrentImage().Height;
 		}
 
 		internal int GetImageIndex()

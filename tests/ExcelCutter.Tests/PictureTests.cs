@@ -29,5 +29,16 @@ namespace ExcelCutter.Tests {
 			picture.SetAltText("a.png");
 			Assert.Null(picture.GetImageBytes());
 		}
+
+		[Fact]
+		public void APictureReportsItsImageWidthAsItsWidth() {
+			Spreadsheet3.Sheet sheet = new Metadata7.Workbook2().Worksheets().GetSheet(0);
+			gl.ItemList items = new gl.ItemList(sheet.Book(), sheet, new bgk.BlockOwner(sheet.Book(), ann.ContextKind.None), sheet, -1);
+			Imaging.PictureElement picture = (Imaging.PictureElement)items.CreateShape(bwq.ItemKind.Picture);
+			MemoryStream jpeg = new MemoryStream();
+			new Bitmap(4, 1).Save(jpeg, ImageFormat.Jpeg);
+			picture.SetImageBytes(jpeg.ToArray());
+			Assert.Equal(new[] { 4, 1 }, new[] { picture.GetImageWidth(), picture.GetImageHeight() });
+		}
 	}
 }
