@@ -1884,7 +1884,7 @@ namespace Formulas2
 					case 24:
 						if (data[pos + 1] == 29)
 						{
-							pos += 5;
+							pos += 6;
 							break;
 						}
 						if (data[pos + 1] == 25)

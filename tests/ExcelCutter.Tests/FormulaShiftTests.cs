@@ -1,0 +1,17 @@
+using Xunit;
+
+namespace ExcelCutter.Tests {
+	/// <summary>
+	/// Moving a formula's references when rows or columns are inserted or deleted.
+	/// </summary>
+	public class FormulaShiftTests {
+		[Fact]
+		public void ColumnInsertReadsPastASixByte24Token() {
+			Spreadsheet3.Sheet sheet = new Metadata7.Workbook2().Worksheets().GetSheet(0);
+			// A length, a 24/29 token, then a cell reference to row 0, column 2.
+			byte[] data = { 13, 0, 0, 0, 24, 29, 0, 0, 0, 0, 36, 0, 0, 0, 0, 2, 0 };
+			Formulas2.FormulaTokens3.OffsetColumnReferences(sheet, true, 1, 1, 0, 0, -1, -1, data);
+			Assert.Equal(3, data[15]);
+		}
+	}
+}
