@@ -1501,7 +1501,7 @@ namespace Formulas2
 					}
 					case 25:
 						if (data[pos + 1] == 4)
-							pos += BitConverter.ToUInt16(data, pos + 4) + 4;
+							pos += BitConverter.ToUInt16(data, pos + 2) + 5;
 						else
 							pos += 4;
 						break;
@@ -1950,7 +1950,7 @@ namespace Formulas2
 						break;
 					case 25:
 						if (data[pos + 1] == 4)
-							pos += BitConverter.ToUInt16(data, pos + 4) + 4;
+							pos += BitConverter.ToUInt16(data, pos + 2) + 5;
 						else
 							pos += 4;
 						break;

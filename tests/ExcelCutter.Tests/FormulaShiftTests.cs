@@ -13,5 +13,15 @@ namespace ExcelCutter.Tests {
 			Formulas2.FormulaTokens3.OffsetColumnReferences(sheet, true, 1, 1, 0, 0, -1, -1, data);
 			Assert.Equal(3, data[15]);
 		}
+
+		[Fact]
+		public void RowAndColumnInsertsStepOverAChooseToken() {
+			Spreadsheet3.Sheet sheet = new Metadata7.Workbook2().Worksheets().GetSheet(0);
+			// A length, a 25/4 token with a two-byte payload, then a cell reference to row 2, column 2.
+			byte[] data = { 14, 0, 0, 0, 25, 4, 2, 0, 0, 0, 0, 36, 2, 0, 0, 0, 2, 0 };
+			Formulas2.FormulaTokens3.OffsetTokenCoordinates(sheet, true, 1, 1, 0, 0, -1, -1, data);
+			Formulas2.FormulaTokens3.OffsetColumnReferences(sheet, true, 1, 1, 0, 0, -1, -1, data);
+			Assert.Equal(new byte[] { 3, 0, 0, 0, 3, 0 }, new System.ArraySegment<byte>(data, 12, 6));
+		}
 	}
 }
