@@ -976,7 +976,7 @@ namespace Formulas2
 								Debugging.DebugHelpers.WriteCompactOffset(data, pos + 9, column, 0, false, false);
 								data[pos + 10] |= flags;
 							}
-							flags = data[pos + 12];
+							flags = (byte)(data[pos + 12] & 192);
 							if (IsColumnRelative(flags))
 							{
 								column = Debugging.DebugHelpers.ReadUInt14Value(data, pos + 11) + columnOffset;

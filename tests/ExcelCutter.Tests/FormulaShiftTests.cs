@@ -23,5 +23,13 @@ namespace ExcelCutter.Tests {
 			Formulas2.FormulaTokens3.OffsetColumnReferences(sheet, true, 1, 1, 0, 0, -1, -1, data);
 			Assert.Equal(new byte[] { 3, 0, 0, 0, 3, 0 }, new System.ArraySegment<byte>(data, 12, 6));
 		}
+
+		[Fact]
+		public void RelativeAreaEndMovesOffColumn256() {
+			// A length, then an area A1:IW1 whose last column (256) is relative.
+			byte[] data = { 13, 0, 0, 0, 37, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0x41 };
+			Formulas2.FormulaTokens3.OffsetRelativeReferences(0, 0, 0, 0, -1, 0, data, -1, -1);
+			Assert.Equal(new byte[] { 0xFF, 0x40 }, new System.ArraySegment<byte>(data, 15, 2));
+		}
 	}
 }
