@@ -3911,7 +3911,7 @@ namespace Formulas2
 						else
 						{
 							row = BitConverter.ToInt32(data, pos + 3);
-							lastRow = BitConverter.ToUInt16(data, pos + 7);
+							lastRow = BitConverter.ToInt32(data, pos + 7);
 							if (area.RowStart <= row && area.RowEnd >= lastRow)
 							{
 								column = Debugging.DebugHelpers.ReadUInt14Value(data, pos + 11);

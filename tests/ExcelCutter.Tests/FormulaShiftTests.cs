@@ -31,5 +31,16 @@ namespace ExcelCutter.Tests {
 			Formulas2.FormulaTokens3.OffsetRelativeReferences(0, 0, 0, 0, -1, 0, data, -1, -1);
 			Assert.Equal(new byte[] { 0xFF, 0x40 }, new System.ArraySegment<byte>(data, 15, 2));
 		}
+
+		[Fact]
+		public void ColumnInsertLeaves3DAreaReachingPastTheBand() {
+			Runtime2.Workbook2 book = new Metadata7.Workbook2().Worksheets();
+			int sheetRef = book.ExternalSheets().AppendSpan(0, 0, 0);
+			// A length, then a 3D area on this sheet, rows 0..65536, columns 2..3.
+			byte[] data = { 15, 0, 0, 0, 59, (byte)sheetRef, 0, 0, 0, 0, 0, 0, 0, 1, 0, 2, 0, 3, 0 };
+			Geometry3.Extent band = new Geometry3.Extent { RowStart = 0, RowEnd = 10, ColumnStart = 1, ColumnEnd = 16383 };
+			Formulas2.FormulaTokens3.ShiftRangeColumns(band, 1, book.GetSheet(0), true, data, -1, -1, 0, 0, 0, 0);
+			Assert.Equal(new byte[] { 2, 0, 3, 0 }, new System.ArraySegment<byte>(data, 15, 4));
+		}
 	}
 }
