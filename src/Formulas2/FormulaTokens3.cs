@@ -4609,7 +4609,7 @@ namespace Formulas2
 						{
 							if (byRow)
 							{
-								row = BitConverter.ToUInt16(data, pos + 5);
+								row = BitConverter.ToInt32(data, pos + 5);
 								if (row == matchRow)
 								{
 									row += offset;
@@ -4661,7 +4661,7 @@ namespace Formulas2
 						{
 							if (byRow)
 							{
-								row = BitConverter.ToUInt16(data, pos + 7);
+								row = BitConverter.ToInt32(data, pos + 7);
 								if (row == matchRow)
 								{
 									row += offset;

@@ -42,5 +42,17 @@ namespace ExcelCutter.Tests {
 			Formulas2.FormulaTokens3.ShiftRangeColumns(band, 1, book.GetSheet(0), true, data, -1, -1, 0, 0, 0, 0);
 			Assert.Equal(new byte[] { 2, 0, 3, 0 }, new System.ArraySegment<byte>(data, 15, 4));
 		}
+
+		[Fact]
+		public void AreaEndAtRow65536MatchesAndMoves() {
+			Runtime2.Workbook2 book = new Metadata7.Workbook2().Worksheets();
+			byte sheetRef = (byte)book.ExternalSheets().AppendSpan(0, 0, 0);
+			// A length, a plain area and a 3D area on this sheet, both on rows 0..65536.
+			byte[] data = { 28, 0, 0, 0, 37, 0, 0, 0, 0, 0, 0, 1, 0, 0, 0, 0, 0,
+				59, sheetRef, 0, 0, 0, 0, 0, 0, 0, 1, 0, 0, 0, 0, 0 };
+			Formulas2.FormulaTokens3.ShiftSheetTokens(book.GetSheet(0), true, 65536, 0, true, 1, -1, -1, data);
+			Assert.Equal(65537, System.BitConverter.ToInt32(data, 9));
+			Assert.Equal(65537, System.BitConverter.ToInt32(data, 24));
+		}
 	}
 }
